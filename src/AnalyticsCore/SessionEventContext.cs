@@ -1,0 +1,7 @@
+  namespace MideRel.Analytics
+  {
+    public abstract class SessionEventContext {
+      protected SessionEventContext() {
+      }
+    }
+  }

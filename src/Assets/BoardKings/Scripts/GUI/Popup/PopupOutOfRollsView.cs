@@ -1,0 +1,10 @@
+using UnityEngine;
+using strange.extensions.mediation.impl;
+
+namespace BoardKings.GUI.Popup
+{
+    public class PopupOutOfRollsView : PopupView
+    {
+
+    }
+}

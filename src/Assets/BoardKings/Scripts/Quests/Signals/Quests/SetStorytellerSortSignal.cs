@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Quests
+{
+  public class SetStorytellerSortSignal : Signal
+  {
+  }
+}

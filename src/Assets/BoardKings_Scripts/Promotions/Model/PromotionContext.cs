@@ -1,0 +1,9 @@
+using BoardKings.Navigation;
+
+namespace BoardKings.Promotion
+{
+    public class PromotionContext
+    {
+        public NavigationOffer NavigationOffer { get; set; }
+    }
+}

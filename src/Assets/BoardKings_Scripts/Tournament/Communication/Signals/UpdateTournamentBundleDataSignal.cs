@@ -1,0 +1,10 @@
+using BoardKings.Tournament.Data;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Tournament.Communication.Signals
+{
+	public class UpdateTournamentBundleDataSignal : Signal<TournamentBundleData>
+	{
+
+	}
+}

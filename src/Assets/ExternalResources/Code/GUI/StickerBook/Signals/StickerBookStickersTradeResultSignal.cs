@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.StickerBook.Signals
+{
+    public class StickerBookStickersTradeResultSignal : Signal<StickerBookTradeResultContext>{}
+}

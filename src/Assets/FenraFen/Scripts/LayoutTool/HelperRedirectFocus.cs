@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.Layouts.Tool
+{
+    public class HelperRedirectFocus : MonoBehaviour
+    {
+        public ToolDefinitionTile Tile;
+    }
+}

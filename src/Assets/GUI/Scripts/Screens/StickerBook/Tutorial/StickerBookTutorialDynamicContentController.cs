@@ -1,0 +1,66 @@
+using BoardKings.AssetBundles;
+using BoardKings.GUI;
+using BoardKings.StickerSystem;
+using BoardKings.Utils.AssetBundles;
+using DG.Tweening;
+using MideRel.Extensions;
+using RSG;
+using Spine;
+using UnityEngine;
+using UnityEngine.UI;
+using AnimationState = Spine.AnimationState;
+
+namespace BoardKings.GUI.StickerBook.Tutorial
+{
+    public class StickerBookTutorialDynamicContentController : MonoBehaviour
+	{
+		#region [ Privates
+
+
+		#region [ Serialized Fields
+
+		[SerializeField]
+		private TutorialHeaderView[] _tutorialHeaders = null;
+
+		#endregion
+
+
+		#endregion
+
+
+		public void Initialize(StickerAlbumBookAssets assets)
+		{
+			if (_tutorialHeaders.IsNullOrEmpty())
+			{
+				_tutorialHeaders = GetComponentsInChildren<TutorialHeaderView>(true);
+			}
+
+			if (assets == null || _tutorialHeaders.IsNullOrEmpty())
+			{
+				return;
+			}
+
+			foreach (var header in _tutorialHeaders)
+			{
+				if (header.BackgroundImage != null && assets.TutorialHeadersBackgroundColor.a > 0)
+				{
+					header.BackgroundImage.color = assets.TutorialHeadersBackgroundColor;
+				}
+
+				if (header.Pattern != null && assets.BannerPattern != null)
+				{
+					header.Pattern.texture = assets.BannerPattern;
+				}
+
+				if (!header.QuestionImages.IsNullOrEmpty() && assets.TutorialHeadersQuestionColor.a > 0)
+				{
+					foreach (var questionImage in header.QuestionImages)
+					{
+						questionImage.color = assets.TutorialHeadersQuestionColor;
+					}
+				}
+			}
+
+		}
+	}
+}

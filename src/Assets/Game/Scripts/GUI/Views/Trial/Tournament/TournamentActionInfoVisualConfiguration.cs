@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.Trial
+{
+    public class TournamentActionInfoVisualConfiguration
+    {
+        public int InfoItemHeight { get; set; }
+        public int InfoItemDescriptionTextFontSize { get; set; }
+        public int InfoItemNumberTextFontSize { get; set; }
+        public int InfoItemDashHeight { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Analytics.Events.Layouts
+{
+    public class BKAnalyticsEventLayoutQuestAppear : BaseBKAnalyticsSessionEvent
+    {
+        public BKAnalyticsEventLayoutQuestAppear()
+            : base("End_Quest_Appear")
+        { }
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Music.Signals
+{
+    public class ChangeMusicSignal : Signal<MusicType>
+    {
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace BoardKings.Path.Data
+{
+    [Serializable]
+    public class PathTileData
+    {
+        public byte LinkedBuildingIndex { get; set; }
+
+        public bool HasCop { get; set; }
+
+        public PathTileData Clone()
+        {
+            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop };
+        }
+
+        public string GetDataString(int tileIndex)
+        {
+            return string.Format("^{0},{1},{2}^", tileIndex, LinkedBuildingIndex, HasCop);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.MissionPanel.Signals
+{
+    public class OpenMissionPanelSignal : Signal<object>
+    {
+       
+    }
+}

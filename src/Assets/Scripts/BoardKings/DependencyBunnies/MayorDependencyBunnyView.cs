@@ -1,0 +1,9 @@
+using BoardKings.QuestBunnies;
+
+namespace BoardKings.DependencyBunnies
+{
+    public class MayorDependencyBunnyView : BaseActorBunnyView
+    {
+        public override QuestBunnyType BunnyType => QuestBunnyType.Mayor;
+    }
+}

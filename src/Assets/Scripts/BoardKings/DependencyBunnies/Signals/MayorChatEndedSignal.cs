@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.DependencyBunnies.Signals
+{
+    public class MayorChatEndedSignal : Signal
+    {
+        
+    }
+}

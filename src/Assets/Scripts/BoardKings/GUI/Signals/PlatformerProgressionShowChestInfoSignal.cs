@@ -1,0 +1,7 @@
+using BoardKings.Platformer;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Signals
+{
+    public class PlatformerProgressionShowChestInfoSignal : Signal<PlatformerProgressionChestInfo> {}
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Inventory
+{
+	public enum InventoryBoxStateType
+	{
+		Locked = 0,
+		Unlocked,
+		Used,
+		Invisible
+
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Inventory
+{
+	public enum InventoryScreenType
+	{
+		ScreenOne = 0,
+		ScreenTwo
+	}
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.MaxCamera
+{
+	public enum CameraMaxStatesType
+	{
+		UserFree = 0,
+		UserZoom,
+		Cinematic
+	}
+}

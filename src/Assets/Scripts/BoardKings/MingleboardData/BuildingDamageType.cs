@@ -1,0 +1,9 @@
+namespace BoardKings.Mingleboard.Data
+{
+	public enum BuildingDamageType
+	{
+		None = 0,
+		Damage,
+		Destroy
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace BoardKings.Mingleboard.Data
+{
+	public enum TravelType : byte
+	{
+		Random = 0,
+		Revenge,
+		Friend
+	}
+}

@@ -1,0 +1,8 @@
+using BoardKings.GUI.Base;
+
+namespace BoardKings.MiniGames.Occupy
+{
+	public class OccupySignView : BasePlayerDoubleSidedUIView
+	{
+	}
+}

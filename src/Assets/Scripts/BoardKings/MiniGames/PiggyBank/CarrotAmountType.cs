@@ -1,0 +1,10 @@
+namespace BoardKings.MiniGames.PiggyBank
+{
+	public enum CarrotAmountType
+	{
+		None = 0,
+		Small,
+		Medium,
+		Large
+	}
+}

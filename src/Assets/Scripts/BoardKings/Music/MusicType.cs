@@ -1,0 +1,10 @@
+namespace BoardKings.Music
+{
+	public enum MusicType
+	{
+		Local,
+		Mingle,
+		Gatcha,
+		None
+	}
+}

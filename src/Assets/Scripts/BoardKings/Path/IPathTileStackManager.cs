@@ -1,0 +1,9 @@
+namespace BoardKings.Path
+{
+	public interface IPathTileStackManager
+	{
+		ITileStack GetStackForPathTile( ITileStepData pathTileStepData );
+
+		void DeinitializeTileStacks();
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Player.AvatarInfoPanel
+{
+	public enum AvatarPanelAnchorType
+	{
+		Top, Left, Right
+	}
+}

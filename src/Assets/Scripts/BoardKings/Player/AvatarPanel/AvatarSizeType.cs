@@ -1,0 +1,9 @@
+namespace BoardKings.Player
+{
+	public enum AvatarSizeType : byte
+	{
+		Small = 1,
+		Medium,
+		Large
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Player
+{
+	public enum AvatarType : byte
+	{
+		Basic = 0,
+		Silver,
+		Gold,
+		Rainbow,
+	}
+}

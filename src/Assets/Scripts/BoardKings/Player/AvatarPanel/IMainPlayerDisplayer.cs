@@ -1,0 +1,11 @@
+using BoardKings.Game.DisplayManager;
+
+namespace BoardKings.Player
+{
+	public interface IMainPlayerDisplayer : IDisplayer
+	{
+		void Hide();
+
+		void Show();
+	}
+}

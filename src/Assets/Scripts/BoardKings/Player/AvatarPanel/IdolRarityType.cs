@@ -1,0 +1,9 @@
+namespace BoardKings.Player
+{
+	public enum IdolRarityType : byte
+	{
+		Common = 0,
+		Rare,
+		Legendary
+	}
+}

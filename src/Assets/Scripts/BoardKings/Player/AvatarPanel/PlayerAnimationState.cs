@@ -1,0 +1,10 @@
+namespace BoardKings.Player
+{
+	public enum PlayerAnimationState
+	{
+		Static,
+		IdleImmediate,
+		Idle,
+		Card
+	}
+}

@@ -1,0 +1,10 @@
+using BoardKings.Economy;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    public class PlayerResourcesVisualUpdateSignal : Signal<BKResource>
+    {
+        
+    }
+}

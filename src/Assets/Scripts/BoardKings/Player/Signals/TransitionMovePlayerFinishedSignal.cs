@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    public class TransitionMovePlayerFinishedSignal : Signal
+    {
+        
+    }
+}

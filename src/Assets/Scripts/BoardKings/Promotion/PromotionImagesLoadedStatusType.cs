@@ -1,0 +1,11 @@
+namespace BoardKings.Promotion
+{
+	public enum PromotionImagesLoadedStatusType
+	{
+		DataNotInitialized = 0,
+		DataInitialized,
+		ImagesIsLoading,
+		ImagesFailedToLoad,
+		ImagesLoadedSuccessfully
+	}
+}

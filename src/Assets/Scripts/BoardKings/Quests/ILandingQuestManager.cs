@@ -1,0 +1,17 @@
+using BoardKings.Views;
+
+namespace BoardKings.Quests
+{
+	public interface ILandingQuestManager
+	{
+		bool HasCopToPurchase();
+
+		int CopGemPrice();
+
+		void UpdateLandingQuest( LandingQuest landingQuest );
+
+		void PurchaseCop();
+
+		void CopBubbleClose( bool purchased );
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Quests
+{
+	public enum UpgradeQuestType
+	{
+		DiscountQuest,
+		TimerRecovery,
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.RemoteEventService.Generic
+{
+	public interface IRemoteEventHandler
+	{
+		void Handle( string data );
+	}
+}

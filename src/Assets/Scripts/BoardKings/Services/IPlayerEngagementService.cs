@@ -1,0 +1,11 @@
+namespace BoardKings.Services
+{
+	public interface IPlayerEngagementService
+	{
+		string RetainEngagement();
+
+		void ReleaseEngagement( string token );
+
+		bool IsPlayerEngaged { get; }
+	}
+}

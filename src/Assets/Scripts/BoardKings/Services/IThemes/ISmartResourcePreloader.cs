@@ -1,0 +1,11 @@
+namespace BoardKings.Services
+{
+	public interface ISmartResourcePreloader
+	{
+		SmartResourceData LoadSmartData();
+
+		void SetSmartData();
+
+		void SaveSmartData();
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Themes
+{
+	public enum ThemeAssetsSourceType
+	{
+		AssetBundle,
+		Resources
+	}
+}

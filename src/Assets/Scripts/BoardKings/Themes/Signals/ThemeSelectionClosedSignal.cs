@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Themes.Signals
+{
+    public class ThemeSelectionClosedSignal : Signal
+    {
+    }
+}

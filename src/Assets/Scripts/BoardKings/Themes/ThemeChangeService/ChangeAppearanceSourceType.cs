@@ -1,0 +1,12 @@
+namespace BoardKings.Themes
+{
+	public enum ChangeAppearanceSourceType
+	{
+		Inventory,
+		ThemeUnlock,
+		DiceUnlock,
+		AvatarCollect,
+		Tutorial,
+		CheatEngine
+	}
+}

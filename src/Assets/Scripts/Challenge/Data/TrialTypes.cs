@@ -1,0 +1,10 @@
+namespace BoardKings.Challenge.Data
+{
+    public enum TrialTypes
+    {
+        Tournament,
+        SinglePlayer,
+        TopXPlayers,
+        Raffle
+    }
+}

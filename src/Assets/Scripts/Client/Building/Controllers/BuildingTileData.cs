@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using BoardKings.Board;
+using BoardKings.Core;
+using BoardKings.Grid;
+using UnityEngine;
+
+namespace BoardKings.Building
+{
+    public class BuildingTileData : IViewTile
+    {
+        public byte BuildingIndex;
+        public DirectionType FacingDirection;
+        public List<GridCellData> GridCells = new List<GridCellData>();
+        public BuildingData BuildingData;
+
+        /// <summary>
+        /// Average world position of the tile's grid cells
+        /// </summary>
+        public Vector3 MarkerPosition
+        {
+            get
+            {
+                Vector3 tilePosition = Vector3.zero;
+                foreach (GridCellData cell in GridCells)
+                {
+                    tilePosition += cell.WorldPosition;
+                }
+                return tilePosition / GridCells.Count;
+            }
+
+        }
+    }
+}

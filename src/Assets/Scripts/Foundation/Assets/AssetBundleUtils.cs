@@ -1,0 +1,6 @@
+namespace BoardKings.Utils
+{
+	public class AssetBundleUtils
+	{
+	}
+}

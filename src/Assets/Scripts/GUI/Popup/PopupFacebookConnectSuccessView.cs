@@ -1,0 +1,6 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupFacebookConnectSuccessView : PopupView
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using BoardKings.EngageButton;
+using BoardKings.Translations.Providers;
+using BoardKings.Board;
+using BoardKings.Board.Teleport.Signals;
+using BoardKings.Player;
+using UnityEngine;
+
+namespace BoardKings.Game.EngageButton
+{
+    public class TransitionBoardEngageButtonState : BaseEngageButtonState
+    {
+        const string BUTTON_BAR_TEXT = "Free";
+
+        public TransitionBoardEngageButtonState(Action onPress, ILocalPlayerService localPlayerService)
+            : base(onPress, EngageButtonVisualType.MingleBoard, localPlayerService)
+        {
+        }
+
+        public override void OnEnter(IEngageButton engageButton, EngageButtonView engageButtonView, IEngageButtonState previousState)
+        {
+            base.OnEnter(engageButton, engageButtonView, previousState);
+            EngageButtonBarData barData = new EngageButtonBarData(BUTTON_BAR_TEXT);
+            engageButtonView.SetBarData(barData);
+            engageButtonView.IsBarVisible = false;
+            engageButtonView.IsRollsInfoVisible = false;
+            engageButtonView.SetVisualState(EngageButtonVisualType.MingleBoard, engageButton.CurrentState.Immediately);
+        }
+    }
+}

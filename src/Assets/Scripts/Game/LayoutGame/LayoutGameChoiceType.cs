@@ -1,0 +1,8 @@
+namespace BoardKings.LayoutGame
+{
+    public enum LayoutGameChoiceType
+    {
+        Resources,
+        Card
+    }
+}

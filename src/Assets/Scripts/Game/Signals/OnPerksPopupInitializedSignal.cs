@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Game.Signals
+{
+    public class OnPerksPopupInitializedSignal : Signal
+    {
+        
+    }
+}

@@ -1,0 +1,21 @@
+using Police.Communication;
+using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.Communication.Options;
+
+namespace BoardKings.Tutorial.Server
+{
+	public class BakedChooseJailActionResponse : BaseBakedResponse<ServerResponseChooseJailAction>
+	{
+		public JailActionType BakedChosenAction { get; set; }
+
+		#region Override Methods
+
+		public override void SkipStep(IMockServer targetServer, MockServerPlayerData playerData)
+		{
+			targetServer.MockServerRequestChooseJailAction(new ServerRequestChooseJailAction(){ActionType = BakedChosenAction});
+		}
+
+		#endregion
+	}
+}

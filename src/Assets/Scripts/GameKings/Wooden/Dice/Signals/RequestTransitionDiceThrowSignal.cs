@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Dice.Signals
+{
+    public class RequestTransitionDiceThrowSignal : Signal { }
+}

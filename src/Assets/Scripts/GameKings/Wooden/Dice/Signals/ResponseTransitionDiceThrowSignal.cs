@@ -1,0 +1,8 @@
+using BoardKings.LayoutTransition.Data;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Dice.Signals
+{
+    public class ResponseTransitionDiceThrowSignal :
+        Signal<TransitionThrowDiceResponse> { }
+}

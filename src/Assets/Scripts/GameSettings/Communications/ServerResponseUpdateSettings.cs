@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.GameSettings.Communications
+{
+	public class ServerResponseUpdateSettings : BaseServerResponse
+	{
+	
+	}
+}

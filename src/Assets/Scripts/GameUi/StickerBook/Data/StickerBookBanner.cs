@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.StickerBook.Data
+{
+	using BoardKings.Navigation;
+
+	public class StickerBookBanner
+	{
+		public string ImageUrl { get; set; }
+		public NavigationActionType ButtonAction { get; set; }
+	}
+}

@@ -1,0 +1,55 @@
+using BoardKings.Economy;
+using BoardKings.GameServerCommunication.Communications;
+using BoardKings.Player;
+using BoardKings.World;
+using MideRel.Logs;
+
+namespace BoardKings.Gatcha
+{
+	public class BaseGatchaData
+	{
+		public string		BuyToken
+		{
+			get;
+			set;
+		}
+
+		public GatchaBoxType	BoxType
+        {
+            get;
+            set;
+        }
+
+		public int?			SkinVariation
+        {
+            get;
+            set;
+        }
+
+        public bool         IsPersonalized
+        {
+            get;
+            set;
+        }
+		
+		public BKResource	Price
+		{
+			get;
+			set;
+		}
+
+		public BaseGatchaData Copy()
+		{
+			BaseGatchaData		copy;
+
+			copy = new BaseGatchaData();
+			
+			copy.BoxType = BoxType;
+            copy.SkinVariation = SkinVariation;
+			copy.Price = Price;
+			copy.BuyToken = BuyToken;
+
+            return copy;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BoardKings.DependencyBunnies
+{
+    public interface IDependencyBunnyLocationProvider
+    {
+        Transform GetSpawnLocation(DependencyBunnyType type);
+        Transform GetDisplayLocation(DependencyBunnyType type);
+    }
+}

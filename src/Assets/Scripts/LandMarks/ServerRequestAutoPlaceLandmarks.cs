@@ -1,0 +1,8 @@
+namespace BoardKings.Landmarks
+{
+	using Game.Communication;
+
+	public class ServerRequestAutoPlaceLandmarks : BaseServerRequest
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Landmarks
+{
+	using BoardKings.Game.Communication;
+
+	public class ServerResponseBuyLandmark : BaseServerPlayerResourceResponse
+	{
+		
+	}
+}

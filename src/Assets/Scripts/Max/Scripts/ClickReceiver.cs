@@ -1,0 +1,16 @@
+using UnityEngine;
+using BoardKings.Population.MaxScripts.Scripts.UI;
+
+namespace BoardKings.Population.MaxScripts
+{
+    public class ClickReceiver : MonoBehaviour
+    {
+        [SerializeField]
+        private PopulationItemResources _resources;
+
+        public void OnClick()
+        {
+            _resources.OnResourceClicked();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PopulationMoods : MonoBehaviour
+{
+    public SO_PopulationMotionParameters MoodsData;
+}

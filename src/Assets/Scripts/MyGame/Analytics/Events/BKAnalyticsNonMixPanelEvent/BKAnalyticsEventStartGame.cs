@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using BoardKings.Analytics.Events;
+
+namespace  BoardKings.Analytics.Events
+{
+	public class BKAnalyticsStartGameEvent : BaseBKNonMixPanelEvent
+	{
+		public BKAnalyticsStartGameEvent () : base ("StartGame")
+		{
+		
+		}
+	}
+
+
+}

@@ -1,0 +1,12 @@
+using BoardKings.GUI.BottomPanel;
+using BoardKings.GUI.FlyInFeature;
+using UnityEngine;
+
+namespace BoardKings.MissionPanel
+{
+    public class MissionPanelCloseContext
+    {
+        public BottomPanelViewType OpenedView { get; set; }
+        public bool Immediate { get; set; }
+    }
+}

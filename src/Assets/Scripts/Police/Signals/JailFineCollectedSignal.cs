@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Police.Signals
+{
+    public class JailFineCollectedSignal : Signal {}
+}

@@ -1,0 +1,6 @@
+namespace BoardKings.Quests
+{
+    public class DependencyBuildingQuestView : BaseDependencyBuildingQuestView
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Quests
+{
+    public class ServerRequestLandingQuestPurchase : BaseServerRequest
+    { }
+}

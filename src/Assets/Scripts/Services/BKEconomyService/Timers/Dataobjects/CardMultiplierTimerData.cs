@@ -1,0 +1,11 @@
+using System;
+using Economy.FreeEconomy;
+
+namespace DataObjects.Timers
+{
+	[Serializable]
+	public class CardMultiplierTimerData : BaseTimerData<int>
+	{
+		
+	}
+}

@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Twitter.Communication
+{
+    public class ServerResponseTwitterRewards : BaseServerPlayerResourceResponse
+    {
+        
+    }
+}

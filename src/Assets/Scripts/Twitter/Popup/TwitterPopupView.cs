@@ -1,0 +1,10 @@
+using BoardKings.GUI.Popup;
+using UnityEngine;
+
+namespace BoardKings.Twitter.Popup
+{
+    public class TwitterPopupView : PopupView
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using BoardKings.Twitter.Popup;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Twitter.Signals
+{
+	public class TwitterPopupClosedSignal : Signal<TwitterPopupCloseType> { }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.VideoReward
+{
+    public class StartRewardVideoCardSequenceSignal : Signal<RewardVideoSequenceTriggerType>
+    {
+    }
+}

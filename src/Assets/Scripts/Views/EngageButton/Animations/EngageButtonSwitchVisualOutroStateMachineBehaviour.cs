@@ -1,0 +1,4 @@
+namespace BoardKings.EngageButton.Animations
+{
+    public class EngageButtonSwitchVisualOutroStateMachineBehaviour : EngageButtonSwitchVisualBaseStateMachineBehaviour { }
+}

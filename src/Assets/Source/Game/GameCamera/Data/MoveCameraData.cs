@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace BoardKings.GameCamera.Data
+{
+	public class MoveCameraData
+	{
+		public Vector3 WorldPosition { get; set; }
+
+		public Vector3 LookAt { get; set; }
+
+		public bool Immediate { get; set; }
+
+		public float? Duration { get; set; }
+
+		public MoveCameraData ()
+		{
+		}
+	}
+}

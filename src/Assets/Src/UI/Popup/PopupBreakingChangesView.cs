@@ -1,0 +1,9 @@
+using UnityEngine.UI;
+
+namespace BoardKings.GUI.Popup
+{
+    public class PopupBreakingChangesView : PopupView
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine.UI;
+
+namespace BoardKings.GUI.Popup
+{
+    public class PopupCantConnectFacebookView : PopupView
+    {
+    }
+}

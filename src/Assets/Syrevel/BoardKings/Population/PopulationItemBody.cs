@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BoardKings.Population.ObnoNo
+{
+    public class PopulationItemBody : MonoBehaviour
+    {
+        public PopulationBodyType BodyType;
+        public Animator BodyAnimator;
+    }
+}

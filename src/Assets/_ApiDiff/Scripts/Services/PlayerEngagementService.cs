@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using BoardKings.Board;
+using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.TrainSystem;
+using BoardKings.Utils.Tokens;
+using strange.extensions.mediation.impl;
+using MideRel.Logs;
+using MideRel.SaveManger;
+using MideRel.Utils;
+
+namespace BoardKings.Services {
+    public class PlayerEngagementService : IPlayerEngagementService {
+        [Inject]
+        public IBoardModel BoardModel { get; private set; }
+
+        [Inject]
+        public ITrainSystemService TrainSystemService { get; private set; }
+
+        [Inject]
+        public StartDiceFlowSignal StartDiceFlowSignal { get; private set; }
+
+        [Inject]
+        public StartAttackDiceFlowSignal StartAttackDiceFlowSignal { get; private set; }
+
+        [Inject]
+        public DiceFlowEndedSignal DiceFlowEndedSignal { get; set; }
+
+        [Inject]
+        public AttackDiceFlowEndedSignal AttackDiceFlowEndedSignal { get; set; }
+
+        [Inject]
+        public StartOutOfRollsSignal StartOutOfRollsSignal { get; private set; }
+
+        [Inject]
+        public EndOutOfRollsSignal EndOutOfRollsSignal { get; private set; }
+
+        private int _clientLockCount
+        {
+            get { return _clientLockManager.BorrowedTokenCount; }
+        }
+
+        private bool _isInMiddleOfRoll;
+        private bool _isInMiddleOfOutOfRollsPopup;
+
+        private readonly TokenManager _clientLockManager = new TokenManager();
+
+        public bool IsPlayerEngaged
+        {
+            get { return _isInMiddleOfRoll || TrainSystemService.IsOnTrain || _isInMiddleOfOutOfRollsPopup || _clientLockCount > 0; }
+        }
+
+        [PostConstruct]
+        public void PostConstruct() {
+            StartDiceFlowSignal.AddListener(OnStartDiceFlow);
+            StartAttackDiceFlowSignal.AddListener(OnStartDiceFlow);
+            DiceFlowEndedSignal.AddListener(FinishRoll);
+            AttackDiceFlowEndedSignal.AddListener(FinishRoll);
+            StartOutOfRollsSignal.AddListener(OnStartOutOfRolls);
+            EndOutOfRollsSignal.AddListener(OnEndOutOfRolls);
+        }
+
+        public string RetainEngagement() {
+            return _clientLockManager.GetToken();
+        }
+
+        public void ReleaseEngagement(string token) {
+            _clientLockManager.ReturnToken(token);
+        }
+
+        private void OnStartDiceFlow(IDiceResultsServerResponse diceResult) {
+            _isInMiddleOfRoll = true;
+        }
+
+        private void FinishRoll(List<byte> diceResults) {
+            _isInMiddleOfRoll = false;
+        }
+
+        private void OnStartOutOfRolls() {
+            _isInMiddleOfOutOfRollsPopup = true;
+        }
+
+        private void OnEndOutOfRolls() {
+            _isInMiddleOfOutOfRollsPopup = false;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Shop
+{
+    public class PremiumShopData
+    {
+        public ItemsBundle[] ShopItems { get; set; }
+
+    }
+}

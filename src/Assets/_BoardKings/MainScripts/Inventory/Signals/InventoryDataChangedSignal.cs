@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Inventory.Signals
+{
+    public class InventoryDataChangedSignal : Signal { }
+}

@@ -1,0 +1,8 @@
+using BoardKings.Utils.Animation;
+
+namespace BoardKings.Police
+{
+    public class PoliceTurnStateMachineBehaviour : BasicAnimationState
+    {
+    }
+}

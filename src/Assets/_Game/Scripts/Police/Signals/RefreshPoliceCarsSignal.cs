@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Police.Signals
+{
+    public class RefreshPoliceCarsSignal : Signal
+    {
+        
+    }
+}

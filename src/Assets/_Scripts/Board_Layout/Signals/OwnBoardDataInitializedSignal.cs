@@ -1,0 +1,6 @@
+namespace BoardKings.Board.Signals
+{
+    public class OwnBoardDataInitializedSignal : strange.extensions.signal.impl.Signal 
+    {
+    }
+}

@@ -1,0 +1,5 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Popup.Signals{
+	public class HidePopupSignal : Signal{}
+}

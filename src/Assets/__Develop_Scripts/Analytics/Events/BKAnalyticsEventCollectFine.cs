@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace BoardKings.Analytics.Events
+{
+    public class BKAnalyticsEventCollectFine : BaseBKAnalyticsSessionEvent
+    {
+        [DefaultValue(0)]
+        public long Amount;
+
+        public BKAnalyticsEventCollectFine(long amount) : base("Collect_Fine")
+        {
+            Amount = amount;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.LayoutGame
+{
+    public class LayoutGameChooseOneState
+    {
+        public LayoutGameChoice[] Choices { get; set; }
+    }
+}

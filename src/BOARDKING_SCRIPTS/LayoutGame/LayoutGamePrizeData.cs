@@ -1,0 +1,13 @@
+using BoardKings.Cards;
+using BoardKings.Economy;
+using BoardKings.Economy.Signals;
+
+namespace BoardKings.LayoutGame
+{
+    public class LayoutGamePrizeData
+    {
+        public int? SelectionIndex { get; set; }
+        public BKResource? Prize { get; set; }
+        public CardData CardData { get; set; }
+    }
+}

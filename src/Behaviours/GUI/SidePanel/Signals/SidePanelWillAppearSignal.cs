@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.SidePanel.Signals
+{
+    public class SidePanelWillAppearSignal : Signal
+    {
+
+    }
+}

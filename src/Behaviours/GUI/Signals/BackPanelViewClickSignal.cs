@@ -1,0 +1,10 @@
+using strange.extensions.signal.impl;
+using UnityEngine;
+
+namespace BoardKings.GUI.Signals
+{
+	public class BackPanelViewClickSignal : Signal<Vector2>
+	{
+
+	}
+}

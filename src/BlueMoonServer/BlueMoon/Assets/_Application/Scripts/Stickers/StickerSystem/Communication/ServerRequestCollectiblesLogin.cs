@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.StickerSystem.Communication
+{
+	public class ServerRequestCollectiblesLogin : BaseServerRequest
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Building.Damage
+{
+	public enum BreakCategoryType
+	{
+		Color,
+		Sign,
+		Glass,
+		LandmarkColor
+	}
+}

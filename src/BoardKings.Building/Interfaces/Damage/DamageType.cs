@@ -1,0 +1,8 @@
+namespace BoardKings.Building.Damage
+{
+	public enum DamageType
+	{
+		Regular,
+		ToiletPaper
+	}
+}

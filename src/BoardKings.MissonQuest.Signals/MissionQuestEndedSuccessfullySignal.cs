@@ -1,0 +1,7 @@
+namespace BoardKings.MissonQuest.Signals
+{
+    public class MissionQuestEndedSuccessfullySignal : strange.extensions.signal.impl.Signal
+    {
+        
+    }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.MissonQuest.Signals
+{
+    public class RequestMissionsLoginSignal : Signal { }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.GUI.UICanvas
+{
+	public interface IOnTopCanvas
+	{
+        Canvas Canvas { get; }
+	}
+}

@@ -1,0 +1,9 @@
+using BoardKings.Utils.Animation;
+using UnityEngine;
+
+namespace BoardKings.GUI.TrainPanel.Animations
+{
+    public class TrainUIOpenedStateMachineBehaviour : BasicAnimationState
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using BoardKings.Mingleboard.Data;
+using BoardKings.Player;
+
+namespace BoardKings.GUI.TrainPanel.PlayerList
+{
+    public class TrainPlayerClickData
+    {
+        public BasePlayer Player;
+        public TravelType TravelType;
+        public bool IsSuggested;
+    }
+}

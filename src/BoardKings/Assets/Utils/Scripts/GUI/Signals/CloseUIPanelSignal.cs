@@ -1,0 +1,6 @@
+namespace BoardKings.Utils.GUI
+{
+    public class CloseUIPanelSignal : strange.extensions.signal.impl.Signal<UIPanelType, object>
+    {
+    }
+}

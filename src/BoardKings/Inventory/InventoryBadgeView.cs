@@ -1,0 +1,8 @@
+using BoardKings.GUI.Base;
+
+namespace BoardKings.Inventory
+{
+	public class InventoryBadgeView : BaseBadgeView
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using BoardKings.Shop;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+    public class RequestItemPurchaseSignal : Signal<ItemsBundle, PurchaseItemSourceType>
+    {
+    }
+}

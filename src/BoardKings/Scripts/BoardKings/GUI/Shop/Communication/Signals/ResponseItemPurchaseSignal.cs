@@ -1,0 +1,10 @@
+using BoardKings.GUI.Shop.Communication.ServerObjects;
+using MideRel.ServerComms.GameServerComms;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+    public class ResponseItemPurchaseSignal : Signal<Response<ServerResponsePurchaseItem>, PurchaseItemSourceType>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+    public class ShopDidDisappearSignal : Signal
+    {
+    }
+}

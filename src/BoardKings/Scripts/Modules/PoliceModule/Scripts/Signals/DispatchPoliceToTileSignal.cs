@@ -1,0 +1,8 @@
+namespace BoardKings.Police.Signals
+{
+    public class DispatchPoliceToTileSignalContext
+    {
+        public int PathTileIndex;
+        public CopType CopType;
+    }
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Police.Signals
+{
+    public class PoliceRefreshOfferPurchasedSignal : Signal<List<byte>> {}
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Police.Signals
+{
+    public class PoliceRefreshOfferSettingsChangedSignal : Signal
+    {
+    }
+}

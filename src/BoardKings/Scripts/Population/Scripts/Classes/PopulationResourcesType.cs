@@ -1,0 +1,12 @@
+using System;
+
+namespace BoardKings.Population.MaxScripts.Scripts.Classes
+{
+    [Serializable]
+    public enum PopulationResourceType
+    {
+        Coins,
+        Gems,
+        Rolls
+    }
+}

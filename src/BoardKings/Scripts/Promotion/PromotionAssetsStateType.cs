@@ -1,0 +1,10 @@
+namespace BoardKings.Promotion
+{
+    public enum PromotionAssetsStateType
+    {
+        Uninitialized,
+        Pending,
+        Success,
+        Failiure
+    }
+}

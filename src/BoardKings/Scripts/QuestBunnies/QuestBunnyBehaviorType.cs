@@ -1,0 +1,8 @@
+namespace BoardKings.QuestBunnies
+{
+    public enum QuestBunnyBehaviorType
+    {
+        Actor,
+        Stationary
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.QuestBunnies
+{
+    public enum QuestBunnyType
+    {
+        Mayor,
+        PoliceChief,
+        NewMayor,
+        Storyteller
+    }
+}

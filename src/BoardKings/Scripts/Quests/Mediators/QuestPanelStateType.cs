@@ -1,0 +1,10 @@
+namespace BoardKings.Quests
+{
+    public enum QuestPanelStateType
+    {
+        ShowRegularQuests,
+        ShowBuildLandmarkQuests,
+        ShowRevertLandmarkQuests,
+        DontShowAnyQuest
+    }
+}

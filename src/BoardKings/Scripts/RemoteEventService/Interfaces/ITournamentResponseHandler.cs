@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.RemoteEventService
+{
+    public interface ITournamentResponseHandler
+    {
+        void RegisterHandler(IGameServerMediatorService gameServerMediatorService);
+    }
+}

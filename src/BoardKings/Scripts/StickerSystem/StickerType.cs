@@ -1,0 +1,8 @@
+namespace BoardKings.StickerSystem
+{
+    public enum StickerType
+    {
+        Ordinary,
+        Lucky
+    }
+}

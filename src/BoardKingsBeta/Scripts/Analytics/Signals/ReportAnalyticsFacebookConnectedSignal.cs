@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Analytics.Signals
+{
+	public class ReportAnalyticsFacebookConnectedSignal : Signal
+	{
+		
+	}
+}

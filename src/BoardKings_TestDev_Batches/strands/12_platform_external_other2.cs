@@ -1,0 +1,20 @@
+using System;
+using LorvaTro.Extensions;
+
+namespace BoardKings.Audio.PlaybackToken
+{
+    public interface IAudioPlaybackToken
+    {
+        IVolumeControl VolumeControl { get; }
+        void RegisterOnStop(Action onStop);
+        void Stop();
+        bool IsAlreadyStopped { get; }
+    }
+
+    public interface IVolumeControl
+    {
+        float Volume { get; set; }
+        void FadeOut(float duration, Action onEnd = null);
+        void FadeIn(float duration, float volume, Action onEnd = null);
+    }
+}

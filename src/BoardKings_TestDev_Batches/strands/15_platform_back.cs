@@ -1,0 +1,11 @@
+using System;
+using LorvaTro.Extensions;
+
+namespace BoardKings.Back
+{
+    public interface IBackManager
+    {
+        void RegisterBack(object key, Action backAction, bool once = true);
+        void UnregisterBack(object key);
+    }
+}

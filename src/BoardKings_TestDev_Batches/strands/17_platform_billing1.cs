@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using BoardKings.GUI.Shop;
+using BoardKings.Shop;
+using BoardKings.Store;
+using RSG;
+using strange.extensions.signal.impl;
+using MideRel.Billing;
+using MideRel.Billing.Misc;
+using MideRel.Billing.ProductObject;
+using MideRel.Billing.Verification.Interfaces;
+using MideRel.BKAssert;
+
+namespace BoardKings.Billing
+{
+    public interface IBillingManagerPromiseWrapper
+    {
+        IPromise<TransactionProduct> Purchase(PurchaseRequest purchaseRequest);
+        IPromise<IList<StoreProductDetails>> Initialize(IList<string> packageIds, IVerifier verifier);
+        Signal<TransactionProduct> OnRecoveredTransactionConsumed { get; }
+    }
+}

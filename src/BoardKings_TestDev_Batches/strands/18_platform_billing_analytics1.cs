@@ -1,0 +1,26 @@
+using BoardKings.GUI.Shop;
+using BoardKings.Shop;
+
+namespace BoardKings.Billing.Analytics
+{
+    public interface IBillingAnalyticsReporter
+    {
+        void OnRequestItemPurchase(ItemsBundle bundle, PurchaseItemSourceType sourceType);
+    }
+
+    public enum InAppEventSrcSceneType
+    {
+        Travel,
+        Jail,
+        Board,
+    }
+
+    public enum InAppEventActionType
+    {
+        Open,
+        Approve,
+        Cancel,
+        Fail,
+        Invalid,
+    }
+}

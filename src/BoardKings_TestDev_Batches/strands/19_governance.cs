@@ -1,0 +1,17 @@
+using LorvaTro.Extensions;
+using UnityEngine;
+
+namespace BoardKings.Board
+{
+    public enum BoardInitializationType
+    {
+        Login,
+        PostTutorialLogin,
+        BuildingUpgrade,
+        ArrivalToMingle,
+        GotBackToOwnBoard,
+        GridChanged,
+        FullStateUpdate,
+        MingleTileRegeneration,
+    }
+}

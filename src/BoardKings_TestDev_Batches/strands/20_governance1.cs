@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Economy;
+using BoardKings.Mingleboard.Data;
+using BoardKings.Path.Data;
+using BoardKings.Player;
+using BoardKings.Survey;
+using BoardKings.TimedEvents;
+using BoardKings.Utils;
+using UnityEngine;
+using MideRel.Shapes;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Board
+{
+    public interface IBoardModel
+    {
+        bool IsInitialized { get; }
+        BoardData BoardData { get; }
+        IList<BuildingTileData> BuildingTiles { get; }
+        List<BuildingData> UniqueBuildingsData { get; }
+        IList<PathTileViewData> PathTiles { get; }
+        int PathTileCount { get; }
+        bool IsOwnBoard { get; }
+        int OwnProgressionLevel { get; }
+        int ProgressionLevel { get; }
+        int OwnBoardLevel { get; }
+        int OwnOccupiedCount { get; }
+        int OwnBoardPoliceLevel { get; }
+        int OwnBoardTileCount { get; }
+        int BoardLevel { get; }
+        string PublicBoardId { get; }
+        MinglePlayer BoardOwner { get; set; }
+        Bounds CurrentBoardModelBounds { get; set; }
+        Vector3 BoardWorldPosition { get; set; }
+        IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
+        int Skin { get; }
+
+        void SetSkin(int skin);
+        void Initialize(BoardData boardData);
+        void SetPathTile(byte tileIndex, PathTileViewData pathTile);
+        PathTileViewData GetPathTile(byte tileIndex);
+        void SetBuildingTiles(IList<BuildingTileData> buildings, IDictionary<byte, byte> attachmentMap);
+        BuildingData GetBuildingById(int buildingId);
+        BuildingTileData GetAttachedBuilding(byte tileIndex);
+        BuildingTileData GetFirstBuilding(BuildingType building);
+        byte GetAttachedBuildingId(byte tileIndex);
+        byte NextPathTileIndex(byte tileIndex);
+        PathTileViewData NextPathTile(byte tileIndex);
+        BuildingTileData FindFirstBuildingByType(BuildingType buildingToFind);
+        PathTileViewData GetPathTileByBuildingId(byte buildingIndex);
+        PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);
+        int GetMaxPoliceCarLimit();
+        int GetHouseOrderPosition(int buildingIndex);
+        void ApplyOwnedBoard(BoardData ownedBoard);
+        void UpdateOccupiedCount(BoardData ownedBoard);
+    }
+}

@@ -1,0 +1,27 @@
+using BoardKings.Grid;
+using BoardKings.Board.Data;
+using BoardKings.Map.BuildingMarkers;
+using BoardKings.Building;
+using BoardKings.Path;
+using BoardKings.Path.Data;
+using BoardKings.PathBuilding;
+using BoardKings.Utils;
+using UnityEngine;
+using LorvaTro.Extensions;
+
+namespace BoardKings.Board.Services
+{
+    public interface IBoardBuilderService
+    {
+        void Initialize(BoardView boardView, IBoardModel boardModel = null, IGridModel gridModel = null);
+        void DestroyAllPathTiles();
+        void DestroyAllExistingBuildingTiles();
+        void CreateBuildingTiles();
+        void CreateBuildingTile(byte index);
+        void CreatePathTiles();
+        void CalibrateBoardPositionAndSize();
+        void CreateGoTileAnimationsObject();
+        void CreatePiggybankTileAnimationsObject();
+        PathTileView CreatePathTile(byte index);
+    }
+}

@@ -1,0 +1,9 @@
+using LorvaTro.Extensions;
+
+namespace BoardKings.Board
+{
+    public interface IViewTile
+    {
+        UnityEngine.Vector3 MarkerPosition { get; }
+    }
+}

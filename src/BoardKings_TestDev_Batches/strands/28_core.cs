@@ -1,0 +1,10 @@
+namespace BoardKings.Core
+{
+    public enum DirectionType : byte
+    {
+        Left,
+        Up,
+        Right,
+        Down,
+    }
+}

@@ -1,0 +1,9 @@
+using RSG;
+
+namespace BoardKings.DeepLink
+{
+    public interface IDeepLinkModel
+    {
+        IPromise<DeepLinkData> CheckForDeepLinks();
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+
+namespace BoardKings.Dice
+{
+    public enum ThrowDiceStatusType
+    {
+        NoRolls,
+        PlayerMoving,
+    }
+}
+
+namespace BoardKings.Dice.Communication
+{
+    public interface IDiceResultsServerResponse
+    {
+        List<byte> DiceResults { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using LorvaTro.Extensions;
+using MideRel.GUI;
+
+namespace BoardKings.EngageButton
+{
+    public interface IEngageButtonState
+    {
+        void OnEnter(IEngageButton engageButton, EngageButtonView engageButtonView, IEngageButtonState previousState);
+        void OnExit(IEngageButtonState nextState);
+        void OnUpdate();
+    }
+}

@@ -1,0 +1,10 @@
+using LorvaTro.Extensions;
+using BoardKings.GUI.Menu;
+
+namespace BoardKings.External.Facebook.Processors
+{
+    public interface IFacebookProcessor : BoardKings.Game.Processor.IProcessor
+    {
+        strange.extensions.promise.api.IPromise CurrentProcess { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using LorvaTro.Async;
+using BoardKings.Game.Processor;
+
+namespace BoardKings.External.Facebook.Processors
+{
+    public interface IFailableFacebookProcessor : IFacebookProcessor
+    {
+        MideRel.Facebook.DataTypes.SdkCallResults.FacebookSdkCallFailReason LastFailReason { get; }
+    }
+}

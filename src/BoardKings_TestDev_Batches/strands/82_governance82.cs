@@ -1,0 +1,16 @@
+using BoardKings.External.Facebook.Processors.Login;
+using LorvaTro.Async;
+using LorvaTro.Async.Command;
+using MideRel.Analytics.Interfaces;
+using MideRel.Facebook.DataTypes.SdkCallResults;
+using MideRel.Logging.Interface;
+using RSG;
+using BoardKings.External.Facebook.Processors;
+
+namespace BoardKings.External.Facebook.Processors.Login
+{
+    public interface ILoginProcessor : IFailableFacebookProcessor
+    {
+        FacebookSdkLoginResult LastLoginResult { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.EffectCamera
+{
+    public class ShadowRecordSignal : Signal<bool, float>
+	{
+		public ShadowRecordSignal()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using MideRel.Utilities;
+using System;
+using UnityEngine;
+
+namespace BoardKings.Scriptables.Landmarks
+{
+    [Serializable]
+    public class LandmarkBundleData
+    {
+        public GameObject LandmarkPrefab;
+    }
+}

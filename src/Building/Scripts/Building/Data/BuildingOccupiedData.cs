@@ -1,0 +1,7 @@
+namespace BoardKings.Building
+{
+	public class BuildingOccupiedData : BaseQuestData
+	{
+		public override bool IsOccupied => true;
+	}
+}

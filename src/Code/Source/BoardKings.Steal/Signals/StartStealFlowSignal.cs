@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Steal.Signals
+{
+    public class StartStealFlowSignal : Signal<byte[]>
+    {
+    }
+}

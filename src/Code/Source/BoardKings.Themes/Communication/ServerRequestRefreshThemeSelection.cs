@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Themes.Communication
+{
+    public class ServerRequestRefreshThemeSelection : BaseServerRequest
+	{
+	}
+}

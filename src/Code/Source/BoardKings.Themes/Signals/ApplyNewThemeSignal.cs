@@ -1,0 +1,10 @@
+using BoardKings.Themes.Data;
+using RSG;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Themes.Signals
+{
+    public class ApplyNewThemeSignal : Signal<IPromise<IBoardSkinData>>
+    {
+    }
+}

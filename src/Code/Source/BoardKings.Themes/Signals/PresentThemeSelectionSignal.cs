@@ -1,0 +1,9 @@
+using BoardKings.GUI.SelectTheme;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Themes.Signals
+{
+	public class PresentThemeSelectionSignal : Signal<PresentThemeSelectionData>
+	{
+	}
+}

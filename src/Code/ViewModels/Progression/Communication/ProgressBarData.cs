@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BoardKings.Progression.Communication
+{
+	public class ProgressBarData
+	{
+		public List<ProgressBarEntry> ProgressBarEntries { get; set; }
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+using BoardKings.Audio.Channel;
+using BoardKings.Audio.Manager;
+using BoardKings.Audio.PlaybackToken;
+
+namespace BoardKings.Audio.SFX
+{
+    public class SFXManager :ISFXManager
+    {
+        public readonly string SfxChannelName;
+        public readonly IAudioManager AudioManager;
+        private IAudioPlaybackToken _currentAudioPlaybackToken;
+        
+        public SFXManager(IAudioManager audioManager, String sfxChannelName)
+        {
+            AudioManager = audioManager;
+            SfxChannelName = sfxChannelName;
+        }
+
+        public IAudioPlaybackToken Play(string sfxName,bool loop=false)
+        {
+            return AudioManager.Play(SfxChannelName, sfxName, loop);
+        }
+
+        /// <summary>
+        /// Gets the audio channel.
+        /// </summary>
+        /// <value>
+        /// The audio channel.
+        /// </value>
+        public IAudioChannel Channel
+        {
+            get { return AudioManager.GetAudioChannelByName(SfxChannelName); }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Game.Communication
+{
+	public enum CollectBunniesResourcesType
+    {
+		Regular,
+		PartyResources
+    }
+}

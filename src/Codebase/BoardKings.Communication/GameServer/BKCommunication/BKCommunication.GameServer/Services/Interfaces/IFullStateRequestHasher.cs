@@ -1,0 +1,10 @@
+using GameServerPlayer.Communication.FullState;
+
+namespace BoardKings.Game.Communication.Fake
+{
+	public interface IFullStateRequestHasher
+	{
+		bool ShouldSendBoardHash { set; }
+		void FillHashes(FullStateServerRequest request);
+	}
+}

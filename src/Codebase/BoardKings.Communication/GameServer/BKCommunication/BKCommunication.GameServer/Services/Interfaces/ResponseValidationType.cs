@@ -1,0 +1,9 @@
+namespace BoardKings.Game.Communication
+{
+	public enum ResponseValidationType
+	{
+		None,
+		CommunicationOnly,
+		All
+	}
+}

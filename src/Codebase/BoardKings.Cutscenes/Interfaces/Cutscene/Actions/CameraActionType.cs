@@ -1,0 +1,10 @@
+namespace BoardKings.Cutscenes.Action
+{
+    public enum CameraActionType
+    {
+        MoveCamera,
+        PanCamera,
+        ResetCamera,
+        CameraFollow
+    }
+}

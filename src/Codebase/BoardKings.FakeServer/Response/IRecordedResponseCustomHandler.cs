@@ -1,0 +1,8 @@
+namespace BoardKings.Game.ServerMock
+{
+    public interface IRecordedResponseCustomHandler
+    {
+        string HandlerId { get; }
+        object HandleResponseObject(object requestObject, object responseObject);
+    }
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Game.ServerMock
+{
+    public interface IRecordedSequence
+    {
+        int CurrentRecordingIndex { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using BoardKings.Authentication;
+using System;
+
+namespace BoardKings.Game.FeatureFlags
+{
+	[Serializable]
+	public enum FacebookUserFriendsPermissionState
+	{
+		Critical,
+		Optional,
+		None
+	}
+}

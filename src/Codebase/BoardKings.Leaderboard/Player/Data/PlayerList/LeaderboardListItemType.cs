@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Leaderboard.PlayerList
+{
+	public enum LeaderboardListItemType
+	{
+		Player,
+		Invite
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.MissonQuest
+{
+	public enum WheelEngageButtonVisualStateType
+	{
+		Idle,
+		Spin,
+		Disabled,
+		Hidden
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.GUI.Services
+{
+	public interface IServiceStateIndicator
+	{
+		void SetServiceState(bool isServiceOn);
+	}
+}

@@ -1,0 +1,23 @@
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+	public enum PurchaseTriggerType
+    {
+        None,
+        TopBar,
+        Menu,        
+        OutOfRolls,
+        OutOfGems,
+        OutOfCoins,
+        BuildingQuest,
+        PromotionPopup,
+        QuestMenu,
+        LandmarkBar,
+        Board,
+        StarterPack,
+        OneClickBuyRolls,
+        OneClickBuyGems,
+        OneClickBuyJuice,
+        NavigationButton,
+		ByMePopup
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.GUI.Shop
+{
+	public enum ShopSectionType
+	{
+		Beggining,
+		Premium,
+		Keys,
+		Energy,
+		Bundle
+	}
+}

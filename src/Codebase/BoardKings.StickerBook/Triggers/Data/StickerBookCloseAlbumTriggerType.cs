@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.StickerBook.AnalyticsHelpers
+{
+    public enum StickerBookCloseAlbumTriggerType
+    {
+        CloseButton,
+        BackButton,
+        CrmBanner,
+        ForceClose
+    }
+}

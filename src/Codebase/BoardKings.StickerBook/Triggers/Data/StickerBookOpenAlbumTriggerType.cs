@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.StickerBook.AnalyticsHelpers
+{
+    public enum StickerBookOpenAlbumTriggerType
+    {
+        StoryTeller,
+        PromoPopup,
+        FTUE,
+        Menu
+    }
+}

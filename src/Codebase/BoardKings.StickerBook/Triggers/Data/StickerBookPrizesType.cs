@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.StickerBook.AnalyticsHelpers
+{
+	public enum StickerBookPrizesType
+    {
+        Rolls,
+        Gems,
+        Coins
+    }
+}

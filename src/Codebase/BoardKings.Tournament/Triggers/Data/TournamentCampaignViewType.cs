@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.Trial.Tournament
+{
+    public enum TournamentCampaignViewType
+	{
+		Completed,
+		PrizeCollect,
+		Current,
+		Future
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Trial.Tournament
+{
+	public enum TournamentLeaderboardItemType
+    {
+		Tier,
+		Player
+    }
+}

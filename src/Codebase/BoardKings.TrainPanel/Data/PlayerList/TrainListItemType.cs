@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.TrainPanel.PlayerList
+{
+	public enum TrainListItemType
+	{
+		Invite,
+		Facebook,
+		Player
+	}
+}

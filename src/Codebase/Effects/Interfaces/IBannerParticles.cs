@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.Effects
+{
+    public interface IBannerParticles
+    {
+        void ToggleBannerParticles(bool onOff);
+    }
+}

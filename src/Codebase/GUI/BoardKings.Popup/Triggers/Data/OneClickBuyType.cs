@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.Popup
+{
+	public enum OneClickBuyType
+    {
+        Rolls,
+        Gems,
+        Juice
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Landmarks.Data
+{
+	public enum LandmarkActionType
+	{
+		Build,
+		Revert,
+		AutoPlace
+	}
+}

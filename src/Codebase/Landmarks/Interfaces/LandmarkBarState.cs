@@ -1,0 +1,12 @@
+namespace BoardKings.Landmarks
+{
+	public enum LandmarkBarStateType
+	{
+		Closed,
+		OpenFromMenu,
+		OpenFromBuildingOnBuilding,
+		OpenFromBuildingOnLandmark,
+		PlacingShowAllQuest,
+		RevertShowAllQuest
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Landmarks.UI
+{
+	public enum LandmarkCardButtonType
+	{
+		Buy,
+		Place,
+		Placed,
+		Revert
+	}
+}

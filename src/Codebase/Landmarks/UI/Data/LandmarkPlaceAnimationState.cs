@@ -1,0 +1,8 @@
+namespace BoardKings.Landmarks.UI
+{
+	public enum LandmarkPlaceAnimationState
+	{
+		Hovering,
+		Landing
+	}
+}

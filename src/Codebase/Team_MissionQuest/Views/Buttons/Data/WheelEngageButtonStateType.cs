@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.MissionQuest
+{
+	public enum WheelEngageButtonStateType
+	{
+		Idle,
+		Spinning,
+		Disabled
+	}
+}

@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Gatcha.Communication
+{
+	public class ServerRequestGatchaState : BaseServerRequest
+	{
+		
+	}
+}

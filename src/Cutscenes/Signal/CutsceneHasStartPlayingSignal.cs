@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Cutscenes.Signals
+{
+    public class CutsceneHasStartPlayingSignal : Signal
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace BoardKings.GUI.MissionQuest
+{
+    using System;
+    using UnityEngine;
+
+    [Serializable]
+    public class MilestoneVisualData
+    {
+        public MilestoneVisualData(Sprite milestoneImage, int tileLocation, float offsetX, bool isFinal)
+        {
+            MilestoneImage = milestoneImage;
+            TileLocation = tileLocation;
+            OffsetX = offsetX;
+            IsFinal = isFinal;
+        }
+
+        public Sprite MilestoneImage { get; set; }
+        public int TileLocation { get; set; }
+        public float OffsetX { get; set; }
+        public bool IsFinal { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.FriendConnector.Communication.Requests
+{
+	public class ServerRequestListFriendshipInvites : BaseServerRequest
+	{
+		public ServerRequestListFriendshipInvites()
+		{
+		}
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Board
+{
+	public enum BoardType
+	{
+		Regular,
+		Transition
+	}
+}

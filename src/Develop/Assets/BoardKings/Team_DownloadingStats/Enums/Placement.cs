@@ -1,0 +1,8 @@
+namespace BoardKings.DownloadingStats
+{
+    public enum Placement
+	{
+		Preloader,
+		Game
+	}
+}

@@ -1,0 +1,10 @@
+using BoardKings.LevelUp.Communication;
+
+namespace BoardKings.GUI.LevelUp
+{
+    public interface IPerkData
+    {
+		UpgradePerkType PerkType { get; }
+		long Amount { get; }
+	}
+}

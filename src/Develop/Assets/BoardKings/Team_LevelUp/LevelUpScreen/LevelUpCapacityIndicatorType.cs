@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.LevelUp
+{
+	public enum LevelUpCapacityIndicatorType
+	{
+		None,
+		ProgressBar,
+		Count
+	}
+}

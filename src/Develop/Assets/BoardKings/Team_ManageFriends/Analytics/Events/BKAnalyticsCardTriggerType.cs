@@ -1,0 +1,8 @@
+namespace BoardKings.Analytics.Events
+{
+	public enum BKAnalyticsCardTriggerType
+	{
+		CardTileLand = 0,
+		LandmarkLand
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Analytics.Events
+{
+	public enum RemoteUserTypes
+	{
+		None,
+		Facebook
+	}
+}

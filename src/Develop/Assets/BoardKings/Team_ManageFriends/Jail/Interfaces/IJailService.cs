@@ -1,0 +1,10 @@
+using RSG;
+
+namespace BoardKings.Jail
+{
+	public interface IJailService
+	{
+		IPromise PayFine();
+		IPromise GoHome();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.GUI.Tutorials.Common
+{
+	public interface IAnimationActsProvider
+	{
+        GameObject[] AnimationActs { get; }
+	}
+}

@@ -1,0 +1,13 @@
+namespace MideRel.Logs
+{
+    public static class LoggerUtils
+    {
+        public static void SafeLog(this TelraRa target, string message, LogLevelType logLevel = LogLevelType.Log,
+            params object[] parameters)
+        {
+            if (target == null) return;
+
+            target.Log(message, logLevel, parameters);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Analytics.Events
+{
+    public class BKAnalyticsFirstOutOfRolls : BaseBKNonMixPanelEvent
+    {
+        
+        public BKAnalyticsFirstOutOfRolls() : base("Out_Of_Rolls_First")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Tournament.Signals
+{
+    public class RequestCloseTournamentCampaignUISignal : Signal<TournamentCampaignViewType>
+    {
+        
+    }
+}

@@ -1,0 +1,22 @@
+using BoardKings.DataObjects.Player.Data.News;
+using System.Collections.Generic;
+
+namespace BoardKings.Game.Communication
+{
+	public class BaseServerResponse : MockBaseStateResponse
+	{
+		public ServerResponseStatusType Result;
+
+		public RemotePlayerOplogMetadata MostRecentOplogMetadata { get; set; }
+
+		public List<string> ClientMissingOpLogEntries { get; set; }
+
+		public List<BaseNewsItem> News { get; set; }
+
+		public BaseServerResponse()
+		{
+		}
+
+		public string RawJson { get; set; }
+	}
+}

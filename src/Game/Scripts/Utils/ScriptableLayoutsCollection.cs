@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BoardKings.Scriptables
+{
+  [CreateAssetMenu( menuName = "Scriptables/Layout Bundle Collection" )]
+  public class ScriptableLayoutsCollection : ScriptableObject
+  {
+    public SO_LayoutConnections[] Layouts;
+  }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Tournament
+{
+    public enum TournamentSubViewType
+    {
+        Info,
+        FullResults
+    }
+}

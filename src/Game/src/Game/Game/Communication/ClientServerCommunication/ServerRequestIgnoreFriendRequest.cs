@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BK.FriendConnector
+{
+	public class ServerRequestIgnoreFriendRequest : BaseServerRequest
+	{
+		public string PlayerPublicIdToIgnore { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.FriendConnector.Communication.Data
+{
+    public enum FriendRequestStateType
+	{
+		Invitable,
+		Pending,
+		FriendAlready,
+		IsYou
+    }
+}

@@ -1,0 +1,18 @@
+using MideRel.Extensions;
+using MideRel.Logs;
+using UnityEngine;
+
+namespace MideRel.ShareGame
+{
+    public class WebDisabledShareGameManager : BaseShareGameManager
+    {
+        public WebDisabledShareGameManager()
+        {
+        }
+
+        protected override bool ShareGameInternal(string title, string text)
+        {
+            return false;
+        }
+    }
+}

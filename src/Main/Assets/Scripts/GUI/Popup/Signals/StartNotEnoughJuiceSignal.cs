@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Popup.Signals
+{
+    public class StartNotEnoughJuiceSignal : Signal
+    {
+        
+    }
+}

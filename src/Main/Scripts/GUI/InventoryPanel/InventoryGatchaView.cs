@@ -1,0 +1,18 @@
+using BoardKings.Themes.Data;
+using BoardKings.Utils;
+using BoardKings.Utils.ThemeStrategies;
+using UnityEngine;
+
+namespace BoardKings.GUI.InventoryPanel
+{
+    public class InventoryGatchaView : InventoryMaterialAvailabilityElement
+    {
+        protected override IThemeStrategy<AvatarSkinAssets> ThemeStrategy
+        {
+            get
+            {
+                return AvatarThemeStrategy.Instance;
+            }
+        }
+    }
+}

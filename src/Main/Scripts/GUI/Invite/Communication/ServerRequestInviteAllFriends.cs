@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+using UnityEngine;
+
+namespace BoardKings.GUI.Invite.Communication
+{
+    public class ServerRequestInviteAllFriends : BaseServerRequest
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.ProgressionMap
+{
+    public class UnlockProgressionMapSignal : Signal
+    {
+    }
+}

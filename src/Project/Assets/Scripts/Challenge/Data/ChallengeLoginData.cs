@@ -1,0 +1,15 @@
+using System;
+using BoardKings.Promotion;
+using BoardKings.Tournament.Data;
+using BoardKings.Trial.Data;
+
+namespace BoardKings.Challenge.Data
+{
+	[Serializable]
+	public class ChallengeLoginData : TournamentLoginData
+	{
+		public TrialTypes ChallengeType { get; set; }
+		public PromotionPopupData StartPopup { get; set; }
+		public PromotionPopupData EndPopup { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Challenge.Signals
+{
+	public class ChallengeDidResetSignal : Signal
+	{
+	}
+}

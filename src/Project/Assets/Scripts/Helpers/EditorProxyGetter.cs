@@ -1,0 +1,9 @@
+using BoardKings.GUI;
+using UnityEngine;
+
+namespace BoardKings.Helpers
+{
+	public class EditorProxyGetter : MonoBehaviour
+	{
+	}
+}

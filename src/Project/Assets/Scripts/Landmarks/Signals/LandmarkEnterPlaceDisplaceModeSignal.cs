@@ -1,0 +1,9 @@
+namespace BoardKings.Landmarks.Signals
+{
+	using strange.extensions.signal.impl;
+
+	public class LandmarkEnterPlaceDisplaceModeSignal : Signal
+	{
+		
+	}
+}

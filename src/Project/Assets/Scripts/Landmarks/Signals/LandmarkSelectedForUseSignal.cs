@@ -1,0 +1,8 @@
+namespace BoardKings.Landmarks.Signals
+{
+    using strange.extensions.signal.impl;
+
+    public class LandmarkSelectedForUseSignal : Signal<int>
+    {
+    }
+}

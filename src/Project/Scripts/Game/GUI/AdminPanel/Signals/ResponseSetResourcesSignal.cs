@@ -1,0 +1,9 @@
+using JetBrains.Annotations;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.AdminPanel.Signals
+{
+	public class ResponseSetResourcesSignal : Signal<bool, string>
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Building.Communication
+{
+	using Economy;
+
+	public class BuildingFormula
+	{
+		public int QuickRecoverySecondsPerLevel { get; set; }
+
+		public BKResource QuickRecoveryPricePerLevel { get; set; }
+	}
+}

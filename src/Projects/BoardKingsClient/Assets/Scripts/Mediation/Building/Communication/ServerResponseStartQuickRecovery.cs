@@ -1,0 +1,9 @@
+namespace BoardKings.Building.Communication
+{
+	using BoardKings.Game.Communication;
+
+	public class ServerResponseStartQuickRecovery : BaseServerResponse
+	{
+		public long? QuickRecoveryStartedTimeStamp { get; set; }
+	}
+}

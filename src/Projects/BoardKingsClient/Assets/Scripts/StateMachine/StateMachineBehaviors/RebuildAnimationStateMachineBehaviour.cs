@@ -1,0 +1,8 @@
+namespace BoardKings.Building
+{
+	using BoardKings.Utils.Animation;
+
+	public class RebuildAnimationStateMachineBehaviour : BasicAnimationState
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace BoardKings.Building.Signals
+{
+    public class BuildingClickedSignal : strange.extensions.signal.impl.Signal<BuildingTileData>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using MideRel.Configuration.Interfaces;
+
+namespace MideRel.FacebookAdvanced.Configuration
+{
+    public class FacebookConfiguration : IConfigurable, IConfigurableApplier
+    {
+        public string AppId { get; set; }
+
+        public void ApplyConfiguration(IConfigurable configurable)
+        {
+        }
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using BoardKings.LoginSettings;
+using BoardKings.Quests;
+using System.Collections.Generic;
+using CommonObjects.Player.Data.News;
+using BoardKings.Economy;
+using BoardKings.Gatcha;
+using BoardKings.Shop;
+using DataObjects.Player.Data.News;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Mingleboard.Data;
+using BoardKings.Player;
+
+namespace BoardKings.Game.Communication
+{
+    /// <summary>
+    /// The response to the client upon login.
+    /// </summary>
+    public class ServerResponseLogin : BaseServerResponse
+    {
+        /// <summary>
+        /// [Obsolete = "Use ServerTimeStamp"]
+        /// </summary>
+        [Obsolete]
+        public System.DateTime ServerTime;
+
+        public LandingQuest LandingQuest;
+
+        public ServerResponseLogin()
+        {
+            Quests = new List<BuildingUpgradeData>();
+        }
+
+        public String Key { get; set; }
+
+        public Int64 ServerTimestamp { get; set; }
+
+        public PromotionPopupData PromotionalPopup { get; set; }
+
+        /// <summary>
+        /// The board data.
+        /// </summary>
+        public BoardData Board { get; set; }
+
+        /// <summary>
+        /// The player data.
+        /// </summary>
+        public PlayerData Player { get; set; }
+
+        /// <summary>
+        /// The player meta data.
+        /// </summary>
+        public PlayerMetaData MetaData { get; set; }
+
+        /// <summary>
+        /// The quests.
+        /// </summary>
+        public List<BuildingUpgradeData> Quests { get; set; }
+
+        /// <summary>
+        /// The owner of the remote board.
+        /// </summary>
+        public MinglePlayer RemoteBoardOwner { get; set; }
+
+        /// <summary>
+        /// The remote player dice.
+        /// </summary>
+        public int? RemotePlayerDice { get; set; }
+
+        /// <summary>
+        /// The remote player start tile data
+        /// assigned for the player who will be travelled their board.
+        /// </summary>
+        public List<RemotePathTileData> RemoteBoardTileData { get; set; }
+
+        /// <summary>
+        /// The current player's passed score.
+        /// This will be used in the leaderboard when the player is out of global leaderboard range.
+        /// </summary>
+        public int HighestPlayerScore { get; set; }
+
+        /// <summary>
+        /// The current player's last login settings.
+        /// </summary>
+        public LoginSettingsData CurrentSettings { get; set; }
+
+        /// <summary>
+        /// The player that is set an active carrot king for current player.
+        /// </summary>
+        public MinglePlayer CarrotKingPlayer { get; set; }
+
+        /// <summary>
+        /// The number of rolls the players needs to roll until the next summon.
+        /// If this number is over 0, carrot king cannot be summoned.
+        /// </summary>
+        public int RollsToUnlockKing { get; set; }
+
+        /// <summary>
+        /// A byte array infromation of carrot king current skins.
+        /// </summary>
+        public byte[] CarrotKingSkins { get; set; }
+
+        /// <summary>
+        /// The login rewards.
+        /// </summary>
+        public BKResource? LoginRewards { get; set; }
+
+        public int SessionNumber { get; set; }
+
+        public int TravelNumber { get; set; }
+
+        /// <summary>
+        /// The forbidden words.
+        /// </summary>
+        public string ForbiddenWords { get; set; }
+
+        public string NameRegex { get; set; }
+
+        public List<BasePlayer> PlayersInTutorial { get; set; }
+
+        public List<BasePlayer> FriendsLeaderBoard { get; set; }
+
+        public Dictionary<string, BKResource> PassByBonuses { get; set; }
+
+        public PremiumShopData CurrentPremiumShop { get; set; }
+
+        public BoardData OwnedBoard { get; set; }
+
+        public Dictionary<string, object> AnalyticsProperties { get; set; }
+
+        public int TwitterPopupGemsReward { get; set; }
+
+        public string TwitterPostUrl { get; set; }
+
+        public string TwitterPostText { get; set; }
+
+        public VendingMachineState VendingMachineState { get; set; }
+
+        public bool IsAbleToClickOnVendingMachine { get; set; }
+
+        /// <summary>
+        /// Theme selection logic for carrot king & amanda
+        /// </summary>
+
+        public List<byte> ThemeSelectionList { get; set; }
+
+        public bool IsSelectionRefreshable { get; set; }
+
+        public int? NextThemeUnlockScore { get; set; }
+
+        public BKResource RefreshPrice { get; set; }
+
+        public override string ToString()
+        {
+            return "UserId:" + Key + " BoardData:" + Board + " PlayerData:" + Player;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using BoardKings.Utils.Animation;
+
+namespace BoardKings.Tutorial.Effects
+{
+	public class BoardExpansionAnimationState : BasicAnimationState
+    {
+	}
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Analytics.Events.StickerBook
+{
+    public class BKAnalyticsAlbumCompleteEvent : BaseBKAnalyticsStickersCompleteEvent
+    {
+        public BKAnalyticsAlbumCompleteEvent()
+            : base("Album_Completed")
+        { }
+    }
+}

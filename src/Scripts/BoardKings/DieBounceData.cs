@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BoardKings.Dice
+{
+    public class DieBounceData
+    {
+        public byte HitSequence;
+        public Vector3 HitPosition;
+        public Vector3 HitInDirection;
+    }
+}

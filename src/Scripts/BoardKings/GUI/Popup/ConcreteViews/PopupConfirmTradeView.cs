@@ -1,0 +1,5 @@
+using BoardKings.GUI.Popup;
+
+public class PopupConfirmTradeView : PopupView
+{
+}

@@ -1,0 +1,8 @@
+using BoardKings.DataProviders.Layouts;
+using BoardKings.Economy;
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Layouts
+{
+    public class ServerRequestLayoutTransition : BaseServerRequest { }
+}

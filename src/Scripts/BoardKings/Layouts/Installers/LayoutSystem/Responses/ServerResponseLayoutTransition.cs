@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using BoardKings.DataProviders.Layouts;
+using BoardKings.Economy;
+using BoardKings.LevelUp.Communication;
+
+namespace BoardKings.Layouts
+{
+    public class ServerResponseLayoutTransition : ServerResponseSelectUpgradePerk
+    {
+        public List<BKResource> StartLayoutAvailablePrizes { get; set; }
+        public List<byte> ThrowDiceResults { get; set; }
+    }
+}

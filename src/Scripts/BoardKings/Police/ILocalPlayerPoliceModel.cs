@@ -1,0 +1,11 @@
+namespace BoardKings.Police
+{
+	public interface ILocalPlayerPoliceModel
+	{
+		int PoliceCount { get; }
+
+		void SetPoliceCount( int policeCount );
+
+		void IncrementPoliceCount();
+	}
+}

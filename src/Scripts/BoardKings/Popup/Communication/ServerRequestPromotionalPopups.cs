@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+namespace BoardKings.GUI.Popup.Communication
+{
+    public class ServerRequestPromotionalPopups : BaseServerRequest
+    {
+        public bool? EndTutorial { get; set; }
+    }
+}

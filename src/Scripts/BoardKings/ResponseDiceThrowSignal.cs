@@ -1,0 +1,9 @@
+using BoardKings.Dice.Communication;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Dice.Signals
+{
+    public class ResponseDiceThrowSignal : Signal <ServerResponseDiceThrow>
+    {
+    }
+}

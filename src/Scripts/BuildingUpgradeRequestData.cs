@@ -1,0 +1,9 @@
+namespace BoardKings.Building
+{
+    public class BuildingUpgradeRequestData
+    {
+        public bool IsFiredFromQuestMenu;
+        public BuildingUpgradeData BuildingUpgradeData;
+        public int NumberOfGemsUsed;
+    }
+}

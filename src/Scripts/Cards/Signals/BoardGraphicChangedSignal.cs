@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Building.Signals
+{
+public class BoardGraphicChangedSignal : Signal
+{}
+}

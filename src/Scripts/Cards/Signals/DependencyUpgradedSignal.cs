@@ -1,0 +1,16 @@
+using UnityEngine;
+using strange.extensions.signal.impl;
+using BoardKings.DataModels;
+using BoardKings.DataModels.DataObject;
+using RSG;
+using BoardKings.Utils;
+using BoardKings.Building;
+
+namespace BoardKings.Building.Signals
+{
+    public class DependencyUpgradedSignalContext
+    {
+        public ServerResponseBuildingUpgrade ServerResponseBuildingUpgrade = null;
+        public Promise CallbackPromise = null;
+    }
+}

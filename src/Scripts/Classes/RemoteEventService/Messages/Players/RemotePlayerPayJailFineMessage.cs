@@ -1,0 +1,7 @@
+namespace BoardKings.RemoteEventService.Messages.Players
+{
+  public class RemotePlayerPayJailFineMessage : Common.BaseResourcesTransferMessage
+  {
+    public RemotePlayerPayJailFineMessage() { }
+  }
+}

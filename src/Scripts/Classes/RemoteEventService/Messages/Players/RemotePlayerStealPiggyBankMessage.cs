@@ -1,0 +1,7 @@
+namespace BoardKings.RemoteEventService.Messages.Players
+{
+  public sealed class RemotePlayerStealPiggyBankMessage : Common.BaseResourcesTransferMessage
+  {
+    public RemotePlayerStealPiggyBankMessage() {}
+  }
+}

@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace Police.Communication
+{
+    public class ServerRequestChooseJailAction : BaseServerResourceRequest
+    {
+        public JailActionType ActionType { get; set; }
+    }
+}

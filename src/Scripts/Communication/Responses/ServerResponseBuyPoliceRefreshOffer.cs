@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using BoardKings.Game.Communication;
+
+namespace Police.Communication
+{
+    public class ServerResponseBuyPoliceRefreshOffer : BaseServerPlayerResourceResponse
+    {
+        public List<byte> CopsPositions { get; set; }
+        public int? CopOfferPrice { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+namespace BoardKings.GUI.ChooseAvatarPanel
+{
+   [Serializable] public class AvatarSelectionData 
+    {
+        public int AvatarId;
+        public Sprite Image;
+    }
+}

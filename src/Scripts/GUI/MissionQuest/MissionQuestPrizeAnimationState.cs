@@ -1,0 +1,20 @@
+using BoardKings.Platformer;
+using BoardKings.Utils.Animation;
+using strange.extensions.injector.api;
+using strange.extensions.mediation.impl;
+using UnityEngine;
+using DG.Tweening;
+using BoardKings.Utils;
+using UnityEngine.UI;
+using BoardKings.GUI.Quests;
+using strange.extensions.pool.impl;
+using Utils.GUI;
+using RSG;
+using DG.DemiLib;
+
+namespace BoardKings.GUI.MissionQuest
+{
+    public class MissionQuestPrizeAnimationState : BasicAnimationState
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BoardKings.GUI.Popup
+{
+    public class PopupLandmarksComingSoonView : PopupView
+    {
+    }
+}

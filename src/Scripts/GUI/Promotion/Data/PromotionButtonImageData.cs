@@ -1,0 +1,11 @@
+namespace BoardKings.Promotion
+{
+    public class PromotionButtonImageData : PromotionImageData
+    {
+        public PromotionButtonImageData(string url) : base(url)
+        {
+        }
+
+        public string ButtonName { get; set; }
+    }
+}

@@ -1,0 +1,22 @@
+namespace BoardKings.GUI.Shop
+{
+    using BoardKings.GUI.Shop.Communication.Signals;
+
+    public class ShopOpenParameters
+    {
+        public ShopOpenParameters(PurchaseTriggerType purchaseTriggerType, ShopSectionType sectionItemType)
+        {
+            PurchaseTriggerType = purchaseTriggerType;
+            SectionItemType = sectionItemType;
+            SnapImmediately = true;
+        }
+
+        public PurchaseTriggerType PurchaseTriggerType { get; set; }
+
+        public ShopSectionType SectionItemType { get; set; }
+
+        public bool SnapImmediately { get; set; }
+
+        public float DelayBeforeSnap { get; set; }
+    }
+}

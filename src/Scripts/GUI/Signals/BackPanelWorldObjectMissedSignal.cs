@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Signals
+{
+    public class BackPanelWorldObjectMissedSignal : Signal
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Gatcha.Signals
+{
+    public class GatchaFullyHiddenSignal : Signal<bool>
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Gatcha.Signals
+{
+    public class VendingMachineEnterAnimationStartedSignal : Signal
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.HyperPower.Signals
+{
+    public class HyperPowerStartSignal : Signal { }
+}

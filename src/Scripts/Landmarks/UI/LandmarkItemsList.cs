@@ -1,0 +1,9 @@
+using MideRel.UI.DynamicScrollList;
+
+namespace BoardKings.Landmarks.UI
+{
+    public class LandmarkItemsList : BaseDynamicScrollList<LandmarkListItem>
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Mingleboard.Signals
+{
+	public class GotToRemoteBoardSignal : Signal { }
+}

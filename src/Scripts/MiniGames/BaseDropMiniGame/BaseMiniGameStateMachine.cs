@@ -1,0 +1,6 @@
+using BoardKings.Utils.Animation;
+
+namespace BoardKings.MiniGames.BaseDropMiniGame
+{
+	public class BaseMiniGameStateMachine : BasicAnimationState { }
+}

@@ -1,0 +1,6 @@
+using BoardKings.MiniGames.BaseDropMiniGame;
+
+namespace BoardKings.MiniGames.Destroy
+{
+	public class MiniGameStateMachineDisappear : BaseMiniGameStateMachine { }
+}

@@ -1,0 +1,34 @@
+using UnityEngine.Scripting;
+
+namespace BoardKings.Player
+{
+    public class BasePublicPlayer : BasePlayer
+    {
+        public string PublicPlayerId;
+        
+        public BasePublicPlayer()
+        {
+        }
+
+        public BasePublicPlayer(BasePlayer playerData, string publicId)
+            : base (playerData)
+        {
+            PublicPlayerId = publicId;
+        }
+
+        public BasePublicPlayer CloneAsPublicBasePlayer()
+        {
+            return new BasePublicPlayer
+            {
+                Avatar = Avatar,
+                FacebookId = FacebookId,
+                Name = Name,
+                Score = Score,
+                PublicPlayerId = PublicPlayerId,
+                ImageId = ImageId,
+                AvatarSize = AvatarSize
+            };
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Population.MaxScripts
+{
+    public enum PopulationFxType
+    {
+        Confety,
+        Stars,
+        CameraFlash
+    }
+}

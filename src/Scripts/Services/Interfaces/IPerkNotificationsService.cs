@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using BoardKings.LoginSettings;
+
+namespace BoardKings.Services
+{
+    public interface IPerkNotificationsService
+    {
+        void AddPopupToQueue(HashSet<PerkTimerType> context);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.Scriptables
+{
+    [CreateAssetMenu(menuName = "Scriptables/Theme Bundle Collection")]
+    public class ScriptableThemesCollection : ScriptableObject
+    {
+    }
+}

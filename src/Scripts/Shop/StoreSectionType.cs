@@ -1,0 +1,11 @@
+namespace BoardKings.Shop
+{
+    public enum StoreSectionType
+    {
+        None,
+        GemPackagesSection,
+        RollPackagesSection,
+        CoinPackagesSection,
+        BundlePackagesSection
+    }
+}

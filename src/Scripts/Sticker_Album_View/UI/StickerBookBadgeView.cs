@@ -1,0 +1,11 @@
+using BoardKings.GUI.Base;
+
+namespace BoardKings.Stickerbook.UI
+{
+	public class StickerBookBadgeView : BaseBadgeView
+	{
+		public StickerBookBadgeView()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Trial.Data
+{
+    public enum TrialTypes
+    {
+        Tournament,
+        SinglePlayer,
+        TopXPlayers,
+        Raffle
+    }
+}

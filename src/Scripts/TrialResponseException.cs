@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Trial.Communication
+{
+    public class TrialResponseException : RemoteServiceResponseException
+    {
+    }
+}

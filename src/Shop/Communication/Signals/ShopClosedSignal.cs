@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+    public class ShopClosedSignal:Signal{}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupMaintenanceModeView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

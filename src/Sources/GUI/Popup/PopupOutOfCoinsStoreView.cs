@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupOutOfCoinsStoreView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupRateUsSorryView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupRateUsStarsView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

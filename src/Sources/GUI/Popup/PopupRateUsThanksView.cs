@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupRateUsThanksView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupRollToGainCoinsView : PopupView
+	{
+		#region Private
+		#endregion
+	}
+}

@@ -1,0 +1,15 @@
+using BoardKings.GUI.UI.Core;
+using RSG;
+
+namespace BoardKings.StickerSystem
+{
+    public class StickerPackRewardContext
+    {
+        public StickerPackRewardContext()
+        {
+        }
+
+        public StickerPack StickerPack { get; set; }
+        public Promise ExitPromise { get; set; }
+    }
+}

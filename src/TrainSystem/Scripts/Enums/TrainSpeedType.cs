@@ -1,0 +1,9 @@
+namespace BoardKings.TrainSystem
+{
+    public enum TrainSpeedType
+    {
+        Slow,
+        Normal,
+        Fast
+    }
+}

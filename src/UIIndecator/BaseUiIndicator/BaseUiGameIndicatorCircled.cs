@@ -1,0 +1,10 @@
+using BoardKings.LayoutGame;
+
+namespace MiniGames
+{
+    public class BaseUiGameIndicatorCircled :
+        BaseUIGameIndicator
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.LayoutGame
+{
+    public class BaseUiGameIndicatorLined :
+        BaseUIGameIndicator
+    {
+      
+    }
+}

@@ -1,0 +1,10 @@
+using strange.extensions.command.impl;
+namespace BoardKings.Tutorial.Commands
+{
+    public class EmptyCommand : Command
+    {
+        public override void Execute()
+        {
+        }
+    }
+}

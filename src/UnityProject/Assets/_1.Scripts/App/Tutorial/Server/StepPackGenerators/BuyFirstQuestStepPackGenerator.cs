@@ -1,0 +1,22 @@
+using BoardKings.Commands.Interfaces;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Tutorial.Commands;
+using BoardKings.Tutorial.Data;
+
+namespace BoardKings.Tutorial.Server.StepPackGenerators
+{
+  public class BuyFirstQuestStepPackGenerator : BaseStepPackGenerator<TutorialBuyFirstQuestCommand>
+  {
+    /// <inheritdoc/>
+    protected override IBakedResponse[] GetBakedResponses()
+    {
+      return new IBakedResponse[1]
+      {
+        StepGenerationUtils.GenerateBakedUpgradeResponse(preBakeAction: delegate(BakedUpgradeResponse response, MockServerPlayerData data, TutorialServerContext context)
+        {
+          response.NewQuests = new System.Collections.Generic.List<Building.BuildingUpgradeData> { TutorialConsts.PoliceBuildQuest(context.FeatureFlagsModel.NoCash) };
+        })
+      };
+    }
+  }
+}

@@ -1,0 +1,19 @@
+using BoardKings.Building;
+using BoardKings.Commands.Interfaces;
+using BoardKings.Tutorial.Commands;
+using BoardKings.Tutorial.Data;
+
+namespace BoardKings.Tutorial.Server.StepPackGenerators
+{
+  public class GetGemCardStepPackGenerator : BaseStepPackGenerator<TutorialGetCardCommand>
+  {
+    /// <inheritdoc/>
+    protected override IBakedResponse[] GetBakedResponses()
+    {
+      return new IBakedResponse[1]
+      {
+        StepGenerationUtils.GenerateDiceThrowToBuildingOfType(BuildingType.Card, customCard: TutorialConsts.GemCardData)
+      };
+    }
+  }
+}

@@ -1,0 +1,8 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals
+{
+    public class ApplicationBackSignal : Signal
+    {
+    }
+}

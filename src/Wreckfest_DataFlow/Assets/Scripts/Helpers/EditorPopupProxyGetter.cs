@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BoardKings.Helpers
+{
+	public class EditorPopupProxyGetter : MonoBehaviour
+	{
+	}
+}

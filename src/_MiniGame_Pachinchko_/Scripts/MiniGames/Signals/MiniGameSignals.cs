@@ -1,0 +1,7 @@
+using BoardKings.LayoutGame.Data;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.LayoutGame.Signals
+{
+    public class LayoutGameOperationDoneSignal : Signal {}
+}

@@ -1,0 +1,9 @@
+using Utils.GUI;
+
+namespace BoardKings.Preloader
+{
+    public interface IPreloaderBootstrap
+    {
+        CanvasScreenManager CanvasScreen { get; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace BoardKings.Shop
+{
+    [Serializable]
+    public enum BundleType
+    {
+        Unknown,
+        RollsOnly,
+        GemsOnly,
+        GemsAndRolls
+    }
+
+}

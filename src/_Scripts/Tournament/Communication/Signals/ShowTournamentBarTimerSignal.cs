@@ -1,0 +1,9 @@
+using System;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Tournament.Communication.Signals
+{
+    public class ShowTournamentBarTimerSignal : Signal<TimeSpan>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using strange.extensions.signal.impl;
+using UnityEngine;
+
+namespace BoardKings.Tournament.Communication.Signals
+{
+    public class ShowTournamentPrizeCollectPopupSignal : Signal 
+    {
+        
+        
+    }
+}

@@ -1,0 +1,9 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Tournament.Communication.Signals
+{
+    public class TournamentPrizeCollectOpenedSignal : Signal
+    {
+
+    }
+}

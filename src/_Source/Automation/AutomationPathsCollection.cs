@@ -1,0 +1,17 @@
+using System;
+using UnityEngine;
+
+namespace BoardKings.Automation
+{
+    [Serializable]
+    public class AutomationPathsCollection
+    {
+        [SerializeField] private AutomationPathIDPair[] paths = null;
+
+        public AutomationPathIDPair[] Paths
+        {
+            get { return paths; }
+            set { paths = value; }
+        }
+    }
+}

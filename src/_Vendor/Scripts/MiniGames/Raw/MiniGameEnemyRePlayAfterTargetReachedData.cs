@@ -1,0 +1,10 @@
+using System;
+
+namespace MiniGames
+{
+    [Serializable]
+    public class MiniGameEnemyRePlayAfterTargetReachedData
+    {
+        public bool IsRePlayable = true;
+    }
+}

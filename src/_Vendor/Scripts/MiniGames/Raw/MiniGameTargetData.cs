@@ -1,0 +1,11 @@
+using System;
+
+namespace MiniGames
+{
+    [Serializable]
+    public class MiniGameTargetData
+    {
+        public MiniGameTargetType TargetType;
+        public MiniGameEnemyData EnemyData;
+    }
+}

@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Services
+{
+    public interface IStateResolutionService
+    {
+        ServerResponseLogin GetState();
+    }
+}

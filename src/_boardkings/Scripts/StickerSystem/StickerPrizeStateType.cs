@@ -1,0 +1,10 @@
+namespace BoardKings.StickerSystem
+{
+    public enum StickerPrizeStateType
+    {
+        Unqualified,
+        Pending,
+        Claimed,
+        Disabled
+    }
+}

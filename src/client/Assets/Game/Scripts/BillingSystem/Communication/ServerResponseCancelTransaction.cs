@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Billing.Communication
+{
+    public class ServerResponseCancelTransaction : BaseServerResponse
+    {
+    }
+}

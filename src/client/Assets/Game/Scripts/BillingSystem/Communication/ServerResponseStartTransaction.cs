@@ -1,0 +1,9 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Billing.Communication
+{
+    public class ServerResponseStartTransaction : BaseServerResponse
+    {
+        public string TransactionId { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using BoardKings.GUI.Base;
+
+namespace BoardKings.Quests
+{
+    public class QuestBadgeView : BaseBadgeView
+    {
+    }
+}

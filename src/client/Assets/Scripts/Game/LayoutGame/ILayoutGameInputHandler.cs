@@ -1,0 +1,7 @@
+namespace BoardKings.LayoutGame
+{
+    public interface ILayoutGameInputHandler
+    {
+        void FakeInputWithResult(bool isHigh);
+    }
+}

@@ -1,0 +1,11 @@
+using MiniGames;
+
+using UnityEngine;
+
+namespace BoardKings.LayoutGame
+{
+    public interface IUIToolIndicator : IUIIndicator
+    {
+        float GetResult();
+    }
+}

@@ -1,0 +1,10 @@
+using RSG;
+
+namespace BoardKings.LayoutTransition
+{
+    public interface IAutoPlaceLandmarksService
+    {
+        IPromise PlaceAllLandmarks();
+        bool IsAllowedToAutoPlaceLandmarks();
+    }
+}

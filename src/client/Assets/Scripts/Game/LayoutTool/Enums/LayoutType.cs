@@ -1,0 +1,9 @@
+namespace BoardKings.Layouts.Tool
+{
+   public enum LayoutType
+   {
+      Regular,
+      Old,
+      Transition,
+   }
+}

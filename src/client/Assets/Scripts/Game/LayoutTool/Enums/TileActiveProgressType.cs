@@ -1,0 +1,9 @@
+namespace BoardKings.Layouts.Tool
+{
+    public enum TileActiveProgressType
+    {
+        None,
+        Left,
+        Right
+    }
+}

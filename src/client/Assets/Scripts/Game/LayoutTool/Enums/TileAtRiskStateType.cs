@@ -1,0 +1,10 @@
+namespace BoardKings.Layouts.Tool
+{
+    public enum TileAtRiskStateType
+    {
+        None,
+        Damage,
+        Destroy,
+        Occupy
+    }
+}

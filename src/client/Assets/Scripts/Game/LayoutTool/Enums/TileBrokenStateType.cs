@@ -1,0 +1,8 @@
+namespace BoardKings.Layouts.Tool
+{
+    public enum TileBrokenStateType
+    {
+        None,
+        Broken
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BoardKings.Layouts.Tool
+{
+    public interface IToolThemeHolder
+    {
+        ToolThemeHolder ThemeHolder { get; set; }
+        GameObject Go { get; }
+        void SetTheme();
+    }
+}

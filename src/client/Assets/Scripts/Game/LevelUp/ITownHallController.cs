@@ -1,0 +1,11 @@
+using RSG;
+
+namespace BoardKings.LevelUp
+{
+    public interface ITownHallController
+    {
+        void PrepareTownhall();
+        IPromise PlayTownhallEnteringSequence();
+        void FinishSequence();
+    }
+}

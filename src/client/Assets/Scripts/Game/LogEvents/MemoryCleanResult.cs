@@ -1,0 +1,6 @@
+namespace BoardKings.LogEvents {
+    public struct MemoryCleanResult {
+        public MemoryProfiler Before;
+        public MemoryProfiler After;
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.LoginSettings
+{
+    public enum FriendInvitePrizeType
+    {
+        Available,
+        Claimable,
+        Claimed
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.LoginSettings
+{
+    public enum FriendInviteRole
+    {
+        Inviter,
+        Invitee
+    }    
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.MissionPanel.Mayor
+{
+    public enum MayorMissionState
+    {
+        Disabled,
+        BuyWithGems,
+        BuyWithCoins,
+        BuyWithGemFiller,
+        Done,
+    }
+}

@@ -1,0 +1,15 @@
+using BoardKings.Game.DisplayManager;
+using RSG;
+
+namespace BoardKings.MissonQuest
+{
+    public interface IMissionQuestWheelDisplayer : IDisplayer
+    {
+        IPromise StopSpinningWheelOnResult(MissionWheelSpinResult result);
+        IPromise ChangeWheelConfiguration(MissionWheelConfig config);
+        IPromise OpenCloseWheel(bool doOpen, bool immediate = false);
+        void EnableWheel(bool enable);
+        void ChangeIcon(bool isBossMode, bool immediate = false);
+        void ResetWheel();
+    }
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.MissonQuest
+{
+    public interface IMissionTileRewardResolver
+    {
+        MissionRewardType GetMissionRewardForLocation(int location);
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.MissonQuest
+{
+    public struct MissionWheelSpinResult
+    {
+        public int Value;
+        public int SlotIndex;
+    }
+}

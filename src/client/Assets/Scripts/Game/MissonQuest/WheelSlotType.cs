@@ -1,0 +1,14 @@
+using System;
+
+namespace BoardKings.MissonQuest
+{
+    [Serializable]
+    public enum WheelSlotType
+    {
+        Regular,
+        WoodenBall,
+        StoneBall,
+        FireBall,
+        DoubleFireBall
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Navigation
+{
+    public enum NavigationSourceType
+    {
+        Promotion = 0,
+        NavigationButton = 1,
+        CrmBanner = 2
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Occupy
+{
+    public enum OccupyType
+    {
+        Sign,
+        Present
+    }
+}

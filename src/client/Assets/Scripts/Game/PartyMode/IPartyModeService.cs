@@ -1,0 +1,6 @@
+namespace BoardKings.PartyMode {
+    public interface IPartyModeService : IPartyModeManager {
+
+	    void RegisterManager(IPartyModeManager manager);
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Path.Data
+{
+    public enum RiskType
+    {
+        None = 0,
+        OccupyRisk = 1,
+        DamageRisk = 2
+    }
+}

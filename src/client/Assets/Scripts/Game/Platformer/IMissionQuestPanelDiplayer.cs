@@ -1,0 +1,13 @@
+using BoardKings.Game.DisplayManager;
+using RSG;
+
+namespace BoardKings.Platformer
+{
+    public interface IMissionQuestPanelDiplayer : IDisplayer
+    {
+        IPromise TransitionToProgressionUI();
+        IPromise ShowModeTransitionLoadingUI(bool showProgressionUI);
+        IPromise TransitionToMissionUI();
+        IPromise TransitionToProgressionUIImmediate();
+    }
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Platformer
+{
+    public interface IPlatformerMoveable
+    {
+        void OnCameraMoved(float xMovement, PlatformerCamera camera);
+    }
+}

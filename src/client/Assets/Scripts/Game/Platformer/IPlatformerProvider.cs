@@ -1,0 +1,9 @@
+using BoardKings.AssetBundles;
+
+namespace BoardKings.Platformer
+{
+    public interface IPlatformerProvider : IAssetGetter<PlatformerBundle, string>
+    {
+        void Initialize();
+    }
+}

@@ -1,0 +1,10 @@
+using BoardKings.AssetBundles;
+using BoardKings.Platformer;
+
+namespace BoardKings.Platformer.Progression
+{
+    public interface IPlatformerProgressionProvider : IAssetGetter<PlatformerProgressionBundle, string>
+    {
+        void Initialize();
+    }
+}

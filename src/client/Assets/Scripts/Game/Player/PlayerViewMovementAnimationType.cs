@@ -1,0 +1,10 @@
+namespace BoardKings.Player.Base
+{
+    public enum PlayerViewMovementAnimationType
+    {
+        Normal = 0,
+        SlowMotion1 = 1,
+        SlowMotion2 = 2,
+        LastMove = 3
+    }
+}

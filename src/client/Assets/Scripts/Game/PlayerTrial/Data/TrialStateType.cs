@@ -1,0 +1,7 @@
+namespace BoardKings.PlayerTrial.Data {
+    public enum TrialStateType {
+        Running = 0,
+        Finished = 1,
+        NotAvailable = 2
+    }
+}

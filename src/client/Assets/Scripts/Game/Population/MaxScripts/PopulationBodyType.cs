@@ -1,0 +1,9 @@
+namespace BoardKings.Population.MaxScripts
+{
+    public enum PopulationBodyType
+    {
+        Black = 0,
+        White
+    }
+    
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.Population.MaxScripts
+{
+    public enum PopulationBubleAnimationType
+    {
+        BubleReaction = 0,
+        BubleTolk = 1
+    }
+}

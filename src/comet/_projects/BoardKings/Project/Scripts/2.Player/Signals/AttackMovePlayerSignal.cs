@@ -1,0 +1,8 @@
+using BoardKings.Dice.Communication;
+using strange.extensions.promise.api;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    public class AttackMovePlayerSignal : Signal<ServerResponseAttackThrowDice, IPromise> { }
+}

@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+	public class PlayerDataChangedSignal : Signal { }
+}

@@ -1,0 +1,9 @@
+using BoardKings.Economy;
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    public class PlayerResourcesModifiedSignal: Signal<BKResource>
+    {
+    }
+}

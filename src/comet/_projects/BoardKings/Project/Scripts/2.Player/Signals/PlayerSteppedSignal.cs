@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Signals
+{
+    public class PlayerSteppedSignal : Signal<PlayerStepMoveData>
+    { }
+}

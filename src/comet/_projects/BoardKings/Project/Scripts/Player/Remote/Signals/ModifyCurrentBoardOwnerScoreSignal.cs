@@ -1,0 +1,6 @@
+using strange.extensions.signal.impl;
+
+namespace BoardKings.Player.Remote.Signals
+{
+    public class ModifyCurrentBoardOwnerScoreSignal : Signal<int> { }
+}

@@ -1,0 +1,8 @@
+using BoardKings.Game.Communication;
+
+namespace BoardKings.Police.Communication
+{
+    public class ServerRequestPayJailFine : BaseServerRequest
+    {
+    }
+}

@@ -1,0 +1,35 @@
+using BoardKings.Building;
+using BoardKings.Mingleboard.Data;
+using Newtonsoft.Json;
+using System.ComponentModel;
+
+namespace BoardKings.Analytics.Events
+{
+    public class BKAnalyticsEventTakeBack : BaseBKAnalyticsSessionEvent
+    {
+        #region Fields
+
+        public int BuildingLevel;
+        public string BuildingType;
+        public byte BuildingTileId;
+        public byte BuildingId;
+        [DefaultValue(null)]
+        public string RemoteUserId;
+        public string RemoteUserType;
+        #endregion
+
+        #region Constructor
+
+        public BKAnalyticsEventTakeBack(int buildingLevel, byte pathTileId, byte buildingTileId, BuildingType buildingType, string remoteUserId, TravelType remoteUserType) : 
+            base("Take_Back")
+        {
+            this.BuildingLevel = buildingLevel;
+            this.BuildingType = buildingType.ToString();
+            this.BuildingTileId = pathTileId;
+            this.BuildingId = buildingTileId;
+            this.RemoteUserId = remoteUserId;
+            this.RemoteUserType = remoteUserType.ToString();
+        }
+        #endregion
+    }
+}

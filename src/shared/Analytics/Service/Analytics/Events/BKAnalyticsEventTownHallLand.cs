@@ -1,0 +1,20 @@
+namespace BoardKings.Analytics.Events
+{
+    public class BKAnalyticsEventTownHallLand : BaseBKAnalyticsSessionEvent
+    {
+        #region Fields
+
+        public int TotalGemsEarned;
+        public string TriggeredBy;
+        #endregion
+
+        #region Constructor
+
+        public BKAnalyticsEventTownHallLand(int totalGemsEarned, string triggeredBy) : base("TownHall_Land")
+        {
+            this.TotalGemsEarned = totalGemsEarned;
+            this.TriggeredBy = triggeredBy;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+using strange.extensions.signal.impl;
+namespace BoardKings.Navigation
+{
+	public class NavigationShowRelevantChallengeSignal : Signal
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using BoardKings.Game.Communication;
+namespace BoardKings.PartyMode.Communication
+{
+	public class ServerRequestStartParty : BaseServerRequest
+	{
+	}
+}
