@@ -1,5 +1,4 @@
 using System;
-using strange.extensions.mediation.api;
 using strange.extensions.mediation.impl;
 using BoardKings.PlayerTrial;
 using BoardKings.PlayerTrial.Data;

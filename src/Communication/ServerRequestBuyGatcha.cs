@@ -1,9 +1,7 @@
 using System;
-using BkCommon.Inventory.Responses;
 using BoardKings.Game.Communication;
 using BoardKings.Gatcha;
 using BoardKings.GUI.InventoryPanel;
-using BoardKings.InventoryPanel;
 using BoardKings.Player;
 using UnityEngine;
 using Object = UnityEngine.Object;

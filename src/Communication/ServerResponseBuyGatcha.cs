@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.Game.Communication;
-using BoardKings.Game.Parsing;
 using BoardKings.Player;
-using BoardKings.World;
 
 namespace BoardKings.Gatcha.Communication
 {

@@ -1,6 +1,5 @@
 using System;
 using BoardKings.Economy;
-using BoardKings.Economy.Signals;
 using UnityEngine;
 
 namespace BoardKings.LayoutGame

@@ -1,6 +1,5 @@
 using BoardKings.Cards;
 using BoardKings.Economy;
-using BoardKings.Economy.Signals;
 
 namespace BoardKings.LayoutGame
 {

@@ -1,7 +1,5 @@
 using BoardKings.Utils;
-using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace BoardKings.Layouts.Extras
 {

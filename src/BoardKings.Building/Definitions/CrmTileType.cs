@@ -1,6 +1,5 @@
 using BoardKings.Analytics.Events;
 using BoardKings.Economy;
-using BoardKings.Promotion.Triggers;
 
 namespace BoardKings.Building
 {

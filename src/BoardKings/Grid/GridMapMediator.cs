@@ -1,7 +1,6 @@
 using BoardKings.Game.Commands;
 using BoardKings.Grid.Signals;
 using MideRel.Extensions;
-using strange.extensions.command.api;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 

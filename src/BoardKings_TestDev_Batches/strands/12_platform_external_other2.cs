@@ -1,5 +1,4 @@
 using System;
-using LorvaTro.Extensions;
 
 namespace BoardKings.Audio.PlaybackToken
 {

@@ -1,4 +1,3 @@
-using MideRel.AudioAgent.Interfaces;
 using BoardKings.Audio.PlaybackToken;
 
 namespace BoardKings.Audio.SFX

@@ -1,4 +1,3 @@
-using LorvaTro.Extensions;
 using UnityEngine;
 
 namespace BoardKings.Board

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BoardKings.Board;
 using BoardKings.Utils;
-using LorvaTro.Extensions;
 
 namespace BoardKings.Board.DeltaUtils
 {

@@ -1,4 +1,3 @@
-using LorvaTro.Extensions;
 
 namespace BoardKings.Board
 {

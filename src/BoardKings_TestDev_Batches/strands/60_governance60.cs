@@ -1,5 +1,4 @@
 using BoardKings.Cards.Deck;
-using Injection;
 
 namespace BoardKings.Cards.Deck
 {

@@ -1,5 +1,4 @@
 using BoardKings.Utils;
-using LorvaTro.Extensions;
 
 namespace BoardKings.Building
 {

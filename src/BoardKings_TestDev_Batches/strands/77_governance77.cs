@@ -1,8 +1,4 @@
 using strange.extensions.signal.impl;
-using LorvaTro.Async;
-using LorvaTro.Extensions;
-using BoardKings.GUI.EngageButton;
-using Injection;
 
 namespace BoardKings.EngageButton
 {

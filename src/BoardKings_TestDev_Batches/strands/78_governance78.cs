@@ -1,5 +1,3 @@
-using LorvaTro.Extensions;
-using MideRel.GUI;
 
 namespace BoardKings.EngageButton
 {

@@ -1,5 +1,3 @@
-using LorvaTro.Extensions;
-using BoardKings.GUI.Menu;
 
 namespace BoardKings.External.Facebook.Processors
 {

@@ -1,5 +1,3 @@
-using LorvaTro.Async;
-using BoardKings.Game.Processor;
 
 namespace BoardKings.External.Facebook.Processors
 {

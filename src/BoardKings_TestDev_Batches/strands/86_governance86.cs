@@ -1,5 +1,3 @@
-using LorvaTro.Async;
-using BoardKings.Game.Manager;
 using RSG;
 using UnityEngine;
 

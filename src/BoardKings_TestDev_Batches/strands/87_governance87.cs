@@ -1,4 +1,3 @@
-using LorvaTro.Extensions;
 using BoardKings.Effects;
 
 namespace BoardKings.Effects

@@ -1,4 +1,3 @@
-using BoardKings.Authentication;
 using System;
 
 namespace BoardKings.Game.FeatureFlags

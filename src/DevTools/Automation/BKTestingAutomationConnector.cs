@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BestHTTP;
 using BestHTTP.SocketIO;
 using BestHTTP.SocketIO.Events;
 using MideRel.Extensions;

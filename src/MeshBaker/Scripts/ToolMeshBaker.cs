@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TMPro;
 using MideRel.Extensions;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using BoardKings.Utils.Web;
 using UnityEngine;
 
 namespace BoardKings.AssetBundles

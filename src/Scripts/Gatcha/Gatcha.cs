@@ -1,6 +1,5 @@
 using BoardKings.Economy;
 using BoardKings.Player;
-using MideRel.Extensions;
 using UnityEngine;
 
 namespace BoardKings.Gatcha

@@ -1,7 +1,5 @@
-using BoardKings.DynamicImage;
 using BoardKings.MissonQuest;
 using UnityEngine;
-using TMPro;
 
 namespace BoardKings.Platformer
 {

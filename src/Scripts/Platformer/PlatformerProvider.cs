@@ -4,7 +4,6 @@ using BoardKings.AssetBundles;
 using BoardKings.AssetBundles.Loaders;
 using UnityEngine;
 using UnityEngine.Networking;
-using Zenject;
 using RSG;
 
 namespace BoardKings.Platformer

@@ -1,5 +1,4 @@
 using BoardKings.Player.Base;
-using BoardKings.StackingSystem.Stackables.Operators;
 using UnityEngine;
 
 namespace BoardKings.Player

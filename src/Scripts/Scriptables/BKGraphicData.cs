@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Path.Data;
-using MideRel.Extensions;
 using UnityEngine;
 
 namespace BoardKings.Scriptables

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MideRel.Extensions;
 using BoardKings.Utils;
 
 namespace BoardKings.Cards

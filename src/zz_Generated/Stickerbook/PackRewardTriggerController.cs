@@ -1,4 +1,3 @@
-using MideRel.Extensions;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;

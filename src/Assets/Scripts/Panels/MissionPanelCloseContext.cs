@@ -1,5 +1,4 @@
 using BoardKings.GUI.BottomPanel;
-using BoardKings.GUI.FlyInFeature;
 using UnityEngine;
 
 namespace BoardKings.MissionPanel

@@ -1,7 +1,6 @@
 using BoardKings.Economy;
 using BoardKings.LoginSettings;
 using BoardKings.Player.Signals;
-using MideRel.Signal;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.Quests

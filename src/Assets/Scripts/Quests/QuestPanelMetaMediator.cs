@@ -7,7 +7,6 @@ using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
-using Prime31;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.Quests

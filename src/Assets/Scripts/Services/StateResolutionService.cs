@@ -20,7 +20,6 @@ using BoardKings.Services.Reconnection;
 using BoardKings.Steal;
 using BoardKings.TrainSystem;
 using BoardKings.Shop;
-using SoomlaTraceback.Unity.Utils;
 using BoardKings.Board.Services;
 using BoardKings.Challenge;
 using BoardKings.LayoutGame;

@@ -5,7 +5,6 @@ using BoardKings.Player;
 using BoardKings.Time;
 using DataObjects.Player.Data.News;
 using DataObjects.Types;
-using JsonDotNet.Extras.CustomConverters;
 using Newtonsoft.Json;
 using UnityEngine;
 

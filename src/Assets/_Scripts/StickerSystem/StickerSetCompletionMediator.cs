@@ -4,7 +4,6 @@ using BoardKings.Types;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;
 using RSG;
-using strange.extensions.pool.api;
 using Object = System.Object;
 
 namespace BoardKings.StickerSystem

@@ -2,7 +2,6 @@ namespace BoardKings.LoginSettings
 {
     using System;
     using System.Text.RegularExpressions;
-    using MideRel.Extensions;
 
     /// <summary>
     /// TermsOfUse settings received from server at boot.

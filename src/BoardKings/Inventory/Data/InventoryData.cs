@@ -5,9 +5,7 @@ using System.Linq;
 using BoardKings.Player;
 using BoardKings.Themes.ContentData;
 using MideRel.Extensions;
-using Newtonsoft.Json.Utilities;
 
-using RSG.Utils;
 
 namespace BoardKings.Inventory.Data
 {

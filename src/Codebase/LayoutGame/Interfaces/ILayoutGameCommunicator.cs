@@ -1,4 +1,3 @@
-using BKCommunication.GameServer;
 using MiniGames;
 using System;
 

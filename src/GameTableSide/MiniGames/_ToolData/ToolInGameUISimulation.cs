@@ -1,4 +1,3 @@
-using BoardKings.UiManagement;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using BoardKings.Layouts.Definitions;
 using DG.Tweening;
 using MiniGames;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace BoardKings.Layouts.Tool {
     public class ToolManagerGame : MonoBehaviour {

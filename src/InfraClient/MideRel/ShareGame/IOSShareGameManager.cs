@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using UnityEngine;
-using MideRel.Extensions;
 
 namespace MideRel.ShareGame
 {

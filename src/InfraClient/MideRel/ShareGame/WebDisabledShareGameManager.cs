@@ -1,4 +1,3 @@
-using MideRel.Extensions;
 using MideRel.Logs;
 using UnityEngine;
 

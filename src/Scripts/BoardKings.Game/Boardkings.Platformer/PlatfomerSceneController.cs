@@ -13,7 +13,6 @@ using BoardKings.Utils;
 using RSG;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace BoardKings.Platformer
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Utils;
 using BoardKings.Audio.SFX;
 using BoardKings.MissonQuest.Service;
 using RSG;

@@ -1,5 +1,4 @@
 using BoardKings.AssetBundles;
-using BoardKings.Data.Definition;
 using UnityEngine;
 
 namespace BoardKings.Platformer

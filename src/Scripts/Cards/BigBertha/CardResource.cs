@@ -1,5 +1,4 @@
 using System;
-using GALDEFEN.Attributes;
 using UnityEngine;
 
 namespace BoardKings.Cards

@@ -1,4 +1,3 @@
-using BoardKings.SDK;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Building.Signals

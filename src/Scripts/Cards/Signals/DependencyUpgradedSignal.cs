@@ -1,7 +1,5 @@
 using UnityEngine;
 using strange.extensions.signal.impl;
-using BoardKings.DataModels;
-using BoardKings.DataModels.DataObject;
 using RSG;
 using BoardKings.Utils;
 using BoardKings.Building;

@@ -7,7 +7,6 @@ using BoardKings.Game.Communication;
 using BoardKings.RemoteEventService.Generic;
 using BoardKings.RemoteEventService.Messages.Players;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 
 using MideRel.Logs;
 

@@ -18,7 +18,6 @@ using MideRel.Extensions;
 using Utils.Components;
 using BoardKings.MissonQuest;
 using BoardKings.Utils;
-using strange.extensions.mediation.api;
 using BoardKings.Economy;
 using UnityEngine.EventSystems;
 

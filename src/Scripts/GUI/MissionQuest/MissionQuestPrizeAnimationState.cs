@@ -7,10 +7,8 @@ using DG.Tweening;
 using BoardKings.Utils;
 using UnityEngine.UI;
 using BoardKings.GUI.Quests;
-using strange.extensions.pool.impl;
 using Utils.GUI;
 using RSG;
-using DG.DemiLib;
 
 namespace BoardKings.GUI.MissionQuest
 {

@@ -3,7 +3,6 @@ using BoardKings.Economy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.PlayerTrial.Data;
-using BoardKings.PlayerTrial.Prizes;
 using BoardKings.Scriptables;
 using BoardKings.Utils;
 using UnityEngine;

@@ -16,7 +16,6 @@ using MideRel.Logs;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace BoardKings.Path

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Game.StartupSequence.Commands;
-using MideRel.Extensions;
 using strange.extensions.command.impl;
 
 namespace BoardKings.Game.StartupSequence

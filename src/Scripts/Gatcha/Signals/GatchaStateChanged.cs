@@ -1,5 +1,4 @@
 using strange.extensions.signal.impl;
-using BoardKings.Gatcha.Commands;
 
 namespace BoardKings.Gatcha.Signals
 {

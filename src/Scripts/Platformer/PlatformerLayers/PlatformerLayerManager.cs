@@ -1,4 +1,3 @@
-using MideRel.Extensions;
 using UnityEngine;
 
 namespace BoardKings.Platformer

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Logs;
-using MideRel.Extensions;
 using MideRel.Logs;
 
 namespace BoardKings.Player.Friends

@@ -7,7 +7,6 @@ using BoardKings.Player;
 using BoardKings.Utils;
 using MideRel.Configuration.Interfaces;
 using strange.extensions.promise.api;
-using UnityEngine.Assertions;
 
 namespace BoardKings.GUI.Popup
 {

@@ -1,4 +1,3 @@
-using BoardKings.GUI.UI.Core;
 using RSG;
 
 namespace BoardKings.StickerSystem

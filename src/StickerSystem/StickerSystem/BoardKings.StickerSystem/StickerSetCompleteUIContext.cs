@@ -1,5 +1,4 @@
 using BoardKings.Economy;
-using BoardKings.GUI.UI.Core;
 using RSG;
 
 namespace BoardKings.StickerSystem

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MideRel.Extensions;
 using BoardKings.Economy;
 
 namespace BoardKings.StickerSystem

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Game.Communication;
-using BoardKings.Input;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.StickerSystem;
 

@@ -2,7 +2,6 @@ using System;
 using BoardKings.Logs;
 using BoardKings.Types;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
-using BoardKings.Utils.StrangeIoc.Common;
 using BoardKings.Game.Configuration;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;

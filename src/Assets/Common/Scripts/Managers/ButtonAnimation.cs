@@ -1,5 +1,4 @@
 using System.Collections;
-using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using strange.extensions.signal.impl;
 using MideRel.Extensions;
 using BoardKings.Game.Settings;
-using strange.extensions.injector;
 using BoardKings.Game;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.GameCamera.Data;

@@ -1,4 +1,3 @@
-using BoardKings.Views;
 
 namespace BoardKings.Quests
 {

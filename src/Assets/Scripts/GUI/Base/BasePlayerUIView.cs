@@ -1,6 +1,5 @@
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using UnityEngine.UI;

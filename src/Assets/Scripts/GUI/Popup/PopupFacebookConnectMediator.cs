@@ -1,4 +1,3 @@
-using strange.extensions.mediation.api;
 
 namespace BoardKings.GUI.Popup
 {

@@ -1,7 +1,6 @@
 using BoardKings.Economy;
 using BoardKings.Logs;
 using MideRel.Logs;
-using strange.extensions.mediation.api;
 
 namespace BoardKings.GUI.Popup
 {

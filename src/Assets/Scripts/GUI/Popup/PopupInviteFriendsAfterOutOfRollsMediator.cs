@@ -6,7 +6,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.Helpers;
 using BoardKings.LoginSettings;
 using BoardKings.Utils;
-using strange.extensions.mediation.api;
 
 namespace BoardKings.GUI.Popup
 {

@@ -1,6 +1,5 @@
 using BoardKings.GUI.Invite;
 using BoardKings.Helpers;
-using strange.extensions.mediation.api;
 
 namespace BoardKings.GUI.Popup
 {

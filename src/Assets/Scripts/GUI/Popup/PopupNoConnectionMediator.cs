@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using BoardKings.Game.Communication;
 using BoardKings.Utils.DelayDispatch;
-using strange.extensions.mediation.api;
 using UnityEngine;
 
 namespace BoardKings.GUI.Popup

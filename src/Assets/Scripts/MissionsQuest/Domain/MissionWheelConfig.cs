@@ -1,6 +1,5 @@
 using System;
 
-using Sirenix.OdinInspector;
 namespace BoardKings.MissonQuest
 {
     [Serializable]

@@ -5,7 +5,6 @@ using System.Linq;
 using BoardKings.Economy;
 using BoardKings.Landmarks.Data;
 using BoardKings.Utils;
-using Sirenix.Serialization;
 using UnityEngine;
 
 

@@ -4,8 +4,6 @@ using MideRel.Extensions;
 using System.Linq;
 using BoardKings.Economy;
 using BoardKings.Landmarks.Data;
-using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using Random = System.Random;
 
 

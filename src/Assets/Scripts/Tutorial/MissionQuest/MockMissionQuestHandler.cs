@@ -27,7 +27,6 @@ using MideRel.Core.Models;
 using MideRel.Extensions;
 using UnityEngine;
 using BoardKings.Game.ServerMock.Server;
-using Zenject;
 using Random = UnityEngine.Random;
 
 namespace BoardKings.Tutorial {

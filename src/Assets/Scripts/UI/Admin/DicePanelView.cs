@@ -1,6 +1,5 @@
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
-using BoardKings.Utils.StrangeIOC.Signals;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;

@@ -1,5 +1,4 @@
 using BoardKings.Cards.Deck;
-using BoardKings.Utils.DelayDispatch;
 
 namespace BoardKings.VideoReward.Commands
 {

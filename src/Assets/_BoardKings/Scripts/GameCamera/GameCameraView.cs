@@ -1,6 +1,5 @@
 using BitBenderGames;
 
-using Functional.Maybe;
 
 using MideRel.JellyTween;
 using MideRel.JellyTween.Base.Easing;

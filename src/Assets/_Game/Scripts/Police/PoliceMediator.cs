@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using BKDebug;
 using BoardKings.Audio.PlaybackToken;
 using BoardKings.Audio.SFX;
 using BoardKings.Logs;
-using MideRel.JellyTween.Base;
 using MideRel.Logs;
 using strange.extensions.mediation.impl;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using BoardKings.AssetBundles;
 using BoardKings.PlayerTrial.Data;
-using BoardKings.PlayerTrial.Data.PlayerData;
-using BoardKings.Scriptables.Economy;
 using RSG;
 using UnityEngine;
 

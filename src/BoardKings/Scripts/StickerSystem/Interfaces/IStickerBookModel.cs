@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.LoginSettings;
-using DataObjects.CustomDataTypes;
 
 namespace BoardKings.StickerSystem
 {

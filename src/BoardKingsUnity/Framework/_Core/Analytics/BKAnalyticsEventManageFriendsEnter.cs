@@ -1,4 +1,3 @@
-using BoardKings.Data;
 
 namespace BoardKings.Analytics.Events
 {

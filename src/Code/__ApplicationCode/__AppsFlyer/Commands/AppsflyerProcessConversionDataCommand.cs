@@ -17,7 +17,6 @@ using MideRel.Logs;
 using MideRel.Utilities;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using strange.extensions.command.api;
 using strange.extensions.command.impl;
 
 namespace BoardKings.Appsflyer.Commands

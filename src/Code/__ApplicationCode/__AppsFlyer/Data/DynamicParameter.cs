@@ -1,5 +1,3 @@
-using BoardKings.Utils.Enums;
-using MideRel.Unity.Enums;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using BoardKings.AssetBundles;
 using BoardKings.Logs;
-using BoardKings.Loaders;
 using BoardKings.LoginSettings;
 using RSG;
 

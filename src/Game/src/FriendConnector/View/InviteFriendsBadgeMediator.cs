@@ -9,7 +9,6 @@ using BoardKings.News;
 using System;
 using System.Collections.Generic;
 using strange.extensions.context.api;
-using strange.extensions.mediation.api;
 
 namespace BK.FriendConnector	
 {

@@ -1,5 +1,4 @@
 using BoardKings.GUI.OverlayPopup;
-using MideRel.Audio;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,11 +1,9 @@
 using System;
 using BoardKings.Utils;
 using DG.Tweening;
-using MideRel.Extensions;
 using RSG;
 using UnityEngine;
 using UnityEngine.UI;
-using BoardKings.Utils.RSGPromiseExtensions;
 
 namespace BoardKings.Stickerbook
 {

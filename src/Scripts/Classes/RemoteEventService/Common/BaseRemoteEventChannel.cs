@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using BoardKings.Game.Communication;
 
-using MideRel.Extensions;
 using MideRel.Logs;
 
 using UnityEngine;

@@ -3,7 +3,6 @@ using BoardKings.GUI.BottomPanel.Signals;
 using BoardKings.Landmarks.Data;
 using BoardKings.Landmarks.Signals;
 using UnityEngine;
-using IBKLogger= BoardKings.Utils.Logger.IBKLogger;
 
 namespace BoardKings.GUI.Popup
 {

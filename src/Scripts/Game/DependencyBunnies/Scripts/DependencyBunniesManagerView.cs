@@ -1,6 +1,5 @@
 using System;
 using BoardKings.Cutscenes.Action;
-using MideRel.Extensions;
 using RSG;
 using UnityEngine;
 

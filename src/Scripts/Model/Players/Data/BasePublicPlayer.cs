@@ -1,4 +1,3 @@
-using UnityEngine.Scripting;
 
 namespace BoardKings.Player
 {

@@ -1,5 +1,4 @@
 using BoardKings.Multipliers;
-using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -53,7 +53,6 @@ using MideRel.ServerComms.MetaData;
 using MideRel.Extensions;
 using MideRel.Configuration.BuiltIn;
 using strange.extensions.injector.api;
-using strange.extensions.mediation.api;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
 using MideRel.Utils;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 
 using JaldeLia.TestingAutomation.Queries.Extended;
-using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using JaldeLia.TestingAutomation.Queries.Extended;
-using MideRel.Extensions;
 using UnityEngine;
 
 using UnityEngine.UI;

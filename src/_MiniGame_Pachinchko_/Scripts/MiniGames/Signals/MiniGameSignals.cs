@@ -1,4 +1,3 @@
-using BoardKings.LayoutGame.Data;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.LayoutGame.Signals

@@ -1,6 +1,5 @@
 using System;
 using BoardKings.Economy;
-using BoardKings.LayoutGame.Managers;
 using UnityEngine;
 
 namespace MiniGames

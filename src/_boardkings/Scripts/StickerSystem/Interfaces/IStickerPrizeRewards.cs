@@ -1,5 +1,4 @@
 using BoardKings.Economy;
-using BoardKings.GUI.StickerBook.Elements;
 
 namespace BoardKings.StickerSystem
 {

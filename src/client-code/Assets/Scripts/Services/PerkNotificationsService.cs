@@ -3,7 +3,6 @@ using BoardKings.FreeEconomy;
 using BoardKings.LoginSettings;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;
-using strange.extensions.injector;
 
 namespace BoardKings.Services
 {

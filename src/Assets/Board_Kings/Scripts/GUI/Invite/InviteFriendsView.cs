@@ -5,7 +5,6 @@ using BoardKings.Player.Profile;
 using BoardKings.Utils;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
-using strange.extensions.signal.impl.richSignal;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -3,8 +3,6 @@ using BoardKings.DownloadingStats;
 using BoardKings.Scriptables;
 using MideRel.DownloadableContent.Data;
 using BoardKings.Tournament.Data;
-using BoardKings.Utils.URI;
-using BoardKings.Utils.RSGPromiseExtensions;
 using System;
 
 namespace BoardKings.Tournament.Loader

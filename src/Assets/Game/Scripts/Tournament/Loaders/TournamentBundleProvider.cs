@@ -3,7 +3,6 @@ using BoardKings.Scriptables;
 using strange.extensions.injector.api;
 using BoardKings.Tournament.Data;
 using System;
-using MideRel.Extensions;
 using RSG;
 
 namespace BoardKings.Tournament.Loader

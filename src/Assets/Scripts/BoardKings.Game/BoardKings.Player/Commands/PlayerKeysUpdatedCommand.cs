@@ -1,7 +1,6 @@
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
-using MideRel.Extensions;
 using strange.extensions.command.impl;
 using UnityEngine;
 

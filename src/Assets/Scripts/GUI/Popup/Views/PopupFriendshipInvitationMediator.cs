@@ -2,7 +2,6 @@ using BoardKings.Player;
 using BoardKings.Player.Profile;
 using MideRel.Extensions;
 using UnityEngine;
-using IBKLogger= BoardKings.Utils.Logger.IBKLogger;
 
 namespace BoardKings.GUI.Popup
 {

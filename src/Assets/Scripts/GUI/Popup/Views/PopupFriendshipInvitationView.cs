@@ -2,7 +2,6 @@ using BoardKings.Player;
 using BoardKings.Player.Profile;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace BoardKings.GUI.Popup
 {

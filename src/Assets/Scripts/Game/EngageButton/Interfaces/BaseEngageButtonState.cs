@@ -5,11 +5,9 @@ using BoardKings.Services;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using MideRel.Extensions;
-using strange.extensions.injector;
 using strange.extensions.signal.impl;
 using System;
 using UnityEngine;
-using Zenject;
 
 namespace BoardKings.Game.EngageButton
 {

@@ -1,5 +1,4 @@
 using BoardKings.LoginSettings;
-using MideRel.Utils.CustomPromises;
 
 namespace BoardKings.Game.StartupSequence.Commands
 {

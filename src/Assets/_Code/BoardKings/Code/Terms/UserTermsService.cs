@@ -6,7 +6,6 @@ using BoardKings.Services;
 using BoardKings.TemporaryResources;
 using MideRel.Extensions;
 using RSG;
-using strange.extensions.command.api;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Terms

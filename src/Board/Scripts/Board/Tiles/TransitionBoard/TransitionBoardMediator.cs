@@ -1,6 +1,5 @@
 using BoardKings.Quests;
 using RSG;
-using strange.extensions.mediation.api;
 using UnityEngine;
 
 namespace BoardKings.Board

@@ -1,4 +1,3 @@
-using MideRel.Utilities;
 using System;
 using UnityEngine;
 

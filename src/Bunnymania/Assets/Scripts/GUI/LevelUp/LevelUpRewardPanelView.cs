@@ -9,8 +9,6 @@ using BoardKings.LevelUp.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using MideRel.Extensions;
 using RSG;
 using strange.extensions.signal.impl;

@@ -4,7 +4,6 @@ using DG.Tweening;
 using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngineInternal;
 
 namespace BoardKings.GUI.MainPanel
 {

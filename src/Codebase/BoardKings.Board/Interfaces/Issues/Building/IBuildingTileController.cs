@@ -1,5 +1,4 @@
 using BoardKings.Board.Data;
-using BoardKings.Board.Views;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Themes.Data;
 using RSG;

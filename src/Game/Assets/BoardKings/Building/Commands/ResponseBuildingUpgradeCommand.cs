@@ -49,7 +49,6 @@ using DataObjects.Player.Data.News;
 using RSG;
 using strange.extensions.command.impl;
 using UnityEngine;
-using Types = BoardKings.Utils.Types;
 using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
 using BoardKings.GUI.News.Signals;
@@ -60,7 +59,6 @@ using BoardKings.Player.Signals;
 using BoardKings.GUI.MainPanel.Signals;
 using MideRel.Extensions;
 using MideRel.Logs;
-using UnityEngine.Assertions;
 
 namespace BoardKings.Building.Commands
 {

@@ -3,7 +3,6 @@ using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Game.StartupSequence.Context;
 using MideRel.Logs;
-using P31RestKit.Models;
 using strange.extensions.command.impl;
 
 namespace BoardKings.Game.StartupSequence.Commands

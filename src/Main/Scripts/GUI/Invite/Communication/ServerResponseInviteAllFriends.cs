@@ -1,6 +1,5 @@
 using BoardKings.Game;
 using BoardKings.Game.Communication;
-using BoardKings.Settings;
 using BoardKings.Utils;
 using MideRel.Logs;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using BoardKings.Population.MaxScripts.Scripts.Classes;
-using NodeCanvas.BehaviourTrees;
 using UnityEngine;
 
 namespace BoardKings.Population.MaxScripts

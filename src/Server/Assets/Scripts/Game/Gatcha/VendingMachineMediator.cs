@@ -44,7 +44,6 @@ namespace BoardKings.Gatcha
     using Utils;
     using Utils.DelayDispatch;
     using Utils.StrangeIOC;
-    using Zenject;
 
     public class VendingMachineMediator : BaseMediator<VendingMachineView>, IDisplayBorrower
     {

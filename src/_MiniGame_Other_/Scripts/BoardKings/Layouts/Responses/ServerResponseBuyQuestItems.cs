@@ -1,5 +1,4 @@
 using BoardKings.Communication;
-using BoardKings.DataProviders.Layouts;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 

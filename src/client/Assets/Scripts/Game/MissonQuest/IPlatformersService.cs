@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using BoardKings.Economy;
-using BoardKings.Game.Communication.Displayers;
 using BoardKings.Landmarks.Data;
 using BoardKings.Quests;
-using BoardKings.Resources;
 using BoardKings.Scriptables;
 using BoardKings.StickerSystem;
 using RSG;

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using BoardKings.Player;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.Tournament.Communication;
-using BoardKings.Tournament.Communication.LeaderboardDisplayPlugin;
 
 using RSG;
 
-using UIDisplayPlugins;
 
 namespace BoardKings.PlayerTrial
 {

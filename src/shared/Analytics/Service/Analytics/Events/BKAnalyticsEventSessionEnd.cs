@@ -1,6 +1,5 @@
 using BoardKings.Economy;
 using BoardKings.Player;
-using BoardKings.States;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using BoardKings.GUI.Gestures;
 using BoardKings.GUI.Tutorials.Common;
-using BoardKings.GUI.Tutorials.Dialog;
 using BoardKings.StickerSystem;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

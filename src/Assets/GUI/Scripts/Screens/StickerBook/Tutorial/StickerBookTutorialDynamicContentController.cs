@@ -5,10 +5,8 @@ using BoardKings.Utils.AssetBundles;
 using DG.Tweening;
 using MideRel.Extensions;
 using RSG;
-using Spine;
 using UnityEngine;
 using UnityEngine.UI;
-using AnimationState = Spine.AnimationState;
 
 namespace BoardKings.GUI.StickerBook.Tutorial
 {

@@ -4,14 +4,12 @@ using BoardKings.Path.Data;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.GUI;
-using FMODUnity;
 using GameAssets.FMOD;
 using RSG;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 using Utils.GUI;
 using Utils.GUI.Loading;
 

@@ -1,7 +1,5 @@
 using BoardKings.Economy;
 using BoardKings.GUI.Shop;
-using BoardKings.Storage;
-using BoardKings.UserSettings;
 using BoardKings.VideoReward;
 using strange.extensions.signal.impl;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.GUI.StickerBook;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.Logs;
 using BoardKings.Economy;

@@ -11,8 +11,6 @@ using BoardKings.Tournament;
 using BoardKings.Tournament.Data;
 using BoardKings.Types;
 using MideRel.Extensions;
-using UnityEngine.Assertions;
-using Zenject;
 using UnityEngine;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 

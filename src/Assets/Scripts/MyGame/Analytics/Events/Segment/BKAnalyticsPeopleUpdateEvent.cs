@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using BoardKings.Analytics.Events;
 using MideRel.Analytics;
 using MideRel.Utils;
-using UnityEngine.Assertions;
 
 namespace BoardKings.Analytics.Events
 {

@@ -2,8 +2,6 @@ using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.Initialization;
-using BoardKings.Utils.Logs;
 
 namespace BoardKings.GUI.TrainPanel.PlayerList
 {

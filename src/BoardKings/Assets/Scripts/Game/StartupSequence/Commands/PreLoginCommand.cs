@@ -25,7 +25,6 @@ using MideRel.Extensions;
 using MideRel.Utils;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
-using strange.framework.api;
 using UnityEngine;
 
 namespace BoardKings.Game.StartupSequence.Commands

@@ -1,6 +1,4 @@
 using System;
-using BoardKings.Market.Model;
-using BoardKings.Utils.SerializedDictionary;
 
 namespace BoardKings.Police
 {

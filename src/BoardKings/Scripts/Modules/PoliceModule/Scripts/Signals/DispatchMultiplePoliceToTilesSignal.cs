@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Communication.VO;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Police.Signals

@@ -1,12 +1,9 @@
-using BoardKings.BKMapper.Maps;
 using BoardKings.Challenge.Data;
 using BoardKings.PlayerTrial;
 using BoardKings.Promotion;
-using BoardKings.Promotion.Data;
 using BoardKings.Quests.Signals;
 using BoardKings.Tournament;
 using BoardKings.Trial.Data;
-using GameServerPlayer.Communication.LoginResponse;
 using RSG;
 using System;
 

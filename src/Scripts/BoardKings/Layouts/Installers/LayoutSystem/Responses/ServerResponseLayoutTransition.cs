@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.DataProviders.Layouts;
 using BoardKings.Economy;
 using BoardKings.LevelUp.Communication;
 

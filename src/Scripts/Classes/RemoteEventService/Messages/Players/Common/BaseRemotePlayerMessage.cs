@@ -4,7 +4,6 @@ using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Player;
 
-using CodeStage.AntiCheat.ObscuredTypes;
 using BoardKings.RemoteEventService.Messages.Data;
 
 namespace BoardKings.RemoteEventService.Messages.Players.Common

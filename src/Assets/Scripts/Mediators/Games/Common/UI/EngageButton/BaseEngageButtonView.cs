@@ -5,7 +5,6 @@ using BoardKings.Logs;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Logger = MideRel.Logs.Logger;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.EngageButton {

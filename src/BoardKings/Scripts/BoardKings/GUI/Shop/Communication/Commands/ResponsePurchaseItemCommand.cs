@@ -7,7 +7,6 @@ using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.Shop;
 using MideRel.ServerComms.GameServerComms;
-using strange.extensions.command.api;
 using strange.extensions.command.impl;
 
 namespace BoardKings.GUI.Shop.Communication.Commands

@@ -1,4 +1,3 @@
-using GameServerPlayer.Communication.FullState;
 
 namespace BoardKings.Game.Communication.Fake
 {

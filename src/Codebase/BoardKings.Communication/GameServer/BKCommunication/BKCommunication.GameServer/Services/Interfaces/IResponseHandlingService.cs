@@ -1,5 +1,3 @@
-using BKCommunication.GameServer;
-using GameServerPlayer.Communication.Login;
 using MideRel.ServerComms.GameServerComms;
 
 namespace BoardKings.Game.Communication

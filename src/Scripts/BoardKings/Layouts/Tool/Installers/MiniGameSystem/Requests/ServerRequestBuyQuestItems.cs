@@ -1,4 +1,3 @@
-using BoardKings.DataProviders.Layouts;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 

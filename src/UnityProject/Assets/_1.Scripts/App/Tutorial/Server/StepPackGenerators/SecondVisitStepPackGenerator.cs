@@ -1,10 +1,8 @@
 using BoardKings.Building;
-using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {

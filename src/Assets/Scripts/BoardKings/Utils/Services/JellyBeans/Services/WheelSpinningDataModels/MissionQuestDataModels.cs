@@ -4,7 +4,6 @@ using BoardKings.Economy;
 using BoardKings.StickerSystem;
 using BoardKings.Landmarks.Data;
 using MideRel.Extensions;
-using Sirenix.OdinInspector;
 
 namespace BoardKings.MissonQuest
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
-using BoardKings.StickerSystem.Models;
 
 namespace BoardKings.StickerSystem.Communication
 {

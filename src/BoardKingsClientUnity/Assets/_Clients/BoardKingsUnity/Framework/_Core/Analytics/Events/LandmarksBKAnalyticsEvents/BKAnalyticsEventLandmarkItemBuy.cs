@@ -1,4 +1,3 @@
-using BoardKings.Data;
 using BoardKings.Landmarks.Data;
 
 namespace BoardKings.Analytics.Events.Landmarks

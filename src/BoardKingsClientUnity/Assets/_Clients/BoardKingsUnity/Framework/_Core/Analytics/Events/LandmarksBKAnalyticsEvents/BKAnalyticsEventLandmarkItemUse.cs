@@ -1,4 +1,3 @@
-using BoardKings.Data;
 using BoardKings.Landmarks.Data;
 using BoardKings.Utils;
 
