@@ -16,6 +16,7 @@ namespace UnityEngine
         public static void LoadScene(string sceneName) => Engine.LoadNow(sceneName, SceneManagement.LoadSceneMode.Single);
         public static void Frame() => Engine.Frame(FrameTime);
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(FrameTime); }
+        public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
         public static void Reset() => Engine.Reset();
     }

@@ -1,0 +1,58 @@
+// Stand-in for Unity's engine (UnityEngine): JsonUtility, handing on to Newtonsoft.Json with Unity's rules (fields, not properties).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        sealed class FieldsOnly : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type t) =>
+                Serial.Fields(t).Where(f => Serial.IsSerialized(f) && !typeof(Object).IsAssignableFrom(f.FieldType)
+                    && !typeof(Delegate).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.PropertyName = member.Name;
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+
+        static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
+        {
+            ContractResolver = new FieldsOnly(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
+        };
+
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            if (obj == null) return "";
+            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
+        }
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
+            var o = JsonConvert.DeserializeObject(json, type, s_settings);
+            (o as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+            return o;
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            if (string.IsNullOrEmpty(json)) return;
+            JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
+            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+        }
+    }
+}
