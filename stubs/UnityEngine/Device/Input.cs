@@ -1,0 +1,77 @@
+// Stand-in for Unity's engine (UnityEngine): the device has no input (no touches, no keys, the mouse at zero) and a 1080x1920 screen.
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+    }
+
+    public class Gyroscope
+    {
+        internal Gyroscope() { }
+        public bool enabled { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly Gyroscope s_Gyro = new Gyroscope();
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 acceleration { get { return Vector3.zero; } }
+        public static Gyroscope gyro { get { return s_Gyro; } }
+        public static int touchCount { get { return 0; } }
+        public static Touch[] touches { get { return new Touch[0]; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+        public static bool GetKey(KeyCode key) { return false; }
+        public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static bool fullScreen { get; set; } = true;
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+    }
+
+    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+    public class TouchScreenKeyboard
+    {
+        TouchScreenKeyboard(string text) { this.text = text; }
+        public string text { get; set; }
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) { return new TouchScreenKeyboard(text); }
+    }
+
+    public static class SystemInfo
+    {
+        public static string operatingSystem { get { return System.Environment.OSVersion.ToString(); } }
+        public static string deviceModel { get { return "PC"; } }
+        public static bool SupportsTextureFormat(TextureFormat format) { return format == TextureFormat.ARGB32 || format == TextureFormat.RGBA32 || format == TextureFormat.RGB24 || format == TextureFormat.RGBAFloat; }
+        public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
+    }
+
+    public static class QualitySettings
+    {
+        static int s_Level;
+        public static int GetQualityLevel() { return s_Level; }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { s_Level = index; }
+    }
+
+}
