@@ -281,7 +281,7 @@ namespace UnityEngine
             switch (co.m_wait)
             {
                 case WaitForEndOfFrame _: return s_endPhase;
-                case WaitForSeconds _: return !s_endPhase && Time.time >= co.m_resumeAt;
+                case WaitForSeconds _: return !s_endPhase && Time.time >= co.m_resumeAt - 1E-05f;
                 case Coroutine c: return c.m_done;
                 case AsyncOperation op: return !s_endPhase && op.isDone;
                 default: return !s_endPhase;
@@ -342,7 +342,6 @@ namespace UnityEngine
             LevelLoadTime = Time.time;
             try { build(); }
             finally { if (mode == LoadSceneMode.Additive) ActiveSceneHandle = previous; }
-            SceneManager.RaiseLoaded(new Scene(scene.handle), mode);
         }
 
         // ---- the frame

@@ -37,7 +37,8 @@ namespace UnityEngine
                     if (Serial.IsSerialized(f) && f.GetValue(o) == null) f.SetValue(o, Blank(f.FieldType, f.Name, owner, depth + 1, inner));
                 return o;
             }
-            if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || depth >= MaxDepth || chain.Contains(t)) return null;
+            if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || depth >= MaxDepth || chain.Contains(t)
+                || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
             if (typeof(ScriptableObject).IsAssignableFrom(t)) return NewScriptableObject(t, depth + 1, chain);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {

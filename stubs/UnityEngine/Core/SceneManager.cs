@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine.SceneManagement): scenes are what the host registered with UnityPlayer.RegisterScene.
 using System.Linq;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -25,7 +24,6 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static int sceneCount => Engine.s_loaded.Count;
         public static int sceneCountInBuildSettings => Engine.s_sceneNames.Count;
         public static Scene GetActiveScene() => new Scene(Engine.ActiveSceneHandle);
@@ -42,6 +40,5 @@ namespace UnityEngine.SceneManagement
             return op;
         }
         static string NameOf(int index) => index >= 0 && index < Engine.s_sceneNames.Count ? Engine.s_sceneNames[index] : null;
-        internal static void RaiseLoaded(Scene scene, LoadSceneMode mode) => sceneLoaded?.Invoke(scene, mode);
     }
 }

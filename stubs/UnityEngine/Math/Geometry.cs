@@ -38,6 +38,9 @@ namespace UnityEngine
                 }
             }
         }
+        public static Vector4 operator *(Matrix4x4 a, Vector4 v) => new Vector4(
+            a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w, a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
+            a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w, a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
         {
             var r = new float[16];
@@ -120,7 +123,6 @@ namespace UnityEngine
             s_layers.Add(layerName);
             return s_layers.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_layers.Count ? s_layers[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;

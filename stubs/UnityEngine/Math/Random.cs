@@ -7,8 +7,7 @@ namespace UnityEngine
     {
         static int s_seed = Environment.TickCount;
         static System.Random s_rng = new System.Random(s_seed);
-        public static int seed { get => s_seed; set => InitState(value); }
-        public static void InitState(int seed) { s_seed = seed; s_rng = new System.Random(seed); }
+        public static int seed { get => s_seed; set { s_seed = value; s_rng = new System.Random(value); } }
         public static float value => (float)s_rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * (float)s_rng.NextDouble();
         public static int Range(int min, int max) => max > min ? s_rng.Next(min, max) : min;
