@@ -75,7 +75,17 @@ namespace UnityEngine
             s[i] = size - ParentSize[i] * (m_anchorMax[i] - m_anchorMin[i]);
             m_sizeDelta = s;
         }
-        public void GetLocalCorners(Vector3[] corners)
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            Vector2 amin = m_anchorMin, amax = m_anchorMax, sd = m_sizeDelta, ap = m_anchored;
+            amin[i] = amax[i] = end ? 1f : 0f;
+            sd[i] = size;
+            ap[i] = end ? -inset - size * (1f - m_pivot[i]) : inset + size * m_pivot[i];
+            m_anchorMin = amin; m_anchorMax = amax; m_sizeDelta = sd; m_anchored = ap;
+        }
+        void GetLocalCorners(Vector3[] corners)
         {
             Rect r = rect;
             corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
