@@ -26,7 +26,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
         static int s_nextHandle = 1;
         static bool s_endPhase;
-        internal static float LevelLoadTime;
         internal static int ActiveSceneHandle = NewScene("", -1).handle;
 
         sealed class Invocation { public MonoBehaviour mb; public string method; public float at, rate; }
@@ -301,7 +300,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate) =>
             s_invokes.Add(new Invocation { mb = mb, method = method, at = Time.time + time, rate = rate });
         internal static void CancelInvoke(MonoBehaviour mb, string method) => s_invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_invokes.Any(i => i.mb == mb && (method == null || i.method == method));
         static void RunInvokes()
         {
             foreach (var i in s_invokes.ToArray())
@@ -339,7 +337,6 @@ namespace UnityEngine
             var scene = NewScene(name, s_sceneNames.IndexOf(name));
             int previous = ActiveSceneHandle;
             ActiveSceneHandle = scene.handle;
-            LevelLoadTime = Time.time;
             try { build(); }
             finally { if (mode == LoadSceneMode.Additive) ActiveSceneHandle = previous; }
         }
@@ -408,7 +405,6 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
-            LevelLoadTime = 0f;
             ActiveSceneHandle = NewScene("", -1).handle;
         }
     }

@@ -58,8 +58,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in m_components) if (c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in m_components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in m_components) if (c.GetType().Name == type) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => m_components.OfType<T>().ToArray();
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(m_components.OfType<T>()); }
         public Component[] GetComponents(Type type) => m_components.Where(type.IsInstanceOfType).ToArray();
@@ -83,18 +81,11 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Below(includeInactive).SelectMany(g => g.m_components).Where(type.IsInstanceOfType).ToArray();
         public T GetComponentInParent<T>() => Above().Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().FirstOrDefault();
         public Component GetComponentInParent(Type type) => Above().Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Above().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().ToArray();
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (var g in Below(false).ToArray()) any |= Engine.SendMessage(g, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -114,8 +105,7 @@ namespace UnityEngine
             }
             return Engine.AllObjects(false).FirstOrDefault(g => g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.AllObjects(false).FirstOrDefault(g => g.m_tag == tag);
+        public static GameObject FindWithTag(string tag) => Engine.AllObjects(false).FirstOrDefault(g => g.m_tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects(false).Where(g => g.m_tag == tag).ToArray();
 
         internal IEnumerable<GameObject> Subtree() => Below(true);

@@ -9,23 +9,12 @@ namespace UnityEngine.SceneManagement
     {
         readonly int m_handle;
         internal Scene(int handle) { m_handle = handle; }
-        public int handle => m_handle;
         public string name => Engine.Info(m_handle)?.name;
         public int buildIndex => Engine.Info(m_handle)?.index ?? -1;
-        public bool isLoaded => Engine.Info(m_handle) != null;
-        public bool IsValid() => Engine.Info(m_handle) != null;
-        public int rootCount => Engine.SceneRoots(m_handle).Count();
-        public GameObject[] GetRootGameObjects() => Engine.SceneRoots(m_handle).ToArray();
-        public static bool operator ==(Scene a, Scene b) => a.m_handle == b.m_handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_handle != b.m_handle;
-        public override bool Equals(object o) => o is Scene s && s.m_handle == m_handle;
-        public override int GetHashCode() => m_handle;
     }
 
     public static class SceneManager
     {
-        public static int sceneCount => Engine.s_loaded.Count;
-        public static int sceneCountInBuildSettings => Engine.s_sceneNames.Count;
         public static Scene GetActiveScene() => new Scene(Engine.ActiveSceneHandle);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);

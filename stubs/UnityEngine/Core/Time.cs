@@ -10,8 +10,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float smoothDeltaTime => deltaTime;
-        public static float timeSinceLevelLoad => time - Engine.LevelLoadTime;
-        public static float fixedTime { get; internal set; }
+        internal static float fixedTime { get; set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => s_timeScale; set => s_timeScale = value < 0f ? 0f : value; }

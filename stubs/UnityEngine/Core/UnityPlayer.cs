@@ -18,6 +18,6 @@ namespace UnityEngine
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(FrameTime); }
         public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
-        public static void Reset() => Engine.Reset();
+        public static void Reset() { QuitRequested = false; Engine.Reset(); }
     }
 }

@@ -26,17 +26,8 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public Keyframe[] keys { get => (Keyframe[])m_Curve.Clone(); set => m_Curve = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
         public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            if (m_Curve.Any(k => k.time == key.time)) return -1;
-            keys = m_Curve.Concat(new[] { key }).ToArray();
-            return Array.FindIndex(m_Curve, k => k.time == key.time);
-        }
 
         public float Evaluate(float time)
         {

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static Vector2 left => new Vector2(-1f, 0f);
         public static Vector2 right => new Vector2(1f, 0f);
         public static Vector2 negativeInfinity => new Vector2(float.NegativeInfinity, float.NegativeInfinity);
-        public static Vector2 positiveInfinity => new Vector2(float.PositiveInfinity, float.PositiveInfinity);
 
         public float this[int i]
         {
