@@ -60,6 +60,7 @@ namespace UnityEngine
         public Component GetComponent(Type type) { foreach (var c in m_components) if (type.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() => m_components.OfType<T>().ToArray();
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(m_components.OfType<T>()); }
+        public Component GetComponent(string type) { foreach (var c in m_components) if (c.GetType().Name == type) return c; return null; }
         public Component[] GetComponents(Type type) => m_components.Where(type.IsInstanceOfType).ToArray();
 
         IEnumerable<GameObject> Below(bool includeInactive)
