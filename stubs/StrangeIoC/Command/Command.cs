@@ -1,0 +1,145 @@
+// Replaces StrangeIoC (strange.extensions.command.api/impl): commands bound to signals, run in parallel or in sequence, with Retain/Release/Fail, Once and Pooled.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using strange.extensions.command.api;
+using strange.extensions.injector.api;
+using strange.extensions.injector.impl;
+using strange.extensions.signal.api;
+
+namespace strange.extensions.command.api
+{
+	public interface ICommandBinding
+	{
+		ICommandBinding To<T>();
+		ICommandBinding To(Type command);
+		ICommandBinding InSequence();
+		ICommandBinding InParallel();
+		ICommandBinding Once();
+		ICommandBinding Pooled();
+	}
+
+	public interface ICommandBinder
+	{
+		ICommandBinding Bind<T>();
+		ICommandBinding Bind(Type signal);
+		void Unbind<T>();
+		void Unbind(Type signal);
+	}
+}
+
+namespace strange.extensions.command.impl
+{
+	public class Command
+	{
+		[Inject] public IInjectionBinder injectionBinder { get; set; }
+		public bool retain { get; private set; }
+		internal SignalCommandBinder.Run run;
+		internal bool waiting, failed;
+
+		public virtual void Execute() { }
+		public virtual void Retain() { retain = true; }
+		public virtual void Release() { retain = false; if (waiting) run.binder.Done(this); }
+		public virtual void Fail() { failed = true; retain = false; if (waiting) run.binder.Done(this); }
+	}
+
+	public class CommandBinding : ICommandBinding
+	{
+		internal readonly Type key;
+		internal readonly List<Type> commands = new List<Type>();
+		internal bool sequence, once, pooled;
+		internal IBaseSignal signal;
+		internal Action<IBaseSignal, object[]> listener;
+
+		internal CommandBinding(Type k) { key = k; }
+		public ICommandBinding To<T>() { return To(typeof(T)); }
+		public ICommandBinding To(Type command) { commands.Add(command); return this; }
+		public ICommandBinding InSequence() { sequence = true; return this; }
+		public ICommandBinding InParallel() { sequence = false; return this; }
+		public ICommandBinding Once() { once = true; return this; }
+		public ICommandBinding Pooled() { pooled = true; return this; }
+	}
+
+	// Binding a signal binds it as a singleton for injection (unless already bound); its dispatch runs the commands.
+	public class SignalCommandBinder : ICommandBinder
+	{
+		internal class Run { public SignalCommandBinder binder; public CommandBinding binding; public List<KeyValuePair<Type, object>> args; public int index; }
+
+		[Inject] public IInjectionBinder injectionBinder { get; set; }
+		readonly Dictionary<Type, CommandBinding> bindings = new Dictionary<Type, CommandBinding>();
+		readonly Dictionary<Type, Stack<Command>> pools = new Dictionary<Type, Stack<Command>>();
+
+		public ICommandBinding Bind<T>() { return Bind(typeof(T)); }
+		public ICommandBinding Bind(Type signal)
+		{
+			CommandBinding b;
+			if (bindings.TryGetValue(signal, out b)) return b;
+			if (injectionBinder.GetBinding(signal) == null) injectionBinder.Bind(signal).ToSingleton();
+			b = new CommandBinding(signal) { signal = (IBaseSignal)injectionBinder.GetInstance(signal) };
+			b.listener = (s, args) => React(b, args);
+			b.signal.AddListener(b.listener);
+			bindings[signal] = b;
+			return b;
+		}
+
+		public void Unbind<T>() { Unbind(typeof(T)); }
+		public void Unbind(Type signal)
+		{
+			CommandBinding b;
+			if (!bindings.TryGetValue(signal, out b)) return;
+			bindings.Remove(signal);
+			b.signal.RemoveListener(b.listener);
+		}
+
+		void React(CommandBinding b, object[] args)
+		{
+			if (b.once) Unbind(b.key);
+			var types = b.signal.GetTypes();
+			var run = new Run { binder = this, binding = b, args = types.Select((t, i) => new KeyValuePair<Type, object>(t, args[i])).ToList() };
+			Next(run);
+		}
+
+		void Next(Run run)
+		{
+			var b = run.binding;
+			while (run.index < b.commands.Count)
+			{
+				var c = Create(b.commands[run.index++], run);
+				c.Execute();
+				if (c.retain) { c.waiting = true; if (b.sequence) return; continue; }
+				Finish(c);
+				if (c.failed && b.sequence) return;
+			}
+		}
+
+		Command Create(Type type, Run run)
+		{
+			var injector = (Injector)injectionBinder.injector;
+			Stack<Command> pool;
+			var c = run.binding.pooled && pools.TryGetValue(type, out pool) && pool.Count > 0 ? pool.Pop() : (Command)injector.Construct(type);
+			c.run = run;
+			c.failed = c.waiting = false;
+			injector.Inject(c, run.args);
+			return c;
+		}
+
+		internal void Done(Command c)
+		{
+			var run = c.run;
+			c.waiting = false;
+			Finish(c);
+			if (run.binding.sequence && !c.failed) Next(run);
+		}
+
+		void Finish(Command c)
+		{
+			var run = c.run;
+			((Injector)injectionBinder.injector).Uninject(c);
+			c.run = null;
+			if (!run.binding.pooled) return;
+			Stack<Command> pool;
+			if (!pools.TryGetValue(c.GetType(), out pool)) pools[c.GetType()] = pool = new Stack<Command>();
+			pool.Push(c);
+		}
+	}
+}

@@ -1,0 +1,117 @@
+// Replaces StrangeIoC (strange.extensions.injector.impl): bindings (type, value, singleton, named, cross-context) and the binder that hands out instances.
+using System;
+using System.Collections.Generic;
+using strange.extensions.injector.api;
+
+namespace strange.extensions.injector.impl
+{
+	public class InjectionBinding : IInjectionBinding
+	{
+		internal InjectionBinder owner;
+		internal bool injected;
+		public object key { get; internal set; }
+		public object name { get; internal set; }
+		public object value { get; internal set; }
+		public InjectionBindingType type { get; internal set; }
+		public bool isCrossContext { get; internal set; }
+
+		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; key = k; value = k; }
+
+		public IInjectionBinding To<T>() { return To(typeof(T)); }
+		public IInjectionBinding To(object o) { if (!(o is Type)) return ToValue(o); value = o; return this; }
+		public IInjectionBinding ToValue(object o) { value = o; type = InjectionBindingType.VALUE; injected = false; return this; }
+		public IInjectionBinding ToSingleton() { if (type != InjectionBindingType.VALUE) type = InjectionBindingType.SINGLETON; return this; }
+		public IInjectionBinding ToName(object n) { owner.Rename(this, n); return this; }
+		public IInjectionBinding CrossContext() { owner.MakeCross(this); return this; }
+	}
+
+	public class InjectionBinder : IInjectionBinder
+	{
+		readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
+		readonly Injector inj;
+
+		// Where bindings marked CrossContext() go; shared by every context's binder.
+		public InjectionBinder CrossContextBinder { get; set; }
+		public IInjector injector { get { return inj; } }
+
+		public InjectionBinder() { inj = new Injector(this); }
+
+		public IInjectionBinding Bind<T>() { return Bind(typeof(T)); }
+		public IInjectionBinding Bind(Type key)
+		{
+			var b = new InjectionBinding(this, key);
+			bindings[(key, null)] = b;
+			return b;
+		}
+
+		public IInjectionBinding GetBinding<T>() { return GetBinding(typeof(T), null); }
+		public IInjectionBinding GetBinding<T>(object name) { return GetBinding(typeof(T), name); }
+		public IInjectionBinding GetBinding(Type key, object name = null) { return Find(key, name); }
+
+		public void Unbind<T>() { Unbind(typeof(T), null); }
+		public void Unbind<T>(object name) { Unbind(typeof(T), name); }
+		public void Unbind(Type key, object name = null)
+		{
+			if (!bindings.Remove((key, name)) && CrossContextBinder != null && CrossContextBinder != this)
+				CrossContextBinder.bindings.Remove((key, name));
+		}
+
+		public T GetInstance<T>() { return (T)GetInstance(typeof(T), null); }
+		public T GetInstance<T>(object name) { return (T)GetInstance(typeof(T), name); }
+		public object GetInstance(Type key) { return GetInstance(key, null); }
+		public object GetInstance(Type key, object name)
+		{
+			var b = Find(key, name);
+			if (b == null)
+				throw new InjectionException("InjectionBinder has no binding for " + key.FullName + (name == null ? "" : " named " + name));
+			return Resolve(b);
+		}
+
+		InjectionBinding Find(Type key, object name)
+		{
+			InjectionBinding b;
+			if (bindings.TryGetValue((key, name), out b)) return b;
+			if (CrossContextBinder != null && CrossContextBinder != this && CrossContextBinder.bindings.TryGetValue((key, name), out b)) return b;
+			return null;
+		}
+
+		object Resolve(InjectionBinding b)
+		{
+			switch (b.type)
+			{
+				case InjectionBindingType.VALUE:
+					if (!b.injected) { b.injected = true; if (b.value != null) inj.Inject(b.value); }
+					return b.value;
+				case InjectionBindingType.SINGLETON:
+					if (b.value is Type)
+					{
+						var o = inj.Construct((Type)b.value);
+						b.value = o;
+						b.injected = true;
+						inj.Inject(o);
+					}
+					return b.value;
+				default:
+					return inj.Inject(inj.Construct((Type)b.value));
+			}
+		}
+
+		internal void Rename(InjectionBinding b, object name)
+		{
+			InjectionBinding cur;
+			if (bindings.TryGetValue(((Type)b.key, b.name), out cur) && cur == b) bindings.Remove(((Type)b.key, b.name));
+			b.name = name;
+			bindings[((Type)b.key, name)] = b;
+		}
+
+		internal void MakeCross(InjectionBinding b)
+		{
+			b.isCrossContext = true;
+			if (CrossContextBinder == null || CrossContextBinder == this) return;
+			InjectionBinding cur;
+			if (bindings.TryGetValue(((Type)b.key, b.name), out cur) && cur == b) bindings.Remove(((Type)b.key, b.name));
+			b.owner = CrossContextBinder;
+			CrossContextBinder.bindings[((Type)b.key, b.name)] = b;
+		}
+	}
+}
