@@ -88,6 +88,7 @@ namespace UnityEngine
 
         public void Rebind() { m_Parameters.Clear(); m_State = default(AnimatorStateInfo); }
         public void StopPlayback() { }
+        public void Stop() { }
 
         public void Update(float deltaTime)
         {

@@ -14,6 +14,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
         public float time { get { return m_Playing ? Time.time - m_StartTime : 0f; } set { m_StartTime = Time.time - value; } }
         public bool isPlaying { get { return m_Playing && clip != null && (loop || time < clip.length); } }
         public void Play() { m_Playing = true; m_StartTime = Time.time; }

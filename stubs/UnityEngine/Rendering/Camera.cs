@@ -47,6 +47,7 @@ namespace UnityEngine
         }
 
         public void SetReplacementShader(Shader shader, string replacementTag) { }
+        public void Render() { }
 
         float HalfHeight(float distance) { return orthographic ? orthographicSize : distance * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 

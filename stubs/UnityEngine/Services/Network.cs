@@ -42,6 +42,7 @@ namespace UnityEngine
     {
         AssetBundle() { }
         public Object LoadAsset(string name) { return null; }
+        public Object LoadAsset(string name, Type type) { return null; }
         public T LoadAsset<T>(string name) where T : Object { return null; }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
