@@ -12,9 +12,7 @@ namespace strange.extensions.command.api
 	public interface ICommandBinding
 	{
 		ICommandBinding To<T>();
-		ICommandBinding To(Type command);
 		ICommandBinding InSequence();
-		ICommandBinding InParallel();
 		ICommandBinding Once();
 		ICommandBinding Pooled();
 	}
@@ -22,9 +20,6 @@ namespace strange.extensions.command.api
 	public interface ICommandBinder
 	{
 		ICommandBinding Bind<T>();
-		ICommandBinding Bind(Type signal);
-		void Unbind<T>();
-		void Unbind(Type signal);
 	}
 }
 
@@ -33,9 +28,8 @@ namespace strange.extensions.command.impl
 	public class Command
 	{
 		[Inject] public IInjectionBinder injectionBinder { get; set; }
-		public bool retain { get; private set; }
 		internal SignalCommandBinder.Run run;
-		internal bool waiting, failed;
+		internal bool retain, waiting, failed;
 
 		public virtual void Execute() { }
 		public virtual void Retain() { retain = true; }
@@ -52,10 +46,8 @@ namespace strange.extensions.command.impl
 		internal Action<IBaseSignal, object[]> listener;
 
 		internal CommandBinding(Type k) { key = k; }
-		public ICommandBinding To<T>() { return To(typeof(T)); }
-		public ICommandBinding To(Type command) { commands.Add(command); return this; }
+		public ICommandBinding To<T>() { commands.Add(typeof(T)); return this; }
 		public ICommandBinding InSequence() { sequence = true; return this; }
-		public ICommandBinding InParallel() { sequence = false; return this; }
 		public ICommandBinding Once() { once = true; return this; }
 		public ICommandBinding Pooled() { pooled = true; return this; }
 	}
@@ -70,7 +62,7 @@ namespace strange.extensions.command.impl
 		readonly Dictionary<Type, Stack<Command>> pools = new Dictionary<Type, Stack<Command>>();
 
 		public ICommandBinding Bind<T>() { return Bind(typeof(T)); }
-		public ICommandBinding Bind(Type signal)
+		ICommandBinding Bind(Type signal)
 		{
 			CommandBinding b;
 			if (bindings.TryGetValue(signal, out b)) return b;
@@ -82,8 +74,7 @@ namespace strange.extensions.command.impl
 			return b;
 		}
 
-		public void Unbind<T>() { Unbind(typeof(T)); }
-		public void Unbind(Type signal)
+		void Unbind(Type signal)
 		{
 			CommandBinding b;
 			if (!bindings.TryGetValue(signal, out b)) return;

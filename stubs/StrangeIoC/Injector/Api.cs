@@ -3,8 +3,6 @@ using System;
 
 namespace strange.extensions.injector.api
 {
-	public enum InjectionBindingType { DEFAULT, VALUE, SINGLETON }
-
 	public interface IInjector
 	{
 		object Inject(object target);
@@ -12,11 +10,6 @@ namespace strange.extensions.injector.api
 
 	public interface IInjectionBinding
 	{
-		object key { get; }
-		object name { get; }
-		object value { get; }
-		InjectionBindingType type { get; }
-		bool isCrossContext { get; }
 		IInjectionBinding To<T>();
 		IInjectionBinding To(object o);
 		IInjectionBinding ToValue(object o);
@@ -31,10 +24,8 @@ namespace strange.extensions.injector.api
 		IInjectionBinding Bind<T>();
 		IInjectionBinding Bind(Type key);
 		IInjectionBinding GetBinding<T>();
-		IInjectionBinding GetBinding<T>(object name);
 		IInjectionBinding GetBinding(Type key, object name = null);
 		void Unbind<T>();
-		void Unbind<T>(object name);
 		void Unbind(Type key, object name = null);
 		T GetInstance<T>();
 		T GetInstance<T>(object name);

@@ -5,15 +5,15 @@ using strange.extensions.injector.api;
 
 namespace strange.extensions.injector.impl
 {
+	internal enum InjectionBindingType { DEFAULT, VALUE, SINGLETON }
+
 	public class InjectionBinding : IInjectionBinding
 	{
 		internal InjectionBinder owner;
 		internal bool injected;
-		public object key { get; internal set; }
-		public object name { get; internal set; }
-		public object value { get; internal set; }
-		public InjectionBindingType type { get; internal set; }
-		public bool isCrossContext { get; internal set; }
+		internal readonly Type key;
+		internal object name, value;
+		internal InjectionBindingType type;
 
 		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; key = k; value = k; }
 
@@ -45,11 +45,9 @@ namespace strange.extensions.injector.impl
 		}
 
 		public IInjectionBinding GetBinding<T>() { return GetBinding(typeof(T), null); }
-		public IInjectionBinding GetBinding<T>(object name) { return GetBinding(typeof(T), name); }
 		public IInjectionBinding GetBinding(Type key, object name = null) { return Find(key, name); }
 
 		public void Unbind<T>() { Unbind(typeof(T), null); }
-		public void Unbind<T>(object name) { Unbind(typeof(T), name); }
 		public void Unbind(Type key, object name = null)
 		{
 			if (!bindings.Remove((key, name)) && CrossContextBinder != null && CrossContextBinder != this)
@@ -99,19 +97,18 @@ namespace strange.extensions.injector.impl
 		internal void Rename(InjectionBinding b, object name)
 		{
 			InjectionBinding cur;
-			if (bindings.TryGetValue(((Type)b.key, b.name), out cur) && cur == b) bindings.Remove(((Type)b.key, b.name));
+			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
 			b.name = name;
-			bindings[((Type)b.key, name)] = b;
+			bindings[(b.key, name)] = b;
 		}
 
 		internal void MakeCross(InjectionBinding b)
 		{
-			b.isCrossContext = true;
 			if (CrossContextBinder == null || CrossContextBinder == this) return;
 			InjectionBinding cur;
-			if (bindings.TryGetValue(((Type)b.key, b.name), out cur) && cur == b) bindings.Remove(((Type)b.key, b.name));
+			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
 			b.owner = CrossContextBinder;
-			CrossContextBinder.bindings[((Type)b.key, b.name)] = b;
+			CrossContextBinder.bindings[(b.key, b.name)] = b;
 		}
 	}
 }

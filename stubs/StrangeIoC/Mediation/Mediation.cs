@@ -13,15 +13,12 @@ namespace strange.extensions.mediation.api
 	public interface IMediationBinding
 	{
 		IMediationBinding To<T>();
-		IMediationBinding To(Type mediator);
 		IMediationBinding ToAbstraction<T>();
 	}
 
 	public interface IMediationBinder
 	{
 		IMediationBinding Bind<T>();
-		IMediationBinding Bind(Type view);
-		void Unbind<T>();
 	}
 }
 
@@ -30,7 +27,7 @@ namespace strange.extensions.mediation.impl
 	public class View : MonoBehaviour
 	{
 		internal Context registeredContext;
-		public bool registeredWithContext { get { return registeredContext != null; } }
+		internal bool registeredWithContext { get { return registeredContext != null; } }
 
 		protected virtual void Awake() { if (!registeredWithContext) Context.Register(this); }
 		protected virtual void Start() { if (!registeredWithContext) Context.Register(this); }
@@ -61,13 +58,11 @@ namespace strange.extensions.mediation.impl
 
 	public class MediationBinding : IMediationBinding
 	{
-		internal readonly Type view;
 		internal Type abstraction;
 		internal readonly List<Type> mediators = new List<Type>();
 
-		internal MediationBinding(Type v) { view = v; }
-		public IMediationBinding To<T>() { return To(typeof(T)); }
-		public IMediationBinding To(Type mediator) { mediators.Add(mediator); return this; }
+		internal MediationBinding() { }
+		public IMediationBinding To<T>() { mediators.Add(typeof(T)); return this; }
 		public IMediationBinding ToAbstraction<T>() { abstraction = typeof(T); return this; }
 	}
 
@@ -78,14 +73,12 @@ namespace strange.extensions.mediation.impl
 		readonly Dictionary<Type, MediationBinding> bindings = new Dictionary<Type, MediationBinding>();
 		readonly Dictionary<View, List<Mediator>> live = new Dictionary<View, List<Mediator>>(ReferenceEqualityComparer.Instance);
 
-		public IMediationBinding Bind<T>() { return Bind(typeof(T)); }
-		public IMediationBinding Bind(Type view)
+		public IMediationBinding Bind<T>()
 		{
 			MediationBinding b;
-			if (!bindings.TryGetValue(view, out b)) bindings[view] = b = new MediationBinding(view);
+			if (!bindings.TryGetValue(typeof(T), out b)) bindings[typeof(T)] = b = new MediationBinding();
 			return b;
 		}
-		public void Unbind<T>() { bindings.Remove(typeof(T)); }
 
 		internal void Trigger(View view, MediationEvent evt)
 		{

@@ -8,7 +8,6 @@ namespace strange.extensions.signal.api
 	public interface IBaseSignal
 	{
 		void AddListener(Action<IBaseSignal, object[]> callback);
-		void AddOnce(Action<IBaseSignal, object[]> callback);
 		void RemoveListener(Action<IBaseSignal, object[]> callback);
 		List<Type> GetTypes();
 	}
@@ -25,7 +24,6 @@ namespace strange.extensions.signal.impl
 		readonly List<Entry> based = new List<Entry>();
 
 		public void AddListener(Action<IBaseSignal, object[]> callback) { Add(based, callback, false); }
-		public void AddOnce(Action<IBaseSignal, object[]> callback) { Add(based, callback, true); }
 		public void RemoveListener(Action<IBaseSignal, object[]> callback) { Remove(based, callback); }
 		public virtual List<Type> GetTypes() { return new List<Type>(); }
 
