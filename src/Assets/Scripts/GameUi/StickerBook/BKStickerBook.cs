@@ -54,7 +54,6 @@ namespace BoardKings.GUI.StickerBook
 
 		private Vector2 _dragDelta = Vector2.zero;
 
-		[HideInInspector]
 		public float BookOffsetX { get; set; }
 
 		public void EnablePagingInteraction(Boolean doEnable)

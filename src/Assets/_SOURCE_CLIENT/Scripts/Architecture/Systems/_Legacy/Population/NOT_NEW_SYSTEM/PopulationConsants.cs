@@ -172,7 +172,7 @@ namespace BoardKings.Population.MaxScripts
             this.MotionParametersForTask = motionParametersForTask;
         }
 
-        public void OnPathReady(Path path)
+        public void OnPathReady(Pathfinding.Path path)
         {
             RunPoints = path.vectorPath;
             isPathReady = true;
