@@ -167,8 +167,7 @@ namespace Pathfinding
 					{
 						apex = l;
 						apexIndex = leftIndex;
-						result.Add(apex);
-						cornerPortals.Add(apexIndex);
+						AddCorner(result, cornerPortals, apex, apexIndex);
 						l = r = apex;
 						leftIndex = rightIndex = apexIndex;
 						i = apexIndex;
@@ -186,8 +185,7 @@ namespace Pathfinding
 					{
 						apex = r;
 						apexIndex = rightIndex;
-						result.Add(apex);
-						cornerPortals.Add(apexIndex);
+						AddCorner(result, cornerPortals, apex, apexIndex);
 						l = r = apex;
 						leftIndex = rightIndex = apexIndex;
 						i = apexIndex;
@@ -195,24 +193,37 @@ namespace Pathfinding
 					}
 				}
 			}
-			Vector3 last = left[left.Count - 1];
-			if (result[result.Count - 1] != last)
-			{
-				result.Add(last);
-				cornerPortals.Add(left.Count - 1);
-			}
+			AddCorner(result, cornerPortals, left[left.Count - 1], left.Count - 1);
 			if (!splitAtEveryPortal)
 				return result;
 			List<Vector3> split = ListPool<Vector3>.Claim();
+			split.Add(result[0]);
 			for (int k = 0; k + 1 < result.Count; k++)
 			{
-				split.Add(result[k]);
 				for (int i = cornerPortals[k] + 1; i < cornerPortals[k + 1]; i++)
-					split.Add(Crossing(result[k], result[k + 1], left[i], right[i]));
+					AddPoint(split, Crossing(result[k], result[k + 1], left[i], right[i]));
+				AddPoint(split, result[k + 1]);
 			}
-			split.Add(result[result.Count - 1]);
 			ListPool<Vector3>.Release(ref result);
 			return split;
+		}
+
+		// A corner of the path at portal index; a corner at the same point as the last one only moves that one on.
+		private static void AddCorner(List<Vector3> corners, List<int> cornerPortals, Vector3 corner, int portal)
+		{
+			if (corners[corners.Count - 1] == corner)
+				cornerPortals[cornerPortals.Count - 1] = portal;
+			else
+			{
+				corners.Add(corner);
+				cornerPortals.Add(portal);
+			}
+		}
+
+		private static void AddPoint(List<Vector3> points, Vector3 point)
+		{
+			if (points[points.Count - 1] != point)
+				points.Add(point);
 		}
 
 		// > 0 when p lies left of the line from a towards b, seen from above.
