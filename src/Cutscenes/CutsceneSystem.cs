@@ -49,7 +49,7 @@ namespace BoardKings.Cutscenes
             }
 
             _cutscenePromise = new Promise();
-            DalbeNia.HelperGameObject.StartCoroutine(PlayCutsceneCoroutine(cutsceneActionSequence));
+            JBMonoHelper.HelperGameObject.StartCoroutine(PlayCutsceneCoroutine(cutsceneActionSequence));
 
             return _cutscenePromise;
         }

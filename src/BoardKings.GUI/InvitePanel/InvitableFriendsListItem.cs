@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using BoardKings.Player.Profile;
 using BoardKings.Utils;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using BoardKings.GUI.Base;
 
 namespace BoardKings.GUI.Invite{

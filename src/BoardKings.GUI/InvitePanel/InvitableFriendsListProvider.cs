@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using BoardKings.External.Facebook.Data;
 
 namespace BoardKings.GUI.Invite{

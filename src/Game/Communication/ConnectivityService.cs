@@ -75,7 +75,7 @@ namespace BoardKings.Game.Communication
 		{
 			if (FeatureFlagsModel.CheckConnectivityWithPing && TargetPlatformHelper.CurrentDeploymentPlatform != TargetPlatformType.Facebook)
 			{
-				_pingCoroutine = DalbeNia.HelperGameObject.StartCoroutine(CheckPing());
+				_pingCoroutine = JBMonoHelper.HelperGameObject.StartCoroutine(CheckPing());
 			}
 		}
 
@@ -84,7 +84,7 @@ namespace BoardKings.Game.Communication
 		{
 			if (_pingCoroutine != null)
 			{
-				DalbeNia.HelperGameObject.StopCoroutine(_pingCoroutine);
+				JBMonoHelper.HelperGameObject.StopCoroutine(_pingCoroutine);
 			}
 		}
 

@@ -53,7 +53,7 @@ public class PresentOccupyView : Player3DProfileView
 
         if (Application.isPlaying)
         {
-            DalbeNia.HelperGameObject.StartCoroutine(FixBoxWrapHack(buildingModelRoot));
+            JBMonoHelper.HelperGameObject.StartCoroutine(FixBoxWrapHack(buildingModelRoot));
         }
     }
 

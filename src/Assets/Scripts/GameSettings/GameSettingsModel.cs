@@ -87,12 +87,12 @@ namespace BoardKings.GameSettings
 
 		private GameSettingsData LoadFromDisk()
 		{
-			return LanviTor.Load<GameSettingsData>(SAVED_SETTINGS_PERSISTENCE_KEY);
+			return JellySaveManager.Load<GameSettingsData>(SAVED_SETTINGS_PERSISTENCE_KEY);
 		}
 
 		private void SaveToDisk(GameSettingsData data)
 		{
-			LanviTor.SaveObject(SAVED_SETTINGS_PERSISTENCE_KEY, data);
+			JellySaveManager.SaveObject(SAVED_SETTINGS_PERSISTENCE_KEY, data);
 		}
 	}
 }

@@ -9,9 +9,9 @@ using BoardKings.Player;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.DelayDispatch;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base;
-using MideRel.QuasaZo.Base.Easing;
+using MideRel.JellyTween;
+using MideRel.JellyTween.Base;
+using MideRel.JellyTween.Base.Easing;
 using MideRel.Logs;
 using RSG;
 using UnityEngine;
@@ -381,10 +381,10 @@ namespace BoardKings.Gatcha
 
 		private IPromise SendAvatarToInventoryTween(IDelayedDispatcher delayedDispatcher, Vector3 inventoryPosition)
 		{
-			MoveTween moveTween = Vector3QuasaZo.Play<MoveTween>(AvatarHolder.gameObject, inventoryPosition, AVATAR_SEND_TO_INVENTORY_ICON_TIME, EaseType.easeInOutCubic, 0, false);
+			MoveTween moveTween = Vector3JellyTween.Play<MoveTween>(AvatarHolder.gameObject, inventoryPosition, AVATAR_SEND_TO_INVENTORY_ICON_TIME, EaseType.easeInOutCubic, 0, false);
 			moveTween.PlayOnStart = true;
 
-			ScaleTween scaleTween = Vector3QuasaZo.Play<ScaleTween>(AvatarHolder.gameObject, _avatarSizeOnInventory, AVATAR_SEND_TO_INVENTORY_ICON_TIME, EaseType.easeInOutCubic, 0, false);
+			ScaleTween scaleTween = Vector3JellyTween.Play<ScaleTween>(AvatarHolder.gameObject, _avatarSizeOnInventory, AVATAR_SEND_TO_INVENTORY_ICON_TIME, EaseType.easeInOutCubic, 0, false);
 			scaleTween.PlayOnStart = true;
 
 			_actionTween.OnValueChanged = SendAvatarToInventoryOnCompleteSetTween(_avatarQuaternionOnInventory);

@@ -122,7 +122,7 @@ namespace BoardKings.LayoutTransition
 
         public bool DoesPlayerHaveOngoingTransition(string playerId)
         {
-            int isTransition = LanviTor.Load(IS_PLAYER_IN_TRANSITION, 0);
+            int isTransition = JellySaveManager.Load(IS_PLAYER_IN_TRANSITION, 0);
 
             if (isTransition == 0)
             {
@@ -160,7 +160,7 @@ namespace BoardKings.LayoutTransition
 
     MediatedView.PrepareTransition();
 
-    LanviTor.SaveBool(IS_PLAYER_IN_TRANSITION, true, false);
+    JellySaveManager.SaveBool(IS_PLAYER_IN_TRANSITION, true, false);
 
     CreateTransitionData(_diceThrows, _tileResources);
     SaveTransitionData();
@@ -327,7 +327,7 @@ namespace BoardKings.LayoutTransition
 
             if (_nextDiceThrow >= _diceThrows.Length)
             {
-                LanviTor.SaveBool(IS_PLAYER_IN_TRANSITION, false, false);
+                JellySaveManager.SaveBool(IS_PLAYER_IN_TRANSITION, false, false);
             }
 
             SaveTransitionData();
@@ -767,12 +767,12 @@ namespace BoardKings.LayoutTransition
 
         private void SaveTransitionData()
         {
-            LanviTor.SaveObject(PLAYER_PREFS_TRANSITION_DATA, _transitionData, false);
+            JellySaveManager.SaveObject(PLAYER_PREFS_TRANSITION_DATA, _transitionData, false);
         }
 
         private TransitionPersistentData LoadTransitionData()
         {
-            return LanviTor.Load<TransitionPersistentData>(PLAYER_PREFS_TRANSITION_DATA, null);
+            return JellySaveManager.Load<TransitionPersistentData>(PLAYER_PREFS_TRANSITION_DATA, null);
         }
        
         private void InitializeCameraPosition()

@@ -16,7 +16,7 @@ namespace BoardKings.Utils
             var promise = new Promise<WWW>();
 
             var timeout = Time.time + timeoutSeconds;
-            DalbeNia.HelperGameObject.StartCoroutine(LoadCoroutine(url, timeout, promise, noCache));
+            JBMonoHelper.HelperGameObject.StartCoroutine(LoadCoroutine(url, timeout, promise, noCache));
 
             return promise;
         }

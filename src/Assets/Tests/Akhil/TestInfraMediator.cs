@@ -1,9 +1,9 @@
-using InfraClient.Logging;
+using MideRel.InfraClient.Logging;
 using Strings;
 using strange.extensions.injector.api;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using InfraClient.Logging.Data;
+using MideRel.InfraClient.Logging.Data;
 
 namespace Assets.Tests.Simon.Scripts
 {

@@ -2,9 +2,8 @@ using BoardKings.GameCamera;
 using BoardKings.MiniGames.UI;
 using BoardKings.Utils;
 using MideRel.Extensions;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base;
-using MideRel.QuasaZo.Utils;
+using MideRel.JellyTween;
+using MideRel.JellyTween.Base.Easing;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -216,7 +215,7 @@ namespace BoardKings.MiniGames.BaseDropMiniGame
 			_passedEvent = false;
 			
 			GoToIdleState();
-			_actionTween.Play(0, 1, _actionAnimationTime, Easing.EaseType.linear, 0, false);
+			_actionTween.Play(0, 1, _actionAnimationTime, EaseType.linear, 0, false);
 		}
 
 		private void GoToIdleState()

@@ -1,5 +1,6 @@
 using System.Collections;
 using BK.FriendConnector;
+using BoardKings.Audio.SFX;
 using BoardKings.Analytics.Events;
 using BoardKings.FriendConnector.Communication.Data;
 using BoardKings.FriendConnector.Communication.Responses;
@@ -28,6 +29,8 @@ namespace BoardKings.GUI.Popup
 		public ICanvasScreenManager CanvasScreenManager { get; private set; }
 		[Inject]
 		public PopupSearchFriendsView MediatedPopupSearchFriends { get; private set; }
+		[Inject]
+		public ISFXManager SfxManager { get; private set; }
 
 		protected override PopupView MediatedBasePopupView { get { return MediatedPopupSearchFriends; } }
 		protected override PopupType PopupType { get { return PopupType.SearchInGameFriends; } }

@@ -89,7 +89,7 @@ namespace BoardKings.Inventory
 		{
 			float toPosition = -_rootWidth * _currentSideMultiplier;
 
-			DalbeNia.HelperGameObject.StartCoroutine(BKAnimationUtils.AnimateValue(_contentAnimationTransitionSeconds, (val, isDone) =>
+			JBMonoHelper.HelperGameObject.StartCoroutine(BKAnimationUtils.AnimateValue(_contentAnimationTransitionSeconds, (val, isDone) =>
 			{
 				_isMoving = true;
 

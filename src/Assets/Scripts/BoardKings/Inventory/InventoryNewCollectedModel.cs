@@ -17,7 +17,7 @@ namespace BoardKings.Inventory
 		{
 			CollectionChanged = new Signal();
 
-			var savedData = LanviTor.Load(NEW_COLLECTED_DATA_PREFS_KEY, string.Empty);
+			var savedData = JellySaveManager.Load(NEW_COLLECTED_DATA_PREFS_KEY, string.Empty);
 
 			if (string.IsNullOrEmpty(savedData))
 			{
@@ -65,7 +65,7 @@ namespace BoardKings.Inventory
 
 		public void ResetAllItems()
 		{
-			LanviTor.DeleteKey(NEW_COLLECTED_DATA_PREFS_KEY, false);
+			JellySaveManager.DeleteKey(NEW_COLLECTED_DATA_PREFS_KEY, false);
 			_inventoryNewCollectedData = new InventoryNewCollectedData();
 			CollectionChanged.Dispatch();
 		}
@@ -78,7 +78,7 @@ namespace BoardKings.Inventory
 
 		private void SaveToDisk()
 		{
-			LanviTor.SaveObject(NEW_COLLECTED_DATA_PREFS_KEY, _inventoryNewCollectedData, false);
+			JellySaveManager.SaveObject(NEW_COLLECTED_DATA_PREFS_KEY, _inventoryNewCollectedData, false);
 		}
 	}
 }

@@ -1,5 +1,5 @@
 using System;
-using InfraClient.Logging.Sources;
+using MideRel.InfraClient.Logging.Sources;
 using MideRel.Logs;
 
 namespace BoardKings.Logs

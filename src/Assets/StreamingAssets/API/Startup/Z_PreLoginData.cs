@@ -1,7 +1,7 @@
 using System;
 using BoardKings.Game.StartupSequence.Data.Enums;
 using BoardKings.Resources;
-using InfraClient.Logging;
+using MideRel.InfraClient.Logging;
 using MideRel.Logs;
 using BoardKings.Logs;
 using BoardKings.Building.BuildingLoader.AssetBundles;

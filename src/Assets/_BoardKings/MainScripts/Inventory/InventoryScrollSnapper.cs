@@ -45,7 +45,7 @@ namespace BoardKings.Inventory
         public void ApplyContentPositionToIndex(int currentActiveIndex)
         {
             _currentIndex = currentActiveIndex;
-            DalbeNia.HelperGameObject.StartCoroutine(DelayedSetContentPosition());
+            JBMonoHelper.HelperGameObject.StartCoroutine(DelayedSetContentPosition());
         }
 
         private IEnumerator DelayedSetContentPosition()

@@ -57,7 +57,7 @@ namespace BoardKings.GameCamera
 		[SerializeField]
 		private float _tweenDuration = 1f;
 		[SerializeField]
-		private Easing.EaseType _cameraEasing;
+		private EaseType _cameraEasing;
 
 		[SerializeField]
 		private Vector2 _zoomBoundaries = new Vector2(11, 53);

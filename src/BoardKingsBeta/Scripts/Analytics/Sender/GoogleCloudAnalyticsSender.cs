@@ -32,7 +32,7 @@ namespace BoardKings.Analytics.Sender
 				JalsaVio.Log("Unable to send event", LogLevelType.Error);
 				return;
 			}
-			DalbeNia.HelperGameObject.StartCoroutine(SendWebRequest(eventToSend));
+			JBMonoHelper.HelperGameObject.StartCoroutine(SendWebRequest(eventToSend));
 		}
 
 		IEnumerator SendWebRequest(SerializedEventToSend eventToSend)

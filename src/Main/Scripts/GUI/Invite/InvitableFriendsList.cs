@@ -1,4 +1,4 @@
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 
 namespace BoardKings.GUI.Invite
 {

@@ -19,7 +19,7 @@ namespace MideRel.Configuration.Concrete {
 
     public object GetConfiguration(Type configurationType) {
       if(configurationType == null ||
-         !JBReflectionUtils.IsDerivingFrom(configurationType, typeof(IConfigurable))) {
+         !BoardKings.Utils.BKReflectionUtils.IsDerivingFrom(configurationType, typeof(IConfigurable))) {
         return null;
       }
 

@@ -93,7 +93,7 @@ namespace MideRel.Configuration.Data {
       // Find all concreate classes that are implementing IConfigurable,
       // make sure they do have override configured to create unnecessary
       // checks during deserialization to speed up loading.
-      IEnumerable<Type> configurables = JBReflectionUtils.FindDerivedTypes<IConfigurable>();
+      IEnumerable<Type> configurables = BoardKings.Utils.BKReflectionUtils.FindDerivedTypes<IConfigurable>();
       foreach(var type in configurables) {
         // Ignore interfaces and abstract implementations.
         if(!type.IsClass || type.IsAbstract) {

@@ -7,8 +7,8 @@ using BoardKings.Utils.Animation;
 using BoardKings.Utils.DelayDispatch;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.QuasaZo.Base;
-using MideRel.QuasaZo;
+using MideRel.JellyTween.Base.Easing;
+using MideRel.JellyTween;
 using RSG;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -231,7 +231,7 @@ namespace BoardKings.GUI.SelectTheme
             var tweenPromise = new Promise();
             
             _toInventoryTweener.PlayOnStart = true;
-            _toInventoryTweener.Play(0f, 1f, _transportToInventoryAnimationTime, Easing.EaseType.linear);
+            _toInventoryTweener.Play(0f, 1f, _transportToInventoryAnimationTime, EaseType.linear);
 
             var startPosition = _onlyOpenThemeBox.transform.position;
             var startScale = _onlyOpenThemeBox.transform.localScale;

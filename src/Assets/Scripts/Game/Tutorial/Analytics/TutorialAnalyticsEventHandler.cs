@@ -50,9 +50,9 @@ namespace BoardKings.Analytics
         
         void LoadSessionNumber()
         {
-            _sessionNumber = LanviTor.Load(PREFS_SESSION_NUMBER, 0);
+            _sessionNumber = JellySaveManager.Load(PREFS_SESSION_NUMBER, 0);
             _sessionNumber++;
-            LanviTor.SaveInt(PREFS_SESSION_NUMBER, _sessionNumber, false);
+            JellySaveManager.SaveInt(PREFS_SESSION_NUMBER, _sessionNumber, false);
         }
 
         public void SendTutorialEvent(string tutorialActionType)

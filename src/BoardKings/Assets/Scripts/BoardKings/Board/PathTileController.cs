@@ -320,7 +320,7 @@ namespace BoardKings.Board
 		public IPromise ShowAllTiles()
 		{
 			var showPromise = new Promise();
-			DalbeNia.HelperGameObject.StartCoroutine(ShowAllTilesRoutine(showPromise));
+			JBMonoHelper.HelperGameObject.StartCoroutine(ShowAllTilesRoutine(showPromise));
 
 			return showPromise;
 		}
@@ -780,7 +780,7 @@ namespace BoardKings.Board
 		public IPromise AnimatePathTilesVisualsVisibility(bool isVisible, int fromTileIndex, List<BKResource> tileResources = null)
 		{
 			var promise = new Promise();
-			DalbeNia.HelperGameObject.StartCoroutine(AnimatePathTilesVisualsVisibility(promise, isVisible, fromTileIndex, tileResources));
+			JBMonoHelper.HelperGameObject.StartCoroutine(AnimatePathTilesVisualsVisibility(promise, isVisible, fromTileIndex, tileResources));
 
 			return promise;
 		}

@@ -60,7 +60,7 @@ namespace BoardKings.Analytics.Sender
 				}
 				deserializedEvent.Remove(FACEBOOK_EVENT_VALUE);
 			}
-			DalbeNia.HelperGameObject.StartCoroutine(SendEventCoroutine(eventName, value, deserializedEvent));
+			JBMonoHelper.HelperGameObject.StartCoroutine(SendEventCoroutine(eventName, value, deserializedEvent));
 		}
 
 		private IEnumerator SendEventCoroutine (string eventName, float? value, Dictionary<string, object> facebookParams)

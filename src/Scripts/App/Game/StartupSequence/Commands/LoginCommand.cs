@@ -60,7 +60,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             if (!forceFail)
             {
                 loginPromise = GameServerMediatorService.RequestLogin(loginData);
-                _fakeProgressRoutine = DalbeNia.HelperGameObject.StartCoroutine(FakeLoginProgress());
+                _fakeProgressRoutine = JBMonoHelper.HelperGameObject.StartCoroutine(FakeLoginProgress());
             }
             else
             {
@@ -103,7 +103,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             LoadingService.ReportProgress<LoginCommand>(1);
             if(_fakeProgressRoutine != null)
             {
-                DalbeNia.HelperGameObject.StopCoroutine(_fakeProgressRoutine);
+                JBMonoHelper.HelperGameObject.StopCoroutine(_fakeProgressRoutine);
                 _fakeProgressRoutine = null;
             }
             ReportEndToAnalytics(true);

@@ -102,14 +102,14 @@ namespace BoardKings.Game.Session
 		private void SaveLastLoginTime()
 		{
 			string value = LastLoginResponse.ServerTimestamp.ToString(CultureInfo.InvariantCulture);
-			LanviTor.SaveString("LastLoginTime", value);
+			JellySaveManager.SaveString("LastLoginTime", value);
 		}
 
 		private void LoadClientSessionNumber()
 		{
-			_clientSessionNumber = LanviTor.Load("ClientSessionNumber", 0);
+			_clientSessionNumber = JellySaveManager.Load("ClientSessionNumber", 0);
 			_clientSessionNumber++;
-			LanviTor.SaveInt("ClientSessionNumber", _clientSessionNumber);
+			JellySaveManager.SaveInt("ClientSessionNumber", _clientSessionNumber);
 		}
 
 		private string GetUniqueDeviceId()
@@ -124,7 +124,7 @@ namespace BoardKings.Game.Session
 
 		private long? GetLastLoginTime()
 		{
-			string text = LanviTor.Load("LastLoginTime", string.Empty);
+			string text = JellySaveManager.Load("LastLoginTime", string.Empty);
 			if (string.IsNullOrEmpty(text))
 			{
 				return null;

@@ -134,7 +134,7 @@ namespace BoardKings.MissonQuest
             {
                 if (!_missionProgressionAlreadyShown.HasValue)
                 {
-                    int mainChallengeProgressShownInt = LanviTor.Load(PLAYER_PREFS_MISSION_PROGRESSION_ALREADY_SHOWN, 0);
+                    int mainChallengeProgressShownInt = JellySaveManager.Load(PLAYER_PREFS_MISSION_PROGRESSION_ALREADY_SHOWN, 0);
                     _missionProgressionAlreadyShown = (mainChallengeProgressShownInt == 1);
                 }
 
@@ -142,7 +142,7 @@ namespace BoardKings.MissonQuest
             }
             set
             {
-                LanviTor.SaveInt(PLAYER_PREFS_MISSION_PROGRESSION_ALREADY_SHOWN, value ? 1 : 0);
+                JellySaveManager.SaveInt(PLAYER_PREFS_MISSION_PROGRESSION_ALREADY_SHOWN, value ? 1 : 0);
                 _missionProgressionAlreadyShown = value;
             }
         }

@@ -32,7 +32,7 @@ namespace BoardKings.ResourcesIndication
         {
             if (indicationContext.Delay > 0)
             {
-                DalbeNia.HelperGameObject.StartCoroutine(IndicateDispatchRoutine(indicationContext));
+                JBMonoHelper.HelperGameObject.StartCoroutine(IndicateDispatchRoutine(indicationContext));
             }
             else
             {
@@ -43,7 +43,7 @@ namespace BoardKings.ResourcesIndication
 
         public void IndicateResources(List<ResourceIndicationContext> indicatedResources)
         {
-            DalbeNia.HelperGameObject.StartCoroutine(IndicateRoutine(indicatedResources));
+            JBMonoHelper.HelperGameObject.StartCoroutine(IndicateRoutine(indicatedResources));
         }
 
         public void IndicateResources(BKResource resources, ResourceIndicationContext indicationContext)

@@ -1,5 +1,5 @@
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base;
+using MideRel.JellyTween;
+using MideRel.JellyTween.Base;
 using RSG;
 using UnityEngine;
 

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using BoardKings.Types;
 using MideRel;
 using MideRel.Extensions;
-using MideRel.QuasaZo;
-using MideRel.QuasaZo.Base;
+using MideRel.JellyTween;
+using MideRel.JellyTween.Base;
 using RSG;
 using UnityEngine;
 

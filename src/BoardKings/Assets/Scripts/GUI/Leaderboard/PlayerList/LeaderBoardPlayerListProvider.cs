@@ -1,6 +1,6 @@
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using System.Collections.Generic;
 using UnityEngine;
 

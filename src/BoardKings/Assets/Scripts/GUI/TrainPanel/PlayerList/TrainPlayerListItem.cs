@@ -5,7 +5,7 @@ using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.Utils;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using MideRel.Logs;
 using UnityEngine;
 using UnityEngine.UI;

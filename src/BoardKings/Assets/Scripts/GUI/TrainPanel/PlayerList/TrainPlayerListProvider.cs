@@ -5,7 +5,7 @@ using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using BoardKings.Utils.Logs;
 using MideRel.Logs;
 using UnityEngine;

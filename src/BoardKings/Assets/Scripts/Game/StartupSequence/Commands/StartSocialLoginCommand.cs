@@ -82,7 +82,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			IEnumerator coroutine = PerformAuthenticationWithRetryCoroutine(SOCIAL_LOGIN_RETRY_AMOUNT, SOCIAL_LOGIN_RETRY_TIMEOUT, loginPromise);
-			DalbeNia.HelperGameObject.StartCoroutine(coroutine);
+			JBMonoHelper.HelperGameObject.StartCoroutine(coroutine);
 		}
 
 		private bool TryPerformFakeThirdPartyLogin(IPromise loginPromise)
@@ -179,14 +179,14 @@ namespace BoardKings.Game.StartupSequence.Commands
 		private bool CheckShouldSocialLogin()
 		{
 			string saveKey = GetSocialLoginSaveKey();
-			bool shouldSocialLogin = LanviTor.Load(saveKey, 1) > 0;
+			bool shouldSocialLogin = JellySaveManager.Load(saveKey, 1) > 0;
 			return shouldSocialLogin;
 		}
 
 		private void SaveShouldSocialLogin(bool value)
 		{
 			string saveKey = GetSocialLoginSaveKey();
-			LanviTor.SaveInt(saveKey, value ? 1 : 0);
+			JellySaveManager.SaveInt(saveKey, value ? 1 : 0);
 		}
 
 		private string GetSocialLoginSaveKey()

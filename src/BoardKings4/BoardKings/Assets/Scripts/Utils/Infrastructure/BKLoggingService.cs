@@ -6,8 +6,8 @@ using MideRel.Configuration.Interfaces;
 using MideRel.Extensions;
 using MideRel.Logs;
 using MideRel.Logs.Configuration;
-using InfraClient.Logging;
-using InfraClient.Logging.Sources;
+using MideRel.InfraClient.Logging;
+using MideRel.InfraClient.Logging.Sources;
 using strange.extensions.context.api;
 using UnityEngine;
 

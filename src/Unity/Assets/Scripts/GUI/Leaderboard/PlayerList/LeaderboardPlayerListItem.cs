@@ -1,7 +1,7 @@
 using BoardKings.GUI.Base;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Utils.GUI.DynamicScrollList;
+using MideRel.UI.DynamicScrollList;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -195,7 +195,7 @@ namespace BoardKings.Layouts
             MovePlayerFinishedSignal.AddListener( UpdateLayoutItemsOnLocalDiceThrow );
             QuestModel.ActiveProgressionQuestChanged.AddListener( OnActiveQuestProgressionUpdate );
 
-            _wasCutsceneSeen = LanviTor.Load( WAS_CUTSCENE_SEEN, 0 ) == 1;
+            _wasCutsceneSeen = JellySaveManager.Load( WAS_CUTSCENE_SEEN, 0 ) == 1;
         }
 
         private void OnActiveQuestProgressionUpdate()
@@ -562,7 +562,7 @@ namespace BoardKings.Layouts
             }
 
             _wasCutsceneSeen = seenCutscene;
-            LanviTor.SaveBool( WAS_CUTSCENE_SEEN, seenCutscene, true );
+            JellySaveManager.SaveBool( WAS_CUTSCENE_SEEN, seenCutscene, true );
         }
 
         private void UpdateLayoutQuest( BaseQuestData layoutQuest, bool silent )

@@ -60,14 +60,14 @@ namespace BoardKings.MissonQuest.Service
             {
                 if (!_missionQuestHelpAlreadyShown.HasValue)
                 {
-                    Int32 savedValue = LanviTor.Load(key: PLAYERPREFS_IS_MISSION_QUEST_ALREADY_SHOWN, defaultValue: 0);
+                    Int32 savedValue = JellySaveManager.Load(key: PLAYERPREFS_IS_MISSION_QUEST_ALREADY_SHOWN, defaultValue: 0);
                     _missionQuestHelpAlreadyShown = (savedValue == 1);
                 }
                 return _missionQuestHelpAlreadyShown.Value;
             }
             set
             {
-                LanviTor.SaveInt(key: PLAYERPREFS_IS_MISSION_QUEST_ALREADY_SHOWN, value: value ? 1 : 0, saveToDisk: true);
+                JellySaveManager.SaveInt(key: PLAYERPREFS_IS_MISSION_QUEST_ALREADY_SHOWN, value: value ? 1 : 0, saveToDisk: true);
                 this._missionQuestHelpAlreadyShown = value;
             }
         }

@@ -1,0 +1,11 @@
+namespace BK.FriendConnector
+{
+	/// <summary>
+	/// Where a friends badge (InviteFriendsBadgeView) sits.
+	/// </summary>
+	public enum FriendBadgeLocationType
+	{
+		MainHUD,
+		Sidepanel
+	}
+}

@@ -1,0 +1,8 @@
+namespace MideRel.JellyTween.Base.Easing {
+  public enum EaseType {
+    linear,
+    easeInOutCubic,
+    easeInBack,
+    easeInOutSine
+  }
+}

@@ -1,0 +1,14 @@
+namespace JaldeLia.TestingAutomation.Queries
+{
+    public enum QueryType
+    {
+        ByShorName,
+        ByType,
+        ByTag,
+        Extended,
+        TargetedByType,
+        TargetedByName,
+        Logs,
+        ByGuid
+    }
+}
