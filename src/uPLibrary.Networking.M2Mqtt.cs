@@ -318,12 +318,16 @@ namespace MideRel.DownloadableContent.Interfaces {
 		/// </param>
 		int GetBundlePackage<T> (BundleDownloadParams downloadParams, Action<T> callback, bool isPriorityQueue = false) where T : AbstractBundlePackage;
 
+		int GetBundlePackage (BundleDownloadParams downloadParams, Action<BundlePackage> callback, bool isPriorityQueue = false);
+
 		IList<int> DownloadBundlesOfType<T> (IEnumerable<BundleDownloadParams> downloadRequests) where T : AbstractBundlePackage;
 
 		float GetProgressByRequestId (int requestId);
+
+		void Dispose ();
 	}
 	public interface IDlcUrlBuilder {
-		string BuildUrl (string serverUrl, string bundleName);
+		string BuildUrl (string serverUrl, string bundleName, int bundleVersion);
 	}
 }
 namespace MideRel.Facebook {

@@ -28,7 +28,6 @@ using BoardKings.External.Facebook.Processors.UserData;
 using BoardKings.Localization;
 using MideRel.Facebook.Interfaces.AccessRights;
 using MideRel.Analytics.Interfaces;
-using MideRel.Logging.Interface;
 using BoardKings.Requirements;
 using BoardKings.Monetization;
 using BoardKings.User.Data;

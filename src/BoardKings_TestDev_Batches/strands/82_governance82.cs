@@ -3,7 +3,6 @@ using LorvaTro.Async;
 using LorvaTro.Async.Command;
 using MideRel.Analytics.Interfaces;
 using MideRel.Facebook.DataTypes.SdkCallResults;
-using MideRel.Logging.Interface;
 using RSG;
 using BoardKings.External.Facebook.Processors;
 

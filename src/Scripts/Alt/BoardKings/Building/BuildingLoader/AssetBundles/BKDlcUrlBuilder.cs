@@ -6,7 +6,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
 {
     public class BKDlcUrlBuilder : IDlcUrlBuilder
     {
-        public string BuildUrl(string serverUrl, string bundleName)
+        public string BuildUrl(string serverUrl, string bundleName, int bundleVersion)
         {
             string versionUrl = string.Format("{0}/{1}", serverUrl, bundleName.ToLower());
             return versionUrl;

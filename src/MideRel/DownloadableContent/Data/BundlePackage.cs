@@ -1,0 +1,9 @@
+namespace MideRel.DownloadableContent.Data
+{
+    /// <summary>
+    /// A downloaded asset bundle whose assets the caller loads itself.
+    /// </summary>
+    public class BundlePackage : AbstractBundlePackage
+    {
+    }
+}
