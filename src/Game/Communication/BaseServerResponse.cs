@@ -1,4 +1,4 @@
-using BoardKings.DataObjects.Player.Data.News;
+using DataObjects.Player.Data.News;
 using System.Collections.Generic;
 
 namespace BoardKings.Game.Communication

@@ -2,7 +2,7 @@ namespace BoardKings.LoginSettings.Mock
 {
     using System.Linq;
     using System.Collections.Generic;
-    using BoardKings.DataObjects.Timers;
+    using DataObjects.Timers;
     using BoardKings.MissonQuest.Mock;
     using BoardKings.Timing;
     using MideRel.Extensions;

@@ -69,7 +69,7 @@ public class CardView : BaseCardView
         
         if (_shadows != null)
         {
-            var numberOutlineColor = (int) numberDescriptionType >= (int) NumberDescriptionType.Quadrillion ? _inverseOutlineColor : _baseOutlineColor;
+            var numberOutlineColor = (int) numberDescriptionType >= (int) NumberDescriptionType.QuadDrillion ? _inverseOutlineColor : _baseOutlineColor;
             
             foreach (var shadow in _shadows)
             {

@@ -60,7 +60,7 @@ namespace BoardKings.Gatcha
 		{
 			foreach (GameObject gatcha in _currentGatchas)
 			{
-				gatcha.ChangeSkin(_shelfSkin, ThemeStrategies.GatchaThemeLitStrategy.Instance);
+				gatcha.ChangeSkin(_shelfSkin, Utils.ThemeStrategies.GatchaThemeLitStrategy.Instance);
 			}
 		}
 
@@ -136,13 +136,13 @@ namespace BoardKings.Gatcha
 		private GameObject BorrowGatchaBox()
 		{
 			GameObject borrowedGatchaGO = GetGatchaPool().FastInstantiate(transform);
-			borrowedGatchaGO.ChangeSkin(_shelfSkin, ThemeStrategies.GatchaThemeLitStrategy.Instance);
+			borrowedGatchaGO.ChangeSkin(_shelfSkin, Utils.ThemeStrategies.GatchaThemeLitStrategy.Instance);
 			return borrowedGatchaGO;
 		}
 		
 		private void ReturnGatchaBox(GameObject targetGatcha)
 		{
-			targetGatcha.CleanSkin(ThemeStrategies.GatchaThemeLitStrategy.Instance);
+			targetGatcha.CleanSkin(Utils.ThemeStrategies.GatchaThemeLitStrategy.Instance);
 			GetGatchaPool().FastDestroy(targetGatcha);
 		}
 	}

@@ -1,6 +1,7 @@
 using RSG;
 using System;
 using System.Collections;
+using BoardKings.Utils.Web;
 using MideRel.Utils;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ namespace BoardKings.Utils
     {
         private const string TIMED_OUT_ERROR = "Timed out";
         private const string NO_CACHE_URL_FORMAT = "{0}?{1}";
+        private const long SUCCESS_RESPONSE_CODE = 200;
 
         public static IPromise<WWW> LoadAsset(string url, float timeoutSeconds, bool noCache = true)
         {
@@ -19,6 +21,21 @@ namespace BoardKings.Utils
             DalbeNia.HelperGameObject.StartCoroutine(LoadCoroutine(url, timeout, promise, noCache));
 
             return promise;
+        }
+
+        public static IPromise<WWW> LoadAssetObsolete(string url, float timeoutSeconds, bool noCache = true)
+        {
+            return LoadAsset(url, timeoutSeconds, noCache);
+        }
+
+        /// <summary>
+        /// Requests the text at the url and hands the outcome to the callback.
+        /// </summary>
+        public static void Get(string url, float timeoutSeconds, Action<WebResponse<string>> onResponse)
+        {
+            LoadAsset(url, timeoutSeconds, false)
+                .Then(www => onResponse(new WebResponse<string>(true, www.text, SUCCESS_RESPONSE_CODE, null)))
+                .Catch(ex => onResponse(new WebResponse<string>(false, null, 0, ex.Message)));
         }
 
         private static IEnumerator LoadCoroutine(string url, float timeout, Promise<WWW> promise, bool noCache = true)

@@ -4,7 +4,7 @@ namespace BoardKings.LoginSettings
     using System.Collections.Generic;
     using BoardKings.Timing;
     using MideRel.Extensions;
-    using BoardKings.DataObjects.Timers;
+    using DataObjects.Timers;
 
     /// <summary>
     /// The timers settings received at boot.

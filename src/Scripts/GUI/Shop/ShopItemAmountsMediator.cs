@@ -2,6 +2,7 @@ namespace BoardKings.GUI.Shop
 {
     using BoardKings.Shop.Services;
     using BoardKings.Utils;
+    using BoardKings.Utils.StrangeIOC;
     using MideRel.Extensions;
     using strange.extensions.mediation.impl;
     using UnityEngine;

@@ -41,7 +41,7 @@ namespace BoardKings.Services
         {
             Promise<Sprite> imageReadyPromise = new Promise<Sprite>();
 
-            BoardKings.Utils.Web.WebUtils.LoadAssetObsolete(url, timeout, true).Then((www) =>
+            BoardKings.Utils.WebUtils.LoadAssetObsolete(url, timeout, true).Then((www) =>
             {
                 UnpackResponseToSpritePromise(www, imageReadyPromise);
             }).Catch((ex) =>

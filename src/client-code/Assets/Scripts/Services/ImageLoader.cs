@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BoardKings.Utils.Web;
+using BoardKings.Utils;
 using RSG;
 using UnityEngine;
 

@@ -13,6 +13,7 @@ namespace BoardKings.Player.Profile
     using strange.extensions.promise.impl;
     using UnityEngine;
     using Utils;
+    using Utils.Web;
 
     using Promise = strange.extensions.promise.impl.Promise;
 

@@ -1,4 +1,5 @@
 using System;
+using Assets.Scripts.GUI.StickerBook;
 using BoardKings.Economy;
 using BoardKings.GUI.Economy;
 using BoardKings.Utils;

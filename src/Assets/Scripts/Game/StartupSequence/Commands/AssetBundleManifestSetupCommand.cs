@@ -2,6 +2,7 @@ using System;
 using BoardKings.AssetBundles;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Configuration;
+using BoardKings.Utils;
 using BoardKings.Utils.Web;
 using UnityEngine;
 

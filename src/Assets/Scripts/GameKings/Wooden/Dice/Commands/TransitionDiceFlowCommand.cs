@@ -2,6 +2,7 @@ using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.LayoutTransition.Data;
 using BoardKings.Player.Signals;
+using BoardKings.Services;
 using BoardKings.Types;
 using BoardKings.Utils.DelayDispatch;
 using MideRel.Extensions;
@@ -32,6 +33,8 @@ namespace BoardKings.Dice.Commands
         public TransitionThrowDiceResponse ParamThrowDiceResponse { get; private set; }
         [Inject]
         public IDelayedDispatcher DelayedDispatcher { get; private set; }
+        [Inject]
+        public IBKEventService BKEventService { get; private set; }
         #endregion
 
 

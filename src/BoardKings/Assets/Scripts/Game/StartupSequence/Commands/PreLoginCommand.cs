@@ -16,6 +16,7 @@ using BoardKings.Preloader.Signals;
 using BoardKings.Services;
 using BoardKings.Utils;
 using BoardKings.Utils.FrozenCollections;
+using BoardKings.Utils.Web;
 using InfraClient.Logging;
 using InfraClient.Logging.Configuration;
 using InfraClient.Logging.Processing;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BoardKings.Utils.SpritePhotoBooth
+{
+    public interface ISpritePhotoBooth
+    {
+        Sprite CreateAvatar(Transform objectTransform);
+    }
+}

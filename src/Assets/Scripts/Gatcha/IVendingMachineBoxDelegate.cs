@@ -1,0 +1,9 @@
+namespace BoardKings.Gatcha
+{
+	public interface IVendingMachineBoxDelegate
+	{
+		void OnStartOpenBox();
+		void OnStopIdleAnimation();
+		void CompletSetUnlockAvatar();
+	}
+}

@@ -1,0 +1,12 @@
+namespace BoardKings.Types
+{
+    public enum BKLocationType
+    {
+        Avatar,
+        Bulletin,
+        CurrentBuilding,
+        CurrentTile,
+        StoryTeller,
+        Train,
+    }
+}

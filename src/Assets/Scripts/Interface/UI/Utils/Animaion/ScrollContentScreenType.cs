@@ -1,0 +1,8 @@
+namespace BoardKings.Utils.Animation
+{
+    public enum ScrollContentScreenType
+    {
+        ScreenOne,
+        ScreenTwo,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Utils.GUI
+{
+	public interface IScreenUIAdjustable
+	{
+		void AdjustUIToScreenSize(ICanvasScreenManager canvasScreenManager);
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Core
+{
+    public enum UpgradeType
+    {
+        Wait,
+    }
+}

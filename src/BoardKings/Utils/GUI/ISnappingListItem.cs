@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BoardKings.Utils.GUI
+{
+	public interface ISnappingListItem
+	{
+		int ItemIndex { get; }
+		Transform transform { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Utils
+{
+    public interface IStoreUrlUtility
+    {
+        string GetPlatformStoreUrl();
+    }
+}

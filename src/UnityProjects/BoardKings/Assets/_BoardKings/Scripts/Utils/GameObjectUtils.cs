@@ -1,0 +1,88 @@
+using System;
+using UnityEngine;
+
+namespace BoardKings.Utils
+{
+    public static class GameObjectUtils
+    {
+        public static void SafeSetActive(GameObject gameObject, bool isActive)
+        {
+            if (gameObject != null && gameObject.activeSelf != isActive)
+            {
+                gameObject.SetActive(isActive);
+            }
+        }
+
+        public static void SafeEnableComponent(Behaviour component, bool isEnabled)
+        {
+            if (component != null)
+            {
+                component.enabled = isEnabled;
+            }
+        }
+
+        public static void SafeDestroyGameObject(Component component)
+        {
+            if (component != null)
+            {
+                UnityEngine.Object.Destroy(component.gameObject);
+            }
+        }
+
+        /// <summary>
+        /// Finds the first node below the root (depth first, root included) whose name is the given name.
+        /// </summary>
+        public static Transform FindNamedNode(GameObject root, string name)
+        {
+            return root == null ? null : FindNode(root.transform, node => node.name == name);
+        }
+
+        /// <summary>
+        /// Finds the first node below the root (depth first, root included) whose name starts with the given prefix.
+        /// </summary>
+        public static Transform FindStartsWithNamedNode(GameObject root, string namePrefix)
+        {
+            return root == null ? null : FindNode(root.transform, node => node.name.StartsWith(namePrefix, StringComparison.Ordinal));
+        }
+
+        public static void ApplyLayerToAllChildren(GameObject root, int layer)
+        {
+            ApplyActionOnAllChildren<Transform>(root, node => node.gameObject.layer = layer);
+        }
+
+        /// <summary>
+        /// Applies the action to every component of the type on the root and below it, active or not.
+        /// </summary>
+        public static void ApplyActionOnAllChildren<T>(GameObject root, Action<T> action) where T : Component
+        {
+            if (root == null)
+            {
+                return;
+            }
+
+            foreach (T component in root.GetComponentsInChildren<T>(true))
+            {
+                action(component);
+            }
+        }
+
+        private static Transform FindNode(Transform node, Func<Transform, bool> match)
+        {
+            if (match(node))
+            {
+                return node;
+            }
+
+            for (int i = 0; i < node.childCount; i++)
+            {
+                Transform found = FindNode(node.GetChild(i), match);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
+    }
+}
