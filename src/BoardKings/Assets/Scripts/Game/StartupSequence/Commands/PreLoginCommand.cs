@@ -18,6 +18,7 @@ using BoardKings.Utils;
 using BoardKings.Utils.FrozenCollections;
 using MideRel.InfraClient.Logging;
 using MideRel.InfraClient.Logging.Configuration;
+using BoardKings.Utils.Web;
 using MideRel.Configuration;
 using MideRel.Configuration.BuiltIn;
 using MideRel.Extensions;
