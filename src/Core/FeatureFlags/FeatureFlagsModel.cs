@@ -39,6 +39,10 @@ namespace BoardKings.Game.FeatureFlags
 
         public bool SkipSmartPreload { get; set; }
 
+        public bool DisableStickerBook { get; set; }
+
+        public bool IsAbleToClickOnBuildingToShowLandmarks { get; set; }
+
         [PostConstruct]
         public void Initialize()
         {

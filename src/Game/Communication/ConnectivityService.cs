@@ -4,6 +4,7 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.Game.Signals;
 using MideRel.Extensions;
 using MideRel.Utils;
+using strange.extensions.signal.impl;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -27,6 +28,8 @@ namespace BoardKings.Game.Communication
 
 		public int ConnectionRetryTimeout { get { return CONNECTION_RETRY_TIMEOUT; } }
 		public int ConnectionRetryCount { get; set; }
+
+		public Signal RequestSucceededSignal { get; } = new Signal();
 		
 		private bool _connectivityCheckedExternally;
 		private Coroutine _pingCoroutine;
@@ -68,6 +71,7 @@ namespace BoardKings.Game.Communication
 		{
 			_lastPingReachable = true;
 			_connectivityCheckedExternally = true;
+			RequestSucceededSignal.Dispatch();
 		}
 
 		[PostConstruct]

@@ -42,10 +42,11 @@ using BoardKings.Billing.Communication;
 using BoardKings.GUI.LevelStrip.Communication.Objects;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using Stores.Models;
+using Police.Communication;
 
 namespace BoardKings.Game.ServerMock.Server
 {
-    public class MockServer: IMockServer
+    public partial class MockServer: IMockServer
     {
         private const int TWITTER_POPUP_PREMIUM_REWARD = 150;
         private const int REDUCE_KING_ROLLS = 1;
@@ -513,6 +514,32 @@ namespace BoardKings.Game.ServerMock.Server
                 QuestList = _playerData.CurrentQuests,
                 Result = ServerResponseStatusType.OK
             };
+        }
+
+        public virtual ServerResponseChooseJailAction MockServerRequestChooseJailAction(ServerRequestChooseJailAction request)
+        {
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            PlayerData playerData = _playerData.PlayerData;
+            var response = this.CreateOkResponse<ServerResponseChooseJailAction>();
+
+            if (request.ActionType == JailActionType.Continue)
+            {
+                playerData.Resources -= playerData.CurrentJailFine;
+                playerData.JailFinesReceived = playerData.CurrentJailFine;
+            }
+            else
+            {
+                playerData.CurrentTile = _playerData.TrainStationIndex;
+                response.PlayerBoardData = _playerData.BoardData.Clone();
+                response.NewPosition = playerData.CurrentTile;
+                response.QuestList = _playerData.CurrentQuests;
+            }
+
+            playerData.IsInJail = false;
+            _playerData.SavePlayerData();
+
+            response.CurrentResources = playerData.Resources;
+            return response;
         }
 
 		public virtual ServerResponseLeaderboard MockGetLeaderboard(ServerRequestLeaderboard deserializeObject)

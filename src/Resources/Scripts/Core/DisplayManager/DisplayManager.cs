@@ -78,6 +78,14 @@ namespace BoardKings.Game.DisplayManager
         }
 
 
+        public bool IsDisplayerAvailable<T>() where T : class, IDisplayer
+        {
+            var displayerType = typeof( T );
+
+            return _managedDisplays.ContainsKey( displayerType ) && !_borrowedInstances.ContainsKey( displayerType );
+        }
+
+
         public void UseDisplayer<T>( IDisplayBorrower borrower, Action<T> useAction ) where T : class, IDisplayer
         {
             var displayer = BorrowDisplayer<T>( borrower );

@@ -57,18 +57,44 @@ using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
 using MideRel.Utils;
 using BoardKings.Analytics.Signals;
+using BoardKings.Economy;
+using BoardKings.FriendConnector.Communication.Requests;
+using BoardKings.FriendConnector.Communication.Responses;
+using BoardKings.GUI.AdminPanel.Communication;
+using BoardKings.GUI.AdminPanel.Communication.ServerObjects;
+using BoardKings.GUI.Popup.Communication;
+using BoardKings.Landmarks;
+using BoardKings.LayoutGame;
+using BoardKings.Layouts;
+using BoardKings.LevelUp.Communication;
+using BoardKings.LoginSettings;
+using BoardKings.MissonQuest.Communication;
+using BoardKings.PartyMode.Communication;
+using BoardKings.PlayerTrial.Data;
+using BoardKings.Population;
+using BoardKings.StickerSystem.Communication;
+using BoardKings.Timing.Timer;
+using BoardKings.Tournament.Communication;
+using BK.FriendConnector;
+using Police.Communication;
 
 namespace BoardKings.Game.Communication
 {
     /// <summary>
     /// Responsible for creating and dispatching server requests to the game server
     /// </summary>
-    public class GameServerMediatorService : IGameServerMediatorService
+    public class GameServerMediatorService : IGameServerMediatorService, ICollectiblesServerMediatorService
     {
         private string _userId;
         private string _sessionToken;
 
         RemotePlayerOplogMetadata _nextRequestRemotePlayerOplogMetadata = new RemotePlayerOplogMetadata();
+
+        private const float RESOURCES_CLAIMED_SYNC_DELAY_SECONDS = 3f;
+
+        private int _pendingRequestsCount;
+
+        private Timer _resourcesClaimedSyncTimer;
 
         public event Action<BaseServerResponse> ResponseReceived;
 
@@ -136,6 +162,9 @@ namespace BoardKings.Game.Communication
 
         [Inject]
         public ILocalPlayerService LocalPlayerService { get; private set; }
+
+        [Inject]
+        public ITimerRunner TimerRunner { get; private set; }
         #endregion
 
 
@@ -706,6 +735,357 @@ namespace BoardKings.Game.Communication
         }
 
         #endregion
+        #region Jail
+
+        public RSG.IPromise<ServerResponseChooseJailAction> RequestChooseJailAction(JailActionType actionType)
+        {
+            var request = GenerateServerRequest<ServerRequestChooseJailAction>();
+            request.ActionType = actionType;
+            return PromiseSessionRequest<ServerRequestChooseJailAction, ServerResponseChooseJailAction>(request, ServerEndpointsConsts.CHOOSE_JAIL_ACTION, true);
+        }
+
+        #endregion
+
+        #region Police Refresh Offer
+
+        public RSG.IPromise<ServerResponseBuyPoliceRefreshOffer> BuyPoliceRefreshOffer(int expectedPrice)
+        {
+            var request = GenerateServerRequest<ServerRequestBuyPoliceRefreshOffer>();
+            request.ExpectedPrice = expectedPrice;
+            return PromiseSessionRequest<ServerRequestBuyPoliceRefreshOffer, ServerResponseBuyPoliceRefreshOffer>(request, ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER);
+        }
+
+        #endregion
+
+        #region Full Update
+
+        public bool HasRequestsInQueue
+        {
+            get { return _pendingRequestsCount > 0; }
+        }
+
+        public RSG.IPromise<BaseServerResponse> RequestFullUpdate()
+        {
+            var request = GenerateServerRequest<BaseServerRequest>();
+            return PromiseSessionRequest<BaseServerRequest, BaseServerResponse>(request, ServerEndpointsConsts.GET_FULL_UPDATE)
+                .Then(response =>
+                {
+                    FullStateUpdate(response);
+                    return response;
+                });
+        }
+
+        #endregion
+
+        #region Promotions
+
+        public RSG.IPromise<ServerResponsePromotionalPopups> PromotionalPopupSetup()
+        {
+            var request = GenerateServerRequest<ServerRequestPromotionalPopups>();
+            return PromiseSessionRequest<ServerRequestPromotionalPopups, ServerResponsePromotionalPopups>(request, ServerEndpointsConsts.PROMO_POPUP_SETUP);
+        }
+
+        #endregion
+
+        #region Terms Of Use
+
+        public RSG.IPromise<BaseServerResponse> SendPlayerTermsOfUseDecision(TermsOfUseStatusType status, string termsOfUseVersion)
+        {
+            var request = GenerateServerRequest<ServerRequestTermsOfUse>();
+            request.Status = status;
+            request.TermsOfUseVersion = termsOfUseVersion;
+            return PromiseSessionRequest<ServerRequestTermsOfUse, BaseServerResponse>(request, ServerEndpointsConsts.SET_TERMS_OF_USE);
+        }
+
+        #endregion
+
+        #region Tournaments
+
+        public RSG.IPromise<ServerResponseTournamentPrizes> RequestTournamentPrizes(string tournamentId)
+        {
+            var request = GenerateServerRequest<ServerRequestTournamentPrizes>();
+            request.TournamentId = tournamentId;
+            return PromiseSessionRequest<ServerRequestTournamentPrizes, ServerResponseTournamentPrizes>(request, ServerEndpointsConsts.GET_TOURNAMENT_PRIZES);
+        }
+
+        public RSG.IPromise<ServerResponseCollectTournamentPrize> CollectTournamentPrize(string tournamentId)
+        {
+            var request = GenerateServerRequest<ServerRequestCollectTournamentPrize>();
+            request.TournamentId = tournamentId;
+            return PromiseSessionRequest<ServerRequestCollectTournamentPrize, ServerResponseCollectTournamentPrize>(request, ServerEndpointsConsts.COLLECT_TOURNAMENT_PRIZE);
+        }
+
+        public RSG.IPromise<ServerResponseTournamentLeaderboard> RequestTournamentLeaderboard(string tournamentId)
+        {
+            var request = GenerateServerRequest<ServerRequestTournamentLeaderboard>();
+            request.TournamentId = tournamentId;
+            return PromiseSessionRequest<ServerRequestTournamentLeaderboard, ServerResponseTournamentLeaderboard>(request, ServerEndpointsConsts.LEADERBOARD);
+        }
+
+        #endregion
+
+        #region Layouts
+
+        public RSG.IPromise<ServerResponseBuyQuestItems> RequestBuyQuestItems(int expectedPrice)
+        {
+            var request = GenerateServerRequest<ServerRequestBuyQuestItems>();
+            request.ExpectedPrice = expectedPrice;
+            return PromiseSessionRequest<ServerRequestBuyQuestItems, ServerResponseBuyQuestItems>(request, ServerEndpointsConsts.BUY_QUEST_ITEMS, true);
+        }
+
+        public RSG.IPromise<ServerResponseLayoutTransition> RequestLayoutTransition()
+        {
+            var request = GenerateServerRequest<ServerRequestLayoutTransition>();
+            return PromiseSessionRequest<ServerRequestLayoutTransition, ServerResponseLayoutTransition>(request, ServerEndpointsConsts.LAYOUT_TRANSITION, true);
+        }
+
+        public RSG.IPromise<ServerResponseLayoutGameOperation> RequestLayoutGameOperation(LayoutGameType gameType, int? selectionIndex, float? hitPosition, bool? isHigh)
+        {
+            var request = GenerateServerRequest<ServerRequestLayoutGameOperation>();
+            request.LayoutGameType = gameType;
+            request.SelectionIndex = selectionIndex;
+            request.HitPosition = hitPosition;
+            request.IsHigh = isHigh ?? false;
+            return PromiseSessionRequest<ServerRequestLayoutGameOperation, ServerResponseLayoutGameOperation>(request, ServerEndpointsConsts.LAYOUT_GAME_OPERATION, true);
+        }
+
+        #endregion
+
+        #region Landmarks
+
+        public RSG.IPromise<ServerResponseBuyLandmark> BuyLandmark(int landmarkId)
+        {
+            var request = GenerateServerRequest<ServerRequestBuyLandmark>();
+            request.LandmarkId = landmarkId;
+            return PromiseSessionRequest<ServerRequestBuyLandmark, ServerResponseBuyLandmark>(request, ServerEndpointsConsts.BUY_LANDMARK);
+        }
+
+        public RSG.IPromise<ServerResponsePlaceLandmark> PlaceLandmark(int landmarkId, byte buildingIndex)
+        {
+            var request = GenerateServerRequest<ServerRequestPlaceLandmark>();
+            request.LandmarkId = landmarkId;
+            request.BuildingIndex = buildingIndex;
+            return PromiseSessionRequest<ServerRequestPlaceLandmark, ServerResponsePlaceLandmark>(request, ServerEndpointsConsts.PLACE_LANDMARK);
+        }
+
+        public RSG.IPromise<ServerResponseRemoveLandmark> RemoveLandmark(int landmarkId, byte buildingIndex)
+        {
+            var request = GenerateServerRequest<ServerRequestRemoveLandmark>();
+            request.LandmarkId = landmarkId;
+            request.BuildingIndex = buildingIndex;
+            return PromiseSessionRequest<ServerRequestRemoveLandmark, ServerResponseRemoveLandmark>(request, ServerEndpointsConsts.REMOVE_LANDMARK);
+        }
+
+        public RSG.IPromise<ServerResponseAutoPlaceLandmarks> AutoPlaceLandmarks()
+        {
+            var request = GenerateServerRequest<ServerRequestAutoPlaceLandmarks>();
+            return PromiseSessionRequest<ServerRequestAutoPlaceLandmarks, ServerResponseAutoPlaceLandmarks>(request, ServerEndpointsConsts.AUTO_PLACE_LANDMARKS);
+        }
+
+        public RSG.IPromise<ServerResponseCollectLandmarkReward> CollectLandmarkReward(int landmarkId)
+        {
+            var request = GenerateServerRequest<ServerRequestCollectLandmarkReward>();
+            request.LandmarkIdToCollectFrom = landmarkId;
+            return PromiseSessionRequest<ServerRequestCollectLandmarkReward, ServerResponseCollectLandmarkReward>(request, ServerEndpointsConsts.COLLECT_LANDMARK_REWARD);
+        }
+
+        #endregion
+
+        #region Perks
+
+        public RSG.IPromise<ServerResponseSelectUpgradePerk> SelectUpgradePerk(string buyToken)
+        {
+            var request = GenerateServerRequest<ServerRequestSelectUpgradePerk>();
+            request.BuyToken = buyToken;
+            return PromiseSessionRequest<ServerRequestSelectUpgradePerk, ServerResponseSelectUpgradePerk>(request, ServerEndpointsConsts.SELECT_PERK, true);
+        }
+
+        #endregion
+
+        #region Party
+
+        public RSG.IPromise<ServerResponseStartParty> StartParty()
+        {
+            var request = GenerateServerRequest<ServerRequestStartParty>();
+            return PromiseSessionRequest<ServerRequestStartParty, ServerResponseStartParty>(request, ServerEndpointsConsts.STARY_PARTY, true);
+        }
+
+        #endregion
+
+        #region Bunnies Resources
+
+        /// <summary>
+        /// Sends the resources the bunnies gave since the last sync, a short while after the first of them is claimed.
+        /// </summary>
+        public void StartResourceClaimedSyncCoroutine()
+        {
+            if (_resourcesClaimedSyncTimer != null && _resourcesClaimedSyncTimer.IsRunning)
+            {
+                return;
+            }
+
+            _resourcesClaimedSyncTimer = TimerRunner.FireTimer(RESOURCES_CLAIMED_SYNC_DELAY_SECONDS, timer => SyncClaimedResources());
+        }
+
+        private void SyncClaimedResources()
+        {
+            IPopulationService populationService = InjectionBinder.GetInstance<IPopulationService>();
+            if (populationService.ResourcesClaimed.IsZero)
+            {
+                return;
+            }
+
+            CollectBunniesResources(populationService.ResourcesClaimed, populationService.CurrentResourcesType);
+        }
+
+        public void CollectBunniesResources(BKResource resourcesCollected, CollectBunniesResourcesType resourcesType)
+        {
+            IPopulationService populationService = InjectionBinder.GetInstance<IPopulationService>();
+            var request = GenerateServerRequest<BaseServerResourceRequest>();
+            request.ResourcesToCollect = resourcesCollected;
+            request.CollectBunniesResourcesType = resourcesType;
+            populationService.ResetResourcesClaimed();
+
+            SendSessionRequest<BaseServerResourceRequest, BaseServerPlayerResourceResponse>(ServerEndpointsConsts.COLLECT_BUNNIES_RESOURCES, request,
+                (originalRequest, response) =>
+                {
+                    if (!ValidateResponse(response, ServerEndpointsConsts.COLLECT_BUNNIES_RESOURCES)) return;
+
+                    populationService.NotifyResourcesClaimedSuccesfully();
+                    FullStateUpdate(response.ResponseData);
+                });
+        }
+
+        #endregion
+
+        #region Friends
+
+        public RSG.IPromise<ServerResponseListFriendshipInvites> RequestFriendshipInvites()
+        {
+            var request = GenerateServerRequest<ServerRequestListFriendshipInvites>();
+            return PromiseSessionRequest<ServerRequestListFriendshipInvites, ServerResponseListFriendshipInvites>(request, ServerEndpointsConsts.LIST_FRIENDSHIP_INVITES, true);
+        }
+
+        public RSG.IPromise<ServerResponseListFriends> RequestListFriends()
+        {
+            var request = GenerateServerRequest<ServerRequestListFriends>();
+            return PromiseSessionRequest<ServerRequestListFriends, ServerResponseListFriends>(request, ServerEndpointsConsts.LIST_FRIENDS, true);
+        }
+
+        public RSG.IPromise<ServerResponseApproveFriendRequest> ApproveFriendRequest(string playerId)
+        {
+            var request = GenerateServerRequest<ServerRequestApproveFriendRequest>();
+            request.PlayerPublicIdToApprove = playerId;
+            return PromiseSessionRequest<ServerRequestApproveFriendRequest, ServerResponseApproveFriendRequest>(request, ServerEndpointsConsts.APPROVE_FRIEND_REQUEST, true);
+        }
+
+        public RSG.IPromise<ServerResponseIgnoreFriendRequest> IgnoreFriendRequest(string playerId)
+        {
+            var request = GenerateServerRequest<ServerRequestIgnoreFriendRequest>();
+            request.PlayerPublicIdToIgnore = playerId;
+            return PromiseSessionRequest<ServerRequestIgnoreFriendRequest, ServerResponseIgnoreFriendRequest>(request, ServerEndpointsConsts.IGNORE_FRIEND_REQUEST, true);
+        }
+
+        public RSG.IPromise<ServerResponseBlockPlayer> RequestBlockFriend(string playerId)
+        {
+            var request = GenerateServerRequest<ServerRequestBlockPlayer>();
+            request.PlayerPublicIdToBlock = playerId;
+            return PromiseSessionRequest<ServerRequestBlockPlayer, ServerResponseBlockPlayer>(request, ServerEndpointsConsts.BLOCK_PLAYER, true);
+        }
+
+        public RSG.IPromise<ServerResponseAddFriend> RequestAddFriend(string playerId)
+        {
+            var request = GenerateServerRequest<ServerRequestInvitePlayer>();
+            request.PlayerPublicIdToInvite = playerId;
+            return PromiseSessionRequest<ServerRequestInvitePlayer, ServerResponseAddFriend>(request, ServerEndpointsConsts.INVITE_PLAYER, true);
+        }
+
+        public RSG.IPromise<ServerResponseSearchFriend> RequestSearchFriend(string friendCode)
+        {
+            var request = GenerateServerRequest<ServerRequestSearchFriend>();
+            request.FriendCode = friendCode;
+            return PromiseSessionRequest<ServerRequestSearchFriend, ServerResponseSearchFriend>(request, ServerEndpointsConsts.SEARCH_FRIEND, true);
+        }
+
+        public RSG.IPromise<ServerResponseClaimFriendPrize> RequestClaimFriendPrize(string prizeId)
+        {
+            var request = GenerateServerRequest<ServerRequestClaimFriendPrize>();
+            request.PrizeId = prizeId;
+            return PromiseSessionRequest<ServerRequestClaimFriendPrize, ServerResponseClaimFriendPrize>(request, ServerEndpointsConsts.CLAIM_FRIEND_PRIZE, true);
+        }
+
+        #endregion
+
+        #region Missions
+
+        public RSG.IPromise<ServerResponseMissionsLogin> MissionsLogin()
+        {
+            var request = GenerateServerRequest<ServerRequestMissionsLogin>();
+            return PromiseSessionRequest<ServerRequestMissionsLogin, ServerResponseMissionsLogin>(request, ServerEndpointsConsts.MISSIONS_LOGIN);
+        }
+
+        public RSG.IPromise<ServerResponseSpinMissionWheel> RequestSpinMissionWheel()
+        {
+            var request = GenerateServerRequest<ServerRequestSpinMissionWheel>();
+            request.DebugSpinSlotIndex = AdminModel.NextMissionQuestSpinResult;
+            AdminModel.NextMissionQuestSpinResult = null;
+            return PromiseSessionRequest<ServerRequestSpinMissionWheel, ServerResponseSpinMissionWheel>(request, ServerEndpointsConsts.SPIN_MISSION_WHEEL);
+        }
+
+        public void MissionsEndedAcknowlege()
+        {
+            var request = GenerateServerRequest<BaseServerRequest>();
+            SendSessionRequest<BaseServerRequest, BaseServerResponse>(ServerEndpointsConsts.MISSION_END_ACKNOWLEDGE, request,
+                (originalRequest, response) => ValidateResponse(response, ServerEndpointsConsts.MISSION_END_ACKNOWLEDGE));
+        }
+
+        #endregion
+
+        #region Stickers
+
+        public RSG.IPromise<ServerResponseCollectiblesLogin> StickerBookLogin()
+        {
+            var request = GenerateServerRequest<ServerRequestCollectiblesLogin>();
+            return PromiseSessionRequest<ServerRequestCollectiblesLogin, ServerResponseCollectiblesLogin>(request, ServerEndpointsConsts.STICKER_BOOK_LOGIN);
+        }
+
+        public RSG.IPromise<ServerResponseCollectiblesClaimPrize> StickerBookClaimPrize(string albumId, string setId)
+        {
+            var request = GenerateServerRequest<ServerRequestCollectiblesClaimPrize>();
+            request.AlbumIdToCollect = albumId;
+            request.SetIdToCollect = setId;
+            return PromiseSessionRequest<ServerRequestCollectiblesClaimPrize, ServerResponseCollectiblesClaimPrize>(request, ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE);
+        }
+
+        public RSG.IPromise<ServerResponseCollectiblesClaimPrize> StickerBookClaimMiniGamePrize(string stickerId, GiftingValuablesType giftType)
+        {
+            var request = GenerateServerRequest<ServerRequestCollectiblesClaimPrize>();
+            request.StickerId = stickerId;
+            request.Type = giftType;
+            return PromiseSessionRequest<ServerRequestCollectiblesClaimPrize, ServerResponseCollectiblesClaimPrize>(request, ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE);
+        }
+
+        public RSG.IPromise<ServerResponseCollectiblesExchange> StickerBookExchangeStickers(string albumId, Dictionary<string, int> stickerIds)
+        {
+            var request = GenerateServerRequest<ServerRequestCollectiblesExchange>();
+            request.AlbumId = albumId;
+            request.StickerIdsToExchange = stickerIds;
+            return PromiseSessionRequest<ServerRequestCollectiblesExchange, ServerResponseCollectiblesExchange>(request, ServerEndpointsConsts.STICKER_BOOK_EXCHANGE);
+        }
+
+        #endregion
+
+        #region Admin
+
+        public RSG.IPromise<BaseServerResponse> SetPlayerResources(PlayerResourcesFieldModel resources, int? missionEnergy)
+        {
+            var request = GenerateServerRequest<ServerRequestChangePlayerState>();
+            request.ChangeablePlayerFields = ChangeablePlayerFields.CreatePlayerFieldsWithResources(resources, missionEnergy);
+            return PromiseSessionRequest<ServerRequestChangePlayerState, BaseServerResponse>(request, ServerEndpointsConsts.AUTOMATION_SET_PLAYER_STATE, true);
+        }
+
+        #endregion
+
         #region Send Request No Session
 
         private void SendRequest<TRequest, TResponse>(
@@ -724,6 +1104,7 @@ namespace BoardKings.Game.Communication
 
             Action<Response<TResponse>> onRequestResponse = response =>
             {
+                _pendingRequestsCount--;
                 if (response != null && response.ResponseData != null && response.ServerResponse != null)
                 {
                     response.ResponseData.RawJson = response.ServerResponse.ResponseData;
@@ -731,6 +1112,7 @@ namespace BoardKings.Game.Communication
                 callback.SafeInvoke(request, response);
                 ResponseReceived.SafeInvoke(response.ResponseData);
             };
+            _pendingRequestsCount++;
             ServerCommunicator.SendRequest(endPoint, request, onRequestResponse, requestParameters, urlParameters);
         }
 
@@ -909,7 +1291,7 @@ namespace BoardKings.Game.Communication
                 return;
             }
 
-            ServerActionType action = ClientEndpointErrorCodes.Map[endpoint];
+            ServerActionType action = ClientEndpointCodes.Map[endpoint];
             int serverResponseErrorCode = ErrorCodeUtils.GetServerResponseErrorCode(endpoint, response);
 
             var analyticsErrorEvent = new BKAnalyticsEventServerError(response.ServerResponse.ErrorMessage, serverResponseErrorCode, action);

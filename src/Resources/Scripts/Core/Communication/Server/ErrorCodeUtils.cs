@@ -13,7 +13,7 @@ namespace BoardKings.Game.Communication.Server
             where T : BaseServerResponse
         {
             // Generate an error code
-            var serverActionType = ClientEndpointErrorCodes.Map[endpoint];
+            var serverActionType = ClientEndpointCodes.Map[endpoint];
             var serverResponseType = GetLogicalResponseType( response );
             var errorCodeString = GetServerResponseErrorCode( ERROR_CODE_FORMAT, serverActionType, serverResponseType );
             return ParseErrorIntFromString( errorCodeString );

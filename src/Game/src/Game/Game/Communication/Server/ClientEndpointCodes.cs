@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bedrock.Plugins;
 using BoardKings.Game.Communication.Server;
 
 namespace BoardKings.Game.Communication
@@ -70,6 +69,7 @@ namespace BoardKings.Game.Communication
 			{ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE ,         ServerActionType.STICKER_BOOK_EXCHANGE},
 			{ServerEndpointsConsts.STICKER_BOOK_EXCHANGE ,              ServerActionType.STICKER_BOOK_EXCHANGE},
 			{ServerEndpointsConsts.AUTO_PLACE_LANDMARKS,                ServerActionType.AUTO_PLACE_LANDMARKS},
+			{ServerEndpointsConsts.SET_TERMS_OF_USE,                    ServerActionType.SET_TERMS_OF_USE},
 		};
 	}
 }

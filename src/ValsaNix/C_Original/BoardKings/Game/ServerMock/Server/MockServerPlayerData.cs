@@ -60,6 +60,10 @@ namespace BoardKings.Game.ServerMock.Server
 
 		public int MaxEnergy;
 
+		public List<int> LocalStickerPackTiles = new List<int>();
+
+		public List<int> LocalMissionQuestTiles = new List<int>();
+
 		private static Dictionary<string, MockServerPlayerData> _savedPlayers;
 
 		public void SavePlayerData()

@@ -1,0 +1,7 @@
+namespace BoardKings.GameSettings
+{
+    public interface IWelcomePopupManager
+    {
+        bool IsSeenWelcomePopup { get; set; }
+    }
+}

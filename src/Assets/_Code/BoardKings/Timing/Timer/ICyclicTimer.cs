@@ -1,0 +1,9 @@
+using System;
+
+namespace BoardKings.Timing.Timer
+{
+    public interface ICyclicTimer : IReadOnlyCyclicTimer
+    {
+        void ResetBase(DateTime utcBaseTime);
+    }
+}

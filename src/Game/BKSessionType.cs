@@ -1,0 +1,9 @@
+namespace BoardKings.Game
+{
+	public enum BKSessionType
+	{
+		ManualLoginSelection,
+		Device,
+		Facebook
+	}
+}

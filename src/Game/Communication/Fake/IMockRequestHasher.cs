@@ -1,0 +1,9 @@
+namespace BoardKings.Game.Communication.Fake
+{
+	public interface IMockRequestHasher
+	{
+		void VerifyBoardHashOnNextRequest();
+
+		void FillHashes(MockBaseServerRequest request);
+	}
+}
