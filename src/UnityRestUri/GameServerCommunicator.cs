@@ -33,6 +33,7 @@ namespace MideRel.ServerComms.GameServerComms
 		{
 			_serverBaseAddress = (serverBaseAddress ?? string.Empty).TrimEnd('/');
 			_requestsMarshal = requestsMarshal ?? CreateRequestsMarshal();
+			_requestsMarshal.OnSendRequest += eventArgs => { if (OnSendRequest != null) OnSendRequest(eventArgs); };
 			_requestsMarshal.OnReceivedResponse += response => { if (OnReceivedResponse != null) OnReceivedResponse(response); };
 			_requestsMarshal.OnRetry += response => { if (OnRetry != null) OnRetry(response); };
 			_requestsMarshal.OnError += response => { if (OnError != null) OnError(response); };

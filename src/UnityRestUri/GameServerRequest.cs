@@ -46,6 +46,7 @@ namespace MideRel.ServerComms.GameServerComms
 		{
 			_startTime = Time.realtimeSinceStartup;
 			_requestBus = CreateRequestBus(_url, _serializedRequest, _headers);
+			if (OnSendRequest != null) OnSendRequest(new ServerRequestEventArgs(RequestId, _url));
 		}
 
 		public bool IsDone()

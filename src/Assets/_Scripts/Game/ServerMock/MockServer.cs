@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BoardKings.Animation.Data;
 using BoardKings.Appsflyer.Communication;
 using BoardKings.Appsflyer.Data;
 using BoardKings.Board.Data;
@@ -22,7 +21,6 @@ using BoardKings.Path.Data;
 using BoardKings.Player;
 using BoardKings.Police.Communication;
 using BoardKings.Quests;
-using BoardKings.Dialog;
 using BoardKings.Shop;
 using BoardKings.Steal.Communication;
 using BoardKings.Themes.Communication;
@@ -36,12 +34,9 @@ using BoardKings.GameSettings.Communications;
 using UnityEngine;
 using MideRel.Extensions;
 using MideRel.Logs;
-using BoardKings.Analytics.Constants;
 using BoardKings.Themes;
 using BoardKings.Billing.Communication;
-using BoardKings.GUI.LevelStrip.Communication.Objects;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
-using Stores.Models;
 using Police.Communication;
 
 namespace BoardKings.Game.ServerMock.Server

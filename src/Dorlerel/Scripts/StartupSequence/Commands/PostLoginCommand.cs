@@ -38,7 +38,6 @@ using BoardKings.Economy;
 
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
-using BoardKings.Game.Communication.Builder;
 
 using BoardKings.Game.Signals;
 using BoardKings.Player;
@@ -53,7 +52,6 @@ using BoardKings.Gatcha.Signals;
 
 using BoardKings.Tutorial;
 
-using BoardKings.Game.Feture;
 
 using BoardKings.GameCamera;
 

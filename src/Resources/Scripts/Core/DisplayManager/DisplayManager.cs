@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BoardKings.Game.Utils;
 using BoardKings.Logs;
 using MideRel.Extensions;
 using MideRel.Logs;

@@ -2,7 +2,6 @@ using BoardKings.Analytics;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.Hub.Hub.Logic;
 using BoardKings.Player;
 using BoardKings.Promotion;
 using BoardKings.Twitter;

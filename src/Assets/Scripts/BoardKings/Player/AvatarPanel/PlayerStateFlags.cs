@@ -11,5 +11,7 @@ namespace BoardKings.Player
 		InProgressOfPiggyBankMiniGame = 0x8,
 		DoNotUseShortRemoteTilesRegenerationInterval = 0x10,
 		InProgressOfCarrotKingMiniGame = 0x20,
+		IsUnoccupied = None,
+		IsCarrotChasing = InProgressOfCarrotKingMiniGame,
 	}
 }

@@ -1,4 +1,3 @@
-using BoardKings.GameStates;
 using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Extensions;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
 using BoardKings.Economy;
-using BoardKings.Game.ServerMock.Testing;
 using BoardKings.Game.RemoteConfiguration;
 using MideRel.Extensions;
 using BoardKings.Player;

@@ -1,0 +1,9 @@
+using BoardKings.Economy;
+
+namespace BoardKings.Game.RemoteConfiguration
+{
+    public interface IRemoteConfigurationService
+    {
+        IEconomyData GetEconomyConfiguration();
+    }
+}
