@@ -34,5 +34,7 @@ namespace BoardKings.Game.FeatureFlags
         public bool WaitForInitialBuildings { get; set; }
 
         public bool SkipSmartPreload { get; set; }
+
+        public bool DevEnvModeEnabled { get; set; }
     }
 }

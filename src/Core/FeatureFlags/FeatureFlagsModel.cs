@@ -39,6 +39,8 @@ namespace BoardKings.Game.FeatureFlags
 
         public bool SkipSmartPreload { get; set; }
 
+        public bool DevEnvModeEnabled { get; set; }
+
         public bool DisableStickerBook { get; set; }
 
         public bool IsAbleToClickOnBuildingToShowLandmarks { get; set; }
@@ -62,6 +64,7 @@ namespace BoardKings.Game.FeatureFlags
             InitialLookAhead = featureFlagsConfiguration.InitialLookAhead;
             WaitForInitialBuildings = featureFlagsConfiguration.WaitForInitialBuildings;
             SkipSmartPreload = featureFlagsConfiguration.SkipSmartPreload;
+            DevEnvModeEnabled = featureFlagsConfiguration.DevEnvModeEnabled;
         }
     }
 }

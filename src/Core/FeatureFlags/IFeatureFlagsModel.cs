@@ -26,6 +26,8 @@ namespace BoardKings.Game.FeatureFlags
 
         bool SkipSmartPreload { get; }
 
+        bool DevEnvModeEnabled { get; }
+
         bool DisableStickerBook { get; }
 
         bool IsAbleToClickOnBuildingToShowLandmarks { get; }

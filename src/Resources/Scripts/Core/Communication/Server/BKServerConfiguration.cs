@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BoardKings.Game.ServerMock.Communicator;
 using BoardKings.Logs;
 using MideRel.Configuration.Interfaces;
@@ -22,6 +23,10 @@ namespace BoardKings.Game.Communication.Server
 
         public string ServerUrl { get; set; }
 
+        public string[] DevEnvUrls { get; set; } = new string[0];
+
+        public List<ServerCommunicatorConfiguration> ServerCommunicatorConfigurations { get; set; } = new List<ServerCommunicatorConfiguration>();
+
         public IServerCommunicator Instatiate( IBKLoggingService loggingService )
         {
             TypedGameServerCommunicator serverCommunicator = null;
@@ -38,6 +43,11 @@ namespace BoardKings.Game.Communication.Server
             serverCommunicator.InternalLogger = loggingService.GetLogger( COMMS_LOG_PREFIX );
 
             return serverCommunicator;
+        }
+
+        public class ServerCommunicatorConfiguration
+        {
+            public string ServerAddressUrl { get; set; }
         }
     }
 }
