@@ -85,11 +85,22 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
+        float m_ScaleFactor = 1f;
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
+        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; UpdateOverlayRect(); } }
+
+        internal void UpdateOverlayRect()
+        {
+            var rect = transform as RectTransform;
+            if (renderMode != RenderMode.ScreenSpaceOverlay || rect == null || rect.parent != null) return;
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height) / m_ScaleFactor;
+            rect.localScale = Vector3.one * m_ScaleFactor;
+            rect.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+        }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
         public string sortingLayerName { get; set; } = "Default";

@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         float m_ScaleFactor = 1f;
@@ -15,6 +16,7 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
 
@@ -30,6 +32,8 @@ namespace UnityEngine.UI
 
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
+            var canvas = GetComponent<Canvas>();
+            if (canvas != null) canvas.UpdateOverlayRect();
             var camera = eventCamera;
             var hits = new List<RaycastResult>();
             foreach (var graphic in GetComponentsInChildren<Graphic>())

@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
         public bool ignoreLayout { get; set; }
@@ -15,6 +16,7 @@ namespace UnityEngine.UI
         public float flexibleHeight { get; set; } = -1f;
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
         protected RectOffset m_Padding = new RectOffset();
