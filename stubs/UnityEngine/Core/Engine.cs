@@ -31,17 +31,20 @@ namespace UnityEngine
         sealed class Invocation { public MonoBehaviour mb; public string method; public float at, rate; }
 
         // ---- roots and lookup
-        internal static void AddRoot(GameObject go) { if (!s_roots.Contains(go)) s_roots.Add(go); }
-        internal static void RemoveRoot(GameObject go) => s_roots.Remove(go);
+        // lists of engine objects compare by reference: a destroyed object equals null and every other destroyed object
+        internal static int RefIndex<T>(List<T> list, T item) where T : class => list.FindIndex(e => ReferenceEquals(e, item));
+        internal static void RefRemove<T>(List<T> list, T item) where T : class { int i = RefIndex(list, item); if (i >= 0) list.RemoveAt(i); }
+        internal static void AddRoot(GameObject go) { if (RefIndex(s_roots, go) < 0) s_roots.Add(go); }
+        internal static void RemoveRoot(GameObject go) => RefRemove(s_roots, go);
         static bool Loaded(int handle) => handle == DontDestroyHandle || s_loaded.Any(s => s.handle == handle);
         internal static IEnumerable<GameObject> SceneRoots() => s_roots.Where(g => !g.m_destroyed && !g.m_asset && Loaded(g.m_scene)).ToArray();
         internal static IEnumerable<GameObject> SceneRoots(int handle) => SceneRoots().Where(g => g.m_scene == handle);
-        internal static int RootIndex(GameObject go) => SceneRoots(go.m_scene).ToList().IndexOf(go);
+        internal static int RootIndex(GameObject go) => RefIndex(SceneRoots(go.m_scene).ToList(), go);
         internal static void SetRootIndex(GameObject go, int index)
         {
             var same = SceneRoots(go.m_scene).Where(g => g != go).ToList();
-            s_roots.Remove(go);
-            int at = index >= same.Count ? s_roots.Count : s_roots.IndexOf(same[Math.Max(0, index)]);
+            RemoveRoot(go);
+            int at = index >= same.Count ? s_roots.Count : RefIndex(s_roots, same[Math.Max(0, index)]);
             s_roots.Insert(at < 0 ? s_roots.Count : at, go);
         }
         internal static IEnumerable<GameObject> AllObjects(bool includeInactive) =>
@@ -139,11 +142,11 @@ namespace UnityEngine
             var old = go.m_transform;
             var rt = new RectTransform { m_go = go, m_parent = old.m_parent };
             rt.m_localPosition = old.m_localPosition; rt.m_localRotation = old.m_localRotation; rt.m_localScale = old.m_localScale;
-            if (old.m_parent != null) old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = rt;
+            if (old.m_parent != null) old.m_parent.m_children[RefIndex(old.m_parent.m_children, old)] = rt;
             rt.m_children.AddRange(old.m_children);
             foreach (var ch in rt.m_children) ch.m_parent = rt;
             go.m_transform = rt;
-            go.m_components[go.m_components.IndexOf(old)] = rt;
+            go.m_components[RefIndex(go.m_components, old)] = rt;
             old.m_destroyed = true;
             return rt;
         }
@@ -187,7 +190,7 @@ namespace UnityEngine
                     foreach (var g in all)
                         foreach (var mb in g.m_components.OfType<MonoBehaviour>().ToArray())
                             if (mb.m_awoken && !mb.m_destroyed) Send(mb, "OnDestroy");
-                    if (go.transform.m_parent != null) go.transform.m_parent.m_children.Remove(go.transform);
+                    if (go.transform.m_parent != null) RefRemove(go.transform.m_parent.m_children, go.transform);
                     else RemoveRoot(go);
                     foreach (var g in all)
                     {
@@ -205,7 +208,7 @@ namespace UnityEngine
                         if (b.m_awoken) Send(b, "OnDestroy");
                         Forget(b);
                     }
-                    comp.m_go.m_components.Remove(comp);
+                    RefRemove(comp.m_go.m_components, comp);
                     comp.m_destroyed = true;
                     break;
                 case ScriptableObject so:

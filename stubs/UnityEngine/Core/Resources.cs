@@ -32,11 +32,12 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
 
+        static string[] s_roots;
         static IEnumerable<string> Roots()
         {
             string data = Application.dataPath;
-            if (!Directory.Exists(data)) return Enumerable.Empty<string>();
-            return Directory.EnumerateDirectories(data, "Resources", SearchOption.AllDirectories).OrderBy(d => d, StringComparer.Ordinal);
+            return s_roots ??= !Directory.Exists(data) ? new string[0]
+                : Directory.EnumerateDirectories(data, "Resources", SearchOption.AllDirectories).OrderBy(d => d, StringComparer.Ordinal).ToArray();
         }
         // (resource path without extension, kind, file) of every file below the Resources folders
         static IEnumerable<(string path, string kind, string file)> Files()

@@ -104,12 +104,12 @@ namespace UnityEngine
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == m_parent) return;
-            for (var a = p; a != null; a = a.m_parent) if (a == this) return;
+            if (ReferenceEquals(p, m_parent)) return;
+            for (var a = p; !ReferenceEquals(a, null); a = a.m_parent) if (ReferenceEquals(a, this)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
             bool was = m_go.IsLive;
-            if (m_parent != null) m_parent.m_children.Remove(this); else Engine.RemoveRoot(m_go);
+            if (m_parent != null) Engine.RefRemove(m_parent.m_children, this); else Engine.RemoveRoot(m_go);
             m_parent = p;
             if (p != null) p.m_children.Add(this); else { m_go.m_scene = Engine.ActiveSceneHandle; Engine.AddRoot(m_go); }
             if (worldPositionStays)
@@ -122,15 +122,15 @@ namespace UnityEngine
             if (was != now) { if (now) Engine.Activate(m_go); else Engine.Deactivate(m_go); }
         }
         public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (ReferenceEquals(t, p)) return true; return false; }
 
         List<Transform> Siblings => m_parent != null ? m_parent.m_children : null;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? Engine.RootIndex(m_go);
+        public int GetSiblingIndex() => Siblings != null ? Engine.RefIndex(Siblings, this) : Engine.RootIndex(m_go);
         public void SetSiblingIndex(int index)
         {
             var s = Siblings;
             if (s == null) { Engine.SetRootIndex(m_go, index); return; }
-            s.Remove(this);
+            Engine.RefRemove(s, this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
