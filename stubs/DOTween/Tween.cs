@@ -124,7 +124,7 @@ namespace DG.Tweening
 
         internal float Eval(float t)
         {
-            if (curve != null && curve.length > 0) return curve.Evaluate(t * curve[curve.length - 1].time);
+            if (curve != null && curve.length > 0) return curve.Evaluate(t * curve.keys[curve.length - 1].time);
             return Easing.Evaluate(ease, t, overshoot);
         }
 
