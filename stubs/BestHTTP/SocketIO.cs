@@ -35,12 +35,7 @@ namespace BestHTTP.SocketIO
 	{
 		private readonly Dictionary<string, List<SocketIOCallback>> _handlers = new Dictionary<string, List<SocketIOCallback>>();
 
-		internal Socket(string nsp)
-		{
-			Namespace = nsp;
-		}
-
-		internal string Namespace { get; private set; }
+		internal Socket() { }
 
 		internal static string NameOf(SocketIOEventTypes type)
 		{
@@ -90,15 +85,14 @@ namespace BestHTTP.SocketIO
 
 		private readonly Dictionary<string, Socket> _sockets = new Dictionary<string, Socket>();
 
+		private readonly Uri _uri;
+
 		public SocketManager(Uri uri, SocketOptions options)
 		{
-			Uri = uri;
-			Options = options;
+			_uri = uri;
 			State = States.Initial;
 		}
 
-		public Uri Uri { get; private set; }
-		public SocketOptions Options { get; private set; }
 		public States State { get; private set; }
 
 		public Socket Socket { get { return GetSocket("/"); } }
@@ -107,7 +101,7 @@ namespace BestHTTP.SocketIO
 		{
 			Socket socket;
 			if (!_sockets.TryGetValue(nsp, out socket))
-				_sockets[nsp] = socket = new Socket(nsp);
+				_sockets[nsp] = socket = new Socket();
 			return socket;
 		}
 
@@ -115,7 +109,7 @@ namespace BestHTTP.SocketIO
 		public void Open()
 		{
 			State = States.Closed;
-			string error = "Socket.IO: no server at " + Uri;
+			string error = "Socket.IO: no server at " + _uri;
 			foreach (Socket socket in new List<Socket>(_sockets.Values))
 			{
 				socket.Raise(Socket.NameOf(SocketIOEventTypes.Error), error);

@@ -43,24 +43,22 @@ public class BookPro : MonoBehaviour
 
 	public int CurrentPaper { get { return currentPaper; } }
 
-	// Keeps the current paper within the book and puts the open spread's pages on top (drawn last); pagesAround is how many papers each side count as near the spread (all stay active).
+	// Keeps the current paper within the book, and draws the pages of the papers within pagesAround of it over the others, the open spread last.
 	public void UpdatePages(int pagesAround)
 	{
 		currentPaper = Mathf.Clamp(currentPaper, 0, Mathf.Max(0, papers.Length - 1));
 		for (int i = 0; i < papers.Length; i++)
-		{
-			bool near = Mathf.Abs(i - currentPaper) <= pagesAround;
-			SetOnTop(i < currentPaper ? papers[i].Back : papers[i].Front, near);
-		}
+			if (Mathf.Abs(i - currentPaper) <= pagesAround)
+				DrawOnTop(i < currentPaper ? papers[i].Back : papers[i].Front);
 		if (currentPaper > 0)
-			SetOnTop(papers[currentPaper - 1].Back, true);
+			DrawOnTop(papers[currentPaper - 1].Back);
 		if (papers.Length > 0)
-			SetOnTop(papers[currentPaper].Front, true);
+			DrawOnTop(papers[currentPaper].Front);
 	}
 
-	private static void SetOnTop(GameObject page, bool onTop)
+	private static void DrawOnTop(GameObject page)
 	{
-		if (page != null && onTop)
+		if (page != null)
 			page.transform.SetAsLastSibling();
 	}
 

@@ -28,8 +28,4 @@ namespace Facebook.Unity
 	{
 		string PostId { get; }
 	}
-
-	public interface ILoginResult : IResult { }
-
-	public interface IAppRequestResult : IResult { }
 }

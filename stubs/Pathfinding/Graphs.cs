@@ -7,7 +7,7 @@ namespace Pathfinding
 {
 	public abstract class GraphNode
 	{
-		public abstract Vector3 Position { get; }
+		internal abstract Vector3 Position { get; }
 	}
 
 	// One triangle of a navmesh graph.
@@ -16,7 +16,7 @@ namespace Pathfinding
 		internal Vector3 a, b, c;
 		internal readonly List<MeshNode> neighbours = new List<MeshNode>();
 
-		public override Vector3 Position { get { return (a + b + c) / 3f; } }
+		internal override Vector3 Position { get { return (a + b + c) / 3f; } }
 
 		// Closest point of the triangle to p.
 		public Vector3 ClosestPointOnNode(Vector3 p)

@@ -20,14 +20,13 @@ namespace Pathfinding
 	// A path from a start point to an end point. endNode stays null when no path was found.
 	public class ABPath : Path
 	{
-		public Vector3 startPoint;
-		public Vector3 endPoint;
-		public GraphNode startNode;
+		internal Vector3 startPoint;
+		internal Vector3 endPoint;
 		public GraphNode endNode;
 
-		public static ABPath Construct(Vector3 start, Vector3 end, OnPathDelegate callback = null)
+		public static ABPath Construct(Vector3 start, Vector3 end)
 		{
-			return new ABPath { startPoint = start, endPoint = end, callback = callback };
+			return new ABPath { startPoint = start, endPoint = end };
 		}
 
 		// A* over the graph's triangles, from the node nearest the start to the node nearest the end.
@@ -35,7 +34,6 @@ namespace Pathfinding
 		{
 			MeshNode start = graph.GetNearest(startPoint).node as MeshNode;
 			MeshNode end = graph.GetNearest(endPoint).node as MeshNode;
-			startNode = start;
 			path.Clear();
 			vectorPath.Clear();
 			if (start == null || end == null)
