@@ -1,4 +1,4 @@
-// Stand-in for BestHTTP's Socket.IO client (BestHTTP.SocketIO): there is no server, so a manager never connects; Open ends as a failed connection does (an "error" event, then closed).
+// Stand-in for BestHTTP's Socket.IO client (BestHTTP.SocketIO): there is no server, so a manager never connects; Open fails as a refused connection does ("error", then "disconnect" to the handlers) and the manager stays closed.
 using System;
 using System.Collections.Generic;
 using BestHTTP.SocketIO.Events;
