@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         internal int m_Hash;
         public int shortNameHash { get { return m_Hash; } }
-        public int fullPathHash { get { return m_Hash; } }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
@@ -18,14 +17,7 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
-    public class AnimatorOverrideController : RuntimeAnimatorController
-    {
-        public AnimatorOverrideController() { }
-        public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public AnimationClip[] animationClips { get; } = new AnimationClip[0];
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -41,7 +33,7 @@ namespace UnityEngine
         readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         AnimatorStateInfo m_State;
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
         public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
@@ -60,15 +52,10 @@ namespace UnityEngine
         public void ResetTrigger(int id) { m_Parameters[id] = false; }
         public void SetBool(string name, bool value) { m_Parameters[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { m_Parameters[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { return m_Parameters.TryGetValue(id, out var v) && v is bool b && b; }
         public void SetInteger(string name, int value) { m_Parameters[StringToHash(name)] = value; }
         public void SetInteger(int id, int value) { m_Parameters[id] = value; }
-        public int GetInteger(string name) { return m_Parameters.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { m_Parameters[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { m_Parameters[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { return m_Parameters.TryGetValue(id, out var v) && v is float f ? f : 0f; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)

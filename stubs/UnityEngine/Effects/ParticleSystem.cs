@@ -11,11 +11,8 @@ namespace UnityEngine
             public MinMaxCurve(float constant) : this() { this.constant = constant; curveMultiplier = 1f; }
             public MinMaxCurve(float multiplier, AnimationCurve curve) : this() { curveMultiplier = multiplier; this.curve = curve; }
             public MinMaxCurve(float min, float max) : this() { constantMin = min; constantMax = max; constant = max; curveMultiplier = 1f; }
-            public float constant { get; set; }
-            public float constantMin { get; set; }
-            public float constantMax { get; set; }
-            public float curveMultiplier { get; set; }
-            public AnimationCurve curve { get; set; }
+            internal float constant, constantMin, constantMax, curveMultiplier;
+            internal AnimationCurve curve;
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
@@ -25,9 +22,8 @@ namespace UnityEngine
             public MinMaxGradient(Color min, Color max) : this() { colorMin = min; colorMax = max; color = max; }
             public MinMaxGradient(Gradient gradient) : this() { this.gradient = gradient; }
             public Color color { get; set; }
-            public Color colorMin { get; set; }
-            public Color colorMax { get; set; }
-            public Gradient gradient { get; set; }
+            internal Color colorMin, colorMax;
+            internal Gradient gradient;
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
 
@@ -41,8 +37,8 @@ namespace UnityEngine
             public MinMaxCurve count { get; set; }
             public short minCount { get { return (short)count.constantMin; } set { var c = count; c.constantMin = value; count = c; } }
             public short maxCount { get { return (short)count.constantMax; } set { var c = count; c.constantMax = value; count = c; } }
-            public int cycleCount { get; set; }
-            public float repeatInterval { get; set; }
+            internal int cycleCount;
+            internal float repeatInterval;
         }
 
         public struct MainModule
@@ -62,8 +58,7 @@ namespace UnityEngine
             readonly ParticleSystem m_System;
             internal EmissionModule(ParticleSystem system) { m_System = system; }
             public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
-            public MinMaxCurve rate { get { return rateOverTime; } set { rateOverTime = value; } }
+            public MinMaxCurve rate { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
             public MinMaxCurve rateOverDistance { get { return m_System.m_RateOverDistance; } set { m_System.m_RateOverDistance = value; } }
             public int burstCount { get { return m_System.m_Bursts.Count; } }
             public int GetBursts(Burst[] bursts)
@@ -75,7 +70,6 @@ namespace UnityEngine
             public void SetBursts(Burst[] bursts) { SetBursts(bursts, bursts.Length); }
             public void SetBursts(Burst[] bursts, int size) { m_System.m_Bursts.Clear(); for (int i = 0; i < size; i++) m_System.m_Bursts.Add(bursts[i]); }
             public void SetBurst(int index, Burst burst) { m_System.m_Bursts[index] = burst; }
-            public Burst GetBurst(int index) { return m_System.m_Bursts[index]; }
         }
 
         public struct SubEmittersModule

@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public class SphereCollider : Collider

@@ -103,7 +103,6 @@ namespace UnityEngine
         }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public class CanvasGroup : Behaviour
@@ -111,12 +110,11 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public static class RectTransformUtility
     {
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             worldPoint = new Vector3(screenPoint.x, screenPoint.y, 0f);
             if (cam == null) return true;
@@ -135,7 +133,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        internal static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
         }

@@ -1,35 +1,17 @@
-// Stand-in for Unity's engine (UnityEngine): fonts and text generation; a glyph is taken to be half the font size wide.
+// Stand-in for Unity's engine (UnityEngine): text generation; a glyph is taken to be half the font size wide and a line as high as the font size.
 using System;
 using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
-
-    public class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-    }
 
     public struct TextGenerationSettings
     {
-        public Font font;
-        public Color color;
         public int fontSize;
-        public float lineSpacing;
         public bool richText;
         public float scaleFactor;
-        public FontStyle fontStyle;
-        public TextAnchor textAnchor;
-        public bool resizeTextForBestFit;
-        public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
         public Vector2 generationExtents;
-        public Vector2 pivot;
     }
 
     public sealed class TextGenerator
@@ -52,11 +34,11 @@ namespace UnityEngine
 
         public float GetPreferredHeight(string str, TextGenerationSettings settings)
         {
-            float wrapAt = settings.horizontalOverflow == HorizontalWrapMode.Wrap ? settings.generationExtents.x : 0f;
+            float wrapAt = settings.generationExtents.x;
             int count = 0;
             foreach (var line in Lines(str, settings))
                 count += wrapAt > 0f ? Math.Max(1, (int)Math.Ceiling(line.Length * GlyphWidth(settings) / wrapAt)) : 1;
-            return count * Math.Max(settings.fontSize, 1) * (settings.lineSpacing <= 0f ? 1f : settings.lineSpacing);
+            return count * Math.Max(settings.fontSize, 1);
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return false; } }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public Bounds bounds
         {
             get
@@ -57,15 +56,12 @@ namespace UnityEngine
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; if (value != null) m_Size = value.rect.size / value.pixelsPerUnit; } }
         public Color color { get; set; } = Color.white;
         public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
         public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
         public void Clear() { }
     }
 

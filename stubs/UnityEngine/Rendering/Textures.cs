@@ -6,15 +6,11 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBAFloat = 20, ETC_RGB4 = 34, ATC_RGBA8 = 36, ETC2_RGBA8 = 47 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, ARGBFloat = 11 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -53,13 +49,6 @@ namespace UnityEngine
             y = Mathf.Clamp(y, 0, height - 1);
             return m_Pixels[y * width + x];
         }
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height) return;
-            m_Pixels[y * width + x] = color;
-        }
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-        public void SetPixels(Color[] colors) { if (colors.Length == m_Pixels.Length) Array.Copy(colors, m_Pixels, colors.Length); }
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
@@ -84,7 +73,7 @@ namespace UnityEngine
             {
                 var t = textures[i];
                 for (int ty = 0; ty < t.height; ty++)
-                    for (int tx = 0; tx < t.width; tx++) SetPixel(px[i] + tx, py[i] + ty, t.GetPixel(tx, ty));
+                    for (int tx = 0; tx < t.width; tx++) m_Pixels[(py[i] + ty) * w + px[i] + tx] = t.GetPixel(tx, ty);
                 rects[i] = w == 0 || h == 0 ? new Rect() : new Rect(px[i] / (float)w, py[i] / (float)h, t.width / (float)w, t.height / (float)h);
             }
             return rects;
@@ -121,7 +110,7 @@ namespace UnityEngine
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
+        internal float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds { get { return new Bounds(new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f)); } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
@@ -142,7 +131,7 @@ namespace UnityEngine
             if (!s_Shaders.TryGetValue(name, out var shader)) s_Shaders[name] = shader = new Shader { name = name };
             return shader;
         }
-        public static int PropertyToID(string name)
+        internal static int PropertyToID(string name)
         {
             if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1;
             return id;
@@ -173,7 +162,6 @@ namespace UnityEngine
 
         T Get<T>(int id) { return m_Values.TryGetValue(id, out var v) && v is T t ? t : default(T); }
         public void CopyPropertiesFromMaterial(Material mat) { foreach (var kv in mat.m_Values) m_Values[kv.Key] = kv.Value; }
-        public bool HasProperty(string name) { return m_Values.ContainsKey(Shader.PropertyToID(name)); }
         public void SetFloat(string name, float value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetFloat(int nameID, float value) { m_Values[nameID] = value; }
         public float GetFloat(string name) { return Get<float>(Shader.PropertyToID(name)); }
@@ -182,13 +170,12 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value) { m_Values[nameID] = value; }
         public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
         public void SetVector(string name, Vector4 value) { m_Values[Shader.PropertyToID(name)] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(Shader.PropertyToID(name)); }
         public void SetTexture(string name, Texture value) { m_Values[Shader.PropertyToID(name)] = value; }
         public void SetTexture(int nameID, Texture value) { m_Values[nameID] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { return Get<Texture>(nameID); }
         public void SetTextureOffset(string name, Vector2 value) { m_Values[Shader.PropertyToID(name + "_ST_Offset")] = value; }
-        public Vector2 GetTextureOffset(string name) { return Get<Vector2>(Shader.PropertyToID(name + "_ST_Offset")); }
+        Vector2 GetTextureOffset(string name) { return Get<Vector2>(Shader.PropertyToID(name + "_ST_Offset")); }
     }
 
     public static class Graphics

@@ -25,6 +25,7 @@ namespace UnityEngine
         public byte[] bytes { get { return new byte[0]; } }
         public int bytesDownloaded { get { return 0; } }
         public Texture2D texture { get { return null; } }
+        public AssetBundle assetBundle { get { return null; } }
         public override bool keepWaiting { get { return false; } }
         public void LoadImageIntoTexture(Texture2D texture) { }
         public void Dispose() { }
@@ -35,7 +36,6 @@ namespace UnityEngine
     {
         internal AssetBundleRequest() { m_done = true; }
         public Object asset { get { return null; } }
-        public Object[] allAssets { get { return new Object[0]; } }
     }
 
     public class AssetBundle : Object
@@ -61,14 +61,12 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        UnityWebRequest(string url) { this.url = url; }
         public string url { get; set; }
-        public string method { get; set; }
         public bool isDone { get; private set; }
         public string error { get; private set; }
-        public bool isNetworkError { get { return error != null; } }
         public long responseCode { get { return 0; } }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, "HEAD"); }
+        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri); }
         public UnityWebRequestAsyncOperation SendWebRequest() { isDone = true; error = "no network"; return new UnityWebRequestAsyncOperation(); }
         public string GetResponseHeader(string name) { return null; }
         public void Dispose() { }

@@ -6,15 +6,10 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
-        public string id { get; }
+        internal ProductDefinition(string storeSpecificId) { this.storeSpecificId = storeSpecificId; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -30,13 +25,7 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
@@ -54,8 +43,6 @@ namespace UnityEngine.SocialPlatforms
     sealed class UnavailablePlatform : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
-        public string userName { get { return ""; } }
-        public string id { get { return "0"; } }
         public bool authenticated { get { return false; } }
         public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's engine (UnityEngine.UI): ScrollRect moves its content by the drags the host delivers and keeps a velocity with inertia.
-using System;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,51 +6,15 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        const float DecelerationRate = 0.135f;
         bool m_Dragging;
         Vector2 m_PrevPosition;
 
         public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-
-        RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
-
-        float GetNormalized(int axis)
-        {
-            if (content == null) return 0f;
-            float viewMin = viewRect.rect.min[axis], viewSize = viewRect.rect.size[axis], contentSize = content.rect.size[axis];
-            float contentMin = content.localPosition[axis] + content.rect.min[axis];
-            if (contentSize <= viewSize) return viewMin > contentMin ? 1f : 0f;
-            return (viewMin - contentMin) / (contentSize - viewSize);
-        }
-
-        void SetNormalized(float value, int axis)
-        {
-            if (content == null) return;
-            float viewMin = viewRect.rect.min[axis], hidden = content.rect.size[axis] - viewRect.rect.size[axis];
-            float contentMin = content.localPosition[axis] + content.rect.min[axis];
-            float offset = viewMin - value * hidden - contentMin;
-            if (Mathf.Abs(offset) < 0.01f) return;
-            var position = content.anchoredPosition;
-            position[axis] += offset;
-            content.anchoredPosition = position;
-            onValueChanged.Invoke(normalizedPosition);
-        }
-
-        public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
-        public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
-        }
 
         public void StopMovement() { velocity = Vector2.zero; }
 
@@ -61,9 +23,7 @@ namespace UnityEngine.UI
             if (content == null) return;
             if (!horizontal) delta.x = 0f;
             if (!vertical) delta.y = 0f;
-            if (delta == Vector2.zero) return;
             content.anchoredPosition += delta;
-            onValueChanged.Invoke(normalizedPosition);
         }
 
         public virtual void OnInitializePotentialDrag(PointerEventData eventData)
@@ -94,10 +54,10 @@ namespace UnityEngine.UI
             if (!IsActive()) return;
             var delta = eventData.scrollDelta;
             delta.y *= -1f;
-            Move(delta * scrollSensitivity);
+            Move(delta);
         }
 
-        protected virtual void LateUpdate()
+        void LateUpdate()
         {
             if (content == null) return;
             float dt = Time.unscaledDeltaTime;
@@ -109,7 +69,7 @@ namespace UnityEngine.UI
                 else
                 {
                     Move(velocity * dt);
-                    velocity *= Mathf.Pow(decelerationRate, dt);
+                    velocity *= Mathf.Pow(DecelerationRate, dt);
                     if (velocity.magnitude < 1f) velocity = Vector2.zero;
                 }
             }

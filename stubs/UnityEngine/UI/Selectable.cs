@@ -7,14 +7,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
-        bool m_Interactable = true, m_PointerDown, m_PointerInside;
+        bool m_Interactable = true, m_PointerDown;
 
         public Transition transition { get; set; } = Transition.ColorTint;
-        public Graphic targetGraphic { get; set; }
         public bool interactable
         {
             get { return m_Interactable; }
@@ -27,26 +26,24 @@ namespace UnityEngine.UI
             for (var t = transform; t != null; t = t.parent)
             {
                 var group = t.GetComponent<CanvasGroup>();
-                if (group == null || !group.enabled) continue;
-                if (!group.interactable) return false;
-                if (group.ignoreParentGroups) break;
+                if (group != null && group.enabled && !group.interactable) return false;
             }
             return true;
         }
 
-        protected SelectionState currentSelectionState
+        SelectionState currentSelectionState
         {
             get
             {
                 if (!IsInteractable()) return SelectionState.Disabled;
                 if (m_PointerDown) return SelectionState.Pressed;
                 if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject) return SelectionState.Selected;
-                return m_PointerInside ? SelectionState.Highlighted : SelectionState.Normal;
+                return SelectionState.Normal;
             }
         }
 
         protected override void OnEnable() { base.OnEnable(); DoStateTransition(currentSelectionState, true); }
-        protected override void OnDisable() { m_PointerDown = m_PointerInside = false; DoStateTransition(currentSelectionState, true); base.OnDisable(); }
+        protected override void OnDisable() { m_PointerDown = false; DoStateTransition(currentSelectionState, true); base.OnDisable(); }
         protected virtual void DoStateTransition(SelectionState state, bool instant) { }
 
         public virtual void Select()
@@ -69,8 +66,6 @@ namespace UnityEngine.UI
             DoStateTransition(currentSelectionState, false);
         }
 
-        public virtual void OnPointerEnter(PointerEventData eventData) { m_PointerInside = true; DoStateTransition(currentSelectionState, false); }
-        public virtual void OnPointerExit(PointerEventData eventData) { m_PointerInside = false; DoStateTransition(currentSelectionState, false); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -104,18 +99,18 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+        public bool isOn { get { return m_IsOn; } set { Set(value); } }
 
-        internal void Set(bool value, bool sendCallback)
+        internal void Set(bool value)
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
-            if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+            if (m_Group != null && IsActive() && (m_IsOn || !m_Group.AnyTogglesOn()))
             {
                 m_IsOn = true;
-                m_Group.NotifyToggleOn(this, sendCallback);
+                m_Group.NotifyToggleOn(this);
             }
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+            onValueChanged.Invoke(m_IsOn);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -129,18 +124,17 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         readonly List<Toggle> m_Toggles = new List<Toggle>();
-        public bool allowSwitchOff { get; set; }
 
         internal void Register(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
         internal void Unregister(Toggle toggle) { m_Toggles.Remove(toggle); }
 
-        internal void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        internal void NotifyToggleOn(Toggle toggle)
         {
             foreach (var other in m_Toggles.ToArray())
-                if (other != toggle) other.Set(false, sendCallback);
+                if (other != toggle) other.Set(false);
         }
 
-        public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
+        internal bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
         public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
     }
 
@@ -148,27 +142,18 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         float m_MinValue, m_MaxValue = 1f, m_Value;
-        bool m_WholeNumbers;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
-        public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
+        public virtual float value { get { return m_Value; } set { Set(value); } }
 
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        protected virtual void Set(float input, bool sendCallback = true)
+        void Set(float input)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
-            if (sendCallback) onValueChanged.Invoke(v);
+            onValueChanged.Invoke(v);
         }
     }
 }
