@@ -25,7 +25,12 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser
+    public interface IUserProfile
+    {
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
@@ -43,6 +48,7 @@ namespace UnityEngine.SocialPlatforms
     sealed class UnavailablePlatform : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
+        public string id { get { return "0"; } }
         public bool authenticated { get { return false; } }
         public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
