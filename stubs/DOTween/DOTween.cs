@@ -1,6 +1,7 @@
 // Stand-in for DOTween (DG.Tweening): the DOTween entry points, the tween settings and the shortcuts the game calls.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace DG.Tweening
 {
@@ -166,6 +167,26 @@ namespace DG.Tweening
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return Make(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration);
+        }
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            return Make(target, () => target.color.a, v => { var c = target.color; c.a = v; target.color = c; }, endValue, duration);
+        }
+
+        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
+        {
+            return new ValueTweener<Color>(target, () => target.color, v => target.color = v, endValue, duration, Lerp.Color, Lerp.AddColor);
+        }
+
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return Make(target, () => target.alpha, v => target.alpha = v, endValue, duration);
+        }
+
+        public static Tweener DOValue(this Slider target, float endValue, float duration, bool snapping = false)
+        {
+            return Make(target, () => target.value, v => target.value = v, endValue, duration);
         }
 
         // Moves to endValue in numJumps arcs of jumpPower height.

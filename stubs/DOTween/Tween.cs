@@ -124,7 +124,8 @@ namespace DG.Tweening
 
         internal float Eval(float t)
         {
-            if (curve != null && curve.length > 0) return curve.Evaluate(t * curve[curve.length - 1].time);
+            var keys = curve?.keys;
+            if (keys != null && keys.Length > 0) return curve.Evaluate(t * keys[keys.Length - 1].time);
             return Easing.Evaluate(ease, t, overshoot);
         }
 

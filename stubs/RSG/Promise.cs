@@ -14,15 +14,13 @@ namespace RSG
     }
 
     public interface IRejectable { void Reject(Exception ex); }
-    public interface IPendingPromise : IRejectable { void Resolve(); void ReportProgress(float progress); }
-    public interface IPendingPromise<T> : IRejectable { void Resolve(T value); void ReportProgress(float progress); }
+    public interface IPendingPromise : IRejectable { void Resolve(); }
+    public interface IPendingPromise<T> : IRejectable { void Resolve(T value); }
 
     public interface IPromise
     {
         IPromise Then(Action onResolved);
-        IPromise Then(Action onResolved, Action<Exception> onRejected);
         IPromise Then(Func<IPromise> onResolved);
-        IPromise Then(Func<IPromise> onResolved, Action<Exception> onRejected);
         IPromise<U> Then<U>(Func<IPromise<U>> onResolved);
         IPromise Catch(Action<Exception> onRejected);
         void Done(Action onResolved);
@@ -33,20 +31,19 @@ namespace RSG
     public interface IPromise<T>
     {
         IPromise Then(Action<T> onResolved);
-        IPromise Then(Action<T> onResolved, Action<Exception> onRejected);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         IPromise<U> Then<U>(Func<T, U> transform);
         IPromise<T> Catch(Action<Exception> onRejected);
-        IPromise<T> Finally(Action onComplete);
+        IPromise Finally(Action onComplete);
         IPromise<T> Progress(Action<float> onProgress);
     }
 
-    // State, waiting handlers and progress listeners shared by both promise kinds.
+    // State, waiting handlers and progress listeners shared by both kinds of promise.
     public abstract class PromiseBase
     {
         public PromiseState CurState { get; private set; }
-        protected Exception rejection;
+        Exception rejection;
         List<Action> waiting = new List<Action>();
         List<Action<float>> progress = new List<Action<float>>();
 
@@ -62,7 +59,8 @@ namespace RSG
             foreach (var h in handlers) h();
         }
 
-        protected void Subscribe(Action onResolved, Action<Exception> onRejected)
+        // Runs one of the handlers when this promise settles, or at once when it already has.
+        internal void Subscribe(Action onResolved, Action<Exception> onRejected)
         {
             Action fire = () => { if (CurState == PromiseState.Resolved) onResolved(); else onRejected(rejection); };
             if (CurState == PromiseState.Pending) waiting.Add(fire); else fire();
@@ -79,10 +77,31 @@ namespace RSG
 
         protected void AddProgress(Action<float> onProgress) { if (CurState == PromiseState.Pending) progress.Add(onProgress); }
 
-        // Passes this promise's progress on to a promise made from it.
-        protected void Forward(PromiseBase next)
+        // Makes next follow this promise: it gets this one's progress, and an exception in a handler rejects it.
+        protected P Follow<P>(P next, Action onResolved, Action<Exception> onRejected) where P : PromiseBase
         {
             AddProgress(p => { if (next.CurState == PromiseState.Pending) next.ReportProgress(p); });
+            Subscribe(() => Guard(next, onResolved), ex => Guard(next, () => onRejected(ex)));
+            return next;
+        }
+
+        static void Guard(PromiseBase next, Action handler)
+        {
+            try { handler(); }
+            catch (Exception ex)
+            {
+                if (next.CurState != PromiseState.Pending) throw;
+                next.Reject(ex);
+            }
+        }
+
+        // Runs onComplete either way, then passes the outcome on.
+        public IPromise Finally(Action onComplete)
+        {
+            var next = new Promise();
+            Subscribe(() => Guard(next, () => { onComplete?.Invoke(); next.Resolve(); }),
+                      ex => Guard(next, () => { onComplete?.Invoke(); next.Reject(ex); }));
+            return next;
         }
     }
 
@@ -98,93 +117,42 @@ namespace RSG
             catch (Exception ex) { Reject(ex); }
         }
 
-        internal static void RaiseUnhandled(object sender, Exception ex)
-        {
-            var handler = UnhandledException;
-            if (handler != null) handler(sender, new ExceptionEventArgs(ex));
-        }
-
         public void Resolve() { Settle(PromiseState.Resolved, null); }
 
         public static IPromise Resolved() { var p = new Promise(); p.Resolve(); return p; }
 
         public static IPromise Rejected(Exception ex) { var p = new Promise(); p.Reject(ex); return p; }
 
-        // The general chain step: onResolved gives the next promise to wait for; onRejected handles a rejection.
-        IPromise Chain(Func<IPromise> onResolved, Action<Exception> onRejected)
+        internal static void Pipe(IPromise from, Promise to) { ((PromiseBase)from).Subscribe(to.Resolve, to.Reject); }
+
+        public IPromise Then(Action onResolved)
         {
-            var result = new Promise();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved().Then(result.Resolve, result.Reject); }
-                catch (Exception ex) { result.Reject(ex); }
-            }, ex =>
-            {
-                if (onRejected == null) { result.Reject(ex); return; }
-                try { onRejected(ex); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Resolve();
-            });
-            return result;
+            var next = new Promise();
+            return Follow(next, () => { onResolved(); next.Resolve(); }, next.Reject);
         }
 
-        public IPromise Then(Action onResolved) { return Then(onResolved, null); }
-
-        public IPromise Then(Action onResolved, Action<Exception> onRejected)
+        public IPromise Then(Func<IPromise> onResolved)
         {
-            var result = new Promise();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved(); }
-                catch (Exception ex) { result.Reject(ex); return; }
-                result.Resolve();
-            }, ex =>
-            {
-                if (onRejected == null) { result.Reject(ex); return; }
-                try { onRejected(ex); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Resolve();
-            });
-            return result;
+            var next = new Promise();
+            return Follow(next, () => Pipe(onResolved(), next), next.Reject);
         }
-
-        public IPromise Then(Func<IPromise> onResolved) { return Chain(onResolved, null); }
-
-        public IPromise Then(Func<IPromise> onResolved, Action<Exception> onRejected) { return Chain(onResolved, onRejected); }
 
         public IPromise<U> Then<U>(Func<IPromise<U>> onResolved)
         {
-            var result = new Promise<U>();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved().Then(result.Resolve, result.Reject); }
-                catch (Exception ex) { result.Reject(ex); }
-            }, result.Reject);
-            return result;
+            var next = new Promise<U>();
+            return Follow(next, () => Promise<U>.Pipe(onResolved(), next), next.Reject);
         }
 
-        public IPromise Catch(Action<Exception> onRejected) { return Then(() => { }, onRejected); }
-
-        public void Done(Action onResolved) { Then(onResolved).Then(() => { }, ex => RaiseUnhandled(this, ex)); }
-
-        public IPromise Finally(Action onComplete)
+        public IPromise Catch(Action<Exception> onRejected)
         {
-            var result = new Promise();
-            Subscribe(() =>
-            {
-                try { onComplete?.Invoke(); }
-                catch (Exception ex) { result.Reject(ex); return; }
-                result.Resolve();
-            }, ex =>
-            {
-                try { onComplete?.Invoke(); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Reject(ex);
-            });
-            return result;
+            var next = new Promise();
+            return Follow(next, next.Resolve, ex => { onRejected(ex); next.Resolve(); });
+        }
+
+        // A rejection that reaches Done is raised as UnhandledException.
+        public void Done(Action onResolved)
+        {
+            Then(onResolved).Catch(ex => UnhandledException?.Invoke(this, new ExceptionEventArgs(ex)));
         }
 
         public IPromise Progress(Action<float> onProgress) { AddProgress(onProgress); return this; }
@@ -197,9 +165,9 @@ namespace RSG
             var result = new Promise();
             int left = list.Count;
             if (left == 0) result.Resolve();
-            foreach (var p in list)
-                p.Then(() => { if (--left == 0 && result.CurState == PromiseState.Pending) result.Resolve(); },
-                       ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
+            foreach (PromiseBase p in list)
+                p.Subscribe(() => { if (--left == 0 && result.CurState == PromiseState.Pending) result.Resolve(); },
+                            ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
             return result;
         }
 
@@ -207,9 +175,9 @@ namespace RSG
         {
             if (promises.Length == 0) throw new InvalidOperationException("Race needs at least one promise");
             var result = new Promise();
-            foreach (var p in promises)
-                p.Then(() => { if (result.CurState == PromiseState.Pending) result.Resolve(); },
-                       ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
+            foreach (PromiseBase p in promises)
+                p.Subscribe(() => { if (result.CurState == PromiseState.Pending) result.Resolve(); },
+                            ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
             return result;
         }
 
@@ -233,99 +201,51 @@ namespace RSG
             catch (Exception ex) { Reject(ex); }
         }
 
-        public void Resolve(T result) { if (CurState == PromiseState.Pending) value = result; Settle(PromiseState.Resolved, null); }
+        public void Resolve(T result)
+        {
+            if (CurState == PromiseState.Pending) value = result;
+            Settle(PromiseState.Resolved, null);
+        }
 
         public static IPromise<T> Resolved(T result) { var p = new Promise<T>(); p.Resolve(result); return p; }
 
         public static IPromise<T> Rejected(Exception ex) { var p = new Promise<T>(); p.Reject(ex); return p; }
 
-        public IPromise Then(Action<T> onResolved) { return Then(onResolved, null); }
-
-        public IPromise Then(Action<T> onResolved, Action<Exception> onRejected)
+        internal static void Pipe(IPromise<T> from, Promise<T> to)
         {
-            var result = new Promise();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved(value); }
-                catch (Exception ex) { result.Reject(ex); return; }
-                result.Resolve();
-            }, ex =>
-            {
-                if (onRejected == null) { result.Reject(ex); return; }
-                try { onRejected(ex); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Resolve();
-            });
-            return result;
+            var p = (Promise<T>)from;
+            p.Subscribe(() => to.Resolve(p.value), to.Reject);
+        }
+
+        public IPromise Then(Action<T> onResolved)
+        {
+            var next = new Promise();
+            return Follow(next, () => { onResolved(value); next.Resolve(); }, next.Reject);
         }
 
         public IPromise Then(Func<T, IPromise> onResolved)
         {
-            var result = new Promise();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved(value).Then(result.Resolve, result.Reject); }
-                catch (Exception ex) { result.Reject(ex); }
-            }, result.Reject);
-            return result;
+            var next = new Promise();
+            return Follow(next, () => Promise.Pipe(onResolved(value), next), next.Reject);
         }
 
         public IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved)
         {
-            var result = new Promise<U>();
-            Forward(result);
-            Subscribe(() =>
-            {
-                try { onResolved(value).Then(result.Resolve, result.Reject); }
-                catch (Exception ex) { result.Reject(ex); }
-            }, result.Reject);
-            return result;
+            var next = new Promise<U>();
+            return Follow(next, () => Promise<U>.Pipe(onResolved(value), next), next.Reject);
         }
 
         public IPromise<U> Then<U>(Func<T, U> transform)
         {
-            var result = new Promise<U>();
-            Forward(result);
-            Subscribe(() =>
-            {
-                U converted;
-                try { converted = transform(value); }
-                catch (Exception ex) { result.Reject(ex); return; }
-                result.Resolve(converted);
-            }, result.Reject);
-            return result;
+            var next = new Promise<U>();
+            return Follow(next, () => next.Resolve(transform(value)), next.Reject);
         }
 
+        // A handled rejection resolves the next promise with the default value.
         public IPromise<T> Catch(Action<Exception> onRejected)
         {
-            var result = new Promise<T>();
-            Forward(result);
-            Subscribe(() => result.Resolve(value), ex =>
-            {
-                try { onRejected(ex); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Resolve(default(T));
-            });
-            return result;
-        }
-
-        public IPromise<T> Finally(Action onComplete)
-        {
-            var result = new Promise<T>();
-            Subscribe(() =>
-            {
-                try { onComplete?.Invoke(); }
-                catch (Exception ex) { result.Reject(ex); return; }
-                result.Resolve(value);
-            }, ex =>
-            {
-                try { onComplete?.Invoke(); }
-                catch (Exception inner) { result.Reject(inner); return; }
-                result.Reject(ex);
-            });
-            return result;
+            var next = new Promise<T>();
+            return Follow(next, () => next.Resolve(value), ex => { onRejected(ex); next.Resolve(default(T)); });
         }
 
         public IPromise<T> Progress(Action<float> onProgress) { AddProgress(onProgress); return this; }
@@ -334,7 +254,7 @@ namespace RSG
 
         public static IPromise<IEnumerable<T>> All(IEnumerable<IPromise<T>> promises)
         {
-            var list = promises.ToList();
+            var list = promises.Cast<Promise<T>>().ToList();
             var values = new T[list.Count];
             var result = new Promise<IEnumerable<T>>();
             int left = list.Count;
@@ -342,9 +262,10 @@ namespace RSG
             for (int i = 0; i < list.Count; i++)
             {
                 int index = i;
-                list[i].Then(v =>
+                var p = list[i];
+                p.Subscribe(() =>
                 {
-                    values[index] = v;
+                    values[index] = p.value;
                     if (--left == 0 && result.CurState == PromiseState.Pending) result.Resolve(values);
                 }, ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
             }
@@ -355,9 +276,9 @@ namespace RSG
         {
             if (promises.Length == 0) throw new InvalidOperationException("Race needs at least one promise");
             var result = new Promise<T>();
-            foreach (var p in promises)
-                p.Then(v => { if (result.CurState == PromiseState.Pending) result.Resolve(v); },
-                       ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
+            foreach (Promise<T> p in promises)
+                p.Subscribe(() => { if (result.CurState == PromiseState.Pending) result.Resolve(p.value); },
+                            ex => { if (result.CurState == PromiseState.Pending) result.Reject(ex); });
             return result;
         }
     }
