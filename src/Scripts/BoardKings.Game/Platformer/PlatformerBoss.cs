@@ -1,4 +1,4 @@
-using System.Utils;
+using BoardKings.Utils;
 using BoardKings.Audio.SFX;
 using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;

@@ -35,11 +35,11 @@ namespace BoardKings.GUI.Popup
         {
             if(amount == 0)
             {
-                Utils.GameObjectUtils.SafeSetActive(gameObject, false);
+                BoardKings.Utils.GameObjectUtils.SafeSetActive(gameObject, false);
                 return;
             }
-            Utils.GameObjectUtils.SafeSetActive(gameObject, true);
-            _resourceText.text = Utils.StringFormattingUtils.GetCommaShortFormatCash(amount);
+            BoardKings.Utils.GameObjectUtils.SafeSetActive(gameObject, true);
+            _resourceText.text = BoardKings.Utils.StringFormattingUtils.GetCommaShortFormatCash(amount);
         }
 
         public void SetIcon(Sprite icon)

@@ -15,6 +15,15 @@ namespace BoardKings.Utils.Animation {
 
         private readonly Dictionary<int, List<Promise>> _enterPromises = new Dictionary<int, List<Promise>>();
         private readonly Dictionary<int, List<Promise>> _exitPromises = new Dictionary<int, List<Promise>>();
+        private readonly Promise _loadedPromise = new Promise();
+        private bool _isLoaded;
+
+        /// <summary>
+        /// Resolves when the animator first enters a state of this behaviour.
+        /// </summary>
+        public IPromise LoadedPromise {
+            get { return _loadedPromise; }
+        }
 
         public IPromise GetEnterPromise(int stateHash) {
             return AddPromise(_enterPromises, stateHash);
@@ -26,6 +35,10 @@ namespace BoardKings.Utils.Animation {
 
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
             base.OnStateEnter(animator, stateInfo, layerIndex);
+            if (!_isLoaded) {
+                _isLoaded = true;
+                _loadedPromise.Resolve();
+            }
             EnterSignal.Dispatch(animator, stateInfo, layerIndex);
             ResolvePromises(_enterPromises, stateInfo.shortNameHash);
         }

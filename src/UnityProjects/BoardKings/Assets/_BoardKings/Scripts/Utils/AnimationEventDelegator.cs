@@ -3,7 +3,7 @@ using RSG;
 using strange.extensions.signal.impl;
 using UnityEngine;
 
-namespace BoardKings.Utils.Animation
+namespace BoardKings.Utils
 {
     /// <summary>
     /// Receives the animation events of the animator on its game object and hands them on by signal and promises.
