@@ -5,7 +5,7 @@ namespace BoardKings.Utils
 {
     public static class GameObjectUtils
     {
-        public static void SafeSetActive(GameObject gameObject, bool isActive)
+        public static void SafeSetActive(this GameObject gameObject, bool isActive)
         {
             if (gameObject != null && gameObject.activeSelf != isActive)
             {
@@ -13,7 +13,7 @@ namespace BoardKings.Utils
             }
         }
 
-        public static void SafeEnableComponent(Behaviour component, bool isEnabled)
+        public static void SafeEnableComponent(this Behaviour component, bool isEnabled)
         {
             if (component != null)
             {
@@ -21,7 +21,7 @@ namespace BoardKings.Utils
             }
         }
 
-        public static void SafeDestroyGameObject(Component component)
+        public static void SafeDestroyGameObject(this Component component)
         {
             if (component != null)
             {
@@ -32,7 +32,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Finds the first node below the root (depth first, root included) whose name is the given name.
         /// </summary>
-        public static Transform FindNamedNode(GameObject root, string name)
+        public static Transform FindNamedNode(this GameObject root, string name)
         {
             return root == null ? null : FindNode(root.transform, node => node.name == name);
         }
@@ -40,12 +40,12 @@ namespace BoardKings.Utils
         /// <summary>
         /// Finds the first node below the root (depth first, root included) whose name starts with the given prefix.
         /// </summary>
-        public static Transform FindStartsWithNamedNode(GameObject root, string namePrefix)
+        public static Transform FindStartsWithNamedNode(this GameObject root, string namePrefix)
         {
             return root == null ? null : FindNode(root.transform, node => node.name.StartsWith(namePrefix, StringComparison.Ordinal));
         }
 
-        public static void ApplyLayerToAllChildren(GameObject root, int layer)
+        public static void ApplyLayerToAllChildren(this GameObject root, int layer)
         {
             ApplyActionOnAllChildren<Transform>(root, node => node.gameObject.layer = layer);
         }
@@ -53,7 +53,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Applies the action to every component of the type on the root and below it, active or not.
         /// </summary>
-        public static void ApplyActionOnAllChildren<T>(GameObject root, Action<T> action) where T : Component
+        public static void ApplyActionOnAllChildren<T>(this GameObject root, Action<T> action) where T : Component
         {
             if (root == null)
             {
