@@ -20,7 +20,6 @@ using BoardKings.Mingleboard.Data;
 using BoardKings.MissonQuest.Communication;
 using BoardKings.PartyMode.Communication;
 using BoardKings.Police.Communication;
-using BoardKings.Quests;
 using BoardKings.Steal.Communication;
 using BoardKings.StickerSystem.Communication;
 using BoardKings.Themes.Communication;
