@@ -18,7 +18,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             var fullPrice = payload.UpgradeData.Price.Keys;
             SetPriceLabel(fullPrice, payload.PlayerResources.Keys);
 
-            payload.VisualPrice = new Economy.BKResource
+            payload.VisualPrice = new BoardKings.Economy.BKResource
                                   {
                                       Keys = fullPrice,
                                   };

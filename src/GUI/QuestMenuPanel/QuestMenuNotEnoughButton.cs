@@ -35,7 +35,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             _deltaGemLabel.color = payload.PlayerResources.PremiumCurrency < deltaKeys ? BKGraphicSettings.Settings.GetColor(BKColorType.NotEnoughRss) : 
                                                                                   _defaultGemColor;
 
-            payload.VisualPrice = new Economy.BKResource
+            payload.VisualPrice = new BoardKings.Economy.BKResource
                                   {
                                       PremiumCurrency = deltaKeys,
                                       Keys = currentKeysAmount,

@@ -46,7 +46,7 @@ namespace BoardKings.GUI.QuestMenuPanel
 
         void SetupVisualPrice(MissionData payload)
         {
-            payload.VisualPrice = new Economy.BKResource();
+            payload.VisualPrice = new BoardKings.Economy.BKResource();
         }
 
         void SetupTime(MissionData payload)

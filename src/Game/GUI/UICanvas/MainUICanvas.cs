@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace BoardKings.GUI.UICanvas
 {
@@ -20,6 +21,11 @@ namespace BoardKings.GUI.UICanvas
 				}
 				return _canvas;
 			}
+		}
+
+		public GraphicRaycaster[] GraphicRaycasters
+		{
+			get { return GetComponentsInChildren<GraphicRaycaster>(true); }
 		}
 
 		public Vector3 GetCanvasPosition(Camera viewPortCamera, Vector3 WorldPosition)

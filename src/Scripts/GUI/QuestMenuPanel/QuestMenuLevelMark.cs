@@ -52,7 +52,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             // Score
             GameObjectUtils.SafeSetActive(_scoreContainer, showScore);
 
-            var layoutReward = levelData.RewardsInLevel.FirstOrDefault(rewardInLevel => rewardInLevel.PerkType == LevelUp.Communication.UpgradePerkType.LevelUp);
+            var layoutReward = levelData.RewardsInLevel.FirstOrDefault(rewardInLevel => rewardInLevel.PerkType == BoardKings.LevelUp.Communication.UpgradePerkType.LevelUp);
 
             var markRectTransform = _levelMarkImage.rectTransform;
             Vector3 heightOffset = markRectTransform.localPosition;

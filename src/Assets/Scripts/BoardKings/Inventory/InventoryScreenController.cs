@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using BoardKings.Inventory.Data;
 using BoardKings.Utils;
-using static BoardKings.GUI.InventoryPanel;
+using BoardKings.GUI.InventoryPanel;
 using MideRel.Extensions;
 
 namespace BoardKings.Inventory

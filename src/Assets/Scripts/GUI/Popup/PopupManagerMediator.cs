@@ -7,6 +7,8 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.UICanvas;
 using BoardKings.LoginSettings;
 using BoardKings.Logs;
+using MideRel.Extensions;
+using RSG;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 
@@ -17,6 +19,22 @@ namespace BoardKings.GUI.Popup
 		private const string LOGGER_PREFIX = "PopupManager";
 
 		private readonly List<PopupType> _disabledPopups = new List<PopupType>();
+
+		private Promise _popupQueueEmptied;
+
+		public event Action PopupQueueEmptiedAction;
+
+		public IPromise PopupQueueEmptied
+		{
+			get
+			{
+				if (MediatedPopupManagerView.IsQueueEmpty)
+				{
+					return Promise.Resolved();
+				}
+				return _popupQueueEmptied ?? (_popupQueueEmptied = new Promise());
+			}
+		}
 
 		[Inject]
 		public IDisplayManager DisplayManager { get; private set; }
@@ -56,12 +74,25 @@ namespace BoardKings.GUI.Popup
 		{
 			base.OnRegister();
 			ShowPopupSignal.AddListener(OnShowPopup);
+			MediatedPopupManagerView.QueueEmptied += OnQueueEmptied;
 		}
 
 		public override void OnRemove()
 		{
 			base.OnRemove();
 			ShowPopupSignal.RemoveListener(OnShowPopup);
+			MediatedPopupManagerView.QueueEmptied -= OnQueueEmptied;
+		}
+
+		private void OnQueueEmptied()
+		{
+			var queueEmptied = _popupQueueEmptied;
+			_popupQueueEmptied = null;
+			if (queueEmptied != null)
+			{
+				queueEmptied.Resolve();
+			}
+			PopupQueueEmptiedAction.SafeInvoke();
 		}
 
 		private void OnShowPopup(ShowPopupData showPopupData)

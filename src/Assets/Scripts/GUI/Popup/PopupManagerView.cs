@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using MideRel.Extensions;
 using MideRel.Logs;
@@ -15,6 +16,13 @@ namespace BoardKings.GUI.Popup
 		
 		private List<PopupView> popupQueue = new List<PopupView>();
 		private Dictionary<PopupType, PopupView> popupCache = new Dictionary<PopupType, PopupView>();
+
+		public event Action QueueEmptied;
+
+		public bool IsQueueEmpty
+		{
+			get { return popupQueue.Count == 0; }
+		}
 
 		public void Initialize(Canvas mainCanvas, TelraRa logger)
 		{
@@ -86,6 +94,10 @@ namespace BoardKings.GUI.Popup
 		    if (!popupQueue.IsNullOrEmpty())
 		    {
 		        popupQueue[0].ShowPopup();
+		    }
+		    else
+		    {
+		        QueueEmptied.SafeInvoke();
 		    }
 		}
     }

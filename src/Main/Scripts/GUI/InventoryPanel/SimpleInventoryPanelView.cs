@@ -1,7 +1,6 @@
 using System;
 using BoardKings.Audio.SFX;
 using BoardKings.GameCamera;
-using BoardKings.GUI.InventoryPanel.BoardKings.GUI.InventoryPanel;
 using BoardKings.Inventory;
 using BoardKings.Inventory.Data;
 using BoardKings.Utils;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Gatcha;
+using BoardKings.GUI.OverlayPopup;
 using BoardKings.Inventory;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;

@@ -57,7 +57,7 @@ namespace BoardKings.GUI.Steal
             return selectionPromise;
         }
 
-        public IPromise ShowResult(MinglePlayer[] victims, byte selectedIndex, byte kingIndex, Economy.BKResource gainedResources)
+        public IPromise ShowResult(MinglePlayer[] victims, byte selectedIndex, byte kingIndex, BoardKings.Economy.BKResource gainedResources)
         {
             var showPromise = new Promise();
             MediatedStealPanelView.StealResultDisplayed.AddOnce(() => { showPromise.Dispatch(); });

@@ -53,7 +53,7 @@ namespace BoardKings.GUI.Popup
         {
             ReportClosed(PopupActionType.OpenShop);
 
-            OpenShopSignal.Dispatch(Shop.Communication.Signals.OpenShopSourceType.OutOfRolls, Economy.PurchaseItemType.Premium);
+            OpenShopSignal.Dispatch(Shop.Communication.Signals.OpenShopSourceType.OutOfRolls, BoardKings.Economy.PurchaseItemType.Premium);
             MediatedBasePopupView.Close();
         }
     }

@@ -1,4 +1,5 @@
 using BoardKings.Effects;
+using BoardKings.Economy;
 using BoardKings.GUI.StickerBook.Data;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.StickerSystem;

@@ -31,7 +31,7 @@ namespace BoardKings.GUI.Trial.Challenge
         public IPromotionManager PromotionManager { get; private set; }
 
         [Inject]
-        public Services.IBKEventService EventService { get; private set; }
+        public BoardKings.Services.IBKEventService EventService { get; private set; }
 
         [Inject]
         public ChallengeEndedSuccessfullySignal ChallengeEndedSuccessfullySignal { get; private set; }

@@ -1,5 +1,6 @@
 using BoardKings.AssetBundles;
 using BoardKings.GUI;
+using BoardKings.GUI.MissionQuest.Tutorial;
 using BoardKings.StickerSystem;
 using BoardKings.Utils.AssetBundles;
 using DG.Tweening;

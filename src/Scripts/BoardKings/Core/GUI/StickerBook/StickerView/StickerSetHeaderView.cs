@@ -87,7 +87,7 @@ namespace BoardKings.GUI.StickerBook
 				});
 		}
 
-		private void SetReward(Economy.BKResource reward)
+		private void SetReward(BoardKings.Economy.BKResource reward)
 		{
 			_rewardPanel.SetReward(reward, true);
 		}

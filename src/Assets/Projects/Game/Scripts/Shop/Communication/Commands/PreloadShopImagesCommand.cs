@@ -10,7 +10,7 @@ namespace BoardKings.GUI.Shop.Communication.Commands
         [Inject]
         public IShopModel ShopModel { get; private set; }
         [Inject]
-        public Services.IImageProvider ImageProvider { get; private set; }
+        public BoardKings.Services.IImageProvider ImageProvider { get; private set; }
 
         public override void Execute()
         {

@@ -162,7 +162,7 @@ namespace BoardKings.MissonQuest.Service
             }
             else if (this.MissionStateModel.Configuration.MissionStatusType == PlayerMissionStatusType.OutOfDuration || this.RemainingMissionTimeInSeconds <= 0)
             {
-                this.ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.MissionQuestExpired, priorityType: PopupPriorityType.Critical));
+                this.ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.MissionQuestExpired, priority: PopupPriorityType.Critical));
             }
         }
 

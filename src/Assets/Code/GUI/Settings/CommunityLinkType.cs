@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.Settings
+{
+    public enum CommunityLinkType
+    {
+        Facebook,
+        Instagram,
+        Twitter
+    }
+}

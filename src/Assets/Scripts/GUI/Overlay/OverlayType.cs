@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.Overlay
+{
+    public enum OverlayType
+    {
+        None,
+        Transparent,
+        Opaque,
+        Invisible
+    }
+}

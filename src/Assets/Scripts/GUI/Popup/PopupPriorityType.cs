@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.Popup
+{
+	public enum PopupPriorityType
+	{
+		Regular,
+		Critical
+	}
+}

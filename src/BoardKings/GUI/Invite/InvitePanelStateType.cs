@@ -1,0 +1,10 @@
+namespace BoardKings.GUI.Invite
+{
+  public enum InvitePanelStateType
+  {
+    LoggedOut,
+    LoggedIn,
+    ZeroFriends,
+    InvitedAll
+  }
+}

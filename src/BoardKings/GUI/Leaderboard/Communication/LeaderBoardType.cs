@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.Leaderboard.Communication
+{
+  public enum LeaderBoardType
+  {
+    Global,
+    Regional,
+    Friends
+  }
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.GUI.MainButton {
+	public enum MainMenuButtonStateType {
+		MainMenu,
+		Close,
+		Back,
+		LiveNews
+	}
+}

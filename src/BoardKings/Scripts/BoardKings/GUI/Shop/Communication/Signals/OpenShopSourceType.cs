@@ -1,0 +1,14 @@
+namespace BoardKings.GUI.Shop.Communication.Signals
+{
+    public enum OpenShopSourceType
+    {
+        None,
+        Menu,
+        TopBar,
+        Tutorial,
+        OutOfCoins,
+        OutOfRolls,
+        PromotionPopup,
+        BuildingQuest
+    }
+}

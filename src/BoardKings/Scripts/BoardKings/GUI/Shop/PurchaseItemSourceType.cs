@@ -1,0 +1,9 @@
+namespace BoardKings.GUI.Shop
+{
+    public enum PurchaseItemSourceType
+    {
+        Store,
+        Popup,
+        Promotion
+    }
+}

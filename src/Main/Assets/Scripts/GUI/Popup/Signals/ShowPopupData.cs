@@ -1,0 +1,20 @@
+namespace BoardKings.GUI.Popup.Signals
+{
+    public class ShowPopupData
+    {
+        public ShowPopupData(PopupType popupType, object context = null, PopupPriorityType priority = PopupPriorityType.Regular)
+        {
+            PopupType = popupType;
+            Context = context;
+            PopupPriority = priority;
+        }
+
+        public PopupType PopupType { get; private set; }
+
+        public object Context { get; private set; }
+
+        public PopupPriorityType PopupPriority { get; private set; }
+
+        public string TriggerName { get; set; }
+    }
+}

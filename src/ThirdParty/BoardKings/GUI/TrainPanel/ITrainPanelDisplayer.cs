@@ -1,0 +1,9 @@
+using BoardKings.Game.DisplayManager;
+
+namespace BoardKings.GUI.TrainPanel
+{
+	public interface ITrainPanelDisplayer : IDisplayer
+	{
+		void ChangeAutoShowState(bool autoShow);
+	}
+}
