@@ -26,7 +26,7 @@ namespace BoardKings.GUI.StickerBook.Tutorial
 
         #region Unity Inspector Variables
 
-        [SerializeField] private Animation[] _pages;
+        [SerializeField] private UnityEngine.Animation[] _pages;
         [SerializeField] private Image[] _pageMarkings;
         [SerializeField] private float _animationSwitchDuration;
         [SerializeField] private RectTransform _pagesContainer;
@@ -67,7 +67,7 @@ namespace BoardKings.GUI.StickerBook.Tutorial
             _currentPage = -1;
             _pagesContainerStartPosition = _pagesContainer.localPosition;
 
-            foreach (Animation page in _pages)
+            foreach (UnityEngine.Animation page in _pages)
             {
                 GameObjectUtils.SafeSetActive(page.transform.GetChild(0).gameObject, false);
                 page.clip.legacy = true;
@@ -157,7 +157,7 @@ namespace BoardKings.GUI.StickerBook.Tutorial
                 return;
             }
 
-            Animation previousPage = null;
+            UnityEngine.Animation previousPage = null;
             if (_currentPage >= 0 && _currentPage < _pages.Length)
             {
                 int previousPageIndex = _currentPage;
@@ -184,7 +184,7 @@ namespace BoardKings.GUI.StickerBook.Tutorial
                 HideAlphaSprites();
             }
 
-            Animation page = _pages[toPage];
+            UnityEngine.Animation page = _pages[toPage];
             GameObjectUtils.SafeSetActive(page.transform.GetChild(0).gameObject, true);
 
             float tileSizeElementDelta = _horizontalLayoutGroup.transform.RectTransform().sizeDelta.x +
