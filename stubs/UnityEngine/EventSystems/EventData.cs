@@ -23,8 +23,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public BaseRaycaster module;
-        public float distance;
-        public Vector3 worldPosition;
         public Vector2 screenPosition;
     }
 }

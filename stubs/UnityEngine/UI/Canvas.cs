@@ -19,7 +19,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-
         public override Camera eventCamera
         {
             get
@@ -44,7 +43,7 @@ namespace UnityEngine.UI
                 foreach (var filter in graphic.GetComponents<ICanvasRaycastFilter>())
                     if (filter is Behaviour b && b.enabled && !filter.IsRaycastLocationValid(eventData.position, camera)) blocked = true;
                 if (blocked) continue;
-                hits.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, screenPosition = eventData.position, worldPosition = graphic.transform.position });
+                hits.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, screenPosition = eventData.position });
             }
             hits.Reverse();
             resultAppendList.AddRange(hits);
