@@ -25,7 +25,6 @@ namespace RSG
         IPromise Catch(Action<Exception> onRejected);
         void Done(Action onResolved);
         IPromise Finally(Action onComplete);
-        IPromise Progress(Action<float> onProgress);
     }
 
     public interface IPromise<T>
@@ -36,16 +35,14 @@ namespace RSG
         IPromise<U> Then<U>(Func<T, U> transform);
         IPromise<T> Catch(Action<Exception> onRejected);
         IPromise Finally(Action onComplete);
-        IPromise<T> Progress(Action<float> onProgress);
     }
 
-    // State, waiting handlers and progress listeners shared by both kinds of promise.
+    // State and waiting handlers shared by both kinds of promise.
     public abstract class PromiseBase
     {
         public PromiseState CurState { get; private set; }
         Exception rejection;
         List<Action> waiting = new List<Action>();
-        List<Action<float>> progress = new List<Action<float>>();
 
         protected void Settle(PromiseState state, Exception ex)
         {
@@ -55,7 +52,6 @@ namespace RSG
             rejection = ex;
             var handlers = waiting;
             waiting = null;
-            progress = null;
             foreach (var h in handlers) h();
         }
 
@@ -68,19 +64,9 @@ namespace RSG
 
         public void Reject(Exception ex) { Settle(PromiseState.Rejected, ex ?? new Exception("Promise rejected")); }
 
-        public void ReportProgress(float value)
-        {
-            if (CurState != PromiseState.Pending)
-                throw new InvalidOperationException("Attempt to report progress on a promise that is already " + CurState);
-            foreach (var h in progress.ToArray()) h(value);
-        }
-
-        protected void AddProgress(Action<float> onProgress) { if (CurState == PromiseState.Pending) progress.Add(onProgress); }
-
-        // Makes next follow this promise: it gets this one's progress, and an exception in a handler rejects it.
+        // Makes next follow this promise: an exception in a handler rejects it.
         protected P Follow<P>(P next, Action onResolved, Action<Exception> onRejected) where P : PromiseBase
         {
-            AddProgress(p => { if (next.CurState == PromiseState.Pending) next.ReportProgress(p); });
             Subscribe(() => Guard(next, onResolved), ex => Guard(next, () => onRejected(ex)));
             return next;
         }
@@ -154,8 +140,6 @@ namespace RSG
         {
             Then(onResolved).Catch(ex => UnhandledException?.Invoke(this, new ExceptionEventArgs(ex)));
         }
-
-        public IPromise Progress(Action<float> onProgress) { AddProgress(onProgress); return this; }
 
         public static IPromise All(params IPromise[] promises) { return All((IEnumerable<IPromise>)promises); }
 
@@ -247,8 +231,6 @@ namespace RSG
             var next = new Promise<T>();
             return Follow(next, () => next.Resolve(value), ex => { onRejected(ex); next.Resolve(default(T)); });
         }
-
-        public IPromise<T> Progress(Action<float> onProgress) { AddProgress(onProgress); return this; }
 
         public static IPromise<IEnumerable<T>> All(params IPromise<T>[] promises) { return All((IEnumerable<IPromise<T>>)promises); }
 
