@@ -30,7 +30,7 @@ namespace DG.Tweening
         static readonly List<Tween> running = new List<Tween>();
         static Runner runner;
 
-        protected Tween(Ease defaultEase)
+        internal Tween(Ease defaultEase)
         {
             ease = defaultEase;
             running.Add(this);
@@ -186,7 +186,7 @@ namespace DG.Tweening
 
     public abstract class Tweener : Tween
     {
-        protected Tweener() : base(Ease.OutQuad) { }
+        internal Tweener() : base(Ease.OutQuad) { }
         internal abstract void MakeFrom();
     }
 
