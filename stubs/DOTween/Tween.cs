@@ -182,6 +182,8 @@ namespace DG.Tweening
         }
 
         public bool IsPlaying() { return active && playing; }
+
+        public bool IsInitialized() { return active && started; }
     }
 
     public abstract class Tweener : Tween

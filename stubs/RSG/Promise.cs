@@ -29,7 +29,7 @@ namespace RSG
 
     public interface IPromise<T>
     {
-        IPromise Then(Action<T> onResolved);
+        IPromise<T> Then(Action<T> onResolved);
         IPromise Then(Func<T, IPromise> onResolved);
         IPromise<U> Then<U>(Func<T, IPromise<U>> onResolved);
         IPromise<U> Then<U>(Func<T, U> transform);
@@ -201,10 +201,11 @@ namespace RSG
             p.Subscribe(() => to.Resolve(p.value), to.Reject);
         }
 
-        public IPromise Then(Action<T> onResolved)
+        // Passes the value on.
+        public IPromise<T> Then(Action<T> onResolved)
         {
-            var next = new Promise();
-            return Follow(next, () => { onResolved(value); next.Resolve(); }, next.Reject);
+            var next = new Promise<T>();
+            return Follow(next, () => { onResolved(value); next.Resolve(value); }, next.Reject);
         }
 
         public IPromise Then(Func<T, IPromise> onResolved)
