@@ -107,7 +107,7 @@ namespace DG.Tweening
             completed = true;
             if (parent == null) playing = false;
             Call(onComplete);
-            if (autoKill && parent == null) Kill();
+            if (autoKill && parent == null && completed) Kill(); // not when onComplete restarted it
         }
 
         // Time p of the target's own line inside a sequence (its delay included).
