@@ -7,10 +7,6 @@ namespace MideRel.Extensions {
   /// Helpers on collections: emptiness, random and positional access that removes, iteration.
   /// </summary>
   public static class CollectionExtensions {
-    public static bool IsNullOrEmpty(this string value) {
-      return string.IsNullOrEmpty(value);
-    }
-
     public static bool IsNullOrEmpty<T>(this IEnumerable<T> source) {
       return source == null || !source.Any();
     }
@@ -43,6 +39,20 @@ namespace MideRel.Extensions {
       return source.ElementAtOrDefault(index);
     }
 
+    /// <summary>
+    /// Index of the first item equal to the given one, or -1.
+    /// </summary>
+    public static int GetIndexOf<T>(this IEnumerable<T> source, T item) {
+      int index = 0;
+      foreach(T current in source) {
+        if(EqualityComparer<T>.Default.Equals(current, item)) {
+          return index;
+        }
+        index++;
+      }
+      return -1;
+    }
+
     public static T GetFirstOrDefault<T>(this IEnumerable<T> source) {
       return source == null ? default(T) : source.FirstOrDefault();
     }
@@ -50,6 +60,34 @@ namespace MideRel.Extensions {
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action) {
       foreach(T item in source) {
         action(item);
+      }
+    }
+
+    /// <summary>
+    /// Calls the action with each item's index and the item.
+    /// </summary>
+    public static void ForEach<T>(this IEnumerable<T> source, Action<int, T> action) {
+      int index = 0;
+      foreach(T item in source) {
+        action(index++, item);
+      }
+    }
+
+    /// <summary>
+    /// The sequence followed by the given items.
+    /// </summary>
+    public static IEnumerable<T> ConcatItems<T>(this IEnumerable<T> source, params T[] items) {
+      return source.Concat(items);
+    }
+
+    /// <summary>
+    /// Replaces the float values of the dictionary by doubles.
+    /// </summary>
+    public static void FloatsToDoubles(this Dictionary<string, object> dictionary) {
+      foreach(string key in dictionary.Keys.ToList()) {
+        if(dictionary[key] is float) {
+          dictionary[key] = (double)(float)dictionary[key];
+        }
       }
     }
 
