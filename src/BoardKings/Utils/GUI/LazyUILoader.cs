@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BoardKings.Services;
 using BoardKings.Types;
 using MideRel.Extensions;

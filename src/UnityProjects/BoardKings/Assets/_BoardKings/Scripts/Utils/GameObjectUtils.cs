@@ -29,6 +29,15 @@ namespace BoardKings.Utils
             }
         }
 
+        public static void SafeStopCoroutine(this MonoBehaviour behaviour, ref Coroutine coroutine)
+        {
+            if (coroutine != null)
+            {
+                behaviour.StopCoroutine(coroutine);
+                coroutine = null;
+            }
+        }
+
         /// <summary>
         /// Finds the first node below the root (depth first, root included) whose name is the given name.
         /// </summary>

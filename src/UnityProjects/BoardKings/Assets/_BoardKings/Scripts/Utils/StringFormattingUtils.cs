@@ -69,6 +69,15 @@ namespace BoardKings.Utils
             return GetShortSuffixedNumberDisplay((long)amount);
         }
 
+        /// <summary>
+        /// The number as the display type asks (Short: three digits on its own scale, the scale's suffix if withSuffix).
+        /// </summary>
+        public static string GetNumberDisplay(long number, NumberDisplayType numberDisplayType, bool withSuffix = false)
+        {
+            NumberDescriptionType type = NumberUtils.DescriptionTypeForNumber(Math.Abs(number));
+            return type == NumberDescriptionType.None ? GetCommaCurrency(number) : FormatOnScale(number, type, 3, withSuffix);
+        }
+
         public static string GetAdditionCurrencyText(this string amountText)
         {
             return string.Format(ADDITION_FORMAT, amountText);

@@ -12,7 +12,7 @@ namespace BoardKings.Utils.Extensions
         /// </summary>
         /// <param name="legacyAnimator">Animator</param>
         /// <param name="play">Provide true or false to play or stop animation</param>
-        public static void SafePlayStop(this Animation legacyAnimator, bool play)
+        public static void SafePlayStop(this UnityEngine.Animation legacyAnimator, bool play)
         {
             if (legacyAnimator == null || legacyAnimator.clip == null)
             {
@@ -36,7 +36,7 @@ namespace BoardKings.Utils.Extensions
         /// <param name="legacyAnimator">legacy animatior.</param>
         /// <param name="clipName">the clip to play.</param>
         /// <param name="queueMode">Queueing.</param>
-        public static AnimationState SafePlayQueued(this Animation legacyAnimator, string clipName,
+        public static AnimationState SafePlayQueued(this UnityEngine.Animation legacyAnimator, string clipName,
             QueueMode queueMode)
         {
             if (legacyAnimator == null || legacyAnimator.GetClip(clipName) == null)
@@ -52,7 +52,7 @@ namespace BoardKings.Utils.Extensions
         /// </summary>
         /// <param name="legacyAnimation">Legacy animation.</param>
         /// <param name="clip">Clip.</param>
-        public static void SetClip(this Animation legacyAnimation, AnimationClip clip)
+        public static void SetClip(this UnityEngine.Animation legacyAnimation, AnimationClip clip)
         {
             if (legacyAnimation.GetClip(clip.name) == null)
             {
@@ -67,7 +67,7 @@ namespace BoardKings.Utils.Extensions
         /// </summary>
         /// <param name="legacyAnimator">Legacy animator.</param>
         /// <param name="clipName">Clip name.</param>
-        public static void PlayLastFrame(this Animation legacyAnimator, string clipName)
+        public static void PlayLastFrame(this UnityEngine.Animation legacyAnimator, string clipName)
         {
             if (legacyAnimator == null || legacyAnimator.GetClip(clipName) == null)
             {
