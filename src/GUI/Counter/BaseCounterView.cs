@@ -19,7 +19,7 @@ namespace BoardKings.GUI.Counter
         [SerializeField] protected Text _timerLabel;
         [SerializeField] protected Image _timerBackground;
         [SerializeField] protected Image _collectibleIcon;
-        [SerializeField] protected Animation _timerAnimation;
+        [SerializeField] protected UnityEngine.Animation _timerAnimation;
         [SerializeField] protected GameObject _counterGameObject;
         #endregion
 

@@ -12,7 +12,7 @@ namespace BoardKings.Building {
        [SerializeField] Text _frontFaceLabel;
        [SerializeField] Text _backFaceLabel;
 
-        [SerializeField] Animation _animation;
+        [SerializeField] UnityEngine.Animation _animation;
 
         [SerializeField] GameObject _frontIcon;
         [SerializeField] GameObject _backIcon;

@@ -36,7 +36,7 @@ namespace BoardKings.MissionPanel
         private Vector2 _sizeWhenSelected;
         
         [SerializeField]
-        private Animation _selectionAnimation = null;
+        private UnityEngine.Animation _selectionAnimation = null;
 
         private Material _coloringMaterial;
         private DistrictType _districtType;

@@ -27,7 +27,7 @@ namespace BoardKings.GUI.PlayerTrial
         [SerializeField]
         private Image _collectibleIcon;
         [SerializeField]
-        private Animation _timerAnimation;
+        private UnityEngine.Animation _timerAnimation;
 #pragma warning disable 649
         [SerializeField]
         private GameObject _counterGameObject;

@@ -97,7 +97,7 @@ namespace BoardKings.Stickerbook
         [SerializeField]
         private ScratchWinningHolder _scratchWinningHolder;
         [SerializeField]
-        private Animation _conversionAnimation;
+        private UnityEngine.Animation _conversionAnimation;
         [SerializeField]
         private ParticleSystem _explodingDotsParticleSystem;       
 

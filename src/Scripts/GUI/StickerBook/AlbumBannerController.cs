@@ -21,7 +21,7 @@ namespace BoardKings.GUI.StickerBook
 		[SerializeField] private RectTransform _bannerRect;
 		[SerializeField] private Vector2 _startingPosition;
 		[SerializeField] private Image _bannerImage;
-		[SerializeField] private Animation _animation;
+		[SerializeField] private UnityEngine.Animation _animation;
 
 		private NavigationActionType _navigationAction;
 		private IDelayedDispatcher _delayedDispatcher;

@@ -13,7 +13,7 @@ namespace BoardKings.GUI.Trial
     {
         #region Unity Inspector Variables
 
-        [SerializeField] protected Animation _counterAnimation;
+        [SerializeField] protected UnityEngine.Animation _counterAnimation;
         [SerializeField] private float _singlePointClipDuration;
         [SerializeField] protected GameObject _outOfServicePrefab;
         [SerializeField] protected Transform _outOfServiceHolder;

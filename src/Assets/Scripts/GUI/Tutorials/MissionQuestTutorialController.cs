@@ -23,7 +23,7 @@ namespace BoardKings.GUI.MissionQuest.Tutorial
             Fade,
         }
 
-        [SerializeField] private Animation[] _pages;
+        [SerializeField] private UnityEngine.Animation[] _pages;
         [SerializeField] private Image[] _pageMarkings;
         [SerializeField] private float _animationsDuration;
         [SerializeField] private float _animationSwitchDuration;

@@ -18,7 +18,7 @@ namespace BoardKings.FeatureBunnies
         private const string   IDLE_CLIP_WITH_PREFIX       = OFF_STATE_PREFIX + IDLE_CLIP;
         private const string   IDLE_INSIDE_CLIP_WITH_PREFIX = OFF_STATE_PREFIX + IDLE_INSIDE_CLIP;
         
-        [SerializeField] private Animation  _animation;
+        [SerializeField] private UnityEngine.Animation  _animation;
         [SerializeField] private Transform   _offBunnyTransform;
         [SerializeField] private Transform   _deafultCamera;
         [Tooltip("How long before the animation is done the bunny is considered activated"), SerializeField] private float _animationEndActivationDelay;

@@ -8,7 +8,7 @@ namespace BoardKings.GUI.BottomPanel.ComingSoon
     public class ComingSoonController : MonoBehaviour
     {
         [SerializeField]
-        private Animation _comingSoonAnimation;
+        private UnityEngine.Animation _comingSoonAnimation;
 
         [SerializeField]
         private Text _unlockText;

@@ -18,7 +18,7 @@ namespace BoardKings.GUI
 		[SerializeField]
 		private float _diceSummaryAnimationSpeed = 1f;
 		[SerializeField]
-		private Animation _animation;
+		private UnityEngine.Animation _animation;
 		[SerializeField]
 		private List<Text> _diceLables;
 		[SerializeField]

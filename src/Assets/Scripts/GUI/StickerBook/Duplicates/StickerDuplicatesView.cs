@@ -33,7 +33,7 @@ namespace BoardKings.GUI.StickerBook.Duplicates
         [SerializeField] private RawImage _bannerPattern;
 
         [Header("Trade FX")]
-        [SerializeField] private Animation _conversionAnimation;
+        [SerializeField] private UnityEngine.Animation _conversionAnimation;
         [SerializeField] private ResourceBlastDriver _resourceBlastDriver;
         [SerializeField] private ResourceTypeRichAmountView _conversionResourceView;
         private Promise _blastPromise;

@@ -11,7 +11,7 @@ using UnityEngine.UI;
 namespace BoardKings.GUI.StickerBook.Duplicates
 {
     [RequireComponent(typeof(Slider))]
-    [RequireComponent(typeof(Animation))]
+    [RequireComponent(typeof(UnityEngine.Animation))]
     public class StickerStarsConversionSelectionBarDriver : MonoBehaviour
     {
         private const int MAX_STAR_BLINKS = 5;
@@ -27,7 +27,7 @@ namespace BoardKings.GUI.StickerBook.Duplicates
 
         private readonly WaitForSeconds _blinkWait = new WaitForSeconds(0.1f);
 
-        private Animation _animation;
+        private UnityEngine.Animation _animation;
         private Slider _starSlider;
         private StickerStarsConversionTier _highestTier;
         private Coroutine _blinkSequence;

@@ -35,7 +35,7 @@ namespace BoardKings.MissionPanel
         [SerializeField] private RectTransform _topBarBackground;
         [SerializeField] private RectTransform _mainContentBarBackground;
         [SerializeField] private RectTransform _contentHolder;
-        [SerializeField] private Animation _progressionMapButtonAnimator;
+        [SerializeField] private UnityEngine.Animation _progressionMapButtonAnimator;
 
         public readonly Signal OnPressedProgressBar = new Signal();
         public readonly Signal<bool> OnOpenRequestedSignal = new Signal<bool>();

@@ -26,7 +26,7 @@ namespace BoardKings.GUI.StickerBook.Tutorial
 
         #region Unity Inspector Variables
 
-        [SerializeField] private Animation[] _pages;
+        [SerializeField] private UnityEngine.Animation[] _pages;
         [SerializeField] private Image[] _pageMarkings;
         [SerializeField] private float _animationSwitchDuration;
         [SerializeField] private RectTransform _pagesContainer;

@@ -21,9 +21,9 @@ namespace BoardKings.GUI.StickerBook
 		[SerializeField]
 		private Vector2 _startingPosition;
 		[SerializeField]
-		private Animation _animation;
+		private UnityEngine.Animation _animation;
 		[SerializeField]
-		private Animation _buttonAnimation;
+		private UnityEngine.Animation _buttonAnimation;
 
 		public bool IsVisible => gameObject.activeInHierarchy && _isVisible;
 
