@@ -1,4 +1,5 @@
 using BoardKings.GUI.Economy;
+using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Extensions;
 using StickerSystem.Data;

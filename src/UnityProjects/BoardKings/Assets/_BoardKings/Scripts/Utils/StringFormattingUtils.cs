@@ -9,6 +9,7 @@ namespace BoardKings.Utils
     public static class StringFormattingUtils
     {
         private const string ADDITION_FORMAT = "+{0}";
+        private const string POST_ADDITION_FORMAT = "{0}+";
 
         public static string GetCommaCurrency(this long amount)
         {
@@ -94,9 +95,18 @@ namespace BoardKings.Utils
         }
 
         /// <summary>
-        /// "hh:mm:ss" (hours may pass 24), or "Nd hh:mm:ss" when showDays and a day or more is left.
+        /// The amount with the plus after it ("1,500+").
         /// </summary>
-        public static string ToTimerDisplayFormat(this TimeSpan time, bool showDays = false)
+        public static string GetPostAdditionCurrencyText(this long amount)
+        {
+            return string.Format(POST_ADDITION_FORMAT, GetCommaShortFormatCash(amount));
+        }
+
+        /// <summary>
+        /// "hh:mm:ss" (hours may pass 24), or "Nd hh:mm:ss" when showDays and a day or more is left;
+        /// collapseWhenEmpty leaves out the hours while they are zero ("mm:ss").
+        /// </summary>
+        public static string ToTimerDisplayFormat(this TimeSpan time, bool showDays = false, bool collapseWhenEmpty = false)
         {
             if (time < TimeSpan.Zero)
             {
@@ -106,6 +116,11 @@ namespace BoardKings.Utils
             if (showDays && time.Days > 0)
             {
                 return string.Format("{0}d {1:D2}:{2:D2}:{3:D2}", time.Days, time.Hours, time.Minutes, time.Seconds);
+            }
+
+            if (collapseWhenEmpty && (int)time.TotalHours == 0)
+            {
+                return string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
             }
 
             return string.Format("{0:D2}:{1:D2}:{2:D2}", (int)time.TotalHours, time.Minutes, time.Seconds);
