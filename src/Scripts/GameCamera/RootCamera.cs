@@ -6,7 +6,6 @@ using BoardKings.Utils;
 using BoardKings.Board;
 using System;
 using MideRel.Utils;
-using BoardKings.Utils.Components;
 using BoardKings.GameCamera.Data;
 using BoardKings.GridView;
 using BoardKings.Stickerbook.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DataObjects.Player.Data.News;
-using DataObjects.Types;
 using MideRel.Logs;
 using UnityEngine;
 

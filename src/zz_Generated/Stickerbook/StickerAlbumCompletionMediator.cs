@@ -7,7 +7,6 @@ using BoardKings.Utils.StrangeIOC;
 using MideRel.Extensions;
 using System;
 using UnityEngine;
-using BoardKings.Utils.AssetLoaded;
 
 namespace BoardKings.StickerSystem
 {

@@ -1,7 +1,6 @@
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
-using BoardKings.Utils.AssetLoaded;
 using System.Collections;
 using UnityEngine;
 

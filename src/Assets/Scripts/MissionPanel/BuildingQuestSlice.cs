@@ -6,7 +6,6 @@ using BoardKings.Path.Data;
 using BoardKings.Quests;
 using BoardKings.Utils;
 using BoardKings.Utils.Extensions;
-using BoardKings.Utils.Sprites;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;

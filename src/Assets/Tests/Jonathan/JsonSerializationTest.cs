@@ -4,7 +4,6 @@ using BoardKings.Economy;
 using BoardKings.Player;
 using BoardKings.Time;
 using DataObjects.Player.Data.News;
-using DataObjects.Types;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -14,7 +14,6 @@ using BoardKings.Services.Addressables;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Tournament.Communication;
 using BoardKings.Types;
-using BoardKings.Utils.Addressables;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
 using MideRel.Extensions;
 using MideRel.Logs;

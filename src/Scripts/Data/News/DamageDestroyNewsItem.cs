@@ -1,6 +1,5 @@
 using BoardKings.News;
 using BoardKings.Player;
-using DataObjects.Types;
 
 namespace DataObjects.Player.Data.News
 {

@@ -15,7 +15,6 @@ using BoardKings.Utils.GUI;
 using RSG;
 using BoardKings.Audio.SFX;
 using MideRel.Extensions;
-using Utils.Components;
 using BoardKings.MissonQuest;
 using BoardKings.Utils;
 using BoardKings.Economy;

@@ -14,7 +14,6 @@ using BoardKings.Static;
 using BoardKings.Tournament;
 using BoardKings.Types;
 using BoardKings.Utils;
-using BoardKings.Utils.Extentions;
 using MideRel.Extensions;
 using GALDEFEN.Extensions;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Building;
-using BoardKings.DataObjects.LnS;
-using BoardKings.DataObjects.Storage;
 using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Landmarks.Communication;

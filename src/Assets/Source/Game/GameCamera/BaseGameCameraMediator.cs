@@ -15,7 +15,6 @@ using BoardKings.PlayerAccount;
 using BoardKings.PlayerAccount.Data.Models;
 using BoardKings.Fulfillment;
 using BoardKings.Presentation.Services;
-using BoardKings.Utils.GoogleAnalytics;
 using BoardKings.Logs;
 using BoardKings.Board.Controller;
 using BoardKings.Grid;

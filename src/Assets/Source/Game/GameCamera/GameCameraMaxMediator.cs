@@ -8,7 +8,6 @@ using BoardKings.PlayerAccount;
 using BoardKings.PlayerAccount.Data.Models;
 using BoardKings.Fulfillment;
 using BoardKings.Presentation.Services;
-using BoardKings.Utils.GoogleAnalytics;
 using BoardKings.Logs;
 using BoardKings.Board.Data;
 using BoardKings.Board.Controller;

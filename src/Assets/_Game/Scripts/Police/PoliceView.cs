@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BoardKings.Utils.Animation;
-using BoardKings.Utils.Interface;
 using MideRel.Extensions;
 using MideRel.JellyTween;
 using MideRel.JellyTween.Base;

@@ -4,7 +4,6 @@ using BoardKings.Player.Profile;
 using BoardKings.Scriptables;
 using BoardKings.Tournament.Data;
 using BoardKings.Utils;
-using BoardKings.Utils.ExtensionMethods;
 using MideRel.Extensions;
 using System.Collections.Generic;
 using UnityEngine;

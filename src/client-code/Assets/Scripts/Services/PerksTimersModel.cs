@@ -3,7 +3,6 @@ using BoardKings.Logs;
 using BoardKings.Multipliers;
 using BoardKings.Progression;
 using DataObjects.Timers;
-using DataObjects.Timers.TimerData;
 using MideRel.Extensions;
 using strange.extensions.signal.impl;
 

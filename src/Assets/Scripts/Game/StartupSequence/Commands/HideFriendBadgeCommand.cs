@@ -1,7 +1,6 @@
 using BoardKings.GUI.MainPanel;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Game.StartupSequence.Context;
-using BoardKings.Utils.TaskUtils;
 using strange.extensions.command.impl;
 
 namespace BoardKings.Game.StartupSequence.Commands

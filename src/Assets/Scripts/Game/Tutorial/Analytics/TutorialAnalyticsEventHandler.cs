@@ -4,7 +4,6 @@ using BoardKings.Building;
 using BoardKings.Game.Session;
 using BoardKings.Quests;
 using BoardKings.Quests.Signals;
-using BoardKings.Utils.Time;
 using MideRel.SaveManger;
 
 namespace BoardKings.Analytics

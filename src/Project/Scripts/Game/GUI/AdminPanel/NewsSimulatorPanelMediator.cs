@@ -6,7 +6,6 @@ using BoardKings.GUI.News.Signals;
 using BoardKings.Player;
 using BoardKings.Utils;
 using DataObjects.Player.Data.News;
-using DataObjects.Types;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.GUI.AdminPanel

@@ -12,7 +12,6 @@ using BoardKings.Services;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Utils.DelayDispatch;
-using BoardKings.Utils.Tweening;
 using MideRel.Extensions;
 
 namespace BoardKings.Multipliers

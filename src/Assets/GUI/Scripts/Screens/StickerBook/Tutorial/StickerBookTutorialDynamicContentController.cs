@@ -1,7 +1,6 @@
 using BoardKings.AssetBundles;
 using BoardKings.GUI;
 using BoardKings.StickerSystem;
-using BoardKings.Utils.AssetBundles;
 using DG.Tweening;
 using MideRel.Extensions;
 using RSG;

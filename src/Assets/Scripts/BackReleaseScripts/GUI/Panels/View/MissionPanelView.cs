@@ -11,7 +11,6 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils.GUI;
-using Utils.GUI.Loading;
 
 namespace BoardKings.MissionPanel
 {

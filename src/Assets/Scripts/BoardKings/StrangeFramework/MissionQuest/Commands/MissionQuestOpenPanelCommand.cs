@@ -4,7 +4,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.MissonQuest.Service;
 using BoardKings.Services;
 using BoardKings.Utils.GUI;
-using BoardKings.Utils.GUI.Signals;
 using strange.extensions.command.impl;
 
 namespace BoardKings.MissonQuest.Commands

@@ -6,7 +6,6 @@ using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using MideRel.UI.DynamicScrollList;
-using BoardKings.Utils.Logs;
 using MideRel.Logs;
 using UnityEngine;
 

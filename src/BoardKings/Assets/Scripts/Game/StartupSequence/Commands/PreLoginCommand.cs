@@ -15,7 +15,6 @@ using BoardKings.Preloader;
 using BoardKings.Preloader.Signals;
 using BoardKings.Services;
 using BoardKings.Utils;
-using BoardKings.Utils.FrozenCollections;
 using MideRel.InfraClient.Logging;
 using MideRel.InfraClient.Logging.Configuration;
 using BoardKings.Utils.Web;

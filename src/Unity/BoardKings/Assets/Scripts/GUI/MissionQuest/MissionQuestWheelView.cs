@@ -2,7 +2,6 @@ using System;
 using BoardKings.GUI.MissonQuest;
 using BoardKings.MissonQuest;
 using BoardKings.Platformer;
-using BoardKings.Utils.DOTween;
 using DG.Tweening;
 using MideRel.Extensions;
 using RSG;
