@@ -85,14 +85,24 @@ namespace UnityEngine
         }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
+        float m_ScaleFactor = 1f;
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public float scaleFactor { get; set; } = 1f;
+        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = value; UpdateOverlayRect(); } }
+
+        internal void UpdateOverlayRect()
+        {
+            var rect = transform as RectTransform;
+            if (renderMode != RenderMode.ScreenSpaceOverlay || rect == null || rect.parent != null) return;
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height) / m_ScaleFactor;
+            rect.localScale = Vector3.one * m_ScaleFactor;
+            rect.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+        }
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 
     public class CanvasGroup : Behaviour
@@ -100,12 +110,11 @@ namespace UnityEngine
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     public static class RectTransformUtility
     {
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             worldPoint = new Vector3(screenPoint.x, screenPoint.y, 0f);
             if (cam == null) return true;
@@ -124,7 +133,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        internal static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
         }
