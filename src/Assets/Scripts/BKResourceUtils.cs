@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Economy;
 using BoardKings.GUI;
+using ResourceChangeIndicator = BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.Shop;
 using MideRel.Extensions;
 

@@ -1,5 +1,6 @@
 using BoardKings.Economy;
 using BoardKings.GUI;
+using ResourceChangeIndicator = BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.GUI.Shop;
 using UnityEngine;
 

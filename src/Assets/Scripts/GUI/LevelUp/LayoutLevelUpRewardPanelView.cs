@@ -7,7 +7,6 @@ using strange.extensions.signal.impl;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using BoardKings.UI.Reward;
 using DG.Tweening;
 using Utils.GUI;
 using MideRel.Extensions;

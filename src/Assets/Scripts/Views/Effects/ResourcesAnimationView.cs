@@ -1,5 +1,6 @@
 using System.Collections;
 using BoardKings.GUI.ResourceChangeIndicator;
+using ResourceChangeIndicator = BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.Utils;
 using MideRel.Extensions;
 using UnityEngine;

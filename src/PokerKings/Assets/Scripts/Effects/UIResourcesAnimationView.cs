@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using BoardKings.GUI;
+using ResourceChangeIndicator = BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.GUI.Shop.Communication.Signals;
 
 using UnityEngine;
