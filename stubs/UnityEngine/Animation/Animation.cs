@@ -10,6 +10,8 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; internal set; }
+        public bool legacy { get; set; }
+        public void SampleAnimation(GameObject go, float time) { }
     }
 
     public class AnimationState
