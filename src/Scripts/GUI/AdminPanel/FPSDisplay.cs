@@ -19,7 +19,7 @@ namespace BoardKings.GUI.AdminPanel
             {
                 return;
             }
-            GUI.Box(new Rect(10f, 10f, 160f, 25f), string.Format("{0:0.0} ms ({1:0.} fps)", _deltaTime * 1000f, 1f / _deltaTime));
+            UnityEngine.GUI.Box(new Rect(10f, 10f, 160f, 25f), string.Format("{0:0.0} ms ({1:0.} fps)", _deltaTime * 1000f, 1f / _deltaTime));
         }
     }
 }
