@@ -12,7 +12,6 @@ using BoardKings.Utils.GUI;
 using Utils.GUI;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.GUI.Prize;
 using BoardKings.Trial.Data;
 using MideRel.Extensions;
 

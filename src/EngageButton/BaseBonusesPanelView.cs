@@ -1,7 +1,6 @@
 #region Using Directives
 
 
-using BoardKings.GUI.Async;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.DelayDispatch;

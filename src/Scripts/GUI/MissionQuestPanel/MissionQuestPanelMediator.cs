@@ -3,7 +3,6 @@ using BoardKings.Audio.SFX;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
-using BoardKings.GUI.MissionFlow.Signals;
 using BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.Signals;

@@ -1,7 +1,6 @@
 using BoardKings.FeatureBunnies;
 using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
-using BoardKings.GUI.FeatureBunnies;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.GUI.StickerBook.AnalyticsHelpers;
 using BoardKings.RarityStars.Data;

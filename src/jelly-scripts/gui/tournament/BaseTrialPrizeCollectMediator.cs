@@ -10,7 +10,6 @@ using BoardKings.Economy;
 using BoardKings.Game;
 using BoardKings.Game.Communication.Server;
 using BoardKings.GUI;
-using BoardKings.GUI.Puzzle;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.StickerBook;
 using BoardKings.Inventory;

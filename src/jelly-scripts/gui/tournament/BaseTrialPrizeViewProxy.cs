@@ -1,7 +1,6 @@
 using System;
 using BoardKings.Campaign;
 using BoardKings.Campaign.GUI;
-using BoardKings.GUI.TotalWins.Tournament;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.Runtime.Timers;
 using BoardKings.Runtime.Timers.Communication;

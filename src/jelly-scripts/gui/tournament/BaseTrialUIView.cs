@@ -1,6 +1,3 @@
-using BoardKings.GUI.Puzzle;
-using BoardKings.GUI.ResourceGiveawayResultPopup;
-using BoardKings.GUI.ResultPopup;
 using BoardKings.Puzzle.State;
 using BoardKings.Scriptables;
 using BoardKings.Services;

@@ -8,7 +8,6 @@ using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
-using BoardKings.GUI.ShopPanel.IAP;
 using BoardKings.PartyMode;
 using BoardKings.Player.Signals;
 using BoardKings.Shop;

@@ -22,7 +22,6 @@ using MideRel.Logs;
 using RSG;
 using strange.extensions.mediation.impl;
 using BoardKings.Utils.Tokens;
-using BoardKings.UI.Signals;
 using BoardKings.Utils.RSGPromiseExtensions;
 
 namespace BoardKings.Building {

@@ -19,7 +19,6 @@ using BoardKings.GUI.InventoryPanel;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.MainPanel.Signals;
-using BoardKings.GUI.Quests;
 using BoardKings.GUI.Shop.Communication;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.Signals;

@@ -20,7 +20,6 @@ using BoardKings.GUI.Tournament.Signals;
 using MideRel.Extensions;
 using BoardKings.Utils;
 using System.Collections.Generic;
-using BoardKings.GUI.Town;
 using BoardKings.Scriptables.Town;
 
 namespace BoardKings.GUI.Tournament

@@ -1,8 +1,6 @@
 using BoardKings.GUI.Popup;
 using BoardKings.Utils.StrangeIOC;
 using UnityEngine;
-using BoardKings.GUI.Alert;
-using BoardKings.GUI.Alert.Data;
 using BoardKings.Player;
 using BoardKings.Game.DisplayManager;
 

@@ -19,7 +19,6 @@ using BoardKings.GUI.StickerBook.AnalyticsHelpers;
 using BoardKings.GUI.StickerBook.Data;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.GUI.StickerBook.Signals;
-using BoardKings.GUI.StickerBook.Views;
 using BoardKings.GUIResourceSystem.Views;
 using BoardKings.Logs;
 using BoardKings.Navigation;

@@ -1,9 +1,5 @@
 using Assets.Scripts.Utils;
-using BoardKings.GUI.Arena.Communication.Signals;
 using BoardKings.GUI.MainPanel;
-using BoardKings.GUI.Panels.Communication.Signals;
-using BoardKings.GUI.PopUps.PopUpQueue;
-using BoardKings.GUI.Routines;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.StrangeIoC.Commands;

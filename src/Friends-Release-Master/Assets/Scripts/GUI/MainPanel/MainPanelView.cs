@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.Effects;
-using BoardKings.GUI.MenuPanelSystem;
 using BoardKings.GUI.ResourceChangeIndicator;
 using BoardKings.Player;
 using BoardKings.Services;

@@ -3,7 +3,6 @@ using BoardKings.Analytics.Events;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.MainPanel.Signals;
-using BoardKings.GUI.Rewards.Data;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Communication.Signals;
 using BoardKings.Types;
