@@ -77,6 +77,8 @@ namespace BoardKings.GUI.Invite{
 				ApplyUnselectedToItem();
 			}
 		}
+		public void OnListItemClick(){
+		}
 		public void OnSelected(){
 			ApplySelectedToItem();
 		}

@@ -19,7 +19,14 @@ namespace BoardKings.GUI.Invite{
 			this._profilePictureProvider = profilePictureProvider;
 			_fastPool = FastPoolManager.GetPool(this._prefab, true);
 			_inviteBonus = string.Format(INVITE_BONUS_FORMAT, inviteBonus);
+			Rect itemRect = prefab.GetComponent<RectTransform>().rect;
+			ItemWidth = itemRect.width;
+			ItemHeight = itemRect.height;
 		}
+
+		public float ItemWidth { get; private set; }
+
+		public float ItemHeight { get; private set; }
 
 		public InvitableFriendsListItem CreateItem(int index){
 			

@@ -110,6 +110,10 @@ namespace BoardKings.GUI.PlayerTrial
             ShowTrialButtonPressedSignal.Dispatch();
         }
 
+        public void Initialize(object context)
+        {
+        }
+
         public void Open(object context)
         {
             OnOpenRequestedSignal.Dispatch();

@@ -8,19 +8,29 @@ namespace BoardKings.GUI.Base
     {
         [SerializeField] private Text _badgeText;
 
+        protected Text BadgeText
+        {
+            get { return _badgeText; }
+        }
+
         public void HideBadgeText()
         {
-            _badgeText.gameObject.SetActive(false);
+            ToggleBadgeText(false);
         }
 
         public void ShowBadgeText()
         {
-            _badgeText.gameObject.SetActive(true);
+            ToggleBadgeText(true);
+        }
+
+        public virtual void ToggleBadgeText(bool show)
+        {
+            _badgeText.gameObject.SetActive(show);
         }
 
         public void UpdateBadgeText(int num)
         {
-            _badgeText.text = num.ToString();
+            _badgeText.text = NumberToStringFormat(num);
         }
 
         public void ClearAndHideBadgeText()
@@ -32,7 +42,17 @@ namespace BoardKings.GUI.Base
         public void SetAndShowBadgeText(int num)
         {
             UpdateBadgeText(num);
-            ShowBadgeText();
+            ToggleBadgeText(ShouldShowBadgeByNumber(num));
+        }
+
+        protected virtual string NumberToStringFormat(int num)
+        {
+            return num.ToString();
+        }
+
+        protected virtual bool ShouldShowBadgeByNumber(int num)
+        {
+            return true;
         }
     }
 }

@@ -215,6 +215,10 @@ namespace BoardKings.GUI.Tournament
             _animator.SetTrigger(AnimatorOpenTrigger);
         }
 
+        public void Initialize(object context)
+        {
+        }
+
         public void Open(object context)
         {
             if(context == null)

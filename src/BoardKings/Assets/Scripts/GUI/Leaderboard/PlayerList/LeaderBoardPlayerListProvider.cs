@@ -19,7 +19,14 @@ namespace BoardKings.GUI.Leaderboard.PlayerList
             _playerList = playerList;
             _fastPool = FastPoolManager.GetPool(_prefab);
             _profilePictureProvider = profilePictureProvider;
+            Rect itemRect = prefab.GetComponent<RectTransform>().rect;
+            ItemWidth = itemRect.width;
+            ItemHeight = itemRect.height;
         }
+
+        public float ItemWidth { get; private set; }
+
+        public float ItemHeight { get; private set; }
 
         public LeaderBoardPlayerListItem CreateItem(int dataIndex)
         {

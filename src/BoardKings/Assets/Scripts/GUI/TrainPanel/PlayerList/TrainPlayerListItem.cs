@@ -83,6 +83,10 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
             GameObjectUtils.SafeSetActive(_regularBtn, !hasBonus);
         }
 
+        public void OnListItemClick()
+        {
+        }
+
         public void OnClickButtonCallback()
         {
             if (_currentData == null)

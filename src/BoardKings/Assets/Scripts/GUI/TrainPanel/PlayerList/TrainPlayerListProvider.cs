@@ -33,7 +33,14 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
 
             _fastPool = FastPoolManager.GetPool(_prefab);
             _profilePictureProvider = profilePictureProvider;
+            Rect itemRect = prefab.GetComponent<RectTransform>().rect;
+            ItemWidth = itemRect.width;
+            ItemHeight = itemRect.height;
         }
+
+        public float ItemWidth { get; private set; }
+
+        public float ItemHeight { get; private set; }
 
         public TrainPlayerListItem CreateItem(int dataIndex)
         {

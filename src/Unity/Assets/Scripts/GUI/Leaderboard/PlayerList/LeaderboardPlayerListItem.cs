@@ -39,6 +39,10 @@ namespace BoardKings.GUI.Leaderboard.PlayerList
             SetupNameAndProfilePicture(player, profilePictureProvider);
         }
 
+        public void OnListItemClick()
+        {
+        }
+
         public void Reset()
         {
             for (int i = 0; i < _laurelLeafs.Length; i++)
