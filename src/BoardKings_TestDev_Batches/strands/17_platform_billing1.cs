@@ -8,7 +8,6 @@ using MideRel.Billing;
 using MideRel.Billing.Misc;
 using MideRel.Billing.ProductObject;
 using MideRel.Billing.Verification.Interfaces;
-using MideRel.BKAssert;
 
 namespace BoardKings.Billing
 {

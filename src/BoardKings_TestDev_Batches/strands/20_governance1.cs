@@ -9,7 +9,6 @@ using BoardKings.Survey;
 using BoardKings.TimedEvents;
 using BoardKings.Utils;
 using UnityEngine;
-using MideRel.Shapes;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Board

@@ -4,7 +4,6 @@ using strange.extensions.mediation.impl;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;
 using BoardKings.Utils.Animation;
-using MideRel.Promises;
 using UnityEngine.UI;
 using MideRel.Extensions;
 

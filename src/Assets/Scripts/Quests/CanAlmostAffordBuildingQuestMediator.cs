@@ -2,7 +2,6 @@ using BoardKings.Economy;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Player.Signals;
-using MideRel.Signal;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.Quests

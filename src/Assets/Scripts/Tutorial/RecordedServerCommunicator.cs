@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using BoardKings.Analytics;
 using BoardKings.Path.Data;
 using Game.Server.Data;
-using MideRel.Tutorial;
 using UnityEngine;
 using MideRel.Logs;
 using MideRel.Utils;

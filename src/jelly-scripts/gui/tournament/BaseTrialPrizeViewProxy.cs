@@ -16,7 +16,6 @@ using BoardKings.Tournament.Service;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;
-using MideRel.Unity.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils.GUI;

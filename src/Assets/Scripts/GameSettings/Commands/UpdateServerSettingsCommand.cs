@@ -6,8 +6,6 @@ using BoardKings.Batch;
 using BoardKings.GameSettings.Communications;
 using BoardKings.Game.Communication;
 using MideRel.Logs;
-using MideRel.NetworkManager;
-using MideRel.PopupManager.Popups;
 using RSG;
 using strange.extensions.command.impl;
 using UnityEngine;

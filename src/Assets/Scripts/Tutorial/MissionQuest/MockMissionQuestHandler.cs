@@ -23,7 +23,6 @@ using BoardKings.PushNotifications;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Communication;
 using DataObjects.Timers;
-using MideRel.Core.Models;
 using MideRel.Extensions;
 using UnityEngine;
 using BoardKings.Game.ServerMock.Server;

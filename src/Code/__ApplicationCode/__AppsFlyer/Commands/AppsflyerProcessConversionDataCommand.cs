@@ -14,7 +14,6 @@ using BoardKings.Player.Data;
 using MideRel.Appsflyer;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.Utilities;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
 using strange.extensions.command.impl;

@@ -6,7 +6,6 @@ using BoardKings.Inventory;
 using BoardKings.Inventory.Data;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
-using MideRel.Audio;
 using MideRel.JellyTween.Base;
 using MideRel.JellyTween.Base.Easing;
 using MideRel.Logs;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BoardKings.Player.Profile;
 using BoardKings.Scriptables;
 using BoardKings.Tournament.Data;
-using MideRel.Dictionary;
 using MideRel.UI.DynamicScrollList;
 using UnityEngine;
 

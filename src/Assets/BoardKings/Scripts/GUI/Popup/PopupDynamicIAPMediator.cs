@@ -22,7 +22,6 @@ using BoardKings.Utils.DelayDispatch;
 using MideRel.Extensions;
 using MideRel.Logs;
 using MideRel.ServerComms.GameServerComms;
-using MideRel.Services;
 using StickerSystem.Services;
 using UnityEngine;
 using UnityEngine.UI;

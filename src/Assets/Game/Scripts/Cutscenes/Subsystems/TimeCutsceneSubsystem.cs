@@ -1,6 +1,5 @@
 using System.Collections;
 using BoardKings.Cutscenes.Action;
-using MideRel.UnityTools;
 using UnityEngine;
 
 namespace BoardKings.Cutscenes.Subsystems

@@ -1,4 +1,3 @@
-using MideRel.Effect.Dispatchers;
 using MideRel.Extensions;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BK.FriendConnector;
-using BK.FriendConnector.Friends;
 using BKJellyCommons.Serialization;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;

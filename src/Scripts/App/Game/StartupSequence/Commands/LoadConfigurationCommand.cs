@@ -4,7 +4,6 @@ using MideRel.Configuration;
 using MideRel.Configuration.BuiltIn;
 using strange.extensions.command.impl;
 using strange.extensions.signal.impl;
-using MideRel.RemoteConfiguration.Events;
 
 namespace BoardKings.Game.StartupSequence.Commands
 {

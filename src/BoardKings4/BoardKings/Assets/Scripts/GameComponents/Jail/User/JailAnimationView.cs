@@ -5,7 +5,6 @@ using UnityEngine;
 using BoardKings.GameCamera;
 using BoardKings.Jail.Animations;
 using BoardKings.Utils.Animation;
-using MideRel.Pooling;
 
 namespace BoardKings.Jail
 {

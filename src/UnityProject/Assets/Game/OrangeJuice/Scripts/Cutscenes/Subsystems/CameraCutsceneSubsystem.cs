@@ -5,7 +5,6 @@ using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
 using BoardKings.LayoutTransition;
 using BoardKings.QuestBunnies;
-using MideRel.UnityTools;
 using UnityEngine;
 
 namespace BoardKings.Cutscenes.Subsystems
