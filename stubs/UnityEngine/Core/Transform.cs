@@ -54,9 +54,14 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+        public Matrix4x4 localToWorldMatrix => Affine(TransformPoint);
+        public Matrix4x4 worldToLocalMatrix => Affine(InverseTransformPoint);
+        static Matrix4x4 Affine(Func<Vector3, Vector3> f)
+        {
+            Vector3 o = f(Vector3.zero), x = f(Vector3.right) - o, y = f(Vector3.up) - o, z = f(Vector3.forward) - o;
+            return new Matrix4x4 { m00 = x.x, m10 = x.y, m20 = x.z, m01 = y.x, m11 = y.y, m21 = y.z, m02 = z.x, m12 = z.y, m22 = z.z, m03 = o.x, m13 = o.y, m23 = o.z, m33 = 1f };
+        }
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -99,12 +104,12 @@ namespace UnityEngine
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == m_parent) return;
-            for (var a = p; a != null; a = a.m_parent) if (a == this) return;
+            if (ReferenceEquals(p, m_parent)) return;
+            for (var a = p; !ReferenceEquals(a, null); a = a.m_parent) if (ReferenceEquals(a, this)) return;
             Vector3 wp = position, ws = lossyScale;
             Quaternion wr = rotation;
             bool was = m_go.IsLive;
-            if (m_parent != null) m_parent.m_children.Remove(this); else Engine.RemoveRoot(m_go);
+            if (m_parent != null) Engine.RefRemove(m_parent.m_children, this); else Engine.RemoveRoot(m_go);
             m_parent = p;
             if (p != null) p.m_children.Add(this); else { m_go.m_scene = Engine.ActiveSceneHandle; Engine.AddRoot(m_go); }
             if (worldPositionStays)
@@ -117,15 +122,15 @@ namespace UnityEngine
             if (was != now) { if (now) Engine.Activate(m_go); else Engine.Deactivate(m_go); }
         }
         public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (ReferenceEquals(t, p)) return true; return false; }
 
         List<Transform> Siblings => m_parent != null ? m_parent.m_children : null;
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? Engine.RootIndex(m_go);
+        public int GetSiblingIndex() => Siblings != null ? Engine.RefIndex(Siblings, this) : Engine.RootIndex(m_go);
         public void SetSiblingIndex(int index)
         {
             var s = Siblings;
             if (s == null) { Engine.SetRootIndex(m_go, index); return; }
-            s.Remove(this);
+            Engine.RefRemove(s, this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
@@ -144,7 +149,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) => Find(n);
 
         public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
     }

@@ -30,14 +30,6 @@ namespace UnityEngine
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            if (m_Curve.Any(k => k.time == key.time)) return -1;
-            keys = m_Curve.Concat(new[] { key }).ToArray();
-            return Array.FindIndex(m_Curve, k => k.time == key.time);
-        }
-
         public float Evaluate(float time)
         {
             var k = m_Curve;

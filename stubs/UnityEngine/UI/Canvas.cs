@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
         float m_ScaleFactor = 1f;
@@ -15,9 +16,9 @@ namespace UnityEngine.UI
         }
     }
 
+    [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
-
         public override Camera eventCamera
         {
             get
@@ -30,6 +31,8 @@ namespace UnityEngine.UI
 
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
+            var canvas = GetComponent<Canvas>();
+            if (canvas != null) canvas.UpdateOverlayRect();
             var camera = eventCamera;
             var hits = new List<RaycastResult>();
             foreach (var graphic in GetComponentsInChildren<Graphic>())
@@ -40,7 +43,7 @@ namespace UnityEngine.UI
                 foreach (var filter in graphic.GetComponents<ICanvasRaycastFilter>())
                     if (filter is Behaviour b && b.enabled && !filter.IsRaycastLocationValid(eventData.position, camera)) blocked = true;
                 if (blocked) continue;
-                hits.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, screenPosition = eventData.position, worldPosition = graphic.transform.position });
+                hits.Add(new RaycastResult { gameObject = graphic.gameObject, module = this, screenPosition = eventData.position });
             }
             hits.Reverse();
             resultAppendList.AddRange(hits);

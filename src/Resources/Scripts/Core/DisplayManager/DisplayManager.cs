@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BoardKings.Game.Utils;
 using BoardKings.Logs;
 using MideRel.Extensions;
 using MideRel.Logs;
@@ -75,6 +74,14 @@ namespace BoardKings.Game.DisplayManager
             }
 
             _borrowedInstances.Remove( displayerType );
+        }
+
+
+        public bool IsDisplayerAvailable<T>() where T : class, IDisplayer
+        {
+            var displayerType = typeof( T );
+
+            return _managedDisplays.ContainsKey( displayerType ) && !_borrowedInstances.ContainsKey( displayerType );
         }
 
 

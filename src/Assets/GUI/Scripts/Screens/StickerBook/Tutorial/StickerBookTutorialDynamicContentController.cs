@@ -1,7 +1,7 @@
 using BoardKings.AssetBundles;
 using BoardKings.GUI;
+using BoardKings.GUI.MissionQuest.Tutorial;
 using BoardKings.StickerSystem;
-using BoardKings.Utils.AssetBundles;
 using DG.Tweening;
 using MideRel.Extensions;
 using RSG;
