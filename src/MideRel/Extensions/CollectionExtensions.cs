@@ -39,6 +39,10 @@ namespace MideRel.Extensions {
       return source.ElementAtOrDefault(index);
     }
 
+    public static bool Contains<T>(this T[] array, T item) {
+      return Array.IndexOf(array, item) >= 0;
+    }
+
     /// <summary>
     /// Index of the first item equal to the given one, or -1.
     /// </summary>
