@@ -72,7 +72,7 @@ namespace BoardKings.Utils
         /// <param name="str">Long string value</param>
         /// <param name="defaultValue">Value to be returned if the string cannot be converted</param>
         /// <returns>Parsed long value or provided default one if it fails</returns>
-        public static long? LongOrDefaultValue(this string str, long? defaultValue)
+        public static long? LongOrDefaultValue(this string str, long? defaultValue = null)
         {
             if (str.IsNullOrEmpty())
             {
@@ -90,7 +90,7 @@ namespace BoardKings.Utils
         /// <param name="str">Int string value</param>
         /// <param name="defaultValue">Value to be returned if the string cannot be converted</param>
         /// <returns>Parsed int value or provided default one if it fails</returns>
-        public static int? IntOrDefaultValue(this string str, int? defaultValue)
+        public static int? IntOrDefaultValue(this string str, int? defaultValue = null)
         {
             if (str.IsNullOrEmpty())
             {

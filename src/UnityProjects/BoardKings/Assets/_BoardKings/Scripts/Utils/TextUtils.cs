@@ -11,9 +11,9 @@ namespace BoardKings.Utils
         }
         
         public static void DisplayNumberForText(
-            Text textUi, 
+            this Text textUi, 
             long number,
-            NumberDisplayType numberDisplayType,
+            NumberDisplayType numberDisplayType = NumberDisplayType.Short,
             bool withSuffix = false,
             Color? defaultTextColor = null)
         {
