@@ -37,7 +37,7 @@ namespace BoardKings.GUI.StickerBook.Duplicates
                 return;
             }
             _starSlider = GetComponent<Slider>();
-            _animation = GetComponent<Animation>();
+            _animation = GetComponent<UnityEngine.Animation>();
             var tiers = data.ConversionTiers;
             _highestTier = tiers.Last();
             _starSlider.maxValue = _highestTier.Stars;
