@@ -20,7 +20,7 @@ using BoardKings.StickerSystem;
 
 namespace BoardKings.GUI.Shop
 {
-    public class ShopSpecialOfferView : MonoBehaviour, SaleTimer.ISaleTimerConsumer
+    public class ShopSpecialOfferView : MonoBehaviour, Timing.SaleTimer.ISaleTimerConsumer
     {
         private const string TICKER_TEXT_FORMAT = "{0} DAYS";
         private const string TICKER_TEXT_NO_DAYS_FORMAT = "{0:00}:{1:00}:{2:00}";
