@@ -22,6 +22,17 @@ namespace UnityEngine
                 p.Readable = p.Writable = true;
                 return p;
             }
+            // as Unity, nested serialized objects get their callbacks too
+            protected override JsonObjectContract CreateObjectContract(Type t)
+            {
+                var c = base.CreateObjectContract(t);
+                if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(t))
+                {
+                    c.OnSerializingCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());
+                    c.OnDeserializedCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnAfterDeserialize());
+                }
+                return c;
+            }
         }
 
         static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
@@ -36,7 +47,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";
-            (obj as ISerializationCallbackReceiver)?.OnBeforeSerialize();
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_settings);
         }
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -45,14 +55,12 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             var o = JsonConvert.DeserializeObject(json, type, s_settings);
-            (o as ISerializationCallbackReceiver)?.OnAfterDeserialize();
             return o;
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             if (string.IsNullOrEmpty(json)) return;
             JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
-            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
         }
     }
 }

@@ -1,6 +1,4 @@
-using BKDebug;
 using BoardKings.Analytics.Events.Preloading;
-using BoardKings.BKLogin;
 using BoardKings.Game;
 using BoardKings.Logs;
 using MideRel.Logs;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using MideRel.Configuration.Interfaces;
 using MideRel.Extensions;
 using MideRel.Logs;
-using MideRel.Logs.Configuration;
 using MideRel.InfraClient.Logging;
 using MideRel.InfraClient.Logging.Sources;
 using strange.extensions.context.api;

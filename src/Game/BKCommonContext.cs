@@ -1,0 +1,41 @@
+using BoardKings.Logs;
+using BoardKings.Preloader.Signals;
+using BoardKings.Utils.DelayDispatch;
+using MideRel.Configuration.Concrete;
+using MideRel.Configuration.Data;
+using MideRel.Configuration.Interfaces;
+using strange.extensions.context.impl;
+using UnityEngine;
+
+namespace BoardKings.Game
+{
+	public class BKCommonContext : MVCSContext
+	{
+		public BKCommonContext(MonoBehaviour contextView) : base(contextView)
+		{
+		}
+
+		protected override void mapBindings()
+		{
+			base.mapBindings();
+
+			if (injectionBinder.GetBinding<IConfigurationManager>() == null)
+			{
+				var configurationSettings = ConfigurationSettings.Instance.Data;
+				configurationSettings.RefreshConfigurations();
+				injectionBinder.Bind<IConfigurationManager>().ToValue(new ConfigurationManager(configurationSettings)).CrossContext();
+				injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton().CrossContext();
+			}
+
+			// One loading is shared by both scenes: the preloader shows the progress that the main scene's startup reports.
+			// A loading that has completed is over: the next start (e.g. after a logout) begins a fresh one.
+			if (injectionBinder.GetBinding<IBKLoadingService>() == null || injectionBinder.GetInstance<IBKLoadingService>().IsLoaded)
+			{
+				injectionBinder.Bind<BKLoadingContext>().ToSingleton().CrossContext();
+				injectionBinder.Bind<IBKLoadingService>().To<BKLoadingService>().ToSingleton().CrossContext();
+				injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton().CrossContext();
+			}
+		}
+	}
+}
