@@ -18,6 +18,11 @@ namespace BoardKings.GUI.Base
             _badgeText.gameObject.SetActive(true);
         }
 
+        public virtual void ToggleBadgeText(bool show)
+        {
+            _badgeText.gameObject.SetActive(show);
+        }
+
         public void UpdateBadgeText(int num)
         {
             _badgeText.text = num.ToString();

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BillingEventArgs = MideRel.Billing.BillingEventArgs;
+using ProductObject = MideRel.Billing.ProductObject;
 
 namespace BoardKings.Billing
 {
