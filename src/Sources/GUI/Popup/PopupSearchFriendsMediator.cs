@@ -6,7 +6,6 @@ using BoardKings.FriendConnector.Communication.Data;
 using BoardKings.FriendConnector.Communication.Responses;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using Btree.PopulationLauncher.Settings;
 using UnityEngine;
 using Utils.GUI;
 
