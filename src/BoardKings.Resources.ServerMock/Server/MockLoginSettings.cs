@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Board.Data;
 using BoardKings.Building;
+using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Shop.Communication.ServerObjects;

@@ -7,7 +7,6 @@ using BoardKings.Board;
 using System;
 using MideRel.Utils;
 using BoardKings.GameCamera.Data;
-using BoardKings.GridView;
 using BoardKings.Stickerbook.UI;
 
 namespace  BoardKings.GameCamera

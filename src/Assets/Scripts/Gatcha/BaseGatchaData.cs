@@ -1,7 +1,5 @@
 using BoardKings.Economy;
-using BoardKings.GameServerCommunication.Communications;
 using BoardKings.Player;
-using BoardKings.World;
 using MideRel.Logs;
 
 namespace BoardKings.Gatcha

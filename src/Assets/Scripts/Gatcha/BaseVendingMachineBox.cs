@@ -1,4 +1,3 @@
-using BoardKings.Game.Parsing;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using MideRel.Logs;

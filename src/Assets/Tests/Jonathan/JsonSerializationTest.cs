@@ -4,6 +4,7 @@ using BoardKings.Economy;
 using BoardKings.Player;
 using BoardKings.Time;
 using DataObjects.Player.Data.News;
+using BoardKings.Mingleboard.Data;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -10,6 +10,7 @@ using MideRel.Extensions;
 namespace BoardKings.Inventory.Data
 {
 	using BoardKings.Themes;
+	using BoardKings.Themes.ContentData;
 
 	public class InventoryData : IInventoryData
 	{

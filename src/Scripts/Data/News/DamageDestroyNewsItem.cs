@@ -1,5 +1,6 @@
 using BoardKings.News;
 using BoardKings.Player;
+using BoardKings.Mingleboard.Data;
 
 namespace DataObjects.Player.Data.News
 {

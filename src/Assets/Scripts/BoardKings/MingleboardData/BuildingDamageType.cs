@@ -4,6 +4,8 @@ namespace BoardKings.Mingleboard.Data
 	{
 		None = 0,
 		Damage,
-		Destroy
+		Destroy,
+		DamageBuilding = Damage,
+		DestroyBuilding = Destroy
 	}
 }

@@ -128,16 +128,16 @@ namespace BK.FriendConnector
 			OnNotificationDataChanged(UpdatePendingRequestsNotification, UpdateUnclaimedPrizesNotification);
 		}
 
-		private InviteSourceType GetInviteSourceFromBadgeLocation(FriendBadgeLocationType badgeLocation)
+		private FacebookInviteSourceType GetInviteSourceFromBadgeLocation(FriendBadgeLocationType badgeLocation)
 		{
 			switch(badgeLocation)
 			{
 				case FriendBadgeLocationType.MainHUD:
-					return InviteSourceType.Main;
+					return FacebookInviteSourceType.Main;
 				case FriendBadgeLocationType.Sidepanel:
-					return InviteSourceType.Menu;
+					return FacebookInviteSourceType.Menu;
 				default:
-					return InviteSourceType.Main;
+					return FacebookInviteSourceType.Main;
 			}
 		}
 
@@ -148,7 +148,7 @@ namespace BK.FriendConnector
 			OnNotificationDataChanged(UpdatePendingRequestsNotification, UpdateUnclaimedPrizesNotification);
 		}
 
-		private void OnFriendsInvitePanelOpened(InviteSourceType unused)
+		private void OnFriendsInvitePanelOpened(FacebookInviteSourceType unused)
 		{
 			int claimablePrizes = FriendshipPrizeService.GetPrizeTypeAmount(FriendInvitePrizeType.Claimable);
 			NewsNotificationsModel.SetClaimablePrizesNotifications(claimablePrizes);

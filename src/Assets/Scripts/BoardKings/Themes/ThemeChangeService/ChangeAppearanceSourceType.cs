@@ -7,6 +7,9 @@ namespace BoardKings.Themes
 		DiceUnlock,
 		AvatarCollect,
 		Tutorial,
-		CheatEngine
+		CheatEngine,
+		SettingsPanel,
+		LayoutMove,
+		Tournament
 	}
 }

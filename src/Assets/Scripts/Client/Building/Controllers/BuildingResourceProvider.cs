@@ -1,10 +1,8 @@
 using JetBrains.Annotations;
 using RSG;
 using BoardKings.Building.BuildingLoader;
-using BoardKings.Building.BuildingLoader.BKBuildings;
 using BoardKings.Game.Configuration;
 using BoardKings.Logs;
-using BoardKings.Signals;
 using BoardKings.Themes.Data;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils;
@@ -16,7 +14,6 @@ using System.Linq;
 using BoardKings.Utils.RSGPromiseExtensions;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using MideRel.Utils.JBMonoHelper;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;

@@ -6,6 +6,7 @@ using BoardKings.GUI.News.Signals;
 using BoardKings.Player;
 using BoardKings.Utils;
 using DataObjects.Player.Data.News;
+using BoardKings.Mingleboard.Data;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.GUI.AdminPanel

@@ -521,7 +521,7 @@ namespace BoardKings.Navigation
 
 		private void PreformInviteAction()
 		{
-			ShowInvitePanelSignal.Dispatch(InviteSourceType.PromotionPopup);
+			ShowInvitePanelSignal.Dispatch(FacebookInviteSourceType.PromotionPopup);
 		}
 
 		private void PreformOpenQuestPanelAction()

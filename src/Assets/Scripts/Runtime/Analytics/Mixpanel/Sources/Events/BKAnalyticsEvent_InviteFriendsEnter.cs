@@ -5,7 +5,7 @@ namespace BoardKings.Analytics.Events
 {
     public class BKAnalyticsEventInviteFriendsEnter : BaseBKAnalyticsSessionEvent
     {
-        public BKAnalyticsEventInviteFriendsEnter(InviteSourceType triggerBy, 
+        public BKAnalyticsEventInviteFriendsEnter(FacebookInviteSourceType triggerBy, 
                                                   int pendingRequests, 
                                                   int pendingClaims, 
                                                   int totalFriends,

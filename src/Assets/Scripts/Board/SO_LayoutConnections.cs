@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using MiniGames;
+using UnityEngine;
+
+namespace BoardKings.Board
+{
+    // A board layout's configuration asset: its id, its mayor, and the layout games it supports.
+    public class SO_LayoutConnections : ScriptableObject
+    {
+        public string Id;
+        public string Name;
+        public int Version;
+
+        public GameObject MayorChat;
+        public Sprite MayorPortrait;
+        public GameObject MayorBunny;
+
+        public MiniGameExportData LayoutGame;
+        public List<MiniGameExportData> SupportedLayoutGames = new List<MiniGameExportData>();
+    }
+}

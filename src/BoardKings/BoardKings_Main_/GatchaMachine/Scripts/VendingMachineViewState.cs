@@ -1,0 +1,9 @@
+namespace BoardKings.Gatcha
+{
+    public enum VendingMachineViewState
+    {
+        Box,
+        HighPoly,
+        LowPoly
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardKings.Grid
+{
+	public enum AlignmentType
+	{
+		Center,
+		TopRight,
+		BottomRight,
+		BottomLeft,
+		TopLeft
+	}
+}

@@ -1,0 +1,6 @@
+namespace BoardKings.Effects
+{
+    public interface IResourceEffectService
+    {
+    }
+}

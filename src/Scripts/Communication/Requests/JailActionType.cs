@@ -1,0 +1,8 @@
+namespace Police.Communication
+{
+    public enum JailActionType
+    {
+        Continue,
+        GoHome
+    }
+}

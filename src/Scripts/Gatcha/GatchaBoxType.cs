@@ -1,0 +1,10 @@
+namespace BoardKings.Gatcha
+{
+    public enum GatchaBoxType
+    {
+        Utility,
+        Theme,
+        Generic,
+        Gold
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Gatcha
+{
+    public enum OpenVendingMachineSourceType
+    {
+        Land,
+        Relog,
+        Menu
+    }
+}
