@@ -1,3 +1,4 @@
+using BoardKings.Shop;
 using System;
 using BoardKings.Data;
 using BoardKings.Economy;

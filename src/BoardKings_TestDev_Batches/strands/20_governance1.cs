@@ -5,8 +5,6 @@ using BoardKings.Economy;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
 using BoardKings.Player;
-using BoardKings.Survey;
-using BoardKings.TimedEvents;
 using BoardKings.Utils;
 using UnityEngine;
 using strange.extensions.signal.impl;

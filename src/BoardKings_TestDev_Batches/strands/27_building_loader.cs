@@ -8,6 +8,8 @@ namespace BoardKings.Building.BuildingLoader
         Immediately,
         Later,
         Never,
+        Available = Immediately,
+        Now = Immediately,
     }
 
     public interface IBuildingLoader

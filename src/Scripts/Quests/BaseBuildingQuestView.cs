@@ -1,3 +1,4 @@
+using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.GUI.MainPanel;
 using MideRel.Extensions;

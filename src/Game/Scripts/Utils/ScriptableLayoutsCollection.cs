@@ -1,3 +1,4 @@
+using BoardKings.Board;
 using UnityEngine;
 
 namespace BoardKings.Scriptables

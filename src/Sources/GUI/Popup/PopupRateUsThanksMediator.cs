@@ -1,3 +1,4 @@
+using BoardKings.Building;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Utils;

@@ -1,3 +1,4 @@
+using BoardKings.Player;
 using BoardKings.FriendConnector.Communication.Data;
 using BoardKings.Player.Profile;
 using UnityEngine;

@@ -14,7 +14,7 @@ namespace BoardKings.Board.Data
     {
         private const int BASE_TILE_COUNT = 16;
         private const int SIDES = 4;
-        private const int MAX_SKIN_VARIATION = 3;
+        private const int SKIN_VARIATIONS = 3;
         private const int MAX_RANDOM_LEVEL = 4;
         private static readonly int[] TileCountByTownHallLevel = { 16, 16, 20, 24, 28, 32 };
 
@@ -70,7 +70,7 @@ namespace BoardKings.Board.Data
 
             BuildingData house = houses[Randomizer.Next(houses.Count)];
             house.Level = (byte)Randomizer.Next(1, MAX_RANDOM_LEVEL + 1);
-            house.SkinVariation = (byte)Randomizer.Next(1, MAX_SKIN_VARIATION + 1);
+            house.SkinVariation = (byte)Randomizer.Next(SKIN_VARIATIONS);
             house.IsDamaged = false;
             return result;
         }
@@ -173,7 +173,7 @@ namespace BoardKings.Board.Data
             return new BuildingData
             {
                 Type = type,
-                SkinVariation = (byte)(type == BuildingType.Regular ? Randomizer.Next(1, MAX_SKIN_VARIATION + 1) : 1)
+                SkinVariation = (byte)(type == BuildingType.Regular ? Randomizer.Next(SKIN_VARIATIONS) : 0)
             };
         }
     }

@@ -1,3 +1,4 @@
+using BoardKings.Inventory;
 using BoardKings.Player;
 
 namespace BoardKings.Analytics.Events

@@ -1,3 +1,4 @@
+using BoardKings.Board;
 using BoardKings;
 using BoardKings.Building;
 using BoardKings.Player;

@@ -217,7 +217,7 @@ namespace BoardKings.Themes
         {
             int themeId = InventoryData.GetThemeData(themeName).ThemeId;
 
-            if (_provider.GetThemeSourceType(themeId) == ThemeSourceType.AssetBundle)
+            if (_provider.GetThemeSourceType(themeId) == ThemeAssetsSourceType.AssetBundle)
             {
                 return LoadFromAssetBundle<T>(themeName, resourceName);
             }
@@ -231,7 +231,7 @@ namespace BoardKings.Themes
         {
             int themeId = InventoryData.GetThemeData(themeName).ThemeId;
 
-            if (_provider.GetThemeSourceType(themeId) == ThemeSourceType.AssetBundle)
+            if (_provider.GetThemeSourceType(themeId) == ThemeAssetsSourceType.AssetBundle)
             {
                 yield return LoadFromAssetBundleAsync(themeName, resourceName, doneAction);
             }

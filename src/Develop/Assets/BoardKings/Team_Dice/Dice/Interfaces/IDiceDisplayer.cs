@@ -1,3 +1,4 @@
+using BoardKings.Board;
 using BoardKings.Game.DisplayManager;
 using RSG;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MideRel.Configuration;
 using MideRel.DownloadableContent.Interfaces;
-using MideRel.DownloadableContent.Util;
 
 namespace BoardKings.Building.BuildingLoader.AssetBundles
 {

@@ -1,3 +1,4 @@
+using BoardKings.Landmarks.Data;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Game.FeatureFlags;

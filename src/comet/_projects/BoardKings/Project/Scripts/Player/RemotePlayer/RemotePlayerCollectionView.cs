@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Avatars;
+using BoardKings.Inventory;
 using BoardKings.Path;
 using BoardKings.Player.Base;
 using BoardKings.Player.Remote.ActionQueue;

@@ -1,7 +1,7 @@
 using BoardKings.Player;
 using BoardKings.Themes.ContentData;
 
-namespace BoardKings.Inventory.Data
+namespace BoardKings.Inventory
 {
 	public interface IInventoryData
 	{

@@ -1,0 +1,8 @@
+namespace BoardKings.Police.Signals
+{
+    public enum TileRiskType
+    {
+        Regular,
+        Black
+    }
+}

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Board.Data;
+using BoardKings.Board.Signals;
+using BoardKings.Building;
+using BoardKings.LoginSettings;
+using BoardKings.Mingleboard.Data;
+using BoardKings.Path.Data;
+using BoardKings.Player;
+using UnityEngine;
+
+namespace BoardKings.Board
+{
+    // The board on screen (the player's own or a visited one) and the player's own board.
+    public class BoardModel : IBoardModel
+    {
+        [Inject]
+        public ILoginSettingsModel LoginSettingsModel { get; private set; }
+
+        [Inject]
+        public OwnBoardDataInitializedSignal OwnBoardDataInitializedSignal { get; private set; }
+
+        private BoardData _ownedBoard;
+        private PathTileViewData[] _pathTiles = new PathTileViewData[0];
+        private IList<BuildingTileData> _buildingTiles = new List<BuildingTileData>();
+        private IDictionary<byte, byte> _attachmentMap = new Dictionary<byte, byte>();
+
+        public bool IsInitialized { get; private set; }
+        public BoardData BoardData { get; private set; }
+        public IList<BuildingTileData> BuildingTiles { get { return _buildingTiles; } }
+        public IList<PathTileViewData> PathTiles { get { return _pathTiles; } }
+        public int PathTileCount { get { return _pathTiles.Length; } }
+        public MinglePlayer BoardOwner { get; set; }
+        public bool IsOwnBoard { get { return BoardOwner == null; } }
+        public Bounds CurrentBoardModelBounds { get; set; }
+        public Vector3 BoardWorldPosition { get; set; }
+        public IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
+        public int OwnOccupiedCount { get; private set; }
+
+        public List<BuildingData> UniqueBuildingsData
+        {
+            get
+            {
+                return BoardData == null ? new List<BuildingData>()
+                    : BoardData.Buildings.GroupBy(BuildingUtils.GetBuildingIdentifierFromBuildingData).Select(group => group.First()).ToList();
+            }
+        }
+
+        public int ProgressionLevel { get { return BoardData == null ? 0 : BuildingUtils.GetProgressionLevel(BoardData); } }
+        public int OwnProgressionLevel { get { return _ownedBoard == null ? 0 : BuildingUtils.GetProgressionLevel(_ownedBoard); } }
+        public int BoardLevel { get { return BoardData == null ? 0 : BoardData.Level; } }
+        public int OwnBoardLevel { get { return _ownedBoard == null ? 0 : _ownedBoard.Level; } }
+        public int OwnBoardTileCount { get { return _ownedBoard == null ? 0 : _ownedBoard.Tiles.Count; } }
+        public string PublicBoardId { get { return BoardData == null ? null : BoardData.PublicBoardId; } }
+        public int Skin { get { return BoardData == null ? 0 : BoardData.Skin; } }
+
+        public int OwnBoardPoliceLevel
+        {
+            get
+            {
+                BuildingData police = _ownedBoard == null ? null : _ownedBoard.Buildings.FirstOrDefault(building => building.Type == BuildingType.Police);
+                return police == null ? 0 : police.Level;
+            }
+        }
+
+        public void SetSkin(int skin)
+        {
+            BoardData.Skin = skin;
+            if (IsOwnBoard && _ownedBoard != null)
+            {
+                _ownedBoard.Skin = skin;
+            }
+        }
+
+        public void Initialize(BoardData boardData)
+        {
+            BoardData = boardData;
+            _pathTiles = new PathTileViewData[boardData.Tiles.Count];
+            _buildingTiles = new List<BuildingTileData>();
+            _attachmentMap = new Dictionary<byte, byte>();
+            if (IsOwnBoard)
+            {
+                ApplyOwnedBoard(boardData);
+            }
+
+            IsInitialized = true;
+        }
+
+        public void SetPathTile(byte tileIndex, PathTileViewData pathTile)
+        {
+            _pathTiles[tileIndex] = pathTile;
+        }
+
+        public PathTileViewData GetPathTile(byte tileIndex)
+        {
+            return _pathTiles[tileIndex];
+        }
+
+        public void SetBuildingTiles(IList<BuildingTileData> buildings, IDictionary<byte, byte> attachmentMap)
+        {
+            _buildingTiles = buildings;
+            _attachmentMap = attachmentMap;
+        }
+
+        public BuildingData GetBuildingById(int buildingId)
+        {
+            return BoardData != null && buildingId >= 0 && buildingId < BoardData.Buildings.Count ? BoardData.Buildings[buildingId] : null;
+        }
+
+        public BuildingTileData GetAttachedBuilding(byte tileIndex)
+        {
+            return _buildingTiles[GetAttachedBuildingId(tileIndex)];
+        }
+
+        public byte GetAttachedBuildingId(byte tileIndex)
+        {
+            byte buildingIndex;
+            return _attachmentMap.TryGetValue(tileIndex, out buildingIndex) ? buildingIndex : BoardData.Tiles[tileIndex].LinkedBuildingIndex;
+        }
+
+        public BuildingTileData GetFirstBuilding(BuildingType building)
+        {
+            return FindFirstBuildingByType(building);
+        }
+
+        public BuildingTileData FindFirstBuildingByType(BuildingType buildingToFind)
+        {
+            return _buildingTiles.FirstOrDefault(tile => tile.BuildingData != null && tile.BuildingData.Type == buildingToFind);
+        }
+
+        public byte NextPathTileIndex(byte tileIndex)
+        {
+            return (byte)((tileIndex + 1) % PathTileCount);
+        }
+
+        public PathTileViewData NextPathTile(byte tileIndex)
+        {
+            return GetPathTile(NextPathTileIndex(tileIndex));
+        }
+
+        public PathTileViewData GetPathTileByBuildingId(byte buildingIndex)
+        {
+            return GetAllPathTilesByBuildingId(buildingIndex).FirstOrDefault();
+        }
+
+        public PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex)
+        {
+            return _pathTiles.Where((tile, index) => tile != null && GetAttachedBuildingId((byte)index) == buildingIndex).ToArray();
+        }
+
+        public int GetMaxPoliceCarLimit()
+        {
+            return LoginSettingsModel.GetPoliceCarLimitForPoliceStationLevel(OwnBoardPoliceLevel);
+        }
+
+        public int GetHouseOrderPosition(int buildingIndex)
+        {
+            return BuildingUtils.GetHouseOrderPosition(BoardData, buildingIndex);
+        }
+
+        public void ApplyOwnedBoard(BoardData ownedBoard)
+        {
+            _ownedBoard = ownedBoard;
+            UpdateOccupiedCount(ownedBoard);
+            OwnBoardDataInitializedSignal.Dispatch();
+        }
+
+        public void UpdateOccupiedCount(BoardData ownedBoard)
+        {
+            if (ownedBoard == _ownedBoard)
+            {
+                OwnOccupiedCount = ownedBoard.Buildings.Count(building => building.OccupiedBy != null);
+            }
+        }
+    }
+}

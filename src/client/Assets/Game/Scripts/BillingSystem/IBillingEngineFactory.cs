@@ -1,0 +1,9 @@
+using MideRel.Billing.Engines.Interfaces;
+
+namespace BoardKings.Billing
+{
+    public interface IBillingEngineFactory
+    {
+        IBillingEngine CreatePlatformBillingEngine();
+    }
+}
