@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Dice.Communication;

@@ -1,6 +1,7 @@
 using BoardKings.Population.MaxScripts;
 using strange.extensions.mediation.impl;
 using UnityEngine;
+using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population
 {

@@ -21,7 +21,6 @@ using BoardKings.PlayerTrial.Data;
 using BoardKings.Scriptables;
 using BoardKings.Services;
 using BoardKings.StickerSystem;
-using BoardKings.StickerSystem.Data;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Tournament.Communication;
 using BoardKings.Types;

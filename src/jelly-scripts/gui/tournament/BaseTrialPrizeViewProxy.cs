@@ -9,7 +9,6 @@ using BoardKings.Runtime.Timers.Data;
 using BoardKings.Runtime.Timers.Types;
 using BoardKings.Scriptables;
 using BoardKings.StickerSystem;
-using BoardKings.StickerSystem.Data;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Tournament.Communication;
 using BoardKings.Tournament.Service;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BoardKings.Population.MaxScripts.Scripts.UI;
+using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using BoardKings.Population.MaxScripts;
+using BoardKings.Population.ObnoNo;
 
 public class DebugRemoveAvoidTarget : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using BoardKings.AdventureIsland;
 using BoardKings.Economy;
 using BoardKings.LoginSettings;
-using BoardKings.Misc.Logger;
 using BoardKings.Monetization;
 using BoardKings.MonetizationGiftsGenerator;
 using BoardKings.MonetizationMysteryGifts;
@@ -13,6 +12,7 @@ using MiniGames;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {

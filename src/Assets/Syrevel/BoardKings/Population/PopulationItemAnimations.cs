@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo {
     public class PopulationItemAnimations : MonoBehaviour {

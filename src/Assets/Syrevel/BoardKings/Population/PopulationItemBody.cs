@@ -1,4 +1,5 @@
 using UnityEngine;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {

@@ -1,6 +1,6 @@
-using BoardKings.Misc.Logger;
 using System.Collections;
 using UnityEngine;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BoardKings.Population.ObnoNo.Scripts.Classes;
-using BoardKings.Misc.Logger;
+using BoardKings.Population.MaxScripts.Scripts.Classes;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {

@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Tutorial.Commands;
 using BoardKings.Tutorial.Server;

@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using System.Collections.Generic;
 using BoardKings.Dice.Communication;
 using BoardKings.Tutorial.Commands;

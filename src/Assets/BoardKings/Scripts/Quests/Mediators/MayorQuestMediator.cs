@@ -4,7 +4,6 @@ using strange.extensions.signal.impl;
 using RSG;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
-using BoardKings.Building.Signals.Quests;
 using BoardKings.Economy;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;

@@ -8,7 +8,6 @@ using RSG;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Building.Signals;
-using BoardKings.Building.Signals.Quests;
 using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.GUI.BottomPanel;

@@ -1,6 +1,5 @@
 using BoardKings.Building;
 using BoardKings.Building.Signals;
-using BoardKings.Building.Signals.Quests;
 using BoardKings.Economy;
 using BoardKings.GUI.BottomPanel;
 using BoardKings.GUI.Popup.Signals;

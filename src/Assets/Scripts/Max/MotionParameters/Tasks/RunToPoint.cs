@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

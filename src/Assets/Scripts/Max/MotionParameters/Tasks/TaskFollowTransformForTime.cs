@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

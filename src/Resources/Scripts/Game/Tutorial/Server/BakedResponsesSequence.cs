@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using System;
 using System.Collections.Generic;
 using MideRel.Extensions;

@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using System;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;

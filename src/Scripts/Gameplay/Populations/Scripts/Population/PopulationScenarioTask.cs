@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using BoardKings.Population.MaxScripts.Scripts.Classes;
 using UnityEngine;
+using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

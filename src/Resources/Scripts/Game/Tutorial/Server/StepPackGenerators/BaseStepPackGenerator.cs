@@ -1,3 +1,5 @@
+using BoardKings.Commands.Interfaces;
+
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {
 	public abstract class BaseStepPackGenerator<T> : IStepPackGenerator where T : class

@@ -1,3 +1,4 @@
+using BoardKings.Commands.Interfaces;
 using BoardKings.Tutorial.Commands;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators

@@ -9,7 +9,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.TutorialPanel;
 using BoardKings.Game.FeatureFlags;
-using BoardKings.MiniGames.Data;
 using BoardKings.MiniGames.EngageButton;
 using BoardKings.Player;
 using BoardKings.Quests;

@@ -1,7 +1,6 @@
 using BoardKings.Commands.Interfaces;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {
@@ -12,7 +11,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
     {
       return new IBakedResponse[1]
       {
-        StepGenerationUtils.GenerateBakedUpgradeResponse(preBakeAction: delegate(BakedUpgradeResponse response, MockServerPlayerData data, TutorialServerContext context)
+        StepGenerationUtils.GenerateBakedUpgradeResponse(null, preAction: delegate(BakedUpgradeResponse response, MockServerPlayerData data, TutorialServerContext context)
         {
           response.NewQuests = new System.Collections.Generic.List<Building.BuildingUpgradeData> { TutorialConsts.PoliceBuildQuest(context.FeatureFlagsModel.NoCash) };
         })

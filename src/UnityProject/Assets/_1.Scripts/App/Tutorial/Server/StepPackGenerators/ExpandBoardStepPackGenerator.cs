@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Player;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 using BoardKings.Building;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators

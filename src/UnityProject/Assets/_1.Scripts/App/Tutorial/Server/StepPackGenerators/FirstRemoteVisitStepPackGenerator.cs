@@ -5,7 +5,6 @@ using BoardKings.Game.ServerMock.Server;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {

@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 using BoardKings.Building;
 using BoardKings.Player;
 
@@ -16,7 +15,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
       return new IBakedResponse[2] 
       {
         StepGenerationUtils.GenerateDiceThrowToPathTile(6), 
-        StepGenerationUtils.GenerateDiceThrowToPathTile(10, postBakeAction: delegate (MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow response)
+        StepGenerationUtils.GenerateDiceThrowToPathTile(10, postAction: delegate (MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow response)
         {
           BasePublicPlayer mp = context.TutorialModel.GetTutorialPlayer("TutorialFakeId-1").CloneAsPublicBasePlayer();
           data.BoardData.Buildings[15].OccupiedBy = mp;

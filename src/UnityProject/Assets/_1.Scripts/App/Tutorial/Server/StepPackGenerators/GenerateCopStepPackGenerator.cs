@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {
@@ -24,7 +23,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
     protected override IBakedResponse[] GetBakedResponses()
     {
       return new IBakedResponse[1] {
-        StepGenerationUtils.GenerateDiceThrowToPathTile(4, postBakeAction: CheckHasCop)
+        StepGenerationUtils.GenerateDiceThrowToPathTile(4, postAction: CheckHasCop)
       };
     }
   }

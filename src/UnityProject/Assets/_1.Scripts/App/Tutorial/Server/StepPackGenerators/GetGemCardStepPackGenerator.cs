@@ -1,7 +1,6 @@
 using BoardKings.Building;
 using BoardKings.Commands.Interfaces;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {
@@ -12,7 +11,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
     {
       return new IBakedResponse[1]
       {
-        StepGenerationUtils.GenerateDiceThrowToBuildingOfType(BuildingType.Card, customCard: TutorialConsts.GemCardData)
+        StepGenerationUtils.GenerateDiceThrowToBuildingOfType(BuildingType.Card, receivedCard: TutorialConsts.GemCardData)
       };
     }
   }

@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 using BoardKings.GatchaRush.Data;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Building;
@@ -15,7 +14,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
     protected override IBakedResponse[] GetBakedResponses()
     {
       return new IBakedResponse[1] {
-        StepGenerationUtils.GenerateDiceThrowToPathTile(0, postBakeAction: delegate(MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow throwResponse)  {
+        StepGenerationUtils.GenerateDiceThrowToPathTile(0, postAction: delegate(MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow throwResponse)  {
           var quest = TutorialConsts.TownHallExpansionQuest(context.FeatureFlagsModel.NoCash);
           data.CurrentQuests.Add(quest);
 

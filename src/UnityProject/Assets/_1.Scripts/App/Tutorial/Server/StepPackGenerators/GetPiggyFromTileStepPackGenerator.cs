@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 using BoardKings.GatchaRush.Data;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Building;
@@ -15,9 +14,9 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
     protected override IBakedResponse[] GetBakedResponses()
     {
       return new IBakedResponse[1] {
-        StepGenerationUtils.GenerateDiceThrowToPathTile(8, preBakeAction: delegate(MockServerPlayerData data, BakedThorwResponse response) {
+        StepGenerationUtils.GenerateDiceThrowToPathTile(8, preAction: delegate(MockServerPlayerData data, BakedThorwResponse response) {
           response.WithGains = false;
-        }, postBakeAction: delegate (MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow throwResponse)
+        }, postAction: delegate (MockServerPlayerData data, TutorialServerContext context, ServerResponseDiceThrow throwResponse)
         {
           foreach (BuildingData buildingData in data.BoardData.Buildings)
           {

@@ -6,7 +6,6 @@ using BoardKings.Game.ServerMock.Server;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 using BoardKings.GatchaRush.Data;
 using BoardKings.Minigames.PiggyBank;
 using BoardKings.Building;
@@ -35,14 +34,14 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
       return new IBakedResponse[10] {
         StepGenerationUtils.GenerateDiceThrowToBuildingOfType(BuildingType.Airport),
         GetSecondVisitResponse(),
-        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(23, postBakeAction: DamageLandedBuilding),
-        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(size: 4),
-        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(size: 10),
+        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(23, postAction: DamageLandedBuilding),
+        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(tileIndex: 4),
+        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(tileIndex: 10),
         StepGenerationUtils.GenerateAttackDiceThrowToBuildingOfType(BuildingType.PiggyBank),
         new BakedPiggyBankMiniGameResponse() {
           GainedResources = TutorialConsts.PiggyBankMiniGameResult
         },
-        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(size: 15),
+        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(tileIndex: 15),
         StepGenerationUtils.GenerateAttackDiceThrow(new byte[2] { 3, 5 }),
         StepGenerationUtils.GenerateAttackDiceThrow(new byte[2] { 2, 2 }, ReplenishQuest)
       };

@@ -1,4 +1,5 @@
 using BoardKings.Building;
+using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
@@ -24,5 +25,14 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
 
       data.SavePlayerData();
     };
+
+    /// <inheritdoc/>
+    protected override IBakedResponse[] GetBakedResponses()
+    {
+      return new IBakedResponse[2] {
+        StepGenerationUtils.GenerateDiceThrowToPathTile(6, postAction: PrepareFine),
+        StepGenerationUtils.GenerateCurrentQuestsUpgradeResponse(15)
+      };
+    }
   }
 }

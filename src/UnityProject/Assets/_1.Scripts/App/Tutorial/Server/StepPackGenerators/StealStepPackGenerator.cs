@@ -2,7 +2,6 @@ using BoardKings.Building;
 using BoardKings.Commands.Interfaces;
 using BoardKings.Economy;
 using BoardKings.Tutorial.Commands;
-using BoardKings.Tutorial.Data;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators
 {

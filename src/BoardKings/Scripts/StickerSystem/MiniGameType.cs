@@ -1,0 +1,7 @@
+namespace BoardKings.StickerSystem
+{
+    public enum MiniGameType
+    {
+        Scratchable
+    }
+}

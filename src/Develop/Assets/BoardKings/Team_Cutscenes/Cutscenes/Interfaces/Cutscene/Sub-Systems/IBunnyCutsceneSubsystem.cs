@@ -1,0 +1,6 @@
+namespace BoardKings.Cutscenes.Subsystems
+{
+    public interface IBunnyCutsceneSubsystem : ICutsceneSubsystem
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.Tutorial.Server
+{
+	public enum SequenceProgressResultType
+	{
+		Ok,
+		Invalid,
+		Done
+	}
+}

@@ -1,0 +1,7 @@
+namespace BoardKings.Tutorial.Server.StepPackGenerators
+{
+	public interface IStepPackGenerator
+	{
+		void AddBakedResponses(BakedResponsesSequence target);
+	}
+}

@@ -1,0 +1,8 @@
+namespace BoardKings.TrainSystem
+{
+    public enum TrainDirectionType
+    {
+        Front,
+        Back
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardKings.TrainSystem
+{
+    public enum TrainModeType
+    {
+        Idle,
+        Move,
+        Loop
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.TrainSystem
+{
+    public enum TrainMoveType
+    {
+        Constant,
+        Accelerate,
+        Deccelerate,
+        AccelerateDecellerate
+    }
+}

@@ -1,0 +1,8 @@
+using BoardKings.AssetBundles;
+
+namespace BoardKings.ProgressionMap
+{
+    public interface IProgressionMapGetter : IAssetGetter<ProgressionMapBundle, string>
+    {
+    }
+}

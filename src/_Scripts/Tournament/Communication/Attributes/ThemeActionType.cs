@@ -1,0 +1,7 @@
+namespace BoardKings.Tournament.Communication.Attributes
+{
+    public enum ThemeActionType
+    {
+        AddThemeToInventoryAndPopup = 1
+    }
+}
