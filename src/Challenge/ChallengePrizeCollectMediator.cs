@@ -5,14 +5,12 @@ using BoardKings.PlayerTrial.Data;
 using BoardKings.Challenge;
 using BoardKings.GUI.Trial;
 using BoardKings.Services;
-using BoardKings.Richman.Communication;
 using BoardKings.GUI.Trial.Challenge.Configuration;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using Utils.GUI;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.GUI.Prize;
 using BoardKings.Trial.Data;
 using MideRel.Extensions;
 

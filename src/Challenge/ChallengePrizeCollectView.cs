@@ -1,7 +1,6 @@
 using UnityEngine;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.GUI.Trial.Challenge;
-using BoardKings.GUI.Prize;
 using BoardKings.Scriptables;
 using BoardKings.Player;
 using BoardKings.Player.Profile;

@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.Building.Data;
 using BoardKings.Building.Signals;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.LoginSettings;

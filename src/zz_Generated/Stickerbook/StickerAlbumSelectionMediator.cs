@@ -6,7 +6,6 @@ using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.AnalyticsHelpers;
 using BoardKings.Stickerbook.Signals;
 using BoardKings.StickerSystem.Services;
-using BoardKings.StickerSystem.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.GUI;

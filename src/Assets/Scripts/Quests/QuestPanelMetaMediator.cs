@@ -2,7 +2,6 @@ using BoardKings.Analytics;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
-using BoardKings.Game.Data;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;

@@ -1,10 +1,8 @@
 using System;
 using BoardKings.Game.Communication;
-using BoardKings.Game.Logic;
 using BoardKings.Steal;
 using BoardKings.Tutorial;
 using BoardKings.StickerSystem.Communication;
-using Extentions;
 using MideRel.Extensions;
 using MideRel.ServerComms.EventArguments;
 using MideRel.ServerComms.Interfaces;
@@ -12,7 +10,6 @@ using MideRel.ServerComms.MetaData;
 using System.Collections.Generic;
 using BoardKings.Analytics;
 using BoardKings.Path.Data;
-using Game.Server.Data;
 using UnityEngine;
 using MideRel.Logs;
 using MideRel.Utils;

@@ -1,5 +1,3 @@
-using BoardKings.GUI.Stickers;
-using BoardKings.Input;
 using BoardKings.Types;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;

@@ -10,7 +10,6 @@ using BoardKings.Layouts;
 using BoardKings.Logs;
 using BoardKings.MissonQuest.Communication;
 using BoardKings.Services;
-using BoardKings.Services.Addressables;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Tournament.Communication;
 using BoardKings.Types;

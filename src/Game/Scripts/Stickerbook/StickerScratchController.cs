@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BoardKings.Audio.PlaybackToken;
-using BoardKings.Audio.Pooling;
 using BoardKings.Audio.SFX;
 using BoardKings.Back;
 using BoardKings.GUI.StickerBook.Model;

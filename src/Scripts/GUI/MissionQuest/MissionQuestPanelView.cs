@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Utils.GUI;
 using DG.Tweening;
-using BoardKings.GUI.Quests;
 using BoardKings.GUI.MissionQuest.Tutorial;
 using BoardKings.Platformer;
 using BoardKings.Utils.GUI;

@@ -6,7 +6,6 @@ using UnityEngine;
 using DG.Tweening;
 using BoardKings.Utils;
 using UnityEngine.UI;
-using BoardKings.GUI.Quests;
 using Utils.GUI;
 using RSG;
 

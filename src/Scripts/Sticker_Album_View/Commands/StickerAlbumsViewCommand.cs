@@ -1,13 +1,8 @@
 using BoardKings.FeatureBunnies;
 using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
-using BoardKings.GUI.FeatureBunnies;
 using BoardKings.GUI.MainPanel.Signals;
 using BoardKings.GUI.StickerBook.AnalyticsHelpers;
-using BoardKings.RarityStars.Data;
-using BoardKings.Spine;
-using BoardKings.Spine.Data;
-using BoardKings.Stickerbook.Models;
 using BoardKings.Stickerbook.Signals;
 using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils.GUI;
@@ -24,7 +19,6 @@ using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Audio.SFX;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.StickerSystem.Services;
-using BoardKings.Stickerbook.FTUE;
 using BoardKings.Services;
 using MideRel.Extensions;
 

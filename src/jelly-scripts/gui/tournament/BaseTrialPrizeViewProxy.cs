@@ -1,17 +1,9 @@
 using System;
-using BoardKings.Campaign;
-using BoardKings.Campaign.GUI;
-using BoardKings.GUI.TotalWins.Tournament;
 using BoardKings.PlayerTrial.Data;
-using BoardKings.Runtime.Timers;
-using BoardKings.Runtime.Timers.Communication;
-using BoardKings.Runtime.Timers.Data;
-using BoardKings.Runtime.Timers.Types;
 using BoardKings.Scriptables;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Tournament.Communication;
-using BoardKings.Tournament.Service;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;

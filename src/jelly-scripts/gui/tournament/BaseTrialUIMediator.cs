@@ -1,8 +1,5 @@
 using BoardKings.Analytics;
 using BoardKings.Audio.SFX;
-using BoardKings.Campaign.GUI;
-using BoardKings.GUI.Quests;
-using BoardKings.Input;
 using BoardKings.Player;
 using BoardKings.Services;
 using BoardKings.Utils;

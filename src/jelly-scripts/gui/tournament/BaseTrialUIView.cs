@@ -1,10 +1,5 @@
-using BoardKings.GUI.Puzzle;
-using BoardKings.GUI.ResourceGiveawayResultPopup;
-using BoardKings.GUI.ResultPopup;
-using BoardKings.Puzzle.State;
 using BoardKings.Scriptables;
 using BoardKings.Services;
-using BoardKings.Settings;
 using BoardKings.Utils.GUI;
 using strange.extensions.signal.impl;
 using UnityEngine;

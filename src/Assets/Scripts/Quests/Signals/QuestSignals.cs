@@ -1,4 +1,3 @@
-using BoardKings.Building;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.Quests.Signals
@@ -8,6 +7,5 @@ namespace BoardKings.Quests.Signals
     public class LandingQuestUpdatedSignal : Signal { }
     public class QuestViewOpenedSignal : Signal<BaseQuestView> { }
     public class ShowBunnysPointingToQuestSignal : Signal<ShowBunnysPointingToQuestSignalData> { }
-    public class ResponseLandingQuestPurchaseSuccessSignal : Signal<ServerResponseLandingQuestPurchase> { }
     public class SendPoliceQuestAnalyticSignal : Signal<PoliceQuestAnalyticParams> { }
 }

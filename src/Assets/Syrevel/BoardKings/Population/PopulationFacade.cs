@@ -1,10 +1,5 @@
-using BoardKings.AdventureIsland;
 using BoardKings.Economy;
 using BoardKings.LoginSettings;
-using BoardKings.Monetization;
-using BoardKings.MonetizationGiftsGenerator;
-using BoardKings.MonetizationMysteryGifts;
-using BoardKings.OpenBonusCenters;
 using BoardKings.PopulationMoral;
 using DG.Tweening;
 using Facebook.Unity;

@@ -33,7 +33,6 @@ using BoardKings.Utils.DelayDispatch;
 using RSG;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using BoardKings.Game.Services;
 using BunnyParameters = BoardKings.QuestBunnies.QuestBunniesManagerView.BunnyParameters;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BoardKings.Assets;
 using BoardKings.Audio.SFX;
 using BoardKings.Back;
 using BoardKings.GUI.StickerBook;

@@ -6,22 +6,18 @@ using BoardKings.Player;
 using BoardKings.Timing;
 using BoardKings.Themes;
 using BoardKings.Tournament;
-using BoardKings.Tournament.Signals;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.Player.Profile;
 using BoardKings.Timing.Timer;
 using BoardKings.Tournament.Data;
 using BoardKings.Utils.GUI;
 using BoardKings.Utils.StrangeIOC;
-using BoardKings.Extensions;
 using BoardKings.Audio.SFX;
 using BoardKings.GUI.Tournament.Signals;
 
 using MideRel.Extensions;
 using BoardKings.Utils;
 using System.Collections.Generic;
-using BoardKings.GUI.Town;
-using BoardKings.Scriptables.Town;
 
 namespace BoardKings.GUI.Tournament
 {

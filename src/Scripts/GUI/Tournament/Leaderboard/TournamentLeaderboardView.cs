@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BoardKings.Animations;
 using BoardKings.Scriptables;
 using BoardKings.Player.Profile;
 

@@ -5,7 +5,6 @@ using BoardKings.Analytics.Events;
 using BoardKings.Challenge;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Trial.Tournament;
-using BoardKings.Notifications.Implementations;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.PlayerTrial;

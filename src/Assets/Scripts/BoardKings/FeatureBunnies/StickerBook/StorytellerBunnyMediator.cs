@@ -1,4 +1,3 @@
-using BoardKings.StickerSystem.SignalParams;
 using BoardKings.QuestBunnies;
 using BoardKings.Audio.SFX;
 using BoardKings.GUI.Popup;

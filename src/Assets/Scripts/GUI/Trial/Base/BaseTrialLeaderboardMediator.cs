@@ -3,7 +3,6 @@ using System.Linq;
 using BoardKings.Audio.SFX;
 using BoardKings.Back;
 using BoardKings.Game.Communication.Server;
-using BoardKings.Game.Communication.Server.Backoff;
 using BoardKings.GUI.StickerBook;
 using BoardKings.GUI.Trial.Tournament;
 using BoardKings.Inventory;

@@ -1,4 +1,3 @@
-using TaltaTec;
 using MideRel.Extensions;
 using MideRel.UI.DynamicScrollList;
 using System.Linq;

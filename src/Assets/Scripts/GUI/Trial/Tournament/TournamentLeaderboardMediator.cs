@@ -1,4 +1,3 @@
-using TaltaTec;
 using MideRel.Extensions;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using BoardKings.Challenge;
 using BoardKings.Game.DisplayManager;
 using BoardKings.GUI.Popup;
-using BoardKings.GUI.Popup.Implementation.Views;
 using BoardKings.PlayerTrial.Data;
 using strange.extensions.command.impl;
 

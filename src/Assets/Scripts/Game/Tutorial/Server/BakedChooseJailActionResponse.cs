@@ -1,7 +1,6 @@
 using Police.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
-using BoardKings.Game.Communication.Options;
 
 namespace BoardKings.Tutorial.Server
 {

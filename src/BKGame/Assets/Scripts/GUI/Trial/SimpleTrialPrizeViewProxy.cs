@@ -1,7 +1,6 @@
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.PlayerTrial.Data;
-using BoardKings.PlayerTrial.Prizes;
 using BoardKings.Scriptables;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;

@@ -1,26 +1,10 @@
 using Assets.Scripts.Utils;
-using BoardKings.GUI.Arena.Communication.Signals;
 using BoardKings.GUI.MainPanel;
-using BoardKings.GUI.Panels.Communication.Signals;
-using BoardKings.GUI.PopUps.PopUpQueue;
-using BoardKings.GUI.Routines;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Signals;
-using BoardKings.StrangeIoC.Commands;
-using BoardKings.StrangeIoC.Command;
 using BoardKings.Utils;
 using BoardKings.Game.DisplayManager;
-using BoardKings.Game.DisplayManager.Contracts;
 using UnityEngine;
-using BoardKings.Managers;
-using BoardKings.Services.Clock;
-using BoardKings.Services.Communications.Context.Requests;
-using BoardKings.Services.Communications.Interfaces;
-using BoardKings.Services.Communications.Interfaces.Requests;
-using BoardKings.Services.Communications.Response;
-using BoardKings.Services.Configuration;
-using BoardKings.Services.Messaging;
-using BoardKings.Services.Output;
 using BoardKings.Themes.Signals;
 
 namespace BoardKings.Tutorial.Commands

@@ -1,4 +1,3 @@
-using Application.UI.GUIBaseCore;
 using BoardKings.Audio.SFX;
 using BoardKings.Economy;
 using BoardKings.GUI.Economy;

@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.Building.QuestBuilding;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.GUI;

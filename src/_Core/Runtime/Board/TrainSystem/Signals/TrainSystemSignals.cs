@@ -1,11 +1,7 @@
-using System.Collections.Generic;
-using BoardKings.Board.Data;
-using BoardKings.Building;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.TrainSystem.Signals
 {
     public class StartTravelToRemoteBoardTrainSequenceSignal : Signal<TravelToRemoteBoardData> { }
-    public class StartTravelBackToOwnBoardTrainSequenceSignal : Signal<BoardData, List<BuildingUpgradeData>> { }
     public class SelectAttackTargetSignal : Signal<TravelToRemoteBoardData> { }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BoardKings.Building;
-using BoardKings.Space;
 using BoardKings.Utils;
 using UnityEngine.Events;
 using BoardKings.Economy;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
-using BoardKings.Analytics.Interfaces;
 using BoardKings.Board;
 using BoardKings.Challenge;
 using BoardKings.Game.Communication;

@@ -3,14 +3,12 @@ using BoardKings.Analytics.Events;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.MainPanel.Signals;
-using BoardKings.GUI.Rewards.Data;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Communication.Signals;
 using BoardKings.Types;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using BoardKings.PlayerTrial;
-using BoardKings.PlayerTrial.Communication.Signals;
 using BoardKings.PlayerTrial.Data;
 using UnityEngine;
 

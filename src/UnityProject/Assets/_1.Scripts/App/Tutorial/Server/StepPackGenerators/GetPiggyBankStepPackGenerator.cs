@@ -2,7 +2,6 @@ using BoardKings.Commands.Interfaces;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Tutorial.Commands;
-using BoardKings.GatchaRush.Data;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Building;
 

@@ -6,8 +6,6 @@ using BoardKings.Game.ServerMock.Server;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using BoardKings.Tutorial.Commands;
-using BoardKings.GatchaRush.Data;
-using BoardKings.Minigames.PiggyBank;
 using BoardKings.Building;
 
 namespace BoardKings.Tutorial.Server.StepPackGenerators

@@ -1,5 +1,3 @@
-using BoardKings.ExpirationService;
-using BoardKings.GUI.RSGPromiseExtensions;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Utils.RSGPromiseExtensions;
