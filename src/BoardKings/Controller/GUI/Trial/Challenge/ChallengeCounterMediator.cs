@@ -1,4 +1,3 @@
-using BoardKings.Assets;
 using BoardKings.Audio;
 using BoardKings.Audio.SFX;
 using BoardKings.Challenge;
@@ -11,7 +10,6 @@ using BoardKings.GUI.ResourceChangeIndicator.Signals;
 using BoardKings.GUI.Trial;
 using BoardKings.Navigation;
 using BoardKings.Promotion;
-using BoardKings.Promotion.Data;
 using BoardKings.PlayerTrial;
 using BoardKings.Trial.Data;
 using BoardKings.Utils.GUI;
