@@ -1,5 +1,4 @@
 using BoardKings.Effects;
-using BoardKings.Hardware.Data;
 using BoardKings.Layouts.Definitions;
 using DG.Tweening;
 using MiniGames;
@@ -67,7 +66,7 @@ namespace BoardKings.Layouts.Tool {
         private bool CanStartMiniGame(TileType tileType) {
             if (!this._isPlayMiniGame) { return false; }
             if (this._miniGameManager == null || this._miniGameManager.Connections.Camera == null) { return false; }
-            if (this._miniGameManager.Values.ActivatorsData.ActivatorType != MiniGameActivatorType.Tile) { return false; }
+            if (this._miniGameManager.Values.ActivatorsData.ActivatorType != TilesActivatorsType.Tile) { return false; }
             if (tileType != this._miniGameManager.Values.ActivatorsData.TileTriggerType) { return false; }
             if (this._miniGameManager.IsTargetReached && !this._miniGameManager.Values.TargetData.EnemyData.RePlayData.IsRePlayable) { return false; }
             return true;

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Utils;
 using BoardKings.Audio.Channel;
 using BoardKings.Audio.PlaybackToken;
 using BoardKings.Audio.SFX;
 using BoardKings.Board;
 using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;
-using BoardKings.Platformer.Controllers;
 using BoardKings.Platformer.TaskHandlers;
 using BoardKings.Utils;
 using RSG;

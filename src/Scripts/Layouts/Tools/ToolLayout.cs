@@ -1,5 +1,4 @@
 using BoardKings.Game;
-using BoardKings.Game.Animations;
 using BoardKings.Layouts.Definitions;
 
 using Game.Layouts.Tool;

@@ -7,8 +7,8 @@ namespace BoardKings.Layouts.Tool
     public class ToolMiniGame : MonoBehaviour
     {
         public string MiniGameName;
-        public MiniGames.ToolMiniGameDataHolder MiniGame;
-        public List<MiniGames.MiniGameExportData> MiniGames;
+        public global::MiniGames.ToolMiniGameDataHolder MiniGame;
+        public List<global::MiniGames.MiniGameExportData> MiniGames;
 
         public int saveMiniGamesPopupIndex;
 
@@ -21,8 +21,8 @@ namespace BoardKings.Layouts.Tool
                 GameObject newDataGo = Instantiate(data.gameObject, transform.position, Quaternion.identity, transform);
                 newDataGo.name = data.name;
 
-                MiniGames.ToolMiniGameDataHolder holder = newDataGo.AddComponent<MiniGames.ToolMiniGameDataHolder>();
-                MiniGames.MiniGameExportData miniGameExportData = newDataGo.GetComponent<MiniGames.MiniGameExportData>();
+                global::MiniGames.ToolMiniGameDataHolder holder = newDataGo.AddComponent<global::MiniGames.ToolMiniGameDataHolder>();
+                global::MiniGames.MiniGameExportData miniGameExportData = newDataGo.GetComponent<global::MiniGames.MiniGameExportData>();
                 holder.Data = miniGameExportData.ToMiniGameToolData();
 
                 MiniGame = holder;

@@ -1,3 +1,4 @@
+using BoardKings.Layouts.Theme;
 using BoardKings.Player;
 using UnityEngine;
 
@@ -14,5 +15,6 @@ namespace BoardKings.Themes.Data
         public Material MatcapGlass { get; set; }
         public ScriptableColor ShadowColor { get; set; }
         public ScriptableBGData BGData { get; set; }
+        public ThemeLayoutData ThemeLayoutData { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Path.Data;
+using Game.Layouts.Tool.DistrictsCameras;
 using UnityEngine;
 
 namespace BoardKings.Layouts.Tool

@@ -1,4 +1,5 @@
 using System;
+using BoardKings.LayoutGame;
 using UnityEngine;
 
 namespace MiniGames

@@ -1,3 +1,4 @@
+using BoardKings.Layouts.Theme;
 using UnityEngine;
 
 namespace BoardKings.Themes.Data
@@ -21,5 +22,7 @@ namespace BoardKings.Themes.Data
 		ScriptableColor ShadowColor { get; set; }
 
 		ScriptableBGData BGData { get; set; }
+
+		ThemeLayoutData ThemeLayoutData { get; }
 	}
 }

@@ -42,7 +42,7 @@ namespace BoardKings.Layouts.Tool.MiniGames
 
         public override void SetUIData(MiniGameUiData data)
         {
-            if (!MonoExtentions.IsNull(data.MiniGameHitPointer))
+            if (!ObjectExtensions.IsNull(data.MiniGameHitPointer))
             {
                 _pointerTexture.sprite = data.MiniGameHitPointer;
             }

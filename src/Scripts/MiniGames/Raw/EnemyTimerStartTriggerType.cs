@@ -1,0 +1,7 @@
+namespace MiniGames
+{
+    public enum EnemyTimerStartTriggerType
+    {
+        OnStart
+    }
+}

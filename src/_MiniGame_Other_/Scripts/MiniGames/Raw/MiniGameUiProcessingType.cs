@@ -1,0 +1,12 @@
+namespace MiniGames
+{
+    public enum MiniGameUiProcessingType
+    {
+        PointerDistance,
+        ChooseOne
+    }
+
+    public enum MiniGameUiGestureType
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace MiniGames
+{
+    public enum MiniGameTargetType
+    {
+        OnHighResultGameTargetReached,
+        ReachProgression
+    }
+}
