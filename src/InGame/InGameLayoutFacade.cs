@@ -1,5 +1,4 @@
 using BoardKings.Layouts.Theme;
-using BoardKings.Platformer.Data;
 using BoardKings.Utils;
 using UnityEngine;
 

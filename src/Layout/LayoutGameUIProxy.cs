@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Gui.Bubble;
 using UnityEngine;
 
 namespace BoardKings.LayoutGame

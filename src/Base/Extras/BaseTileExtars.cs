@@ -71,7 +71,7 @@ namespace BoardKings.Layouts.Extras
         {
             if (long.TryParse(text, out long number))
             {
-                var descType = number.DescriptionTypeForNumber();
+                var descType = NumberUtils.DescriptionTypeForNumber(number);
                 base.SetText(number.GetShortSuffixedNumberDisplay());
                 SetTextColor(descType.NumberColor(Color.white));
                 foreach (var o in _outlines)

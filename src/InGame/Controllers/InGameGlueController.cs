@@ -1,4 +1,3 @@
-using BoardKings.Extensions;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Layouts.Theme;
 using MideRel.Extensions;

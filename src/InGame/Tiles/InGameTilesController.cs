@@ -1,11 +1,9 @@
-using BoardKings.Extensions;
 using BoardKings.Utils;
 using BoardKings.Layouts.Tool;
 using BoardKings.Layouts.Theme;
 using System.Collections.Generic;
 using UnityEngine;
 using MideRel.Extensions;
-using BoardKings.Layouts.Scriptables;
 using BoardKings.Layouts.Extras;
 using System;
 using System.Linq;

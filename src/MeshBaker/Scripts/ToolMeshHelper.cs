@@ -33,6 +33,7 @@ public static class MeshHelper
             case TileType.MinglePiggy: return 10;
             case TileType.MingleOccupy: return 11;
             case TileType.Gatcha: return 12;
+            case TileType.Card3x: return 13;
             case TileType.LandmarkSpecial: return 14;
             case TileType.LayoutGame: return 15;
             case TileType.WildCard: return 16; // move cell count with eatch new tile type

@@ -8,7 +8,7 @@ namespace MiniGames
     
     public abstract class BaseUiIndicator : 
         MonoBehaviour,
-        IUIIndicator
+        BoardKings.LayoutGame.IUIIndicator
     {
         [SerializeField] protected IndicatorType _indicatorType;
 

@@ -55,7 +55,13 @@ namespace BoardKings.Quests
             gameObject.transform.SetSiblingIndex(index);
         }
 
-        public Vector3 QuestWorldPosition
+        // Puts the bubble behind the other bubbles of its canvas
+        protected void MoveToBack()
+        {
+            gameObject.transform.SetAsFirstSibling();
+        }
+
+        public virtual Vector3 QuestWorldPosition
         {
             get { return _questWorldPosition; }
         }

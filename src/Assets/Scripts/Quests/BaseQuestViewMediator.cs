@@ -74,7 +74,9 @@ namespace BoardKings.Quests
             MediatedBaseQuestView.CloseBubble();
         }
 
-        protected abstract void OnRequestQuestBuyClick();
+        protected virtual void OnRequestQuestBuyClick()
+        {
+        }
 
         protected virtual void InternalInitialize()
         {

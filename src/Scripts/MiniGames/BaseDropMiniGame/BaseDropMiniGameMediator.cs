@@ -1,7 +1,6 @@
 using System.Collections;
 using BoardKings.Dice.Signals;
 using BoardKings.EngageButton;
-using BoardKings.EngageButton.Data;
 using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
 using BoardKings.GUI.UICanvas;

@@ -1,4 +1,5 @@
 using BoardKings.Layouts.Definitions;
+using MideRel.Extensions;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -89,7 +90,7 @@ namespace BoardKings.Layouts.Tool
         public static void CopyHierarchyAndReparentChilds(Transform source, Transform holder)
         {
             var board = UnityEngine.Object.Instantiate(source.gameObject, holder.position, holder.rotation, holder).transform;
-            var childs = board.GetChildren();
+            var childs = board.GetChildren().ToArray();
             SetParent(childs, holder);
             UnityEngine.Object.DestroyImmediate(board.gameObject);
         }

@@ -2,7 +2,6 @@ using RSG;
 using System;
 using System.Collections.Generic;
 using BoardKings.Economy;
-using BoardKings.Impossible_Shortcuts.Core;
 using BoardKings.LayoutTransition.Signals;
 using BoardKings.LevelUp;
 using BoardKings.LevelUp.Communication;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BoardKings.MissonQuest;
 using BoardKings.Platformer;
 using BoardKings.Utils;
-using MideRel.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
 using Extensions = MideRel.Extensions;

@@ -40,7 +40,7 @@ namespace MiniGames
         {
             SetTriggerSafe("Default");
 
-            var newCamera = MiniGameHelper.CreateNewCamera(_mainCamera);
+            var newCamera = Tool.ToolMiniGameHelper.CreateNewCamera(_mainCamera);
             newCamera.tag = "MainCamera";
             newCamera.enabled = true;
             TargetCamera.enabled = false;
@@ -71,7 +71,7 @@ namespace MiniGames
 
         public IEnumerator Outro()
         {
-            var newCamera = MiniGameHelper.CreateNewCamera(TargetCamera);
+            var newCamera = Tool.ToolMiniGameHelper.CreateNewCamera(TargetCamera);
             newCamera.tag = "MainCamera";
             TargetCamera.enabled = false;
             _mainCamera.enabled = false;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using RSG;
 using strange.extensions.signal.impl;
@@ -12,6 +13,11 @@ namespace BoardKings.Utils.Animation {
 
         public readonly Signal<Animator, AnimatorStateInfo, int> EnterSignal = new Signal<Animator, AnimatorStateInfo, int>();
         public readonly Signal<Animator, AnimatorStateInfo, int> ExitSignal = new Signal<Animator, AnimatorStateInfo, int>();
+
+        /// <summary>
+        /// Raised when the animator leaves a state of this behaviour.
+        /// </summary>
+        public event Action Exited;
 
         private readonly Dictionary<int, List<Promise>> _enterPromises = new Dictionary<int, List<Promise>>();
         private readonly Dictionary<int, List<Promise>> _exitPromises = new Dictionary<int, List<Promise>>();
@@ -46,6 +52,9 @@ namespace BoardKings.Utils.Animation {
         public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
             base.OnStateExit(animator, stateInfo, layerIndex);
             ExitSignal.Dispatch(animator, stateInfo, layerIndex);
+            if (Exited != null) {
+                Exited();
+            }
             ResolvePromises(_exitPromises, stateInfo.shortNameHash);
         }
 

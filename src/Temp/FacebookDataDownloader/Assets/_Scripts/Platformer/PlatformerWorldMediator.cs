@@ -2,7 +2,6 @@ using strange.extensions.mediation.impl;
 using UnityEngine;
 using BoardKings.Audio.SFX;
 using BoardKings.Economy;
-using BoardKings.Managers;
 using RSG;
 using BoardKings.Utils.StrangeIOC;
 using BoardKings.Game.DisplayManager;

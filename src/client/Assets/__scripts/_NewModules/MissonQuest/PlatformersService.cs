@@ -11,7 +11,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Landmarks;
 using BoardKings.Landmarks.Data;
-using BoardKings.Loading;
 using BoardKings.MissonQuest.Communication;
 using BoardKings.MissonQuest.Service;
 using BoardKings.MissonQuest.Signals;

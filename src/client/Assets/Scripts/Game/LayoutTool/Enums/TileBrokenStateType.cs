@@ -3,6 +3,11 @@ namespace BoardKings.Layouts.Tool
     public enum TileBrokenStateType
     {
         None,
-        Broken
+        Broken,
+
+        // names other versions of the layout code use
+        Normal = None,
+        Work = None,
+        Damaged = Broken
     }
 }

@@ -3,6 +3,10 @@ namespace BoardKings.Layouts.Tool
     public enum TileOccupyStateType
     {
         None,
-        Occupied
+        Occupied,
+
+        // names other versions of the layout code use
+        Free = None,
+        Occupy = Occupied
     }
 }

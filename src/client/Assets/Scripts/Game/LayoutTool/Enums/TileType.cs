@@ -23,6 +23,7 @@ namespace BoardKings.Layouts.Tool
 		LandmarkSpecial,
 		LayoutGame,
 		WildCard,
-		Crm
+		Crm,
+		Card3x
 	}
 }
