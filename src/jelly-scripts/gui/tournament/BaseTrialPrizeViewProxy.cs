@@ -1,7 +1,6 @@
 using System;
 using BoardKings.Campaign;
 using BoardKings.Campaign.GUI;
-using BoardKings.GUI.TotalWins.Tournament;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.Runtime.Timers;
 using BoardKings.Runtime.Timers.Communication;
@@ -16,7 +15,6 @@ using BoardKings.Tournament.Service;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using MideRel.Extensions;
-using MideRel.Unity.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils.GUI;
