@@ -64,7 +64,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             }
             else
             {
-                if (LoadingContext.SessionType != GameSessionType.Normal)
+                if (LoadingContext.SessionType != BKSessionType.Facebook)
                 {
                     PerformRelease();
                     return;

@@ -142,7 +142,16 @@ namespace BoardKings.Analytics {
             _anonymousAnalyticsManager = SetupAnonymousAnalyticsManager(configuration);
         }
 
-        public void SendSessionEvent(BaseBKAnalyticsSessionEvent bkAnalyticsEvent) {
+        public void SendSessionEvent(BaseBKAnalyticsSessionEvent bkAnalyticsEvent, bool isRaw = false) {
+            if (isRaw) {
+                // A raw event goes to the in-session (Mixpanel) pipe only, not to the Facebook and AppsFlyer pipes.
+                if (IsEnabled && IsInSession) {
+                    CommonPopulateSessionEvent(bkAnalyticsEvent);
+                    SendEvent(bkAnalyticsEvent, _inSessionAnalyticsManager);
+                }
+                return;
+            }
+
             if (!IsEnabled) {
                 return;
             }
@@ -157,6 +166,15 @@ namespace BoardKings.Analytics {
             }
 
             SendSessionEventInternal(bkAnalyticsEvent);
+        }
+
+        public void SendLuckyStickerEvent(BKAnalyticsLuckyStickerEvent luckyStickerEvent) {
+            SendSessionEvent(luckyStickerEvent);
+        }
+
+        public void SendPromotionFailEvent(string promotionId, PromotionFailReasonType failReason, string failReasonDescription) {
+            // The startup promotion (its only sender) is triggered by the intro.
+            SendSessionEvent(new BKAnalyticsEventPromotionFail(promotionId, PromotionTriggerByType.Intro, failReason, failReasonDescription));
         }
 
         private void SendSessionEventInternal(BaseBKAnalyticsSessionEvent bkAnalyticsEvent, bool setEventTime = true) {
@@ -383,7 +401,7 @@ namespace BoardKings.Analytics {
             IAnalyticsSender analyticsSender;
             if (!FeatureFlagsModel.GoogleCloudAnalytics || string.IsNullOrEmpty(configuration.AnonymousTrackingUrl) || string.IsNullOrEmpty(configuration.AnonymousTrackingToken)) {
                 var inSessionSerializer = new BKMixPanelAnalyticsSerializer();
-                inSessionSerializer.SetSettings(JellyUniqueIdentifierUtil.GetUniqueIdentifier(), configuration.MixPanelAppToken);
+                inSessionSerializer.SetSettings(ZalvaTor.GetUniqueIdentifier(), configuration.MixPanelAppToken);
                 analyticsSerializer = inSessionSerializer;
                 analyticsSender = CreateMixPanelAnalyticsSender(configuration);
             } else {

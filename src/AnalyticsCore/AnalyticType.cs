@@ -1,0 +1,10 @@
+  namespace MideRel.Analytics
+  {
+    public enum AnalyticType {
+      MixPanel,
+      GoogleCloud,
+      Facebook,
+      Appsflyer,
+      Gardevel
+    }
+  }

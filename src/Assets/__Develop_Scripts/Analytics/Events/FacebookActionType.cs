@@ -1,0 +1,8 @@
+namespace BoardKings.Analytics.Events
+{
+    public enum FacebookActionType
+    {
+        Connect,
+        Disconnect
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Analytics
+{
+    public enum FacebookInviteSourceType
+    {
+        Menu,
+        Train,
+        OutOfRolls,
+        PanelFreeInvite
+    }
+}

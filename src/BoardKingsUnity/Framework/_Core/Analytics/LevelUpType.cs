@@ -1,0 +1,11 @@
+namespace BoardKings.Analytics
+{
+    public enum LevelUpType
+    {
+        None,
+        Rolls,
+        Coins,
+        Police,
+        Gems
+    }
+}

@@ -1,0 +1,10 @@
+namespace BoardKings.Analytics
+{
+    public enum MissionQuestSourceType
+    {
+        MainButton,
+        Counter,
+        PromotionPopup,
+        Sequenced
+    }
+}

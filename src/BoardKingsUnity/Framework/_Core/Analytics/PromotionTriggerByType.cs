@@ -1,0 +1,11 @@
+namespace BoardKings.Analytics
+{
+    public enum PromotionTriggerByType
+    {
+        Intro,
+        Promotion,
+        ChallengeCounter,
+        NavigationButton,
+        NavigationBtn
+    }
+}

@@ -1,0 +1,12 @@
+namespace BoardKings.Analytics
+{
+    public enum TutorialEventType
+    {
+        TutorialStart,
+        TutorialChooseAvatar,
+        TutorialAvatarChosen,
+        TutorialFirstQuestAvailable,
+        TutorialFirstVisitorLeft,
+        TutorialEnd
+    }
+}

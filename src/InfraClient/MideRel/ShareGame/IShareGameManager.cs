@@ -1,0 +1,7 @@
+namespace MideRel.ShareGame
+{
+    public interface IShareGameManager
+    {
+        bool ShareMessage(string title, string message);
+    }
+}
