@@ -30,7 +30,7 @@ namespace DG.Tweening
         static readonly List<Tween> running = new List<Tween>();
         static Runner runner;
 
-        protected Tween(Ease defaultEase)
+        internal Tween(Ease defaultEase)
         {
             ease = defaultEase;
             running.Add(this);
@@ -107,7 +107,7 @@ namespace DG.Tweening
             completed = true;
             if (parent == null) playing = false;
             Call(onComplete);
-            if (autoKill && parent == null) Kill();
+            if (autoKill && parent == null && completed) Kill(); // not when onComplete restarted it
         }
 
         // Time p of the target's own line inside a sequence (its delay included).
@@ -182,11 +182,13 @@ namespace DG.Tweening
         }
 
         public bool IsPlaying() { return active && playing; }
+
+        public bool IsInitialized() { return active && started; }
     }
 
     public abstract class Tweener : Tween
     {
-        protected Tweener() : base(Ease.OutQuad) { }
+        internal Tweener() : base(Ease.OutQuad) { }
         internal abstract void MakeFrom();
     }
 

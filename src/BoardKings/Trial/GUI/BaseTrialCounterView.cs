@@ -27,7 +27,7 @@ namespace BoardKings.GUI.PlayerTrial
         [SerializeField]
         private Image _collectibleIcon;
         [SerializeField]
-        private Animation _timerAnimation;
+        private UnityEngine.Animation _timerAnimation;
 #pragma warning disable 649
         [SerializeField]
         private GameObject _counterGameObject;
@@ -108,6 +108,10 @@ namespace BoardKings.GUI.PlayerTrial
         {
             if (!_showTrialButtonEnabled) return;
             ShowTrialButtonPressedSignal.Dispatch();
+        }
+
+        public void Initialize(object context)
+        {
         }
 
         public void Open(object context)

@@ -11,7 +11,6 @@ using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils.GUI;
-using Utils.GUI.Loading;
 
 namespace BoardKings.MissionPanel
 {
@@ -35,7 +34,7 @@ namespace BoardKings.MissionPanel
         [SerializeField] private RectTransform _topBarBackground;
         [SerializeField] private RectTransform _mainContentBarBackground;
         [SerializeField] private RectTransform _contentHolder;
-        [SerializeField] private Animation _progressionMapButtonAnimator;
+        [SerializeField] private UnityEngine.Animation _progressionMapButtonAnimator;
 
         public readonly Signal OnPressedProgressBar = new Signal();
         public readonly Signal<bool> OnOpenRequestedSignal = new Signal<bool>();
