@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Extensions;
 using BoardKings.LoginSettings;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;

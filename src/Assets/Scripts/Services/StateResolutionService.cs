@@ -1,5 +1,4 @@
 using BoardKings.Building;
-using BoardKings.Communication.Signals;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Session;
 using BoardKings.Gatcha;
@@ -16,7 +15,6 @@ using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Promotion;
 using BoardKings.Quests;
-using BoardKings.Services.Reconnection;
 using BoardKings.Steal;
 using BoardKings.TrainSystem;
 using BoardKings.Shop;

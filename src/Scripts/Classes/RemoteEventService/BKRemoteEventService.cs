@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BoardKings.Extensions;
 
 using BoardKings.Game.Communication;
 using BoardKings.RemoteEventService.Generic;

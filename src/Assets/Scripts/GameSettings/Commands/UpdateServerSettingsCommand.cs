@@ -2,7 +2,6 @@ using System;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Analytics.Events.Data;
-using BoardKings.Batch;
 using BoardKings.GameSettings.Communications;
 using BoardKings.Game.Communication;
 using MideRel.Logs;

@@ -7,8 +7,6 @@ using BoardKings.Layouts;
 using BoardKings.LayoutGame;
 using BoardKings.LoginSettings;
 using BoardKings.LoginSettings.Mock;
-using BoardKings.Miniquests.Data;
-using BoardKings.Miniquests.Mock;
 using BoardKings.Mock;
 using BoardKings.MissonQuest.Mock;
 using BoardKings.Navigation;

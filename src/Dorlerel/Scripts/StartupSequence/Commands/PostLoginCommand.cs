@@ -62,12 +62,6 @@ using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Invite.Signals;
-using BoardKings.GUI.Table;
-using BoardKings.GUI.Table.Signals;
-using BoardKings.GUI.Goals;
-using BoardKings.GUI.Socialize;
-using BoardKings.GUI.HUD;
-using BoardKings.GUI.ActionPanel;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.SelectTheme;
@@ -76,7 +70,6 @@ using BoardKings.Steal;
 using BoardKings.Steal.Signals;
 
 using BoardKings.TrainSystem;
-using BoardKings.TrainSystem.Signals;
 
 using BoardKings.Shop;
 using BoardKings.Dice.Signals;
