@@ -1,11 +1,5 @@
-using BoardKings.AdventureIsland;
 using BoardKings.Economy;
 using BoardKings.LoginSettings;
-using BoardKings.Misc.Logger;
-using BoardKings.Monetization;
-using BoardKings.MonetizationGiftsGenerator;
-using BoardKings.MonetizationMysteryGifts;
-using BoardKings.OpenBonusCenters;
 using BoardKings.PopulationMoral;
 using DG.Tweening;
 using Facebook.Unity;
@@ -13,6 +7,7 @@ using MiniGames;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {
