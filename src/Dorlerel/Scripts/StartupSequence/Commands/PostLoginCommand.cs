@@ -70,6 +70,7 @@ using BoardKings.Steal;
 using BoardKings.Steal.Signals;
 
 using BoardKings.TrainSystem;
+using BoardKings.TrainSystem.Signals;
 
 using BoardKings.Shop;
 using BoardKings.Dice.Signals;
