@@ -4,7 +4,6 @@ using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Extensions;
 using MideRel.Logs;
-using SharedComponents.UI.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

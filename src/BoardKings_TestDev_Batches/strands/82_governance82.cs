@@ -1,7 +1,4 @@
 using BoardKings.External.Facebook.Processors.Login;
-using LorvaTro.Async;
-using LorvaTro.Async.Command;
-using MideRel.Analytics.Interfaces;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using RSG;
 using BoardKings.External.Facebook.Processors;

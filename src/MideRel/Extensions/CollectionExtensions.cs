@@ -57,6 +57,20 @@ namespace MideRel.Extensions {
       return -1;
     }
 
+    /// <summary>
+    /// Index of the first item that matches, or -1.
+    /// </summary>
+    public static int IndexOf<T>(this IEnumerable<T> source, Func<T, bool> predicate) {
+      int index = 0;
+      foreach(T current in source) {
+        if(predicate(current)) {
+          return index;
+        }
+        index++;
+      }
+      return -1;
+    }
+
     public static T GetFirstOrDefault<T>(this IEnumerable<T> source) {
       return source == null ? default(T) : source.FirstOrDefault();
     }

@@ -14,7 +14,6 @@ using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Police.Signals;
 using BoardKings.Utils.DelayDispatch;
-using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using BoardKings.Dice.Communication;

@@ -10,7 +10,6 @@ using BoardKings.Timing.Timer;
 using BoardKings.TrainSystem.Signals;
 using UnityEngine;
 using BoardKings.Player;
-using BoardKings.Player.Local;
 using BoardKings.Player.Profile;
 using BoardKings.Board.Signals;
 using System.Collections.Generic;

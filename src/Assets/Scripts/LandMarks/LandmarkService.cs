@@ -11,7 +11,6 @@ namespace BoardKings.Landmarks
 	using BoardKings.Game.Communication;
 	using BoardKings.LayoutTransition.Signals;
 	using BoardKings.Landmarks.Data;
-	using BoardKings.Landmarks.Extensions;
 	using BoardKings.LayoutTransition;
 	using BoardKings.Logs;
 	using BoardKings.LoginSettings;
@@ -27,7 +26,6 @@ namespace BoardKings.Landmarks
 	using Economy;
 	using Landmarks.Signals;
 	using RSG;
-	using MideRel.Extensions;
 	using MideRel.Logs;
 	using Object = System.Object;
 

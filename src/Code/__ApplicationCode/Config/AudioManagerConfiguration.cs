@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BoardKings.Audio.Channel;
 using BoardKings.Audio.Manager;
 using MideRel.Configuration.Interfaces;
-using MideRel.Extensions;
 using MideRel.Logs;
 using JetBrains.Annotations;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using BoardKings.Board;
 using BoardKings.Effects;
-using BoardKings.Static;
 using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Utils;

@@ -171,7 +171,7 @@ namespace BoardKings.Path
 
 			if (tilePrefabDataItem == null)
 			{
-				if (buildingData.IsDamaged() || buildingData.IsDestroyed())
+				if (BuildingUtils.IsDamaged(buildingData) || buildingData.IsDestroyed())
 				{
 					tilePrefab = GetRandomBrokenTile();
 				}

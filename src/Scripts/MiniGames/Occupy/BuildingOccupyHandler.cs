@@ -10,12 +10,9 @@ using BoardKings.Occupy;
 using BoardKings.Player.Profile;
 using BoardKings.Player;
 using BoardKings.Services;
-using BoardKings.Static;
 using BoardKings.Tournament;
 using BoardKings.Types;
 using BoardKings.Utils;
-using MideRel.Extensions;
-using GALDEFEN.Extensions;
 
 
 namespace BoardKings.Occupy

@@ -10,7 +10,6 @@ using BoardKings.Logs;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using MideRel.Configuration.Interfaces;
-using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using strange.extensions.signal.impl;
-using MideRel.Extensions;
-using BoardKings.Game.Settings;
 using BoardKings.Game;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.GameCamera.Data;

@@ -5,7 +5,6 @@ using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Logs;
 using BoardKings.Tutorial;
-using BoardKings.Utils.DelayDispatch;
 using MideRel.Logs;
 using UnityEngine;
 

@@ -3,27 +3,16 @@ using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Board.Data;
 using BoardKings.Board.Signals;
-using BoardKings.Board.Controller.State;
 using BoardKings.Building;
-using BoardKings.PlayerAccount.Models;
-using BoardKings.Game.Data.Services;
 using BoardKings.GameCamera.Data;
-using BoardKings.Game.Services;
 using BoardKings.GUI.Signals;
 using BoardKings.Economy;
-using BoardKings.PlayerAccount;
-using BoardKings.PlayerAccount.Data.Models;
-using BoardKings.Fulfillment;
-using BoardKings.Presentation.Services;
 using BoardKings.Logs;
-using BoardKings.Board.Controller;
 using BoardKings.Grid;
 using BoardKings.LoginSettings;
-using BoardKings.Resources;
 using UnityEngine;
 using BoardKings.Player.Signals;
 using strange.extensions.mediation.impl;
-using BasicTools.Definitions;
 using MideRel.Logs;
 
 

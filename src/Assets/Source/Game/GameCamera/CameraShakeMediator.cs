@@ -1,8 +1,4 @@
 using System;
-using BoardKings.Game.Services;
-using BoardKings.PlayerAccount.Models;
-using BoardKings.Game.Data.Services;
-using BoardKings.Game.StartupSequence.Data.Enums;
 using strange.extensions.mediation.impl;
 using Object = UnityEngine.Object;
 

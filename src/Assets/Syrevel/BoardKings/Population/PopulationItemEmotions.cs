@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BoardKings.Misc.Logger;
 
 namespace BoardKings.Population.ObnoNo
 {

@@ -1,4 +1,3 @@
-using BoardKings.Misc.Logger;
 using System.Collections;
 using UnityEngine;
 

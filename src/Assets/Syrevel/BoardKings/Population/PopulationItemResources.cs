@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BoardKings.Population.ObnoNo.Scripts.Classes;
-using BoardKings.Misc.Logger;
 
 namespace BoardKings.Population.ObnoNo
 {

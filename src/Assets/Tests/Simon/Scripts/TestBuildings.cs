@@ -3,8 +3,6 @@ using BoardKings.Building;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Game.Configuration;
 using BoardKings.GameCamera;
-using BoardKings.ScreensManagement.Signals;
-using BoardKings.Start;
 using MideRel.Configuration.Interfaces;
 using RSG;
 using strange.extensions.mediation.impl;

@@ -7,7 +7,6 @@ using BoardKings.TrainSystem;
 using BoardKings.Utils.Tokens;
 using strange.extensions.mediation.impl;
 using MideRel.Logs;
-using MideRel.SaveManger;
 using MideRel.Utils;
 
 namespace BoardKings.Services {

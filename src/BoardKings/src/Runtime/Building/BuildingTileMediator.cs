@@ -6,10 +6,8 @@ using UnityEngine;
 using BoardKings.Board;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.Signals;
-using BoardKings.Building.UI;
 using BoardKings.Game.Signals;
 using BoardKings.GameCamera;
-using BoardKings.GameCamera.Signals;
 using BoardKings.Logs;
 using BoardKings.Path;
 using BoardKings.Player;
@@ -22,7 +20,6 @@ using MideRel.Logs;
 using RSG;
 using strange.extensions.mediation.impl;
 using BoardKings.Utils.Tokens;
-using BoardKings.UI.Signals;
 using BoardKings.Utils.RSGPromiseExtensions;
 
 namespace BoardKings.Building {

@@ -6,7 +6,6 @@ using MideRel.Logs;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using BoardKings.Audio.PlaybackToken;
-using MideRel.Extensions;
 
 namespace BoardKings.Audio.Channel
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Utils;
 using BoardKings.Economy;
 using BoardKings.Effects;
 using BoardKings.Utils;

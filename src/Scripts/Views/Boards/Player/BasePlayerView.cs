@@ -15,7 +15,6 @@ using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Player.Helpers;
 using BoardKings.Utils.Tokens;
 using MideRel.Extensions;
-using MideRel.JellyTween;
 using strange.extensions.mediation.impl;
 using UnityEngine.UI;
 

@@ -2,10 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using BoardKings.Gameplay;
 using BoardKings.Layouts.Definitions;
-using Game;
-using BoardKings.Configs;
 using BoardKings.Layouts;
 using BoardKings.Scriptables;
 using BoardKings.Player;
@@ -14,7 +11,6 @@ using BoardKings.Player.Base;
 using System;
 using MiniGames;
 using MiniGames.Tool;
-using BoardKings.Sound;
 using BoardKings.Layouts.Tool;
 
 

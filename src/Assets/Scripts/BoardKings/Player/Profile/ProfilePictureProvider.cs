@@ -4,7 +4,6 @@ namespace BoardKings.Player.Profile
     using System.Collections.Generic;
     using External.Facebook;
     using Game.Configuration;
-    using Graphics;
     using MideRel.Configuration.Interfaces;
     using MideRel.Extensions;
     using MideRel.Textures;

@@ -1,8 +1,6 @@
 using System;
 using BoardKings.EngageButton;
-using BoardKings.Translations.Providers;
 using BoardKings.Board;
-using BoardKings.Board.Teleport.Signals;
 using BoardKings.Player;
 using UnityEngine;
 

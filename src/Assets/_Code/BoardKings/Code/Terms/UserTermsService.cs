@@ -1,10 +1,8 @@
-using BoardKings.Coroutines;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Services;
 using BoardKings.TemporaryResources;
-using MideRel.Extensions;
 using RSG;
 using strange.extensions.signal.impl;
 

@@ -25,7 +25,6 @@ namespace BoardKings.Gatcha
     using GUI.SidePanel.Signals;
     using Inventory;
     using MideRel.Configuration.Interfaces;
-    using MideRel.Extensions;
     using MideRel.Logs;
     using Logs;
     using Player;
@@ -42,7 +41,6 @@ namespace BoardKings.Gatcha
     using Timing.Timer;
     using UnityEngine;
     using Utils;
-    using Utils.DelayDispatch;
     using Utils.StrangeIOC;
 
     public class VendingMachineMediator : BaseMediator<VendingMachineView>, IDisplayBorrower

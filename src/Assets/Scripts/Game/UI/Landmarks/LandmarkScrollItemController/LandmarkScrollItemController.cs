@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using BoardKings.Building;
 using BoardKings.Building.BuildingLoader;
-using BoardKings.Resources;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using DG.Tweening;

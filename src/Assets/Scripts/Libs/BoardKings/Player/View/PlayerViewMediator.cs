@@ -1,5 +1,4 @@
 using BoardKings.Inventory;
-using MideRel.Extensions;
 
 namespace BoardKings.Player
 {

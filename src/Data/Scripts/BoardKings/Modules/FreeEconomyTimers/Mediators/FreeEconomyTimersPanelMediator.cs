@@ -6,7 +6,6 @@ using BoardKings.FreeEconomyTimersPanel.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Services;
 using BoardKings.Timing;
-using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils;
 using strange.extensions.signal.impl;
 

@@ -1,6 +1,5 @@
 namespace BoardKings.LoginSettings
 {
-    using BoardKings.LoginSettings.Settings.Models;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,4 +1,3 @@
-using GameServerPlayer.Communication.FullState;
 using MideRel.ServerComms.GameServerComms;
 using strange.extensions.signal.impl;
 using System;
