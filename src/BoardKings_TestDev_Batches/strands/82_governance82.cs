@@ -1,6 +1,5 @@
 using BoardKings.External.Facebook.Processors.Login;
 using MideRel.Facebook.DataTypes.SdkCallResults;
-using RSG;
 using BoardKings.External.Facebook.Processors;
 
 namespace BoardKings.External.Facebook.Processors.Login

@@ -1,6 +1,5 @@
 using BoardKings.Board;
 using BoardKings.Game;
-using BoardKings.Game.Animations;
 using BoardKings.Layouts.Definitions;
 
 using Game.Layouts.Tool;

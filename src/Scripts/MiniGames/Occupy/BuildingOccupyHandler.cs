@@ -13,6 +13,7 @@ using BoardKings.Services;
 using BoardKings.Tournament;
 using BoardKings.Types;
 using BoardKings.Utils;
+using MideRel.Extensions;
 
 
 namespace BoardKings.Occupy

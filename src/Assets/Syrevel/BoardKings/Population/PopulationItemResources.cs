@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using BoardKings.Population.MaxScripts.Scripts.Classes;
+using BoardKings.Population.MaxScripts;
 
 namespace BoardKings.Population.ObnoNo
 {
