@@ -48,7 +48,7 @@ namespace BoardKings.Building
                    buildingType == BuildingType.Card;
         }
 
-        public static bool IsSpecialProgressionBuilding(BuildingData buildingData)
+        public static bool IsSpecialProgressionBuilding(this BuildingData buildingData)
         {
             var unbuiltNonRegularBuildings = IsUnbuiltNonRegularBuildings(buildingData);
             return buildingData.Type.IsSpecial() || buildingData.Type.IsDependency() || unbuiltNonRegularBuildings;
@@ -59,7 +59,7 @@ namespace BoardKings.Building
             return buildingType.IsDependency();
         }
 
-        public static bool IsUnbuiltNonRegularBuildings(BuildingData buildingData)
+        public static bool IsUnbuiltNonRegularBuildings(this BuildingData buildingData)
         {
             return buildingData.Type != BuildingType.Regular && buildingData.Level == 0;
         }

@@ -1,4 +1,5 @@
 using BoardKings.Core;
+using UnityEngine;
 
 namespace BoardKings.Grid
 {
@@ -7,6 +8,7 @@ namespace BoardKings.Grid
 		GridData Data { get; }
 		Point GridCenter { get; }
 
+		bool Initialize(Vector3 startPosition, float cellSize, int rows, int columns);
 		GridCellData GetGridCell(Point gridPosition);
 		GridCellData GetGridCell(int x, int z);
 	}

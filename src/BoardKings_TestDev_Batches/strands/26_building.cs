@@ -53,6 +53,7 @@ namespace BoardKings.Building
         TownHall,
         CarrotKing,
         Empty,
+        None = Empty,
     }
 
     public interface IBuildingPhotoBoothService

@@ -1,15 +1,20 @@
 using System.Collections.Generic;
+using BoardKings.Layouts.Definitions;
+using BoardKings.Layouts.Theme;
 using MiniGames;
 using UnityEngine;
 
 namespace BoardKings.Board
 {
-    // A board layout's configuration asset: its id, its mayor, and the layout games it supports.
+    // A board layout's configuration asset: its id, its layout and board, its mayor, and the layout games it supports.
     public class SO_LayoutConnections : ScriptableObject
     {
         public string Id;
         public string Name;
         public int Version;
+
+        public DefinitionLayout Layout;
+        public BoardLayoutData BoardData;
 
         public GameObject MayorChat;
         public Sprite MayorPortrait;

@@ -5,6 +5,8 @@ namespace BoardKings.Analytics
         Menu,
         Train,
         OutOfRolls,
-        PanelFreeInvite
+        PanelFreeInvite,
+        Main,
+        PromotionPopup
     }
 }

@@ -14,6 +14,7 @@ using System.Linq;
 using BoardKings.Utils.RSGPromiseExtensions;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
+using MideRel.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
