@@ -47,6 +47,11 @@ namespace BoardKings.Effects
 			// NOTE: We need to initialize the animated object pool here, as in the case of a remote effect (example:POWER SHOT effect),
 			// the OnRegister of this mediator never gets called due to the fact that the effect mediator has been removed much earlier. 
 			// Initializing here guarantees that the pool will always get initialized.
+			InternalInitialize();
+		}
+
+		protected virtual void InternalInitialize()
+		{
 			MediatedView.Initialize();
 		}
 

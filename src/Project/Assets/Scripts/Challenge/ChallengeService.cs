@@ -58,7 +58,7 @@ namespace BoardKings.Challenge
 		/// </summary>
 		public long ChallengeDataScore { get; private set; }
 		public ScriptableTournamentBundle TrialVisualConfiguration { get; private set; }
-		public TrialTypes? RunningChallengeType { get; private set; }
+		public BoardKings.Trial.Data.TrialTypes? RunningChallengeType { get; private set; }
 		public PromotionPopupData StartPopupData => _loginData != null ? _loginData.StartPopup : null;
 		public PromotionPopupData EndPopupData => _loginData != null ? _loginData.EndPopup : null;
 		public List<TournamentActionInfo> TrialActionInfo => _campaignData != null ? _campaignData.TournamentActionsInfo : null;

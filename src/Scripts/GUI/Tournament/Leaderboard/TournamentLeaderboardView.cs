@@ -5,6 +5,7 @@ using BoardKings.Scriptables;
 using BoardKings.Player.Profile;
 
 using BoardKings.Tournament;
+using BoardKings.Tournament.Data;
 using BoardKings.Utils;
 using DG.Tweening;
 using MideRel.Extensions;

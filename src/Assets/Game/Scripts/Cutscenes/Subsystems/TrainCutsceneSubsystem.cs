@@ -63,7 +63,7 @@ namespace BoardKings.Cutscenes.Subsystems
             IsWorking = false;
         }
 
-        private IEnumerator HandleTrainMoveAction(bool shouldWait, Action dispatchMoveSignal)
+        private IEnumerator HandleTrainMoveAction(bool shouldWait, System.Action dispatchMoveSignal)
         {
             if (shouldWait)
             {

@@ -8,7 +8,7 @@ namespace BoardKings.Challenge.Data
 	[Serializable]
 	public class ChallengeLoginData : TournamentLoginData
 	{
-		public TrialTypes ChallengeType { get; set; }
+		public BoardKings.Trial.Data.TrialTypes ChallengeType { get; set; }
 		public PromotionPopupData StartPopup { get; set; }
 		public PromotionPopupData EndPopup { get; set; }
 	}

@@ -14,7 +14,7 @@ namespace BoardKings.Challenge
         ChallengeLoginData ChallengeData { get; }
         long ChallengePlayerScore { get; }
         long ChallengeDataScore { get; }
-        Nullable<TrialTypes> RunningChallengeType { get; }
+        Nullable<BoardKings.Trial.Data.TrialTypes> RunningChallengeType { get; }
         PromotionPopupData StartPopupData { get; }
         PromotionPopupData EndPopupData { get; }
         bool IsBarTimerVisible { get; }

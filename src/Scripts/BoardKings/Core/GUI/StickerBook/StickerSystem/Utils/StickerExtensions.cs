@@ -4,6 +4,7 @@ using BoardKings.GUI.StickerBook.Model;
 using MideRel.Extensions;
 using UnityEngine;
 using Utils;
+using Range = Utils.Range;
 
 namespace BoardKings.GUI.StickerBook
 {

@@ -30,5 +30,13 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
       data.SavePlayerData();
       response.BoardExpansionState = data.BoardData.Clone();
     };
+
+    /// <inheritdoc/>
+    protected override IBakedResponse[] GetBakedResponses()
+    {
+      return new IBakedResponse[1] {
+        StepGenerationUtils.GenerateBakedUpgradeResponse(null, postAction: SetupExpandBoard)
+      };
+    }
   }
 }

@@ -32,7 +32,7 @@ namespace BoardKings.Tutorial.Server.StepPackGenerators
       return new IBakedResponse[10] {
         StepGenerationUtils.GenerateDiceThrowToBuildingOfType(BuildingType.Airport),
         GetSecondVisitResponse(),
-        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(23, postAction: DamageLandedBuilding),
+        StepGenerationUtils.GenerateAttackDiceThrowToPathTile(23, preAction: DamageLandedBuilding),
         StepGenerationUtils.GenerateAttackDiceThrowToPathTile(tileIndex: 4),
         StepGenerationUtils.GenerateAttackDiceThrowToPathTile(tileIndex: 10),
         StepGenerationUtils.GenerateAttackDiceThrowToBuildingOfType(BuildingType.PiggyBank),
