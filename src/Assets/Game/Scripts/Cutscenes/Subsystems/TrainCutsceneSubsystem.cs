@@ -48,7 +48,7 @@ namespace BoardKings.Cutscenes.Subsystems
                 case TrainCutsceneActionType.ArriveLocal:
                     yield return HandleTrainMoveAction(trainAction.ShouldWait, () =>
                     {
-                        TrainSystemService.TrainEnterLocalBoardStation.Dispatch(trainAction.Direction, trainAction.SpeedType);
+                        TrainSystemService.TrainEnterLocalBoardStation.Dispatch();
                     });
                     break;
 
