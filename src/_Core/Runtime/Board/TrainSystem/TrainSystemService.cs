@@ -1,4 +1,5 @@
 using BoardKings.Player;
+using BoardKings.TrainSystem.Signals;
 using RSG;
 using strange.extensions.signal.impl;
 using UnityEngine;
@@ -24,6 +25,9 @@ namespace BoardKings.TrainSystem
         public TrainStationMinglePlayerSign TrainStationMinglePlayerSign { get; set; }
         public IPromise LeaderboardWaitPromise { get; set; }
         public bool IsOnTrain { get; set; }
+        public int RoundsCount { get; set; }
+        public TravelToRemoteBoardData TravelToRemoteData { get; set; }
+        public Transform TrainTransform { get; set; }
 
         public Signal TrainReachedMidWayBackToLocalBoard { get { return _trainReachedMidWayBackToLocalBoard; } }
         public Signal FinallyDepartTrainFromLocalBoard { get { return _finallyDepartTrainFromLocalBoard; } }

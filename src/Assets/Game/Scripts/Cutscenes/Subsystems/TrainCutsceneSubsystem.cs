@@ -48,7 +48,7 @@ namespace BoardKings.Cutscenes.Subsystems
                 case TrainCutsceneActionType.ArriveLocal:
                     yield return HandleTrainMoveAction(trainAction.ShouldWait, () =>
                     {
-                        TrainSystemService.TrainEnterLocalBoardStation.Dispatch(trainAction.Direction, trainAction.SpeedType);
+                        TrainSystemService.TrainEnterLocalBoardStation.Dispatch();
                     });
                     break;
 
@@ -63,7 +63,7 @@ namespace BoardKings.Cutscenes.Subsystems
             IsWorking = false;
         }
 
-        private IEnumerator HandleTrainMoveAction(bool shouldWait, Action dispatchMoveSignal)
+        private IEnumerator HandleTrainMoveAction(bool shouldWait, System.Action dispatchMoveSignal)
         {
             if (shouldWait)
             {
