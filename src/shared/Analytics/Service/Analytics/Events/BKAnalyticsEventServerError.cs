@@ -1,4 +1,3 @@
-using BoardKings.BoostClient.ClientLoggers;
 using BoardKings.Game.Communication.Server;
 using Newtonsoft.Json;
 
