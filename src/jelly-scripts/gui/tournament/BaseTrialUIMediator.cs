@@ -1,7 +1,5 @@
 using BoardKings.Analytics;
 using BoardKings.Audio.SFX;
-using BoardKings.Campaign.GUI;
-using BoardKings.Input;
 using BoardKings.Player;
 using BoardKings.Services;
 using BoardKings.Utils;

@@ -9,7 +9,6 @@ using BoardKings.Types;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using BoardKings.PlayerTrial;
-using BoardKings.PlayerTrial.Communication.Signals;
 using BoardKings.PlayerTrial.Data;
 using UnityEngine;
 
