@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BoardKings.Economy;
 using UnityEngine;
 
@@ -27,6 +28,29 @@ namespace BoardKings.Analytics
 
         public int StealCount { get; private set; }
 
+        public int NumberOfCompletedQuests { get; private set; }
+        public int MissionsInSession { get; private set; }
+        public int ProgressionMapEntries { get; private set; }
+        public int TotalLandmarksBought { get; private set; }
+        public int TotalLandmarksUsed { get; private set; }
+        public int TotalLandmarksRemoved { get; private set; }
+        public int TotalWheelSpins { get; private set; }
+        public int TotalWheelsValue { get; private set; }
+        public int TotalJuiceCollected { get; private set; }
+        public int JuiceCollectedMingle { get; private set; }
+        public int JuiceCollectedBoard { get; private set; }
+        public int TotalLayoutGames { get; private set; }
+        public int LayoutGamesCompleted { get; private set; }
+        public int LayoutItems { get; private set; }
+        public BKResource LayoutGamesEarned { get; private set; }
+        public int UniqueStickersInSessionStart { get; private set; }
+        public int TotalGemsUsedRefreshPolice { get; set; }
+        public BKResource TotalResourcesEarned { get; private set; }
+        public BKResource TradeAmountOfSession { get; private set; }
+        public BKResource BunnyEarnings { get; private set; }
+        public BKResource BunnyResourcesClaims { get; private set; }
+        public Dictionary<string, int> TournamentPoints { get; private set; }
+
 
         public BKSessionStatistics(int policeCount, int rollsCount)
         {
@@ -47,6 +71,7 @@ namespace BoardKings.Analytics
             TotalUsed = BKResource.Zero;
             RollsAmountStart = 0;
             SaleOfferAmount = 0;
+            TournamentPoints = new Dictionary<string, int>();
         }
 
         public void ResetStartTime()
@@ -114,6 +139,49 @@ namespace BoardKings.Analytics
         public void AddUsedResources(BKResource usedResources)
         {
             TotalUsed += usedResources;
+        }
+
+        public void IncrementNumberOfCompletedQuests() { NumberOfCompletedQuests++; }
+        public void IncrementMissionsInSession() { MissionsInSession++; }
+        public void IncrementProgressionMapEntry() { ProgressionMapEntries++; }
+        public void IncrementTotalLandmarksBought() { TotalLandmarksBought++; }
+        public void IncrementTotalLandmarksUsed() { TotalLandmarksUsed++; }
+        public void IncrementTotalLandmarksRemoved() { TotalLandmarksRemoved++; }
+        public void IncrementTotalWheelSpins() { TotalWheelSpins++; }
+        public void AddTotalWheelsValue(int value) { TotalWheelsValue += value; }
+        public void AddTotalJuiceCollected(int juice) { TotalJuiceCollected += juice; }
+        public void AddJuiceCollectMingle(int juice) { JuiceCollectedMingle += juice; }
+        public void AddJuiceCollectBoard(int juice) { JuiceCollectedBoard += juice; }
+        public void AddLayoutItems(int items) { LayoutItems += items; }
+        public void SetUniqueStickersInSessionStart(int uniqueStickers) { UniqueStickersInSessionStart = uniqueStickers; }
+        public void AddTotalResourcesEarned(BKResource earnings) { TotalResourcesEarned += earnings; }
+        public void AddToTradeAmountOfSession(BKResource traded) { TradeAmountOfSession += traded; }
+        public void AddBunnyEarnings(BKResource earnings) { BunnyEarnings += earnings; }
+
+        public void AddToTotalLayoutGames(bool completed)
+        {
+            TotalLayoutGames++;
+            if (completed)
+            {
+                LayoutGamesCompleted++;
+            }
+        }
+
+        public void AddLayoutGameEarnedPrize(long keys, int premiumCurrency, int energy)
+        {
+            LayoutGamesEarned += new BKResource { Keys = keys, PremiumCurrency = premiumCurrency, Energy = energy };
+        }
+
+        public void AddBunnyResourcesClaims(int coinClaims, int gemClaims, int energyClaims)
+        {
+            BunnyResourcesClaims += new BKResource { Keys = coinClaims, PremiumCurrency = gemClaims, Energy = energyClaims };
+        }
+
+        public void AddTournamentPoints(string actionName, int points)
+        {
+            int current;
+            TournamentPoints.TryGetValue(actionName, out current);
+            TournamentPoints[actionName] = current + points;
         }
     }
 }

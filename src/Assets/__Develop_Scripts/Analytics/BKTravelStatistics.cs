@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.Mingleboard.Data;
 using MideRel.Logs;
@@ -31,6 +32,21 @@ namespace BoardKings.Analytics
         public BKResource? PiggyBankGain { get; private set; }
 
         public int BonusPercentages { get; set; }
+
+        public int JailedAmount { get; private set; }
+        public BKResource GemsPaidInJail { get; set; }
+        public int JuiceCollectedMingle { get; private set; }
+        public Dictionary<string, int> TournamentPoints { get; private set; }
+
+        public void IncrementJailedAmount() { JailedAmount++; }
+        public void AddJuiceCollectMingle(int juice) { JuiceCollectedMingle += juice; }
+
+        public void AddTournamentPoints(string actionName, int points)
+        {
+            int current;
+            TournamentPoints.TryGetValue(actionName, out current);
+            TournamentPoints[actionName] = current + points;
+        }
 
         public void IncrementRolls()
         {
@@ -93,6 +109,10 @@ namespace BoardKings.Analytics
             TotalDestroyed = 0;
             PiggyBankScore = null;
             PiggyBankGain = null;
+            JailedAmount = 0;
+            GemsPaidInJail = BKResource.Zero;
+            JuiceCollectedMingle = 0;
+            TournamentPoints = new Dictionary<string, int>();
         }
 
         public void ResetStartTime()
