@@ -28,7 +28,7 @@ namespace BoardKings.Analytics.Events
         /// <param name="key">The key identifying the updated data.</param>
         /// <param name="value">The updated data</param>
         /// <param name="actionType">The update action type </param>
-        public void RegisterPersonData(PersonProperty key, object value, MixPanelPeopleActionType actionType)
+        public void RegisterPersonData(PersonProperty key, object value, MixPanelPeopleActionType actionType = MixPanelPeopleActionType.set)
         {
             var updateEvent = GetOrCreateSubEventByActionType( actionType );
             updateEvent.RegisterPersonData( key, value );
