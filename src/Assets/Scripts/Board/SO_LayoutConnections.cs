@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using BoardKings.Layouts.Definitions;
+using BoardKings.Layouts.Theme;
 using MiniGames;
 using UnityEngine;
 
@@ -14,6 +16,10 @@ namespace BoardKings.Board
         public GameObject MayorChat;
         public Sprite MayorPortrait;
         public GameObject MayorBunny;
+
+        // the layout itself (tiles, buildings, glue, anchors) and its board
+        public DefinitionLayout Layout;
+        public BoardLayoutData BoardData = new BoardLayoutData();
 
         public MiniGameExportData LayoutGame;
         public List<MiniGameExportData> SupportedLayoutGames = new List<MiniGameExportData>();

@@ -1,5 +1,6 @@
 namespace BoardKings.Layouts.Tool
 {
+    using BoardKings.Board;
     using BoardKings.Layouts.Definitions;
     using UnityEngine;
     using System.Collections.Generic;

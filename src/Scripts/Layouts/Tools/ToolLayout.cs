@@ -1,3 +1,4 @@
+using BoardKings.Board;
 using BoardKings.Game;
 using BoardKings.Layouts.Definitions;
 
