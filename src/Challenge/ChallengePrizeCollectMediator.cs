@@ -5,7 +5,6 @@ using BoardKings.PlayerTrial.Data;
 using BoardKings.Challenge;
 using BoardKings.GUI.Trial;
 using BoardKings.Services;
-using BoardKings.Richman.Communication;
 using BoardKings.GUI.Trial.Challenge.Configuration;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;

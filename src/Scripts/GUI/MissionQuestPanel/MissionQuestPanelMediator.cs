@@ -29,8 +29,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Back;
-using BoardKings._GameData.Scripts.Landmarks;
-using BoardKings.StickerSystem.Sticker;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using BoardKings.ExpirationService;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Utils.RSGPromiseExtensions;
