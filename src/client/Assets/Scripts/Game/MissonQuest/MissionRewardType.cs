@@ -6,6 +6,9 @@ namespace BoardKings.MissonQuest
 		Gem,
 		Roll,
 		Coin,
-		MissionEnergy
+		MissionEnergy,
+
+		// the name another version of the platformer uses
+		None = Empty
 	}
 }
