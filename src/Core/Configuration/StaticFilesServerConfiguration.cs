@@ -8,5 +8,7 @@ namespace BoardKings.Game.Configuration
         public string RepositoryUrl { get; set; }
 
         public string PreLoginFileName { get; set; }
+
+        public string AssetBundleBaseUrl { get; set; }
     }
 }
