@@ -20,6 +20,10 @@ namespace BoardKings.Board
         public Sprite MayorPortrait;
         public GameObject MayorBunny;
 
+        // the layout itself (tiles, buildings, glue, anchors) and its board
+        public DefinitionLayout Layout;
+        public BoardLayoutData BoardData = new BoardLayoutData();
+
         public MiniGameExportData LayoutGame;
         public List<MiniGameExportData> SupportedLayoutGames = new List<MiniGameExportData>();
     }
