@@ -13,9 +13,6 @@ namespace BoardKings.Board
         public string Name;
         public int Version;
 
-        public DefinitionLayout Layout;
-        public BoardLayoutData BoardData;
-
         public GameObject MayorChat;
         public Sprite MayorPortrait;
         public GameObject MayorBunny;
