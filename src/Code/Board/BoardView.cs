@@ -68,10 +68,12 @@ namespace BoardKings.Board
         // the bounds of the board's tiles and where the board stands; the path tiles take the board's skin
         public void PositionAndSkinBoard(byte level, out Bounds modelBounds, out Vector3 worldPosition)
         {
-            modelBounds = new Bounds(transform.position, Vector3.zero);
+            Vector3 min = transform.position;
+            Vector3 max = transform.position;
             foreach (PathTileView tile in Tiles)
             {
-                modelBounds.Encapsulate(tile.transform.position);
+                min = Vector3.Min(min, tile.transform.position);
+                max = Vector3.Max(max, tile.transform.position);
                 if (_boardSkin != null)
                 {
                     tile.ChangeBoardSkin(_boardSkin);
@@ -80,9 +82,11 @@ namespace BoardKings.Board
 
             foreach (BuildingTileView buildingTile in BuildingTiles)
             {
-                modelBounds.Encapsulate(buildingTile.transform.position);
+                min = Vector3.Min(min, buildingTile.transform.position);
+                max = Vector3.Max(max, buildingTile.transform.position);
             }
 
+            modelBounds = new Bounds((min + max) * 0.5f, max - min);
             worldPosition = transform.position;
         }
 

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using System.Collections;
 using BoardKings.Audio.SFX;
 using BoardKings.Board;

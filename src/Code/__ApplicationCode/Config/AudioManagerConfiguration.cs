@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using System.Collections.Generic;
 using BoardKings.Audio.Channel;
 using BoardKings.Audio.Manager;

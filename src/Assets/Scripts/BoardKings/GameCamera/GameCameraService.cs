@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using UnityEngine;
 using strange.extensions.signal.impl;
 using BoardKings.Game;

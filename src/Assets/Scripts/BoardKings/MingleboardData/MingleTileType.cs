@@ -11,6 +11,8 @@ namespace BoardKings.Mingleboard.Data
 		Key,
 		Cash,
 		Premium,
-		Empty
+		Empty,
+		EscapeJailTile,
+		MingleCard
 	}
 }

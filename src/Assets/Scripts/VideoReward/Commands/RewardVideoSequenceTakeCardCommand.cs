@@ -1,3 +1,4 @@
+using BoardKings.Utils.DelayDispatch;
 using BoardKings.Analytics;
 using BoardKings.Board;
 using BoardKings.Cards.Deck;

@@ -1,3 +1,4 @@
+using MideRel.SaveManger;
 using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Dice.Communication;

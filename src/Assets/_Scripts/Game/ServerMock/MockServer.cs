@@ -133,7 +133,7 @@ namespace BoardKings.Game.ServerMock.Server
                 results = requestThrowDice.DebugDiceResult;
             }
 
-            if (!CollectionExtensions.IsNullOrEmpty(results))
+            if (!MideRel.Extensions.CollectionExtensions.IsNullOrEmpty(results))
             {
                 responseData.DiceResults = results;
             }
@@ -626,7 +626,7 @@ namespace BoardKings.Game.ServerMock.Server
                 diceResults = serverRequestAttackThrowDice.DebugDiceResult;
             }
 
-            if (!CollectionExtensions.IsNullOrEmpty(diceResults))
+            if (!MideRel.Extensions.CollectionExtensions.IsNullOrEmpty(diceResults))
             {
                 responseData.DiceResults = diceResults;
             }
@@ -978,7 +978,7 @@ namespace BoardKings.Game.ServerMock.Server
                 }
 
                 MinglePlayer victim = null;
-                if (!CollectionExtensions.IsNullOrEmpty<MinglePlayer>(preGeneratedVictims) && preGeneratedVictimIndex < preGeneratedVictims.Length)
+                if (!MideRel.Extensions.CollectionExtensions.IsNullOrEmpty<MinglePlayer>(preGeneratedVictims) && preGeneratedVictimIndex < preGeneratedVictims.Length)
                 {
                     victim = preGeneratedVictims[preGeneratedVictimIndex];
                     preGeneratedVictimIndex++;

@@ -10,7 +10,7 @@ namespace BoardKings.Themes.Data
     {
         private const string FIXED_MATERIALS_FOLDER = "Fixed/Materials/";
 
-        public static void ChangeBoardSkin(GameObject target, IBoardSkinData skin)
+        public static void ChangeBoardSkin(this GameObject target, IBoardSkinData skin)
         {
             if (skin != null)
             {
@@ -18,12 +18,12 @@ namespace BoardKings.Themes.Data
             }
         }
 
-        public static void CleanBoardSkin(GameObject target)
+        public static void CleanBoardSkin(this GameObject target)
         {
             Apply(target, renderer => null, renderer => IsBoardSkinned(renderer.name));
         }
 
-        public static void ChangeDependencySkin(GameObject target, FixedMaterialsData fixedMaterials)
+        public static void ChangeDependencySkin(this GameObject target, FixedMaterialsData fixedMaterials)
         {
             Apply(target, renderer => GetFixedMaterial(renderer.name, fixedMaterials));
         }
@@ -37,22 +37,22 @@ namespace BoardKings.Themes.Data
             fixedMaterials.FixedTransparentGlass = Resources.Load<Material>(FIXED_MATERIALS_FOLDER + "Fixed_Transparent_Glass");
         }
 
-        public static void ChangeDiceSkin(GameObject target, IDiceSkinAssets skin, string diceName)
+        public static void ChangeDiceSkin(this GameObject target, IDiceSkinAssets skin, string diceName)
         {
             ApplyToDice(target, diceName, false, skin == null ? null : skin.DiceSkinMap);
         }
 
-        public static void CleanDiceSkin(GameObject target, string diceName)
+        public static void CleanDiceSkin(this GameObject target, string diceName)
         {
             ApplyToDice(target, diceName, false, null);
         }
 
-        public static void ChangeDiceParticleSkin(GameObject target, IDiceSkinAssets skin, string diceName)
+        public static void ChangeDiceParticleSkin(this GameObject target, IDiceSkinAssets skin, string diceName)
         {
             ApplyToDice(target, diceName, true, skin == null ? null : skin.DiceSkinMap);
         }
 
-        public static void CleanDiceParticleSkin(GameObject target, string diceName)
+        public static void CleanDiceParticleSkin(this GameObject target, string diceName)
         {
             ApplyToDice(target, diceName, true, null);
         }

@@ -1,3 +1,4 @@
+using MideRel.JellyTween;
 using System.Collections;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.LoginSettings;

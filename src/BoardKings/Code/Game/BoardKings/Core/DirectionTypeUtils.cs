@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace BoardKings.Core
 {
     public static class DirectionTypeUtils
@@ -6,6 +8,13 @@ namespace BoardKings.Core
         public static DirectionType LoopNextDirection(this DirectionType direction)
         {
             return direction == DirectionType.Down ? DirectionType.Left : direction + 1;
+        }
+
+        // the direction as a world vector on the board's plane (a grid point's y runs along the world's z axis)
+        public static Vector3 GetWorldDirection(this DirectionType direction)
+        {
+            Point point = Point.GetDirectionPointFromType(direction);
+            return new Vector3(point.x, 0f, point.y);
         }
     }
 }

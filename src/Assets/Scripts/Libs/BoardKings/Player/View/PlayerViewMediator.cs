@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.Inventory;
 
 namespace BoardKings.Player

@@ -1,3 +1,4 @@
+using BoardKings.Utils.DelayDispatch;
 using System;
 using System.Collections.Generic;
 using MideRel.Extensions;

@@ -78,7 +78,7 @@ namespace BoardKings.Game.ServerMock.Server
             };
         }
 
-        public static List<GatchaData> GenerateGatchas(int width, int height, int depth, bool isFree)
+        public static List<GatchaData> GenerateGatchas(int width = 3, int height = 3, int depth = 3, bool isFree = false)
         {
             return Enumerable
                 .Range(0, width * height * depth)
