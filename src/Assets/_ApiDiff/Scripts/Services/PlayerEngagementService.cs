@@ -1,3 +1,4 @@
+using MideRel.SaveManger;
 using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Dice.Communication;
@@ -7,7 +8,6 @@ using BoardKings.TrainSystem;
 using BoardKings.Utils.Tokens;
 using strange.extensions.mediation.impl;
 using MideRel.Logs;
-using MideRel.SaveManger;
 using MideRel.Utils;
 
 namespace BoardKings.Services {

@@ -11,7 +11,6 @@ using BoardKings.Player;
 using MideRel.Appsflyer;
 using MideRel.Configuration.Interfaces;
 using MideRel.Logs;
-using JetBrains.Annotations;
 using Newtonsoft.Json;
 using strange.extensions.command.impl;
 

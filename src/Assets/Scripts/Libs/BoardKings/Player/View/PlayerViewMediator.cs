@@ -1,5 +1,5 @@
-using BoardKings.Inventory;
 using MideRel.Extensions;
+using BoardKings.Inventory;
 
 namespace BoardKings.Player
 {

@@ -1,3 +1,4 @@
+using BoardKings.Utils.DelayDispatch;
 using System;
 using System.Collections.Generic;
 using MideRel.Extensions;
@@ -6,7 +7,6 @@ using BoardKings.FreeEconomyTimersPanel.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Services;
 using BoardKings.Timing;
-using BoardKings.Utils.DelayDispatch;
 using BoardKings.Utils;
 using strange.extensions.signal.impl;
 
