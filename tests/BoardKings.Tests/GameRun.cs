@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using BoardKings.Example;
+using BoardKings.Game;
+using strange.extensions.context.impl;
+using strange.extensions.injector.api;
+using strange.extensions.injector.impl;
+using UnityEngine;
+using Xunit;
+
+// The engine, the contexts and PlayerPrefs are static: one game runs at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BoardKings.Tests
+{
+	// Starts the program as the example does: its scenes, preloader_scene, a click on the device (guest) button, frames.
+	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
+	// Each run begins with no objects, no contexts and no cross-context bindings, as a new process.
+	public sealed class GameRun
+	{
+		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
+
+		private static GameRun _current;
+
+		public readonly List<string> Log = new List<string>();
+
+		static GameRun()
+		{
+			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BoardKings.Tests", Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+			Application.logMessageReceived += (text, stackTrace, type) =>
+			{
+				if (_current != null) _current.Log.Add(type == LogType.Log ? text : type + ": " + text);
+			};
+		}
+
+		// preloader_scene loaded and its first frames stepped: on a first start (nothing saved) the login choice shows;
+		// otherwise the saved PlayerPrefs of the runs before stay, as on a device.
+		public static GameRun Preloader(bool firstStart = true)
+		{
+			UnityPlayer.Reset();
+			Context.firstContext = null;
+			Clear(typeof(Context), "contexts");
+			Clear(typeof(Context), "waiting");
+			Clear(typeof(InjectionBinder), "bindings", typeof(CrossContext).GetField("crossContextBinder", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+			if (firstStart) PlayerPrefs.DeleteAll();
+			_current = new GameRun();
+			Scenes.Register();
+			UnityPlayer.LoadScene("preloader_scene");
+			UnityPlayer.Frames(30);
+			return _current;
+		}
+
+		// The device (guest) button clicked and main_scene's startup run for the given frames.
+		public static GameRun Start(int frames = 60)
+		{
+			var run = Preloader();
+			run.Click(DeviceButton);
+			run.Frames(frames);
+			return run;
+		}
+
+		public IInjectionBinder Binder
+		{
+			get { return ((MVCSContext)GameObject.Find("Game").GetComponent<BKGameRoot>().context).injectionBinder; }
+		}
+
+		public T Get<T>()
+		{
+			return Binder.GetInstance<T>();
+		}
+
+		public void Click(string path)
+		{
+			Program.Click(path);
+		}
+
+		public void Frames(int n)
+		{
+			UnityPlayer.Frames(n);
+		}
+
+		public bool Logged(string text)
+		{
+			return Log.Exists(line => line.Contains(text));
+		}
+
+		private static void Clear(Type type, string field, object target = null)
+		{
+			object value = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(target);
+			if (value is IList) ((IList)value).Clear();
+			else ((IDictionary)value).Clear();
+		}
+	}
+}
