@@ -1,4 +1,6 @@
+using BoardKings.TrainSystem.Signals;
 using strange.extensions.signal.impl;
+using UnityEngine;
 
 namespace BoardKings.TrainSystem
 {
@@ -7,6 +9,9 @@ namespace BoardKings.TrainSystem
         TrainMovementData LastMovementData { get; set; }
         TrainStationMinglePlayerSign TrainStationMinglePlayerSign { get; set; }
         bool IsOnTrain { get; }
+        int RoundsCount { get; set; }
+        TravelToRemoteBoardData TravelToRemoteData { get; }
+        Transform TrainTransform { get; }
 
         Signal TrainReachedMidWayBackToLocalBoard { get; }
         Signal FinallyDepartTrainFromLocalBoard { get; }
