@@ -64,7 +64,7 @@ namespace BoardKings.Building
             return buildingData.Type != BuildingType.Regular && buildingData.Level == 0;
         }
 
-        public static bool IsBuiltTownHall(BuildingData buildingData)
+        public static bool IsBuiltTownHall(this BuildingData buildingData)
         {
             return buildingData.Type == BuildingType.TownHall && buildingData.Level > 0;
         }

@@ -20,5 +20,11 @@ namespace BoardKings.GUI.MainPanel.Signals
         }
 
         public SetMainUIVisibilitySignalContext(){}
+
+        // a plain show/hide of the whole main UI
+        public static implicit operator SetMainUIVisibilitySignalContext(bool show)
+        {
+            return new SetMainUIVisibilitySignalContext(show, show, show);
+        }
     }
 }

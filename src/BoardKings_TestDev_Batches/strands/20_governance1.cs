@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Economy;
+using BoardKings.Layouts.Definitions;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
 using BoardKings.Player;
@@ -33,6 +34,12 @@ namespace BoardKings.Board
         Vector3 BoardWorldPosition { get; set; }
         IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
         int Skin { get; }
+        DefinitionLayout DefinitionLayout { get; set; }
+        string LayoutId { get; }
+        string OwnLayoutId { get; }
+        int CopCapacity { get; set; }
+        int TownhallGemCapacity { get; set; }
+        IEnumerable<BuildingTileData> OccupiedBuildingTiles { get; }
 
         void SetSkin(int skin);
         void Initialize(BoardData boardData);
@@ -46,6 +53,9 @@ namespace BoardKings.Board
         byte NextPathTileIndex(byte tileIndex);
         PathTileViewData NextPathTile(byte tileIndex);
         BuildingTileData FindFirstBuildingByType(BuildingType buildingToFind);
+        BuildingTileData GetFirstBuildingByType(BuildingType buildingToFind);
+        BuildingTileData GetBuildingTileByBuildingId(int buildingIndex);
+        int GetTileIndexByBuildingId(int buildingIndex);
         PathTileViewData GetPathTileByBuildingId(byte buildingIndex);
         PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);
         int GetMaxPoliceCarLimit();

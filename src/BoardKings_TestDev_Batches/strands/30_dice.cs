@@ -6,6 +6,8 @@ namespace BoardKings.Dice
     {
         NoRolls,
         PlayerMoving,
+        NotEnoughRolls,
+        Cancelled,
     }
 }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.Board.Data;
 using BoardKings.Board.Signals;
 using BoardKings.Building;
+using BoardKings.Layouts.Definitions;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
@@ -36,6 +37,18 @@ namespace BoardKings.Board
         public Vector3 BoardWorldPosition { get; set; }
         public IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
         public int OwnOccupiedCount { get; private set; }
+        public DefinitionLayout DefinitionLayout { get; set; }
+        public int CopCapacity { get; set; }
+        public int TownhallGemCapacity { get; set; }
+
+        // a board without a layout name is the square board of its tile count
+        public string LayoutId { get { return GetLayoutId(BoardData); } }
+        public string OwnLayoutId { get { return GetLayoutId(_ownedBoard); } }
+
+        public IEnumerable<BuildingTileData> OccupiedBuildingTiles
+        {
+            get { return _buildingTiles.Where(tile => tile.BuildingData != null && tile.BuildingData.OccupiedBy != null); }
+        }
 
         public List<BuildingData> UniqueBuildingsData
         {
@@ -126,6 +139,27 @@ namespace BoardKings.Board
         public BuildingTileData FindFirstBuildingByType(BuildingType buildingToFind)
         {
             return _buildingTiles.FirstOrDefault(tile => tile.BuildingData != null && tile.BuildingData.Type == buildingToFind);
+        }
+
+        public BuildingTileData GetFirstBuildingByType(BuildingType buildingToFind)
+        {
+            return FindFirstBuildingByType(buildingToFind);
+        }
+
+        public BuildingTileData GetBuildingTileByBuildingId(int buildingIndex)
+        {
+            return _buildingTiles.FirstOrDefault(tile => tile.BuildingIndex == buildingIndex);
+        }
+
+        public int GetTileIndexByBuildingId(int buildingIndex)
+        {
+            PathTileViewData pathTile = GetPathTileByBuildingId((byte)buildingIndex);
+            return pathTile == null ? -1 : pathTile.PathTileIndex;
+        }
+
+        private static string GetLayoutId(BoardData board)
+        {
+            return board == null ? null : board.LayoutId ?? board.Tiles.Count + "TilesSquare";
         }
 
         public byte NextPathTileIndex(byte tileIndex)

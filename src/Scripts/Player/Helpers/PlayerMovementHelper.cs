@@ -84,12 +84,12 @@ namespace BoardKings.Player.Helpers
 			return playerMoveData;
 		}
 
-		public static PlayerStepMoveData GenerateStepData( IBoardModel boardModel, byte pathTileIndex, bool isLastStep )
+		public static PlayerStepMoveData GenerateStepData( IBoardModel boardModel, byte pathTileIndex, bool last )
 		{
 			var stepData = new PlayerStepMoveData 
 			{
 				PathTileIndex = pathTileIndex,
-				IsLastStep = isLastStep,
+				IsLastStep = last,
 			};
 
 			var pathTileData = boardModel.GetPathTile( pathTileIndex );

@@ -47,7 +47,7 @@ namespace BoardKings.Game.Communication
 
         void RequestThrowDice();
 
-        void RequestBuildingUpgrade(BuildingUpgradeData buildingUpgradeData, bool isFiredFromQuestMenu, int gemsUsed);
+        void RequestBuildingUpgrade(BuildingUpgradeData buildingUpgradeData, bool isFiredFromQuestMenu, int gemsUsed = 0);
 
         RSG.IPromise<ServerResponseLandingQuestPurchase> RequestLandingQuestPurchase();
 

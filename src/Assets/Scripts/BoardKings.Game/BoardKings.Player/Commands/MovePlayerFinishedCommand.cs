@@ -154,7 +154,7 @@ namespace BoardKings.Player.Commands
 
 			if (!ParamServerResponseDiceThrow.NewQuests.IsNullOrEmpty())
 			{
-				QuestModel.SetBuildingUpgradeData(this.ParamServerResponseDiceThrow.NewQuests, dispatchSignal:false);
+				QuestModel.SetBuildingUpgradeData(this.ParamServerResponseDiceThrow.NewQuests, silent:true);
 			}
 
 			BuildingDataChangedSignal.Dispatch();

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Economy;
-using BoardKings.LayoutTransition.SubLayouts;
 using BoardKings.LevelUp.Communication;
 using BoardKings.LevelUp.Signals;
 using BoardKings.Utils;

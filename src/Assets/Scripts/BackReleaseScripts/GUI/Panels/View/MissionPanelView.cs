@@ -4,7 +4,6 @@ using BoardKings.Path.Data;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
 using BoardKings.Utils.GUI;
-using GameAssets.FMOD;
 using RSG;
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;

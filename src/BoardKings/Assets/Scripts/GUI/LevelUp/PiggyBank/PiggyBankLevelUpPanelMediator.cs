@@ -1,7 +1,6 @@
 using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.LoginSettings;
-using BoardKings.LoginSettings.Data;
 using BoardKings.Themes.Signals;
 using RSG;
 

@@ -1,5 +1,4 @@
 using BoardKings.LoginSettings;
-using BoardKings.LoginSettings.Data;
 using RSG;
 using BoardKings.Building;
 

@@ -2,7 +2,6 @@ using BoardKings.Board.Signals;
 using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.LoginSettings;
-using BoardKings.LoginSettings.Data;
 using BoardKings.Themes.Signals;
 using RSG;
 

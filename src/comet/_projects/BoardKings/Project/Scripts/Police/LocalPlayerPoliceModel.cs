@@ -4,6 +4,9 @@ namespace BoardKings.Police
     {
         private int _policeCount;
 
+        // the gems the police chief's refresh offer costs; below 0 while there is no offer
+        public int PoliceRefreshOfferPrice { get; set; } = -1;
+
         public int PoliceCount
         {
             get
