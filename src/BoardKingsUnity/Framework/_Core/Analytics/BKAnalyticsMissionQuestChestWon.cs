@@ -11,6 +11,7 @@ namespace BoardKings.Analytics.Events
             PrizeTypeAmountChest = prizeTypeAmountChest;
         }
 
+        public int CurrentMileStone { get; set; }
         public Dictionary<string, long> PrizeTypeAmountChest { get; set; }
         [System.ComponentModel.DefaultValue(null)]
         public bool? LandmarksWon { get; set; }

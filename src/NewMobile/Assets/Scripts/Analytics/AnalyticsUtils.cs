@@ -27,6 +27,11 @@ namespace BoardKings.Analytics
             return AttackType.None;
         }
 
+        public static string TrialTypeAnalyticsString(Trial.Data.TrialTypes trialType)
+        {
+            return trialType.ToString();
+        }
+
         public static string TranslatePurchaseItemTypeToAnalytics(PurchaseItemType purchaseType)
         {
             if (purchaseType == PurchaseItemType.Keys)

@@ -635,7 +635,7 @@ namespace BoardKings.Analytics {
         private string GetCurrentSale() {
             var sales = new List<string>();
             
-            PromotionPopupData promotionPopupData = PromotionManager.PromotionPopupData;
+            BoardKings.Promotion.PromotionPopupData promotionPopupData = PromotionManager.PromotionPopupData;
             if (promotionPopupData != null && !promotionPopupData.PromoPopupID.IsNullOrEmpty()) {
                 sales.Add(promotionPopupData.PromoPopupID);
             }
