@@ -13,12 +13,13 @@ namespace BoardKings.Board
         public string Name;
         public int Version;
 
-        public DefinitionLayout Layout;
-        public BoardLayoutData BoardData;
-
         public GameObject MayorChat;
         public Sprite MayorPortrait;
         public GameObject MayorBunny;
+
+        // the layout itself (tiles, buildings, glue, anchors) and its board
+        public DefinitionLayout Layout;
+        public BoardLayoutData BoardData = new BoardLayoutData();
 
         public MiniGameExportData LayoutGame;
         public List<MiniGameExportData> SupportedLayoutGames = new List<MiniGameExportData>();
