@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Text;
 using BoardKings.Analytics;
@@ -11,6 +12,8 @@ namespace BoardKings.Analytics.Sender
 {
     public class GardevelAnalyticsSender : IAnalyticsSender
     {
+        public event Action<string> ServerResponse;
+
         public void SubmitSingleEvent(SerializedEventToSend eventToSend)
         {
             SubmitEvent(eventToSend);

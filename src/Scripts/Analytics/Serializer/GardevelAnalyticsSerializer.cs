@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BoardKings.Configuration;
+using MideRel.Analytics;
 using UnityEngine;
 
 namespace BoardKings.Analytics.Serializer

@@ -7,9 +7,9 @@ namespace BoardKings.Analytics.Events
         [DefaultValue(0)]
         public long Amount;
 
-        public BKAnalyticsEventCollectFine(long amount) : base("Collect_Fine")
+        public BKAnalyticsEventCollectFine(long keysCollected) : base("Collect_Fine")
         {
-            Amount = amount;
+            Amount = keysCollected;
         }
     }
 }

@@ -5,9 +5,9 @@ namespace BoardKings.Analytics.Events
         public int TotalCoinsEarned;
         public string TriggeredBy;
 
-        public BKAnalyticsEventPiggyBankLand(int totalCoinsEarned, string triggeredBy) : base("PiggyBank_Land")
+        public BKAnalyticsEventPiggyBankLand(int coinsEarned, string triggeredBy) : base("PiggyBank_Land")
         {
-            TotalCoinsEarned = totalCoinsEarned;
+            TotalCoinsEarned = coinsEarned;
             TriggeredBy = triggeredBy;
         }
     }

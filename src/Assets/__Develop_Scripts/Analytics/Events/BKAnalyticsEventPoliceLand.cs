@@ -9,9 +9,9 @@ namespace BoardKings.Analytics.Events
 
         public string TriggeredBy;
 
-        public BKAnalyticsEventPoliceLand(string totalPoliceEarned, string triggeredBy) : base("Police_Land")
+        public BKAnalyticsEventPoliceLand(string copsSummoned, string triggeredBy) : base("Police_Land")
         {
-            TotalPoliceEarned = totalPoliceEarned;
+            TotalPoliceEarned = copsSummoned;
             TriggeredBy = triggeredBy;
         }
     }

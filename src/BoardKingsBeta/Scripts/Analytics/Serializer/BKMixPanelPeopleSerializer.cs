@@ -30,6 +30,9 @@ namespace BoardKings.Analytics.Serializer
 		public event Action<SerializedEventToSend> OnSendSerializedEvent;
 		public event Action<SerializedEventToSend> OnSendSerializedEventBatch;
 
+		protected string EngageUrlFormat { get; set; } = API_ENGAGE_URL_FORMAT;
+		protected string EngageUrlBatchFormat { get; set; } = API_ENGAGE_URL_FORMAT_BATCH;
+
 		public BKMixPanelPeopleSerializer(string token, string distinctId)
 		{
 			_token = token;
@@ -39,7 +42,7 @@ namespace BoardKings.Analytics.Serializer
 		public void LogEvent(AbstractAnalyticsEvent eventToLog, IDictionary<string, object> sessionContext)
 		{
 			SerializedEventToSend serializedEvent;
-			var isValid = ProcessEvent(eventToLog, sessionContext, API_ENGAGE_URL_FORMAT, out serializedEvent);
+			var isValid = ProcessEvent(eventToLog, sessionContext, EngageUrlFormat, out serializedEvent);
 			if (isValid)
 			{
 				OnSendSerializedEvent.SafeInvoke(serializedEvent);
@@ -51,7 +54,7 @@ namespace BoardKings.Analytics.Serializer
 			foreach (var eventToLog in eventsToLog)
 			{
 				SerializedEventToSend serializedEvent;
-				var isValid = ProcessEvent(eventToLog, sessionContext, API_ENGAGE_URL_FORMAT_BATCH, out serializedEvent);
+				var isValid = ProcessEvent(eventToLog, sessionContext, EngageUrlBatchFormat, out serializedEvent);
 				if (isValid)
 				{
 					OnSendSerializedEventBatch.SafeInvoke(serializedEvent);
@@ -61,6 +64,12 @@ namespace BoardKings.Analytics.Serializer
 
 		private string ReformatAsMixPanelEvent(Dictionary<string, object> eventData, IDictionary<string, object> sessionContext)
 		{
+			ReformatEventData(eventData, sessionContext);
+			return JsonUtil.Serialize(eventData);
+		}
+
+		protected virtual void ReformatEventData(Dictionary<string, object> eventData, IDictionary<string, object> sessionContext)
+		{
 			eventData[EVENT_TOKEN_KEY] = _token;
 			eventData[EVENT_DISTINCT_ID_KEY] = _distinctId;
 			eventData[EVENT_TIME_KEY] = DateTime.Now.GetPosixTimestamp();
@@ -69,8 +78,6 @@ namespace BoardKings.Analytics.Serializer
 			{
 				eventData[keyValuePair.Key] = keyValuePair.Value;
 			}
-
-			return JsonUtil.Serialize(eventData);
 		}
 
 		private bool ProcessEvent(AbstractAnalyticsEvent eventToLog, IDictionary<string, object> sessionContext,

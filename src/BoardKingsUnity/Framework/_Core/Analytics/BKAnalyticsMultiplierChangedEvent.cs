@@ -7,10 +7,10 @@ namespace BoardKings.Analytics.Events
         const string TRIGGERED_FROM_MENU= "Menu";
         const string TRIGGERED_FROM_OUT_OF_ROLLS = "OutOfRolls";
         
-        public BKAnalyticsMultiplierChangedEvent(int? multiplierChosen, bool outOfRolls) : base("Multiplier_Changed")
+        public BKAnalyticsMultiplierChangedEvent(int? multiplierChosen, bool isAutomatic) : base("Multiplier_Changed")
         {
             MultiplierChosen = multiplierChosen;
-            TriggeredBy = outOfRolls ? TRIGGERED_FROM_OUT_OF_ROLLS : TRIGGERED_FROM_MENU;
+            TriggeredBy = isAutomatic ? TRIGGERED_FROM_OUT_OF_ROLLS : TRIGGERED_FROM_MENU;
         }
         
         [JsonProperty("Multiplier_Chosen"), System.ComponentModel.DefaultValue(null)]

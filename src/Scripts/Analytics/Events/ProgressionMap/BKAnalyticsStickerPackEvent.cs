@@ -24,6 +24,8 @@ namespace Analytics.Events.StickerBook
         [DefaultValue(null)] public Dictionary<string, int> RarityTypeAmount;
 
         [DefaultValue(null)] public string PackId;
+        [DefaultValue(null)] public string ActiveAlbum;
+        public bool ActiveStickerBookDryMode;
 
         public BKAnalyticsStickerPackEvent() : base(EVENT_NAME) { }
 

@@ -20,15 +20,15 @@ namespace BoardKings.Analytics.Events
 
         #region Constructor
 
-        public BKAnalyticsEventTakeBack(int buildingLevel, byte pathTileId, byte buildingTileId, BuildingType buildingType, string remoteUserId, TravelType remoteUserType) : 
+        public BKAnalyticsEventTakeBack(int buildingLevel, byte tileId, byte buildingId, BuildingType buildingType, string previousOccupierPlayerId, TravelType travelType) : 
             base("Take_Back")
         {
             this.BuildingLevel = buildingLevel;
             this.BuildingType = buildingType.ToString();
-            this.BuildingTileId = pathTileId;
-            this.BuildingId = buildingTileId;
-            this.RemoteUserId = remoteUserId;
-            this.RemoteUserType = remoteUserType.ToString();
+            this.BuildingTileId = tileId;
+            this.BuildingId = buildingId;
+            this.RemoteUserId = previousOccupierPlayerId;
+            this.RemoteUserType = travelType.ToString();
         }
         #endregion
     }

@@ -10,9 +10,9 @@ namespace BoardKings.Analytics.Events
 
         #region Constructor
 
-        public BKAnalyticsEventTownHallLand(int totalGemsEarned, string triggeredBy) : base("TownHall_Land")
+        public BKAnalyticsEventTownHallLand(int gemsEarned, string triggeredBy) : base("TownHall_Land")
         {
-            this.TotalGemsEarned = totalGemsEarned;
+            this.TotalGemsEarned = gemsEarned;
             this.TriggeredBy = triggeredBy;
         }
         #endregion

@@ -8,7 +8,10 @@ namespace BoardKings.Analytics.Events
         {
             Inventory,
             Landmarks,
-            Exit
+            Exit,
+            Shop,
+            Map,
+            CloseButton
         }
 
         public BKAnalyticsMissionPanelCloseEvent(int completedQuests, CloseTrigger closeTrigger)

@@ -5,6 +5,7 @@ namespace BoardKings.Building.Commands
 
 	using Analytics;
 	using Analytics.Events;
+	using Analytics.Events.Data;
 	using Audio.SFX;
 	using Board;
 	using Board.Data;
