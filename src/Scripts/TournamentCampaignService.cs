@@ -1,74 +1,42 @@
 using BoardKings.Building;
-using BoardKings.Building.Data;
 using BoardKings.Game;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
-using BoardKings.Game.Communication.Server.Live;
-using BoardKings.Game.Data;
-using BoardKings.Game.Props.Data;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.SomethingWrong;
 using BoardKings.GUI.Trial;
 using BoardKings.GUI.Trial.Tournament;
-using BoardKings.Games.Boards;
 using BoardKings.Inventory;
 using BoardKings.Inventory.Data;
-using BoardKings.Inventory.Enums;
 using BoardKings.Inventory.Signals;
-using BoardKings.MasterBuilding.Data;
-using BoardKings.Network;
-using BoardKings.Network.API;
 using BoardKings.PlayerTrial;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.PlayerTrial.Signals;
-using BoardKings.Services.Commands.SoomlaStore;
-using BoardKings.Services.Soomla.Store;
-using BoardKings.Settings.Themes.Configuration;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Communication;
 using BoardKings.Tournament.Communication.Attributes;
 using BoardKings.Tournament.Communication.Signals;
 using BoardKings.Tournament.Data;
 using BoardKings.Trial.Communication;
-using BoardKings.Loot.Chests.Prize.Communication.Messages.Models;
-using BoardKings.Loot.Chests.Utils;
 using BoardKings.Services;
-using BoardKings.Games.Boards.Spin;
 using BoardKings.Timing;
 using BoardKings.Timing.Timer;
-using BoardKings.Utils.EventBus;
 using BoardKings.Utils.GUI;
-using BoardKings.Utils.ResourcesExtension;
-using BoardKings.Logging;
-using BoardKings.Services.AssetBundles;
 using BoardKings.DownloadingStats;
 using BoardKings.Scriptables;
-using BoardKings.Services.Tracking.Analytics;
-using BoardKings.Services.Tracking.Analytics.Data;
-using BoardKings.Settings.Configuration.ConfigFach;
-using BoardKings.Services.Configutaration;
-using Ninja.GameAnalytics;
 using RSG;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BoardKings.Settings.Configuration;
-using MideRel.Log;
 using MideRel.SaveManger;
-using BoardKings.Season.Data;
-using BoardKings.TrainSystem.Models;
 using MideRel.Extensions;
 using UnityEngine;
 using ShowPopupSignal = BoardKings.GUI.Popup.Signals.ShowPopupSignal;
 using ShowPopupData = BoardKings.GUI.Popup.Signals.ShowPopupData;
-using BoardKings.PrizeAsset;
 using BoardKings.Themes.Signals;
 using BoardKings.Utils.RSGPromiseExtensions;
-using BoardKings.Services.Analytics;
 using BoardKings.Types;
-using BoardKings.Types.Conversions;
 using BoardKings.Themes;
-using BoardKings.Season;
 using BoardKings.Tournament.Loader;
 using BoardKings.GUI.Popup.Signals;
 
@@ -201,6 +169,14 @@ namespace BoardKings.Tournament
 		public TournamentService ActiveTournamentService { get; private set; }
 
 		public ScriptableTournamentBundle TrialVisualConfiguration { get; private set; }
+
+		public ScriptableTournamentBundle TournamentVisualConfiguration { get { return TrialVisualConfiguration; } }
+
+		public bool IsPlayerEligibleForTournament { get { return IsPlayerEligibleForTrial; } }
+
+		public List<TournamentActionInfo> TournamentActionInfo { get { return TrialActionInfo; } }
+
+		public TournamentDescriptionData TournamentDescriptionData { get { return TrialDescriptionData; } }
 
 		public TournamentService CompletedTournamentService { get; private set; }
 

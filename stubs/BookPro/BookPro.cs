@@ -168,6 +168,19 @@ public class AutoFlip : MonoBehaviour
 		Flip(FlipMode.LeftToRight, count);
 	}
 
+	// Turns the pages, then calls onComplete (turns happen at once here).
+	public void FlipRightPage(int count, Action onComplete)
+	{
+		FlipRightPage(count);
+		onComplete();
+	}
+
+	public void FlipLeftPage(int count, Action onComplete)
+	{
+		FlipLeftPage(count);
+		onComplete();
+	}
+
 	private void Flip(FlipMode flipMode, int count)
 	{
 		for (int i = 0; i < count && ControledBook.CanTurn(flipMode); i++)

@@ -5,6 +5,7 @@ namespace BoardKings.Audio.SFX
     public interface ISFXManager
     {
         IAudioPlaybackToken Play(string sfxName, bool loop = false);
+        IAudioPlaybackToken Play(string sfxName, float volumeScale);
         BoardKings.Audio.Channel.IAudioChannel Channel { get; }
     }
 }

@@ -23,6 +23,8 @@ namespace BoardKings.Board
         int OwnProgressionLevel { get; }
         int ProgressionLevel { get; }
         int OwnBoardLevel { get; }
+        string OwnLayoutId { get; }
+        string LayoutId { get; }
         int OwnOccupiedCount { get; }
         int OwnBoardPoliceLevel { get; }
         int OwnBoardTileCount { get; }

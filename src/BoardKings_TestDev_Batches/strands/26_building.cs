@@ -54,6 +54,8 @@ namespace BoardKings.Building
         CarrotKing,
         Empty,
         None = Empty,
+        Path = Empty,
+        Ground = Empty,
     }
 
     public interface IBuildingPhotoBoothService

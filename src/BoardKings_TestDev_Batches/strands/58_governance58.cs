@@ -15,5 +15,6 @@ namespace BoardKings.Cards
         MoveToSteal,
         MoveToOccupied,
         RainingDice,
+        StickerPack,
     }
 }

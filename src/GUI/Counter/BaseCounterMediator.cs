@@ -69,7 +69,7 @@ namespace BoardKings.GUI.Counter
             _isInteractible = true;
         }
 
-        private void OnPlayerMoveStart(ServerResponseDiceThrow serverResponseDiceThrow, strange.extensions.promise.api.IPromise promise)
+        private void OnPlayerMoveStart(ServerResponseDiceThrow serverResponseDiceThrow, string actionToken, strange.extensions.promise.api.IPromise promise)
         {
             if (serverResponseDiceThrow.LandedBuilding == BuildingType.Gatcha)
             {

@@ -1,5 +1,7 @@
 using DataObjects.Player.Data.News;
 using System.Collections.Generic;
+using BoardKings.StickerSystem;
+using BoardKings.Tournament.Data;
 
 namespace BoardKings.Game.Communication
 {
@@ -12,6 +14,10 @@ namespace BoardKings.Game.Communication
 		public List<string> ClientMissingOpLogEntries { get; set; }
 
 		public List<BaseNewsItem> News { get; set; }
+
+		public List<StickerPack> Stickers { get; set; }
+
+		public List<TournamentActionData> TournamentActionData { get; set; }
 
 		public BaseServerResponse()
 		{

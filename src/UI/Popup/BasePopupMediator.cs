@@ -7,6 +7,9 @@ namespace BoardKings.GUI.Popup
         protected abstract PopupType PopupType { get; }
         protected abstract PopupView MediatedBasePopupView { get; }
 
+        // whether the popup's buttons make the click sound (the popups that play it set this)
+        protected bool IsAudioPlayedOnButtonClick { get; set; }
+
         [PostConstruct]
         public void Initialize()
         {
@@ -37,6 +40,11 @@ namespace BoardKings.GUI.Popup
             base.OnRemove();
 
             MediatedBasePopupView.BackClickedSignal.RemoveListener(OnBackClicked);
+        }
+
+        protected virtual void OnButtonClicked()
+        {
+            //No-op
         }
 
         protected virtual void OnBackClicked()

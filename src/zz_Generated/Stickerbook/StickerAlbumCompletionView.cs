@@ -1,6 +1,7 @@
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;
+using MideRel.Extensions;
 using System.Collections;
 using UnityEngine;
 

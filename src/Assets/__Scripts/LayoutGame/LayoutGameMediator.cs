@@ -13,7 +13,7 @@ using strange.extensions.signal.impl;
 
 namespace BoardKings.LayoutGame
 {
-    public class LayoutGameMediator : BaseMediator<LayoutGameView>, ILayoutGameDisplayer
+    public class LayoutGameMediator : BaseMediator<LayoutGameView>, ILayoutGameDisplayer, IDisplayBorrower
     {
         private static int AlternativeUILayer;
 

@@ -27,10 +27,11 @@ using BoardKings.GUI.Popup;
 using MiniGames;
 using BoardKings.LayoutTransition.Signals;
 using BoardKings.GUI.Popup.Signals;
+using BoardKings.Types;
 
 namespace BoardKings.LayoutGame
 {
-    public class LayoutGameService : ILayoutGameService
+    public class LayoutGameService : ILayoutGameService, IDisplayBorrower
     {
         private const string WRONG_ID_ERROR_FORMAT = "LayoutGame: Server Expects Game Id {0}, Current Layout Supports {1}";
         private const string MISSING_SERVER_RESPONSE = "LayoutGame: Missing Server Response";
@@ -145,7 +146,7 @@ namespace BoardKings.LayoutGame
 
         #region Private methods
 
-        private void OnBoardLoaded(BoardData boardData, bool isReload)
+        private void OnBoardLoaded(BoardData boardData, bool isReload, BoardInitializationType initializationType)
         {
             AssureGameDisposed();
             

@@ -120,6 +120,11 @@ namespace BoardKings.Inventory.Data
             UnlockedThemeIds = UnlockedThemeIds.ConcatItems(themeId).ToArray();
         }
 
+        public void LockTheme(int themeId)
+        {
+            UnlockedThemeIds = UnlockedThemeIds.Where(id => id != themeId).ToArray();
+        }
+
         public AvatarData GetAvatarById(int avatarGid)
         {
             return _avatarsById[avatarGid];

@@ -5,6 +5,7 @@ namespace BoardKings.StickerSystem
         Unqualified,
         Pending,
         Claimed,
-        Disabled
+        Disabled,
+        Unspecified = Unqualified
     }
 }

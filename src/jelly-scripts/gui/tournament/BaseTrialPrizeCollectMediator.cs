@@ -144,10 +144,10 @@ namespace BoardKings.GUI.Trial
 		}
 
 		protected TrialPrize GetPrizeByPosition(LeaderboardPositionPrize<GiftingValuablesType> prizeTier,
-			byte? prizeThemeId,
-			Dictionary<int, string> stickerPackStyles,
-			Dictionary<int, StickerPackPrizeInfo> stickerPacksPrizes,
-			string stickerPackAlbumId)
+			byte? prizeThemeId = null,
+			Dictionary<int, string> styles = null,
+			Dictionary<int, StickerPackPrizeInfo> stickerPacksPrizes = null,
+			string albumId = null)
 		{
 			if(prizeTier == null || prizeTier.GiftValuablesAmount.IsNullOrEmpty())
 			{
@@ -175,7 +175,7 @@ namespace BoardKings.GUI.Trial
 			};
 
 			TrialPrize trialPrize = new TrialPrize(trialResource, theme != null ? prizeThemeId : null);
-			trialPrize.StickerPackData = SetStickerPackData(valuableGifts, stickerPackStyles, stickerPacksPrizes, stickerPackAlbumId);
+			trialPrize.StickerPackData = SetStickerPackData(valuableGifts, styles, stickerPacksPrizes, albumId);
 			trialPrize.HasRealStickers = trialPrize.StickerPackData != null;
 			if (trialPrize.Resource.IsZero && trialPrize.ThemeId == null && trialPrize.StickerPackData == null)
 			{

@@ -25,6 +25,10 @@ namespace BoardKings.GameCamera
 			SetUserInteractionEnabled = new Signal<bool>();
 			SetCameraShakeEnabled = new Signal<bool>();
 			AnimateCameraFOV = new Signal<float, float?>();
+			ForceInteractionDisabled = new Signal();
+			ForceInteractionEnabled = new Signal();
+			ForceInteractionDisabled.AddListener(() => SetUserInteractionEnabled.Dispatch(false));
+			ForceInteractionEnabled.AddListener(() => SetUserInteractionEnabled.Dispatch(true));
 		}
 
         #region Signals
@@ -40,6 +44,8 @@ namespace BoardKings.GameCamera
         public Signal<Transform> StartCameraFollow { get; private set; }
         public Signal StopCameraFollow { get; private set; }
         public Signal<bool> SetUserInteractionEnabled { get; private set; }
+        public Signal ForceInteractionDisabled { get; private set; }
+        public Signal ForceInteractionEnabled { get; private set; }
         public Signal<bool> SetCameraShakeEnabled { get; private set; }
         public Signal<float, float?> AnimateCameraFOV { get; private set; }
         #endregion

@@ -18,6 +18,8 @@ namespace BoardKings.GameCamera
         Signal<Transform> StartCameraFollow { get; }
         Signal StopCameraFollow { get; }
         Signal<bool> SetUserInteractionEnabled { get; }
+        Signal ForceInteractionDisabled { get; }
+        Signal ForceInteractionEnabled { get; }
         Signal<bool> SetCameraShakeEnabled { get; }
         Signal<float, float?> AnimateCameraFOV { get; }
     }

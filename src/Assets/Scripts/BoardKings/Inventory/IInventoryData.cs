@@ -10,6 +10,7 @@ namespace BoardKings.Inventory
 		ThemeData[] AllThemes { get; }
 
 		void UnlockTheme(int themeId);
+		void LockTheme(int themeId);
 		AvatarData GetAvatarById(int avatarGid);
 		int[] GetUnlockedDieIds();
 		ThemeData GetThemeData(int themeId);

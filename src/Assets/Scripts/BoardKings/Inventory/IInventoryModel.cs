@@ -20,9 +20,10 @@ namespace BoardKings.Inventory
 
 		IPromise ChangeAppearence(ChangeAppearanceData changeAppearanceData,
 			ChangeAppearanceSourceType changeAppearanceSourceType = ChangeAppearanceSourceType.SettingsPanel);
+		void ChangeAppearenceNoServer(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType changeAppearanceSourceType);
 		void ApplyPlayerInventoryState(PlayerMetaData playerMetaData, ThemeData[] themes, int ownBoardSkin);
 		void UnlockDice(int diceId);
-		IPromise UnlockTheme(int themeId, bool sendServerRequest);
+		IPromise UnlockTheme(int themeId, bool sendServerRequest = false);
 		void CollectAvatar(AvatarData avatarData);
 		void RegisterAvatarDataToPeopleUpdate(int avatarId);
 	}

@@ -100,6 +100,16 @@ namespace BoardKings.Inventory
 				});
 		}
 
+		public void ChangeAppearenceNoServer(ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType changeAppearanceSourceType)
+		{
+			ResponseChangeAppearanceSuccessSignal.Dispatch(new ServerResponseChangeAppearance
+			{
+				CurrentAvatar = changeAppearanceData.AvatarId.HasValue ? _data.GetAvatarById(changeAppearanceData.AvatarId.Value) : null,
+				CurrentSkinId = changeAppearanceData.BoardThemeId,
+				CurrentDiceId = changeAppearanceData.DiceId
+			}, changeAppearanceSourceType);
+		}
+
 		private BKAnalyticsEventAppearanceChange CreateChangeAppearenceAnalytic(ServerResponseChangeAppearance response, ChangeAppearanceData changeAppearanceData, ChangeAppearanceSourceType changeAppearanceSourceType)
 		{
 			if (changeAppearanceSourceType != ChangeAppearanceSourceType.CheatEngine
@@ -202,7 +212,7 @@ namespace BoardKings.Inventory
 			InventoryNewCollectedModel.AddNewDice(diceId);
 		}
 
-		public IPromise UnlockTheme(int themeId, bool sendServerRequest)
+		public IPromise UnlockTheme(int themeId, bool sendServerRequest = false)
 		{
 			if (sendServerRequest)
 			{

@@ -1,11 +1,11 @@
 namespace BoardKings.Player
 {
-    public class LeaderboardPlayer : BasePlayer
+    public class LeaderboardPlayer : BasePublicPlayer
     {
         public LeaderboardPlayer()
         {}
 
-        public LeaderboardPlayer(BasePlayer playerData,long tournamentScore,int position) : base(playerData)
+        public LeaderboardPlayer(BasePlayer playerData,long tournamentScore,int position) : base(playerData, playerData is BasePublicPlayer publicPlayer ? publicPlayer.PublicPlayerId : null)
         {
             TournamentScore = tournamentScore;
             Position = position;

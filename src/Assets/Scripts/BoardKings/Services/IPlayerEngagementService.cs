@@ -7,5 +7,9 @@ namespace BoardKings.Services
 		void ReleaseEngagement( string token );
 
 		bool IsPlayerEngaged { get; }
+
+		bool CanOpenStickerPacks { get; }
+
+		bool CanOpenMissionQuest { get; }
 	}
 }

@@ -33,7 +33,7 @@ namespace BoardKings.GUI.Economy
         /// <param name="isFlat">If set to <c>true</c> is flat.</param>
         /// <param name="flatIconColor">Flat icon color.</param>
         /// <param name="isAddition">If set to <c>true</c> is addition.</param>
-        public virtual bool Draw(BKResource resource, ResourceType type, bool isFlat, Color? flatIconColor = null, bool isAddition = false) {
+        public virtual bool Draw(BKResource resource, ResourceType type, bool isFlat = false, Color? flatIconColor = null, bool isAddition = false) {
             Dictionary<ResourceType, BKResourcePart> parts = resource.ToPartsMap();
             BKResourcePart part = BKResourcePart.Zero;
             parts.TryGetValue(type, out part);
@@ -50,7 +50,7 @@ namespace BoardKings.GUI.Economy
         /// <param name="isFlat">If set to <c>true</c> is flat.</param>
         /// <param name="flatIconColor">Flat icon color.</param>
         /// <param name="isAddition">If set to <c>true</c> is addition.</param>
-        public virtual bool Draw(ResourceType resourceType, string amountText, bool isFlat, Color? flatIconColor = null, bool isAddition = false) {
+        public virtual bool Draw(ResourceType resourceType, string amountText, bool isFlat = false, Color? flatIconColor = null, bool isAddition = false) {
             ResourceTypeVisualSetting visualSetting = VisualSettingForResourceType(resourceType);
             string amount = isAddition ? StringFormattingUtils.GetAdditionCurrencyText(amountText) : amountText;
             Label = amount;

@@ -14,7 +14,7 @@ namespace BoardKings.GUI.Economy
         [SerializeField]
         private Shadow[] _textShadows;
 
-        public override bool Draw(ResourceType resourceType, string amountText, bool isFlat, Color? flatIconColor = null, bool isAddition = false) {
+        public override bool Draw(ResourceType resourceType, string amountText, bool isFlat = false, Color? flatIconColor = null, bool isAddition = false) {
             Label = isAddition ? StringFormattingUtils.GetAdditionCurrencyText(amountText) : amountText;
             ResourceTypeVisualSetting visualSetting = VisualSettingForResourceType(resourceType);
             SetIconSprite(isFlat ? visualSetting.FlatIcon : visualSetting.Icon);

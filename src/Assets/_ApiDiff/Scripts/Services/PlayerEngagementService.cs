@@ -51,6 +51,17 @@ namespace BoardKings.Services {
             get { return _isInMiddleOfRoll || TrainSystemService.IsOnTrain || _isInMiddleOfOutOfRollsPopup || _clientLockCount > 0; }
         }
 
+        // sticker packs and the mission quest open only while the player is not busy with a roll, a train ride or a popup flow
+        public bool CanOpenStickerPacks
+        {
+            get { return !IsPlayerEngaged; }
+        }
+
+        public bool CanOpenMissionQuest
+        {
+            get { return !IsPlayerEngaged; }
+        }
+
         [PostConstruct]
         public void PostConstruct() {
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);

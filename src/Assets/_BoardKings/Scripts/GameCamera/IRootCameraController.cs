@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace BoardKings.GameCamera
 {
-	public interface IRootCameraController
+	public interface IRootCameraController : ICameraTransitioner
 	{
 		Camera MainCamera { get; }
 		Camera Camera3DEffects { get; }

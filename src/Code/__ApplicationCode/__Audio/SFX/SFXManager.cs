@@ -22,6 +22,13 @@ namespace BoardKings.Audio.SFX
             return AudioManager.Play(SfxChannelName, sfxName, loop);
         }
 
+        public IAudioPlaybackToken Play(string sfxName, float volumeScale)
+        {
+            var token = Play(sfxName);
+            token.VolumeControl.Volume *= volumeScale;
+            return token;
+        }
+
         /// <summary>
         /// Gets the audio channel.
         /// </summary>

@@ -10,6 +10,9 @@ using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
+using BoardKings.Challenge.Data;
+using BoardKings.LayoutGame;
+using BoardKings.Tournament.Data;
 
 namespace BoardKings.Game.Communication
 {
@@ -149,6 +152,14 @@ namespace BoardKings.Game.Communication
         public int? NextThemeUnlockScore { get; set; }
 
         public BKResource RefreshPrice { get; set; }
+
+        public TournamentLoginData TournamentLoginData { get; set; }
+
+        public ChallengeLoginData ChallengeLoginData { get; set; }
+
+        public LayoutGameOperation LayoutGameOperation { get; set; }
+
+        public int NumberOfCompletedMiniGames { get; set; }
 
         public override string ToString()
         {

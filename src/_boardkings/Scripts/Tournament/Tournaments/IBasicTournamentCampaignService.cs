@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using BoardKings.PlayerTrial;
+using BoardKings.Scriptables;
 using BoardKings.Tournament.Data;
 
 namespace BoardKings.Tournament
@@ -11,5 +13,9 @@ namespace BoardKings.Tournament
         TournamentService CompletedTournamentService { get; }
         DateTime CampaignEndDate { get; }
         TournamentState FutureTournamentState { get; }
+        ScriptableTournamentBundle TournamentVisualConfiguration { get; }
+        bool IsPlayerEligibleForTournament { get; }
+        List<TournamentActionInfo> TournamentActionInfo { get; }
+        TournamentDescriptionData TournamentDescriptionData { get; }
     }
 }

@@ -4,6 +4,7 @@ using strange.extensions.injector.api;
 using BoardKings.Tournament.Data;
 using System;
 using RSG;
+using MideRel.Extensions;
 
 namespace BoardKings.Tournament.Loader
 {

@@ -6,7 +6,7 @@ namespace BoardKings.PlayerTrial.Data
 {
     public class ValuableGift<T>
     {
-        public float Amount { get; set; }
+        public long Amount { get; set; }
         public T Valuable { get; set; }
     }
 

@@ -12,6 +12,10 @@ namespace BoardKings.GameCamera.Data
 
 		public float? Duration { get; set; }
 
+		public Quaternion? Rotation { get; set; }
+
+		public bool ReleaseCameraOnFinish { get; set; }
+
 		public MoveCameraData ()
 		{
 		}

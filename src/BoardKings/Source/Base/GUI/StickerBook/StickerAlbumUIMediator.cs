@@ -15,7 +15,6 @@ using BoardKings.GUI.StickerBook.AnalyticsHelpers;
 using BoardKings.GUI.StickerBook.Data;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.GUI.StickerBook.Signals;
-using BoardKings.GUIResourceSystem.Views;
 using BoardKings.Logs;
 using BoardKings.Navigation;
 using BoardKings.PlayerTrial.Data;

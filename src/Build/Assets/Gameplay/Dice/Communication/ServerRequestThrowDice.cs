@@ -8,5 +8,6 @@ namespace BoardKings.Dice.Communication
     {
         public BuildingType? DebugBuildingType { get; set; }
         public List<byte> DebugDiceResult { get; set; }
+        public int MultiplierId { get; set; }
     }
 }

@@ -23,5 +23,9 @@ namespace BoardKings.Dice.Communication
         public BKResource GainedResources { get; set; }
         public BKResource JailFine { get; set; }
         public int BoardOwnerScoreDelta { get; set; }
+        public List<int> LocalRewardPackLocations { get; set; }
+        public int? MissionEnergyBalance { get; set; }
+        public List<int> MissionEnergyItems { get; set; }
+        public List<int> MingleMissionEnergyItems { get; set; }
     }
 }

@@ -5,6 +5,7 @@ using BoardKings.Cards;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Gatcha;
+using BoardKings.LayoutGame;
 using BoardKings.Player;
 using BoardKings.Quests;
 
@@ -45,6 +46,12 @@ namespace BoardKings.Dice.Communication
         public LandingQuest LandingQuest;
         public CardData Card;
         public BasePlayer RandomDestination;
+
+        public LayoutGameOperation LayoutGameOperation { get; set; }
+        public int NumberOfCompletedMiniGames { get; set; }
+        public List<int> LocalRewardPackLocations { get; set; }
+        public int? MissionEnergyBalance { get; set; }
+        public List<int> MissionEnergyItems { get; set; }
 
         public override string ToString()
         {

@@ -31,7 +31,7 @@ namespace BoardKings.Economy
 
 		bool CanPlayerAffordResource(BKResource price);
 
-		void UpdateResourceModel(BKResource resourceDelta);
+		void UpdateResourceModel(BKResource resources);
 		void ModifyResourcesVisualy();
 		void ModifyResourcesVisualDelta(BKResource resourceDelta);
 

@@ -2,7 +2,6 @@ using System;
 using StickerSystem.Services;
 using UnityEngine;
 using BoardKings.GUI.Popup;
-using BoardKings.Managers;
 
 public class PopupConfirmTradeMediator : BasePopupMediator
 {

@@ -14,6 +14,6 @@ namespace BoardKings.LayoutGame
         void SetColors(Color backgroundColor, Color targetIconColor);
         void SetUIData(MiniGameUiData data);
         void Init(MiniGameDificaltiProgression dificaltyProgressionData, MiniGameUiIndicatorData indicatorData,
-            MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator);
+            MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator = null);
     }
 }

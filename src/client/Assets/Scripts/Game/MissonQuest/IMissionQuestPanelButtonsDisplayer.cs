@@ -5,6 +5,6 @@ namespace BoardKings.MissonQuest
 {
     public interface IMissionQuestPanelButtonsDisplayer : IDisplayer
     {
-        void EnableDisablePanelButtons(bool show);
+        void EnableDisablePanelButtons(bool isEnable);
     }
 }

@@ -6,9 +6,9 @@ namespace BoardKings.MissonQuest
     public interface IMissionQuestWheelDisplayer : IDisplayer
     {
         IPromise StopSpinningWheelOnResult(MissionWheelSpinResult result);
-        IPromise ChangeWheelConfiguration(MissionWheelConfig config);
+        IPromise ChangeWheelConfiguration(MissionWheelConfig newWheelConfig);
         IPromise OpenCloseWheel(bool doOpen, bool immediate = false);
-        void EnableWheel(bool enable);
+        void EnableWheel(bool isEnable);
         void ChangeIcon(bool isBossMode, bool immediate = false);
         void ResetWheel();
     }

@@ -41,7 +41,7 @@ namespace BoardKings.MissonQuest
 
         void Initialize(MissionConfiguration initialConfiguration);
 
-        void UpdateState(MissionConfiguration newData, bool silence = false);
+        void UpdateState(MissionConfiguration newState, bool silence = false);
 
         int GetStepsTillNextSectionAfterLocation(int location);
         

@@ -6,7 +6,7 @@ namespace BoardKings.Platformer
     public interface IMissionQuestPanelDiplayer : IDisplayer
     {
         IPromise TransitionToProgressionUI();
-        IPromise ShowModeTransitionLoadingUI(bool showProgressionUI);
+        IPromise ShowModeTransitionLoadingUI(bool isTransitionToProgression);
         IPromise TransitionToMissionUI();
         IPromise TransitionToProgressionUIImmediate();
     }

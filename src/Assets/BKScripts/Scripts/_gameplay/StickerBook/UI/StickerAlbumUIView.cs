@@ -15,7 +15,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using strange.extensions.injector.api;
 using BoardKings.GUI.StickerBook.AnalyticsHelpers;
-using BoardKings.Instances;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
 using BoardKings.Utils.Animation;
@@ -482,11 +481,10 @@ namespace BoardKings.GUI.StickerBook
 			_duplicatesButtonObject.SafeSetActive (doShow);
 		}
 
-		public void ShowHideCommonButtons(bool duplicates, bool tutorial, bool exit)
+		public void ShowHideCommonButtons(bool showHideTrade, bool showHideHelp, bool shouldAnimate)
 		{
-			_duplicatesButtonObject.SafeSetActive (duplicates);
-			_tutorialButtonObject.SafeSetActive (tutorial);
-			_exitButtonObject.SafeSetActive (exit);
+			_duplicatesButtonObject.SafeSetActive (showHideTrade);
+			_tutorialButtonObject.SafeSetActive (showHideHelp);
 		}
 
 		public void EnablePagingInteraction(bool doEnable)
@@ -494,9 +492,9 @@ namespace BoardKings.GUI.StickerBook
 			_book.EnablePagingInteraction (doEnable);
 		}
 
-		public void LockUnLockAlbumPageTabButtons(bool lockButtons)
+		public void LockUnLockAlbumPageTabButtons(bool lockDuplicate)
 		{
-			LockUnlockUiTabButtons (_commonButtonsAnimation, lockButtons);
+			LockUnlockUiTabButtons (_commonButtonsAnimation, lockDuplicate);
 		}
 
 		public void LockUnLockAlbumDuplicatesPageButtons(bool lockButtons)

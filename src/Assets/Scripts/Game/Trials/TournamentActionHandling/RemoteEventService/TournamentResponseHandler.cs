@@ -39,11 +39,11 @@ namespace BoardKings.RemoteEventService
 		{
 			get
 			{
-				if (TournamentCampaignService.TrialState == TournamentStateType.Active)
+				if (TournamentCampaignService.TrialState == BoardKings.PlayerTrial.Data.TrialStateType.Active)
 				{
 					return TournamentCampaignService;
 				}
-				if (ChallengeService.TrialState == TournamentStateType.Active)
+				if (ChallengeService.TrialState == BoardKings.PlayerTrial.Data.TrialStateType.Active)
 				{
 					return ChallengeService;
 				}

@@ -1,6 +1,7 @@
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Utils.StrangeIOC;
+using MideRel.Extensions;
 
 namespace BoardKings.GUI.StickerBook
 {

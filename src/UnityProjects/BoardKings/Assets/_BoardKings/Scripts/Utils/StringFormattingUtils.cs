@@ -104,9 +104,9 @@ namespace BoardKings.Utils
 
         /// <summary>
         /// "hh:mm:ss" (hours may pass 24), or "Nd hh:mm:ss" when showDays and a day or more is left;
-        /// collapseWhenEmpty leaves out the hours while they are zero ("mm:ss").
+        /// collapseWhenEmpty (or hoursDisplayed false) leaves out the hours while they are zero ("mm:ss").
         /// </summary>
-        public static string ToTimerDisplayFormat(this TimeSpan time, bool showDays = false, bool collapseWhenEmpty = false)
+        public static string ToTimerDisplayFormat(this TimeSpan time, bool showDays = false, bool collapseWhenEmpty = false, bool hoursDisplayed = true)
         {
             if (time < TimeSpan.Zero)
             {
@@ -118,7 +118,7 @@ namespace BoardKings.Utils
                 return string.Format("{0}d {1:D2}:{2:D2}:{3:D2}", time.Days, time.Hours, time.Minutes, time.Seconds);
             }
 
-            if (collapseWhenEmpty && (int)time.TotalHours == 0)
+            if ((collapseWhenEmpty || !hoursDisplayed) && (int)time.TotalHours == 0)
             {
                 return string.Format("{0:D2}:{1:D2}", time.Minutes, time.Seconds);
             }
@@ -138,6 +138,14 @@ namespace BoardKings.Utils
             }
 
             return time.Days + (time.Days == 1 ? " DAY" : " DAYS");
+        }
+
+        /// <summary>
+        /// The timer format while under a day is left, else "N DAYS".
+        /// </summary>
+        public static string ToTimerUnderADayDisplayFormat(this TimeSpan time)
+        {
+            return DaysFromSecondsToDisplayFormat((int)time.TotalSeconds);
         }
 
         public static string HoursFromMinutesToDisplayFormat(int minutes)

@@ -19,6 +19,7 @@ namespace BoardKings.MissonQuest.Communication
     {
         public List<int> MissionEnergyItems { get; set; }
         public List<int> MingleMissionEnergyItems { get; set; }
+        public string Message { get; set; }
         public MissionConfiguration MissionConfiguration { get; set; }
         public PerksTimersSettings PerkTimers { get; set; }
         

@@ -11,8 +11,8 @@ namespace BoardKings.Utils.Extensions
         /// Uses safe object reference when playing or stopping a legacy animation
         /// </summary>
         /// <param name="legacyAnimator">Animator</param>
-        /// <param name="play">Provide true or false to play or stop animation</param>
-        public static void SafePlayStop(this UnityEngine.Animation legacyAnimator, bool play)
+        /// <param name="play">Provide true or false to play or stop animation (stops when left out)</param>
+        public static void SafePlayStop(this UnityEngine.Animation legacyAnimator, bool play = false)
         {
             if (legacyAnimator == null || legacyAnimator.clip == null)
             {

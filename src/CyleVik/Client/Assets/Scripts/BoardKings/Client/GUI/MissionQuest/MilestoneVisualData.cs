@@ -6,12 +6,12 @@ namespace BoardKings.GUI.MissionQuest
     [Serializable]
     public class MilestoneVisualData
     {
-        public MilestoneVisualData(Sprite milestoneImage, int tileLocation, float offsetX, bool isFinal)
+        public MilestoneVisualData(Sprite milestoneImage, int tileLocation, float offsetX = 0, bool isEnd = false)
         {
             MilestoneImage = milestoneImage;
             TileLocation = tileLocation;
             OffsetX = offsetX;
-            IsFinal = isFinal;
+            IsFinal = isEnd;
         }
 
         public Sprite MilestoneImage { get; set; }
