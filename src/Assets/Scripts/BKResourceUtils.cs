@@ -11,7 +11,7 @@ namespace BoardKings.Utils
 {
 	public static class BKResourceUtils
 	{
-		public static PurchaseItemType GetPurchaseItemType(BKResource prize)
+		public static PurchaseItemType GetPurchaseItemType(this BKResource prize)
 		{
 			if(prize.Energy > 0)
 			{
@@ -31,7 +31,7 @@ namespace BoardKings.Utils
 			return PurchaseItemType.Keys;
 		}
 
-		public static ResourceChangeIndicator.ResourceType GetResourceChangeType(BKResource prize)
+		public static ResourceChangeIndicator.ResourceType GetResourceChangeType(this BKResource prize)
 		{
 			if(prize.Energy > 0)
 			{
@@ -95,7 +95,7 @@ namespace BoardKings.Utils
 			}
 		}
 
-		public static long GetPurchaseItemAmount(BKResource prize)
+		public static long GetPurchaseItemAmount(this BKResource prize)
 		{
 			if (prize.Energy > 0)
 			{

@@ -8,7 +8,6 @@ using MideRel.Facebook.DataTypes.Json;
 using BoardKings.Analytics;
 using MideRel.Extensions;
 using BoardKings.Analytics.Events;
-using BoardKings.Analytics.Model;
 using BoardKings.GUI.SidePanel.Signals;
 using BoardKings.GUI.SidePanel;
 using BoardKings.Game.Communication;

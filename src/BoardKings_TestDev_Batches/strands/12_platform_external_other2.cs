@@ -14,6 +14,6 @@ namespace BoardKings.Audio.PlaybackToken
     {
         float Volume { get; set; }
         void FadeOut(float duration, Action onEnd = null);
-        void FadeIn(float duration, float volume, Action onEnd = null);
+        void FadeIn(float duration, float volume = 1f, Action onEnd = null);
     }
 }

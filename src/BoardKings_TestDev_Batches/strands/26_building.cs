@@ -54,6 +54,7 @@ namespace BoardKings.Building
         CarrotKing,
         Empty,
         None = Empty,
+        Speed,
     }
 
     public interface IBuildingPhotoBoothService

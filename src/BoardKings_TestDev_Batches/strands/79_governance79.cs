@@ -32,5 +32,6 @@ namespace BoardKings.External.Facebook
         strange.extensions.promise.api.IPromise<FacebookSdkAppRequestResult> InviteFriends();
         strange.extensions.promise.api.IPromise<FacebookSdkAppRequestResult> InviteFriends(string[] friendsToInvite);
         bool IsFriend(BasePlayer player);
+        bool IsFacebookFriend(BasePlayer player);
     }
 }

@@ -26,6 +26,9 @@ namespace BoardKings.Board.Data
 
         public List<BuildingData> Buildings { get; set; }
 
+        // the other players on this board when it was sent; null when none
+        public List<BoardKings.Player.Remote.RemotePlayerData> Players { get; set; }
+
         public BoardData()
         {
             Tiles = new List<PathTileData>();

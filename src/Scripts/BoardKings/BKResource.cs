@@ -60,6 +60,17 @@ namespace BoardKings.Economy
             return result;
         }
 
+        // a long amount kept within the int fields
+        public void SetLongEnergySafe(long energy)
+        {
+            Energy = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, energy));
+        }
+
+        public void SetLongPremiumSafe(long premium)
+        {
+            PremiumCurrency = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, premium));
+        }
+
         public BKResource Clone()
         {
             return new BKResource()

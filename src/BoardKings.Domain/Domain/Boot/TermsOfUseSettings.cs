@@ -2,6 +2,7 @@ namespace BoardKings.LoginSettings
 {
     using System;
     using System.Text.RegularExpressions;
+    using MideRel.Extensions;
 
     /// <summary>
     /// TermsOfUse settings received from server at boot.

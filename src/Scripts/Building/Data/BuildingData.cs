@@ -32,7 +32,7 @@ namespace BoardKings.Building
 
 		public bool IsDamaged { get; set; }
 
-		public BasePlayer OccupiedBy { get; set; }
+		public BasePublicPlayer OccupiedBy { get; set; }
 
 		public int? LandmarkId { get; set; }
 
@@ -51,7 +51,7 @@ namespace BoardKings.Building
 				LogicalLevel = LogicalLevel,
 				SkinVariation = SkinVariation,
 				IsDamaged = IsDamaged,
-				OccupiedBy = OccupiedBy == null ? null : OccupiedBy.CloneAsBasePlayer(),
+				OccupiedBy = OccupiedBy == null ? null : OccupiedBy.CloneAsPublicBasePlayer(),
 				LandmarkId = LandmarkId
 			};
 		}

@@ -14,6 +14,7 @@ namespace BoardKings.Player
         public string FacebookId { get; set; }
         public string ImageId { get; set; }
         public bool IsBonusReward { get; set; }
+        public string PublicPlayerId { get; set; }
         private string _name;
         
         public string Name
@@ -66,6 +67,7 @@ namespace BoardKings.Player
             Avatar = originData.Avatar;
             Score = originData.Score;
             ImageId = originData.ImageId;
+            PublicPlayerId = originData.PublicPlayerId;
         }
 		
         public BasePlayer CloneAsBasePlayer()

@@ -73,5 +73,7 @@ namespace BoardKings.LoginSettings
 		SaleSettings SaleSettings { get; set; }
 
 		BuildingFormula BuildingFormula { get; set; }
+
+		TermsOfUseSettings TermsOfUseSettings { get; set; }
 	}
 }

@@ -18,5 +18,17 @@ namespace BoardKings.News
 		void SaveLatestNewsReadTime();
 
 		IEnumerable<BaseNewsItem> GetUnreadNews();
+
+		int UnseenPendingFriendRequestsCount { get; }
+
+		int UnseenClaimablePrizesCount { get; }
+
+		void UpdatePendingRequestsNotificationsIfNeeded(int pendingRequests);
+
+		void UpdateClaimablePrizesNotificationsIfNeeded(int claimablePrizes);
+
+		void SetPendingRequestsNotifications(int pendingRequests);
+
+		void SetClaimablePrizesNotifications(int claimablePrizes);
 	}
 }

@@ -2,6 +2,8 @@ namespace BoardKings.Services
 {
 	public interface IPlayerEngagementService
 	{
+		bool CanParty { get; }
+
 		string RetainEngagement();
 
 		void ReleaseEngagement( string token );

@@ -22,6 +22,11 @@ namespace BoardKings.GUI.Base
             BaseBadgeView.ShowBadgeText();
         }
 
+        protected void ToggleBadge(bool show)
+        {
+            BaseBadgeView.ToggleBadgeText(show);
+        }
+
         protected void SetBadgeValue(int badgeVal)
         {
             BaseBadgeView.UpdateBadgeText(badgeVal);

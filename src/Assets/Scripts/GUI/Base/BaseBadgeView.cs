@@ -28,11 +28,6 @@ namespace BoardKings.GUI.Base
             _badgeText.gameObject.SetActive(show);
         }
 
-        public virtual void ToggleBadgeText(bool show)
-        {
-            _badgeText.gameObject.SetActive(show);
-        }
-
         public void UpdateBadgeText(int num)
         {
             _badgeText.text = NumberToStringFormat(num);

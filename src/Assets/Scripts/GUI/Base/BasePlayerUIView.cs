@@ -1,5 +1,6 @@
 using BoardKings.Player;
 using BoardKings.Player.Profile;
+using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using UnityEngine.UI;

@@ -99,6 +99,7 @@ namespace BoardKings.GUI.Popup
 		{
 			if (_disabledPopups.Contains(showPopupData.PopupType))
 			{
+				showPopupData.OnShowFinishedSignal.Dispatch();
 				return;
 			}
             var popupView = MediatedPopupManagerView.LoadPopup(showPopupData.PopupType, showPopupData.PopupPriority, showPopupData.TriggerName);
@@ -106,6 +107,7 @@ namespace BoardKings.GUI.Popup
 		    BackManager.RegisterBack(popupView, popupView.BackForExit ? popupView.PressedBack : (Action)null, popupView.BackForExit);
 		    popupView.RegisterOnClose(()=>BackManager.UnregisterBack(popupView));
 		    HandleCloseContext(popupView);
+		    popupView.RegisterOnClose(showPopupData.OnShowFinishedSignal.Dispatch);
 		}
 
 		private void HandleCloseContext(PopupView popupView)

@@ -166,7 +166,7 @@ namespace BoardKings.GUI.Steal
                 return;
             }
 
-            string formattedCurrency = Utils.StringFormattingUtils.GetCommaCurrency(targetPlayer.Resources.Keys);
+            string formattedCurrency = BoardKings.Utils.StringFormattingUtils.GetCommaCurrency(targetPlayer.Resources.Keys);
             _shownResourceText.text = formattedCurrency;
             _shownNameText.text = targetPlayer.Name;
 

@@ -69,6 +69,11 @@ namespace BoardKings.Services {
             _clientLockManager.ReturnToken(token);
         }
 
+        // a party starts only while the player is not busy with a roll, a train ride or a popup flow
+        public bool CanParty {
+            get { return !IsPlayerEngaged; }
+        }
+
         private void OnStartDiceFlow(IDiceResultsServerResponse diceResult) {
             _isInMiddleOfRoll = true;
         }

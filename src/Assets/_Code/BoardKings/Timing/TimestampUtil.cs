@@ -24,6 +24,11 @@ namespace BoardKings.Timing
             return UnixEpoch.AddTicks(GetTicksFromSeconds(seconds));
         }
 
+        public static DateTime GetUtcDateTimeFromUnixTimestampInTicks(long ticks)
+        {
+            return UnixEpoch.AddTicks(ticks);
+        }
+
         public static long GetCurrentTimestampInTicks()
         {
             return GetUnixTimestampInTicksFromUtcDateTime(DateTime.UtcNow);

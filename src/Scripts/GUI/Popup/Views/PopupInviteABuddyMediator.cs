@@ -4,7 +4,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.Game.Session;
 using BoardKings.LoginSettings;
 using BoardKings.Services;
-using BoardKings.StateTransition.States.Signals;
 using BoardKings.Types;
 using UnityEngine;
 using UnityEngine.UI;

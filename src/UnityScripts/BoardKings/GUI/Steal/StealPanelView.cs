@@ -193,7 +193,7 @@ namespace BoardKings.GUI.Steal
 
         private void DisplayGainedResults(MinglePlayer[] victims, byte selectedIndex, BKResource gainedResources)
         {
-            string commaCurrency = Utils.StringFormattingUtils.GetCommaCurrency(gainedResources.Keys);
+            string commaCurrency = BoardKings.Utils.StringFormattingUtils.GetCommaCurrency(gainedResources.Keys);
             _stealCurrencyText.text = commaCurrency;
 
             _stealTargetText.text = string.Format(STEAL_FROM_FORMAT, victims[selectedIndex].Name);

@@ -226,7 +226,7 @@ namespace BoardKings.Player.Commands
 			Mingleboard.Data.MingleTileType? landedTileType = this.ParamServerResponseAttackThrowDice.LandedTileType;
 
 			//Hack - Update the building id to match the speed, which is correctly being sent by the server.
-			if (oldBuildingData.IsDamaged && landedTileType == (Mingleboard.Data.MingleTileType)Mingleboard.Data.BuildingDamageType.Damage && oldBuildingData.Type == (byte)BuildingType.Speed)
+			if (oldBuildingData.IsDamaged && landedTileType == (Mingleboard.Data.MingleTileType)Mingleboard.Data.BuildingDamageType.Damage && (byte)oldBuildingData.Type == (byte)BuildingType.Speed)
 			{
 				landedTileType = (Mingleboard.Data.MingleTileType)Mingleboard.Data.BuildingDamageType.Destroy;
 			}

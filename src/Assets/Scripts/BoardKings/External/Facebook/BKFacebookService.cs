@@ -262,6 +262,11 @@ namespace BoardKings.External.Facebook
             return PlayingFriends.Any(playingFriend => playingFriend.FacebookId.Equals(player.FacebookId));
         }
 
+        public bool IsFacebookFriend(BasePlayer player)
+        {
+            return IsFriend(player);
+        }
+
         /// <summary>
         /// Login, to use when all conditions of permission checks and initialization
         /// are valid

@@ -9,9 +9,11 @@ namespace BoardKings.Path.Data
 
         public bool HasCop { get; set; }
 
+        public BoardKings.Police.CopType? CopType { get; set; }
+
         public PathTileData Clone()
         {
-            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop };
+            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, CopType = CopType };
         }
 
         public string GetDataString(int tileIndex)

@@ -27,6 +27,11 @@ namespace BoardKings.Path.Data
             return PathTileIndex - other.PathTileIndex;
         }
 
+        public Vector3 Position
+        {
+            get { return GridCell.WorldPosition; }
+        }
+
         public Vector3 MarkerPosition
         {
             get { return GridCell.WorldPosition; }

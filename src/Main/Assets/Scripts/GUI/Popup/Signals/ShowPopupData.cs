@@ -1,3 +1,5 @@
+using strange.extensions.signal.impl;
+
 namespace BoardKings.GUI.Popup.Signals
 {
     public class ShowPopupData
@@ -16,5 +18,8 @@ namespace BoardKings.GUI.Popup.Signals
         public PopupPriorityType PopupPriority { get; private set; }
 
         public string TriggerName { get; set; }
+
+        // dispatched when the popup has been shown and closed (or was not shown)
+        public readonly Signal OnShowFinishedSignal = new Signal();
     }
 }

@@ -44,6 +44,19 @@ namespace BoardKings.Utils
         }
 
         /// <summary>
+        /// Coins (large amounts) in the comma/short format, the other currencies in full with commas.
+        /// </summary>
+        public static string GetTypedCommaCurrency(this long amount, BoardKings.Economy.PurchaseItemType type)
+        {
+            return type == BoardKings.Economy.PurchaseItemType.Keys ? GetCommaShortFormatCash(amount) : GetCommaCurrency(amount);
+        }
+
+        public static string GetTypedCommaCurrency(this int amount, BoardKings.Economy.PurchaseItemType type)
+        {
+            return GetTypedCommaCurrency((long)amount, type);
+        }
+
+        /// <summary>
         /// Comma format up to maxCommaAmount, short format above it.
         /// </summary>
         public static string GetCommaShortFormatCash(this long amount, long maxCommaAmount = 9999L, int maxLength = 3)

@@ -76,5 +76,9 @@ namespace BoardKings.LoginSettings
         public SaleSettings SaleSettings { get; set; }
 
         public BuildingFormula BuildingFormula { get; set; }
+
+        public TermsOfUseSettings TermsOfUseSettings { get; set; }
+
+        public BoardKings.PartyMode.Communication.PartySettings PartySettings { get; set; }
     }
 }

@@ -16,7 +16,6 @@ namespace BoardKings.Player.Remote
 
         public byte CurrentTile { get; set; }
 		public DateTime LastActive { get; set; }
-        public string PublicPlayerId { get; set; }
         public bool IsInJail { get; set; }
 
         public RemotePlayerData Clone()
