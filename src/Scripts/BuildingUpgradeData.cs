@@ -1,24 +1,19 @@
+using BoardKings.Core;
 using BoardKings.Economy;
 using Newtonsoft.Json;
 
 namespace BoardKings.Building
 {
-    public class BuildingUpgradeData
+    public class BuildingUpgradeData : BaseQuestData
     {
-        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
-        public byte BuildingIndexToUpgrade { get; set; }
         public bool UseGemsToUpgrade { get; set; }
         public long? QuickRecoveryStartedTimeStamp { get; set; }
         public int QuickRecoveryTargetLevel { get; set; }
-        public BKResource NewPassByValue { get; set; }
-        public BKResource CurrentPassByValue { get; set; }
-        public BKResource Price { get; set; }
-        public QuestType QuestType { get; set; }
         public int MinimumProgress { get; set; }
-        public int TargetProgress { get; set; }
-        public int CurrentProgress { get; set; }
         public BKResource? DiscountedPrice { get; set; }
         public bool FakePoliceBuilding { get; set; }
+        public UpgradeType UpgradeType { get; set; }
+        public byte BuildingTileIndex { get; set; }
 
         public string GenerateUniqueString()
         {

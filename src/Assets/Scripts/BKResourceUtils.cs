@@ -72,7 +72,7 @@ namespace BoardKings.Utils
 			return dictionary;
 		}
 
-		public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(PurchaseItemType type)
+		public static ResourceChangeIndicator.ResourceType GetResourceChangeTypeFromPurchaseItemType(this PurchaseItemType type)
 		{
 			switch (type)
 			{

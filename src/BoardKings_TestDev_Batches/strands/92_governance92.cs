@@ -9,5 +9,6 @@ namespace BoardKings.Economy
         Dice = 5,
         Cop = 6,
         Premium = 7,
+        Juice = 8,
     }
 }

@@ -4,6 +4,8 @@ namespace BoardKings.Police
 	{
 		int PoliceCount { get; }
 
+		int PoliceRefreshOfferPrice { get; set; }
+
 		void SetPoliceCount( int policeCount );
 
 		void IncrementPoliceCount();

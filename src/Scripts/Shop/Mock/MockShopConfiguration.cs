@@ -24,7 +24,7 @@ namespace BoardKings.Shop.Mock
                 return _shopMockData;
             }
             
-            _shopMockData = ShopSetupType.ToMockShopData();
+            _shopMockData = MockShopSetupTypeExtensions.ToMockShopData(ShopSetupType);
             
             if (SpecialOfferConfigurations.IsNullOrEmpty() || SpecialOfferConfigurations[0].Options == MockShopSpecialOfferOptions.None)
             {

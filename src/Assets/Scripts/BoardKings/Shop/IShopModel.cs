@@ -9,5 +9,31 @@ namespace BoardKings.Shop
 		System.Collections.Generic.IEnumerable<ItemsBundle> AllPurchasableItems { get; }
 
 		IPromise BillingInitializationPromise { get; }
+
+		bool IsBillingInitialized { get; }
+
+		IPromise ShopImagesReadyPromise { get; set; }
+
+		bool HasCoinsTypePackages { get; }
+
+		bool ShouldShowStealProtection { get; }
+
+		int DefaultStealProtectionTime { get; }
+
+		ItemsBundle OneClickBuyRollsOffer { get; }
+
+		ItemsBundle OneClickBuyGemsOffer { get; }
+
+		ItemsBundle OneClickBuyJuiceOffer { get; }
+
+		SpecialOfferData SpecialOffer { get; }
+
+		SpecialOfferData GetSpecialOfferByName(string name);
+
+		SpecialOfferData GetSpecialOfferByDynamicPopupID(string dynamicPopupId);
+
+		void UpdateSpecialOffer(SpecialOfferData specialOffer, bool previousOfferPurchased);
+
+		void UpdatePremiumShop(PremiumShopData premiumShop);
 	}
 }

@@ -7,10 +7,12 @@ using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Signals;
+using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
+using BoardKings.Types;
 using MideRel.Billing.ProductObject;
 using MideRel.Extensions;
 using MideRel.Logs;
@@ -52,9 +54,70 @@ namespace BoardKings.Shop {
             get { return _billingInitializationPromise; }
         }
 
+        public bool IsBillingInitialized {
+            get { return _billingInitializationPromise.CurState == PromiseState.Resolved; }
+        }
+
+        public IPromise ShopImagesReadyPromise { get; set; }
+
+        public bool HasCoinsTypePackages {
+            get { return _shopItemsBundles.Any(bundle => !bundle.IsInApp() && bundle.FirstItem.ItemType == PurchaseItemType.Keys); }
+        }
+
+        public bool ShouldShowStealProtection {
+            get { return _premiumShop != null && _premiumShop.StoreSettings != null && _premiumShop.StoreSettings.ShowProtectionText; }
+        }
+
+        public int DefaultStealProtectionTime {
+            get { return _premiumShop != null && _premiumShop.StoreSettings != null ? _premiumShop.StoreSettings.DefaultProtectionTime : 0; }
+        }
+
+        public ItemsBundle OneClickBuyRollsOffer {
+            get { return _premiumShop == null ? null : _premiumShop.OneClickBuyRollsOffer; }
+        }
+
+        public ItemsBundle OneClickBuyGemsOffer {
+            get { return _premiumShop == null ? null : _premiumShop.OneClickBuyGemsOffer; }
+        }
+
+        // The juice offer whose balance range the player's coins have reached (the first offer below every range).
+        public ItemsBundle OneClickBuyJuiceOffer {
+            get {
+                if (_premiumShop == null || _premiumShop.OneClickBuyJuiceOffers.IsNullOrEmpty()) {
+                    return null;
+                }
+                int index = 0;
+                foreach (var range in _premiumShop.OneClickBuyJuiceOffersBalanceRanges ?? new RangeMap[0]) {
+                    if (PlayerModel.Keys >= range.StartBalance) {
+                        index = range.PackageIndex;
+                    }
+                }
+                return _premiumShop.OneClickBuyJuiceOffers[Math.Min(index, _premiumShop.OneClickBuyJuiceOffers.Length - 1)];
+            }
+        }
+
+        public SpecialOfferData SpecialOffer { get; private set; }
+
+        public SpecialOfferData GetSpecialOfferByName(string name) {
+            return _specialOffers.FirstOrDefault(offer => offer.Name == name);
+        }
+
+        public SpecialOfferData GetSpecialOfferByDynamicPopupID(string dynamicPopupId) {
+            return _specialOffers.FirstOrDefault(offer => offer.StoreBundle != null && offer.StoreBundle.DynamicPopupId == dynamicPopupId);
+        }
+
+        public void UpdateSpecialOffer(SpecialOfferData specialOffer, bool previousOfferPurchased) {
+            if (previousOfferPurchased && SpecialOffer != null) {
+                _specialOffers.Remove(SpecialOffer);
+            }
+            SpecialOffer = specialOffer;
+        }
+
         private readonly Promise _billingInitializationPromise = new Promise();
         private IList<ItemsBundle> _shopItemsBundles = new List<ItemsBundle>();
         private IList<ItemsBundle> _allItemsBundles = new List<ItemsBundle>();
+        private PremiumShopData _premiumShop;
+        private List<SpecialOfferData> _specialOffers = new List<SpecialOfferData>();
 
         [PostConstruct]
         public void PostConstruct() {
@@ -65,6 +128,9 @@ namespace BoardKings.Shop {
 
         private void HandleLoginPackages(ServerResponseLogin responseLogin) {
             IList<ItemsBundle> previousShopItems = _shopItemsBundles;
+            _premiumShop = responseLogin.CurrentPremiumShop;
+            _specialOffers = (_premiumShop.SpecialOfferCatalog ?? new SpecialOfferData[0]).ToList();
+            SpecialOffer = _specialOffers.FirstOrDefault();
             var shopItemsBundles = responseLogin.CurrentPremiumShop.ShopItems;
             _shopItemsBundles = shopItemsBundles;
             _allItemsBundles = responseLogin.CurrentPremiumShop.ShopItems.ToList();
@@ -79,7 +145,10 @@ namespace BoardKings.Shop {
         }
 
         private void OnBuildResponse(ServerResponseBuildingUpgrade responseBuildingUpgrade, BuildingUpgradeRequestData buildingUpgradeRequestData) {
-            var currentPremiumShop = responseBuildingUpgrade.CurrentPremiumShop;
+            UpdatePremiumShop(responseBuildingUpgrade.CurrentPremiumShop);
+        }
+
+        public void UpdatePremiumShop(PremiumShopData currentPremiumShop) {
             if (currentPremiumShop == null) {
                 return;
             }
@@ -92,6 +161,7 @@ namespace BoardKings.Shop {
             IList<ItemsBundle> previousShopItems = _shopItemsBundles;
             CopyFormattedPrices(previousShopItems, shopItemsBundles);
             _shopItemsBundles = shopItemsBundles;
+            _premiumShop = currentPremiumShop;
         }
 
         private void InitializeBilling() {
@@ -149,6 +219,10 @@ namespace BoardKings.Shop {
                     toBundle.FormattedPrice = matchingBundle.FormattedPrice;
                 }
             }
+        }
+
+        private void HandlePurchasedResources(SuccessfulPurchaseData purchaseData) {
+            HandlePurchasedResources(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount);
         }
 
         private void HandlePurchasedResources(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount) {

@@ -6,6 +6,7 @@ using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Shop;
+using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.PartyMode;
@@ -119,6 +120,11 @@ namespace BoardKings.GUI.Popup.OneClickBuy
                 _offeredRollsAmount,
                 _offeredRollsItemsBundle.JellyPackageID);
             BKAnalyticsManager.SendSessionEvent(closedEvent);
+        }
+
+        private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
+        {
+            OnSuccessfulPurchase(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount, purchaseData.TransactionId);
         }
 
         private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount, string transactionId)

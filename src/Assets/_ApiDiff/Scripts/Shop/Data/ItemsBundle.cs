@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.Economy;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.StickerSystem;
 using MideRel.Extensions;
 
 namespace BoardKings.Shop
@@ -21,10 +22,33 @@ namespace BoardKings.Shop
         public bool DisplayDiscountBadge { get; set; }
         public string FormattedPrice { get; set; }
         public string PreSaleFormattedPrice { get; set; }
+        public int DisplayBonusPercent { get; set; }
+        public string ImageUrl { get; set; }
+        public StoreSectionType StoreSection { get; set; }
+        public bool PartyModeEnabled { get; set; }
+        public bool HyperPowerDisabled { get; set; }
+        public bool HasProtection { get; set; }
+        public int ProtectionInMinutes { get; set; }
+        public string DynamicPopupId { get; set; }
+        public string RewardPackStyleId { get; set; }
+        public int? StickerCount { get; set; }
+        public string StickersOfRarityText { get; set; }
+        public StickerRarityType? StickerRarity { get; set; }
+        public long PackEndTimeStamp { get; set; }
 
         public PurchasedItem FirstItem
         {
             get { return Items.First(); }
+        }
+
+        public bool HasStickerReward()
+        {
+            return !RewardPackStyleId.IsNullOrEmpty();
+        }
+
+        public long GetTotalForItemType(PurchaseItemType itemType)
+        {
+            return Items.Where(item => item.ItemType == itemType).Sum(item => (long)item.Amount);
         }
 
         public bool IsInApp()

@@ -5,7 +5,7 @@ namespace BoardKings.GUI.Popup
 {
 	public class OneClickBuyPopupContext
 	{
-		public OneClickBuyPopupContext(ItemsBundle bundle, OneClickBuyType oneClickBuyType, bool openShopOnCancel)
+		public OneClickBuyPopupContext(ItemsBundle bundle, OneClickBuyType oneClickBuyType, bool openShopOnCancel = false)
 		{
 			Bundle          = bundle;
 			OneClickBuyType = oneClickBuyType;

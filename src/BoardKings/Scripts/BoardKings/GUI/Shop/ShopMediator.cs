@@ -8,6 +8,7 @@ using BoardKings.Back;
 using BoardKings.Economy;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
+using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.UICanvas;
@@ -186,6 +187,11 @@ namespace BoardKings.GUI.Shop
             effectParticleSystem.Emit(particleAmount);
         }
 
+
+        private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
+        {
+            OnSuccessfulPurchase(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount);
+        }
 
         private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount)
         {

@@ -1,11 +1,9 @@
-using System.Collections.Generic;
-using BoardKings.Economy;
-using BoardKings.Shop;
+using BoardKings.GUI.Shop.Communication.Data;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.GUI.Shop.Communication.Signals
 {
-    public class PostSuccessfulItemPurchaseSignal : Signal<ItemsBundle, List<PurchasedItem>, int>
+    public class PostSuccessfulItemPurchaseSignal : Signal<SuccessfulPurchaseData>
     {
         
     }
