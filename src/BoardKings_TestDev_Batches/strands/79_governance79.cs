@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using BoardKings.Building;
 using BoardKings.External.Facebook;
-using BoardKings.External.Facebook.Commands;
 using BoardKings.External.Facebook.Data;
 using BoardKings.Player;
 using BoardKings.Utils;

@@ -6,7 +6,6 @@ using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
 using MideRel.Extensions;
-using MingleBoard.Data;
 
 namespace BoardKings.Mingleboard
 {

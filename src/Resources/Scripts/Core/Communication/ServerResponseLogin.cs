@@ -2,7 +2,6 @@ using System;
 using BoardKings.LoginSettings;
 using BoardKings.Quests;
 using System.Collections.Generic;
-using CommonObjects.Player.Data.News;
 using BoardKings.Economy;
 using BoardKings.Gatcha;
 using BoardKings.Shop;

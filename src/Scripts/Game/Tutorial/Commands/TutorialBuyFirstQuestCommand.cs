@@ -28,7 +28,7 @@ namespace BoardKings.Tutorial.Commands
         {
             DisplayManager.UseDisplayer<ITutorialEffectsManagerDisplayer>(this, (ITutorialEffectsManagerDisplayer displayer) =>
             {
-                StartMoveCamera(displayer.FirstUpgradeCameraDirectionData, updateOnlyIfActive: false, () => FinalizeWithToken(zoomToken));
+                StartMoveCamera(displayer.FirstUpgradeCameraDirectionData, immediate: false, () => FinalizeWithToken(zoomToken));
             });
         }
 

@@ -52,7 +52,7 @@ namespace BoardKings.Tutorial.Commands
         {
             DisplayManager.UseDisplayer<ITutorialEffectsManagerDisplayer>(this, (ITutorialEffectsManagerDisplayer displayer) =>
             {
-                StartMoveCamera(displayer.JailFineCameraDirectionData, updateOnlyIfActive: false, ZoomToJailFineDone);
+                StartMoveCamera(displayer.JailFineCameraDirectionData, immediate: false, ZoomToJailFineDone);
             });
         }
 

@@ -44,7 +44,7 @@ namespace BoardKings.Tutorial.Commands
             Retain();
             ShowTrainUISignal.AddOnce(SendAutoTrainSelection);
             ChangeTrainAutoShowState(false);
-            WaitForMoves(1, null, useEndRound: true);
+            WaitForMoves(1, null, local: true);
         }
 
         private void SendAutoTrainSelection()

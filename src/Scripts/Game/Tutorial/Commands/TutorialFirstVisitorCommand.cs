@@ -33,7 +33,7 @@ namespace BoardKings.Tutorial.Commands
         protected override void InternalExecute()
         {
             Retain();
-            WaitForMoves(1, OnPlayerFinishedMoves, useEndRound: true);
+            WaitForMoves(1, OnPlayerFinishedMoves, local: true);
         }
 
         private void OnPlayerFinishedMoves()
@@ -47,7 +47,7 @@ namespace BoardKings.Tutorial.Commands
         {
             DisplayManager.UseDisplayer<ITutorialEffectsManagerDisplayer>(this, (ITutorialEffectsManagerDisplayer displayer) =>
             {
-                StartMoveCamera(displayer.FirstVisitorCameraDirectionData, updateOnlyIfActive: false, () => DelayedDispatcher.Dispatch(StartVisitorMovement, PAUSE_FOR_EFFECT_VISITOR));
+                StartMoveCamera(displayer.FirstVisitorCameraDirectionData, immediate: false, () => DelayedDispatcher.Dispatch(StartVisitorMovement, PAUSE_FOR_EFFECT_VISITOR));
             });
         }
 

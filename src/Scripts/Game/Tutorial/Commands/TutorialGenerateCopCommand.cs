@@ -33,7 +33,7 @@ namespace BoardKings.Tutorial.Commands
         {
             DisplayManager.UseDisplayer<ITutorialEffectsManagerDisplayer>(this, (ITutorialEffectsManagerDisplayer displayer) =>
             {
-                StartMoveCamera(displayer.PoliceCarCameraDirectionData, updateOnlyIfActive: false, () => FinalizeWithToken(zoomToken));
+                StartMoveCamera(displayer.PoliceCarCameraDirectionData, immediate: false, () => FinalizeWithToken(zoomToken));
             });
         }
 

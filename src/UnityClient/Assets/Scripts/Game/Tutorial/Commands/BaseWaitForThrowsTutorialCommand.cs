@@ -38,6 +38,19 @@ namespace BoardKings.Tutorial.Commands
             }
         }
 
+        // Calls back once, when the player next asks for a throw (on the own board if local, else on the remote board).
+        protected void WaitForStartMove(Action onMoveStarted, bool local = true)
+        {
+            if (local)
+            {
+                RequestThrowDiceSignal.AddOnce(() => onMoveStarted.SafeInvoke());
+            }
+            else
+            {
+                RequestAttackDiceThrowSignal.AddOnce(() => onMoveStarted.SafeInvoke());
+            }
+        }
+
         private void OnPlayerMoved(IDiceResultsServerResponse obj)
         {
             _moveCounter++;

@@ -6,7 +6,6 @@ using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
-using BoardKings.Game.ServerMock.MockServerData;
 using BoardKings.Game.ServerMock.Server.Utils;
 using BoardKings.LoginSettings;
 using MideRel.Extensions;

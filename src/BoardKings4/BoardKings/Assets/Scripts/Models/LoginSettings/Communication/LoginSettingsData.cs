@@ -2,9 +2,7 @@ using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
-using BoardKings.Orb;
 using BoardKings.Quests;
-using BoardKings.StringKey;
 using BoardKings.Themes.ContentData;
 using BoardKings.VideoReward;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Board;
-using BoardKings.Communication.Login;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Landmarks.Data;
