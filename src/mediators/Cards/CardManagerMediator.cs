@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using System.Collections;
 using BoardKings.Audio.SFX;
 using BoardKings.Board;
@@ -14,7 +15,6 @@ using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Police.Signals;
 using BoardKings.Utils.DelayDispatch;
-using MideRel.Extensions;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using BoardKings.Dice.Communication;

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,7 +7,6 @@ using MideRel.Logs;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using BoardKings.Audio.PlaybackToken;
-using MideRel.Extensions;
 
 namespace BoardKings.Audio.Channel
 {

@@ -1,10 +1,9 @@
-using BoardKings.Coroutines;
+using MideRel.Extensions;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Services;
 using BoardKings.TemporaryResources;
-using MideRel.Extensions;
 using RSG;
 using strange.extensions.signal.impl;
 
