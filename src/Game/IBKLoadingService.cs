@@ -12,6 +12,6 @@ namespace BoardKings.Game
 
 		void RegisterProgressUpdater<T>(int weight = 1);
 
-		void ReportProgress<T>(float percentage);
+		void ReportProgress<T>(float percentage = 1f);
 	}
 }

@@ -9,5 +9,10 @@ namespace BoardKings.Building
         Repair,
         Dependency,
         QuickRecovery,
+        CityUpgrade,
+        NewLayout,
+        QuickExpansion,
+        Release,
+        FirstBuild,
     }
 }

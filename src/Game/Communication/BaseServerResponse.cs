@@ -1,5 +1,6 @@
 using DataObjects.Player.Data.News;
 using System.Collections.Generic;
+using BoardKings.StickerSystem;
 
 namespace BoardKings.Game.Communication
 {
@@ -12,6 +13,9 @@ namespace BoardKings.Game.Communication
 		public List<string> ClientMissingOpLogEntries { get; set; }
 
 		public List<BaseNewsItem> News { get; set; }
+
+		// Sticker packs won with this answer (the sticker book hands them out)
+		public List<StickerPack> Stickers { get; set; }
 
 		public BaseServerResponse()
 		{

@@ -22,6 +22,27 @@ namespace MideRel.Extensions {
       return item;
     }
 
+    /// <summary>
+    /// Shuffles the list in place (Fisher-Yates).
+    /// </summary>
+    public static void ShuffleList<T>(this IList<T> list) {
+      for(int i = list.Count - 1; i > 0; i--) {
+        int j = UnityEngine.Random.Range(0, i + 1);
+        T item = list[i];
+        list[i] = list[j];
+        list[j] = item;
+      }
+    }
+
+    /// <summary>
+    /// The items in a random order (the source is left as it was).
+    /// </summary>
+    public static IEnumerable<T> RandomShuffle<T>(this IEnumerable<T> source) {
+      List<T> list = source.ToList();
+      list.ShuffleList();
+      return list;
+    }
+
     public static T PopFirst<T>(this IList<T> list) {
       T item = list[0];
       list.RemoveAt(0);

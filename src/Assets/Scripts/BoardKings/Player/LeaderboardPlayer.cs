@@ -1,11 +1,11 @@
 namespace BoardKings.Player
 {
-    public class LeaderboardPlayer : BasePlayer
+    public class LeaderboardPlayer : BasePublicPlayer
     {
         public LeaderboardPlayer()
         {}
 
-        public LeaderboardPlayer(BasePlayer playerData,long tournamentScore,int position) : base(playerData)
+        public LeaderboardPlayer(BasePublicPlayer playerData,long tournamentScore,int position) : base(playerData, playerData.PublicPlayerId)
         {
             TournamentScore = tournamentScore;
             Position = position;

@@ -4,5 +4,8 @@ namespace BoardKings.Quests
 	{
 		DiscountQuest,
 		TimerRecovery,
+		GemsFiller,
+		GemsFillerNewTile,
+		NewTile,
 	}
 }

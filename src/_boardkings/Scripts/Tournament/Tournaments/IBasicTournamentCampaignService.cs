@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using BoardKings.PlayerTrial;
+using BoardKings.Scriptables;
 using BoardKings.Tournament.Data;
 
 namespace BoardKings.Tournament
@@ -11,5 +13,8 @@ namespace BoardKings.Tournament
         TournamentService CompletedTournamentService { get; }
         DateTime CampaignEndDate { get; }
         TournamentState FutureTournamentState { get; }
+        // The tournament views' older names of the trial's visual bundle and action infos
+        ScriptableTournamentBundle TournamentVisualConfiguration => TrialVisualConfiguration;
+        List<TournamentActionInfo> TournamentActionInfo => TrialActionInfo;
     }
 }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.GUI.StickerBook;
 using BoardKings.Economy;
+using BoardKings.GUI.StickerBook;
 using BoardKings.GUI.StickerBook.Model;
 using BoardKings.StickerSystem;
 using MideRel.Extensions;
