@@ -37,8 +37,6 @@ namespace BoardKings.Board
         IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
         int Skin { get; }
         DefinitionLayout DefinitionLayout { get; set; }
-        string LayoutId { get; }
-        string OwnLayoutId { get; }
         int CopCapacity { get; set; }
         int TownhallGemCapacity { get; set; }
         IEnumerable<BuildingTileData> OccupiedBuildingTiles { get; }

@@ -63,8 +63,6 @@ namespace BoardKings.Board
         public int OwnProgressionLevel { get { return _ownedBoard == null ? 0 : BuildingUtils.GetProgressionLevel(_ownedBoard); } }
         public int BoardLevel { get { return BoardData == null ? 0 : BoardData.Level; } }
         public int OwnBoardLevel { get { return _ownedBoard == null ? 0 : _ownedBoard.Level; } }
-        public string OwnLayoutId { get { return _ownedBoard == null ? null : _ownedBoard.LayoutId; } }
-        public string LayoutId { get { return BoardData == null ? null : BoardData.LayoutId; } }
         public int OwnBoardTileCount { get { return _ownedBoard == null ? 0 : _ownedBoard.Tiles.Count; } }
         public string PublicBoardId { get { return BoardData == null ? null : BoardData.PublicBoardId; } }
         public int Skin { get { return BoardData == null ? 0 : BoardData.Skin; } }

@@ -107,17 +107,6 @@ namespace BoardKings.Economy
             return true;
         }
 
-        // sets a long amount, clamped to the int range of the field
-        public void SetLongEnergySafe(long energy)
-        {
-            Energy = energy > int.MaxValue ? int.MaxValue : energy < int.MinValue ? int.MinValue : (int)energy;
-        }
-
-        public void SetLongPremiumSafe(long premium)
-        {
-            PremiumCurrency = premium > int.MaxValue ? int.MaxValue : premium < int.MinValue ? int.MinValue : (int)premium;
-        }
-
         public static bool IsNullOrZero(BKResource? resource)
         {
             return !resource.HasValue || resource.Value.IsZero;

@@ -15,9 +15,6 @@ namespace BoardKings.Police
             }
         }
 
-        // The gems price of the police chief's refresh offer; below zero there is no offer.
-        public int PoliceRefreshOfferPrice { get; set; } = -1;
-
         public void SetPoliceCount(int policeCount)
         {
             _policeCount = policeCount;
