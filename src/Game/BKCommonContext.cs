@@ -1,3 +1,4 @@
+using BoardKings.GUI.Popup.Signals;
 using BoardKings.Logs;
 using BoardKings.Preloader.Signals;
 using BoardKings.Utils.DelayDispatch;
@@ -26,6 +27,9 @@ namespace BoardKings.Game
 				injectionBinder.Bind<IConfigurationManager>().ToValue(new ConfigurationManager(configurationSettings)).CrossContext();
 				injectionBinder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton().CrossContext();
 				injectionBinder.Bind<IDelayedDispatcher>().To<DelayedDispatcher>().ToSingleton().CrossContext();
+				// the startup's commands show popups before and while the main scene's popup manager listens
+				injectionBinder.Bind<ShowPopupSignal>().ToSingleton().CrossContext();
+				injectionBinder.Bind<HidePopupSignal>().ToSingleton().CrossContext();
 			}
 
 			// One loading is shared by both scenes: the preloader shows the progress that the main scene's startup reports.

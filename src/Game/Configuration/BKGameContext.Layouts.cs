@@ -1,0 +1,18 @@
+using BoardKings.Board.Services;
+using BoardKings.Platformer;
+using BoardKings.Platformer.Progression;
+
+namespace BoardKings.Game.Configuration
+{
+	// The boards' layouts and the platformer worlds.
+	public partial class BKGameContext
+	{
+		partial void BindLayouts()
+		{
+			injectionBinder.Bind<ILayoutProvider>().To<LayoutProvider>().ToSingleton();
+			injectionBinder.Bind<IPlatformerProvider>().To<PlatformerProvider>().ToSingleton();
+			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
+			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
+		}
+	}
+}

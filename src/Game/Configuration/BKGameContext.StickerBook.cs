@@ -1,0 +1,20 @@
+using BoardKings.GUI;
+using BoardKings.GUI.StickerBook.Signals;
+using BoardKings.Quests;
+using BoardKings.StickerSystem;
+
+namespace BoardKings.Game.Configuration
+{
+	// The sticker book and the storyteller.
+	public partial class BKGameContext
+	{
+		partial void BindStickerBook()
+		{
+			injectionBinder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
+			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
+			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
+			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
+			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();
+		}
+	}
+}
