@@ -41,6 +41,7 @@ namespace BoardKings.Gatcha
     using Timing.Timer;
     using UnityEngine;
     using Utils;
+    using Utils.DelayDispatch;
     using Utils.StrangeIOC;
 
     public class VendingMachineMediator : BaseMediator<VendingMachineView>, IDisplayBorrower
