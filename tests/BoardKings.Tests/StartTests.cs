@@ -22,6 +22,16 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find(GameRun.DeviceButton));
 		}
 
+		// StartCommand, the startup sequence's first step, injects what every step needs (the analytics manager, the session,
+		// the admin's choices, the login context); the analytics manager sets up its pipes as it is made for it.
+		[Fact]
+		public void StartCommandRunsWhenTheMainSceneLoads()
+		{
+			var run = GameRun.Start();
+
+			Assert.True(run.Logged("Pipe added to Analytics Manager"), string.Join("\n", run.Log));
+		}
+
 		[Fact]
 		public void NextStartReusesTheLastSessionType()
 		{

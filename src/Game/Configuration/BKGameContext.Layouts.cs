@@ -1,4 +1,5 @@
 using BoardKings.Board.Services;
+using BoardKings.MissonQuest.Service;
 using BoardKings.Platformer;
 using BoardKings.Platformer.Progression;
 
@@ -12,6 +13,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ILayoutProvider>().To<LayoutProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProvider>().To<PlatformerProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
+			injectionBinder.Bind<IMissionQuestService>().To<MissionQuestService>().ToSingleton();
 			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
 		}
 	}

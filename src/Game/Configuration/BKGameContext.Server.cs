@@ -1,6 +1,10 @@
+using BoardKings.Dice.Signals;
 using BoardKings.Game.Commands;
+using BoardKings.Game.Communication;
 using BoardKings.Game.Signals;
+using BoardKings.Mingleboard.Signals;
 using BoardKings.Player;
+using BoardKings.Police.Communication;
 
 namespace BoardKings.Game.Configuration
 {
@@ -9,8 +13,14 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindServer()
 		{
+			injectionBinder.Bind<IGameServerMediatorService>().To<GameServerMediatorService>().ToSingleton();
 			injectionBinder.Bind<ILocalPlayerService>().To<LocalPlayerService>().ToSingleton();
 			injectionBinder.Bind<ResponseLoginSuccessSignal>().ToSingleton();
+			injectionBinder.Bind<ResponseAttackDiceThrowSuccessSignal>().ToSingleton();
+			injectionBinder.Bind<ResponseGoToBoardSuccessSignal>().ToSingleton();
+			injectionBinder.Bind<ResponseGoToBoardFailedSignal>().ToSingleton();
+			injectionBinder.Bind<ResponsePayJailFineSuccessSignal>().ToSingleton();
+			injectionBinder.Bind<ResponsePayJailFineFailedSignal>().ToSingleton();
 			commandBinder.Bind<FullStateUpdateSignal>().To<FullStateUpdateCommand>();
 		}
 	}

@@ -1,7 +1,12 @@
+using BoardKings.Billing;
+using BoardKings.Billing.Analytics;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.Shop;
+using MideRel.Billing;
+using MideRel.Billing.Interfaces;
 
 namespace BoardKings.Game.Configuration
 {
@@ -10,6 +15,13 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindShop()
 		{
+			injectionBinder.Bind<IShopModel>().To<ShopModel>().ToSingleton();
+			// in-app purchases go through the platform's store, which answers unpaid here: nothing is granted
+			injectionBinder.Bind<IBKBillingManager>().To<BKBillingManager>().ToSingleton();
+			injectionBinder.Bind<IBillingManagerPromiseWrapper>().To<BillingManagerPromiseWrapper>().ToSingleton();
+			injectionBinder.Bind<IBillingManager>().To<BillingManager>().ToSingleton();
+			injectionBinder.Bind<IBillingEngineFactory>().To<BillingEngineFactory>().ToSingleton();
+			injectionBinder.Bind<IBillingAnalyticsReporter>().To<BillingAnalyticsReporter>().ToSingleton();
 			injectionBinder.Bind<OpenShopSignal>().ToSingleton();
 			injectionBinder.Bind<ShopClosedSignal>().ToSingleton();
 			injectionBinder.Bind<PostSuccessfulItemPurchaseSignal>().ToSingleton();
