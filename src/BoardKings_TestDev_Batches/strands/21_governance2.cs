@@ -1,13 +1,10 @@
 using BoardKings.Grid;
 using BoardKings.Board.Data;
-using BoardKings.Map.BuildingMarkers;
 using BoardKings.Building;
 using BoardKings.Path;
 using BoardKings.Path.Data;
-using BoardKings.PathBuilding;
 using BoardKings.Utils;
 using UnityEngine;
-using LorvaTro.Extensions;
 
 namespace BoardKings.Board.Services
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BoardKings.Types;
-using BoardKings.Communication.Signals;
 using strange.extensions.signal.impl;
 using BoardKings.Navigation;
 using MideRel.Logs;

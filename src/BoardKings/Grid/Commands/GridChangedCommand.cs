@@ -1,4 +1,3 @@
-using BoardKings.Grid.Resources;
 
 using strange.extensions.command.impl;
 

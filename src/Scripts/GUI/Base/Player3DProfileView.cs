@@ -1,10 +1,8 @@
 using BoardKings.Board;
 using BoardKings.Building;
-using BoardKings.Building.ModelsInteractivity;
 using BoardKings.Occupy;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
-using BoardKings.Static;
 using BoardKings.Utils;
 using MideRel.Extensions;
 using strange.extensions.mediation.impl;

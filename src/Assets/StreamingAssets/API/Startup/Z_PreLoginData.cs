@@ -1,6 +1,4 @@
 using System;
-using BoardKings.Game.StartupSequence.Data.Enums;
-using BoardKings.Resources;
 using MideRel.InfraClient.Logging;
 using MideRel.Logs;
 using BoardKings.Logs;
@@ -13,9 +11,7 @@ using MideRel.Configuration;
 using BoardKings.External.Facebook;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.VideoReward;
-using BoardKings.External.Dotween;
 using Newtonsoft.Json;
-using BasicTools.Definitions;
 
 namespace BoardKings.Game.StartupSequence.Context {
 	[Serializable]

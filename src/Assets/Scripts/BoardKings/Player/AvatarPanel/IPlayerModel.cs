@@ -1,6 +1,5 @@
 using BoardKings.Building;
 using BoardKings.Economy;
-using BoardKings.Events;
 using BoardKings.Timing.Timer;
 
 namespace BoardKings.Player

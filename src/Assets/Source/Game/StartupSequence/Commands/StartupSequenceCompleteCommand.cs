@@ -2,16 +2,8 @@ using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Analytics.Events.Preloading;
 using BoardKings.Game.StartupSequence.Context;
-using BoardKings.Game.StartupSequence.Data;
-using BoardKings.Game.StartupSequence.Providers;
-using BoardKings.Game.StartupSequence.Services;
 using BoardKings.Game.StartupSequence.Signals;
-using BoardKings.Loading;
-using BoardKings.PlayerAccount.Models;
-using BoardKings.Resources;
-using BoardKings.Routines;
 using RSG;
-using Routine.RoutineManager;
 using strange.extensions.command.impl;
 using strange.extensions.injector.api;
 

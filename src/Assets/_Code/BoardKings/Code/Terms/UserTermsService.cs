@@ -1,4 +1,3 @@
-using BoardKings.Coroutines;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.LoginSettings;

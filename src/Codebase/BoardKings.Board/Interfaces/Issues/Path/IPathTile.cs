@@ -1,11 +1,9 @@
 using BoardKings.Board.Signals;
-using BoardKings.Board.Views;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Layouts.InGame;
 using BoardKings.Path.Data;
 using BoardKings.Player;
-using BoardKings.Promotion.Data;
 using BoardKings.Quests.Signals;
 using BoardKings.Themes.Data;
 

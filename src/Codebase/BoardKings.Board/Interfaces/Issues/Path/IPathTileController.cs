@@ -1,6 +1,4 @@
-using BoardKings.Board.Controllers;
 using BoardKings.Board.Data;
-using BoardKings.Board.Views;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Layouts.InGame;
 using BoardKings.Path.Data;

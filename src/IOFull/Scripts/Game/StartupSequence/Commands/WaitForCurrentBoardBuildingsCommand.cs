@@ -2,7 +2,6 @@ using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Game.StartupSequence.Context;
 using strange.extensions.command.impl;
-using BoardKings.ServiceProxy.Protocol.Building.DataRepositories;
 using BoardKings.Logs;
 using MideRel.Logs;
 

@@ -1,5 +1,4 @@
 using BoardKings.Analytics.Events.Preloading;
-using BoardKings.ServiceProxy.Protocol.Assets;
 using BoardKings.Logs;
 using MideRel.Logs;
 using strange.extensions.promise.impl;

@@ -1,17 +1,11 @@
 using UnityEngine;
 using strange.extensions.command.impl;
 using BoardKings.Scriptables;
-using BoardKings.Environment;
-using BoardKings.Avatar;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
-using BoardKings.Persistence.Local;
-using BoardKings.Persistence.Local.Tags;
 using BoardKings.Game.StartupSequence.Commands;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.Player;
-using BoardKings.Card.Signals;
-using BoardKings.Persistence.Local.ObjectPersister;
 
 namespace Assets.Scripts.Game.StartupSequence.Commands
 {

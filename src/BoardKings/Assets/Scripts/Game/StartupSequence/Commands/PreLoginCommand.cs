@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using BoardKings.Analytics.Enums;
 using BoardKings.Analytics.Events.Preloading;
 using BoardKings.External.Facebook;
 using BoardKings.Game.Communication.Server;
 using BoardKings.Game.Configuration;
 using BoardKings.Game.FeatureFlags;
-using BoardKings.Game.MessageTypes;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
-using BoardKings.Logs.Messages;
 using BoardKings.Preloader;
 using BoardKings.Preloader.Signals;
 using BoardKings.Services;

@@ -1,4 +1,3 @@
-using BoardKings.Analytics.Enums;
 using BoardKings.Analytics.Events.Preloading;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.Utils.DelayDispatch;

@@ -2,7 +2,6 @@ namespace BoardKings.Building.Commands
 {
 	using BoardKings.Analytics;
 	using BoardKings.Audio.SFX;
-	using BoardKings.Misc;
 	using BoardKings.Player;
 	using Building;
 	using Game.Communication;
