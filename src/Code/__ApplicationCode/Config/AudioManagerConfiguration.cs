@@ -1,8 +1,8 @@
+using MideRel.Extensions;
 using System.Collections.Generic;
 using BoardKings.Audio.Channel;
 using BoardKings.Audio.Manager;
 using MideRel.Configuration.Interfaces;
-using MideRel.Extensions;
 using MideRel.Logs;
 using JetBrains.Annotations;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using System;
 using System.Collections.Generic;
 using BoardKings.Analytics;
@@ -10,7 +11,6 @@ using BoardKings.Logs;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using MideRel.Configuration.Interfaces;
-using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using BoardKings.Utils.DelayDispatch;
 using BoardKings.Analytics;
 using BoardKings.Board;
 using BoardKings.Cards.Deck;
@@ -5,7 +6,6 @@ using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Logs;
 using BoardKings.Tutorial;
-using BoardKings.Utils.DelayDispatch;
 using MideRel.Logs;
 using UnityEngine;
 

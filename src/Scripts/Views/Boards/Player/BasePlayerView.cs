@@ -1,3 +1,4 @@
+using MideRel.JellyTween;
 using System.Collections;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
@@ -15,7 +16,6 @@ using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Player.Helpers;
 using BoardKings.Utils.Tokens;
 using MideRel.Extensions;
-using MideRel.JellyTween;
 using strange.extensions.mediation.impl;
 using UnityEngine.UI;
 
