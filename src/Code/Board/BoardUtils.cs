@@ -7,7 +7,7 @@ namespace BoardKings.Board
 {
     public static class BoardUtils
     {
-        public static int GetPoliceCount(BoardData boardData)
+        public static int GetPoliceCount(this BoardData boardData)
         {
             // count the number of tiles with police
             if (boardData == null)

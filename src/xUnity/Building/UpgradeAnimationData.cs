@@ -3,7 +3,7 @@ using UnityEngine;
 namespace BoardKings.Building
 {
 	[Serializable]
-	class UpgradeAnimationData
+	public class UpgradeAnimationData
 	{
 		[SerializeField] public float duration = 1.0f;
 		[SerializeField] public float switchTime = 0.5f;

@@ -34,6 +34,8 @@ namespace BoardKings.Player
         }
 
         public int Score { get; set; }
+
+        public string PublicPlayerId { get; set; }
         #endregion
 		
         #region Computed properties
@@ -66,6 +68,7 @@ namespace BoardKings.Player
             Avatar = originData.Avatar;
             Score = originData.Score;
             ImageId = originData.ImageId;
+            PublicPlayerId = originData.PublicPlayerId;
         }
 		
         public BasePlayer CloneAsBasePlayer()

@@ -404,7 +404,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 				return;
 			}
 
-			PromotionManager.ShowPromotionPopup(LoginContext.LoginResponse.PromotionalPopup, firstLogin: true);
+			PromotionManager.ShowPromotionPopup(LoginContext.LoginResponse.PromotionalPopup, showLoading: true);
 		}
 
 		private void InitializeLandingQuest()
@@ -603,7 +603,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 		private byte GetPiggyBankBuildingIndex()
 		{
 			IBoardModel boardModel = BoardModel;
-			BuildingData piggyBankBuilingData = boardModel.GetFirstBuilding(BuildingType.PiggyBank);
+			BuildingTileData piggyBankBuilingData = boardModel.GetFirstBuilding(BuildingType.PiggyBank);
 			return piggyBankBuilingData.BuildingIndex;
 		}
 
@@ -623,7 +623,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			if(hasUnfinishedPiggyBankMiniGame)
 			{
 				byte piggyBankBuildingIndex = GetPiggyBankBuildingIndex();
-				PiggyBankAttackedSignal.Dispatch(piggyBankBuildingIndex, IsLoginStep: true);
+				PiggyBankAttackedSignal.Dispatch(piggyBankBuildingIndex, true);
 			}
 
 			VendingMachineState vendingMachineState = LoginContext.LoginResponse.VendingMachineState;

@@ -35,7 +35,7 @@ namespace BoardKings.Game.Communication
 
         public Int64 ServerTimestamp { get; set; }
 
-        public PromotionPopupData PromotionalPopup { get; set; }
+        public BoardKings.Promotion.PromotionPopupData PromotionalPopup { get; set; }
 
         /// <summary>
         /// The board data.

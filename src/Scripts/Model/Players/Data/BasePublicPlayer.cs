@@ -3,8 +3,6 @@ namespace BoardKings.Player
 {
     public class BasePublicPlayer : BasePlayer
     {
-        public string PublicPlayerId;
-        
         public BasePublicPlayer()
         {
         }

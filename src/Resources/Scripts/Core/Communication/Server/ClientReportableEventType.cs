@@ -1,4 +1,4 @@
-namespace BoardKings.Game.Communication.Server
+namespace BoardKings.Game
 {
     /// <summary>
     /// Client-side failures that are reported with an error code (see ErrorCodeUtils.GetClientErrorCode).

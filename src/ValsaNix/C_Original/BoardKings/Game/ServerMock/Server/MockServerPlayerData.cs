@@ -178,7 +178,7 @@ namespace BoardKings.Game.ServerMock.Server
 				IsOnTutorial = true,
 				MaxEnergy = 50,
 				VideosLeft = 2,
-				AvatarSize = AvatarSizeType.Small,
+				AvatarSize = (byte)AvatarSizeType.Small,
 				LastReceivedVideoTimestamp = Timing.TimestampUtil.GetCurrentTimestampInTicks() - 10
 			};
 			PlayerMetaData playerMetaData = new PlayerMetaData
