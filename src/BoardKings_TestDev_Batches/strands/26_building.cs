@@ -54,6 +54,9 @@ namespace BoardKings.Building
         CarrotKing,
         Empty,
         None = Empty,
+        Path = Empty,
+        Ground = Empty,
+        Speed,
     }
 
     public interface IBuildingPhotoBoothService

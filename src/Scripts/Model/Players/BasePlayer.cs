@@ -14,6 +14,7 @@ namespace BoardKings.Player
         public string FacebookId { get; set; }
         public string ImageId { get; set; }
         public bool IsBonusReward { get; set; }
+        public string PublicPlayerId { get; set; }
         private string _name;
         
         public string Name
@@ -34,8 +35,6 @@ namespace BoardKings.Player
         }
 
         public int Score { get; set; }
-
-        public string PublicPlayerId { get; set; }
         #endregion
 		
         #region Computed properties
