@@ -256,6 +256,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 
 			ServerTimeTranslator.SetCurrentServerTimestamp(serverTimestampInSeconds);
 
+			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
 			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
@@ -680,6 +681,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 			
 			HandleStartupPopups();
+			LoginContext.OpeningSequencePromise.Dispatch();
 		}
 
 		private void ReportStartToAnalytics()

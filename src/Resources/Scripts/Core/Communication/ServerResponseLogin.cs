@@ -161,6 +161,64 @@ namespace BoardKings.Game.Communication
 
         public int NumberOfCompletedMiniGames { get; set; }
 
+        public InviteMetaData InviteMetaData { get; set; }
+
+        public FriendshipPrizeData FriendshipPrizeData { get; set; }
+
+        public bool? ShowFriendIcon { get; set; }
+
+        public bool? ShowLandmarkIcon { get; set; }
+
+        public EnergySettings CurrentEnergySettings { get; set; }
+
+        public List<int> LocalQuestItemTiles { get; set; }
+
+        public List<int> MingleQuestItemTiles { get; set; }
+
+        public Dictionary<string, object> SessionStartAnalyticsProperties { get; set; }
+
+        public bool IsFirstBoxPriceAllowed { get; set; }
+
+        public List<int> IdolsTypeOrder { get; set; }
+
+        public long? RevengeTimeEndTimeStamp { get; set; }
+
+        public BasePlayer FriendRequestPlayer { get; set; }
+
+        public List<BasePlayer> MyInviters { get; set; }
+
+        public BKResource RoundIncome { get; set; }
+
+        public BKResource MaxRoundIncome { get; set; }
+
+        public byte LandmarksCap { get; set; }
+
+        public int? NextLandmarksCapScore { get; set; }
+
+        public bool IsAbleToClickOnBuildingToShowLandmarks { get; set; }
+
+        public int? NextBunnyScore { get; set; }
+
+        public BKResource CollectibleBunniesResources { get; set; }
+
+        public BoardKings.LevelUp.Communication.UpgradePerkPopupData UpgradePerkPopupData { get; set; }
+
+        public int RoundsCount { get; set; }
+
+        public int? CopOfferPrice { get; set; }
+
+        public LayoutMap LayoutMap { get; set; }
+
+        public List<BoardKings.Multipliers.MultiplierSetting> AvailableMultiplierSettings { get; set; }
+
+        public int MultiplierId { get; set; }
+
+        public BoardKings.Multipliers.MultiplierOutOfRollsStrategy MultiplierOORStrategy { get; set; }
+
+        public Dictionary<BoardKings.Path.Data.DistrictType, string> DistrictNames { get; set; }
+
+        public int CardsIncomeMultiplier { get; set; }
+
         public override string ToString()
         {
             return "UserId:" + Key + " BoardData:" + Board + " PlayerData:" + Player;

@@ -64,6 +64,21 @@ namespace BoardKings.Game.StartupSequence.Context
 		/// </summary>
 		public strange.extensions.promise.api.IPromise PreLoginPromise { get; set; }
 
+		/// <summary>
+		/// Promise for when the buildings of the current board are available.
+		/// </summary>
+		public RSG.IPromise BuildingAvailabilityPromise { get; set; }
+
+		/// <summary>
+		/// Promise for when the profile pictures of the player and the playing friends are cached.
+		/// </summary>
+		public strange.extensions.promise.api.IPromise FriendsProfilePictureCachingPromise { get; set; }
+
+		/// <summary>
+		/// Promise for when the opening sequence after login has played.
+		/// </summary>
+		public strange.extensions.promise.api.IPromise OpeningSequencePromise { get; set; }
+
 		#endregion
 
 		#region Startup Sequence Flags ( Needed for Analytics )

@@ -29,6 +29,8 @@ namespace BoardKings.Building
 		public Dictionary<string, object> AnalyticsProperties { get; set; }
 
 		public bool EndGameReached { get; set; }
+
+		public bool? ShowLandmarkIcon { get; set; }
 		
 		public List<byte> ThemeSelectionList { get; set; }
 		

@@ -39,7 +39,12 @@ namespace BoardKings.Game.StartupSequence.Commands
 					imageUrls.Add(GetPlayingFriendPictureUrl(friend.PictureData));
 					facebookIds.Add(friend.ScopedId);
 				}
-				ProfilePictureProvider.CachePlayers(imageUrls.ToArray(), facebookIds.ToArray());
+				LoginContext.FriendsProfilePictureCachingPromise = ProfilePictureProvider.CachePlayers(imageUrls.ToArray(), facebookIds.ToArray());
+			}
+			else
+			{
+				LoginContext.FriendsProfilePictureCachingPromise = new strange.extensions.promise.impl.Promise();
+				LoginContext.FriendsProfilePictureCachingPromise.Dispatch();
 			}
 		}
 
