@@ -1,5 +1,6 @@
 using BoardKings.Building;
 using BoardKings.Building.Signals;
+using BoardKings.Economy;
 using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
@@ -44,6 +45,9 @@ namespace BoardKings.Quests
 
         [Inject]
         public IQuestModel QuestModel { get; set; }
+
+        [Inject]
+        public IResourcesModel ResourcesModel { get; set; }
 
         [Inject]
         public IDelayedDispatcher DelayedDispatcher { get; set; }
@@ -109,13 +113,18 @@ namespace BoardKings.Quests
 
         protected virtual bool CanAffordUpgrade(BuildingQuestData questData)
         {
-            var isProgressionMeetCondition = questData.UpgradeData.TargetProgress <= questData.UpgradeData.CurrentProgress;
+            return CanAffordUpgrade(questData.UpgradeData);
+        }
+
+        protected virtual bool CanAffordUpgrade(BuildingUpgradeData upgradeData)
+        {
+            var isProgressionMeetCondition = upgradeData.TargetProgress <= upgradeData.CurrentProgress;
             if (!isProgressionMeetCondition)
             {
                 return false;
             }
 
-            var canAffordListing = this.QuestModel.CanPlayerAffordBuildingUpgrade( questData.UpgradeData );
+            var canAffordListing = this.QuestModel.CanPlayerAffordBuildingUpgrade( upgradeData );
             var isBuildingAffordable = canAffordListing == BuildingAffordableType.Affordable || canAffordListing == BuildingAffordableType.AffordableWithSale;
 
             return isBuildingAffordable;

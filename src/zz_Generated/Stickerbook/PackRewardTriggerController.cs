@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using strange.extensions.signal.impl;
 using UnityEngine;
 using UnityEngine.UI;

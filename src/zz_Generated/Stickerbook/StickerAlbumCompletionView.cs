@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Utils;
 using BoardKings.Utils.Animation;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using BoardKings.Game.Communication;
 using BoardKings.Player;
 
 namespace BoardKings.Tutorial
@@ -11,7 +12,13 @@ namespace BoardKings.Tutorial
 
 		bool IsTutorialInProgress { get; }
 
+		bool FinishedTutorialWithoutConverting { get; }
+
 		void InitializeTutorialState();
+
+		void InitializeTutorialState(ServerResponseLogin loginResponse, bool clearState);
+
+		ServerResponseLogin GetPreRecordedState();
 
 		void ApplyTutorialFinishedState();
 

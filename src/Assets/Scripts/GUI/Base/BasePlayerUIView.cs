@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.Player;
 using BoardKings.Player.Profile;
 using MideRel.Extensions;

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.AssetBundles.Loaders;
 using BoardKings.Scriptables;
 using strange.extensions.injector.api;

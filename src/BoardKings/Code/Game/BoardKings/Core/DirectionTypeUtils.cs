@@ -16,5 +16,11 @@ namespace BoardKings.Core
             Point point = Point.GetDirectionPointFromType(direction);
             return new Vector3(point.x, 0f, point.y);
         }
+
+        // the world vector a quarter turn back from the direction (Left -> Down, Up -> Left, ...), the side the board builder steps to from the path
+        public static Vector3 GetPerpendicularDirection(this DirectionType direction)
+        {
+            return (direction == DirectionType.Left ? DirectionType.Down : direction - 1).GetWorldDirection();
+        }
     }
 }

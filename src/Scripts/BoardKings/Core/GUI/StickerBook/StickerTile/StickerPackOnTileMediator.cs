@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Utils.StrangeIOC;
