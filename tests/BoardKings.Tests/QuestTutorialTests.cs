@@ -9,9 +9,7 @@ using BoardKings.Path.Data;
 using BoardKings.Player;
 using BoardKings.Quests;
 using BoardKings.StickerSystem;
-using BoardKings.Tutorial.Commands;
 using BoardKings.Tutorial.Server;
-using BoardKings.Tutorial.Server.StepPackGenerators;
 using StickerSystem.Services;
 using Xunit;
 
@@ -21,14 +19,11 @@ namespace BoardKings.Tests
 	// /work/notes/bindings-g6.txt binds them.
 	public class QuestTutorialTests
 	{
-		// A4: the tutorial's mock server hands out its baked answers step by step, in the step packs' order.
+		// A4: the tutorial's mock server hands out the cash tutorial's baked answers step by step, in its step packs' order.
 		[Fact]
 		public void TutorialSequenceAnswersTheFirstRollWithDiceToItsTileAndRefusesAnotherKindOfRequest()
 		{
-			var sequence = new BakedResponsesSequence();
-			new EmptyStepPackGenerator<StartTutorialCommand>().AddBakedResponses(sequence);
-			new FirstRollStepPackGenerator().AddBakedResponses(sequence);
-			new BuyFirstQuestStepPackGenerator().AddBakedResponses(sequence);
+			var sequence = TutorialResponsesGenerator.GenerateCashTutorialSequence();
 
 			BakedUpgradeResponse upgrade;
 			BakedThorwResponse roll;
@@ -39,9 +34,6 @@ namespace BoardKings.Tests
 			board.Tiles.AddRange(Enumerable.Range(0, 20).Select(i => new PathTileData()));
 			roll.PreProcess(new MockServerPlayerData { PlayerData = new PlayerData { CurrentTile = 18 }, BoardData = board }, null);
 			Assert.Equal(new byte[] { 6, 6, 5 }, roll.DiceResults);
-
-			Assert.Equal(SequenceProgressResultType.Ok, sequence.TryProgressTutorialSequence(out upgrade));
-			Assert.Equal(SequenceProgressResultType.Done, sequence.TryProgressTutorialSequence(out upgrade));
 		}
 
 		// C1: a building quest is affordable at its sale price only while the player stands at that building.

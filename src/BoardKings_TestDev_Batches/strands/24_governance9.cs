@@ -10,5 +10,6 @@ namespace BoardKings.Board
                                               List<Economy.BKResource> tileResources = null);
         void ChangePopulationVisibility(bool isVisible);
         void ChangeProgressionIndicatiorsVisibility(bool isVisible);
+        void AnimateBuildingsToLandOnTile(int tileIndex, List<Economy.BKResource> tileResources, bool animate, System.Action onEnd = null);
     }
 }

@@ -20,6 +20,8 @@ namespace BoardKings.Tutorial
 	{
 		public const int FIRST_BUILDING_INDEX = 15;
 		public const int FIRST_COP_TILE_INDEX = 9;
+		// the tile the no-cash tutorial's roll lands on to get the piggy bank
+		public const int PIGGY_BANK_INDEX = 8;
 
 		public const string FIRST_VISITOR_PLAYER_ID = "TutorialFakeId-1";
 		public const string FIRST_VISIT_OWNER_PLAYER_ID = "TutorialFakeId-2";
