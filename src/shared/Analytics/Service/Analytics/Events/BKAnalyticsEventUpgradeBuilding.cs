@@ -42,9 +42,9 @@ namespace BoardKings.Analytics.Events
         #region Constructor
 
         public BKAnalyticsEventUpgradeBuilding(byte buildingTileIndex, byte buildingIndex,
-                                                         BuildingData newBuildingData, BuildingUpgradeData preUpgradeQuestData,
-                                                         TriggerType triggerType, int affordableQuests, UpgradeQuestType? questType,
-                                                         int? discountPercent, int? rebuildTimeLeft, int? rebuildTimePassed) : base("Building_Upgrade")
+                                                         BuildingData newBuildingData, BuildingUpgradeData preUpgradeQuestData = null,
+                                                         TriggerType triggerType = TriggerType.Board, int affordableQuests = 0, UpgradeQuestType? questType = null,
+                                                         int? discountPercent = null, int? rebuildTimeLeft = null, int? rebuildTimePassed = null) : base("Building_Upgrade")
         {
             this.PathTileId = buildingTileIndex;
             this.BuildingTileId = buildingIndex;
