@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Facebook.Unity;
 using MideRel.Extensions;
@@ -6,6 +7,7 @@ using MideRel.Facebook.DataTypes.Permissions;
 using MideRel.Facebook.DataTypes.Requests;
 using MideRel.Facebook.DataTypes.SdkCallResults;
 using MideRel.Logs;
+using MideRel.Utils;
 
 namespace MideRel.Facebook
 {
@@ -104,7 +106,14 @@ namespace MideRel.Facebook
                 return;
             }
 
-            // There is no sign-in dialog: the login ends without an access token, as a cancelled one does.
+            // There is no sign-in dialog: the login ends without an access token, as a cancelled one does,
+            // on a later frame, as the SDK answers.
+            JBMonoHelper.HelperGameObject.StartCoroutine(AnswerLogin(loginSuccessCallback));
+        }
+
+        private IEnumerator AnswerLogin(Action<FacebookSdkLoginResult> loginSuccessCallback)
+        {
+            yield return null;
             loginSuccessCallback.SafeInvoke(new FacebookSdkLoginResult(CurrentAccessToken));
         }
     }
