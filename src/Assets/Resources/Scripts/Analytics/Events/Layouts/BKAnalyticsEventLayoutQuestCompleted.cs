@@ -2,7 +2,7 @@ namespace BoardKings.Analytics.Events.Layouts
 {
     public class BKAnalyticsEventLayoutQuestCompleted : BaseBKAnalyticsSessionEvent
     {
-        public BKAnalyticsEventLayoutQuestCompleted(bool fromQuestPanel, int? priceGems)
+        public BKAnalyticsEventLayoutQuestCompleted(bool fromQuestPanel, int? priceGems = null)
             : base("End_Quest_Completed")
         {
             TriggeredBy = fromQuestPanel ? "QuestPanel" : "Quest";
