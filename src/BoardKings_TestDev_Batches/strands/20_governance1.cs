@@ -24,6 +24,8 @@ namespace BoardKings.Board
         int OwnProgressionLevel { get; }
         int ProgressionLevel { get; }
         int OwnBoardLevel { get; }
+        string OwnLayoutId { get; }
+        string LayoutId { get; }
         int OwnOccupiedCount { get; }
         int OwnBoardPoliceLevel { get; }
         int OwnBoardTileCount { get; }
@@ -35,8 +37,6 @@ namespace BoardKings.Board
         IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
         int Skin { get; }
         DefinitionLayout DefinitionLayout { get; set; }
-        string LayoutId { get; }
-        string OwnLayoutId { get; }
         int CopCapacity { get; set; }
         int TownhallGemCapacity { get; set; }
         IEnumerable<BuildingTileData> OccupiedBuildingTiles { get; }
