@@ -27,9 +27,6 @@ namespace Analytics.Events.StickerBook
         [DefaultValue(null)] public string ActiveAlbum;
         public bool ActiveStickerBookDryMode;
 
-        [DefaultValue(null)] public string ActiveAlbum;
-        public bool ActiveStickerBookDryMode;
-
         public BKAnalyticsStickerPackEvent() : base(EVENT_NAME) { }
 
         public static BKAnalyticsStickerPackEvent FromPack(StickerPack pack, List<StickerDefinition> packStickers, string activeAlbum, bool dryMode)
