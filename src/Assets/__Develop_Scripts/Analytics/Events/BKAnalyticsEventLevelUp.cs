@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using BoardKings.Building;
+using BoardKings.LevelUp.Communication;
 
 namespace BoardKings.Analytics.Events
 {
@@ -10,11 +11,31 @@ namespace BoardKings.Analytics.Events
         [DefaultValue(false)]
         public bool CompletedBoardLevel { get; private set; }
 
+        [DefaultValue(null)]
+        public string SelectedPerk { get; private set; }
+        [DefaultValue(null)]
+        public string OtherPerk { get; private set; }
+        public bool MaxMultiplierUnlocked { get; private set; }
+        public long PriceKeys { get; private set; }
+        public long VisualPriceKeys { get; private set; }
+        public int VisualPricePremiumCurrencies { get; private set; }
+
         public BKAnalyticsEventLevelUp(BuildingType upgradeBuildingType) : base("LevelUp")
         {
             LevelUpType levelUpType = GetLevelUpType(upgradeBuildingType);
             LevelUpType = levelUpType.ToString();
             CompletedBoardLevel = upgradeBuildingType == BuildingType.TownHall;
+        }
+
+        public BKAnalyticsEventLevelUp(BuildingType? upgradeBuildingType, PerkData selectedPerk, PerkData otherPerk, bool maxMultiplierUnlocked,
+            long priceKeys, long visualPriceKeys, int visualPricePremiumCurrencies) : this(upgradeBuildingType ?? BuildingType.None)
+        {
+            SelectedPerk = selectedPerk == null ? null : selectedPerk.PerkType.ToString();
+            OtherPerk = otherPerk == null ? null : otherPerk.PerkType.ToString();
+            MaxMultiplierUnlocked = maxMultiplierUnlocked;
+            PriceKeys = priceKeys;
+            VisualPriceKeys = visualPriceKeys;
+            VisualPricePremiumCurrencies = visualPricePremiumCurrencies;
         }
 
         private LevelUpType GetLevelUpType(BuildingType upgradeBuildingType)

@@ -17,7 +17,7 @@ namespace BoardKings.Analytics.Events
         private const string FINISH_AIRPORT_EVENT_FORMAT = "Finish Airport {0}";
         #endregion
 
-        public enum TriggerType { QuestMenu, Board, QuestsMenu, OnBoard }
+        public enum TriggerType { QuestMenu, Board, QuestsMenu, OnBoard, MISSIONS_MENU, BUILDING_POPUP }
 
         public bool IsFix;
         public int BuildingLevel;
