@@ -155,7 +155,7 @@ namespace BoardKings.Utils
 			return offeredAmount;
 		}
 
-		public static BundleType GetBundleType(BKResource offeredAmount)
+		public static BundleType GetBundleType(this BKResource offeredAmount)
 		{
 			BundleType bundleType = BundleType.Unknown;
 			if (offeredAmount.Energy > 0 && offeredAmount.PremiumCurrency > 0)

@@ -8,7 +8,8 @@ namespace BoardKings.Avatars
         UnityEngine.GameObject GetAvatar(int avatarId, 
                                           AvatarType avatarType = AvatarType.Basic,
                                           AvatarSizeType avatarSize = AvatarSizeType.Small,
-                                          bool useSmallParticles = false);
+                                          bool useSmallParticles = false,
+                                          bool isForGatcha = false);
         UnityEngine.GameObject GetAvatar(int avatarId, 
                                          Utils.ThemeStrategies.AvatarThemeStrategy themeStrategy,
                                          AvatarType avatarType = AvatarType.Basic,

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BoardKings.Shop;
-using LorvaTro.Extensions;
 using MideRel.Billing;
 using MideRel.Billing.ProductObject;
 using MideRel.Billing.Verification.Interfaces;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.GUI.Shop;
 using BoardKings.Shop;
-using BoardKings.Store;
 using RSG;
 using strange.extensions.signal.impl;
 using MideRel.Billing;

@@ -6,6 +6,8 @@ namespace BoardKings.Billing.Analytics
     public interface IBillingAnalyticsReporter
     {
         void OnRequestItemPurchase(ItemsBundle bundle, PurchaseItemSourceType sourceType);
+
+        void SetPurchaseEventTrigger(BoardKings.GUI.Shop.Communication.Signals.PurchaseTriggerType purchaseTrigger);
     }
 
     public enum InAppEventSrcSceneType

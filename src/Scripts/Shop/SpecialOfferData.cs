@@ -18,6 +18,7 @@ namespace BoardKings.Shop
         public bool SpecialOfferShowTimer { get; set; }
         public bool IsOneTime { get; set; }
         public string SpecialOfferShopImageURL { get; set; }
+        public string SpecialOfferNavigationImageURL { get; set; }
         public string Name { get; set; }
 
         public override string ToString()
@@ -43,5 +44,7 @@ namespace BoardKings.Shop
         public SaleTimer SaleTimer { get; private set; }
 
         public Sprite Sprite { get; set; }
+
+        public Sprite NavigationSprite { get; set; }
     }
 }

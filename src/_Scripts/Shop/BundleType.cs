@@ -6,6 +6,7 @@ namespace BoardKings.Shop
     public enum BundleType
     {
         Unknown,
+        None = Unknown,
         RollsOnly,
         GemsOnly,
         GemsAndRolls

@@ -96,5 +96,15 @@ namespace BoardKings.GUI.Popup
 		{
 			BackClickedSignal.Dispatch();
 		}
+
+		public PopupElementView[] GetElements()
+		{
+			return GetComponentsInChildren<PopupElementView>(true);
+		}
+
+		public PopupElementView GetElement(string elementName)
+		{
+			return Array.Find(GetElements(), e => e.ElementName == elementName);
+		}
 	}
 }

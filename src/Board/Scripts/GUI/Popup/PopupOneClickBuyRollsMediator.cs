@@ -155,7 +155,8 @@ namespace BoardKings.GUI.Popup.OneClickBuy
 
                 if (BoardModel.IsOwnBoard && !TrainSystemService.IsOnTrain)
                 {
-                    PartyModeService.StartParty(bundle.JellyPackageID, transactionId);
+                    PartyModeService.SetPartyCredentials(bundle.JellyPackageID, transactionId);
+                    PartyModeService.StartParty();
                 }
             }, animationDelay);
         }

@@ -8,7 +8,6 @@ using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
-using BoardKings.HUD;
 using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;
 using BoardKings.Player;

@@ -88,7 +88,7 @@ namespace BoardKings.GUI.Popup.Commands
                 return Promise.Resolved ();
             }
 
-            bool isUnconvertedTutorialPlayer = TutorialModel.FinishedTutorialWithoutConverting && !BkFacebookService.IsLoggedIn;
+            bool isUnconvertedTutorialPlayer = TutorialModel.IsUnconvertedTutorialPlayer && !BkFacebookService.IsLoggedIn;
             if (!isUnconvertedTutorialPlayer)
             {
                 return ShowInviteFriendPopup ();
@@ -152,7 +152,9 @@ namespace BoardKings.GUI.Popup.Commands
         {
             var context = new ClosePopupContext ();
             ShowPopupSignal.Dispatch (new ShowPopupData (popupType, context, PopupPriorityType.Critical));
-            return context.ClosedPromise;
+            var closedPromise = new Promise ();
+            context.ClosedPromise.Then (closedPromise.Resolve);
+            return closedPromise;
         }
 
         private void OutOfRollsEnded()
@@ -215,7 +217,7 @@ namespace BoardKings.GUI.Popup.Commands
 
         private void SendMultiplierChangedAnalytics(int multiplier)
         {
-            var analyticsEvent = new BKAnalyticsMultiplierChangedEvent (multiplier, isAutomatic: true);
+            var analyticsEvent = new BKAnalyticsMultiplierChangedEvent (multiplier, outOfRolls: true);
             BkAnalyticsManager.SendSessionEvent(analyticsEvent, isRaw: false);
         }
     }

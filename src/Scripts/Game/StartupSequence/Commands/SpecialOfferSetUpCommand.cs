@@ -44,7 +44,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 				SpecialOfferWrapper wrapper = new SpecialOfferWrapper(specialOffer, saleTimer);
 				List<IPromise<Sprite>> list = new List<IPromise<Sprite>>();
 				FetchingImageData dataShop = new FetchingImageData(specialOffer.SpecialOfferShopImageURL);
-				list.Add(this.ImageFetcher.LoadImage(specialOffer.SpecialOfferShopImageURL, 50.0f).Then(sprite => wrapper.ShopSprite = sprite));
+				list.Add(this.ImageFetcher.LoadImage(specialOffer.SpecialOfferShopImageURL, 50.0f).Then(sprite => wrapper.Sprite = sprite));
 				if (specialOffer.SpecialOfferNavigationImageURL != null)
 				{
 					list.Add(this.ImageFetcher.LoadImage(specialOffer.SpecialOfferNavigationImageURL, 50.0f).Then(sprite => wrapper.NavigationSprite = sprite));

@@ -69,6 +69,12 @@ namespace BoardKings.Game.Communication
 
         void RequestPurchaseItem(string itemId, PurchaseItemSourceType purchaseSourceType);
 
+        RSG.IPromise<BoardKings.Billing.Communication.ServerResponseStartTransaction> RequestStartIAPTransaction(string jellyPackageID);
+
+        RSG.IPromise<BoardKings.Billing.Communication.ServerResponseValidate> RequestValidateIAPTransaction(string receiptData, string transactionId, string receiptSignature);
+
+        RSG.IPromise<BoardKings.Billing.Communication.ServerResponseCancelTransaction> RequestCancelIAPTransaction(string transactionId);
+
         void RequestPiggyBankMiniGameResult(float miniGameResultPercent);
 
         IPromise<ServerResponseSteal> RequestStealFromKing(byte stealIndex);

@@ -4,6 +4,7 @@ namespace BoardKings.Player
 	{
 		Small = 1,
 		Medium,
-		Large
+		Large,
+		Big = Large
 	}
 }

@@ -3,7 +3,6 @@ using BoardKings;
 
 using BoardKings.GUI.Popup;
 using BoardKings.Landmarks;
-using BoardKings.Game.Bonus;
 
 namespace BoardKings.GUI.Popup
 {

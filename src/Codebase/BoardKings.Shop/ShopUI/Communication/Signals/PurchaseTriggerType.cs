@@ -15,7 +15,9 @@ namespace BoardKings.GUI.Shop.Communication.Signals
         Board,
         StarterPack,
         OneClickBuyRolls,
+        EnergyOneClickBuy = OneClickBuyRolls,
         OneClickBuyGems,
+        GemsOneClickBuy = OneClickBuyGems,
         OneClickBuyJuice,
         NavigationButton,
 		ByMePopup

@@ -3,6 +3,7 @@ namespace BoardKings.GUI.Popup
 	public enum OneClickBuyType
     {
         Rolls,
+        Energy = Rolls,
         Gems,
         Juice
     }

@@ -42,6 +42,8 @@ namespace BoardKings.Gatcha
     using UnityEngine;
     using Utils;
     using Utils.StrangeIOC;
+    using Utils.DelayDispatch;
+    using MideRel.Extensions;
 
     public class VendingMachineMediator : BaseMediator<VendingMachineView>, IDisplayBorrower
     {
@@ -470,7 +472,7 @@ namespace BoardKings.Gatcha
                 BKResource modifiedResources = BKResource.Zero;
 
                 foreach (var contents in datas) {
-                    VendingMachineModel.AddContentsToInventory(contents);
+                    VendingMachineModel.AddContentsToInventory(contents, false);
                     modifiedResources += GetGatchModifiedResources(contents);
                 
                     if(contents.NewCopPosition != null) {
@@ -535,7 +537,7 @@ namespace BoardKings.Gatcha
                             ThemeData themeData = InventoryModel.InventoryData.GetThemeData(
                                 box.Definition.GatchaData.SkinVariation.GetValueOrDefault());
 
-                            ThemeAssetsProvider.PrioritizeThemes(themeData);
+                            ThemeAssetsProvider.PrioritizeThemes(new[] { themeData });
                         }
 
                         MediatedView.DropBox(box);

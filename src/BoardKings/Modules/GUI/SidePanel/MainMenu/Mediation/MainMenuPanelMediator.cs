@@ -5,6 +5,7 @@ using BoardKings.External.Facebook.Signals;
 using BoardKings.GUI.Invite.Signals;
 using BoardKings.VideoReward;
 using BoardKings.GUI.InventoryPanel;
+using BoardKings.GUI.InventoryPanel.Data;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.News.Signals;
@@ -12,7 +13,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Settings.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Analytics;
-using BoardKings.Financial;
 using BoardKings.Economy;
 using BoardKings.Logs;
 using BoardKings.Game.Signals;
@@ -203,7 +203,7 @@ namespace BoardKings.GUI.MainMenu {
 		}
 
 		private void ShowCollection() {
-			OpenInventoryPanelSignal.Dispatch(OpenInventorySourceType.Menu);
+			OpenInventoryPanelSignal.Dispatch(new InventoryPanelTriggerData { Trigger = OpenInventorySourceType.Menu });
 			MainMenuIconClickedSignal.Dispatch(false);
 		}
 

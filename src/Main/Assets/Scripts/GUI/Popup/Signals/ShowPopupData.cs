@@ -11,7 +11,7 @@ namespace BoardKings.GUI.Popup.Signals
 
         public PopupType PopupType { get; private set; }
 
-        public object Context { get; private set; }
+        public object Context { get; set; }
 
         public PopupPriorityType PopupPriority { get; private set; }
 
