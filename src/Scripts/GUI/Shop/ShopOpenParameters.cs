@@ -11,6 +11,11 @@ namespace BoardKings.GUI.Shop
             SnapImmediately = true;
         }
 
+        public ShopOpenParameters(PurchaseTriggerType purchaseTriggerType)
+            : this(purchaseTriggerType, ShopSectionType.Beggining)
+        {
+        }
+
         public PurchaseTriggerType PurchaseTriggerType { get; set; }
 
         public ShopSectionType SectionItemType { get; set; }

@@ -4,7 +4,9 @@ namespace BoardKings.GUI.Shop
 	{
 		Beggining,
 		Premium,
+		Gems = Premium,
 		Keys,
+		Coins = Keys,
 		Energy,
 		Bundle
 	}

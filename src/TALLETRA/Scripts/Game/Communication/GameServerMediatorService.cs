@@ -359,7 +359,7 @@ namespace BoardKings.Game.Communication
                 AdminModel.NextThrowDiceResult = null;
             }
 
-            SendSessionRequest(ServerEndpointsConsts.THROW_DICE, request, ProcessThrowResponse);
+            SendSessionRequest<ServerRequestThrowDice, ServerResponseDiceThrow>(ServerEndpointsConsts.THROW_DICE, request, ProcessThrowResponse);
         }
 
         protected virtual void ProcessThrowResponse(ServerRequestThrowDice serverRequestThrowDice,
@@ -389,7 +389,7 @@ namespace BoardKings.Game.Communication
                 NumberOfGemsUsed = gemsUsed
             };
 
-            SendSessionRequest(ServerEndpointsConsts.BUILD, request, (originalRequest, response) => ProcessUpgradeResponse(originalRequest, response, buildingUpgradeRequestData));
+            SendSessionRequest<ServerRequestBuildingUpgrade, ServerResponseBuildingUpgrade>(ServerEndpointsConsts.BUILD, request, (originalRequest, response) => ProcessUpgradeResponse(originalRequest, response, buildingUpgradeRequestData));
         }
 
         private void ProcessUpgradeResponse(ServerRequestBuildingUpgrade serverRequestBuildingUpgrade, Response<ServerResponseBuildingUpgrade> response, BuildingUpgradeRequestData buildingUpgradeRequestData)
@@ -421,7 +421,7 @@ namespace BoardKings.Game.Communication
             request.TravelToType = requestGoToBoardData.TravelToType;
             request.FriendFBID = requestGoToBoardData.FriendFBID;
             request.RevengeIndex = requestGoToBoardData.RevengeIndex;
-            SendSessionRequest(ServerEndpointsConsts.GO_TO_OTHER_BOARD, request,
+            SendSessionRequest<ServerRequestGoToBoard, ServerResponseGoToBoard>(ServerEndpointsConsts.GO_TO_OTHER_BOARD, request,
                 (serverRequest, serverResponse) =>
                 {
                     if (!ValidateResponse(serverResponse, ServerEndpointsConsts.GO_TO_OTHER_BOARD, validateServerResponse: true, reloginOnFail: true))
@@ -462,7 +462,7 @@ namespace BoardKings.Game.Communication
             }
 
 
-            SendSessionRequest(ServerEndpointsConsts.REMOTE_THROW_DICE, request, ProcessAttackThrowDiceResponse);
+            SendSessionRequest<ServerRequestAttackThrowDice, ServerResponseAttackThrowDice>(ServerEndpointsConsts.REMOTE_THROW_DICE, request, ProcessAttackThrowDiceResponse);
         }
 
         private void ProcessAttackThrowDiceResponse(ServerRequestAttackThrowDice serverRequestAttackThrowDice, Response<ServerResponseAttackThrowDice> response)
@@ -481,7 +481,7 @@ namespace BoardKings.Game.Communication
         public void RequestPayJailFine()
         {
             ServerRequestPayJailFine request = GenerateServerRequest<ServerRequestPayJailFine>();
-            SendSessionRequest(ServerEndpointsConsts.PAY_JAIL_FINE, request, ResponsePayJailFine);
+            SendSessionRequest<ServerRequestPayJailFine, ServeResponsePayJailFine>(ServerEndpointsConsts.PAY_JAIL_FINE, request, ResponsePayJailFine);
         }
 
         private void ResponsePayJailFine(ServerRequestPayJailFine serverRequestPayJailFine,
@@ -505,7 +505,7 @@ namespace BoardKings.Game.Communication
             ServerRequestLeaderboard request = GenerateServerRequest<ServerRequestLeaderboard>();
             request.LeaderboardType = leaderBoardType;
 
-            SendSessionRequest(ServerEndpointsConsts.LEADERBOARD, request, ResponseLeaderboard);
+            SendSessionRequest<ServerRequestLeaderboard, ServerResponseLeaderboard>(ServerEndpointsConsts.LEADERBOARD, request, ResponseLeaderboard);
         }
 
         private void ResponseLeaderboard(ServerRequestLeaderboard serverRequestLeaderboard, Response<ServerResponseLeaderboard> response)
@@ -528,7 +528,7 @@ namespace BoardKings.Game.Communication
         {
             ServerRequestPurchaseItem request = GenerateServerRequest<ServerRequestPurchaseItem>();
             request.ItemsBundleIdToPurchase = itemId;
-            SendSessionRequest(ServerEndpointsConsts.PURCHASE_SHOP_ITEM, request,
+            SendSessionRequest<ServerRequestPurchaseItem, ServerResponsePurchaseItem>(ServerEndpointsConsts.PURCHASE_SHOP_ITEM, request,
                 (item, response) => ResponsePurchaseItem(item, response, purchaseSourceType));
         }
 
@@ -547,7 +547,7 @@ namespace BoardKings.Game.Communication
         {
             ServerRequestPiggyBankMiniGame request = GenerateServerRequest<ServerRequestPiggyBankMiniGame>();
             request.PlayerStealPercent = miniGameResultPercent;
-            SendSessionRequest(ServerEndpointsConsts.PIGGY_BANK_MINIGAME_RESULT, request, ResponsePiggyBankMiniGameResult);
+            SendSessionRequest<ServerRequestPiggyBankMiniGame, ServerResponsePiggyBankMiniGame>(ServerEndpointsConsts.PIGGY_BANK_MINIGAME_RESULT, request, ResponsePiggyBankMiniGameResult);
         }
 
         private void ResponsePiggyBankMiniGameResult(ServerRequestPiggyBankMiniGame serverRequestPiggyBankMiniGame,

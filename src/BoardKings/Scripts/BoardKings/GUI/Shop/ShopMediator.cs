@@ -219,6 +219,15 @@ namespace BoardKings.GUI.Shop
         /// </summary>
         /// <param name="openShopSource">States which panel the shop was open with</param>
         /// <param name="shopItemToOpenWith">If not <see cref="Economy.PurchaseItemType.None"/> - this will detect which section should appear at start</param>
+        // The section to open at: coins and rolls have theirs, every other section opens at the gems.
+        private void OpenShop(ShopOpenParameters shopOpenParameters)
+        {
+            OpenShopSourceType openShopSource;
+            Enum.TryParse(shopOpenParameters.PurchaseTriggerType.ToString(), out openShopSource);
+            ShopSectionType section = shopOpenParameters.SectionItemType;
+            OpenShop(openShopSource, section == ShopSectionType.Keys ? PurchaseItemType.Keys : section == ShopSectionType.Energy ? PurchaseItemType.Energy : PurchaseItemType.Premium);
+        }
+
         private void OpenShop(OpenShopSourceType openShopSource, PurchaseItemType shopItemToOpenWith)
         {
             if(_isActive == false) { return; }

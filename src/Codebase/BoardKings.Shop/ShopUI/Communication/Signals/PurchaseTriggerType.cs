@@ -20,6 +20,8 @@ namespace BoardKings.GUI.Shop.Communication.Signals
         GemsOneClickBuy = OneClickBuyGems,
         OneClickBuyJuice,
         NavigationButton,
-		ByMePopup
+		ByMePopup,
+		EnergyPurchase,
+		GemsPurchase
     }
 }

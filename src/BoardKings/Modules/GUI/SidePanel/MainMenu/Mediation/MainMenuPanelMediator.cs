@@ -231,7 +231,7 @@ namespace BoardKings.GUI.MainMenu {
 		}
 
 		private void ShowStore() {
-			OpenShopSignal.Dispatch(OpenShopSourceType.Menu, PurchaseItemType.Premium);
+			OpenShopSignal.Dispatch(new BoardKings.GUI.Shop.ShopOpenParameters(PurchaseTriggerType.Menu, BoardKings.GUI.Shop.ShopSectionType.Premium));
 			MainMenuIconClickedSignal.Dispatch(false);
 		}
 

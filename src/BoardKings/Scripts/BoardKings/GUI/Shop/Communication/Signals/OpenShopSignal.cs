@@ -1,9 +1,8 @@
-using BoardKings.Economy;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.GUI.Shop.Communication.Signals
 {
-    public class OpenShopSignal : Signal<OpenShopSourceType, PurchaseItemType>
+    public class OpenShopSignal : Signal<ShopOpenParameters>
     {
     }
 }
