@@ -2,10 +2,16 @@ namespace BoardKings.Services
 {
 	public interface IPlayerEngagementService
 	{
+		bool CanParty { get; }
+
 		string RetainEngagement();
 
 		void ReleaseEngagement( string token );
 
 		bool IsPlayerEngaged { get; }
+
+		bool CanOpenStickerPacks { get; }
+
+		bool CanOpenMissionQuest { get; }
 	}
 }
