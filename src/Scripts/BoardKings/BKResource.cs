@@ -82,17 +82,6 @@ namespace BoardKings.Economy
             };
         }
 
-        // Energy and gems are ints: a long amount is clamped into their range.
-        public void SetLongEnergySafe(long amount)
-        {
-            Energy = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, amount));
-        }
-
-        public void SetLongPremiumSafe(long amount)
-        {
-            PremiumCurrency = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, amount));
-        }
-
         public bool CanAfford (BKResource price)
         {
             if (Cash < price.Cash)
