@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BoardKings.Analytics;
+using BoardKings.Billing;
+using BoardKings.Billing.Analytics;
+using BoardKings.Billing.Communication;
+using BoardKings.Building.Signals;
+using BoardKings.Economy;
+using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.Signals;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Commands;
+using BoardKings.GUI.Popup.Signals;
+using BoardKings.GUI.Shop;
+using BoardKings.GUI.Shop.Communication.Commands;
+using BoardKings.GUI.Shop.Communication.Data;
+using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.LoginSettings;
+using BoardKings.Logs;
+using BoardKings.Player;
+using BoardKings.Player.Signals;
+using BoardKings.Shop;
+using BoardKings.Shop.Mock;
+using BoardKings.Timing;
+using MideRel.Billing;
+using MideRel.Billing.Interfaces;
+using MideRel.ServerComms.GameServerComms;
+using RSG;
+using strange.extensions.context.impl;
+using strange.extensions.injector.api;
+using UnityEngine;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// The shop's part of the game context, bound as bindings-shop.txt gives it to BKGameContext. Analytics and logging
+	// (side channels) answer nothing; the server is the game's MockServer.
+	public class ShopTests
+	{
+		private sealed class ShopContext : MVCSContext
+		{
+			public ShopContext(MonoBehaviour view) : base(view) { }
+
+			protected override void mapBindings()
+			{
+				injectionBinder.Bind<IBKAnalyticsManager>().ToValue(Nothing<IBKAnalyticsManager>());
+				injectionBinder.Bind<IBKLoggingService>().ToValue(Nothing<IBKLoggingService>());
+				injectionBinder.Bind<ILoginSettingsModel>().ToValue(Nothing<ILoginSettingsModel>());
+				injectionBinder.Bind<IServerTimeTranslator>().To<ServerTimeTranslator>().ToSingleton();
+				foreach (Type signal in new[] { typeof(ResponseLoginSuccessSignal), typeof(ResponseBuildingUpgradeSuccessSignal), typeof(PostSuccessfulItemPurchaseSignal),
+					typeof(PostFailedItemPurchaseSignal), typeof(PlayerDataChangedSignal), typeof(PlayerKeysUpdatedSignal), typeof(PlayerResourcesModifiedSignal),
+					typeof(BuildingDataChangedSignal), typeof(ShowPopupSignal), typeof(ShopClosedSignal) })
+				{
+					injectionBinder.Bind(signal).ToSingleton();
+				}
+				injectionBinder.Bind<IPlayerModel>().To<PlayerModel>().ToSingleton();
+				injectionBinder.Bind<IShopModel>().To<ShopModel>().ToSingleton();
+				injectionBinder.Bind<IBKBillingManager>().To<BKBillingManager>().ToSingleton();
+				injectionBinder.Bind<IBillingManagerPromiseWrapper>().To<BillingManagerPromiseWrapper>().ToSingleton();
+				injectionBinder.Bind<IBillingManager>().To<BillingManager>().ToSingleton();
+				injectionBinder.Bind<IBillingEngineFactory>().To<BillingEngineFactory>().ToSingleton();
+				injectionBinder.Bind<IBillingAnalyticsReporter>().To<BillingAnalyticsReporter>().ToSingleton();
+				commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
+				commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
+				commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
+			}
+		}
+
+		// The game server's IAP requests as GameServerMediatorService sends them, answered by the MockServer.
+		public class MockIapServer : DispatchProxy
+		{
+			public MockServer Server;
+			public readonly List<string> Calls = new List<string>();
+
+			protected override object Invoke(MethodInfo method, object[] args)
+			{
+				Calls.Add(method.Name);
+				switch (method.Name)
+				{
+					case "RequestStartIAPTransaction":
+						return Promise<ServerResponseStartTransaction>.Resolved(Server.MockStartIAPTransaction(new ServerRequestStartTransaction { InAppItemToPurchase = (string)args[0] }));
+					case "RequestCancelIAPTransaction":
+						return Promise<ServerResponseCancelTransaction>.Resolved(Server.MockCancelIAPTransaction(new ServerRequestCancelTransaction { TransactionId = (string)args[0] }));
+				}
+				throw new NotSupportedException(method.Name);
+			}
+		}
+
+		public class NothingProxy : DispatchProxy
+		{
+			protected override object Invoke(MethodInfo method, object[] args)
+			{
+				return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+			}
+		}
+
+		private static T Nothing<T>()
+		{
+			return DispatchProxy.Create<T, NothingProxy>();
+		}
+
+		private readonly IInjectionBinder _binder;
+		private readonly MockServer _server = new MockServer();
+		private readonly MockIapServer _iapServer;
+
+		public ShopTests()
+		{
+			PlayerPrefs.DeleteAll();
+			Context.firstContext = null;
+			_binder = new ShopContext(new GameObject("Shop").AddComponent<ContextView>()).injectionBinder;
+			var iapServer = DispatchProxy.Create<IGameServerMediatorService, MockIapServer>();
+			_iapServer = (MockIapServer)(object)iapServer;
+			_iapServer.Server = _server;
+			_binder.Bind<IGameServerMediatorService>().ToValue(iapServer);
+			_binder.GetInstance<IPlayerModel>().SetPlayerData(new PlayerData());
+			// The shop model is there before the login, which hands it the mock server's shop setup.
+			_binder.GetInstance<IShopModel>();
+			_binder.GetInstance<ResponseLoginSuccessSignal>().Dispatch(new ServerResponseLogin { CurrentPremiumShop = MockShopSetupTypeExtensions.ToMockShopData(MockShopSetupType.Default) });
+		}
+
+		private T Get<T>()
+		{
+			return _binder.GetInstance<T>();
+		}
+
+		// E1: coins bought with gems; the mock server grants them and the shop puts them into the player's resources.
+		[Fact]
+		public void BuyingCoinsThroughTheMockServerAddsThemToThePlayer()
+		{
+			var purchased = new List<SuccessfulPurchaseData>();
+			Get<PostSuccessfulItemPurchaseSignal>().AddListener(purchased.Add);
+			ItemsBundle coins = Get<IShopModel>().ShopItems.First(bundle => !bundle.IsInApp() && bundle.FirstItem.ItemType == PurchaseItemType.Keys);
+			ServerResponsePurchaseItem answer = _server.MockPurchaseItem(new ServerRequestPurchaseItem { ItemsBundleIdToPurchase = coins.JellyPackageID });
+
+			Get<ResponseItemPurchaseSignal>().Dispatch(new Response<ServerResponsePurchaseItem>(null, answer), PurchaseItemSourceType.Store);
+
+			Assert.Same(coins, purchased.Single().ItemBundle);
+			Assert.Equal(answer.ItemsPurchased.Single().Amount, Get<IPlayerModel>().Keys);
+			Assert.Equal(answer.CurrentResources.PremiumCurrency, Get<IPlayerModel>().PremiumCurrency);
+		}
+
+		// E2: an in-app purchase: the server opens the transaction, the store does not charge (billing answers unpaid),
+		// the transaction is cancelled and nothing is granted.
+		[Fact]
+		public void AnInAppPurchaseIsNotPaidAndGrantsNothing()
+		{
+			int failed = 0, succeeded = 0;
+			Get<PostFailedItemPurchaseSignal>().AddListener(response => failed++);
+			Get<PostSuccessfulItemPurchaseSignal>().AddListener(data => succeeded++);
+			ItemsBundle gems = ItemsBundleBuilder.CreateItemsBundle("package_1").AddPremium(100).SetVendorPackageId("vendor_package_1").Build();
+
+			Get<RequestItemPurchaseSignal>().Dispatch(gems, PurchaseItemSourceType.Store);
+
+			Assert.Equal(1, failed);
+			Assert.Equal(0, succeeded);
+			Assert.Equal(0, Get<IPlayerModel>().PremiumCurrency);
+			Assert.Equal(new[] { "RequestStartIAPTransaction", "RequestCancelIAPTransaction" }, _iapServer.Calls);
+			Assert.Empty(MockServerPlayerData.GetPlayerData("default dana").IapTransactionIdsToBundles);
+			Assert.False(Get<IShopModel>().IsBillingInitialized);
+		}
+
+		// E3: short of juice, the one-click offer is the one whose coin balance range the player has reached.
+		[Theory]
+		[InlineData(0, "one_click_juice_low")]
+		[InlineData(12000, "one_click_juice_mid")]
+		[InlineData(30000, "one_click_juice_high")]
+		public void OutOfJuiceOffersTheJuiceBundleOfThePlayersBalance(long coins, string offered)
+		{
+			var shown = new List<ShowPopupData>();
+			Get<ShowPopupSignal>().AddListener(shown.Add);
+			Get<IPlayerModel>().Keys = coins;
+
+			Get<StartNotEnoughJuiceSignal>().Dispatch();
+
+			Assert.Equal(PopupType.JuiceOneClickBuy, shown.Single().PopupType);
+			Assert.Equal(offered, ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
+		}
+	}
+}
