@@ -69,6 +69,12 @@ namespace BoardKings.GUI.OverlayPopup
             EngageButtonService.EngageButtonPopStateSignal.Dispatch(state);
         }
 
+        // Back while the overlay shows hides it.
+        private void RegisterViewForBack()
+        {
+            BackManager.RegisterBack(MediatedView, MediatedView.Hide);
+        }
+
         /// <summary>
         /// Unregister for back.
         /// </summary>

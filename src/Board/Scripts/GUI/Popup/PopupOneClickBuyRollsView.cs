@@ -74,7 +74,7 @@ namespace BoardKings.GUI.Popup.OneClickBuy
             if (minutes.HasValue)
             {
                 ShowHideStealProtect(true);
-                _stealProtectText.text = string.Format(STEAL_PROTECTION_TEXT_FORMAT, minutes.Value.MinutesToDisplayFormat());
+                _stealProtectText.text = string.Format(STEAL_PROTECTION_TEXT_FORMAT, StringFormattingUtils.HoursFromMinutesToDisplayFormat(minutes.Value));
             }
             else
             {

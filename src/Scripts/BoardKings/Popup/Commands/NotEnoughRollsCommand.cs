@@ -217,7 +217,7 @@ namespace BoardKings.GUI.Popup.Commands
 
         private void SendMultiplierChangedAnalytics(int multiplier)
         {
-            var analyticsEvent = new BKAnalyticsMultiplierChangedEvent (multiplier, outOfRolls: true);
+            var analyticsEvent = new BKAnalyticsMultiplierChangedEvent (multiplier, isAutomatic: true);
             BkAnalyticsManager.SendSessionEvent(analyticsEvent, isRaw: false);
         }
     }

@@ -65,7 +65,7 @@ namespace BoardKings.Themes.Commands
             }
 
             var fromSkinId = BoardModel.Skin;
-            BoardModel.Skin = responseSkinId;
+            BoardModel.SetSkin(responseSkinId);
             InventoryModel.SelectedThemeId = responseSkinId;
 
             var showGui = !TrainSystemService.IsOnTrain;
