@@ -41,8 +41,8 @@ namespace BoardKings.Gatcha
     using Timing.Timer;
     using UnityEngine;
     using Utils;
-    using Utils.StrangeIOC;
     using Utils.DelayDispatch;
+    using Utils.StrangeIOC;
     using MideRel.Extensions;
 
     public class VendingMachineMediator : BaseMediator<VendingMachineView>, IDisplayBorrower
