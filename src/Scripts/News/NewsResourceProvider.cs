@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BoardKings.Mingleboard.Data;
 using DataObjects.Player.Data.News;
 using MideRel.Logs;
 using UnityEngine;

@@ -11,5 +11,6 @@ namespace BoardKings.Player
 	{
 		public Vector3 ToPosition;
 		public Vector3 TargetScale;
+		public Vector3? Forward;
 	}
 }

@@ -1,4 +1,5 @@
 using BoardKings.Building;
+using BoardKings.Core;
 using BoardKings.Utils;
 using UnityEngine;
 

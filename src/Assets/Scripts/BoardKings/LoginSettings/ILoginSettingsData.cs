@@ -3,6 +3,7 @@ using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.Police;
 
 namespace BoardKings.LoginSettings
 {
@@ -73,5 +74,9 @@ namespace BoardKings.LoginSettings
 		SaleSettings SaleSettings { get; set; }
 
 		BuildingFormula BuildingFormula { get; set; }
+
+		PoliceRefreshOfferSettings PoliceRefreshOfferSettings { get; set; }
+
+		BunniesVisualSettings BunniesVisualSettings { get; set; }
 	}
 }

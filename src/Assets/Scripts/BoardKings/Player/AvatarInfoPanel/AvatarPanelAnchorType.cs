@@ -2,6 +2,6 @@ namespace BoardKings.Player.AvatarInfoPanel
 {
 	public enum AvatarPanelAnchorType
 	{
-		Top, Left, Right
+		Top, Left, Right, Low, Height
 	}
 }

@@ -41,6 +41,12 @@ namespace BoardKings.Timing.Timer
             }
         }
 
+        // how long since the last cycle ended (or since the base time, in the first cycle)
+        public TimeSpan TimeSinceLastTick
+        {
+            get { return Interval - TimeToNextTick; }
+        }
+
         public virtual void ResetBase(DateTime utcBaseTime)
         {
             BaseTime = utcBaseTime;

@@ -16,5 +16,11 @@ namespace BoardKings.Core
             Point point = Point.GetDirectionPointFromType(direction);
             return new Vector3(point.x, 0f, point.y);
         }
+
+        // the world direction a quarter turn before this one (Left: Down, Up: Left, Right: Up, Down: Right), as the grid builder turns
+        public static Vector3 GetPerpendicularDirection(this DirectionType direction)
+        {
+            return ((DirectionType)(((int)direction + 3) % 4)).GetWorldDirection();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using BoardKings.Police.Signals;
 
 namespace BoardKings.Path.Data
 {
@@ -9,9 +10,12 @@ namespace BoardKings.Path.Data
 
         public bool HasCop { get; set; }
 
+        // how much a visitor landing on the tile risks (a black tile, the police's)
+        public TileRiskType RiskType { get; set; }
+
         public PathTileData Clone()
         {
-            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop };
+            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, RiskType = RiskType };
         }
 
         public string GetDataString(int tileIndex)

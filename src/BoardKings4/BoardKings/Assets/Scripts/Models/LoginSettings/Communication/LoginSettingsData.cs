@@ -2,6 +2,7 @@ using BoardKings.Building.Communication;
 using BoardKings.Economy;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.Police;
 using BoardKings.Quests;
 using BoardKings.Themes.ContentData;
 using BoardKings.VideoReward;
@@ -76,5 +77,9 @@ namespace BoardKings.LoginSettings
         public SaleSettings SaleSettings { get; set; }
 
         public BuildingFormula BuildingFormula { get; set; }
+
+        public PoliceRefreshOfferSettings PoliceRefreshOfferSettings { get; set; }
+
+        public BunniesVisualSettings BunniesVisualSettings { get; set; }
     }
 }
