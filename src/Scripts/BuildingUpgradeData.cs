@@ -1,9 +1,9 @@
+using BoardKings.Core;
 using BoardKings.Economy;
 using Newtonsoft.Json;
 
 namespace BoardKings.Building
 {
-    // the building quests' data; the members all quests share are in BaseQuestData
     public class BuildingUpgradeData : BaseQuestData
     {
         public bool UseGemsToUpgrade { get; set; }
@@ -12,6 +12,8 @@ namespace BoardKings.Building
         public int MinimumProgress { get; set; }
         public BKResource? DiscountedPrice { get; set; }
         public bool FakePoliceBuilding { get; set; }
+        public UpgradeType UpgradeType { get; set; }
+        public byte BuildingTileIndex { get; set; }
 
         public string GenerateUniqueString()
         {

@@ -60,6 +60,17 @@ namespace BoardKings.Economy
             return result;
         }
 
+        // a long amount kept within the int fields
+        public void SetLongEnergySafe(long energy)
+        {
+            Energy = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, energy));
+        }
+
+        public void SetLongPremiumSafe(long premium)
+        {
+            PremiumCurrency = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, premium));
+        }
+
         public BKResource Clone()
         {
             return new BKResource()
@@ -94,6 +105,11 @@ namespace BoardKings.Economy
             }
 
             return true;
+        }
+
+        public static bool IsNullOrZero(BKResource? resource)
+        {
+            return !resource.HasValue || resource.Value.IsZero;
         }
 
         public static BKResource Zero

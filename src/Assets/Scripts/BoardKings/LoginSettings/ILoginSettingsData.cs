@@ -78,5 +78,7 @@ namespace BoardKings.LoginSettings
 		PoliceRefreshOfferSettings PoliceRefreshOfferSettings { get; set; }
 
 		BunniesVisualSettings BunniesVisualSettings { get; set; }
+
+		TermsOfUseSettings TermsOfUseSettings { get; set; }
 	}
 }

@@ -13,9 +13,11 @@ namespace BoardKings.Path.Data
         // how much a visitor landing on the tile risks (a black tile, the police's)
         public TileRiskType RiskType { get; set; }
 
+        public BoardKings.Police.CopType? CopType { get; set; }
+
         public PathTileData Clone()
         {
-            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, RiskType = RiskType };
+            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, RiskType = RiskType, CopType = CopType };
         }
 
         public string GetDataString(int tileIndex)

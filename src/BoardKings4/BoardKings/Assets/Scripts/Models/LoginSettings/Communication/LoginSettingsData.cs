@@ -81,5 +81,9 @@ namespace BoardKings.LoginSettings
         public PoliceRefreshOfferSettings PoliceRefreshOfferSettings { get; set; }
 
         public BunniesVisualSettings BunniesVisualSettings { get; set; }
+
+        public TermsOfUseSettings TermsOfUseSettings { get; set; }
+
+        public BoardKings.PartyMode.Communication.PartySettings PartySettings { get; set; }
     }
 }
