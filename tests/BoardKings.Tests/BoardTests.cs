@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Building;
+using BoardKings.Dice.Communication;
+using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
+using UnityEngine;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// The board loop as the game's own mock server answers it (BKServerConfiguration.Mock): the throw (job B1) and the build (C1).
+	// Each test starts from the mock's first-time player, logged in, and leaves no saved player behind.
+	public class BoardTests : IDisposable
+	{
+		private const string MockPlayer = "default dana";
+
+		private static MockServer FreshMockServer()
+		{
+			var mockServer = new MockServer();
+			mockServer.MockLogin(new ServerRequestLogin());
+			return mockServer;
+		}
+
+		public BoardTests()
+		{
+			Dispose();
+		}
+
+		public void Dispose()
+		{
+			PlayerPrefs.DeleteAll();
+			MockServerPlayerData.ClearPlayerData(MockPlayer);
+		}
+
+		[Fact]
+		public void AThrowMovesThePlayerByTheDiceTheMockAnswered()
+		{
+			var mockServer = FreshMockServer();
+			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
+			byte start = player.PlayerData.CurrentTile;
+			int tiles = player.BoardData.Tiles.Count;
+
+			ServerResponseDiceThrow response = mockServer.MockThrow(new ServerRequestThrowDice { DebugDiceResult = new List<byte> { 3, 4 } });
+
+			Assert.Equal(new byte[] { 3, 4 }, response.DiceResults);
+			Assert.Equal((start + 7) % tiles, response.NewPosition);
+			Assert.Equal(response.NewPosition, player.PlayerData.CurrentTile);
+			// MovePlayerCommand pays each step its pass-by bonuses: one entry per tile walked
+			Assert.Equal(7, response.PassbyBonuses.Count);
+		}
+
+		[Fact]
+		public void BuildingAnUpgradeSpendsTheCoinsAndRaisesTheBuilding()
+		{
+			var mockServer = FreshMockServer();
+			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
+			BuildingUpgradeData quest = player.CurrentQuests.Where(q => q.QuestType == QuestType.Regular).OrderBy(q => q.Price.Keys).First();
+			long coins = player.PlayerData.Resources.Keys;
+			int gems = player.PlayerData.Resources.PremiumCurrency;
+			byte level = player.BoardData.Buildings[quest.BuildingIndexToUpgrade].Level;
+			Assert.True(coins < quest.Price.Keys);
+
+			ServerResponseBuildingUpgrade response = mockServer.MockUpgrade(new ServerRequestBuildingUpgrade { BuildingIndexToUpgrade = quest.BuildingIndexToUpgrade });
+
+			// the coins go first and gems pay what they lack
+			Assert.Equal(0, response.CurrentResources.Keys);
+			Assert.InRange(response.CurrentResources.PremiumCurrency, 0, gems - 1);
+			Assert.Equal(level + 1, response.NewBuildingData.Level);
+			Assert.DoesNotContain(quest, response.NewQuests);
+		}
+	}
+}
