@@ -13,6 +13,8 @@ namespace BoardKings.Audio.PlaybackToken
     public interface IVolumeControl
     {
         float Volume { get; set; }
+        float Pitch { get; set; }
+        float PlaybackTime { get; set; }
         void FadeOut(float duration, Action onEnd = null);
         void FadeIn(float duration, float volume, Action onEnd = null);
     }

@@ -5,6 +5,12 @@ namespace MideRel.Extensions {
   /// Invokes a delegate only when it has listeners.
   /// </summary>
   public static class ActionExtentions {
+    // a coroutine that calls the action at the end of the frame
+    public static System.Collections.IEnumerator WaitForEndOfFrame(this Action action) {
+      yield return new UnityEngine.WaitForEndOfFrame();
+      action();
+    }
+
     public static void SafeInvoke(this Action action) {
       if(action != null) {
         action();

@@ -14,6 +14,8 @@ namespace UnityEngine.UI
         public virtual Material material { get { return m_Material != null ? m_Material : s_DefaultMaterial ?? (s_DefaultMaterial = new Material((Shader)null) { name = "Default UI Material" }); } set { m_Material = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public virtual void SetNativeSize() { }
+        // the material the graphic renders with after its modifiers (none here)
+        public virtual Material GetModifiedMaterial(Material baseMaterial) { return baseMaterial; }
     }
 
     public abstract class MaskableGraphic : Graphic { }

@@ -55,7 +55,10 @@ namespace BoardKings.GUI.PlayerTrial
 
         private void OnSetMainUIVisibility(SetMainUIVisibilitySignalContext signalContext)
         {
-            MediatedCounterView.ShowHideCounter(signalContext.ShowTopUI);
+            if (signalContext.ShowTopUI.HasValue)
+            {
+                MediatedCounterView.ShowHideCounter(signalContext.ShowTopUI.Value);
+            }
         }
 
         protected virtual void OnOpen() { }

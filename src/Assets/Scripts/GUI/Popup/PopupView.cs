@@ -87,6 +87,12 @@ namespace BoardKings.GUI.Popup
 		{
 		}
 
+		// the popup's elements (texts, buttons) among its children
+		public PopupElementView[] GetElements()
+		{
+			return GetComponentsInChildren<PopupElementView>(true);
+		}
+
 		public void RegisterOnClose(Action onClose)
 		{
 			_closedSignal.AddListener(onClose);

@@ -76,6 +76,19 @@ namespace BoardKings.Audio.Channel
             }
         }
 
+        public float Pitch
+        {
+            get { return CachedAudioSource.pitch; }
+            set { CachedAudioSource.pitch = value; }
+        }
+
+        // the position in the clip, in seconds
+        public float PlaybackTime
+        {
+            get { return CachedAudioSource.time; }
+            set { CachedAudioSource.time = value; }
+        }
+
         /// <summary>
         /// Stops this instance.
         /// </summary>

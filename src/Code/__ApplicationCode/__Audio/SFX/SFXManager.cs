@@ -29,6 +29,25 @@ namespace BoardKings.Audio.SFX
             return token;
         }
 
+        // onEnd (may be null) is called when the sound stops
+        public IAudioPlaybackToken Play(string sfxName, bool loop, Action onEnd)
+        {
+            var token = Play(sfxName, loop);
+            if (onEnd != null)
+            {
+                token.RegisterOnStop(onEnd);
+            }
+            return token;
+        }
+
+        public IAudioPlaybackToken Play(string sfxName, bool loop, float startTime, float volume, Action onEnd)
+        {
+            var token = Play(sfxName, loop, onEnd);
+            token.VolumeControl.PlaybackTime = startTime;
+            token.VolumeControl.Volume = volume;
+            return token;
+        }
+
         /// <summary>
         /// Gets the audio channel.
         /// </summary>

@@ -114,7 +114,7 @@ namespace BoardKings.GUI.Tournament
             _titleImage.sprite = _visualConfiguration.TitleSprite;
             _topDivImage.color = _visualConfiguration.DivColor;
 
-            TournamentUIAppearenceAnimationConfiguration appearenceAnimationConfiguration = _visualConfiguration.AppearenceAnimationConfiguration;
+            var appearenceAnimationConfiguration = _visualConfiguration.AppearenceAnimationConfiguration;
             _appearenceMaskImage.sprite = appearenceAnimationConfiguration.AppearenceMaskSprite;
 
             GameObject particleGameObject = Instantiate(appearenceAnimationConfiguration.AppearenceParticlesPrefab, _appearenceParticleParent) as GameObject;

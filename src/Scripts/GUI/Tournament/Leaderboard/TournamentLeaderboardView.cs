@@ -219,7 +219,7 @@ namespace BoardKings.GUI.Tournament
             }
         }
 
-        private List<TournamentActionInfoVisualData> GetTournamentActiveActionVisualSettingList(List<TournamentActionInfo> tournamentActions, List<TournamentActionInfoConfiguraration> bundleSettingsList)
+        private List<TournamentActionInfoVisualData> GetTournamentActiveActionVisualSettingList(List<TournamentActionInfo> tournamentActions, List<BoardKings.GUI.Trial.Tournament.TournamentActionInfoConfiguraration> bundleSettingsList)
         {
             var result = new List<TournamentActionInfoVisualData>();
 

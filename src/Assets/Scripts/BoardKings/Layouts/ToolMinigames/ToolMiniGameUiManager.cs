@@ -17,7 +17,7 @@ namespace BoardKings.Layouts.Tool.MiniGames
         [SerializeField] private ToolMiniGameEnemyUi _enemyUi;
         [SerializeField] private ToolMiniGameChooseOneManager _chooseOneManager;
 
-        public MiniGameInputNew Input;
+        public BoardKings.LayoutGame.MiniGameInputNew Input;
 
         public Canvas UiCanvas;
         public RectTransform UiCanvasRectTransform;

@@ -7,5 +7,7 @@ namespace BoardKings.Player
 		void Hide();
 
 		void Show();
+
+		UnityEngine.Transform GetPlayerTransform();
 	}
 }

@@ -29,5 +29,10 @@ namespace BoardKings.Building
             }
 
         }
+
+        public Vector3 Position
+        {
+            get { return MarkerPosition; }
+        }
     }
 }

@@ -31,5 +31,10 @@ namespace BoardKings.Path.Data
         {
             get { return GridCell.WorldPosition; }
         }
+
+        public Vector3 Position
+        {
+            get { return MarkerPosition; }
+        }
     }
 }

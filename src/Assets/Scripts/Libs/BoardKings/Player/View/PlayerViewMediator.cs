@@ -675,5 +675,10 @@ namespace BoardKings.Player
 			MediatedPlayerView.ShowHide(true);
 			MediatedPlayerView.PlayerAnimationState = PlayerAnimationState.IdleImmediate;
 		}
+
+		public Transform GetPlayerTransform()
+		{
+			return MediatedPlayerView.transform;
+		}
 	}
 }

@@ -5,6 +5,11 @@ namespace BoardKings.Utils
 {
     public static class GameObjectUtils
     {
+        public static RectTransform RectTransform(this Transform transform)
+        {
+            return transform as RectTransform;
+        }
+
         public static void SafeSetActive(this GameObject gameObject, bool isActive)
         {
             if (gameObject != null && gameObject.activeSelf != isActive)

@@ -12,7 +12,7 @@ namespace BoardKings.Utils
             return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
         }
 
-        public static bool ApproximatelyEquals(float a, float b, float tolerance)
+        public static bool ApproximatelyEquals(this float a, float b, float tolerance)
         {
             return Math.Abs(a - b) <= tolerance;
         }
