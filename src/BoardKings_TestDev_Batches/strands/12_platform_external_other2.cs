@@ -16,6 +16,6 @@ namespace BoardKings.Audio.PlaybackToken
         float Pitch { get; set; }
         float PlaybackTime { get; set; }
         void FadeOut(float duration, Action onEnd = null);
-        void FadeIn(float duration, float volume, Action onEnd = null);
+        void FadeIn(float duration, float volume = 1f, Action onEnd = null);
     }
 }

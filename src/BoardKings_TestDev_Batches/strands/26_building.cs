@@ -56,6 +56,7 @@ namespace BoardKings.Building
         None = Empty,
         Path = Empty,
         Ground = Empty,
+        Speed,
     }
 
     public interface IBuildingPhotoBoothService

@@ -12,7 +12,7 @@ namespace BoardKings.Building
         CityUpgrade,
         NewLayout,
         QuickExpansion,
-        Release,
         FirstBuild,
+        Release,
     }
 }

@@ -60,6 +60,17 @@ namespace BoardKings.Economy
             return result;
         }
 
+        // a long amount kept within the int fields
+        public void SetLongEnergySafe(long energy)
+        {
+            Energy = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, energy));
+        }
+
+        public void SetLongPremiumSafe(long premium)
+        {
+            PremiumCurrency = (int)System.Math.Max(int.MinValue, System.Math.Min(int.MaxValue, premium));
+        }
+
         public BKResource Clone()
         {
             return new BKResource()
@@ -94,17 +105,6 @@ namespace BoardKings.Economy
             }
 
             return true;
-        }
-
-        // sets a long amount, clamped to the int range of the field
-        public void SetLongEnergySafe(long energy)
-        {
-            Energy = energy > int.MaxValue ? int.MaxValue : energy < int.MinValue ? int.MinValue : (int)energy;
-        }
-
-        public void SetLongPremiumSafe(long premium)
-        {
-            PremiumCurrency = premium > int.MaxValue ? int.MaxValue : premium < int.MinValue ? int.MinValue : (int)premium;
         }
 
         public static bool IsNullOrZero(BKResource? resource)

@@ -87,12 +87,6 @@ namespace BoardKings.GUI.Popup
 		{
 		}
 
-		// the popup's elements (texts, buttons) among its children
-		public PopupElementView[] GetElements()
-		{
-			return GetComponentsInChildren<PopupElementView>(true);
-		}
-
 		public void RegisterOnClose(Action onClose)
 		{
 			_closedSignal.AddListener(onClose);
@@ -101,6 +95,16 @@ namespace BoardKings.GUI.Popup
 		public void PressedBack()
 		{
 			BackClickedSignal.Dispatch();
+		}
+
+		public PopupElementView[] GetElements()
+		{
+			return GetComponentsInChildren<PopupElementView>(true);
+		}
+
+		public PopupElementView GetElement(string elementName)
+		{
+			return Array.Find(GetElements(), e => e.ElementName == elementName);
 		}
 	}
 }

@@ -27,14 +27,14 @@ namespace BoardKings.Path.Data
             return PathTileIndex - other.PathTileIndex;
         }
 
-        public Vector3 MarkerPosition
+        public Vector3 Position
         {
             get { return GridCell.WorldPosition; }
         }
 
-        public Vector3 Position
+        public Vector3 MarkerPosition
         {
-            get { return MarkerPosition; }
+            get { return GridCell.WorldPosition; }
         }
     }
 }
