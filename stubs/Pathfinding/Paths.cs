@@ -242,6 +242,15 @@ namespace Pathfinding
 
 namespace Pathfinding.Util
 {
+	public static class ListExtensions
+	{
+		// empties the list (the library's fast clear of value-type lists)
+		public static void ClearFast<T>(this List<T> list)
+		{
+			list.Clear();
+		}
+	}
+
 	// Reused lists.
 	public static class ListPool<T>
 	{
