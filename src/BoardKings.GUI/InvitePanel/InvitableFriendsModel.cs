@@ -9,7 +9,6 @@ using BoardKings.Economy;
 using LitJson;
 using BoardKings.GUI.Invite.Signals;
 using BoardKings.External.Facebook.Data;
-using BoardKings.Assets.Manifest.Data;
 
 namespace BoardKings.GUI.Invite{
 	public class InvitableFriendsModel : IInvitableFriendsModel {

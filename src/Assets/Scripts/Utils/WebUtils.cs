@@ -23,7 +23,7 @@ namespace BoardKings.Utils
             return promise;
         }
 
-        public static IPromise<WWW> LoadAssetObsolete(string url, float timeoutSeconds, bool noCache = true)
+        public static IPromise<WWW> LoadAssetObsolete(this string url, float timeoutSeconds, bool noCache = true)
         {
             return LoadAsset(url, timeoutSeconds, noCache);
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BoardKings.Logs;
+using MideRel.Extensions;
 using MideRel.Logs;
 
 namespace BoardKings.Player.Friends
