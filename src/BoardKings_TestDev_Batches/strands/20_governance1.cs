@@ -35,7 +35,7 @@ namespace BoardKings.Board
         Bounds CurrentBoardModelBounds { get; set; }
         Vector3 BoardWorldPosition { get; set; }
         IList<RemotePathTileData> CurrenMingleTileTypeDistribution { get; set; }
-        int Skin { get; }
+        int Skin { get; set; }
         DefinitionLayout DefinitionLayout { get; set; }
         int CopCapacity { get; set; }
         int TownhallGemCapacity { get; set; }

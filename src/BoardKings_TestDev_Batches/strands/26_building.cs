@@ -100,5 +100,6 @@ namespace BoardKings.Building
         Creation,
         Upgrade,
         DependencyUpgrade,
+        AllLevel1Buildings,
     }
 }

@@ -65,7 +65,7 @@ namespace BoardKings.Board
         public int OwnBoardLevel { get { return _ownedBoard == null ? 0 : _ownedBoard.Level; } }
         public int OwnBoardTileCount { get { return _ownedBoard == null ? 0 : _ownedBoard.Tiles.Count; } }
         public string PublicBoardId { get { return BoardData == null ? null : BoardData.PublicBoardId; } }
-        public int Skin { get { return BoardData == null ? 0 : BoardData.Skin; } }
+        public int Skin { get { return BoardData == null ? 0 : BoardData.Skin; } set { SetSkin(value); } }
 
         public int OwnBoardPoliceLevel
         {

@@ -14,6 +14,9 @@ namespace BoardKings.Quests.Signals
 
         public byte BuildingIndex { get; private set; }
 
+        // the building tile the bunnies point at: the building's own index
+        public byte TileIndex { get { return BuildingIndex; } }
+
         public bool Show { get; private set; }
 
         public Vector3 Offset { get; private set; }

@@ -5,7 +5,6 @@ using MideRel.JellyTween;
 using MideRel.JellyTween.Base.Easing;
 
 using BoardKings.GameCamera.Data;
-using BoardKings.Util;
 
 using strange.extensions.mediation.impl;
 using strange.extensions.signal.impl;
