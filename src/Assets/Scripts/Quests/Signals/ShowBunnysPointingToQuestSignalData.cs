@@ -14,7 +14,7 @@ namespace BoardKings.Quests.Signals
 
         public byte BuildingIndex { get; private set; }
 
-        // the building tile the bunnies point at: the building's own index
+        // Building tiles are indexed by their building's index
         public byte TileIndex { get { return BuildingIndex; } }
 
         public bool Show { get; private set; }

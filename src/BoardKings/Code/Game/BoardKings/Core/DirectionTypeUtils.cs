@@ -17,10 +17,10 @@ namespace BoardKings.Core
             return new Vector3(point.x, 0f, point.y);
         }
 
-        // the world direction a quarter turn before this one (Left: Down, Up: Left, Right: Up, Down: Right), as the grid builder turns
+        // the world vector a quarter turn back from the direction (Left -> Down, Up -> Left, ...), the side the board builder steps to from the path
         public static Vector3 GetPerpendicularDirection(this DirectionType direction)
         {
-            return ((DirectionType)(((int)direction + 3) % 4)).GetWorldDirection();
+            return (direction == DirectionType.Left ? DirectionType.Down : direction - 1).GetWorldDirection();
         }
     }
 }
