@@ -164,8 +164,6 @@ namespace BoardKings.Game.Communication
 
         public int NumberOfCompletedMiniGames { get; set; }
 
-        public InviteMetaData InviteMetaData { get; set; }
-
         public FriendshipPrizeData FriendshipPrizeData { get; set; }
 
         public bool? ShowFriendIcon { get; set; }
