@@ -8,6 +8,14 @@ using BoardKings.Billing.Analytics;
 using BoardKings.Billing.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
+using BoardKings.EngageButton;
+using BoardKings.External.Facebook;
+using BoardKings.Game.Session;
+using BoardKings.Multipliers.Signals;
+using BoardKings.Progression;
+using BoardKings.Services;
+using BoardKings.Tutorial;
+using BoardKings.Twitter.Popup;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.Signals;
@@ -51,9 +59,18 @@ namespace BoardKings.Tests
 				injectionBinder.Bind<IBKLoggingService>().ToValue(Nothing<IBKLoggingService>());
 				injectionBinder.Bind<ILoginSettingsModel>().ToValue(Nothing<ILoginSettingsModel>());
 				injectionBinder.Bind<IServerTimeTranslator>().To<ServerTimeTranslator>().ToSingleton();
+				// what the out-of-rolls flow asks after the one-click offer closes (not reached while it is open)
+				injectionBinder.Bind<ITutorialModel>().ToValue(Nothing<ITutorialModel>());
+				injectionBinder.Bind<ITwitterShareFlowManager>().ToValue(Nothing<ITwitterShareFlowManager>());
+				injectionBinder.Bind<IResourcesModel>().ToValue(Nothing<IResourcesModel>());
+				injectionBinder.Bind<ISessionModel>().ToValue(Nothing<ISessionModel>());
+				injectionBinder.Bind<IMultiplierService>().ToValue(Nothing<IMultiplierService>());
+				injectionBinder.Bind<IProgressionService>().ToValue(Nothing<IProgressionService>());
+				injectionBinder.Bind<IBKFacebookService>().ToValue(Nothing<IBKFacebookService>());
+				injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
 				foreach (Type signal in new[] { typeof(ResponseLoginSuccessSignal), typeof(ResponseBuildingUpgradeSuccessSignal), typeof(PostSuccessfulItemPurchaseSignal),
 					typeof(PostFailedItemPurchaseSignal), typeof(PlayerDataChangedSignal), typeof(PlayerKeysUpdatedSignal), typeof(PlayerResourcesModifiedSignal),
-					typeof(BuildingDataChangedSignal), typeof(ShowPopupSignal), typeof(ShopClosedSignal) })
+					typeof(BuildingDataChangedSignal), typeof(ShowPopupSignal), typeof(ShopClosedSignal), typeof(EndOutOfRollsSignal), typeof(ChangeMultiplierPanelVisibilitySignal) })
 				{
 					injectionBinder.Bind(signal).ToSingleton();
 				}
@@ -67,6 +84,7 @@ namespace BoardKings.Tests
 				commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
 				commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 				commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
+				commandBinder.Bind<StartOutOfRollsSignal>().To<NotEnoughRollsCommand>();
 			}
 		}
 
@@ -161,6 +179,27 @@ namespace BoardKings.Tests
 			Assert.Equal(new[] { "RequestStartIAPTransaction", "RequestCancelIAPTransaction" }, _iapServer.Calls);
 			Assert.Empty(MockServerPlayerData.GetPlayerData("default dana").IapTransactionIdsToBundles);
 			Assert.False(Get<IShopModel>().IsBillingInitialized);
+		}
+
+		// B3: out of rolls, the shop's one-click rolls offer shows and the engage button is released; the flow ends when it closes.
+		[Fact]
+		public void OutOfRollsOffersTheOneClickRollsBundle()
+		{
+			var shown = new List<ShowPopupData>();
+			int released = 0, ended = 0;
+			Get<ShowPopupSignal>().AddListener(shown.Add);
+			Get<IEngageButtonService>().EngageButtonRequestReleaseSignal.AddListener(() => released++);
+			Get<EndOutOfRollsSignal>().AddListener(() => ended++);
+
+			Get<StartOutOfRollsSignal>().Dispatch();
+
+			var context = (OneClickBuyPopupContext)shown.Single().Context;
+			Assert.Equal(PopupType.OneClickBuy, shown.Single().PopupType);
+			Assert.Same(Get<IShopModel>().OneClickBuyRollsOffer, context.Bundle);
+			Assert.Equal(1, released);
+			Assert.Equal(0, ended);
+			context.ClosedPromise.Resolve(true);
+			Assert.Equal(1, ended);
 		}
 
 		// E3: short of juice, the one-click offer is the one whose coin balance range the player has reached.
