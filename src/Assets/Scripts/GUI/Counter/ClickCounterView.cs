@@ -1,7 +1,6 @@
 using BoardKings.GUI.Base;
 using DG.Tweening;
 using MideRel.Extensions;
-using Pool;
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
