@@ -225,8 +225,11 @@ namespace BoardKings.Game.StartupSequence.Commands
 			_logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
 		}
 
+		public static float timeOfPostLoginCommandExecute;
+
 		protected override void InternalExecute(bool forceFail)
 		{
+			timeOfPostLoginCommandExecute = Time.realtimeSinceStartup;
 			Retain();
 			ReportStartToAnalytics();
 

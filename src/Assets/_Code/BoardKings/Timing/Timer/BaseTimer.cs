@@ -41,6 +41,15 @@ namespace BoardKings.Timing.Timer
             }
         }
 
+        public TimeSpan TimeSinceLastTick
+        {
+            get
+            {
+                long elapsed = (Now - BaseTime).Ticks;
+                return elapsed <= 0 ? TimeSpan.Zero : TimeSpan.FromTicks(elapsed % Interval.Ticks);
+            }
+        }
+
         public virtual void ResetBase(DateTime utcBaseTime)
         {
             BaseTime = utcBaseTime;

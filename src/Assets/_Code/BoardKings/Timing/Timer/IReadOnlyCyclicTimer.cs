@@ -5,5 +5,7 @@ namespace BoardKings.Timing.Timer
     public interface IReadOnlyCyclicTimer
     {
         TimeSpan TimeToNextTick { get; }
+
+        TimeSpan TimeSinceLastTick { get; }
     }
 }
