@@ -121,6 +121,9 @@ namespace BoardKings.Game.Communication
 
         public List<BasePlayer> PlayersInTutorial { get; set; }
 
+        // The player's invite code and share texts
+        public InviteMetaData InviteMetaData { get; set; }
+
         public List<BasePlayer> FriendsLeaderBoard { get; set; }
 
         public Dictionary<string, BKResource> PassByBonuses { get; set; }
@@ -160,8 +163,6 @@ namespace BoardKings.Game.Communication
         public LayoutGameOperation LayoutGameOperation { get; set; }
 
         public int NumberOfCompletedMiniGames { get; set; }
-
-        public InviteMetaData InviteMetaData { get; set; }
 
         public FriendshipPrizeData FriendshipPrizeData { get; set; }
 

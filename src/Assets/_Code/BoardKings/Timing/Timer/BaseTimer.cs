@@ -41,13 +41,10 @@ namespace BoardKings.Timing.Timer
             }
         }
 
+        // how long since the last cycle ended (or since the base time, in the first cycle)
         public TimeSpan TimeSinceLastTick
         {
-            get
-            {
-                long elapsed = (Now - BaseTime).Ticks;
-                return elapsed <= 0 ? TimeSpan.Zero : TimeSpan.FromTicks(elapsed % Interval.Ticks);
-            }
+            get { return Interval - TimeToNextTick; }
         }
 
         public virtual void ResetBase(DateTime utcBaseTime)
