@@ -146,6 +146,16 @@ namespace BoardKings.Game.Configuration
 			BindShop();
 			BindStickerBook();
 			BindLayouts();
+			BindTutorial();
+			BindQuests();
+			BindTrain();
+			BindTournaments();
+			BindCutscenes();
+			BindStickers();
+			BindSocial();
+			BindAttack();
+			BindFacebook();
+			BindVideoRewards();
 			BindStartupSequence();
 		}
 
@@ -157,6 +167,16 @@ namespace BoardKings.Game.Configuration
 		partial void BindShop();
 		partial void BindStickerBook();
 		partial void BindLayouts();
+		partial void BindTutorial();
+		partial void BindQuests();
+		partial void BindTrain();
+		partial void BindTournaments();
+		partial void BindCutscenes();
+		partial void BindStickers();
+		partial void BindSocial();
+		partial void BindAttack();
+		partial void BindFacebook();
+		partial void BindVideoRewards();
 		partial void BindStartupSequence();
 
 		private void BindModels()

@@ -1,0 +1,23 @@
+using BoardKings.DependencyBunnies;
+using BoardKings.Quests;
+using BoardKings.Quests.Commands;
+using BoardKings.Quests.Signals;
+
+namespace BoardKings.Game.Configuration
+{
+	// The board's quests and the mayor's story.
+	public partial class BKGameContext
+	{
+		partial void BindQuests()
+		{
+			commandBinder.Bind<CleanQuestsSignal>().To<CleanQuestsCommand>();
+			commandBinder.Bind<ResponseLandingQuestPurchaseSuccessSignal>().To<ResponseLandingQuestPurchaseSuccessCommand>();
+			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
+			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
+			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
+			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
+			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
+			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
+		}
+	}
+}

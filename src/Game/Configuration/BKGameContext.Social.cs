@@ -1,0 +1,47 @@
+using BoardKings.GUI.Invite;
+using BoardKings.GUI.Invite.Commands;
+using BoardKings.GUI.Invite.Communication;
+using BoardKings.GUI.Invite.Signals;
+using BoardKings.GUI.Leaderboard;
+using BoardKings.GUI.Leaderboard.Communication.Commands;
+using BoardKings.GUI.Leaderboard.Communication.Signals;
+using BoardKings.GUI.LiveNewsPanel;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.PartyMode;
+using BoardKings.News;
+using BoardKings.PartyMode;
+using BoardKings.Player.Friends;
+using BoardKings.Player.Remote;
+using BoardKings.Terms;
+using BK.FriendConnector;
+
+namespace BoardKings.Game.Configuration
+{
+	// Friends, invites, news, leaderboard, party, terms of use and the player's name.
+	public partial class BKGameContext
+	{
+		partial void BindSocial()
+		{
+			injectionBinder.Bind<INewsNotificationsModel>().To<NewsNotificationsModel>().ToSingleton();
+			injectionBinder.Bind<IInvitableFriendsModel>().To<InvitableFriendsModel>().ToSingleton();
+			injectionBinder.Bind<IFriendsManagementService>().To<FriendManagementService>().ToSingleton();
+			injectionBinder.Bind<ILocalPlayerPlayingFriendsModel>().To<LocalPlayerPlayingFriendsModel>().ToSingleton();
+			injectionBinder.Bind<IUserTermsService>().To<UserTermsService>().ToSingleton();
+			injectionBinder.Bind<IPartyModeService>().To<PartyModeService>().ToSingleton();
+			commandBinder.Bind<RequestLeaderboardSignal>().To<RequestLeaderboardCommand>();
+			commandBinder.Bind<LoadInvitableFriendsSignal>().To<LoadInvitableFriendsCommand>();
+			commandBinder.Bind<ResponseInviteAllFriendsSuccessSignal>().To<ResponseInviteAllFriendsSuccessCommand>();
+			mediationBinder.Bind<LiveNewsPanelView>().To<LiveNewsPanelMediator>();
+			mediationBinder.Bind<RemotePlayerCollectionView>().To<RemotePlayerCollectionMediator>();
+			mediationBinder.Bind<LeaderboardUIView>().To<LeaderboardUIMediator>();
+			mediationBinder.Bind<PopupFriendshipInvitationView>().To<PopupFriendshipInvitationMediator>();
+			mediationBinder.Bind<PopupDeleteFriendView>().To<PopupDeleteFriendMediator>();
+			mediationBinder.Bind<InvitePanelView>().To<InvitePanelMediator>();
+			mediationBinder.Bind<InviteFriendsBadgeView>().To<InviteFriendsBadgeMediator>();
+			mediationBinder.Bind<PopupInvitedAllFriendsView>().To<PopupInvitedAllFriendsMediator>();
+			mediationBinder.Bind<PopupBeginPartyConfirmView>().To<PopupBeginPartyConfirmMediator>();
+			mediationBinder.Bind<PopupGDPRView>().To<PopupGDPRMediator>();
+			mediationBinder.Bind<PopupEnterNameView>().To<PopupEnterNameMediator>();
+		}
+	}
+}

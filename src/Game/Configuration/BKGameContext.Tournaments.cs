@@ -1,0 +1,28 @@
+using BoardKings.Challenge;
+using BoardKings.GUI.Challenge;
+using BoardKings.GUI.Trial;
+using BoardKings.GUI.Trial.Tournament.Effects;
+using BoardKings.RemoteEventService;
+using BoardKings.Tournament;
+using BoardKings.Tournament.Commands;
+using BoardKings.Tournament.Communication.Signals;
+using BoardKings.Tournament.Loader;
+
+namespace BoardKings.Game.Configuration
+{
+	// Tournaments, challenges and trials.
+	public partial class BKGameContext
+	{
+		partial void BindTournaments()
+		{
+			injectionBinder.Bind<ITournamentBundleProvider>().To<TournamentBundleProvider>().ToSingleton();
+			injectionBinder.Bind<ITournamentCampaignService>().To<TournamentCampaignService>().ToSingleton();
+			injectionBinder.Bind<IChallengeService>().To<ChallengeService>().ToSingleton();
+			injectionBinder.Bind<ITournamentResponseHandler>().To<TournamentResponseHandler>().ToSingleton();
+			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
+			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
+			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
+			mediationBinder.Bind<DynamicChallengeInfoView>().To<DynamicChallengeInfoMediator>();
+		}
+	}
+}

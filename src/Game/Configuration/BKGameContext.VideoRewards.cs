@@ -1,0 +1,22 @@
+using BoardKings.GUI.RewardVideo;
+using BoardKings.VideoReward;
+using BoardKings.VideoReward.Commands;
+
+namespace BoardKings.Game.Configuration
+{
+	// The extra card for a rewarded video.
+	public partial class BKGameContext
+	{
+		partial void BindVideoRewards()
+		{
+			commandBinder.Bind<StartRewardVideoCardSequenceSignal>()
+				.To<RewardVideoSequenceTakeCardCommand>()
+				.To<RewardVideoSequenceDisplayVideoCommand>()
+				.To<RewardVideoSequenceGetRewardCommand>()
+				.To<RewardVideoSequenceRevealRewardCardCommand>()
+				.To<RewardVideoSequenceHideCardCommand>()
+				.InSequence();
+			mediationBinder.Bind<ExtraCardMenuButtonView>().To<ExtraCardMenuButtonMediator>();
+		}
+	}
+}
