@@ -256,6 +256,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 
 			ServerTimeTranslator.SetCurrentServerTimestamp(serverTimestampInSeconds);
 
+			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
 			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
@@ -404,7 +405,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 				return;
 			}
 
-			PromotionManager.ShowPromotionPopup(LoginContext.LoginResponse.PromotionalPopup, firstLogin: true);
+			PromotionManager.ShowPromotionPopup(LoginContext.LoginResponse.PromotionalPopup, showLoading: true);
 		}
 
 		private void InitializeLandingQuest()
@@ -603,7 +604,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 		private byte GetPiggyBankBuildingIndex()
 		{
 			IBoardModel boardModel = BoardModel;
-			BuildingData piggyBankBuilingData = boardModel.GetFirstBuilding(BuildingType.PiggyBank);
+			BuildingTileData piggyBankBuilingData = boardModel.GetFirstBuilding(BuildingType.PiggyBank);
 			return piggyBankBuilingData.BuildingIndex;
 		}
 
@@ -623,7 +624,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			if(hasUnfinishedPiggyBankMiniGame)
 			{
 				byte piggyBankBuildingIndex = GetPiggyBankBuildingIndex();
-				PiggyBankAttackedSignal.Dispatch(piggyBankBuildingIndex, IsLoginStep: true);
+				PiggyBankAttackedSignal.Dispatch(piggyBankBuildingIndex, true);
 			}
 
 			VendingMachineState vendingMachineState = LoginContext.LoginResponse.VendingMachineState;
@@ -680,6 +681,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 			
 			HandleStartupPopups();
+			LoginContext.OpeningSequencePromise.Dispatch();
 		}
 
 		private void ReportStartToAnalytics()

@@ -15,9 +15,13 @@ namespace BoardKings.GUI.Shop.Communication.Signals
         Board,
         StarterPack,
         OneClickBuyRolls,
+        EnergyOneClickBuy = OneClickBuyRolls,
         OneClickBuyGems,
+        GemsOneClickBuy = OneClickBuyGems,
         OneClickBuyJuice,
         NavigationButton,
-		ByMePopup
+		ByMePopup,
+		EnergyPurchase,
+		GemsPurchase
     }
 }

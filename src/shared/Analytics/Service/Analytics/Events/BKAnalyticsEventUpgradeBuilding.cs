@@ -17,7 +17,7 @@ namespace BoardKings.Analytics.Events
         private const string FINISH_AIRPORT_EVENT_FORMAT = "Finish Airport {0}";
         #endregion
 
-        public enum TriggerType { QuestMenu, Board, QuestsMenu, OnBoard }
+        public enum TriggerType { QuestMenu, Board, QuestsMenu, OnBoard, MISSIONS_MENU, BUILDING_POPUP }
 
         public bool IsFix;
         public int BuildingLevel;
@@ -42,9 +42,9 @@ namespace BoardKings.Analytics.Events
         #region Constructor
 
         public BKAnalyticsEventUpgradeBuilding(byte buildingTileIndex, byte buildingIndex,
-                                                         BuildingData newBuildingData, BuildingUpgradeData preUpgradeQuestData,
-                                                         TriggerType triggerType, int affordableQuests, UpgradeQuestType? questType,
-                                                         int? discountPercent, int? rebuildTimeLeft, int? rebuildTimePassed) : base("Building_Upgrade")
+                                                         BuildingData newBuildingData, BuildingUpgradeData preUpgradeQuestData = null,
+                                                         TriggerType triggerType = TriggerType.Board, int affordableQuests = 0, UpgradeQuestType? questType = null,
+                                                         int? discountPercent = null, int? rebuildTimeLeft = null, int? rebuildTimePassed = null) : base("Building_Upgrade")
         {
             this.PathTileId = buildingTileIndex;
             this.BuildingTileId = buildingIndex;
