@@ -7,15 +7,14 @@ using BoardKings.GameSettings.Commands;
 using BoardKings.Logs;
 using MideRel.Configuration.Interfaces;
 using MideRel.ServerComms.Interfaces;
+using strange.extensions.command.api;
 
 namespace BoardKings.Game.Configuration
 {
 	// The startup sequence: StartSignal runs its commands in order; a command that retains holds the sequence until it releases.
-	// The steps after the boot steps join the list in this order as they come into the build:
+	// The steps join the list in this order as they come into the build:
 	// boot (WaitForSetUpDevEnvironment, AssetBundleManifestSetup between LoadConfiguration and InitializeResourceProviders),
-	// pre-login (PreLogin, RegisterPushNotifications, StartSocialLogin, FacebookLogin,
-	// WaitForPreLogin, WaitForPush, WaitForSocialLogin), login (Login, PostLoginAnalytics, ValidateUserWithTermsAndConditions,
-	// InitializeLoginSettingsModel), post-login (PostLogin, StartFetchingCurrentBoardBuildings, WaitForCurrentBoardBuildings,
+	// pre-login, login and the first post-login steps (BKGameContext.Login.cs), then post-login (StartFetchingCurrentBoardBuildings, WaitForCurrentBoardBuildings,
 	// StartDownloadingUnavailableBuildings, WaitForFriendsPicturesCache, the services' and scene's setup commands, CheckStartTutorial,
 	// WaitForOpenningSequence, StartupSequenceComplete), then the startup popups and KickstartPostLoginSequence.
 	// A step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here too: RegisterProgressUpdater<T>().
@@ -35,16 +34,19 @@ namespace BoardKings.Game.Configuration
 			loadingService.RegisterProgressUpdater<InitializeResourceProvidersCommand>();
 			loadingService.RegisterProgressUpdater<ResourcePredictPreloadCommand>();
 
-			commandBinder.Bind<StartSignal>()
+			var sequence = commandBinder.Bind<StartSignal>()
 				.To<StartCommand>()
 				.To<LoadGameSettingsCommand>()
 				.To<LoadConfigurationCommand>()
 				.To<InitializeResourceProvidersCommand>()
 				.To<ResourcePredictPreloadCommand>()
-				.To<CacheFriendsPicturesCommand>()
-				.InSequence()
-				.Once();
+				.To<CacheFriendsPicturesCommand>();
+			BindLoginSteps(sequence, loadingService);
+			sequence.InSequence().Once();
 		}
+
+		// pre-login, login and post-login (BKGameContext.Login.cs)
+		partial void BindLoginSteps(ICommandBinding sequence, IBKLoadingService loadingService);
 
 		public override void Launch()
 		{
