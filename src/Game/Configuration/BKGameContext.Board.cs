@@ -1,18 +1,15 @@
 using BoardKings.Board.Commands;
-using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
 using BoardKings.Building.Commands;
 using BoardKings.Building.Signals;
 using BoardKings.Cards.Deck;
 using BoardKings.EngageButton;
-using BoardKings.GUI.BuildingInfoPanel;
 using BoardKings.Multipliers;
 using BoardKings.Player.Commands;
 using BoardKings.Player.Signals;
 using BoardKings.Police;
 using BoardKings.ProgressBar;
 using BoardKings.ProgressionMap;
-using BoardKings.Quests;
 
 namespace BoardKings.Game.Configuration
 {
@@ -21,8 +18,6 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindBoard()
 		{
-			injectionBinder.Bind<IQuestModel>().To<QuestModel>().ToSingleton();
-			injectionBinder.Bind<IBoardBuilderService>().To<BoardBuilderService>().ToSingleton();
 			injectionBinder.Bind<BoardInitializedSignal>().ToSingleton();
 			injectionBinder.Bind<BoardCreationFinishedSignal>().ToSingleton();
 			injectionBinder.Bind<PlayPreExpandAnimationSignal>().ToSingleton();
@@ -35,7 +30,6 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
-			mediationBinder.Bind<BuildingInfoView>().To<BuildingInfoMediator>();
 			mediationBinder.Bind<PoliceManagerView>().To<PoliceManagerMediator>();
 			mediationBinder.Bind<ProgressBarView>().To<ProgressBarMediator>();
 			mediationBinder.Bind<ProgressionMapView>().To<ProgressionMapMediator>();

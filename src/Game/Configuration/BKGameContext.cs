@@ -143,6 +143,7 @@ namespace BoardKings.Game.Configuration
 			BindAnalytics();
 			BindServer();
 			BindBoard();
+			BindBoardBuilder();
 			BindShop();
 			BindStickerBook();
 			BindLayouts();
@@ -164,6 +165,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindAnalytics();
 		partial void BindServer();
 		partial void BindBoard();
+		partial void BindBoardBuilder();
 		partial void BindShop();
 		partial void BindStickerBook();
 		partial void BindLayouts();
@@ -195,6 +197,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<CardContext>().ToSingleton();
 			injectionBinder.Bind<IDeepLinkModel>().To<DeepLinkModel>().ToSingleton();
 			injectionBinder.Bind<IKingStealModel>().To<KingStealModel>().ToSingleton();
+			injectionBinder.Bind<IQuestModel>().To<QuestModel>().ToSingleton();
 			injectionBinder.Bind<IMissionStateModel>().To<MissionStateModel>().ToSingleton();
 			injectionBinder.Bind<IResourcesModel>().To<ResourcesModel>().ToSingleton();
 			injectionBinder.Bind<ITutorialModel>().To<TutorialModel>().ToSingleton();
