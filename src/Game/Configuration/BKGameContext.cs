@@ -143,9 +143,20 @@ namespace BoardKings.Game.Configuration
 			BindAnalytics();
 			BindServer();
 			BindBoard();
+			BindBoardBuilder();
 			BindShop();
 			BindStickerBook();
 			BindLayouts();
+			BindTutorial();
+			BindQuests();
+			BindTrain();
+			BindTournaments();
+			BindCutscenes();
+			BindStickers();
+			BindSocial();
+			BindAttack();
+			BindFacebook();
+			BindVideoRewards();
 			BindStartupSequence();
 		}
 
@@ -154,9 +165,20 @@ namespace BoardKings.Game.Configuration
 		partial void BindAnalytics();
 		partial void BindServer();
 		partial void BindBoard();
+		partial void BindBoardBuilder();
 		partial void BindShop();
 		partial void BindStickerBook();
 		partial void BindLayouts();
+		partial void BindTutorial();
+		partial void BindQuests();
+		partial void BindTrain();
+		partial void BindTournaments();
+		partial void BindCutscenes();
+		partial void BindStickers();
+		partial void BindSocial();
+		partial void BindAttack();
+		partial void BindFacebook();
+		partial void BindVideoRewards();
 		partial void BindStartupSequence();
 
 		private void BindModels()
@@ -175,6 +197,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<CardContext>().ToSingleton();
 			injectionBinder.Bind<IDeepLinkModel>().To<DeepLinkModel>().ToSingleton();
 			injectionBinder.Bind<IKingStealModel>().To<KingStealModel>().ToSingleton();
+			injectionBinder.Bind<IQuestModel>().To<QuestModel>().ToSingleton();
 			injectionBinder.Bind<IMissionStateModel>().To<MissionStateModel>().ToSingleton();
 			injectionBinder.Bind<IResourcesModel>().To<ResourcesModel>().ToSingleton();
 			injectionBinder.Bind<ITutorialModel>().To<TutorialModel>().ToSingleton();
