@@ -4,7 +4,7 @@ using BoardKings.Tournament.Communication.Signals;
 using BoardKings.Tournament.Data;
 using BoardKings.Utils;
 using BoardKings.Utils.GUI;
-using BoardKings.GUI.Tournament.Configuration;
+using BoardKings.GUI.Trial.Tournament.Configuration;
 
 using UnityEngine;
 using UnityEngine.UI;
