@@ -9,6 +9,7 @@ namespace BoardKings.MissonQuest
         WoodenBall,
         StoneBall,
         FireBall,
-        DoubleFireBall
+        DoubleFireBall,
+        Coins = Regular
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using BoardKings.Police.Signals;
 
 namespace BoardKings.Path.Data
 {
@@ -9,11 +10,14 @@ namespace BoardKings.Path.Data
 
         public bool HasCop { get; set; }
 
+        // how much a visitor landing on the tile risks (a black tile, the police's)
+        public TileRiskType RiskType { get; set; }
+
         public BoardKings.Police.CopType? CopType { get; set; }
 
         public PathTileData Clone()
         {
-            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, CopType = CopType };
+            return new PathTileData { LinkedBuildingIndex = LinkedBuildingIndex, HasCop = HasCop, RiskType = RiskType, CopType = CopType };
         }
 
         public string GetDataString(int tileIndex)
