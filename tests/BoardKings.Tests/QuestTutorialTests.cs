@@ -15,8 +15,8 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Quests, tutorial and stickers (jobs A4, C1, F3); the sticker models bound into the running game's context as
-	// /work/notes/bindings-g6.txt binds them.
+	// Quests, tutorial and stickers (jobs A4, C1, F3); the duplicates model bound into the running game's context as
+	// /work/notes/bindings-g6.txt binds it (the game binds the sticker book model).
 	public class QuestTutorialTests
 	{
 		// A4: the tutorial's mock server hands out the cash tutorial's baked answers step by step, in its step packs' order.
@@ -80,10 +80,9 @@ namespace BoardKings.Tests
 			return new StickerDefinition { StickerId = id, Rarity = rarity };
 		}
 
-		// As bindings-g6.txt binds them
+		// As bindings-g6.txt binds it
 		private static void BindStickers(strange.extensions.injector.api.IInjectionBinder binder)
 		{
-			binder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
 			binder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 		}
 	}
