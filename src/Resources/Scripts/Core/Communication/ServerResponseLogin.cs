@@ -121,6 +121,9 @@ namespace BoardKings.Game.Communication
 
         public List<BasePlayer> PlayersInTutorial { get; set; }
 
+        // The player's invite code and share texts
+        public InviteMetaData InviteMetaData { get; set; }
+
         public List<BasePlayer> FriendsLeaderBoard { get; set; }
 
         public Dictionary<string, BKResource> PassByBonuses { get; set; }
