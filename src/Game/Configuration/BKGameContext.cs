@@ -226,11 +226,21 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IGameCameraService>().To<GameCameraService>().ToSingleton();
 			injectionBinder.Bind<IThemeAssetsProvider>().To<ThemeAssetsProvider>().ToSingleton();
 			injectionBinder.Bind<IThemeAssetsLoader>().To<ThemeAssetsLoader>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Avatars.IAvatarsResourceProvider>().To<BoardKings.Avatars.AvatarsResourceProvider>().ToSingleton();
+			injectionBinder.Bind<MideRel.PushNotifications.Interfaces.IPushNotificationsService>().To<MideRel.PushNotifications.Concrete.PushNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IBuildingResourceProvider>().To<BuildingResourceProvider>().ToSingleton();
 			injectionBinder.Bind<IBuildingPhotoBoothService>().To<BuildingPhotoBoothService>().ToSingleton();
 			injectionBinder.Bind<IBuildingTileBuildingOffsetDictionary>().To<BuildingTileBuildingOffsetDictionary>().ToSingleton();
 			injectionBinder.Bind<IGridBuilderService>().To<GridBuilderService>().ToSingleton();
 			injectionBinder.Bind<IAudioManager>().To<AudioManager>().ToSingleton();
+			// the audio channels from the game's audio configuration; music and sound effects play on their named channels
+			var audioManager = injectionBinder.GetInstance<IAudioManager>();
+			// the game's configuration asset is not in the sources: the configuration has its defaults and lists no clips
+			var audioConfiguration = configurationManager.GetConfiguration<BoardKings.Audio.Configuration.AudioManagerConfiguration>();
+			audioConfiguration.AudioResource = audioConfiguration.AudioResource ?? new System.Collections.Generic.SortedDictionary<string, string>();
+			audioConfiguration.ConfigureAudioManager(audioManager);
+			injectionBinder.Bind<IMusicManager>().ToValue(new MusicManager(audioManager, BoardKings.Audio.Configuration.AudioManagerConfiguration.MUSIC_CHANNEL_NAME));
+			injectionBinder.Bind<ISFXManager>().ToValue(new SFXManager(audioManager, BoardKings.Audio.Configuration.AudioManagerConfiguration.SFX_CHANNEL_NAME));
 			injectionBinder.Bind<IMultiplierService>().To<MultiplierService>().ToSingleton();
 			injectionBinder.Bind<ITransitionSequenceService>().To<TransitionSequenceService>().ToSingleton();
 			injectionBinder.Bind<ISmartResourcePreloader>().To<SmartResourcePreloader>().ToSingleton();
@@ -240,8 +250,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IBackManager>().To<BackManager>().ToSingleton();
 			injectionBinder.Bind<IEffectManager>().To<PooledEffectManager>().ToSingleton();
 			injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
-			injectionBinder.Bind<IMusicManager>().To<MusicManager>().ToSingleton();
-			injectionBinder.Bind<ISFXManager>().To<SFXManager>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
 			injectionBinder.Bind<IPlayerEngagementService>().To<PlayerEngagementService>().ToSingleton();
 			injectionBinder.Bind<IPopulationMoralService>().To<PopulationMoralService>().ToSingleton();
