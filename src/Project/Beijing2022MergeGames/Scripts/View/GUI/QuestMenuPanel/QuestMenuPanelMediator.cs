@@ -5,6 +5,7 @@ using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.GUI.QuestMenuPanel.ListItems.Data;
+using BoardKings.GUI.QuestMenuPanel.ListItems.PartialViews;
 using BoardKings.LoginSettings;
 using BoardKings.Path;
 using BoardKings.Path.Data;
