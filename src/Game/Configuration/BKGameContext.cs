@@ -263,6 +263,7 @@ namespace BoardKings.Game.Configuration
 			// Facebook: no sign-in here, the player stays a guest. Attribution: no conversion data arrives.
 			injectionBinder.Bind<IFacebookManager>().To<JellyFacebookManager>().ToSingleton();
 			injectionBinder.Bind<IBKFacebookService>().To<BKFacebookService>().ToSingleton();
+			injectionBinder.Bind<MideRel.SocialGameServices.ISocialGameServicesManager>().ToValue(new MideRel.SocialGameServices.SocialGameServicesManager(configurationManager));
 			var appsflyerManager = new AppsflyerManager(configurationManager.GetConfiguration<AppsflyerConfiguration>()
 				.GetAppsFlyerProvider(configurationManager.GetConfiguration<BuildConfiguration>().BundleId));
 			appsflyerManager.Initialize();
