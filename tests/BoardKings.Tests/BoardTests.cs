@@ -57,10 +57,10 @@ namespace BoardKings.Tests
 			var mockServer = FreshMockServer();
 			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
 			BuildingUpgradeData quest = player.CurrentQuests.Where(q => q.QuestType == QuestType.Regular).OrderBy(q => q.Price.Keys).First();
-			long coins = player.PlayerData.Resources.Keys;
+			// the player lacks one coin of the price (a fresh save's coins and quest prices are drawn at random)
+			player.PlayerData.Resources.Keys = quest.Price.Keys - 1;
 			int gems = player.PlayerData.Resources.PremiumCurrency;
 			byte level = player.BoardData.Buildings[quest.BuildingIndexToUpgrade].Level;
-			Assert.True(coins < quest.Price.Keys);
 
 			ServerResponseBuildingUpgrade response = mockServer.MockUpgrade(new ServerRequestBuildingUpgrade { BuildingIndexToUpgrade = quest.BuildingIndexToUpgrade });
 
