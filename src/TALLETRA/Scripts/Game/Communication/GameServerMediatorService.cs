@@ -69,7 +69,6 @@ using BoardKings.PartyMode.Communication;
 using BoardKings.PlayerTrial.Data;
 using BoardKings.Population;
 using BoardKings.StickerSystem.Communication;
-using BoardKings.Timing.Timer;
 using BoardKings.Tournament.Communication;
 using BK.FriendConnector;
 using Police.Communication;
@@ -86,11 +85,7 @@ namespace BoardKings.Game.Communication
 
         RemotePlayerOplogMetadata _nextRequestRemotePlayerOplogMetadata = new RemotePlayerOplogMetadata();
 
-        private const float RESOURCES_CLAIMED_SYNC_DELAY_SECONDS = 3f;
-
         private int _pendingRequestsCount;
-
-        private Timer _resourcesClaimedSyncTimer;
 
         public event Action<BaseServerResponse> ResponseReceived;
 
@@ -158,9 +153,6 @@ namespace BoardKings.Game.Communication
 
         [Inject]
         public ILocalPlayerService LocalPlayerService { get; private set; }
-
-        [Inject]
-        public ITimerRunner TimerRunner { get; private set; }
         #endregion
 
 
@@ -910,20 +902,7 @@ namespace BoardKings.Game.Communication
 
         #region Bunnies Resources
 
-        /// <summary>
-        /// Sends the resources the bunnies gave since the last sync, a short while after the first of them is claimed.
-        /// </summary>
         public void StartResourceClaimedSyncCoroutine()
-        {
-            if (_resourcesClaimedSyncTimer != null && _resourcesClaimedSyncTimer.IsRunning)
-            {
-                return;
-            }
-
-            _resourcesClaimedSyncTimer = TimerRunner.FireTimer(RESOURCES_CLAIMED_SYNC_DELAY_SECONDS, timer => SyncClaimedResources());
-        }
-
-        private void SyncClaimedResources()
         {
             IPopulationService populationService = InjectionBinder.GetInstance<IPopulationService>();
             if (populationService.ResourcesClaimed.IsZero)
