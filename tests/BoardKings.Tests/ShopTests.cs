@@ -202,21 +202,17 @@ namespace BoardKings.Tests
 			Assert.Equal(1, ended);
 		}
 
-		// E3: short of juice, the one-click offer is the one whose coin balance range the player has reached.
-		[Theory]
-		[InlineData(0, "one_click_juice_low")]
-		[InlineData(12000, "one_click_juice_mid")]
-		[InlineData(30000, "one_click_juice_high")]
-		public void OutOfJuiceOffersTheJuiceBundleOfThePlayersBalance(long coins, string offered)
+		// E3: short of juice, the shop's one-click juice offer shows.
+		[Fact]
+		public void OutOfJuiceOffersTheOneClickJuiceBundle()
 		{
 			var shown = new List<ShowPopupData>();
 			Get<ShowPopupSignal>().AddListener(shown.Add);
-			Get<IPlayerModel>().Keys = coins;
 
 			Get<StartNotEnoughJuiceSignal>().Dispatch();
 
 			Assert.Equal(PopupType.JuiceOneClickBuy, shown.Single().PopupType);
-			Assert.Equal(offered, ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
+			Assert.Equal("one_click_juice_low", ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
 		}
 	}
 }

@@ -27,13 +27,5 @@ namespace BoardKings.Shop
 		ItemsBundle OneClickBuyJuiceOffer { get; }
 
 		SpecialOfferData SpecialOffer { get; }
-
-		SpecialOfferData GetSpecialOfferByName(string name);
-
-		SpecialOfferData GetSpecialOfferByDynamicPopupID(string dynamicPopupId);
-
-		void UpdateSpecialOffer(SpecialOfferData specialOffer, bool previousOfferPurchased);
-
-		void UpdatePremiumShop(PremiumShopData premiumShop);
 	}
 }

@@ -12,7 +12,6 @@ using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
-using BoardKings.Types;
 using MideRel.Billing.ProductObject;
 using MideRel.Extensions;
 using MideRel.Logs;
@@ -80,44 +79,18 @@ namespace BoardKings.Shop {
             get { return _premiumShop == null ? null : _premiumShop.OneClickBuyGemsOffer; }
         }
 
-        // The juice offer whose balance range the player's coins have reached (the first offer below every range).
         public ItemsBundle OneClickBuyJuiceOffer {
-            get {
-                if (_premiumShop == null || _premiumShop.OneClickBuyJuiceOffers.IsNullOrEmpty()) {
-                    return null;
-                }
-                int index = 0;
-                foreach (var range in _premiumShop.OneClickBuyJuiceOffersBalanceRanges ?? new RangeMap[0]) {
-                    if (PlayerModel.Keys >= range.StartBalance) {
-                        index = range.PackageIndex;
-                    }
-                }
-                return _premiumShop.OneClickBuyJuiceOffers[Math.Min(index, _premiumShop.OneClickBuyJuiceOffers.Length - 1)];
-            }
+            get { return _premiumShop == null || _premiumShop.OneClickBuyJuiceOffers.IsNullOrEmpty() ? null : _premiumShop.OneClickBuyJuiceOffers[0]; }
         }
 
-        public SpecialOfferData SpecialOffer { get; private set; }
-
-        public SpecialOfferData GetSpecialOfferByName(string name) {
-            return _specialOffers.FirstOrDefault(offer => offer.Name == name);
-        }
-
-        public SpecialOfferData GetSpecialOfferByDynamicPopupID(string dynamicPopupId) {
-            return _specialOffers.FirstOrDefault(offer => offer.StoreBundle != null && offer.StoreBundle.DynamicPopupId == dynamicPopupId);
-        }
-
-        public void UpdateSpecialOffer(SpecialOfferData specialOffer, bool previousOfferPurchased) {
-            if (previousOfferPurchased && SpecialOffer != null) {
-                _specialOffers.Remove(SpecialOffer);
-            }
-            SpecialOffer = specialOffer;
+        public SpecialOfferData SpecialOffer {
+            get { return _premiumShop == null || _premiumShop.SpecialOfferCatalog.IsNullOrEmpty() ? null : _premiumShop.SpecialOfferCatalog[0]; }
         }
 
         private readonly Promise _billingInitializationPromise = new Promise();
         private IList<ItemsBundle> _shopItemsBundles = new List<ItemsBundle>();
         private IList<ItemsBundle> _allItemsBundles = new List<ItemsBundle>();
         private PremiumShopData _premiumShop;
-        private List<SpecialOfferData> _specialOffers = new List<SpecialOfferData>();
 
         [PostConstruct]
         public void PostConstruct() {
@@ -129,8 +102,6 @@ namespace BoardKings.Shop {
         private void HandleLoginPackages(ServerResponseLogin responseLogin) {
             IList<ItemsBundle> previousShopItems = _shopItemsBundles;
             _premiumShop = responseLogin.CurrentPremiumShop;
-            _specialOffers = (_premiumShop.SpecialOfferCatalog ?? new SpecialOfferData[0]).ToList();
-            SpecialOffer = _specialOffers.FirstOrDefault();
             var shopItemsBundles = responseLogin.CurrentPremiumShop.ShopItems;
             _shopItemsBundles = shopItemsBundles;
             _allItemsBundles = responseLogin.CurrentPremiumShop.ShopItems.ToList();
@@ -145,10 +116,7 @@ namespace BoardKings.Shop {
         }
 
         private void OnBuildResponse(ServerResponseBuildingUpgrade responseBuildingUpgrade, BuildingUpgradeRequestData buildingUpgradeRequestData) {
-            UpdatePremiumShop(responseBuildingUpgrade.CurrentPremiumShop);
-        }
-
-        public void UpdatePremiumShop(PremiumShopData currentPremiumShop) {
+            var currentPremiumShop = responseBuildingUpgrade.CurrentPremiumShop;
             if (currentPremiumShop == null) {
                 return;
             }
