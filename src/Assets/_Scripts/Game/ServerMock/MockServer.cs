@@ -37,7 +37,6 @@ using MideRel.Logs;
 using BoardKings.Themes;
 using BoardKings.Billing.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
-using Police.Communication;
 
 namespace BoardKings.Game.ServerMock.Server
 {
@@ -509,32 +508,6 @@ namespace BoardKings.Game.ServerMock.Server
                 QuestList = _playerData.CurrentQuests,
                 Result = ServerResponseStatusType.OK
             };
-        }
-
-        public virtual ServerResponseChooseJailAction MockServerRequestChooseJailAction(ServerRequestChooseJailAction request)
-        {
-            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
-            PlayerData playerData = _playerData.PlayerData;
-            var response = this.CreateOkResponse<ServerResponseChooseJailAction>();
-
-            if (request.ActionType == JailActionType.Continue)
-            {
-                playerData.Resources -= playerData.CurrentJailFine;
-                playerData.JailFinesReceived = playerData.CurrentJailFine;
-            }
-            else
-            {
-                playerData.CurrentTile = _playerData.TrainStationIndex;
-                response.PlayerBoardData = _playerData.BoardData.Clone();
-                response.NewPosition = playerData.CurrentTile;
-                response.QuestList = _playerData.CurrentQuests;
-            }
-
-            playerData.IsInJail = false;
-            _playerData.SavePlayerData();
-
-            response.CurrentResources = playerData.Resources;
-            return response;
         }
 
 		public virtual ServerResponseLeaderboard MockGetLeaderboard(ServerRequestLeaderboard deserializeObject)
