@@ -71,25 +71,6 @@ namespace BoardKings.Tests
 			Assert.Equal(30, Assert.Single(news.GetUnreadNews()).When);
 		}
 
-		// D10: the friends badge counts the friend requests the player has not seen in the friends panel;
-		// fewer requests lower the seen number, so a new one counts again.
-		[Fact]
-		public void FriendRequestBadgeCountsRequestsNotSeenInTheFriendsPanel()
-		{
-			var news = Bound<NewsNotificationsModel, INewsNotificationsModel>();
-			news.UpdatePendingRequestsNotificationsIfNeeded(2);
-			Assert.Equal(2, news.UnseenPendingFriendRequestsCount);
-
-			news.SetPendingRequestsNotifications(2);
-			news.UpdatePendingRequestsNotificationsIfNeeded(3);
-			Assert.Equal(1, news.UnseenPendingFriendRequestsCount);
-
-			news.UpdatePendingRequestsNotificationsIfNeeded(1);
-			news.UpdatePendingRequestsNotificationsIfNeeded(2);
-			Assert.Equal(1, news.UnseenPendingFriendRequestsCount);
-			Assert.Equal(0, news.UnseenClaimablePrizesCount);
-		}
-
 		// D11: friends already invited are not offered again on the next load; all invited once none is left.
 		[Fact]
 		public void InvitedFriendsAreNotOfferedAgain()

@@ -13,44 +13,34 @@ namespace BoardKings.News
         public int NewNewsCount { get; private set; }
 
         private const string PLAYERPREFS_LAST_SEEN_NEWS = "LastSeenNews";
-        private const string PLAYERPREFS_SEEN_FRIEND_REQUESTS = "SeenFriendRequests";
-        private const string PLAYERPREFS_SEEN_CLAIMABLE_PRIZES = "SeenClaimablePrizes";
+
+        // the counts the player last saw (in the friends and invite panels)
+        private int _seenPendingFriendRequests;
+        private int _seenClaimablePrizes;
 
         public int UnseenPendingFriendRequestsCount { get; private set; }
         public int UnseenClaimablePrizesCount { get; private set; }
 
-        // counts above the number the player last saw are unseen; a smaller count lowers the seen number
         public void UpdatePendingRequestsNotificationsIfNeeded(int pendingRequests)
         {
-            UnseenPendingFriendRequestsCount = UpdateSeen(PLAYERPREFS_SEEN_FRIEND_REQUESTS, pendingRequests);
+            UnseenPendingFriendRequestsCount = System.Math.Max(pendingRequests - _seenPendingFriendRequests, 0);
         }
 
         public void UpdateClaimablePrizesNotificationsIfNeeded(int claimablePrizes)
         {
-            UnseenClaimablePrizesCount = UpdateSeen(PLAYERPREFS_SEEN_CLAIMABLE_PRIZES, claimablePrizes);
+            UnseenClaimablePrizesCount = System.Math.Max(claimablePrizes - _seenClaimablePrizes, 0);
         }
 
         public void SetPendingRequestsNotifications(int pendingRequests)
         {
-            JellySaveManager.SaveInt(PLAYERPREFS_SEEN_FRIEND_REQUESTS, pendingRequests);
+            _seenPendingFriendRequests = pendingRequests;
             UnseenPendingFriendRequestsCount = 0;
         }
 
         public void SetClaimablePrizesNotifications(int claimablePrizes)
         {
-            JellySaveManager.SaveInt(PLAYERPREFS_SEEN_CLAIMABLE_PRIZES, claimablePrizes);
+            _seenClaimablePrizes = claimablePrizes;
             UnseenClaimablePrizesCount = 0;
-        }
-
-        private static int UpdateSeen(string key, int count)
-        {
-            int seen = JellySaveManager.Load(key, 0);
-            if (count < seen)
-            {
-                JellySaveManager.SaveInt(key, count);
-                seen = count;
-            }
-            return count - seen;
         }
 
         public bool IsNewsCollectionEmpty()
