@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardKings.Game.Communication;
 using BoardKings.Player;
 
 namespace BoardKings.Tutorial
@@ -12,13 +11,7 @@ namespace BoardKings.Tutorial
 
 		bool IsTutorialInProgress { get; }
 
-		bool FinishedTutorialWithoutConverting { get; }
-
 		void InitializeTutorialState();
-
-		void InitializeTutorialState(ServerResponseLogin loginResponse, bool clearState);
-
-		ServerResponseLogin GetPreRecordedState();
 
 		void ApplyTutorialFinishedState();
 

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.External.Facebook;
-using BoardKings.Game.Communication;
 using BoardKings.Game.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using MideRel.Extensions;
 using MideRel.Logs;
 using MideRel.SaveManger;
-using Newtonsoft.Json;
 
 namespace BoardKings.Tutorial
 {
@@ -50,11 +48,6 @@ namespace BoardKings.Tutorial
 			get { return PlayerModel.IsOnTutorial && TutorialState != null && !TutorialState.IsTutorialFinished; }
 		}
 
-		public bool FinishedTutorialWithoutConverting
-		{
-			get { return IsUnconvertedTutorialPlayer; }
-		}
-
 
 		[PostConstruct]
 		public void Initialize()
@@ -86,37 +79,6 @@ namespace BoardKings.Tutorial
 			{
 				TutorialState.PlayerId = PlayerModel.PublicPlayerId;
 				SaveTutorialState();
-			}
-		}
-
-
-		// Starts the tutorial state of the login's player (over, when clearState)
-		public void InitializeTutorialState(ServerResponseLogin loginResponse, bool clearState)
-		{
-			string playerId = loginResponse.Player.PublicPlayerId;
-			if (clearState || TutorialState == null || TutorialState.PlayerId != playerId)
-			{
-				TutorialState = new TutorialPersistentData { PlayerId = playerId };
-			}
-			SaveTutorialState();
-		}
-
-
-		// The login answer saved with the recorded tutorial, or null when there is none or it cannot be read
-		public ServerResponseLogin GetPreRecordedState()
-		{
-			if (TutorialState == null || TutorialState.RecordedState.IsNullOrEmpty())
-			{
-				return null;
-			}
-
-			try
-			{
-				return JsonConvert.DeserializeObject<ServerResponseLogin>(TutorialState.RecordedState);
-			}
-			catch (JsonException)
-			{
-				return null;
 			}
 		}
 

@@ -29,10 +29,5 @@ namespace BoardKings.Tutorial
 		public string NameRegex { get; set; }
 
 		public List<int> AvailableAvatarIds { get; set; }
-
-		// The recorded tutorial's login answer (JSON) and how many recorded requests were answered
-		public string RecordedState { get; set; }
-
-		public int RecordedCommunicationSequence { get; set; }
 	}
 }
