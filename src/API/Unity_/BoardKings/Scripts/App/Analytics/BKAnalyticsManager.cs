@@ -139,15 +139,6 @@ namespace BoardKings.Analytics {
         }
 
         public void SendSessionEvent(BaseBKAnalyticsSessionEvent bkAnalyticsEvent, bool isRaw = false) {
-            if (isRaw) {
-                // A raw event goes to the in-session (Mixpanel) pipe only, not to the Facebook and AppsFlyer pipes.
-                if (IsEnabled && IsInSession) {
-                    CommonPopulateSessionEvent(bkAnalyticsEvent);
-                    SendEvent(bkAnalyticsEvent, _inSessionAnalyticsManager);
-                }
-                return;
-            }
-
             if (!IsEnabled) {
                 return;
             }
@@ -166,11 +157,6 @@ namespace BoardKings.Analytics {
 
         public void SendLuckyStickerEvent(BKAnalyticsLuckyStickerEvent luckyStickerEvent) {
             SendSessionEvent(luckyStickerEvent);
-        }
-
-        public void SendPromotionFailEvent(string promotionId, PromotionFailReasonType failReason, string failReasonDescription) {
-            // The startup promotion (its only sender) is triggered by the intro.
-            SendSessionEvent(new BKAnalyticsEventPromotionFail(promotionId, PromotionTriggerByType.Intro, failReason, failReasonDescription));
         }
 
         private void SendSessionEventInternal(BaseBKAnalyticsSessionEvent bkAnalyticsEvent, bool setEventTime = true) {
