@@ -24,7 +24,6 @@ using BoardKings.GUI.Popup.Commands;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.LoginSettings;
@@ -149,14 +148,14 @@ namespace BoardKings.Tests
 		[Fact]
 		public void BuyingCoinsThroughTheMockServerAddsThemToThePlayer()
 		{
-			var purchased = new List<SuccessfulPurchaseData>();
-			Get<PostSuccessfulItemPurchaseSignal>().AddListener(purchased.Add);
+			var purchased = new List<ItemsBundle>();
+			Get<PostSuccessfulItemPurchaseSignal>().AddListener((bundle, items, premium) => purchased.Add(bundle));
 			ItemsBundle coins = Get<IShopModel>().ShopItems.First(bundle => !bundle.IsInApp() && bundle.FirstItem.ItemType == PurchaseItemType.Keys);
 			ServerResponsePurchaseItem answer = _server.MockPurchaseItem(new ServerRequestPurchaseItem { ItemsBundleIdToPurchase = coins.JellyPackageID });
 
 			Get<ResponseItemPurchaseSignal>().Dispatch(new Response<ServerResponsePurchaseItem>(null, answer), PurchaseItemSourceType.Store);
 
-			Assert.Same(coins, purchased.Single().ItemBundle);
+			Assert.Same(coins, purchased.Single());
 			Assert.Equal(answer.ItemsPurchased.Single().Amount, Get<IPlayerModel>().Keys);
 			Assert.Equal(answer.CurrentResources.PremiumCurrency, Get<IPlayerModel>().PremiumCurrency);
 		}
@@ -168,7 +167,7 @@ namespace BoardKings.Tests
 		{
 			int failed = 0, succeeded = 0;
 			Get<PostFailedItemPurchaseSignal>().AddListener(response => failed++);
-			Get<PostSuccessfulItemPurchaseSignal>().AddListener(data => succeeded++);
+			Get<PostSuccessfulItemPurchaseSignal>().AddListener((bundle, items, premium) => succeeded++);
 			ItemsBundle gems = ItemsBundleBuilder.CreateItemsBundle("package_1").AddPremium(100).SetVendorPackageId("vendor_package_1").Build();
 
 			Get<RequestItemPurchaseSignal>().Dispatch(gems, PurchaseItemSourceType.Store);

@@ -93,7 +93,7 @@ namespace BoardKings.Quests
             }
             else
             {
-                OpenShopSignal.Dispatch(new BoardKings.GUI.Shop.ShopOpenParameters(PurchaseTriggerType.BuildingQuest, BoardKings.GUI.Shop.ShopSectionType.Premium));
+                OpenShopSignal.Dispatch(OpenShopSourceType.BuildingQuest, PurchaseItemType.Premium);
             }
 
         }

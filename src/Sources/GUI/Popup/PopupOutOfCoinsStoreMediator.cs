@@ -1,3 +1,5 @@
+using System;
+using BoardKings.Economy;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Shop;
@@ -35,10 +37,11 @@ namespace BoardKings.GUI.Popup
 
 		private void OnStoreClicked()
 		{
-			var openType = GetShopOpenType(MediatedBasePopupView.Context);
+			OpenShopSourceType openType;
+			Enum.TryParse(GetShopOpenType(MediatedBasePopupView.Context).ToString(), out openType);
 
-			var sectionType = ShopModel.HasCoinsTypePackages ? ShopSectionType.Coins : ShopSectionType.Gems; 
-			OpenShopSignal.Dispatch(new ShopOpenParameters(openType, sectionType));
+			var sectionType = ShopModel.HasCoinsTypePackages ? PurchaseItemType.Keys : PurchaseItemType.Premium; 
+			OpenShopSignal.Dispatch(openType, sectionType);
 		}
 
 		private PurchaseTriggerType GetShopOpenType(object context)

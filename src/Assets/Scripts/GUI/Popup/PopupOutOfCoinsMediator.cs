@@ -34,7 +34,7 @@ namespace BoardKings.GUI.Popup
 
 		private void OnStoreClicked()
 		{
-			OpenShopSignal.Dispatch(new BoardKings.GUI.Shop.ShopOpenParameters(PurchaseTriggerType.OutOfCoins, BoardKings.GUI.Shop.ShopSectionType.Keys));
+			OpenShopSignal.Dispatch(OpenShopSourceType.OutOfCoins, PurchaseItemType.Keys);
 		}
 	}
 }

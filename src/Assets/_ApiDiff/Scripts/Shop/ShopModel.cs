@@ -7,7 +7,6 @@ using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Signals;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
@@ -187,10 +186,6 @@ namespace BoardKings.Shop {
                     toBundle.FormattedPrice = matchingBundle.FormattedPrice;
                 }
             }
-        }
-
-        private void HandlePurchasedResources(SuccessfulPurchaseData purchaseData) {
-            HandlePurchasedResources(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount);
         }
 
         private void HandlePurchasedResources(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount) {

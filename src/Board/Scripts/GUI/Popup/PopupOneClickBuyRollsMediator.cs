@@ -6,7 +6,6 @@ using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Shop;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.PartyMode;
@@ -122,9 +121,9 @@ namespace BoardKings.GUI.Popup.OneClickBuy
             BKAnalyticsManager.SendSessionEvent(closedEvent);
         }
 
-        private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
+        private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount)
         {
-            OnSuccessfulPurchase(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount, purchaseData.TransactionId);
+            OnSuccessfulPurchase(bundle, resources, newPremiumCurrencyCount, null);
         }
 
         private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount, string transactionId)

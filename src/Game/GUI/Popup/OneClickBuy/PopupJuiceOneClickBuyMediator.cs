@@ -163,10 +163,9 @@ namespace BoardKings.GUI.Popup.OneClickBuy
             return PopupActionType.JuicePurchased;
         }
 
-        private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
+        private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> purchasedItems, int premiumCurrency)
         {
             float delay = 0;
-            List<PurchasedItem> purchasedItems = purchaseData.PurchasedItems;
 
             foreach (PurchasedItem purchasedItem in purchasedItems)
             {

@@ -107,9 +107,7 @@ namespace BoardKings.GUI.Popup.Commands
                     break;
 
                 case BottomPanelViewType.Inventory:
-                    OpenInventoryPanelSignal.Dispatch (new InventoryPanelTriggerData {
-                        ImmediateAnimation = true
-                    });
+                    OpenInventoryPanelSignal.Dispatch (OpenInventorySourceType.Board);
                     break;
 
                 case BottomPanelViewType.Missions:

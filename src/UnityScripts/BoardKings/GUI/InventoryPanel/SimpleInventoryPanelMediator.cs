@@ -6,7 +6,6 @@ using BoardKings.Back;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.GameCamera;
-using BoardKings.GUI.InventoryPanel.Data;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.LevelUp.Signals;
 using BoardKings.GUI.Overlay;
@@ -106,7 +105,7 @@ namespace BoardKings.GUI.InventoryPanel
 
             MediatedView.InteractionDisabled = true;
             InventoryModel.InventoryDataReadySignal.AddOnce(OnInventoryDataReady);
-            this.AddListener<OpenInventoryPanelSignal, InventoryPanelTriggerData>(Show);
+            this.AddListener<OpenInventoryPanelSignal, OpenInventorySourceType>(Show);
             this.AddListener<LevelUpAnimationStartedSignal>(OnLevelUpAnimationStarted);
             this.AddListener<NextThemeToUnlockScoreChangedSignal, int?>(OnThemeToUnlockScoreChange);
         }
@@ -177,11 +176,6 @@ namespace BoardKings.GUI.InventoryPanel
                     OverlayManager.Hide(overlayToken);
                 Hide();
             });
-        }
-
-        private void Show(InventoryPanelTriggerData triggerData)
-        {
-            Show(triggerData.Trigger);
         }
 
         private void Show(OpenInventorySourceType openInventorySourceType)

@@ -53,7 +53,7 @@ namespace BoardKings.GUI.Popup
         {
             ReportClosed(PopupActionType.OpenShop);
 
-            OpenShopSignal.Dispatch(new BoardKings.GUI.Shop.ShopOpenParameters(BoardKings.GUI.Shop.Communication.Signals.PurchaseTriggerType.OutOfRolls, BoardKings.GUI.Shop.ShopSectionType.Premium));
+            OpenShopSignal.Dispatch(Shop.Communication.Signals.OpenShopSourceType.OutOfRolls, BoardKings.Economy.PurchaseItemType.Premium);
             MediatedBasePopupView.Close();
         }
     }

@@ -5,7 +5,6 @@ using BoardKings.GUI.Invite;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
@@ -230,11 +229,6 @@ namespace BoardKings.GUI.Popup
         {
             ConfigurePopupGemAmount();
             _popup = popupView;
-        }
-
-        private void OnPostSuccessfulItemPurchaseSignal(SuccessfulPurchaseData purchaseData)
-        {
-            OnPostSuccessfulItemPurchaseSignal(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount);
         }
 
         private void OnPostSuccessfulItemPurchaseSignal(ItemsBundle bundle, List<PurchasedItem> purchasedItemsList, int remainingPremiumCurrency)

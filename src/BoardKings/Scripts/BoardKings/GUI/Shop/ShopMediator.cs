@@ -8,7 +8,6 @@ using BoardKings.Back;
 using BoardKings.Economy;
 using BoardKings.GameCamera;
 using BoardKings.GUI.Overlay;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.UICanvas;
@@ -188,11 +187,6 @@ namespace BoardKings.GUI.Shop
         }
 
 
-        private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
-        {
-            OnSuccessfulPurchase(purchaseData.ItemBundle, purchaseData.PurchasedItems, purchaseData.CurrentPremiumCurrencyAmount);
-        }
-
         private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> resources, int newPremiumCurrencyCount)
         {
             MediatedShopView.PlayPurchaseEffects(bundle, resources);
@@ -219,15 +213,6 @@ namespace BoardKings.GUI.Shop
         /// </summary>
         /// <param name="openShopSource">States which panel the shop was open with</param>
         /// <param name="shopItemToOpenWith">If not <see cref="Economy.PurchaseItemType.None"/> - this will detect which section should appear at start</param>
-        // The section to open at: coins and rolls have theirs, every other section opens at the gems.
-        private void OpenShop(ShopOpenParameters shopOpenParameters)
-        {
-            OpenShopSourceType openShopSource;
-            Enum.TryParse(shopOpenParameters.PurchaseTriggerType.ToString(), out openShopSource);
-            ShopSectionType section = shopOpenParameters.SectionItemType;
-            OpenShop(openShopSource, section == ShopSectionType.Keys ? PurchaseItemType.Keys : section == ShopSectionType.Energy ? PurchaseItemType.Energy : PurchaseItemType.Premium);
-        }
-
         private void OpenShop(OpenShopSourceType openShopSource, PurchaseItemType shopItemToOpenWith)
         {
             if(_isActive == false) { return; }

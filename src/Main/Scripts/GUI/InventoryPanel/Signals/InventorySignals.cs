@@ -10,7 +10,7 @@ namespace BoardKings.GUI.InventoryPanel.Signals
     {
     }
 
-    public class OpenInventoryPanelSignal : Signal<BoardKings.GUI.InventoryPanel.Data.InventoryPanelTriggerData>
+    public class OpenInventoryPanelSignal : Signal<OpenInventorySourceType>
     {
     }
 

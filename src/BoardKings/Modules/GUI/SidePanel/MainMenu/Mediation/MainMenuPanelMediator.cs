@@ -5,7 +5,6 @@ using BoardKings.External.Facebook.Signals;
 using BoardKings.GUI.Invite.Signals;
 using BoardKings.VideoReward;
 using BoardKings.GUI.InventoryPanel;
-using BoardKings.GUI.InventoryPanel.Data;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.News.Signals;
@@ -203,7 +202,7 @@ namespace BoardKings.GUI.MainMenu {
 		}
 
 		private void ShowCollection() {
-			OpenInventoryPanelSignal.Dispatch(new InventoryPanelTriggerData { Trigger = OpenInventorySourceType.Menu });
+			OpenInventoryPanelSignal.Dispatch(OpenInventorySourceType.Menu);
 			MainMenuIconClickedSignal.Dispatch(false);
 		}
 
@@ -231,7 +230,7 @@ namespace BoardKings.GUI.MainMenu {
 		}
 
 		private void ShowStore() {
-			OpenShopSignal.Dispatch(new BoardKings.GUI.Shop.ShopOpenParameters(PurchaseTriggerType.Menu, BoardKings.GUI.Shop.ShopSectionType.Premium));
+			OpenShopSignal.Dispatch(OpenShopSourceType.Menu, PurchaseItemType.Premium);
 			MainMenuIconClickedSignal.Dispatch(false);
 		}
 

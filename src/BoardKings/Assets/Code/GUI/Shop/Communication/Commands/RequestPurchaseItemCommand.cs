@@ -4,7 +4,6 @@ using BoardKings.Analytics.Events.Data;
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
 using BoardKings.Game.Communication;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
@@ -70,7 +69,7 @@ namespace BoardKings.GUI.Shop.Communication.Commands
 
         private void OnPurchaseCallback(PurchaseResult purchaseResult)
         {
-            PostSuccessfulItemPurchaseSignal.Dispatch(new SuccessfulPurchaseData { ItemBundle = ParamPurchasedItem, PurchasedItems = ParamPurchasedItem.Items, CurrentPremiumCurrencyAmount = purchaseResult.UpdatedCurrentResources.PremiumCurrency });
+            PostSuccessfulItemPurchaseSignal.Dispatch(ParamPurchasedItem, ParamPurchasedItem.Items, purchaseResult.UpdatedCurrentResources.PremiumCurrency);
             ReportAnalytics();
         }
 

@@ -3,7 +3,6 @@ using System.Linq;
 using BoardKings.Analytics;
 using BoardKings.Analytics.Events;
 using BoardKings.Economy;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.Shop;
@@ -53,7 +52,7 @@ namespace BoardKings.GUI.Shop.Communication.Commands
             }
 
             var purchasedBundle = ShopModel.AllPurchasableItems.First(item => item.JellyPackageID == purchasedItemId);
-            PostSuccessfulItemPurchaseSignal.Dispatch(new SuccessfulPurchaseData { ItemBundle = purchasedBundle, PurchasedItems = itemsPurchased, CurrentPremiumCurrencyAmount = newPremiumCurrencyCount });
+            PostSuccessfulItemPurchaseSignal.Dispatch(purchasedBundle, itemsPurchased, newPremiumCurrencyCount);
 
             ReportToAnalytics(purchasedBundle);
         }

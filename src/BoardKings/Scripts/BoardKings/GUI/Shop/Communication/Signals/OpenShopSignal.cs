@@ -1,8 +1,9 @@
+using BoardKings.Economy;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.GUI.Shop.Communication.Signals
 {
-    public class OpenShopSignal : Signal<ShopOpenParameters>
+    public class OpenShopSignal : Signal<OpenShopSourceType, PurchaseItemType>
     {
     }
 }

@@ -1,9 +1,11 @@
-using BoardKings.GUI.Shop.Communication.Data;
+using System.Collections.Generic;
+using BoardKings.Economy;
+using BoardKings.Shop;
 using strange.extensions.signal.impl;
 
 namespace BoardKings.GUI.Shop.Communication.Signals
 {
-    public class PostSuccessfulItemPurchaseSignal : Signal<SuccessfulPurchaseData>
+    public class PostSuccessfulItemPurchaseSignal : Signal<ItemsBundle, List<PurchasedItem>, int>
     {
         
     }
