@@ -153,26 +153,6 @@ namespace BoardKings.Player
 			set { _playerData.MaxEnergy = value; }
 		}
 
-		// the max energy the server set (its energy settings' base); it is also the max energy the rolls refill to
-		public int BaseMaxEnergy
-		{
-			get { return MaxEnergy; }
-			set { MaxEnergy = value; }
-		}
-
-		public int FinalMaxEnergy
-		{
-			get { return MaxEnergy; }
-		}
-
-		// the player is on the transition board, on the way to a new layout
-		public bool IsInTransition { get; private set; }
-
-		public void ToggleIsInTransition( bool isInTransition )
-		{
-			IsInTransition = isInTransition;
-		}
-
 		public ICyclicTimer EnergyTimer { get; set; }
 
 		public string Name

@@ -137,7 +137,7 @@ namespace BoardKings.Services
 
         public TimeSpan GetTimeToNextFullRolls()
         {
-            var energyToFill = PlayerModel.FinalMaxEnergy - ResourcesModel.Energy;
+            var energyToFill = PlayerModel.MaxEnergy - ResourcesModel.Energy;
             
             //(fullBar)
             if (energyToFill <= 0)

@@ -38,14 +38,6 @@ namespace BoardKings.Player
 
 		int MaxEnergy { get; set; }
 
-		int BaseMaxEnergy { get; set; }
-
-		int FinalMaxEnergy { get; }
-
-		bool IsInTransition { get; }
-
-		void ToggleIsInTransition( bool isInTransition );
-
 		string Name { get; set; }
 
 		string FirstName { get; }
