@@ -1,11 +1,11 @@
 namespace BoardKings.Player
 {
-    public class LeaderboardPlayer : BasePublicPlayer
+    public class LeaderboardPlayer : BasePlayer
     {
         public LeaderboardPlayer()
         {}
 
-        public LeaderboardPlayer(BasePlayer playerData,long tournamentScore,int position) : base(playerData, playerData is BasePublicPlayer publicPlayer ? publicPlayer.PublicPlayerId : null)
+        public LeaderboardPlayer(BasePlayer playerData,long tournamentScore,int position) : base(playerData)
         {
             TournamentScore = tournamentScore;
             Position = position;
