@@ -1,4 +1,3 @@
-using BoardKings.Core;
 using BoardKings.Economy;
 using Newtonsoft.Json;
 
@@ -12,8 +11,6 @@ namespace BoardKings.Building
         public int MinimumProgress { get; set; }
         public BKResource? DiscountedPrice { get; set; }
         public bool FakePoliceBuilding { get; set; }
-        public UpgradeType UpgradeType { get; set; }
-        public byte BuildingTileIndex { get; set; }
 
         public string GenerateUniqueString()
         {
