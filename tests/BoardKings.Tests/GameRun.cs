@@ -1,12 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using BoardKings.Example;
 using BoardKings.Game;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
-using strange.extensions.injector.impl;
 using UnityEngine;
 using Xunit;
 
@@ -41,10 +38,7 @@ namespace BoardKings.Tests
 		public static GameRun Preloader(bool firstStart = true)
 		{
 			UnityPlayer.Reset();
-			Context.firstContext = null;
-			Clear(typeof(Context), "contexts");
-			Clear(typeof(Context), "waiting");
-			Clear(typeof(InjectionBinder), "bindings", typeof(CrossContext).GetField("crossContextBinder", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+			Context.Reset();
 			if (firstStart) PlayerPrefs.DeleteAll();
 			_current = new GameRun();
 			Scenes.Register();
@@ -85,13 +79,6 @@ namespace BoardKings.Tests
 		public bool Logged(string text)
 		{
 			return Log.Exists(line => line.Contains(text));
-		}
-
-		private static void Clear(Type type, string field, object target = null)
-		{
-			object value = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(target);
-			if (value is IList) ((IList)value).Clear();
-			else ((IDictionary)value).Clear();
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Replaces StrangeIoC (strange.extensions.command.api/impl): commands bound to signals, run in parallel or in sequence, with Retain/Release/Fail, Once and Pooled.
+// Replaces StrangeIoC (strange.extensions.command.api/impl): commands bound to signals, run in parallel or in sequence, with Retain/Release/Fail and Once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,6 @@ namespace strange.extensions.command.api
 		ICommandBinding To<T>();
 		ICommandBinding InSequence();
 		ICommandBinding Once();
-		ICommandBinding Pooled();
 	}
 
 	public interface ICommandBinder
@@ -41,7 +40,7 @@ namespace strange.extensions.command.impl
 	{
 		internal readonly Type key;
 		internal readonly List<Type> commands = new List<Type>();
-		internal bool sequence, once, pooled;
+		internal bool sequence, once;
 		internal IBaseSignal signal;
 		internal Action<IBaseSignal, object[]> listener;
 
@@ -49,7 +48,6 @@ namespace strange.extensions.command.impl
 		public ICommandBinding To<T>() { commands.Add(typeof(T)); return this; }
 		public ICommandBinding InSequence() { sequence = true; return this; }
 		public ICommandBinding Once() { once = true; return this; }
-		public ICommandBinding Pooled() { pooled = true; return this; }
 	}
 
 	// Binding a signal binds it as a singleton for injection (unless already bound); its dispatch runs the commands.
@@ -59,7 +57,6 @@ namespace strange.extensions.command.impl
 
 		[Inject] public IInjectionBinder injectionBinder { get; set; }
 		readonly Dictionary<Type, CommandBinding> bindings = new Dictionary<Type, CommandBinding>();
-		readonly Dictionary<Type, Stack<Command>> pools = new Dictionary<Type, Stack<Command>>();
 
 		public ICommandBinding Bind<T>() { return Bind(typeof(T)); }
 		ICommandBinding Bind(Type signal)
@@ -106,10 +103,8 @@ namespace strange.extensions.command.impl
 		Command Create(Type type, Run run)
 		{
 			var injector = (Injector)injectionBinder.injector;
-			Stack<Command> pool;
-			var c = run.binding.pooled && pools.TryGetValue(type, out pool) && pool.Count > 0 ? pool.Pop() : (Command)injector.Construct(type);
+			var c = (Command)injector.Construct(type);
 			c.run = run;
-			c.failed = c.waiting = false;
 			injector.Inject(c, run.args);
 			return c;
 		}
@@ -124,13 +119,8 @@ namespace strange.extensions.command.impl
 
 		void Finish(Command c)
 		{
-			var run = c.run;
 			((Injector)injectionBinder.injector).Uninject(c);
 			c.run = null;
-			if (!run.binding.pooled) return;
-			Stack<Command> pool;
-			if (!pools.TryGetValue(c.GetType(), out pool)) pools[c.GetType()] = pool = new Stack<Command>();
-			pool.Push(c);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // Replaces StrangeIoC (strange.extensions.context.api/impl): ContextView, Context/CrossContext/MVCSContext with their startup sequence, firstContext and cross-context bindings.
-using System;
 using System.Collections.Generic;
 using strange.extensions.command.api;
 using strange.extensions.command.impl;
@@ -12,9 +11,6 @@ using UnityEngine;
 
 namespace strange.extensions.context.api
 {
-	[Flags]
-	public enum ContextStartupFlags { AUTOMATIC = 0, MANUAL_MAPPING = 1, MANUAL_LAUNCH = 2 }
-
 	public interface IContext
 	{
 		IContext Start();
@@ -45,21 +41,25 @@ namespace strange.extensions.context.impl
 		static readonly List<View> waiting = new List<View>();
 
 		public object contextView;
-		readonly ContextStartupFlags flags;
 		bool ready;
 
-		public Context(object view, ContextStartupFlags flags)
+		public Context(object view)
 		{
 			contextView = view;
-			this.flags = flags;
 			if (view is ContextView) ((ContextView)view).context = this;
 			contexts.Add(this);
 			if (firstContext == null) firstContext = this;
-			if ((flags & ContextStartupFlags.MANUAL_MAPPING) == 0) Start();
+			Start();
 		}
 
-		public Context(object view) : this(view, ContextStartupFlags.AUTOMATIC) { }
-		public Context(object view, bool autoStartup) : this(view, autoStartup ? ContextStartupFlags.AUTOMATIC : ContextStartupFlags.MANUAL_MAPPING) { }
+		// A fresh start for the host: no contexts, no views waiting for one, no cross-context bindings.
+		public static void Reset()
+		{
+			firstContext = null;
+			contexts.Clear();
+			waiting.Clear();
+			CrossContext.crossContextBinder = new InjectionBinder();
+		}
 
 		public virtual IContext Start()
 		{
@@ -71,7 +71,7 @@ namespace strange.extensions.context.impl
 			foreach (var v in waiting.ToArray())
 				if (v == null) waiting.Remove(v);
 				else if (ContextOf(v) == this) { waiting.Remove(v); Add(v, true); }
-			if ((flags & ContextStartupFlags.MANUAL_LAUNCH) == 0) Launch();
+			Launch();
 			return this;
 		}
 
@@ -118,13 +118,11 @@ namespace strange.extensions.context.impl
 
 	public class CrossContext : Context, ICrossContextCapable
 	{
-		static readonly InjectionBinder crossContextBinder = new InjectionBinder();
+		internal static InjectionBinder crossContextBinder = new InjectionBinder();
 
 		public IInjectionBinder injectionBinder { get; set; }
 
-		public CrossContext(object view, ContextStartupFlags flags) : base(view, flags) { }
 		public CrossContext(object view) : base(view) { }
-		public CrossContext(object view, bool autoStartup) : base(view, autoStartup) { }
 
 		protected override void addCoreComponents()
 		{
@@ -140,8 +138,6 @@ namespace strange.extensions.context.impl
 		public IMediationBinder mediationBinder { get; set; }
 
 		public MVCSContext(MonoBehaviour view) : base(view) { }
-		public MVCSContext(MonoBehaviour view, ContextStartupFlags flags) : base(view, flags) { }
-		public MVCSContext(MonoBehaviour view, bool autoStartup) : base(view, autoStartup) { }
 
 		protected override void addCoreComponents()
 		{

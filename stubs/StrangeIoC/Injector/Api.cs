@@ -14,7 +14,6 @@ namespace strange.extensions.injector.api
 		IInjectionBinding To(object o);
 		IInjectionBinding ToValue(object o);
 		IInjectionBinding ToSingleton();
-		IInjectionBinding ToName(object name);
 		IInjectionBinding CrossContext();
 	}
 
@@ -24,13 +23,11 @@ namespace strange.extensions.injector.api
 		IInjectionBinding Bind<T>();
 		IInjectionBinding Bind(Type key);
 		IInjectionBinding GetBinding<T>();
-		IInjectionBinding GetBinding(Type key, object name = null);
+		IInjectionBinding GetBinding(Type key);
 		void Unbind<T>();
-		void Unbind(Type key, object name = null);
+		void Unbind(Type key);
 		T GetInstance<T>();
-		T GetInstance<T>(object name);
 		object GetInstance(Type key);
-		object GetInstance(Type key, object name);
 	}
 
 	public class InjectionException : Exception

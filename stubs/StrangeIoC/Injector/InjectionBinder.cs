@@ -1,4 +1,4 @@
-// Replaces StrangeIoC (strange.extensions.injector.impl): bindings (type, value, singleton, named, cross-context) and the binder that hands out instances.
+// Replaces StrangeIoC (strange.extensions.injector.impl): bindings (type, value, singleton, cross-context) and the binder that hands out instances.
 using System;
 using System.Collections.Generic;
 using strange.extensions.injector.api;
@@ -12,7 +12,7 @@ namespace strange.extensions.injector.impl
 		internal InjectionBinder owner;
 		internal bool injected;
 		internal readonly Type key;
-		internal object name, value;
+		internal object value;
 		internal InjectionBindingType type;
 
 		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; key = k; value = k; }
@@ -21,13 +21,12 @@ namespace strange.extensions.injector.impl
 		public IInjectionBinding To(object o) { if (!(o is Type)) return ToValue(o); value = o; return this; }
 		public IInjectionBinding ToValue(object o) { value = o; type = InjectionBindingType.VALUE; injected = false; return this; }
 		public IInjectionBinding ToSingleton() { if (type != InjectionBindingType.VALUE) type = InjectionBindingType.SINGLETON; return this; }
-		public IInjectionBinding ToName(object n) { owner.Rename(this, n); return this; }
 		public IInjectionBinding CrossContext() { owner.MakeCross(this); return this; }
 	}
 
 	public class InjectionBinder : IInjectionBinder
 	{
-		readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
+		readonly Dictionary<Type, InjectionBinding> bindings = new Dictionary<Type, InjectionBinding>();
 		readonly Injector inj;
 
 		// Where bindings marked CrossContext() go; shared by every context's binder.
@@ -40,36 +39,34 @@ namespace strange.extensions.injector.impl
 		public IInjectionBinding Bind(Type key)
 		{
 			var b = new InjectionBinding(this, key);
-			bindings[(key, null)] = b;
+			bindings[key] = b;
 			return b;
 		}
 
-		public IInjectionBinding GetBinding<T>() { return GetBinding(typeof(T), null); }
-		public IInjectionBinding GetBinding(Type key, object name = null) { return Find(key, name); }
+		public IInjectionBinding GetBinding<T>() { return GetBinding(typeof(T)); }
+		public IInjectionBinding GetBinding(Type key) { return Find(key); }
 
-		public void Unbind<T>() { Unbind(typeof(T), null); }
-		public void Unbind(Type key, object name = null)
+		public void Unbind<T>() { Unbind(typeof(T)); }
+		public void Unbind(Type key)
 		{
-			if (!bindings.Remove((key, name)) && CrossContextBinder != null && CrossContextBinder != this)
-				CrossContextBinder.bindings.Remove((key, name));
+			if (!bindings.Remove(key) && CrossContextBinder != null && CrossContextBinder != this)
+				CrossContextBinder.bindings.Remove(key);
 		}
 
-		public T GetInstance<T>() { return (T)GetInstance(typeof(T), null); }
-		public T GetInstance<T>(object name) { return (T)GetInstance(typeof(T), name); }
-		public object GetInstance(Type key) { return GetInstance(key, null); }
-		public object GetInstance(Type key, object name)
+		public T GetInstance<T>() { return (T)GetInstance(typeof(T)); }
+		public object GetInstance(Type key)
 		{
-			var b = Find(key, name);
+			var b = Find(key);
 			if (b == null)
-				throw new InjectionException("InjectionBinder has no binding for " + key.FullName + (name == null ? "" : " named " + name));
+				throw new InjectionException("InjectionBinder has no binding for " + key.FullName);
 			return Resolve(b);
 		}
 
-		InjectionBinding Find(Type key, object name)
+		InjectionBinding Find(Type key)
 		{
 			InjectionBinding b;
-			if (bindings.TryGetValue((key, name), out b)) return b;
-			if (CrossContextBinder != null && CrossContextBinder != this && CrossContextBinder.bindings.TryGetValue((key, name), out b)) return b;
+			if (bindings.TryGetValue(key, out b)) return b;
+			if (CrossContextBinder != null && CrossContextBinder != this && CrossContextBinder.bindings.TryGetValue(key, out b)) return b;
 			return null;
 		}
 
@@ -94,21 +91,13 @@ namespace strange.extensions.injector.impl
 			}
 		}
 
-		internal void Rename(InjectionBinding b, object name)
-		{
-			InjectionBinding cur;
-			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
-			b.name = name;
-			bindings[(b.key, name)] = b;
-		}
-
 		internal void MakeCross(InjectionBinding b)
 		{
 			if (CrossContextBinder == null || CrossContextBinder == this) return;
 			InjectionBinding cur;
-			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
+			if (bindings.TryGetValue(b.key, out cur) && cur == b) bindings.Remove(b.key);
 			b.owner = CrossContextBinder;
-			CrossContextBinder.bindings[(b.key, b.name)] = b;
+			CrossContextBinder.bindings[b.key] = b;
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace strange.extensions.injector.impl
 {
 	public class Injector : IInjector
 	{
-		class Member { public Type type; public object name; public MemberInfo info; }
+		class Member { public Type type; public MemberInfo info; }
 		class Info { public Member[] members; public MethodInfo[] post, decon; }
 
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -41,9 +41,9 @@ namespace strange.extensions.injector.impl
 
 		object Value(Member m, IList<KeyValuePair<Type, object>> extra)
 		{
-			if (extra != null && m.name == null)
+			if (extra != null)
 				foreach (var e in extra) if (e.Key == m.type) return e.Value;
-			try { return binder.GetInstance(m.type, m.name); }
+			try { return binder.GetInstance(m.type); }
 			catch (InjectionException e) { throw new InjectionException(e.Message + "\n\tinjecting " + m.info.DeclaringType.FullName + "." + m.info.Name); }
 		}
 
@@ -54,7 +54,7 @@ namespace strange.extensions.injector.impl
 			var c = ctors.FirstOrDefault(x => x.IsDefined(typeof(Construct), true))
 				?? ctors.OrderBy(x => x.IsPublic ? 0 : 1).ThenBy(x => x.GetParameters().Length).FirstOrDefault();
 			if (c == null) return Activator.CreateInstance(t);
-			var args = c.GetParameters().Select(p => binder.GetInstance(p.ParameterType, p.GetCustomAttribute<Inject>()?.name)).ToArray();
+			var args = c.GetParameters().Select(p => binder.GetInstance(p.ParameterType)).ToArray();
 			object o = null;
 			Unwrap(() => o = c.Invoke(args));
 			return o;
@@ -81,13 +81,11 @@ namespace strange.extensions.injector.impl
 				{
 					foreach (var f in x.GetFields(All))
 					{
-						var a = f.GetCustomAttribute<Inject>();
-						if (a != null) members.Add(new Member { type = f.FieldType, name = a.name, info = f });
+						if (f.GetCustomAttribute<Inject>() != null) members.Add(new Member { type = f.FieldType, info = f });
 					}
 					foreach (var p in x.GetProperties(All))
 					{
-						var a = p.GetCustomAttribute<Inject>();
-						if (a != null && p.GetSetMethod(true) != null) members.Add(new Member { type = p.PropertyType, name = a.name, info = p });
+						if (p.GetCustomAttribute<Inject>() != null && p.GetSetMethod(true) != null) members.Add(new Member { type = p.PropertyType, info = p });
 					}
 					foreach (var m in x.GetMethods(All))
 					{
