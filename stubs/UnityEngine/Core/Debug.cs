@@ -10,7 +10,6 @@ namespace UnityEngine
         public static bool isDebugBuild => true;
         public static void Log(object message) => Write(LogType.Log, message, null);
         public static void Log(object message, Object context) => Write(LogType.Log, message, null);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, null);
         public static void LogError(object message) => Write(LogType.Error, message, null);

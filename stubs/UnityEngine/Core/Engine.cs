@@ -28,7 +28,7 @@ namespace UnityEngine
         static bool s_endPhase;
         internal static int ActiveSceneHandle = NewScene("", -1).handle;
 
-        sealed class Invocation { public MonoBehaviour mb; public string method; public float at, rate; }
+        sealed class Invocation { public MonoBehaviour mb; public string method; public float at; }
 
         // ---- roots and lookup
         // lists of engine objects compare by reference: a destroyed object equals null and every other destroyed object
@@ -300,16 +300,16 @@ namespace UnityEngine
         }
 
         // ---- Invoke
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate) =>
-            s_invokes.Add(new Invocation { mb = mb, method = method, at = Time.time + time, rate = rate });
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time) =>
+            s_invokes.Add(new Invocation { mb = mb, method = method, at = Time.time + time });
         internal static void CancelInvoke(MonoBehaviour mb, string method) => s_invokes.RemoveAll(i => i.mb == mb && (method == null || i.method == method));
         static void RunInvokes()
         {
             foreach (var i in s_invokes.ToArray())
             {
                 if (!s_invokes.Contains(i) || Time.time < i.at) continue;
-                if (i.rate < 0f) s_invokes.Remove(i); else i.at += Math.Max(i.rate, 0.0001f);
-                if (i.mb.m_destroyed) { s_invokes.Remove(i); continue; }
+                s_invokes.Remove(i);
+                if (i.mb.m_destroyed) continue;
                 if (FindMethod(i.mb.GetType(), i.method, 0) == null) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
                 else Send(i.mb, i.method);
             }

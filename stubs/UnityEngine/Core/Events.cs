@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         protected void Remove(Delegate d) { int i = m_calls.LastIndexOf(d); if (i >= 0) m_calls.RemoveAt(i); }
         protected Delegate[] Calls => m_calls.ToArray();
         public void RemoveAllListeners() => m_calls.Clear();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]

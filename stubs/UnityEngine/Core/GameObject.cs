@@ -106,7 +106,6 @@ namespace UnityEngine
             }
             return Engine.AllObjects(false).FirstOrDefault(g => g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => Engine.AllObjects(false).FirstOrDefault(g => g.m_tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects(false).Where(g => g.m_tag == tag).ToArray();
 
         internal IEnumerable<GameObject> Subtree() => Below(true);

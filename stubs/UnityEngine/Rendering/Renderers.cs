@@ -26,7 +26,6 @@ namespace UnityEngine
         }
 
         public Material sharedMaterial { get { return m_Shared.Length > 0 ? m_Shared[0] : null; } set { m_Shared = new[] { value }; m_Instanced = false; } }
-        public Material[] sharedMaterials { get { return (Material[])m_Shared.Clone(); } set { m_Shared = value ?? new Material[0]; m_Instanced = false; } }
         public Material material { get { return materials.FirstOrDefault(); } set { sharedMaterial = value; m_Instanced = true; } }
         public Material[] materials
         {

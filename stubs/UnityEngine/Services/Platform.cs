@@ -1,8 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine.Purchasing, SocialPlatforms, Profiling, Android): billing answers unpaid, social sign-in is not available, the profiler reads zeros, and this is not Android.
 using System;
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("BoardKings.Tests")]
 
 namespace UnityEngine.Purchasing
 {
