@@ -7,12 +7,6 @@ namespace RSG
 {
     public enum PromiseState { Pending, Rejected, Resolved }
 
-    public class ExceptionEventArgs : EventArgs
-    {
-        public ExceptionEventArgs(Exception exception) { Exception = exception; }
-        public Exception Exception { get; private set; }
-    }
-
     public interface IRejectable { void Reject(Exception ex); }
     public interface IPendingPromise : IRejectable { void Resolve(); }
     public interface IPendingPromise<T> : IRejectable { void Resolve(T value); }
@@ -93,8 +87,6 @@ namespace RSG
 
     public class Promise : PromiseBase, IPromise, IPendingPromise
     {
-        public static event EventHandler<ExceptionEventArgs> UnhandledException;
-
         public Promise() { }
 
         public Promise(Action<Action, Action<Exception>> resolver)
@@ -135,10 +127,10 @@ namespace RSG
             return Follow(next, next.Resolve, ex => { onRejected(ex); next.Resolve(); });
         }
 
-        // A rejection that reaches Done is raised as UnhandledException.
+        // A rejection that reaches Done goes no further.
         public void Done(Action onResolved)
         {
-            Then(onResolved).Catch(ex => UnhandledException?.Invoke(this, new ExceptionEventArgs(ex)));
+            Then(onResolved);
         }
 
         public static IPromise All(params IPromise[] promises) { return All((IEnumerable<IPromise>)promises); }
