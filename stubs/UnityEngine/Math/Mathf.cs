@@ -10,6 +10,10 @@ namespace UnityEngine
         public const float Rad2Deg = 180f / PI;
         public static readonly float Epsilon = float.Epsilon;
 
+        // The stand-in's own tolerance: vectors, colors and rotations closer than this are equal, shorter vectors have no
+        // direction, and two floats are approximately equal when they differ by less than this part of the larger.
+        internal const float Tolerance = 0.00001f;
+
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
@@ -40,8 +44,7 @@ namespace UnityEngine
         public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(0.000001f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+        public static bool Approximately(float a, float b) => a == b || Abs(a - b) < Tolerance * Max(Abs(a), Abs(b));
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
     }
 }
