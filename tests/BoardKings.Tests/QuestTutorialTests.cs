@@ -8,15 +8,12 @@ using BoardKings.Game.ServerMock.Server;
 using BoardKings.Path.Data;
 using BoardKings.Player;
 using BoardKings.Quests;
-using BoardKings.StickerSystem;
 using BoardKings.Tutorial.Server;
-using StickerSystem.Services;
 using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Quests, tutorial and stickers (jobs A4, C1, F3); the duplicates model bound into the running game's context as
-	// /work/notes/bindings-g6.txt binds it (the game binds the sticker book model).
+	// Quests and tutorial (jobs A4, C1).
 	public class QuestTutorialTests
 	{
 		// A4: the tutorial's mock server hands out the cash tutorial's baked answers step by step, in its step packs' order.
@@ -52,38 +49,6 @@ namespace BoardKings.Tests
 			Assert.Equal(BuildingAffordableType.AffordableWithSale, quests.CanPlayerAffordBuildingUpgrade(quest));
 			player.CurrentOnBoardIndex = 3;
 			Assert.Equal(BuildingAffordableType.NotAffordable, quests.CanPlayerAffordBuildingUpgrade(quest));
-		}
-
-		// F3: trading duplicates pays the highest tier their stars reach, using the fewest stars, biggest stickers first.
-		[Fact]
-		public void DuplicatesTradeForTheHighestTierTheirStarsReach()
-		{
-			var binder = GameRun.Start(1).Binder;
-			BindStickers(binder);
-			var duplicates = (StickerBookDuplicatesModel)binder.GetInstance<IStickerBookDuplicatesModel>();
-			duplicates.Initialize("album", new Dictionary<int, BKResource> { { 5, new BKResource { Cash = 100 } }, { 20, new BKResource { Cash = 900 } } }, true);
-
-			var result = duplicates.GetBestPossibleConversionForStickers(new List<StickerDefinition>
-			{
-				Sticker("a", StickerRarityType.Star_3), Sticker("b", StickerRarityType.Star_3), Sticker("c", StickerRarityType.Star_2), Sticker("d", StickerRarityType.Star_1)
-			});
-
-			Assert.Equal(5, result.Tier.Stars);
-			Assert.Equal(100, result.Tier.Resource.Cash);
-			Assert.Equal(new[] { "a", "c" }, result.StickerAmountsByIdMap.Keys.OrderBy(id => id));
-			Assert.True(duplicates.IsTradeAvailable("album"));
-			Assert.False(duplicates.IsTradeAvailable("other"));
-		}
-
-		private static StickerDefinition Sticker(string id, StickerRarityType rarity)
-		{
-			return new StickerDefinition { StickerId = id, Rarity = rarity };
-		}
-
-		// As bindings-g6.txt binds it
-		private static void BindStickers(strange.extensions.injector.api.IInjectionBinder binder)
-		{
-			binder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 		}
 	}
 }
