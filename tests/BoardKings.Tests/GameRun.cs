@@ -15,7 +15,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Starts the program as the example does: its scenes, preloader_scene, a click on the device (guest) button, frames.
+	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
 	// Each run begins with no objects, no contexts and no cross-context bindings, as a new process.
 	public sealed class GameRun
@@ -30,6 +30,7 @@ namespace BoardKings.Tests
 		{
 			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BoardKings.Tests", Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+			Program.Start();
 			Application.logMessageReceived += (text, stackTrace, type) =>
 			{
 				if (_current != null) _current.Log.Add(type == LogType.Log ? text : type + ": " + text);

@@ -1,4 +1,5 @@
-// Replaces StrangeIoC (strange.extensions.command.api/impl): commands bound to signals, run in parallel or in sequence, with Retain/Release/Fail, Once and Pooled.
+// Replaces StrangeIoC (strange.extensions.command.api/impl): commands bound to signals, run in parallel or in sequence, with Retain/Release/Fail, Once and Pooled;
+// an exception that escapes a command (at its dispatch or at a later Release) ends the run and is logged with its stack.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,8 +96,18 @@ namespace strange.extensions.command.impl
 			var b = run.binding;
 			while (run.index < b.commands.Count)
 			{
-				var c = Create(b.commands[run.index++], run);
-				c.Execute();
+				Command c;
+				try
+				{
+					c = Create(b.commands[run.index++], run);
+					c.Execute();
+				}
+				catch (Exception e)
+				{
+					// An exception that escapes a command ends its run and is logged with its stack, as at the frame loop.
+					UnityEngine.Debug.LogException(e);
+					return;
+				}
 				if (c.retain) { c.waiting = true; if (b.sequence) return; continue; }
 				Finish(c);
 				if (c.failed && b.sequence) return;

@@ -1,4 +1,5 @@
-// Replaces StrangeIoC (strange.extensions.signal.api/impl): signals with zero to four arguments; typed listeners run in order, then the base listeners (the command binder's).
+// Replaces StrangeIoC (strange.extensions.signal.api/impl): signals with zero to four arguments; typed listeners run in order, then the base listeners (the command binder's);
+// an exception that escapes a listener is logged with its stack, and the other listeners still run.
 using System;
 using System.Collections.Generic;
 using strange.extensions.signal.api;
@@ -49,7 +50,8 @@ namespace strange.extensions.signal.impl
 			{
 				if (!typed.Contains(e)) continue;
 				if (e.once) typed.Remove(e);
-				call(e.d);
+				try { call(e.d); }
+				catch (Exception ex) { UnityEngine.Debug.LogException(ex); }
 			}
 			foreach (var e in based.ToArray())
 			{

@@ -354,6 +354,7 @@ namespace UnityEngine
             Time.unscaledTime += step;
             Time.realtimeSinceStartup += step;
             s_endPhase = false;
+            WebFetch.Poll(step);
             RunStarts();
             while (Time.fixedTime + Time.fixedDeltaTime <= Time.time)
             {
@@ -405,6 +406,7 @@ namespace UnityEngine
         {
             foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear(); s_loads.Clear(); s_loaded.Clear();
+            WebFetch.Reset();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;

@@ -73,6 +73,11 @@ namespace UnityEngine
         public int priority { get; set; }
         public bool allowSceneActivation { get => m_allow; set => m_allow = value; }
         public event Action<AsyncOperation> completed;
-        internal void Complete() { m_done = true; completed?.Invoke(this); }
+        internal void Complete()
+        {
+            m_done = true;
+            try { completed?.Invoke(this); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
     }
 }

@@ -1,34 +1,120 @@
-// Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): there is no network; every request is done at once with the error "no network", and no asset bundle loads.
+// Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): WWW and UnityWebRequest fetch http(s) and file URLs for real.
+// The answer is taken in by the frame loop at the start of a frame (a frame waits at most its own length for pending answers);
+// where nothing answers, the request ends with an error string, as in Unity. No asset bundle loads.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
+    // A request on its way: the fetch runs off the main thread; Poll (the frame loop) takes its answer in and calls onDone.
+    internal sealed class WebFetch
+    {
+        sealed class Answer { public long status; public byte[] bytes = new byte[0]; public string error; public Dictionary<string, string> headers = new Dictionary<string, string>(); }
+
+        static readonly HttpClient s_client = new HttpClient();
+        static readonly List<WebFetch> s_pending = new List<WebFetch>();
+
+        readonly Task<Answer> m_task;
+        readonly Action m_onDone;
+        Answer m_answer;
+
+        internal WebFetch(string method, string url, byte[] body, Dictionary<string, string> headers, Action onDone)
+        {
+            m_onDone = onDone;
+            m_task = Task.Run(() => Fetch(method, url, body, headers));
+            s_pending.Add(this);
+        }
+
+        internal bool done => m_answer != null;
+        internal long status => m_answer?.status ?? 0;
+        internal byte[] bytes => m_answer?.bytes ?? new byte[0];
+        internal string error => m_answer?.error;
+        internal string Header(string name) => m_answer != null && m_answer.headers.TryGetValue(name, out var v) ? v : null;
+        internal void Abort() => s_pending.Remove(this);
+
+        internal static void Poll(float frameTime)
+        {
+            if (s_pending.Count == 0) return;
+            Task.WaitAll(s_pending.Select(p => (Task)p.m_task).ToArray(), TimeSpan.FromSeconds(frameTime));
+            foreach (var p in s_pending.Where(p => p.m_task.IsCompleted).ToArray())
+            {
+                s_pending.Remove(p);
+                p.m_answer = p.m_task.Result;
+                p.m_onDone?.Invoke();
+            }
+        }
+        internal static void Reset() => s_pending.Clear();
+
+        static async Task<Answer> Fetch(string method, string url, byte[] body, Dictionary<string, string> headers)
+        {
+            var answer = new Answer();
+            try
+            {
+                var uri = new Uri(url);
+                if (uri.IsFile) { answer.bytes = await File.ReadAllBytesAsync(uri.LocalPath); return answer; }
+                if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) { answer.error = "Unsupported URL"; return answer; }
+                using (var request = new HttpRequestMessage(new HttpMethod(method), uri))
+                {
+                    if (body != null) request.Content = new ByteArrayContent(body);
+                    if (headers != null)
+                        foreach (var h in headers)
+                            if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value)) request.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                    using (var response = await s_client.SendAsync(request))
+                    {
+                        answer.status = (long)response.StatusCode;
+                        answer.bytes = await response.Content.ReadAsByteArrayAsync();
+                        foreach (var h in response.Headers.Concat(response.Content.Headers)) answer.headers[h.Key] = string.Join(", ", h.Value);
+                        if (!response.IsSuccessStatusCode) answer.error = answer.status + " " + response.ReasonPhrase;
+                    }
+                }
+            }
+            catch (UriFormatException) { answer.error = "Malformed URL"; }
+            catch (HttpRequestException e) when (e.InnerException is SocketException s && s.SocketErrorCode == SocketError.HostNotFound) { answer.error = "Cannot resolve destination host"; }
+            catch (Exception e) when (e is HttpRequestException || e is IOException || e is UnauthorizedAccessException) { answer.error = "Cannot connect to destination host"; }
+            catch (Exception e) { answer.error = e.Message; }
+            return answer;
+        }
+    }
+
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        internal byte[] data => Encoding.UTF8.GetBytes(string.Join("&", m_Fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value))));
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        public WWW(string url) { this.url = url; }
-        public WWW(string url, WWWForm form) : this(url) { }
-        public WWW(string url, byte[] postData) : this(url) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url) { }
+        readonly WebFetch m_fetch;
+
+        public WWW(string url) : this(url, null, null) { }
+        public WWW(string url, WWWForm form) : this(url, form.data, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }) { }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        {
+            this.url = url;
+            m_fetch = new WebFetch(postData == null ? "GET" : "POST", url, postData, headers, null);
+        }
 
         public string url { get; }
-        public bool isDone { get { return true; } }
-        public string error { get { return "no network"; } }
-        public string text { get { return ""; } }
-        public byte[] bytes { get { return new byte[0]; } }
-        public int bytesDownloaded { get { return 0; } }
+        public bool isDone => m_fetch.done;
+        public string error => m_fetch.error;
+        public string text { get { using (var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true)) return reader.ReadToEnd(); } }
+        public byte[] bytes => m_fetch.bytes;
+        public int bytesDownloaded => bytes.Length;
         public Texture2D texture { get { return null; } }
         public AssetBundle assetBundle { get { return null; } }
-        public override bool keepWaiting { get { return false; } }
+        public override bool keepWaiting => !isDone;
         public void LoadImageIntoTexture(Texture2D texture) { }
-        public void Dispose() { }
+        public void Dispose() { m_fetch.Abort(); }
         public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
     }
 
@@ -56,19 +142,27 @@ namespace UnityEngine.Networking
 {
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation() { Complete(); }
+        internal UnityWebRequestAsyncOperation() { }
     }
 
     public class UnityWebRequest : IDisposable
     {
-        UnityWebRequest(string url) { this.url = url; }
+        readonly string m_method;
+        WebFetch m_fetch;
+
+        UnityWebRequest(string url, string method) { this.url = url; m_method = method; }
         public string url { get; set; }
-        public bool isDone { get; private set; }
-        public string error { get; private set; }
-        public long responseCode { get { return 0; } }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri); }
-        public UnityWebRequestAsyncOperation SendWebRequest() { isDone = true; error = "no network"; return new UnityWebRequestAsyncOperation(); }
-        public string GetResponseHeader(string name) { return null; }
-        public void Dispose() { }
+        public bool isDone => m_fetch != null && m_fetch.done;
+        public string error => m_fetch?.error;
+        public long responseCode => m_fetch?.status ?? 0;
+        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, "HEAD"); }
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var operation = new UnityWebRequestAsyncOperation();
+            m_fetch = new WebFetch(m_method, url, null, null, operation.Complete);
+            return operation;
+        }
+        public string GetResponseHeader(string name) { return m_fetch?.Header(name); }
+        public void Dispose() { m_fetch?.Abort(); }
     }
 }
