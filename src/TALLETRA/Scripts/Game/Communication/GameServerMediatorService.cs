@@ -62,7 +62,6 @@ using BoardKings.GUI.Popup.Communication;
 using BoardKings.Landmarks;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
-using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
 using BoardKings.MissonQuest.Communication;
 using BoardKings.PartyMode.Communication;
@@ -765,16 +764,6 @@ namespace BoardKings.Game.Communication
 
         #endregion
 
-        #region Promotions
-
-        public RSG.IPromise<ServerResponsePromotionalPopups> PromotionalPopupSetup()
-        {
-            var request = GenerateServerRequest<ServerRequestPromotionalPopups>();
-            return PromiseSessionRequest<ServerRequestPromotionalPopups, ServerResponsePromotionalPopups>(request, ServerEndpointsConsts.PROMO_POPUP_SETUP);
-        }
-
-        #endregion
-
         #region Terms Of Use
 
         public RSG.IPromise<BaseServerResponse> SendPlayerTermsOfUseDecision(TermsOfUseStatusType status, string termsOfUseVersion)
@@ -864,28 +853,11 @@ namespace BoardKings.Game.Communication
             return PromiseSessionRequest<ServerRequestRemoveLandmark, ServerResponseRemoveLandmark>(request, ServerEndpointsConsts.REMOVE_LANDMARK);
         }
 
-        public RSG.IPromise<ServerResponseAutoPlaceLandmarks> AutoPlaceLandmarks()
-        {
-            var request = GenerateServerRequest<ServerRequestAutoPlaceLandmarks>();
-            return PromiseSessionRequest<ServerRequestAutoPlaceLandmarks, ServerResponseAutoPlaceLandmarks>(request, ServerEndpointsConsts.AUTO_PLACE_LANDMARKS);
-        }
-
         public RSG.IPromise<ServerResponseCollectLandmarkReward> CollectLandmarkReward(int landmarkId)
         {
             var request = GenerateServerRequest<ServerRequestCollectLandmarkReward>();
             request.LandmarkIdToCollectFrom = landmarkId;
             return PromiseSessionRequest<ServerRequestCollectLandmarkReward, ServerResponseCollectLandmarkReward>(request, ServerEndpointsConsts.COLLECT_LANDMARK_REWARD);
-        }
-
-        #endregion
-
-        #region Perks
-
-        public RSG.IPromise<ServerResponseSelectUpgradePerk> SelectUpgradePerk(string buyToken)
-        {
-            var request = GenerateServerRequest<ServerRequestSelectUpgradePerk>();
-            request.BuyToken = buyToken;
-            return PromiseSessionRequest<ServerRequestSelectUpgradePerk, ServerResponseSelectUpgradePerk>(request, ServerEndpointsConsts.SELECT_PERK, true);
         }
 
         #endregion

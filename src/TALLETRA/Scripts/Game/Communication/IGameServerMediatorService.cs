@@ -7,14 +7,12 @@ using BoardKings.FriendConnector.Communication.Responses;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GUI.AdminPanel.Communication.ServerObjects;
 using BoardKings.GUI.Leaderboard.Communication;
-using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.Landmarks;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
-using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MissonQuest.Communication;
@@ -99,8 +97,6 @@ namespace BoardKings.Game.Communication
 
         IPromise<ServerResponseVideoReward> GetVideoRewards(RewardVideoSequenceTriggerType trigger, bool cheatForceReward = false);
 
-        RSG.IPromise<ServerResponsePromotionalPopups> PromotionalPopupSetup();
-
         RSG.IPromise<BaseServerResponse> SendPlayerTermsOfUseDecision(TermsOfUseStatusType status, string termsOfUseVersion);
 
         RSG.IPromise<ServerResponseTournamentPrizes> RequestTournamentPrizes(string tournamentId);
@@ -121,11 +117,7 @@ namespace BoardKings.Game.Communication
 
         RSG.IPromise<ServerResponseRemoveLandmark> RemoveLandmark(int landmarkId, byte buildingIndex);
 
-        RSG.IPromise<ServerResponseAutoPlaceLandmarks> AutoPlaceLandmarks();
-
         RSG.IPromise<ServerResponseCollectLandmarkReward> CollectLandmarkReward(int landmarkId);
-
-        RSG.IPromise<ServerResponseSelectUpgradePerk> SelectUpgradePerk(string buyToken);
 
         RSG.IPromise<ServerResponseStartParty> StartParty();
 
