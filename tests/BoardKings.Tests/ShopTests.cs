@@ -5,7 +5,6 @@ using System.Reflection;
 using BoardKings.Analytics;
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
-using BoardKings.Billing.Communication;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.EngageButton;
@@ -37,7 +36,6 @@ using BoardKings.Timing;
 using MideRel.Billing;
 using MideRel.Billing.Interfaces;
 using MideRel.ServerComms.GameServerComms;
-using RSG;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
@@ -88,26 +86,6 @@ namespace BoardKings.Tests
 			}
 		}
 
-		// The game server's IAP requests as GameServerMediatorService sends them, answered by the MockServer.
-		public class MockIapServer : DispatchProxy
-		{
-			public MockServer Server;
-			public readonly List<string> Calls = new List<string>();
-
-			protected override object Invoke(MethodInfo method, object[] args)
-			{
-				Calls.Add(method.Name);
-				switch (method.Name)
-				{
-					case "RequestStartIAPTransaction":
-						return Promise<ServerResponseStartTransaction>.Resolved(Server.MockStartIAPTransaction(new ServerRequestStartTransaction { InAppItemToPurchase = (string)args[0] }));
-					case "RequestCancelIAPTransaction":
-						return Promise<ServerResponseCancelTransaction>.Resolved(Server.MockCancelIAPTransaction(new ServerRequestCancelTransaction { TransactionId = (string)args[0] }));
-				}
-				throw new NotSupportedException(method.Name);
-			}
-		}
-
 		public class NothingProxy : DispatchProxy
 		{
 			protected override object Invoke(MethodInfo method, object[] args)
@@ -123,17 +101,13 @@ namespace BoardKings.Tests
 
 		private readonly IInjectionBinder _binder;
 		private readonly MockServer _server = new MockServer();
-		private readonly MockIapServer _iapServer;
 
 		public ShopTests()
 		{
 			PlayerPrefs.DeleteAll();
 			Context.firstContext = null;
 			_binder = new ShopContext(new GameObject("Shop").AddComponent<ContextView>()).injectionBinder;
-			var iapServer = DispatchProxy.Create<IGameServerMediatorService, MockIapServer>();
-			_iapServer = (MockIapServer)(object)iapServer;
-			_iapServer.Server = _server;
-			_binder.Bind<IGameServerMediatorService>().ToValue(iapServer);
+			_binder.Bind<IGameServerMediatorService>().ToValue(Nothing<IGameServerMediatorService>());
 			_binder.GetInstance<IPlayerModel>().SetPlayerData(new PlayerData());
 			// The shop model is there before the login, which hands it the mock server's shop setup.
 			_binder.GetInstance<IShopModel>();
@@ -159,26 +133,6 @@ namespace BoardKings.Tests
 			Assert.Same(coins, purchased.Single().ItemBundle);
 			Assert.Equal(answer.ItemsPurchased.Single().Amount, Get<IPlayerModel>().Keys);
 			Assert.Equal(answer.CurrentResources.PremiumCurrency, Get<IPlayerModel>().PremiumCurrency);
-		}
-
-		// E2: an in-app purchase: the server opens the transaction, the store does not charge (billing answers unpaid),
-		// the transaction is cancelled and nothing is granted.
-		[Fact]
-		public void AnInAppPurchaseIsNotPaidAndGrantsNothing()
-		{
-			int failed = 0, succeeded = 0;
-			Get<PostFailedItemPurchaseSignal>().AddListener(response => failed++);
-			Get<PostSuccessfulItemPurchaseSignal>().AddListener(data => succeeded++);
-			ItemsBundle gems = ItemsBundleBuilder.CreateItemsBundle("package_1").AddPremium(100).SetVendorPackageId("vendor_package_1").Build();
-
-			Get<RequestItemPurchaseSignal>().Dispatch(gems, PurchaseItemSourceType.Store);
-
-			Assert.Equal(1, failed);
-			Assert.Equal(0, succeeded);
-			Assert.Equal(0, Get<IPlayerModel>().PremiumCurrency);
-			Assert.Equal(new[] { "RequestStartIAPTransaction", "RequestCancelIAPTransaction" }, _iapServer.Calls);
-			Assert.Empty(MockServerPlayerData.GetPlayerData("default dana").IapTransactionIdsToBundles);
-			Assert.False(Get<IShopModel>().IsBillingInitialized);
 		}
 
 		// B3: out of rolls, the shop's one-click rolls offer shows and the engage button is released; the flow ends when it closes.

@@ -34,7 +34,6 @@ namespace BoardKings.Game.ServerMock.Communicator
     /// Carries a request to the client's mock server instead of the network: the endpoint (the end of the url) chooses
     /// the IMockServer answer, which comes back as the JSON text a server would send. An endpoint the mock server has
     /// no answer for, or an answer that throws, comes back as a server error.
-    /// IAP validation is not answered: a purchase is never made to pass without a store's payment.
     /// </summary>
     public class RequestResponseBusMock : IRequestResponseBus
     {
@@ -66,6 +65,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.CHANGE_APPEARANCE, Answer<ServerRequestChangeAppearance>((server, request) => server.MockChangeAppearance(request)) },
             { ServerEndpointsConsts.UPDATE_SETTINGS, Answer<ServerRequestUpdateSettings>((server, request) => server.MockUpdateSettings(request)) },
             { ServerEndpointsConsts.IAP_START_TRANSACTION, Answer<ServerRequestStartTransaction>((server, request) => server.MockStartIAPTransaction(request)) },
+            { ServerEndpointsConsts.IAP_VALIDATE, Answer<ServerRequestValidate>((server, request) => server.MockIAPValidate(request)) },
             { ServerEndpointsConsts.IAP_CANCEL_TRANSACTION, Answer<ServerRequestCancelTransaction>((server, request) => server.MockCancelIAPTransaction(request)) },
             { ServerEndpointsConsts.CLAIM_VIDEO_REWARD, Answer<ServerRequestVideoReward>((server, request) => server.MockGetVideoRewards(request)) },
             { ServerEndpointsConsts.INVITE_ALL_FRIENDS, Answer<ServerRequestInviteAllFriends>((server, request) => server.MockRequestInviteAll(request)) },
