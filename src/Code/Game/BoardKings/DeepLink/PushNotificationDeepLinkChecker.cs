@@ -1,24 +1,41 @@
 using System;
+using System.Collections;
+using System.Linq;
+using MideRel.Utils;
+using UnityEngine.iOS;
 
-namespace MideRel.PushNotifications.Concrete
-{
+namespace MideRel.PushNotifications.Concrete {
     /// <summary>
-    /// Waits for the native push plugin to hand over the payload of the notification that opened the game.
-    /// No native push plugin runs here, so no notification opens the game and the callback is never called:
-    /// DeepLinkModel's timeout answers "no deep link".
+    /// Asks the device for the notification that opened the game, once the game has resumed (on the next frame), and
+    /// calls back with its payload, or with null when the game was not opened from a notification.
     /// </summary>
-    public class PushNotificationDeepLinkChecker
-    {
+    public class PushNotificationDeepLinkChecker {
         private Action<string> _onNotificationData;
 
-        public PushNotificationDeepLinkChecker(Action<string> onNotificationData)
-        {
+        public PushNotificationDeepLinkChecker(Action<string> onNotificationData) {
             _onNotificationData = onNotificationData;
+            JBMonoHelper.HelperGameObject.StartCoroutine(CheckOnNextFrame());
         }
 
-        public void Disable()
-        {
+        public void Disable() {
             _onNotificationData = null;
+        }
+
+        private IEnumerator CheckOnNextFrame() {
+            yield return null;
+
+            if (_onNotificationData != null) {
+                _onNotificationData(FindNotificationPayload());
+            }
+        }
+
+        // the payload of the latest notification received, a remote one before a local one
+        private static string FindNotificationPayload() {
+            IDictionary userInfo = NotificationServices.localNotifications.Select(notification => notification.userInfo)
+                .Concat(NotificationServices.remoteNotifications.Select(notification => notification.userInfo))
+                .LastOrDefault(info => info != null && info.Contains(PushNotificationsService.NOTIFICATION_PAYLOAD_KEY));
+
+            return userInfo == null ? null : userInfo[PushNotificationsService.NOTIFICATION_PAYLOAD_KEY] as string;
         }
     }
 }
