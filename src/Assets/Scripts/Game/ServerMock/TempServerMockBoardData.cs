@@ -10,13 +10,16 @@ namespace BoardKings.Board.Data
 {
     // The mock server's boards: a loop of tiles in four sides, each side starting at a corner that holds a
     // dependency; expansions add one house at the end of every side, so buildings keep their indices.
+    // The tile counts are the first commit's boards (16 tiles, 20, and 24 at town hall level 3, in TutorialConsts and
+    // BKMockRemoteEventService), and a randomized house is built as BKMockRemoteEventService builds one. No layout
+    // is in the first commit: the buildings' places are the plainest that keep TutorialConsts' indices (a house at 15),
+    // and new houses take the first skin.
     public static class TempServerMockBoardData
     {
         private const int BASE_TILE_COUNT = 16;
         private const int SIDES = 4;
-        private const int SKIN_VARIATIONS = 3;
-        private const int MAX_RANDOM_LEVEL = 4;
-        private static readonly int[] TileCountByTownHallLevel = { 16, 16, 20, 24, 28, 32 };
+        private const byte RANDOM_BUILDING_SKIN_VARIATION = 1;
+        private static readonly int[] TileCountByTownHallLevel = { 16, 16, 20, 24 };
 
         // the buildings of the base board, in the order of their tiles
         private static readonly BuildingType[] BaseBuildings =
@@ -26,8 +29,6 @@ namespace BoardKings.Board.Data
             BuildingType.PiggyBank, BuildingType.Regular, BuildingType.Regular, BuildingType.CarrotKing,
             BuildingType.Airport, BuildingType.Regular, BuildingType.Regular, BuildingType.Regular,
         };
-
-        private static readonly Random Randomizer = new Random();
 
         public static readonly BoardExpansion[] BoardExpansions = CreateBoardExpansions();
 
@@ -68,9 +69,9 @@ namespace BoardKings.Board.Data
                 return result;
             }
 
-            BuildingData house = houses[Randomizer.Next(houses.Count)];
-            house.Level = (byte)Randomizer.Next(1, MAX_RANDOM_LEVEL + 1);
-            house.SkinVariation = (byte)Randomizer.Next(SKIN_VARIATIONS);
+            BuildingData house = houses[UnityEngine.Random.Range(0, houses.Count)];
+            house.Level = (byte)UnityEngine.Random.Range(1, 4);
+            house.SkinVariation = RANDOM_BUILDING_SKIN_VARIATION;
             house.IsDamaged = false;
             return result;
         }
@@ -172,8 +173,7 @@ namespace BoardKings.Board.Data
         {
             return new BuildingData
             {
-                Type = type,
-                SkinVariation = (byte)(type == BuildingType.Regular ? Randomizer.Next(SKIN_VARIATIONS) : 0)
+                Type = type
             };
         }
     }

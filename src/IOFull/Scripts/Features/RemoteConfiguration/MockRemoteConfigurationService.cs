@@ -5,14 +5,17 @@ using BoardKings.LoginSettings;
 namespace BoardKings.Game.RemoteConfiguration
 {
     /// <summary>
-    /// The economy configuration as the client's mock server has it: taken from the mock login settings,
-    /// with the mock's own figures for the building price simulation.
+    /// The economy configuration as the client's mock server has it: taken from the mock login settings and the
+    /// mock player's maximum energy.
     /// </summary>
     public class MockRemoteConfigurationService : IRemoteConfigurationService
     {
+        // the mock player's MaxEnergy (MockServerPlayerData)
         private const int MOCK_MAX_PLAYER_ENERGY = 50;
-        private const float SIMULATION_BUILDING_AMOUNT_BUY_PER_SESSION = 2f;
-        private const float SIMULATION_BUILDING_PRICE_VARIATION_PERCENT = 0.1f;
+        // No figures for the building price simulation are in the mock data: the plainest ones, one building bought
+        // a session at a price that does not vary.
+        private const float SIMULATION_BUILDING_AMOUNT_BUY_PER_SESSION = 1f;
+        private const float SIMULATION_BUILDING_PRICE_VARIATION_PERCENT = 0f;
 
         public IEconomyData GetEconomyConfiguration()
         {
