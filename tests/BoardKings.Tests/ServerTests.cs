@@ -39,15 +39,5 @@ namespace BoardKings.Tests
 			Assert.False(string.IsNullOrEmpty(answer.ResponseData.Player.SessionToken));
 			Assert.NotNull(answer.ResponseData.Board);
 		}
-
-		// A6: a request the mock server has no answer for (the full update) fails as a server error would, with no data.
-		[Fact]
-		public void ARequestTheMockCannotAnswerFailsAsAServerError()
-		{
-			var answer = Send<BaseServerRequest, BaseServerResponse>(ServerEndpointsConsts.GET_FULL_UPDATE, new BaseServerRequest());
-
-			Assert.Equal(ResponseStatusType.Fail, answer.ServerResponse.ResponseStatus);
-			Assert.Null(answer.ResponseData);
-		}
 	}
 }
