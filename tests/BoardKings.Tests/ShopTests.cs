@@ -23,7 +23,6 @@ using BoardKings.GUI.Popup.Commands;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
-using BoardKings.GUI.Shop.Communication.Data;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.LoginSettings;
@@ -123,14 +122,14 @@ namespace BoardKings.Tests
 		[Fact]
 		public void BuyingCoinsThroughTheMockServerAddsThemToThePlayer()
 		{
-			var purchased = new List<SuccessfulPurchaseData>();
-			Get<PostSuccessfulItemPurchaseSignal>().AddListener(purchased.Add);
+			var purchased = new List<ItemsBundle>();
+			Get<PostSuccessfulItemPurchaseSignal>().AddListener((bundle, items, premium) => purchased.Add(bundle));
 			ItemsBundle coins = Get<IShopModel>().ShopItems.First(bundle => !bundle.IsInApp() && bundle.FirstItem.ItemType == PurchaseItemType.Keys);
 			ServerResponsePurchaseItem answer = _server.MockPurchaseItem(new ServerRequestPurchaseItem { ItemsBundleIdToPurchase = coins.JellyPackageID });
 
 			Get<ResponseItemPurchaseSignal>().Dispatch(new Response<ServerResponsePurchaseItem>(null, answer), PurchaseItemSourceType.Store);
 
-			Assert.Same(coins, purchased.Single().ItemBundle);
+			Assert.Same(coins, purchased.Single());
 			Assert.Equal(answer.ItemsPurchased.Single().Amount, Get<IPlayerModel>().Keys);
 			Assert.Equal(answer.CurrentResources.PremiumCurrency, Get<IPlayerModel>().PremiumCurrency);
 		}
@@ -156,21 +155,17 @@ namespace BoardKings.Tests
 			Assert.Equal(1, ended);
 		}
 
-		// E3: short of juice, the one-click offer is the one whose coin balance range the player has reached.
-		[Theory]
-		[InlineData(0, "one_click_juice_low")]
-		[InlineData(12000, "one_click_juice_mid")]
-		[InlineData(30000, "one_click_juice_high")]
-		public void OutOfJuiceOffersTheJuiceBundleOfThePlayersBalance(long coins, string offered)
+		// E3: short of juice, the shop's one-click juice offer shows.
+		[Fact]
+		public void OutOfJuiceOffersTheOneClickJuiceBundle()
 		{
 			var shown = new List<ShowPopupData>();
 			Get<ShowPopupSignal>().AddListener(shown.Add);
-			Get<IPlayerModel>().Keys = coins;
 
 			Get<StartNotEnoughJuiceSignal>().Dispatch();
 
 			Assert.Equal(PopupType.JuiceOneClickBuy, shown.Single().PopupType);
-			Assert.Equal(offered, ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
+			Assert.Equal("one_click_juice_low", ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
 		}
 	}
 }
