@@ -14,6 +14,8 @@ namespace BoardKings.Avatars
         [Inject]
         public IInventoryModel InventoryModel { get; set; }
 
+        private const string TOP_PIVOT_NODE_NAME = "Top_Pivot";
+
         private readonly Dictionary<int, Stack<GameObject>> _pool = new Dictionary<int, Stack<GameObject>>();
 
         public void Initialize()
@@ -35,7 +37,15 @@ namespace BoardKings.Avatars
             int themeId = InventoryModel.InventoryData.GetAvatarTheme(avatarName).ThemeId;
             GameObject geometry;
             ThemeAssetsLoader.GetPlayerSkinData(themeId).AvatarsByName.TryGetValue(avatarName, out geometry);
-            return geometry != null ? Object.Instantiate(geometry) : new GameObject(avatarName);
+            return geometry != null ? Object.Instantiate(geometry) : BlankAvatar(avatarName);
+        }
+
+        // a theme without the avatar's geometry gives a blank model, with the top pivot node that the player's view measures
+        private static GameObject BlankAvatar(string avatarName)
+        {
+            var model = new GameObject(avatarName);
+            new GameObject(TOP_PIVOT_NODE_NAME).transform.SetParent(model.transform, false);
+            return model;
         }
 
         public GameObject GetAvatar(int avatarId, Utils.ThemeStrategies.AvatarThemeStrategy themeStrategy, AvatarType avatarType = AvatarType.Basic,

@@ -1,3 +1,4 @@
+using BoardKings.Building.Signals;
 using BoardKings.Dice.Commands;
 using BoardKings.Dice.Signals;
 using BoardKings.GUI.GetOutOfJailPanel;
@@ -27,6 +28,18 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<StealContext>().ToSingleton();
 			injectionBinder.Bind<IJailService>().To<JailService>().ToSingleton();
+			injectionBinder.Bind<JailPlayerInstantSignal>().ToSingleton();
+			injectionBinder.Bind<UnJailPlayerSignal>().ToSingleton();
+			injectionBinder.Bind<ResponsePayJailFineCantAffordSignal>().ToSingleton();
+			injectionBinder.Bind<JailFineCollectedSignal>().ToSingleton();
+			injectionBinder.Bind<PiggyBankAttackedSignal>().ToSingleton();
+			injectionBinder.Bind<BuildingDamagedSignal>().ToSingleton();
+			injectionBinder.Bind<BuildingTakenOverDuringAttackSignal>().ToSingleton();
+			injectionBinder.Bind<DestroyBuildingSignal>().ToSingleton();
+			injectionBinder.Bind<PlayBuildingDestroyMiniGameSignal>().ToSingleton();
+			injectionBinder.Bind<AttackDiceFlowEndedSignal>().ToSingleton();
+			injectionBinder.Bind<AttackMovePlayerSignal>().ToSingleton();
+			injectionBinder.Bind<StealFlowEndedSignal>().ToSingleton();
 			commandBinder.Bind<RequestAttackDiceThrowSignal>().To<RequestAttackDiceThrowCommand>();
 			commandBinder.Bind<AttackMovePlayerFinishedSignal>().To<AttackMovePlayerFinishedCommand>();
 			commandBinder.Bind<GotBackToPlayerBoardSignal>().To<GotBackToPlayerBoardCommand>();

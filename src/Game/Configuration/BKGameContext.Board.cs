@@ -1,10 +1,16 @@
+using BoardKings.Board;
 using BoardKings.Board.Commands;
 using BoardKings.Board.Signals;
+using BoardKings.Building;
 using BoardKings.Building.Commands;
 using BoardKings.Building.Signals;
 using BoardKings.Cards.Deck;
 using BoardKings.EngageButton;
+using BoardKings.Game.Signals;
+using BoardKings.LevelUp.Signals;
 using BoardKings.Multipliers;
+using BoardKings.Path;
+using BoardKings.Player;
 using BoardKings.Player.Commands;
 using BoardKings.Player.Signals;
 using BoardKings.Police;
@@ -23,12 +29,23 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<PlayPreExpandAnimationSignal>().ToSingleton();
 			injectionBinder.Bind<PlayPostExpandAnimationSignal>().ToSingleton();
 			injectionBinder.Bind<BoardExpandAnimationsFinishedSignal>().ToSingleton();
+			injectionBinder.Bind<IPathTileStackManager>().ToValue(Root.GetComponentInChildren<PathTileStackManager>(true));
+			injectionBinder.Bind<IProgressionMapProvider>().To<ProgressionMapProvider>().ToSingleton();
+			injectionBinder.Bind<PlayerIncomeChangedSignal>().ToSingleton();
+			injectionBinder.Bind<PlayerResourcesVisualUpdateSignal>().ToSingleton();
+			injectionBinder.Bind<LevelUpSignal>().ToSingleton();
+			injectionBinder.Bind<BuildingGraphicChangedSignal>().ToSingleton();
+			injectionBinder.Bind<UpgradeAnimationStartedSignal>().ToSingleton();
+			injectionBinder.Bind<QuickRecoveryActivatedSignal>().ToSingleton();
 
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();
 			commandBinder.Bind<MovePlayerFinishedSignal>().To<MovePlayerFinishedCommand>();
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
+			mediationBinder.Bind<BoardView>().To<BoardMediator>();
+			mediationBinder.Bind<BuildingTileView>().To<BuildingTileMediator>();
+			mediationBinder.Bind<PlayerView>().To<PlayerViewMediator>();
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
 			mediationBinder.Bind<PoliceManagerView>().To<PoliceManagerMediator>();
 			mediationBinder.Bind<ProgressBarView>().To<ProgressBarMediator>();

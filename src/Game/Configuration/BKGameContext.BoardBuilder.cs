@@ -1,4 +1,5 @@
 using BoardKings.Board.Services;
+using BoardKings.Building.BuildingLoader;
 using BoardKings.GUI.BuildingInfoPanel;
 
 namespace BoardKings.Game.Configuration
@@ -9,6 +10,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindBoardBuilder()
 		{
 			injectionBinder.Bind<IBoardBuilderService>().To<BoardBuilderService>().ToSingleton();
+			injectionBinder.Bind<ICraneLoader>().To<CraneLoader>().ToSingleton();
 			mediationBinder.Bind<BuildingInfoView>().To<BuildingInfoMediator>();
 		}
 	}

@@ -1,7 +1,11 @@
 using BoardKings.Board.Services;
+using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;
+using BoardKings.MissonQuest.Signals;
 using BoardKings.Platformer;
 using BoardKings.Platformer.Progression;
+using BoardKings.Services;
+using BoardKings.TemporaryResources.Signals;
 
 namespace BoardKings.Game.Configuration
 {
@@ -13,7 +17,17 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ILayoutProvider>().To<LayoutProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProvider>().To<PlatformerProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
-			injectionBinder.Bind<IMissionQuestService>().To<MissionQuestService>().ToSingleton();
+			injectionBinder.Bind<IMissionQuestService>().Bind<IMissionQuestServiceUpdater>().To<MissionQuestService>().ToSingleton();
+			injectionBinder.Bind<IPerksTimersModel>().To<PerksTimersModel>().ToSingleton();
+			injectionBinder.Bind<MissionQuestShowBarTimerSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestFlowStartSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestFlowEndedSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestEndedSuccessfullySignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestGainedEnergySignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestOpenPanelSignal>().ToSingleton();
+			injectionBinder.Bind<JuiceReceivedSignal>().ToSingleton();
+			injectionBinder.Bind<IMissionQuestMilestoneMapper>().To<MissionQuestMilestoneMapper>().ToSingleton();
+			injectionBinder.Bind<IPlatformersService>().To<PlatformersService>().ToSingleton();
 			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
 		}
 	}

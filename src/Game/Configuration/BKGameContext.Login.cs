@@ -1,10 +1,14 @@
+using BoardKings.Game.Commands;
+using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Commands;
 using strange.extensions.command.api;
 
 namespace BoardKings.Game.Configuration
 {
 	// The startup's pre-login (the prelogin data, push notifications, the social login, each started and then awaited),
-	// the login through IGameServerMediatorService (the mock server answers) and the first post-login steps.
+	// the login through IGameServerMediatorService (the mock server answers) and the first post-login steps:
+	// the login settings that the terms of use read, then PostLoginCommand (the player, the inventory and the board).
+	// The instant login (StartInstantLoginSignal, at the tutorial's start and at its skip or end) logs in again and rebuilds the board.
 	public partial class BKGameContext
 	{
 		partial void BindLoginSteps(ICommandBinding sequence, IBKLoadingService loadingService)
@@ -14,7 +18,6 @@ namespace BoardKings.Game.Configuration
 			loadingService.RegisterProgressUpdater<StartSocialLoginCommand>();
 			loadingService.RegisterProgressUpdater<LoginCommand>();
 			loadingService.RegisterProgressUpdater<PostLoginCommand>();
-			loadingService.RegisterProgressUpdater<StartupSequenceCompleteCommand>();
 
 			sequence
 				.To<PreLoginCommand>()
@@ -24,11 +27,19 @@ namespace BoardKings.Game.Configuration
 				.To<WaitForPushCommand>()
 				.To<WaitForSocialLoginCommand>()
 				.To<LoginCommand>()
-				.To<PostLoginAnalyticsCommand>()
+				.To<InitializeLoginSettingsModelCommand>()
 				.To<ValidateUserWithTermsAndConditionsCommand>()
+				.To<PostLoginCommand>();
+
+			injectionBinder.Bind<InstantLoginCompletedSignal>().ToSingleton();
+			commandBinder.Bind<StartInstantLoginSignal>()
+				.To<StartInstantLoginCommand>()
+				.To<LoginCommand>()
 				.To<InitializeLoginSettingsModelCommand>()
 				.To<PostLoginCommand>()
-				.To<StartupSequenceCompleteCommand>();
+				.To<CompleteInstantLoginCommand>()
+				.InSequence();
+			commandBinder.Bind<DisplayLoginRewardsSignal>().To<DisplayLoginRewardsCommand>();
 		}
 	}
 }

@@ -10,14 +10,15 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindQuests()
 		{
+			injectionBinder.Bind<ShowBunnysPointingToQuestSignal>().ToSingleton();
 			commandBinder.Bind<CleanQuestsSignal>().To<CleanQuestsCommand>();
 			commandBinder.Bind<ResponseLandingQuestPurchaseSuccessSignal>().To<ResponseLandingQuestPurchaseSuccessCommand>();
 			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
 			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
-			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
+			// DependencyBuildingQuestView → DependencyBuildingQuestMediator joins here when their files come into the build
 		}
 	}
 }

@@ -4,7 +4,9 @@ using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.Services;
 using BoardKings.Shop;
+using BoardKings.Shop.Services;
 using MideRel.Billing;
 using MideRel.Billing.Interfaces;
 
@@ -16,6 +18,8 @@ namespace BoardKings.Game.Configuration
 		partial void BindShop()
 		{
 			injectionBinder.Bind<IShopModel>().To<ShopModel>().ToSingleton();
+			injectionBinder.Bind<IShopAutomationService>().To<ShopAutomationService>().ToSingleton();
+			injectionBinder.Bind<IImageFetchingService>().To<ImageFetchingService>().ToSingleton();
 			// in-app purchases go through the platform's store, which answers unpaid here: nothing is granted
 			injectionBinder.Bind<IBKBillingManager>().To<BKBillingManager>().ToSingleton();
 			injectionBinder.Bind<IBillingManagerPromiseWrapper>().To<BillingManagerPromiseWrapper>().ToSingleton();
@@ -28,6 +32,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<PostFailedItemPurchaseSignal>().ToSingleton();
 			injectionBinder.Bind<SpecialOfferSetUpSignal>().ToSingleton();
 			injectionBinder.Bind<OpenInventoryPanelSignal>().ToSingleton();
+			injectionBinder.Bind<ShopResourceBoughtSignal>().ToSingleton();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
 		}

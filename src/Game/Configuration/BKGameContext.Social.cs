@@ -8,12 +8,20 @@ using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.LiveNewsPanel;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.PartyMode;
+using BoardKings.GUI.Popup.Signals;
 using BoardKings.News;
 using BoardKings.PartyMode;
 using BoardKings.Player.Friends;
+using BoardKings.Player.Miscousy;
 using BoardKings.Player.Remote;
+using BoardKings.RemoteEventService;
+using BoardKings.RemoteEventService.Configuration;
+using BoardKings.RemoteEventService.OpLogs;
+using BoardKings.RemoteEventService.Signals;
 using BoardKings.Terms;
+using BoardKings.Tutorial.Server.Realtime;
 using BK.FriendConnector;
+using MideRel.Configuration.Interfaces;
 
 namespace BoardKings.Game.Configuration
 {
@@ -27,6 +35,16 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IFriendsManagementService>().To<FriendManagementService>().ToSingleton();
 			injectionBinder.Bind<ILocalPlayerPlayingFriendsModel>().To<LocalPlayerPlayingFriendsModel>().ToSingleton();
 			injectionBinder.Bind<IUserTermsService>().To<UserTermsService>().ToSingleton();
+			injectionBinder.Bind<EndGDPRSignal>().ToSingleton();
+			injectionBinder.Bind<IFriendshipPrizeService>().To<FriendshipPrizeService>().ToSingleton();
+			injectionBinder.Bind<InvitableFriendsLoadedSignal>().ToSingleton();
+			// the remote players' events: the service that BKRemoteEventServiceConfiguration chooses (not enabled: the null service)
+			injectionBinder.Bind<IOpLogEventProvider>().To<OpLogEventProvider>().ToSingleton();
+			injectionBinder.Bind<IBKRemoteEventService>().ToValue(injectionBinder.GetInstance<IConfigurationManager>()
+				.GetConfiguration<BKRemoteEventServiceConfiguration>()
+				.Instantiate(injectionBinder.GetInstance<IOpLogEventProvider>(), injectionBinder.GetInstance<ITutorialEventProvider>()));
+			injectionBinder.Bind<SetRemoteObjectVisibilitySignal>().ToSingleton();
+			injectionBinder.Bind<IMiscousyController>().To<MiscousyController>().ToSingleton();
 			injectionBinder.Bind<IPartyModeService>().To<PartyModeService>().ToSingleton();
 			commandBinder.Bind<RequestLeaderboardSignal>().To<RequestLeaderboardCommand>();
 			commandBinder.Bind<LoadInvitableFriendsSignal>().To<LoadInvitableFriendsCommand>();

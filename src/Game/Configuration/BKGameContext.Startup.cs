@@ -1,10 +1,16 @@
+using Assets.Scripts.Game.StartupSequence.Commands;
 using BoardKings.Game.Commands;
 using BoardKings.Game.Communication.Server;
 using BoardKings.Game.Session;
 using BoardKings.Game.Signals;
 using BoardKings.Game.StartupSequence.Commands;
+using BoardKings.Game.StartupSequence.Signals;
 using BoardKings.GameSettings.Commands;
 using BoardKings.Logs;
+using BoardKings.PlayerTrial.Commands;
+using BoardKings.PlayerTrial.Signals;
+using BoardKings.Shop.Commands;
+using BoardKings.Soomla;
 using MideRel.Configuration.Interfaces;
 using MideRel.ServerComms.Interfaces;
 using strange.extensions.command.api;
@@ -12,12 +18,16 @@ using strange.extensions.command.api;
 namespace BoardKings.Game.Configuration
 {
 	// The startup sequence: StartSignal runs its commands in order; a command that retains holds the sequence until it releases.
-	// The steps join the list in this order as they come into the build:
-	// boot (WaitForSetUpDevEnvironment, AssetBundleManifestSetup between LoadConfiguration and InitializeResourceProviders),
-	// pre-login, login and the first post-login steps (BKGameContext.Login.cs), then post-login (StartFetchingCurrentBoardBuildings, WaitForCurrentBoardBuildings,
-	// StartDownloadingUnavailableBuildings, WaitForFriendsPicturesCache, the services' and scene's setup commands, CheckStartTutorial,
-	// WaitForOpenningSequence, StartupSequenceComplete), then the startup popups and KickstartPostLoginSequence.
-	// A step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here too: RegisterProgressUpdater<T>().
+	// Boot (the game settings, the configuration, the dev environment's choice, the resource providers), then pre-login, login and
+	// PostLoginCommand (BKGameContext.Login.cs), then post-login: the current board's buildings fetched and awaited, the friends'
+	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
+	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
+	// the board), PostLoginAnalytics (it reads the inventory that the board's login fills), WaitForOpenningSequence (the board built and
+	// its opening played) and StartupSequenceComplete (the loading at 100 %).
+	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
+	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
+	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup and RequestMissionsLogin wait for the sticker
+	// book service; StartupMusic plays the board's music, whose clips the sources do not hold (the audio configuration lists none).
 	public partial class BKGameContext
 	{
 		partial void BindStartupSequence()
@@ -33,16 +43,40 @@ namespace BoardKings.Game.Configuration
 			loadingService.RegisterProgressUpdater<LoadConfigurationCommand>();
 			loadingService.RegisterProgressUpdater<InitializeResourceProvidersCommand>();
 			loadingService.RegisterProgressUpdater<ResourcePredictPreloadCommand>();
+			loadingService.RegisterProgressUpdater<InitializeVideoRewardAdapterCommand>();
+			loadingService.RegisterProgressUpdater<InitializeSoomlaCommand>();
+			loadingService.RegisterProgressUpdater<CheckStartTutorialCommand>();
+			loadingService.RegisterProgressUpdater<StartupSequenceCompleteCommand>();
+
+			injectionBinder.Bind<LoadedGameVisibleSignal>().ToSingleton();
+			injectionBinder.Bind<StartupSequenceCompleteSignal>().ToSingleton();
+			injectionBinder.Bind<TrialInitializedSignal>().ToSingleton();
 
 			var sequence = commandBinder.Bind<StartSignal>()
 				.To<StartCommand>()
 				.To<LoadGameSettingsCommand>()
 				.To<LoadConfigurationCommand>()
+				.To<WaitForSetUpDevEnvironmentCommand>()
 				.To<InitializeResourceProvidersCommand>()
 				.To<ResourcePredictPreloadCommand>()
 				.To<CacheFriendsPicturesCommand>();
 			BindLoginSteps(sequence, loadingService);
-			sequence.InSequence().Once();
+			sequence
+				.To<StartFetchingCurrentBoardBuildingsCommand>()
+				.To<WaitForCurrentBoardBuildingsCommand>()
+				.To<StartDownloadingUnavailableBuildingsCommand>()
+				.To<WaitForFriendsPicturesCacheCommand>()
+				.To<InitializeVideoRewardAdapterCommand>()
+				.To<InitializeSoomlaCommand>()
+				.To<InitializeShopAutomationCommand>()
+				.To<SpecialOfferSetUpCommand>()
+				.To<InitializeTrialCommand>()
+				.To<CheckStartTutorialCommand>()
+				.To<PostLoginAnalyticsCommand>()
+				.To<WaitForOpenningSequenceCommand>()
+				.To<StartupSequenceCompleteCommand>()
+				.InSequence()
+				.Once();
 		}
 
 		// pre-login, login and post-login (BKGameContext.Login.cs)

@@ -1,6 +1,7 @@
 using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Quests;
+using BoardKings.Services;
 using BoardKings.StickerSystem;
 
 namespace BoardKings.Game.Configuration
@@ -11,6 +12,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindStickerBook()
 		{
 			injectionBinder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
+			injectionBinder.Bind<IBKLocatorService>().To<BKLocatorService>().ToSingleton();
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();

@@ -1,7 +1,10 @@
 using BoardKings.Challenge;
+using BoardKings.Challenge.Signals;
 using BoardKings.GUI.Challenge;
 using BoardKings.GUI.Trial;
 using BoardKings.GUI.Trial.Tournament.Effects;
+using BoardKings.PlayerTrial.Signals;
+using BoardKings.Game.Communication.Server;
 using BoardKings.RemoteEventService;
 using BoardKings.Tournament;
 using BoardKings.Tournament.Commands;
@@ -18,6 +21,17 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ITournamentBundleProvider>().To<TournamentBundleProvider>().ToSingleton();
 			injectionBinder.Bind<ITournamentCampaignService>().To<TournamentCampaignService>().ToSingleton();
 			injectionBinder.Bind<IChallengeService>().To<ChallengeService>().ToSingleton();
+			injectionBinder.Bind<IServerServicesStateModel>().To<ServerServicesStateModel>().ToSingleton();
+			injectionBinder.Bind<ITrialExceptionHandler>().To<TrialExceptionHandler>().ToSingleton();
+			injectionBinder.Bind<ChallengeScoreEarnedSignal>().ToSingleton();
+			injectionBinder.Bind<ChallengeEndedSuccessfullySignal>().ToSingleton();
+			injectionBinder.Bind<ShowChallengeBarTimerSignal>().ToSingleton();
+			injectionBinder.Bind<ShowChallengePrizeCollectPopupSignal>().ToSingleton();
+			injectionBinder.Bind<ResetTrialSignal>().ToSingleton();
+			injectionBinder.Bind<TournamentScoreEarnedSignal>().ToSingleton();
+			injectionBinder.Bind<ShowTournamentBarTimerSignal>().ToSingleton();
+			injectionBinder.Bind<TournamentEndedSuccessfullySignal>().ToSingleton();
+			injectionBinder.Bind<TournamentPrizeCollectClosedSignal>().ToSingleton();
 			injectionBinder.Bind<ITournamentResponseHandler>().To<TournamentResponseHandler>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();

@@ -1,7 +1,9 @@
 using BoardKings.GUI.TrainPanel;
+using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Commands;
 using BoardKings.Mingleboard.Signals;
 using BoardKings.TrainSystem;
+using BoardKings.TrainSystem.Signals;
 
 namespace BoardKings.Game.Configuration
 {
@@ -11,6 +13,11 @@ namespace BoardKings.Game.Configuration
 		partial void BindTrain()
 		{
 			injectionBinder.Bind<ITrainSystemService>().To<TrainSystemService>().ToSingleton();
+			injectionBinder.Bind<ShowTrainUISignal>().ToSingleton();
+			injectionBinder.Bind<TrainUIPlayerButtonClickedSignal>().ToSingleton();
+			injectionBinder.Bind<SelectAttackTargetSignal>().ToSingleton();
+			injectionBinder.Bind<GotToRemoteBoardSignal>().ToSingleton();
+			injectionBinder.Bind<StartTravelBackToOwnBoardTrainSequenceSignal>().ToSingleton();
 			commandBinder.Bind<RequestGoToBoardSignal>().To<RequestGoToBoardCommand>();
 			commandBinder.Bind<ResponseGoToBoardSuccessSignal>().To<ResponseGoToBoardSuccessCommand>();
 			mediationBinder.Bind<TrainUIPanelView>().To<TrainUIPanelMediator>();

@@ -1,4 +1,5 @@
 using BoardKings.Board;
+using BoardKings.Cards.Signals;
 using BoardKings.Tutorial;
 using BoardKings.Tutorial.Commands;
 using BoardKings.Tutorial.Effects;
@@ -14,6 +15,7 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<TutorialContext>().ToSingleton();
 			injectionBinder.Bind<ITutorialEventProvider>().To<TutorialEventProvider>().ToSingleton();
+			injectionBinder.Bind<CardDismissedSignal>().ToSingleton();
 			commandBinder.Bind<StartTutorialSignal>()
 				.To<StartTutorialCommand>()
 				.To<TutorialChooseAvatarCommand>()

@@ -1,3 +1,4 @@
+using BoardKings.Cards.Signals;
 using BoardKings.GUI.RewardVideo;
 using BoardKings.VideoReward;
 using BoardKings.VideoReward.Commands;
@@ -9,6 +10,8 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindVideoRewards()
 		{
+			injectionBinder.Bind<ShowCardGodRaysEffectSignal>().ToSingleton();
+			injectionBinder.Bind<HideCardGodRaysEffectSignal>().ToSingleton();
 			commandBinder.Bind<StartRewardVideoCardSequenceSignal>()
 				.To<RewardVideoSequenceTakeCardCommand>()
 				.To<RewardVideoSequenceDisplayVideoCommand>()

@@ -330,6 +330,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<QuestViewOpenedSignal>().ToSingleton();
 			injectionBinder.Bind<StartAttackDiceFlowSignal>().ToSingleton();
 			injectionBinder.Bind<ApplyNewThemeSignal>().ToSingleton();
+			injectionBinder.Bind<PresentThemeSelectionSignal>().ToSingleton();
+			injectionBinder.Bind<AvatarChangeAppearanceSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelLongPressSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelViewClickSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelViewPointerDownSignal>().ToSingleton();
@@ -362,6 +364,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ShopDidDisappearSignal>().ToSingleton();
 			injectionBinder.Bind<ShowBKResourceChangeIndicatorSignal>().ToSingleton();
 			injectionBinder.Bind<ShowGatchaSignal>().ToSingleton();
+			injectionBinder.Bind<HideGatchaSignal>().ToSingleton();
+			injectionBinder.Bind<GatchaHiddenSignal>().ToSingleton();
+			injectionBinder.Bind<VendingMachineEnterAnimationStartedSignal>().ToSingleton();
 			injectionBinder.Bind<ShowInvitePanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShowLeaderboardPanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShowNewsPanelSignal>().ToSingleton();

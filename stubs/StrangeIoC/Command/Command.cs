@@ -29,12 +29,13 @@ namespace strange.extensions.command.impl
 	{
 		[Inject] public IInjectionBinder injectionBinder { get; set; }
 		internal SignalCommandBinder.Run run;
-		internal bool retain, waiting, failed;
+		internal bool retain, waiting, failed, released;
 
 		public virtual void Execute() { }
 		public virtual void Retain() { retain = true; }
-		public virtual void Release() { retain = false; if (waiting) run.binder.Done(this); }
-		public virtual void Fail() { failed = true; retain = false; if (waiting) run.binder.Done(this); }
+		// released while it executes: its run goes on, even if it retains after that (as StrangeIoC's ReleaseCommand)
+		public virtual void Release() { retain = false; if (waiting) run.binder.Done(this); else released = true; }
+		public virtual void Fail() { failed = true; retain = false; if (waiting) run.binder.Done(this); else released = true; }
 	}
 
 	public class CommandBinding : ICommandBinding
@@ -97,7 +98,7 @@ namespace strange.extensions.command.impl
 			{
 				var c = Create(b.commands[run.index++], run);
 				c.Execute();
-				if (c.retain) { c.waiting = true; if (b.sequence) return; continue; }
+				if (c.retain && !c.released) { c.waiting = true; if (b.sequence) return; continue; }
 				Finish(c);
 				if (c.failed && b.sequence) return;
 			}
@@ -109,7 +110,7 @@ namespace strange.extensions.command.impl
 			Stack<Command> pool;
 			var c = run.binding.pooled && pools.TryGetValue(type, out pool) && pool.Count > 0 ? pool.Pop() : (Command)injector.Construct(type);
 			c.run = run;
-			c.failed = c.waiting = false;
+			c.failed = c.waiting = c.released = false;
 			injector.Inject(c, run.args);
 			return c;
 		}

@@ -87,20 +87,22 @@ namespace strange.extensions.context.impl
 			if (firstContext == this) firstContext = contexts.Count > 0 ? contexts[0] : null;
 		}
 
-		// The nearest ContextView's context up the view's parents; with none, the first context.
-		static Context ContextOf(View v)
+		// The nearest ContextView's context up the view's parents; with none, the first context (only on the view's last try).
+		static Context ContextOf(View v, bool finalTry = true)
 		{
 			for (var t = v.transform; t != null; t = t.parent)
 			{
 				var cv = t.GetComponent<ContextView>();
 				if (cv != null) return cv.context as Context;
 			}
-			return firstContext as Context;
+			return finalTry ? firstContext as Context : null;
 		}
 
-		internal static void Register(View v)
+		// A view tries on Awake with its parents, and again on Start (its last try), when it may have been placed in a context's hierarchy.
+		internal static void Register(View v, bool finalTry)
 		{
-			var c = ContextOf(v);
+			var c = ContextOf(v, finalTry);
+			if (c == null && !finalTry) return;
 			if (c != null && c.ready) c.Add(v, false);
 			else if (!waiting.Contains(v)) waiting.Add(v);
 		}

@@ -10,6 +10,7 @@ namespace strange.extensions.injector.api
 
 	public interface IInjectionBinding
 	{
+		IInjectionBinding Bind<T>();
 		IInjectionBinding To<T>();
 		IInjectionBinding To(object o);
 		IInjectionBinding ToValue(object o);

@@ -11,11 +11,14 @@ namespace strange.extensions.injector.impl
 	{
 		internal InjectionBinder owner;
 		internal bool injected;
-		internal readonly Type key;
+		internal readonly List<Type> keys = new List<Type>();
 		internal object name, value;
 		internal InjectionBindingType type;
 
-		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; key = k; value = k; }
+		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; keys.Add(k); value = k; }
+
+		// Another key for this binding: one value (one singleton) under several types.
+		public IInjectionBinding Bind<T>() { keys.Add(typeof(T)); owner.bindings[(typeof(T), name)] = this; return this; }
 
 		public IInjectionBinding To<T>() { return To(typeof(T)); }
 		public IInjectionBinding To(object o) { if (!(o is Type)) return ToValue(o); value = o; return this; }
@@ -27,7 +30,7 @@ namespace strange.extensions.injector.impl
 
 	public class InjectionBinder : IInjectionBinder
 	{
-		readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
+		internal readonly Dictionary<(Type, object), InjectionBinding> bindings = new Dictionary<(Type, object), InjectionBinding>();
 		readonly Injector inj;
 
 		// Where bindings marked CrossContext() go; shared by every context's binder.
@@ -97,18 +100,24 @@ namespace strange.extensions.injector.impl
 		internal void Rename(InjectionBinding b, object name)
 		{
 			InjectionBinding cur;
-			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
+			foreach (var key in b.keys)
+			{
+				if (bindings.TryGetValue((key, b.name), out cur) && cur == b) bindings.Remove((key, b.name));
+				bindings[(key, name)] = b;
+			}
 			b.name = name;
-			bindings[(b.key, name)] = b;
 		}
 
 		internal void MakeCross(InjectionBinding b)
 		{
 			if (CrossContextBinder == null || CrossContextBinder == this) return;
 			InjectionBinding cur;
-			if (bindings.TryGetValue((b.key, b.name), out cur) && cur == b) bindings.Remove((b.key, b.name));
+			foreach (var key in b.keys)
+			{
+				if (bindings.TryGetValue((key, b.name), out cur) && cur == b) bindings.Remove((key, b.name));
+				CrossContextBinder.bindings[(key, b.name)] = b;
+			}
 			b.owner = CrossContextBinder;
-			CrossContextBinder.bindings[(b.key, b.name)] = b;
 		}
 	}
 }

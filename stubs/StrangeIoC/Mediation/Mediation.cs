@@ -29,8 +29,8 @@ namespace strange.extensions.mediation.impl
 		internal Context registeredContext;
 		internal bool registeredWithContext { get { return registeredContext != null; } }
 
-		protected virtual void Awake() { if (!registeredWithContext) Context.Register(this); }
-		protected virtual void Start() { if (!registeredWithContext) Context.Register(this); }
+		protected virtual void Awake() { if (!registeredWithContext) Context.Register(this, false); }
+		protected virtual void Start() { if (!registeredWithContext) Context.Register(this, true); }
 		protected virtual void OnEnable() { if (registeredContext != null) registeredContext.Mediation(this, MediationEvent.Enabled); }
 		protected virtual void OnDisable() { if (registeredContext != null) registeredContext.Mediation(this, MediationEvent.Disabled); }
 		protected virtual void OnDestroy()
