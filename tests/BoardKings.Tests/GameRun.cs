@@ -1,12 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using BoardKings.Example;
 using BoardKings.Game;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
-using strange.extensions.injector.impl;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +12,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Starts the program as the example does: its scenes, preloader_scene, a click on the device (guest) button, frames.
+	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
 	// Each run begins with no objects, no contexts and no cross-context bindings, as a new process.
 	public sealed class GameRun
@@ -30,6 +27,7 @@ namespace BoardKings.Tests
 		{
 			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "BoardKings.Tests", Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+			Program.Start();
 			Application.logMessageReceived += (text, stackTrace, type) =>
 			{
 				if (_current != null) _current.Log.Add(type == LogType.Log ? text : type + ": " + text);
@@ -41,10 +39,7 @@ namespace BoardKings.Tests
 		public static GameRun Preloader(bool firstStart = true)
 		{
 			UnityPlayer.Reset();
-			Context.firstContext = null;
-			Clear(typeof(Context), "contexts");
-			Clear(typeof(Context), "waiting");
-			Clear(typeof(InjectionBinder), "bindings", typeof(CrossContext).GetField("crossContextBinder", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+			Context.Reset();
 			if (firstStart) PlayerPrefs.DeleteAll();
 			_current = new GameRun();
 			Scenes.Register();
@@ -85,13 +80,6 @@ namespace BoardKings.Tests
 		public bool Logged(string text)
 		{
 			return Log.Exists(line => line.Contains(text));
-		}
-
-		private static void Clear(Type type, string field, object target = null)
-		{
-			object value = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(target);
-			if (value is IList) ((IList)value).Clear();
-			else ((IDictionary)value).Clear();
 		}
 	}
 }

@@ -104,7 +104,7 @@ namespace BoardKings.Tests
 					var memberType = (member as PropertyInfo)?.PropertyType ?? (member as FieldInfo)?.FieldType;
 					if (inject == null || memberType == null || given(new KeyValuePair<string, Type>(member.Name, memberType))) continue;
 					string failure = null;
-					try { run.Binder.GetInstance(memberType, inject.name); }
+					try { run.Binder.GetInstance(memberType); }
 					catch (InjectionException e) when (Unimplemented(e)) { }
 					catch (Exception e) { failure = type.Name + "." + member.Name + ": " + e.GetType().Name + ": " + e.Message.Split('\n')[0]; }
 					if (failure != null) yield return failure;
