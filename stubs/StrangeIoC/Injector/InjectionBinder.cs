@@ -11,11 +11,14 @@ namespace strange.extensions.injector.impl
 	{
 		internal InjectionBinder owner;
 		internal bool injected;
-		internal readonly Type key;
+		internal readonly List<Type> keys = new List<Type>();
 		internal object value;
 		internal InjectionBindingType type;
 
-		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; key = k; value = k; }
+		internal InjectionBinding(InjectionBinder o, Type k) { owner = o; keys.Add(k); value = k; }
+
+		// Another key for this binding: one value (one singleton) under several types.
+		public IInjectionBinding Bind<T>() { keys.Add(typeof(T)); owner.bindings[typeof(T)] = this; return this; }
 
 		public IInjectionBinding To<T>() { return To(typeof(T)); }
 		public IInjectionBinding To(object o) { if (!(o is Type)) return ToValue(o); value = o; return this; }
@@ -26,7 +29,7 @@ namespace strange.extensions.injector.impl
 
 	public class InjectionBinder : IInjectionBinder
 	{
-		readonly Dictionary<Type, InjectionBinding> bindings = new Dictionary<Type, InjectionBinding>();
+		internal readonly Dictionary<Type, InjectionBinding> bindings = new Dictionary<Type, InjectionBinding>();
 		readonly Injector inj;
 
 		// Where bindings marked CrossContext() go; shared by every context's binder.
@@ -95,9 +98,12 @@ namespace strange.extensions.injector.impl
 		{
 			if (CrossContextBinder == null || CrossContextBinder == this) return;
 			InjectionBinding cur;
-			if (bindings.TryGetValue(b.key, out cur) && cur == b) bindings.Remove(b.key);
+			foreach (var key in b.keys)
+			{
+				if (bindings.TryGetValue(key, out cur) && cur == b) bindings.Remove(key);
+				CrossContextBinder.bindings[key] = b;
+			}
 			b.owner = CrossContextBinder;
-			CrossContextBinder.bindings[b.key] = b;
 		}
 	}
 }
