@@ -26,8 +26,9 @@ namespace BoardKings.Game.Configuration
 	// its opening played) and StartupSequenceComplete (the loading at 100 %).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup and RequestMissionsLogin wait for the sticker
-	// book service; StartupMusic plays the board's music, whose clips the sources do not hold (the audio configuration lists none).
+	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup
+	// and RequestMissionsLogin wait for the sticker book service; StartupMusic plays the board's music, whose clips the sources do
+	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
 		partial void BindStartupSequence()
