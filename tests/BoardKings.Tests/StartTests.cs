@@ -45,6 +45,7 @@ namespace BoardKings.Tests
 
 			var player = MockServerPlayerData.GetPlayerData("default dana");
 			var board = GameObject.Find("Game/Board").GetComponent<BoardView>();
+			Assert.False(player.PlayerData.IsOnTutorial);
 			Assert.True(run.Get<IBKLoadingService>().IsLoaded);
 			Assert.Null(GameObject.Find("Preloader"));
 			Assert.Equal(player.BoardData.Tiles.Count, board.Tiles.Count);
@@ -69,7 +70,8 @@ namespace BoardKings.Tests
 		// Every command and mediator that BKGameContext binds can be made with its injections: each [Inject] member that is not
 		// given by the dispatch (a signal's argument, a parameter that an earlier ParameterSendingCommand of its sequence hands on)
 		// or by the view (mediators) has a binding that the injection binder can fill. An interface that no class of the build
-		// implements yet is left to the job that writes it.
+		// implements yet is left to the job that writes it. (The startup sequence, bound once and dispatched at the launch, is the
+		// startup test's.)
 		[Fact]
 		public void EveryBoundCommandAndMediatorCanBeCreatedWithItsInjections()
 		{
