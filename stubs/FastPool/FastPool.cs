@@ -30,6 +30,16 @@ public class FastPool
 		_source = prefab;
 	}
 
+	// A pool that caches under cacheParent and is warmed at once (preloadCount clones), keeping at most capacity clones.
+	public FastPool(GameObject prefab, Transform cacheParent, bool warmOnLoad, int preloadCount, int capacity)
+	{
+		_source = prefab;
+		WarmOnLoad = warmOnLoad;
+		PreloadCount = preloadCount;
+		Capacity = capacity;
+		Init(cacheParent);
+	}
+
 	private Transform CacheParent
 	{
 		get { return _cacheParent != null ? _cacheParent : FastPoolManager.Instance.transform; }

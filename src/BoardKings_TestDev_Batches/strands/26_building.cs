@@ -57,6 +57,10 @@ namespace BoardKings.Building
         Path = Empty,
         Ground = Empty,
         Speed,
+        Mansion,
+        PowerPlant,
+        LuxuryHotel,
+        Hotel,
     }
 
     public interface IBuildingPhotoBoothService

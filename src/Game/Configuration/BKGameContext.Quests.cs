@@ -1,4 +1,5 @@
 using BoardKings.DependencyBunnies;
+using BoardKings.GUI.QuestMenuPanel;
 using BoardKings.Quests;
 using BoardKings.Quests.Commands;
 using BoardKings.Quests.Signals;
@@ -17,6 +18,10 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
 			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
+			mediationBinder.Bind<PoliceQuestView>().To<PoliceQuestMediator>();
+			mediationBinder.Bind<QuestPanelView>().To<QuestPanelMediator>();
+			mediationBinder.Bind<QuestPanelMetaView>().To<QuestPanelMetaMediator>();
+			mediationBinder.Bind<QuestMenuPanelView>().To<QuestMenuPanelMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
 		}
 	}

@@ -18,6 +18,29 @@ namespace UnityEngine.UI
 
         public void StopMovement() { velocity = Vector2.zero; }
 
+        // 1: the content's top shows (not scrolled), 0: its bottom shows; the view's own rect is the viewport.
+        public float verticalNormalizedPosition
+        {
+            get
+            {
+                float hidden = HiddenHeight();
+                return hidden <= 0f ? 1f : Mathf.Clamp01(1f - content.anchoredPosition.y / hidden);
+            }
+            set
+            {
+                if (content == null) return;
+                float hidden = Mathf.Max(0f, HiddenHeight());
+                content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1f - Mathf.Clamp01(value)) * hidden);
+            }
+        }
+
+        float HiddenHeight()
+        {
+            if (content == null) return 0f;
+            var viewport = transform as RectTransform;
+            return content.rect.height - (viewport != null ? viewport.rect.height : 0f);
+        }
+
         void Move(Vector2 delta)
         {
             if (content == null) return;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
+using BoardKings.Economy;
 
 namespace BoardKings.Quests
 {
@@ -49,5 +50,13 @@ namespace BoardKings.Quests
 		System.TimeSpan TimeToRecoveryEnd(long endTime);
 
 		bool DidRecoveryTimerEnd(long endTime);
+
+		bool QuestMenuOpen { get; set; }
+
+		IEnumerable<BuildingUpgradeData> BuildingUpgradesData { get; }
+
+		bool IsEligibleForGemFiller(BaseQuestData quest, BKResource playerResources);
+
+		bool CanPlayerAffordGemFillerQuest(BaseQuestData quest);
 	}
 }

@@ -10,9 +10,7 @@ using RSG;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using MideRel.Extensions;
-using Grix.Views;
 using BoardKings.Tutorial;
-using Grix;
 
 namespace BoardKings.LayoutTransition
 {

@@ -18,9 +18,9 @@ namespace BoardKings.Analytics
         
         readonly Dictionary<BuildingType, string> UI_EVENTS = new Dictionary<BuildingType, string>()
         {
-            {BuildingType.Housing, "CreateBuildingArrowUp"},
-            {BuildingType.Jail, "CreatePoliceArrowUp"},
-            {BuildingType.TrainStation, "CreateTrainStationArrowUp"}
+            {BuildingType.Regular, "CreateBuildingArrowUp"},
+            {BuildingType.Police, "CreatePoliceArrowUp"},
+            {BuildingType.Airport, "CreateTrainStationArrowUp"}
         };
 
         string _tutorialID;
@@ -72,9 +72,10 @@ namespace BoardKings.Analytics
 
         void SendUIAnalytics(BaseQuestView openedView)
         {
-            if (openedView.QuestData != null)
+            var questData = openedView is BaseBuildingQuestView buildingQuestView ? buildingQuestView.QuestData : null;
+            if (questData != null)
             {
-                var buildingData = openedView.QuestData.BuildingTileData.BuildingData;
+                var buildingData = questData.BuildingTileData.BuildingData;
                 if (buildingData != null && !buildingData.IsDamaged)
                 {
                     if (UI_EVENTS.ContainsKey(buildingData.Type))

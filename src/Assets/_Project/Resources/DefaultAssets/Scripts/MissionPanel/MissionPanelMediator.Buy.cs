@@ -9,7 +9,6 @@ using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Layouts;
-using BoardKings.Player.Tutorial;
 using MideRel.Extensions;
 using MideRel.Logs;
 using RSG;

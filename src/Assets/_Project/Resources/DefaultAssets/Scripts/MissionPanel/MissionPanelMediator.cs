@@ -33,7 +33,6 @@ using BoardKings.Path.Data;
 using BoardKings.Player.Profile;
 using BoardKings.Player.Signals;
 using BoardKings.Player;
-using BoardKings.Player.Tutorial;
 using BoardKings.Quests.Signals;
 using BoardKings.Quests;
 using BoardKings.Scriptables;

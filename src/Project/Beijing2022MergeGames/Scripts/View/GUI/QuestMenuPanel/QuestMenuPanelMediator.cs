@@ -72,7 +72,7 @@ namespace BoardKings.GUI.QuestMenuPanel
 				[BuildingType.Police] = MediatedQuestPanelView.DependencyPoliceIcon,
 				[BuildingType.TownHall] = MediatedQuestPanelView.DependencyTownhallIcon,
 				[BuildingType.PiggyBank] = MediatedQuestPanelView.DependencyPiggyBankIcon,
-				[BuildingType.Train] = MediatedQuestPanelView.DependencyTrainIcon
+				[BuildingType.Airport] = MediatedQuestPanelView.DependencyTrainIcon
 			};
 		}
 

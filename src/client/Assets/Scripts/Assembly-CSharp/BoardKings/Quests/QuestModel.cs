@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
+using BoardKings.Economy;
+using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Quests.Signals;
 using BoardKings.Timing;
@@ -28,6 +30,9 @@ namespace BoardKings.Quests
         [Inject]
         public IPlayerModel PlayerModel { get; set; }
 
+        [Inject]
+        public ILoginSettingsModel LoginSettingsModel { get; set; }
+
         /// <summary>
         /// Retrieves the first progression quest available.
         /// If no progression quests are available, then null is returned.
@@ -41,6 +46,14 @@ namespace BoardKings.Quests
         public BuildingType ActiveProgressionDependency { get; private set; }
 
         public int AffordableQuestsCount { get; private set; }
+
+        // set by the quest menu while it is open
+        public bool QuestMenuOpen { get; set; }
+
+        public IEnumerable<BuildingUpgradeData> BuildingUpgradesData
+        {
+            get { return HasQuestData ? _upgradeDataByBuildingIndex.Values : Enumerable.Empty<BuildingUpgradeData>(); }
+        }
 
         public void SetBuildingUpgradeData(BuildingUpgradeData[] buildingUpgradeData, bool silent = false)
         {
@@ -210,6 +223,24 @@ namespace BoardKings.Quests
 
 
             return BuildingAffordableType.NotAffordable;
+        }
+
+        // The gem filler: the player lacks part of the price, but holds the share of it that lets gems fill the rest.
+        public bool IsEligibleForGemFiller(BaseQuestData quest, BKResource playerResources)
+        {
+            if (playerResources.CanAfford(quest.Price) || PlayerModel.IsOnTutorial || GemQuestPreconditionMet() == false)
+                return false;
+
+            return playerResources.Cash >= quest.Price.Cash * GemQuestPricePrecentage()
+                   && playerResources.Keys >= quest.Price.Keys * GemQuestPricePrecentage();
+        }
+
+        // Eligible for the gem filler, and the player has the gems that fill the missing keys.
+        public bool CanPlayerAffordGemFillerQuest(BaseQuestData quest)
+        {
+            var playerResources = PlayerModel.GetPlayerResourcesClone();
+            return IsEligibleForGemFiller(quest, playerResources)
+                   && playerResources.PremiumCurrency >= LoginSettingsModel.GetMissingGems(playerResources.Keys, quest.Price.Keys);
         }
 
         public bool IsDiscountQuestValid(BuildingUpgradeData upgrade)
