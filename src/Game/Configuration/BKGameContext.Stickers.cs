@@ -12,6 +12,7 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 			injectionBinder.Bind<IStickerResponseHandler>().To<StickerResponseHandler>().ToSingleton();
+			commandBinder.Bind<StickerPacksRewardSignal>().To<StickerPacksRewardCommand>();
 			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
 			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
 			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();

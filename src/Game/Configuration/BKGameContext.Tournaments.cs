@@ -1,4 +1,6 @@
 using BoardKings.Challenge;
+using BoardKings.Challenge.Commands;
+using BoardKings.Challenge.Signals;
 using BoardKings.GUI.Challenge;
 using BoardKings.GUI.Trial;
 using BoardKings.GUI.Trial.Tournament.Effects;
@@ -20,6 +22,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IChallengeService>().To<ChallengeService>().ToSingleton();
 			injectionBinder.Bind<ITournamentResponseHandler>().To<TournamentResponseHandler>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
+			commandBinder.Bind<ShowChallengePrizeCollectPopupSignal>().To<ShowChallengePrizeCollectPopupCommand>();
+			mediationBinder.Bind<ChallengeCounterView>().To<BoardKings.GUI.Trial.Challenge.ChallengeCounterMediator>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
 			mediationBinder.Bind<DynamicChallengeInfoView>().To<DynamicChallengeInfoMediator>();

@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using BoardKings.Analytics;
 using BoardKings.GUI.Overlay;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Logs;
 using BoardKings.LoginSettings;
+using BoardKings.Services;
 using BoardKings.Shop;
 using MideRel.Extensions;
 using MideRel.Logs;
@@ -28,6 +31,12 @@ namespace BoardKings.Promotion
         private PromotionImagesLoadedStatusType _imagesLoadedStatus;
         private string _loadingOverlayToken;
         public PromotionPopupData PromotionPopupData { get; private set; }
+
+        // the login's promotions, shown one after the other; the standalone ones (a challenge's popups) by their id
+        public List<PromotionWrapper> SequentialPromotions { get; private set; }
+        private readonly Dictionary<string, PromotionWrapper> _standalonePromotions = new Dictionary<string, PromotionWrapper>();
+        private int _nextSequentialPromotion;
+        private int _promotionSerialNumber;
 
         [Inject]
         public ShowPopupSignal ShowPopupSignal { get; private set; }
@@ -269,6 +278,218 @@ namespace BoardKings.Promotion
                 _logger.Log("Cant show promotion popup, billing failed to load", LogLevelType.Error);
                 onFail.SafeInvoke();
             });
+        }
+
+        public void InitializeSequentialPopups(PromotionPopupData[] promotionPopups)
+        {
+            SequentialPromotions = new List<PromotionWrapper>();
+            _nextSequentialPromotion = 0;
+
+            foreach (var promotionPopup in promotionPopups)
+            {
+                SequentialPromotions.Add(CreatePromotionWrapper(promotionPopup, false));
+            }
+        }
+
+        public PromotionWrapper InitializeStandalonePopup(PromotionPopupData promotionPopup, bool isReusable)
+        {
+            var promotion = CreatePromotionWrapper(promotionPopup, isReusable);
+            _standalonePromotions[promotionPopup.PromoPopupID] = promotion;
+            return promotion;
+        }
+
+        public void SetIsReusable(string promoPopupId, bool isReusable)
+        {
+            var promotion = FindPromotion(promoPopupId);
+            if (promotion != null)
+            {
+                promotion.IsReusable = isReusable;
+            }
+        }
+
+        public void ShowPromotion(string promoPopupId, PromotionTriggerByType triggerBy, bool showLoading = false)
+        {
+            var promotion = FindPromotion(promoPopupId);
+            if (promotion == null)
+            {
+                _logger.Log("Cant show promotion {0}, it has not been initialized.", LogLevelType.Error, promoPopupId);
+                return;
+            }
+
+            ShowPromotion(promotion, triggerBy, showLoading, null);
+        }
+
+        public void ShowNextPromotion(PromotionTriggerByType triggerBy)
+        {
+            var promotion = TakeNextSequentialPromotion();
+            if (promotion != null)
+            {
+                ShowPromotion(promotion, triggerBy, false, null);
+            }
+        }
+
+        // shows the sequential promotions that are left, each after the previous one closed
+        public RSG.IPromise ShowPromotionChain()
+        {
+            var chainPromise = new RSG.Promise();
+            ShowNextInChain(chainPromise);
+            return chainPromise;
+        }
+
+        private void ShowNextInChain(RSG.Promise chainPromise)
+        {
+            var promotion = TakeNextSequentialPromotion();
+            if (promotion == null)
+            {
+                chainPromise.Resolve();
+                return;
+            }
+
+            ShowPromotion(promotion, PromotionTriggerByType.Intro, false, () => ShowNextInChain(chainPromise));
+        }
+
+        private PromotionWrapper TakeNextSequentialPromotion()
+        {
+            if (SequentialPromotions == null || _nextSequentialPromotion >= SequentialPromotions.Count)
+            {
+                return null;
+            }
+
+            return SequentialPromotions[_nextSequentialPromotion++];
+        }
+
+        private PromotionWrapper FindPromotion(string promoPopupId)
+        {
+            if (SequentialPromotions != null)
+            {
+                var index = SequentialPromotions.FindIndex(promotion => promotion.Data.PromoPopupID == promoPopupId);
+                if (index >= 0)
+                {
+                    _nextSequentialPromotion = Math.Max(_nextSequentialPromotion, index + 1);
+                    return SequentialPromotions[index];
+                }
+            }
+
+            PromotionWrapper standalone;
+            return _standalonePromotions.TryGetValue(promoPopupId, out standalone) ? standalone : null;
+        }
+
+        private PromotionWrapper CreatePromotionWrapper(PromotionPopupData promotionPopup, bool isReusable)
+        {
+            var buttonImages = new PromotionButtonImageData[promotionPopup.Buttons == null ? 0 : promotionPopup.Buttons.Length];
+            for (var i = 0; i < buttonImages.Length; i++)
+            {
+                buttonImages[i] = new PromotionButtonImageData(promotionPopup.Buttons[i].ButtonImageURL)
+                {
+                    ButtonName = string.Format(BUTTON_NAME_FORMAT, i)
+                };
+            }
+
+            return new PromotionWrapper
+            {
+                Data = promotionPopup,
+                BackgroundImage = new FetchingImageData(promotionPopup.BackgroundUrl),
+                ButtonImages = buttonImages,
+                ReadyState = PromotionAssetsStateType.Uninitialized,
+                PromotionReadyPromise = new RSG.Promise(),
+                SerialNumber = ++_promotionSerialNumber,
+                IsReusable = isReusable
+            };
+        }
+
+        // loads the promotion's images once, then shows it in the dynamic IAP popup; onFinished runs when that popup closed or could not show
+        private void ShowPromotion(PromotionWrapper promotion, PromotionTriggerByType triggerBy, bool showLoading, Action onFinished)
+        {
+            promotion.TriggerBy = triggerBy;
+
+            if (promotion.ReadyState == PromotionAssetsStateType.Uninitialized || promotion.ReadyState == PromotionAssetsStateType.Failiure)
+            {
+                if (promotion.ReadyState == PromotionAssetsStateType.Failiure)
+                {
+                    promotion.PromotionReadyPromise = new RSG.Promise();
+                }
+                promotion.ReadyState = PromotionAssetsStateType.Pending;
+
+                string loadingToken = null;
+                if (showLoading)
+                {
+                    LoadingOverlayManager.Show(OverlayType.Transparent, out loadingToken);
+                }
+
+                JBMonoHelper.HelperGameObject.StartCoroutine(LoadPromotionImages(promotion, () =>
+                {
+                    if (showLoading)
+                    {
+                        LoadingOverlayManager.Hide(loadingToken);
+                    }
+                }));
+            }
+
+            promotion.PromotionReadyPromise.Then(() =>
+            {
+                var showPopupData = new ShowPopupData(PopupType.DynamicIAP, promotion, PopupPriorityType.Regular);
+                if (onFinished != null)
+                {
+                    showPopupData.OnShowFinishedSignal.AddOnce(onFinished);
+                }
+                ShowPopupSignal.Dispatch(showPopupData);
+            }).Catch(e =>
+            {
+                _logger.Log("Cant show promotion {0}: {1}", LogLevelType.Error, promotion.Data.PromoPopupID, e.Message);
+                onFinished.SafeInvoke();
+            });
+        }
+
+        private IEnumerator LoadPromotionImages(PromotionWrapper promotion, Action onDone)
+        {
+            string error = null;
+            var urls = new List<string> { promotion.BackgroundImage.Url };
+            foreach (var buttonImage in promotion.ButtonImages)
+            {
+                urls.Add(buttonImage.Url);
+            }
+
+            for (var i = 0; i < urls.Count; i++)
+            {
+                if (string.IsNullOrEmpty(urls[i]))
+                {
+                    continue;
+                }
+
+                var www = new WWW(urls[i]);
+                yield return www;
+
+                if (!string.IsNullOrEmpty(www.error))
+                {
+                    error = www.error;
+                    break;
+                }
+
+                var sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(.5f, .5f));
+                if (i == 0)
+                {
+                    promotion.BackgroundImage.Sprite = sprite;
+                }
+                else
+                {
+                    promotion.ButtonImages[i - 1].Sprite = sprite;
+                }
+            }
+
+            onDone.SafeInvoke();
+
+            var readyPromise = (RSG.Promise) promotion.PromotionReadyPromise;
+            if (error == null)
+            {
+                promotion.ReadyState = PromotionAssetsStateType.Success;
+                readyPromise.Resolve();
+            }
+            else
+            {
+                promotion.ReadyState = PromotionAssetsStateType.Failiure;
+                _logger.Log("Failed to load promotion image from web. WWW error: {0}", LogLevelType.Error, error);
+                readyPromise.Reject(new Exception(error));
+            }
         }
 
         void ShowPopup()

@@ -34,7 +34,7 @@ namespace BoardKings.Automation.ExtendedQueries
         {
             var emptyResult = new ExtendedQueryResult[0];
 
-            var root = FindObjectOfType(typeof(BKGameRoot)) as BKGameRoot;
+            var root = UnityEngine.Object.FindObjectOfType(typeof(BKGameRoot)) as BKGameRoot;
             bool failed = root == null || root.context == null;
             if (failed)
             {

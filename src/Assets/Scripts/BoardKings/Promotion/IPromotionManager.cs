@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using BoardKings.Analytics;
 using BoardKings.LoginSettings;
 using strange.extensions.promise.api;
 
@@ -14,5 +16,19 @@ namespace BoardKings.Promotion
 		void ShowPromotionPopup(bool showLoading);
 
 		IPromise LoadImages(bool showLoading);
+
+		List<PromotionWrapper> SequentialPromotions { get; }
+
+		void InitializeSequentialPopups(PromotionPopupData[] promotionPopups);
+
+		PromotionWrapper InitializeStandalonePopup(PromotionPopupData promotionPopup, bool isReusable);
+
+		void SetIsReusable(string promoPopupId, bool isReusable);
+
+		void ShowPromotion(string promoPopupId, PromotionTriggerByType triggerBy, bool showLoading = false);
+
+		void ShowNextPromotion(PromotionTriggerByType triggerBy);
+
+		RSG.IPromise ShowPromotionChain();
 	}
 }
