@@ -1,4 +1,5 @@
 using BoardKings.DependencyBunnies;
+using BoardKings.GUI.QuestMenuPanel;
 using BoardKings.Quests;
 using BoardKings.Quests.Commands;
 using BoardKings.Quests.Signals;
@@ -17,8 +18,12 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
+			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
+			mediationBinder.Bind<PoliceQuestView>().To<PoliceQuestMediator>();
+			mediationBinder.Bind<QuestPanelView>().To<QuestPanelMediator>();
+			mediationBinder.Bind<QuestPanelMetaView>().To<QuestPanelMetaMediator>();
+			mediationBinder.Bind<QuestMenuPanelView>().To<QuestMenuPanelMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
-			// DependencyBuildingQuestView → DependencyBuildingQuestMediator joins here when their files come into the build
 		}
 	}
 }
