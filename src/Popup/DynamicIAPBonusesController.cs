@@ -1,6 +1,5 @@
 using BoardKings.Shop;
 using System;
-using BoardKings.Data;
 using BoardKings.Economy;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.StickerBook;

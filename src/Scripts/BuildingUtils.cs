@@ -84,6 +84,30 @@ namespace BoardKings.Building
             return buildingData.IsDamaged && buildingData.Level == 0;
         }
 
+        /// <summary>
+        /// The world bounds around all the renderers of the building model.
+        /// </summary>
+        public static Bounds GetBuildingBounds(Transform buildingRoot)
+        {
+            Renderer[] renderers = buildingRoot.GetComponentsInChildren<Renderer>();
+            if (renderers.Length == 0)
+            {
+                return new Bounds(buildingRoot.position, Vector3.zero);
+            }
+
+            Vector3 min = renderers[0].bounds.min;
+            Vector3 max = renderers[0].bounds.max;
+            foreach (Renderer renderer in renderers)
+            {
+                min = Vector3.Min(min, renderer.bounds.min);
+                max = Vector3.Max(max, renderer.bounds.max);
+            }
+
+            Bounds bounds = new Bounds();
+            bounds.SetMinMax(min, max);
+            return bounds;
+        }
+
         public static int GetHouseOrderPosition(BoardData boardData, int buildingIndex)
         {
             var specificBuildingData = boardData.Buildings[buildingIndex];

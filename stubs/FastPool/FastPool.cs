@@ -30,6 +30,13 @@ public class FastPool
 		_source = prefab;
 	}
 
+	// A pool whose returned clones are kept under the given parent.
+	public FastPool(GameObject prefab, Transform cacheParent)
+	{
+		_source = prefab;
+		_cacheParent = cacheParent;
+	}
+
 	private Transform CacheParent
 	{
 		get { return _cacheParent != null ? _cacheParent : FastPoolManager.Instance.transform; }
@@ -87,9 +94,9 @@ public class FastPool
 		return FastInstantiate(position, rotation, parent).GetComponent<T>();
 	}
 
-	public T FastInstantiate<T>(Vector3 position) where T : Component
+	public T FastInstantiate<T>(Vector3 worldPosition) where T : Component
 	{
-		return FastInstantiate(position, _source.transform.rotation).GetComponent<T>();
+		return FastInstantiate(worldPosition, _source.transform.rotation).GetComponent<T>();
 	}
 
 	public void FastDestroy(GameObject clone)

@@ -69,6 +69,7 @@ namespace BoardKings.Building
         void Initialize();
         bool TryGetNextLevelData(BuildingData buildingData, out BuildingData nextBuildingData);
         IPromise<ILoadedBuilding> GetBuilding(BuildingData buildingData);
+        IPromise<ILoadedBuilding> GetLandmark(int landmarkId);
         BuildingAvailabilityType GetBuildingAvailability(BuildingData buildingData);
         void PreloadBuildings();
         IPromise WaitForBuildingImmediateAvailability(IEnumerable<BuildingData> buildingDataCollection, float timeoutDuration, int levelLookAhead = 0);

@@ -16,5 +16,7 @@ namespace BoardKings.Dice.Communication
     public interface IDiceResultsServerResponse
     {
         List<byte> DiceResults { get; }
+
+        int? DoubleBonusFactor { get; }
     }
 }

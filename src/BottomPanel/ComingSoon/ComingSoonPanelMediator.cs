@@ -7,7 +7,6 @@ using Utils.GUI;
 using BoardKings.Services;
 using BoardKings.Landmarks;
 using BoardKings.Gatcha;
-using BoardKings.Gatcha.Dto;
 using BoardKings.Player;
 using BoardKings.Types;
 

@@ -10,5 +10,7 @@ namespace BoardKings.Game.Configuration
         public string PreLoginFileName { get; set; }
 
         public string AssetBundleBaseUrl { get; set; }
+
+        public string AssetBundleManifestFileName { get; set; }
     }
 }

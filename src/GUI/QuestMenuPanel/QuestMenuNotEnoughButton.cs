@@ -24,7 +24,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             var currentResources = payload.PlayerResources;
             var currentKeysAmount = currentResources.Keys;
             
-            var deltaKeys    = payload.LoginSettingsModel.GetMissingGems(currentKeysAmount, fullKeysPrice, gemPrice);
+            var deltaKeys    = payload.LoginSettingsModel.GetMissingGems(currentKeysAmount, fullKeysPrice);
             
             _fullPriceLabel.text = StringFormattingUtils.GetShortSuffixedNumberDisplay(fullKeysPrice);
             _currentKeysLabel.text = StringFormattingUtils.GetShortSuffixedNumberDisplay(currentKeysAmount);

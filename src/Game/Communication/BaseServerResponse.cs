@@ -9,6 +9,9 @@ namespace BoardKings.Game.Communication
 	{
 		public ServerResponseStatusType Result;
 
+		// The server's words on a result other than OK.
+		public string Message { get; set; }
+
 		public RemotePlayerOplogMetadata MostRecentOplogMetadata { get; set; }
 
 		public List<string> ClientMissingOpLogEntries { get; set; }

@@ -15,6 +15,10 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
 			injectionBinder.Bind<IMissionQuestService>().To<MissionQuestService>().ToSingleton();
 			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
+			mediationBinder.Bind<PlatformerProgressionWorldView>().To<PlatformerProgressionWorldMediator>();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameView>().To<BoardKings.LayoutGame.LayoutGameMediator>();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameUIView>().To<BoardKings.LayoutGame.LayoutGameUIMediator>();
+			mediationBinder.Bind<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelView>().To<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelMediator>();
 		}
 	}
 }

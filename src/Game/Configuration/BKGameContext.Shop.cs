@@ -30,6 +30,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<OpenInventoryPanelSignal>().ToSingleton();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MainPanel.ShopNavigationView>().To<BoardKings.GUI.MainPanel.ShopNavigationMediator>();
 		}
 	}
 }

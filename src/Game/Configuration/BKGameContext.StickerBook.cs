@@ -15,6 +15,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
 			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();
+			mediationBinder.Bind<StickerAlbumCompletionView>().To<StickerAlbumCompletionMediator>();
 		}
 	}
 }

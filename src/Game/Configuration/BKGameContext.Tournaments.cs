@@ -23,6 +23,10 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
 			mediationBinder.Bind<DynamicChallengeInfoView>().To<DynamicChallengeInfoMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.Tournament.TournamentLeaderboardView>().To<BoardKings.GUI.Trial.Tournament.TournamentLeaderboardMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.Tournament.TournamentPrizeCollectView>().To<BoardKings.GUI.Trial.Tournament.TournamentPrizeCollectMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.GlobalChallenge.GlobalChallengeLeaderboardView>().To<BoardKings.GUI.Trial.GlobalChallenge.GlobalChallengeLeaderboardMediator>();
+			mediationBinder.Bind<ChallengePrizeCollectView>().To<ChallengePrizeCollectMediator>();
 		}
 	}
 }

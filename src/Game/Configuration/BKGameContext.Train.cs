@@ -16,6 +16,8 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<TrainUIPanelView>().To<TrainUIPanelMediator>();
 			mediationBinder.Bind<TrainNoConnectionsView>().To<TrainNoConnectionsMediator>();
 			mediationBinder.Bind<TrainSystemView>().To<TrainSystemMediator>();
+			mediationBinder.Bind<BoardKings.Mingleboard.DoubleRoundsView>().To<BoardKings.Mingleboard.DoubleRoundsMediator>();
+			mediationBinder.Bind<BoardKings.Board.BadBloodView>().To<BoardKings.Board.BadBloodMediator>();
 		}
 	}
 }

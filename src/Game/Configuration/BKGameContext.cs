@@ -229,6 +229,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BoardKings.Avatars.IAvatarsResourceProvider>().To<BoardKings.Avatars.AvatarsResourceProvider>().ToSingleton();
 			injectionBinder.Bind<MideRel.PushNotifications.Interfaces.IPushNotificationsService>().To<MideRel.PushNotifications.Concrete.PushNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IBuildingResourceProvider>().To<BuildingResourceProvider>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Building.BuildingLoader.ILandmarkProvider>().To<LandmarkProvider>().ToSingleton();
 			injectionBinder.Bind<IBuildingPhotoBoothService>().To<BuildingPhotoBoothService>().ToSingleton();
 			injectionBinder.Bind<IBuildingTileBuildingOffsetDictionary>().To<BuildingTileBuildingOffsetDictionary>().ToSingleton();
 			injectionBinder.Bind<IGridBuilderService>().To<GridBuilderService>().ToSingleton();

@@ -110,10 +110,10 @@ namespace BoardKings.LoginSettings.Mock
                     {
                         StartTimeStamp = timersConfiguration.SecondsUntilStart * TicksPerSecond + timeNow,
                         EndTimeStamp = timersConfiguration.SecondsUntilEnd * TicksPerSecond + timeNow,
-                        DefaultPathWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isPathWheel: true),
-                        DefaultBossWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(),
-                        FreePathWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isPathWheel: true,isFree:true),
-                        FreeBossWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isFree: true),
+                        DefaultPathWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isRegular: true),
+                        DefaultBossWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isRegular: false),
+                        FreePathWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isRegular: true,isDoubleValue:true),
+                        FreeBossWheel = MissionQuestMockConfiguration.GenerateMockMissionWheelConfig(isRegular: false, isDoubleValue: true),
                     };
                 case PerkTimerType.UnlockNextMultiplier:
                     if (multipliersMockConfiguration == null)

@@ -217,6 +217,9 @@ namespace BoardKings.Player
 
 		public bool IsMoving { get; set; }
 
+		// The level-up panels animate the unlocked perks unless this is turned off.
+		public bool ShowPerksAfterLevelUp { get; set; } = true;
+
 		public void SetPlayerData( PlayerData playerData )
 		{
 			_playerData = playerData;

@@ -1,3 +1,5 @@
+using BoardKings.Player;
+using BoardKings.Player.Base;
 using UnityEngine;
 
 namespace BoardKings.Scriptables
@@ -7,5 +9,26 @@ namespace BoardKings.Scriptables
     /// </summary>
     public class ScriptableStepAnimationData : ScriptableObject
     {
+        [SerializeField] private PlayerStepAnimationData[] _stepAnimations;
+
+        /// <summary>The step animation of the given movement type, null when the asset has none.</summary>
+        public PlayerStepAnimationData this[PlayerViewMovementAnimationType animationType]
+        {
+            get
+            {
+                if (_stepAnimations == null)
+                {
+                    return null;
+                }
+                foreach (PlayerStepAnimationData stepAnimation in _stepAnimations)
+                {
+                    if (stepAnimation != null && stepAnimation.AnimationType == animationType)
+                    {
+                        return stepAnimation;
+                    }
+                }
+                return null;
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using MideRel.Extensions;
 using UnityEngine;
 
 namespace MideRel.Utils

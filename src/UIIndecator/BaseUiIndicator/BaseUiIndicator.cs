@@ -35,7 +35,7 @@ namespace MiniGames
         
         public abstract void SetUIData(MiniGameUiData data);
 
-        public abstract void Init(MiniGameDificaltiProgression dificultyProgressionData, MiniGameUiIndicatorData indicatorData, MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator);
+        public abstract void Init(MiniGameDificaltiProgression dificultyProgressionData, MiniGameUiIndicatorData indicatorData, BoardKings.LayoutGame.MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator);
     }
     
 }

@@ -70,7 +70,7 @@ namespace BoardKings.Board
             var tilesCount = _currentBoardExpansion.Tiles.Count;
             var layoutId = _currentBoardExpansion.LayoutId ?? tilesCount + "TilesSquare";
             
-            PlayPreExpandAnimationSignal.Dispatch(layoutId, tilesCount, promise.Resolve);
+            PlayPreExpandAnimationSignal.Dispatch(tilesCount, promise.Resolve);
 
             return promise;
         }
@@ -83,7 +83,7 @@ namespace BoardKings.Board
             
             BoardCreationFinished.AddOnce(promise.Resolve);
             KickOffInitializeBoardSignal.Dispatch(completedExpansion);
-            BoardDataLoadedSignal.Dispatch(completedExpansion, true);
+            BoardDataLoadedSignal.Dispatch(completedExpansion, true, BoardInitializationType.GridChanged);
 
             return promise;
         }
@@ -94,7 +94,7 @@ namespace BoardKings.Board
             
             if (_playerNewPosition != null)
             {
-                PlayerModel.CurrentOnBoardIndex = _playerNewPosition.Value;
+                PlayerModel.CurrentOnBoardIndex = (byte)_playerNewPosition.Value;
                 PlayerHardMovedSignal.Dispatch();
             }
             

@@ -11,5 +11,15 @@ namespace UnityEngine
         public static float value => (float)s_rng.NextDouble();
         public static float Range(float min, float max) => min + (max - min) * (float)s_rng.NextDouble();
         public static int Range(int min, int max) => max > min ? s_rng.Next(min, max) : min;
+        // A random point inside the circle of radius 1 (uniform over the area).
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float angle = (float)(s_rng.NextDouble() * 2.0 * Math.PI);
+                float radius = (float)Math.Sqrt(s_rng.NextDouble());
+                return new Vector2(radius * (float)Math.Cos(angle), radius * (float)Math.Sin(angle));
+            }
+        }
     }
 }

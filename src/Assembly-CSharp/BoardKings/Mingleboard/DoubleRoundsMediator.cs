@@ -74,7 +74,7 @@ namespace BoardKings.Mingleboard
             MiniGameFinishedSignal.RemoveListener(OnMiniGameFinished);
         }
 
-        private void OnMiniGameStarted(int buildingIndex, bool isInactive)
+        private void OnMiniGameStarted(byte buildingIndex, bool isInactive)
         {
             if (!isInactive || BoardModel.IsOwnBoard)
                 return;
@@ -92,7 +92,7 @@ namespace BoardKings.Mingleboard
             ShowDoubleRounds();
         }
 
-        private void OnBoardDataLoaded(BoardData boardData, bool isReaload)
+        private void OnBoardDataLoaded(BoardData boardData, bool isReaload, BoardInitializationType initializationType)
         {
             if (BoardModel.IsOwnBoard)
                 return;

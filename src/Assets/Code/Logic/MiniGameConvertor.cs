@@ -42,9 +42,9 @@ namespace MiniGames
             };
         }
 
-        private static Scenario ScenarioToolToExport(List<ScenarioTool> scenarios, string eventName)
+        private static Scenario ScenarioToolToExport(List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool> scenarios, string eventName)
         {
-            ScenarioTool sc = scenarios.Find(x => x.EventTypeName == eventName);
+            BoardKings.Layouts.Tool.MiniGames.ScenarioTool sc = scenarios.Find(x => x.EventTypeName == eventName);
 
             Scenario dataOut = new Scenario();
             dataOut.EventTypeName = eventName;
@@ -56,7 +56,7 @@ namespace MiniGames
 
             dataOut.EventTypeName = sc.EventTypeName;
 
-            foreach (ActionItemTool ii in sc.Items)
+            foreach (BoardKings.Layouts.Tool.MiniGames.ActionItemTool ii in sc.Items)
             {
                 ActionItem itemOut = new ActionItem();
 
@@ -100,7 +100,7 @@ namespace MiniGames
 
             Debug.Log(data.Connections.ScenarioOnStart.Items.Count);
 
-            dataOut.ScenariosMain = new List<ScenarioTool>();
+            dataOut.ScenariosMain = new List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool>();
 
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnStart, MiniGameMainEventType.OnStart.ToString()));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnInputResulRecived, MiniGameMainEventType.OnInputRecived.ToString()));
@@ -114,21 +114,21 @@ namespace MiniGames
 
             dataOut.ScenariosMain = ClearNotValidScenarios(dataOut.ScenariosMain);
 
-            dataOut.ScenariosChooseOne = new List<ScenarioTool>();
+            dataOut.ScenariosChooseOne = new List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool>();
             dataOut.ScenariosChooseOne.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnChooseOneSellected, MiniGameChooseOneEventType.ChooseOneOnSelectOne.ToString()));
 
             dataOut.ScenariosChooseOne = ClearNotValidScenarios(dataOut.ScenariosChooseOne);
 
-            dataOut.ScenariosTimer = new List<ScenarioTool>();
+            dataOut.ScenariosTimer = new List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool>();
             dataOut.ScenariosTimer.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnTimerComplete, MiniGameTimerEventType.TimerOnComplete.ToString()));
             dataOut.ScenariosTimer = ClearNotValidScenarios(dataOut.ScenariosTimer);
 
             return dataOut;
         }
 
-        private static ScenarioTool ConvertFromExportedScenario(Scenario scenario, string EventTypeName)
+        private static BoardKings.Layouts.Tool.MiniGames.ScenarioTool ConvertFromExportedScenario(Scenario scenario, string EventTypeName)
         {
-            ScenarioTool dataOut = new ScenarioTool();
+            BoardKings.Layouts.Tool.MiniGames.ScenarioTool dataOut = new BoardKings.Layouts.Tool.MiniGames.ScenarioTool();
             dataOut.EventTypeName = scenario.EventTypeName;
 
             if (dataOut.EventTypeName == string.Empty)
@@ -138,7 +138,7 @@ namespace MiniGames
 
             foreach (ActionItem ii in scenario.Items)
             {
-                ActionItemTool itemOut = new ActionItemTool();
+                BoardKings.Layouts.Tool.MiniGames.ActionItemTool itemOut = new BoardKings.Layouts.Tool.MiniGames.ActionItemTool();
                 itemOut.Type = ii.Type;
 
                 switch (ii.Type)
@@ -209,11 +209,11 @@ namespace MiniGames
 
             return EventRelatedToMinigameModulType.None;
         }
-        private static List<ScenarioTool> ClearNotValidScenarios(List<ScenarioTool> scenarios)
+        private static List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool> ClearNotValidScenarios(List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool> scenarios)
         {
-            List<ScenarioTool> scenariosOut = new List<ScenarioTool>();
+            List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool> scenariosOut = new List<BoardKings.Layouts.Tool.MiniGames.ScenarioTool>();
 
-            foreach (ScenarioTool sc in scenarios)
+            foreach (BoardKings.Layouts.Tool.MiniGames.ScenarioTool sc in scenarios)
             {
                 if (sc.EventTypeName != string.Empty && sc.Items.Count > 0)
                 {

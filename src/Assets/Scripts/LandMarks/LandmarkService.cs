@@ -26,6 +26,7 @@ namespace BoardKings.Landmarks
 	using Economy;
 	using Landmarks.Signals;
 	using RSG;
+	using MideRel.Extensions;
 	using MideRel.Logs;
 	using Object = System.Object;
 
@@ -393,7 +394,7 @@ namespace BoardKings.Landmarks
 						CopType = CopType.LandmarkCop
 					};
 				
-					DispatchPoliceToTileSignal.Dispatch(dispatchPoliceToTileSignalContext);
+					DispatchPoliceToTileSignal.Dispatch((byte)dispatchPoliceToTileSignalContext.PathTileIndex);
 				}
 			}
 		}

@@ -2,7 +2,6 @@ using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Scriptables;
 using BoardKings.Utils;
-using Economy.Resources;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -129,7 +128,7 @@ namespace BoardKings.MissionPanel.Mayor
             long originalKeysPrice = upgradeData.Price.Keys;
             int gemsPrice = upgradeData.FullGemPrice.Value.PremiumCurrency;
             long playerKeys = playerResources.Keys;
-            int gemsToPay = missionData.LoginSettingsModel.GetMissingGems(playerKeys, originalKeysPrice, gemsPrice);
+            int gemsToPay = missionData.LoginSettingsModel.GetMissingGems(playerKeys, originalKeysPrice);
             
             SetUpPriceLabel(_buyFillerGemsPriceText, gemsToPay, playerResources.PremiumCurrency, true);
 

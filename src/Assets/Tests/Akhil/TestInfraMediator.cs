@@ -1,5 +1,4 @@
 using MideRel.InfraClient.Logging;
-using Strings;
 using strange.extensions.injector.api;
 using strange.extensions.mediation.impl;
 using UnityEngine;

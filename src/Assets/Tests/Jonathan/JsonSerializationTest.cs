@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Economy;
 using BoardKings.Player;
-using BoardKings.Time;
 using DataObjects.Player.Data.News;
 using BoardKings.Mingleboard.Data;
 using Newtonsoft.Json;

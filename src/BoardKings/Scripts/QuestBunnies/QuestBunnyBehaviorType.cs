@@ -3,6 +3,7 @@ namespace BoardKings.QuestBunnies
     public enum QuestBunnyBehaviorType
     {
         Actor,
-        Stationary
+        Stationary,
+        Default
     }
 }

@@ -33,6 +33,22 @@ namespace BoardKings.Utils.GUI
 			}
 		}
 
+		// The name of the item's currency as the texts show it.
+		public static string GetTypeCurrency(this PurchaseItemType purchaseItemType)
+		{
+			switch (purchaseItemType)
+			{
+				case PurchaseItemType.Premium:
+					return "Gems";
+				case PurchaseItemType.Keys:
+					return "Coins";
+				case PurchaseItemType.Energy:
+					return "Rolls";
+				default:
+					return purchaseItemType.ToString();
+			}
+		}
+
 		public static Color ItemColor(this PurchaseItemType purchaseItemType)
 		{
 			var newColor = Color.clear;

@@ -26,7 +26,7 @@ namespace BoardKings.CustomTools.AssetBundles
         /// <returns></returns>
         public static string GetAssetBundleRegularBuildingResourceDirectoryPath(string buildingName)
         {
-            return Path.Combine(BUILDING_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
+            return System.IO.Path.Combine(BUILDING_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace BoardKings.CustomTools.AssetBundles
         /// <returns></returns>
         public static string GetAssetBundleDependencyBuildingResourceDirectoryPath(string buildingName)
         {
-            return Path.Combine(DEPENDENCY_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
+            return System.IO.Path.Combine(DEPENDENCY_PREFABS_RESOURCE_ROOT_DIRECTORY, buildingName);
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace BoardKings.CustomTools.AssetBundles
         /// <returns></returns>
         public static string GetAssetBundleBuildingResourceName(string buildingName)
         {
-            return Path.Combine(buildingName, ASSET_BUNDLE_BUILDING_PREFAB_ASSET_NAME);
+            return System.IO.Path.Combine(buildingName, ASSET_BUNDLE_BUILDING_PREFAB_ASSET_NAME);
         }
 
         public static void SaveGeneratedRegularBuildingAssetBundlesMappingRecords(
@@ -72,7 +72,7 @@ namespace BoardKings.CustomTools.AssetBundles
         {
             string mappingRecordsJson = JsonUtil.Serialize(mappingRecords);
 
-            string jsonRelativePath = Path.Combine(rootDirectory, jsonFilename);
+            string jsonRelativePath = System.IO.Path.Combine(rootDirectory, jsonFilename);
             string jsonFullPath = GetFullAssetPath(jsonRelativePath);
 
             SaveAssetBundlesJson(mappingRecordsJson, jsonFullPath);
@@ -104,7 +104,7 @@ namespace BoardKings.CustomTools.AssetBundles
 
         private static string GetFullAssetPath(string relativePath)
         {
-            return Path.Combine(ASSETS_PATH_PREFIX, relativePath);
+            return System.IO.Path.Combine(ASSETS_PATH_PREFIX, relativePath);
         }
 
         /// <summary>

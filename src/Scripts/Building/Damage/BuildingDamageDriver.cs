@@ -73,7 +73,7 @@ namespace BoardKings.Building.Damage {
 
             if (meshName.StartsWith("ColorMap")) {
 
-                SetupRenderer(meshRenderer, isLandmark ? BreakCategoryType.Landmark : BreakCategoryType.Building, "_Color_Map");
+                SetupRenderer(meshRenderer, isLandmark ? BreakCategoryType.LandmarkColor : BreakCategoryType.Color, "_Color_Map");
 
             } else if (meshName.StartsWith("Unlit")) {
 

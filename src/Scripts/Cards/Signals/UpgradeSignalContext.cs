@@ -7,7 +7,7 @@ namespace BoardKings.Building.Signals
 public class BuildingUpgradeRequestContext
 {
     public BaseQuestData     QuestData        = null;
-    public BKResource        VisualPrice      = null;
+    public BKResource        VisualPrice;
     public bool              IsFromQuestMenu  = false;
     public Promise           CallbackPromise  = null;
 }

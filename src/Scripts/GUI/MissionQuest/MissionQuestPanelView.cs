@@ -283,8 +283,8 @@ namespace BoardKings.GUI.MissionQuest
             //By default the tutorial panel has a method to hide itself so removing it.
             _missionQuestTutorialController.TutorialEndedSignal.AddOnce(() => HideTutorialPanel(isMassiveTrail));
             
-            _missionQuestTutorialController.ShowHidePanel(show: true, showFirst: firstShow, showRest: !firstShow);
-            _missionQuestTutorialController.StartTutorialSequence(numberOfActs, repeat: !autoHide);
+            _missionQuestTutorialController.ShowHidePanel(true, firstShow, !firstShow);
+            _missionQuestTutorialController.StartTutorialSequence(numberOfActs, !autoHide);
         }
 
         public void StartMassiveTrailTutorial()
@@ -343,7 +343,7 @@ namespace BoardKings.GUI.MissionQuest
         /// </summary>
         public void HideTutorialPanel(bool isMassiveTrail)
         {
-            _missionQuestTutorialController.ShowHidePanel(show: false, showFirst: false, showRest: true);
+            _missionQuestTutorialController.ShowHidePanel(false, false, true);
             ShowHideInfoButton(true);
             ShowHideCloseButton(true);
             SetIsMassiveTrail(isMassiveTrail);
@@ -469,7 +469,7 @@ namespace BoardKings.GUI.MissionQuest
   
         public IPromise ShowPrize(BKResource prize, MissionQuestPrizeType type, GameObject landmark, ISFXManager sfxManager)
         {
-            if (type == MissionQuestPrizeType.NoPrize || prize.IsZero)
+            if (type == MissionQuestPrizeType.None || prize.IsZero)
                 return Promise.Resolved();
 
             int parentCanvasOrder = GetComponentsInChildren<Canvas>().Max(canvas => canvas.sortingOrder);
@@ -505,7 +505,7 @@ namespace BoardKings.GUI.MissionQuest
             float scaleDuration = immediate ? 0 : 0.33f;
             _progressionButton.transform.DOScale(targetScale, scaleDuration)
                 .SetEase(Ease.OutBack)
-                .OnComplete(promise.SafeResolve);
+                .OnComplete(promise.Resolve);
 
             return promise;
         }
@@ -564,7 +564,7 @@ namespace BoardKings.GUI.MissionQuest
                 return;
             }
             
-            _missionQuestChestInfo.Hide();
+            _missionQuestChestInfo.Hide(0);
         }
 
         #endregion

@@ -315,8 +315,8 @@ namespace BoardKings.GUI.MissionQuest
                 }
                 else
                 {
-                    MediatedView.StartTutorial(startFromBeginning: true, withDelay: true, actsNumber: TUTORIAL_FULL_ACT_NUMBER,
-                        playerCanSkip: PlatformersService.IsMassiveTrailActive);
+                    MediatedView.StartTutorial(firstShow: true, autoHide: true, numberOfActs: TUTORIAL_FULL_ACT_NUMBER,
+                        isMassiveTrail: PlatformersService.IsMassiveTrailActive);
                     DisplayManager.UseDisplayer<IMissionQuestWheelDisplayer>(this, wheelDisplayer =>
                     {
                         wheelDisplayer.OpenCloseWheel(false, true);
@@ -919,10 +919,10 @@ namespace BoardKings.GUI.MissionQuest
             DisplayManager.UseDisplayer<IMissionQuestWheelDisplayer>(this,  wheelDisplayer => wheelDisplayer.EnableWheel(false));
             _showingInfo = true;
             MediatedView.StartTutorial(
-                startFromBeginning: false,
-                withDelay: false,
-                actsNumber: TUTORIAL_PARTIAL_ACT_NUMBER,
-                playerCanSkip: PlatformersService.IsMassiveTrailActive);
+                firstShow: false,
+                autoHide: false,
+                numberOfActs: TUTORIAL_PARTIAL_ACT_NUMBER,
+                isMassiveTrail: PlatformersService.IsMassiveTrailActive);
         }
 
         private void OnCloseRequested()

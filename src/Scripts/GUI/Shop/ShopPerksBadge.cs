@@ -2,7 +2,6 @@ using UnityEngine.UI;
 
 namespace BoardKings.GUI.Shop
 {
-    using BoardKings.BoostCase;
     using BoardKings.Utils;
     using UnityEngine;
 

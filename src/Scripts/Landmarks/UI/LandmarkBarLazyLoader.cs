@@ -38,7 +38,7 @@ namespace BoardKings.Landmarks.UI
             if (!LandmarkService.IsLandmarksFeatureCapReached 
                 || !FeatureFlagsModel.IsAbleToClickOnBuildingToShowLandmarks)
             {
-                TryClosePanel(UIPanelType.LandmarkBar);
+                TryClosePanel(UIPanelType.LandmarkBar, null);
                 return;
             }
 

@@ -9,7 +9,7 @@ namespace BoardKings.Automation.ExtendedQueries
     {
         protected ExtendedQueryResult[] GetResults(bool isHigh)
         {
-            var scripts = FindObjectsOfType<MonoBehaviour>();        
+            var scripts = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>();        
             var layoutGameInput = scripts.OfType<ILayoutGameInputHandler>().FirstOrDefault();
             if (layoutGameInput == null)
             {

@@ -1,4 +1,5 @@
 using System.Collections;
+using BoardKings.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,6 +5,8 @@ namespace BoardKings.Music
 		Local,
 		Mingle,
 		Gatcha,
-		None
+		None,
+		TownHall,
+		Party
 	}
 }

@@ -117,7 +117,7 @@ namespace BoardKings.GUI.LevelUp
                 return;
             }
 
-            ChangeMusicSignal.Dispatch(MusicType.TownHall, 0.0f);
+            ChangeMusicSignal.Dispatch(MusicType.TownHall);
 
             _signalContext = signalContext;
 
@@ -306,7 +306,7 @@ namespace BoardKings.GUI.LevelUp
                     });
             }
 
-            ChangeMusicSignal.Dispatch(MusicType.Local, 0.0f);
+            ChangeMusicSignal.Dispatch(MusicType.Local);
 
             TownHallService.FinishSequence();
 

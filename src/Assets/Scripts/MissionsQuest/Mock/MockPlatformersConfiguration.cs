@@ -75,7 +75,7 @@ namespace BoardKings.MissonQuest.Mock
                 {
                     PlatformerId = mockConfiguration.PlatformerId,
                     MissionId = mockConfiguration.PlatformerId + i,
-                    MissionStatusType = mockConfiguration.TimeTillEndOfMissionInSec > 0 ? PlayerMissionStatusType.InProgress : PlayerMissionStatusType.DaubApproved,
+                    MissionStatusType = mockConfiguration.TimeTillEndOfMissionInSec > 0 ? PlayerMissionStatusType.OnGoing : PlayerMissionStatusType.OutOfDuration,
                     EnergyThreshold = mockConfiguration.EnergyThreshold,
                     MissionEnergy = mockConfiguration.EnergyItemsStartWith,
                     CurrentLocation = mockConfiguration.StartingLocation,

@@ -41,9 +41,9 @@ namespace BoardKings.Effects
         {
             var carrotsToEmit = (int)(context.ResourceAmount * COIN_PARTICLES_EMITTED_PER_COIN);
 
-            var effect = EffectManager.GetEffect<BasicEmitterEffect>("CarrotExplosionEffect");
+            var effect = EffectManager.BorrowEffect<BasicEmitterEffect>("CarrotExplosionEffect");
             effect.Emit(carrotsToEmit, context.WorldPosition, Quaternion.identity);
-            effect.OnParticlesFinish += effect.Dispose;
+            effect.OnParticlesFinish += () => EffectManager.ReturnBorrowedEffect(effect);
         }
     }
 }

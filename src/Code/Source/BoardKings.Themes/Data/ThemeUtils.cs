@@ -65,6 +65,11 @@ namespace BoardKings.Themes.Data
             }
         }
 
+        public static void CleanSkin(this GameObject target, IThemeStrategy<IPlayerSkinAssets> strategy)
+        {
+            Apply(target, renderer => null, renderer => strategy.IsNameValid(renderer.name.ToLowerInvariant()));
+        }
+
         // gives each selected renderer the material picked for it; a renderer with nothing picked keeps its own
         private static void Apply(GameObject target, Func<Renderer, Material> pick, Func<Renderer, bool> select = null)
         {

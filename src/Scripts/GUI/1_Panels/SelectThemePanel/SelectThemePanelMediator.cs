@@ -276,7 +276,7 @@ namespace BoardKings.GUI.SelectTheme
                 DelayedDispatcher.DelayedPromise(DelayBeforeInventoryOpen)
                     .Then(() =>
                     {
-                        displayer.ShowOnTheme(OpenInventorySourceType.ThemeSelect, selectedThemeId);
+                        displayer.ShowOnTheme(OpenInventorySourceType.ThemeSelect, selectedThemeId, true, true);
                     });    //The inventory should start opening.
                 
                 ans = MediatedView.CloseAndTransportChosenBoxToInventory(inventoryPosition).Finally(() =>

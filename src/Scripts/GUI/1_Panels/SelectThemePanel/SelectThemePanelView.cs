@@ -85,11 +85,11 @@ namespace BoardKings.GUI.SelectTheme
                JalsaVio.Log("Theme boxes list is empty while trying to play select theme!", LogLevelType.Error); 
             }
             
-            _onlyOpenThemeBox = _themeBoxes.GetFirst();
+            _onlyOpenThemeBox = _themeBoxes.GetFirstOrDefault();
 
             Promise.Sequence(ShowBoxesInSequence,
                 () => delayedDispatcher.DelayedPromise(_waitBeforeOpen),
-                () => _onlyOpenThemeBox.OpenSequence(),
+                () => _onlyOpenThemeBox.OpenSequence(false),
                 () => delayedDispatcher.DelayedPromise(_waitAfterOpen),
                 () =>
                 {

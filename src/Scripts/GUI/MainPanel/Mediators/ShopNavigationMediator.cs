@@ -15,7 +15,7 @@ namespace BoardKings.GUI.MainPanel
 
 		private void PressedShop()
 		{
-			GetSignal<OpenShopSignal>().Dispatch(new ShopOpenParameters(OpenShopSourceType.Menu));
+			GetSignal<OpenShopSignal>().Dispatch(new ShopOpenParameters(PurchaseTriggerType.Menu));
 		}
 
 		private void SpecialOfferSetUp(BoardKings.Shop.SpecialOfferWrapper specialOffer)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using MideRel.Extensions;
 using JaldeLia.TestingAutomation.Queries.Extended;
 using UnityEngine;
 

@@ -15,6 +15,7 @@ namespace MiniGames
         public Transform TransitionLookAtPoint;
         public GameObject CollectableReward;
         public Transform UiPointProgress;
+        public Transform UiPointTimer;
         public Transform DamageIndicationPoint;
         public Transform RewardCameraPoint;
         public Transform IdleObjectPoint;

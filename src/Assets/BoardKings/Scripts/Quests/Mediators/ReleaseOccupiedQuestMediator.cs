@@ -34,7 +34,7 @@ namespace BoardKings.Quests
       if( CanAffordUpgrade( MediatedBaseBuildingQuestView.QuestData.UpgradeData ) )
       {
         var data = MediatedBaseBuildingQuestView.QuestData.UpgradeData;
-        RequestBuildingUpgradeSignal.Dispatch( new BuildingUpgradeRequestContext { QuestData = data, VisualPrice = data.ReleaseOccupiedWithGems.Value, IsFromQuestMenu = false } );
+        RequestBuildingUpgradeSignal.Dispatch( data, false );
       }
       else
       {

@@ -62,6 +62,8 @@ namespace BoardKings.Player
 
 		bool IsMoving { get; set; }
 
+		bool ShowPerksAfterLevelUp { get; set; }
+
 		void SetPlayerData( PlayerData playerData );
 
 		string LockResources();

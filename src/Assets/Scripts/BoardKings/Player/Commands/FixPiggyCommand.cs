@@ -27,7 +27,7 @@ namespace BoardKings.Player.Commands
             }     
             
             piggyAvatarData.BuildingData.IsDamaged = false;
-            BuildingDataChangedSignal.Dispatch(piggyAvatarData.BuildingIndex);
+            BuildingDataChangedSignal.Dispatch();
         }
     }
 }

@@ -6,5 +6,7 @@ namespace BoardKings.Player.Profile
 	public interface IProfilePictureLoader
 	{
 		Action<Sprite> UpdateSprite { get; set; }
+
+		void Reset();
 	}
 }

@@ -51,6 +51,10 @@ namespace BoardKings.Building
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }
 
+        [UsedImplicitly]
+        [Inject]
+        public ILandmarkProvider LandmarkProvider { get; private set; }
+
         #region Properties
 
         private const int DEPENDENCY_WORLD_INDEX = 0;
@@ -195,6 +199,14 @@ namespace BoardKings.Building
             });
             
             return resultPromise;
+        }
+
+        /// <summary>
+        /// An inactive instance of the landmark, from the landmark bundles.
+        /// </summary>
+        public IPromise<ILoadedBuilding> GetLandmark(int landmarkId)
+        {
+            return LandmarkProvider.GetAsset(landmarkId);
         }
 
         public bool TryGetNextLevelData(BuildingData buildingData, out BuildingData nextBuildingData)

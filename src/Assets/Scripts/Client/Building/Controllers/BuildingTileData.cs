@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BoardKings.Board;
 using BoardKings.Core;
 using BoardKings.Grid;
+using BoardKings.Layouts.Definitions;
 using UnityEngine;
 
 namespace BoardKings.Building
@@ -12,6 +13,8 @@ namespace BoardKings.Building
         public DirectionType FacingDirection;
         public List<GridCellData> GridCells = new List<GridCellData>();
         public BuildingData BuildingData;
+        // The layout's definition of the building that stands on this tile
+        public DefinitionBuilding BuildingDefinition;
 
         /// <summary>
         /// Average world position of the tile's grid cells

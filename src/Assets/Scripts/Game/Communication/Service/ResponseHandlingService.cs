@@ -160,10 +160,10 @@ namespace BoardKings.Game.Communication
 
 		private void SendAnalyticsError(string errorMessage, int errorCode, string endpoint)
 		{
-			string endpointAsString = endpoint;
+			ServerActionType endpointAsString = default(ServerActionType);
 			if (ClientEndpointCodes.Map.ContainsKey(endpoint))
 			{
-				endpointAsString = ClientEndpointCodes.Map[endpoint].ToString();
+				endpointAsString = ClientEndpointCodes.Map[endpoint];
 			}
 
 			var analyticsEvent = new BKAnalyticsEventServerError(errorMessage, errorCode, endpointAsString);

@@ -42,10 +42,10 @@ namespace BoardKings.Game.StartupSequence.Commands
         {
             ServerResponseLogin lastResponse = SessionModel.LastLoginResponse;
             var questTiles = lastResponse.RemoteBoardOwner == null ? lastResponse.LocalQuestItemTiles : lastResponse.MingleQuestItemTiles;
-            LayoutQuestServiceUpdater.SetQuestItems(questTiles);
+            LayoutQuestServiceUpdater.SetQuestItems(questTiles, false);
 
             var questupgradedata = lastResponse.Quests.FirstOrDefault(quest => quest.QuestType == QuestType.NewLayout);
-            LayoutQuestServiceUpdater.SetLayoutQuest(questupgradedata);
+            LayoutQuestServiceUpdater.SetLayoutQuest(questupgradedata, false, true);
             
             
             // Cutscene handler

@@ -11,7 +11,8 @@ namespace BoardKings.GUI.Challenge
         public enum ResourceRewardVisualSize
         {
             Regular,
-            Big
+            Big,
+            Medium
         }
 
         private const float SIZE_BUFFER = 5f;

@@ -11,6 +11,7 @@ namespace BoardKings.Landmarks
 		LandmarkDamaged,
 		LandmarkDestroyed,
 		LandmarkOccupyed,
-		BuildingQuickExpanding
+		BuildingQuickExpanding,
+		BuildingSomethingElseBuilt
 	}
 }

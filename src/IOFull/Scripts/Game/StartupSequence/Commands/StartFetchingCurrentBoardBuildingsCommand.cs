@@ -27,7 +27,7 @@ namespace BoardKings.Game.StartupSequence.Commands
             var buildingModulesToLoad = BoardModel.BuildingTiles
                 .Select(x => x.BuildingData);
             var levelLookahead = BoardModel.IsOwnBoard ? BUILDING_AVAILABILITY_LEVEL_LOOKAHEAD_OWN_BOARD : BUILDING_AVAILABILITY_LEVEL_LOOKAHEAD_REMOTE_BOARD;
-            LoginContext.BuildingAvailabilityPromise = BuildingResourceProvider.WaitForBuildingImmediateAvailability(1, buildingModulesToLoad, BUILDING_AVAILABILITY_WAIT_TIMEOUT, levelLookahead);
+            LoginContext.BuildingAvailabilityPromise = BuildingResourceProvider.WaitForBuildingImmediateAvailability(buildingModulesToLoad, BUILDING_AVAILABILITY_WAIT_TIMEOUT, levelLookahead);
         }
     }
 }

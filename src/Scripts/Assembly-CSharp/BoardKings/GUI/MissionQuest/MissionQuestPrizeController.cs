@@ -317,7 +317,7 @@ namespace BoardKings.GUI.MissionQuest
                 return;
             }
 
-            for (var i = 0; i < _rewardProxy.ChestParts.Count; i++)
+            for (var i = 0; i < _rewardProxy.ChestParts.Length; i++)
             {
                 var chestPart = _rewardProxy.ChestParts[i];
 

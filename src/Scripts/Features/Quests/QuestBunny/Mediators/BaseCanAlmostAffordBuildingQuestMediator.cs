@@ -67,8 +67,8 @@ namespace BoardKings.Quests
 
 			if (LoginSettingsModel == null) return;
 
-			int gemsToPay = LoginSettingsModel.GetMissingGems(physicalKeys: resourcesClone.Keys,
-				keyPrice: origPrice.Keys, fullGemPrice: quest.FullGemPrice.Value.PremiumCurrency);
+			int gemsToPay = LoginSettingsModel.GetMissingGems(resourcesClone.Keys,
+				origPrice.Keys);
 			// Money display
 			maskedPrice.Keys = origPrice.Keys - keysMissing;
 			// Gem display
@@ -89,9 +89,8 @@ namespace BoardKings.Quests
 			}
 			else
 			{
-				int GemsToPay = LoginSettingsModel.GetMissingGems(physicalKeys: ResourcesModel.Keys,
-					keyPrice: CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.Price.Keys,
-					fullGemPrice: CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.FullGemPrice.Value.PremiumCurrency);
+				int GemsToPay = LoginSettingsModel.GetMissingGems(ResourcesModel.Keys,
+					CanAlmostAffordBuildingQuestView.QuestData.UpgradeData.Price.Keys);
 
 				if (ResourcesModel.PremiumCurrency >= GemsToPay)
 				{
@@ -102,12 +101,7 @@ namespace BoardKings.Quests
 						PremiumCurrency = GemsToPay
 					};
 
-					RequestBuildingUpgradeSignal.Dispatch(new BuildingUpgradeRequestContext
-					{
-						QuestData = MediatedBaseBuildingQuestView.QuestData.UpgradeData,
-						VisualPrice = visualPrice,
-						IsFromQuestMenu = false
-					});
+					RequestBuildingUpgradeSignal.Dispatch(MediatedBaseBuildingQuestView.QuestData.UpgradeData, false);
 				}
 				else
 				{

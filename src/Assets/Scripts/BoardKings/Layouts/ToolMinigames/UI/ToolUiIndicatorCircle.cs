@@ -13,12 +13,12 @@ namespace BoardKings.Layouts.Tool.MiniGames
         float _result;
         bool _isHigh;
         MiniGameDificaltiProgression _difficultyProgressionData;
-        MiniGameInputNew _inputReciver;
+        BoardKings.LayoutGame.MiniGameInputNew _inputReciver;
 
         private float _speed = 3f;
 
         public override void Init(MiniGameDificaltiProgression difficultyProgressionData, MiniGameUiIndicatorData indicatorData,
-            MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator = null)
+            BoardKings.LayoutGame.MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator = null)
         {
             _inputReciver = inputReciver;
             _difficultyProgressionData = difficultyProgressionData;

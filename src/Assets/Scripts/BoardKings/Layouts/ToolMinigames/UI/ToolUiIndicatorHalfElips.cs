@@ -14,7 +14,7 @@ namespace BoardKings.Layouts.Tool.MiniGames
         [SerializeField] private AnimationCurve _curve;
 
         MiniGameDificaltiProgression _dificaltyProgressionData;
-        MiniGameInputNew _inputReciver;
+        BoardKings.LayoutGame.MiniGameInputNew _inputReciver;
 
         private float _curValue, _targetValue;
         [SerializeField] private float rounds = 5.5f;
@@ -22,7 +22,7 @@ namespace BoardKings.Layouts.Tool.MiniGames
         private float timeDumper = 0.6f;
 
         public override void Init(MiniGameDificaltiProgression dificaltyProgressionData, MiniGameUiIndicatorData indicatorData,
-            MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator = null)
+            BoardKings.LayoutGame.MiniGameInputNew inputReciver, ILayoutGameCommunicator communicator = null)
         {
             _inputReciver = inputReciver;
             _dificaltyProgressionData = dificaltyProgressionData;

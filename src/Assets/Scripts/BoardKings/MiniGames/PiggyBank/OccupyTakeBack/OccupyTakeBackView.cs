@@ -46,6 +46,16 @@ namespace BoardKings.Minigames.Occupy.TakeBack
 		    gameCameraService.ShakeCamera.Dispatch(_actionShake);
 		}
 	    
+	    // Before the view goes back to its pool: it no longer stands for the occupier, and no one waits on its animation.
+	    public void Cleanup()
+	    {
+	        Occupier = null;
+	        if (OnTakeBackAnimationFinished != null)
+	        {
+	            OnTakeBackAnimationFinished.RemoveAllListeners();
+	        }
+	    }
+
 	    private void TakeBackAnimationFinished()
 	    {
 	        _animator.StopPlayback();

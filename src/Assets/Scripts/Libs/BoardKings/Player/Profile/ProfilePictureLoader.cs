@@ -32,6 +32,12 @@ namespace BoardKings.Player.Profile
 			}
 		}
 
+		// The holder lets go: the loaded picture is no longer handed to it.
+		public void Reset()
+		{
+			_updateSprite = null;
+		}
+
 		private void OnPromiseFailed(Exception obj)
 		{
 			_updateSprite.SafeInvoke(_profilePictureProvider.DefaultAvatar);

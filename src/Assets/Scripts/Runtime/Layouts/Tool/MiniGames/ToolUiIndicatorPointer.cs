@@ -15,14 +15,14 @@ namespace BoardKings.Layouts.Tool.MiniGames
         private float _result;
         private bool _isHigh;
         private MiniGameDificaltiProgression _dificaltyProgressionData;
-        private MiniGameInputNew _inputReciver;
+        private BoardKings.LayoutGame.MiniGameInputNew _inputReciver;
 
         private float _speed = 6;
 
         public override void Init(
             MiniGameDificaltiProgression dificaltyProgressionData,
             MiniGameUiIndicatorData indicatorData,
-            MiniGameInputNew inputReciver,
+            BoardKings.LayoutGame.MiniGameInputNew inputReciver,
             ILayoutGameCommunicator communicator = null)
         {
             _inputReciver = inputReciver;

@@ -8,5 +8,6 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
         public BasePlayer Player;
         public TravelType TravelType;
         public bool IsSuggested;
+        public long? RevengeTimeEndTimeStamp;
     }
 }

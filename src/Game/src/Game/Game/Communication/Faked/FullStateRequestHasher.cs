@@ -71,7 +71,7 @@ namespace BoardKings.Game.Communication.Fake
 
         private string GetRemoteTilesHash()
         {
-            List<RemotePathTileData> remoteTiles = BoardModel.CurrenMingleTileTypeDistribution;
+            IList<RemotePathTileData> remoteTiles = BoardModel.CurrenMingleTileTypeDistribution;
             if (remoteTiles == null)
 			{
 				return null;
@@ -94,7 +94,7 @@ namespace BoardKings.Game.Communication.Fake
 			}
 
             StringBuilder quests = new StringBuilder();
-            foreach (BuildingUpgradeData quest in QuestModel.BuildingUpgradesData)
+            foreach (BuildingUpgradeData quest in QuestModel.IterateBuildingUpgradeData())
             {
                 quests.Append(GetQuestString(quest));
             }

@@ -10,6 +10,24 @@ namespace BoardKings.Utils
             return transform as RectTransform;
         }
 
+        /// <summary>
+        /// Sets the local x and y scale, keeping z.
+        /// </summary>
+        public static void SetLocalScale2D(this Transform transform, float scale)
+        {
+            transform.localScale = new Vector3(scale, scale, transform.localScale.z);
+        }
+
+        /// <summary>
+        /// Puts the transform at its parent's origin: no local offset, no rotation, unit scale.
+        /// </summary>
+        public static void ResetLocalTransformations(this Transform transform)
+        {
+            transform.localPosition = Vector3.zero;
+            transform.localRotation = Quaternion.identity;
+            transform.localScale = Vector3.one;
+        }
+
         public static void SafeSetActive(this GameObject gameObject, bool isActive)
         {
             if (gameObject != null && gameObject.activeSelf != isActive)

@@ -13,7 +13,7 @@ namespace BoardKings.Utils
             }
         }
 
-        public static void SetAlpha(Image image, float alpha)
+        public static void SetAlpha(this Image image, float alpha)
         {
             Color color = image.color;
             color.a = alpha;

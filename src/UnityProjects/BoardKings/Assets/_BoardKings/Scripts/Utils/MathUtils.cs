@@ -7,7 +7,7 @@ namespace BoardKings.Utils
         /// <summary>
         /// Converts to int, clamping values beyond the int range instead of overflowing.
         /// </summary>
-        public static int SafeConvertToInt(long value)
+        public static int SafeConvertToInt(this long value)
         {
             return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, value));
         }

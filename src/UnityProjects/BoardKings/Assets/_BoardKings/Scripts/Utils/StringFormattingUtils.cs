@@ -108,6 +108,22 @@ namespace BoardKings.Utils
         }
 
         /// <summary>
+        /// The amount with commas and a plus before it ("+1,500").
+        /// </summary>
+        public static string GetAdditionCommaCurrencyText(this long amount)
+        {
+            return GetAdditionCurrencyText(GetCommaCurrency(amount));
+        }
+
+        /// <summary>
+        /// The percentage with its sign ("25%").
+        /// </summary>
+        public static string GetPercentageText(this int percentage)
+        {
+            return percentage.ToString(CultureInfo.InvariantCulture) + "%";
+        }
+
+        /// <summary>
         /// The amount with the plus after it ("1,500+").
         /// </summary>
         public static string GetPostAdditionCurrencyText(this long amount)

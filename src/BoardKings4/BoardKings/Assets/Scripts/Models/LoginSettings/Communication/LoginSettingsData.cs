@@ -85,5 +85,7 @@ namespace BoardKings.LoginSettings
         public TermsOfUseSettings TermsOfUseSettings { get; set; }
 
         public BoardKings.PartyMode.Communication.PartySettings PartySettings { get; set; }
+
+        public bool IsShowLoadingNotification { get; set; }
     }
 }

@@ -22,6 +22,8 @@ namespace BoardKings.Mingleboard.Data
 
 		public int BonusPercentages { get; set; }
 
+		public int RoundsCount { get; set; }
+
 		#endregion
 	}
 }

@@ -39,7 +39,7 @@ namespace MideRel.Ioc
             ArgumentValidator.AssertNotNull(sourceType, "sourceType");
             ArgumentValidator.AssertNotNull(concreteType, "concreteType");
 
-            if (!concreteType.IsClass || !concreteType.IsDerivingFrom(sourceType))
+            if (!concreteType.IsClass || !BoardKings.Utils.BKReflectionUtils.IsDerivingFrom(concreteType, sourceType))
             {
                 throw new InvalidOperationException(string.Format(WRONG_REGISTRATION, concreteType.FullName,
                     sourceType.FullName));
