@@ -165,8 +165,8 @@ namespace BoardKings.GUI.LevelUp
                     return new CapacityIndicatorParameters()
                     {
                         CurrentAmount = ResourcesModel.Energy,
-                        OldCapacity = PlayerModel.BaseMaxEnergy,
-                        NewCapacity = PlayerModel.BaseMaxEnergy + additionCount
+                        OldCapacity = PlayerModel.MaxEnergy,
+                        NewCapacity = PlayerModel.MaxEnergy + additionCount
                     };
             }
 

@@ -198,7 +198,7 @@ namespace BoardKings.DownloadingStats
 			return true;
 		}
 
-		private void UiShopOpened(ShopOpenParameters param)
+		private void UiShopOpened(OpenShopSourceType openShopSource, BoardKings.Economy.PurchaseItemType shopItemToOpenWith)
 		{
 			isShopOpened = true;
 		}
