@@ -35,6 +35,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ShopResourceBoughtSignal>().ToSingleton();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MainPanel.ShopNavigationView>().To<BoardKings.GUI.MainPanel.ShopNavigationMediator>();
 		}
 	}
 }
