@@ -69,16 +69,18 @@ public class FastPool
 		GameObject clone = null;
 		while (clone == null && _cache.Count > 0)
 			clone = _cache.Pop();
+		// a new clone wakes (Awake, its mediator's registration, Start); only a clone taken again from the cache is told OnFastInstantiate
 		if (clone == null)
-			clone = Object.Instantiate(_source, parent);
-		else
 		{
-			Transform t = clone.transform;
-			t.SetParent(parent, false);
-			t.localPosition = _source.transform.localPosition;
-			t.localRotation = _source.transform.localRotation;
-			t.localScale = _source.transform.localScale;
+			clone = Object.Instantiate(_source, parent);
+			clone.SetActive(true);
+			return clone;
 		}
+		Transform t = clone.transform;
+		t.SetParent(parent, false);
+		t.localPosition = _source.transform.localPosition;
+		t.localRotation = _source.transform.localRotation;
+		t.localScale = _source.transform.localScale;
 		clone.SetActive(true);
 		if (NotificationType == PoolItemNotificationType.Interface || NotificationType == PoolItemNotificationType.OnSpawn)
 			foreach (IFastPoolItem item in clone.GetComponentsInChildren<IFastPoolItem>(true))

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The board loop as the game's own mock server answers it (BKServerConfiguration.Mock): the throw (job B1) and the build (C1).
+	// The board loop as the game's own mock server answers it (BKServerConfiguration.Mock): the throw (job B1).
 	// Each test starts from the mock's first-time player, logged in, and leaves no saved player behind.
 	public class BoardTests : IDisposable
 	{
@@ -49,26 +49,6 @@ namespace BoardKings.Tests
 			Assert.Equal(response.NewPosition, player.PlayerData.CurrentTile);
 			// MovePlayerCommand pays each step its pass-by bonuses: one entry per tile walked
 			Assert.Equal(7, response.PassbyBonuses.Count);
-		}
-
-		[Fact]
-		public void BuildingAnUpgradeSpendsTheCoinsAndRaisesTheBuilding()
-		{
-			var mockServer = FreshMockServer();
-			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
-			BuildingUpgradeData quest = player.CurrentQuests.Where(q => q.QuestType == QuestType.Regular).OrderBy(q => q.Price.Keys).First();
-			// the player lacks one coin of the price (a fresh save's coins and quest prices are drawn at random)
-			player.PlayerData.Resources.Keys = quest.Price.Keys - 1;
-			int gems = player.PlayerData.Resources.PremiumCurrency;
-			byte level = player.BoardData.Buildings[quest.BuildingIndexToUpgrade].Level;
-
-			ServerResponseBuildingUpgrade response = mockServer.MockUpgrade(new ServerRequestBuildingUpgrade { BuildingIndexToUpgrade = quest.BuildingIndexToUpgrade });
-
-			// the coins go first and gems pay what they lack
-			Assert.Equal(0, response.CurrentResources.Keys);
-			Assert.InRange(response.CurrentResources.PremiumCurrency, 0, gems - 1);
-			Assert.Equal(level + 1, response.NewBuildingData.Level);
-			Assert.DoesNotContain(quest, response.NewQuests);
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Example;
 using BoardKings.Game;
+using BoardKings.Game.ServerMock.Server;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
@@ -18,6 +19,8 @@ namespace BoardKings.Tests
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
+		// the player that the mock server makes for a guest on this device
+		public const string MockPlayer = "default dana";
 
 		private static GameRun _current;
 
@@ -40,7 +43,12 @@ namespace BoardKings.Tests
 		{
 			UnityPlayer.Reset();
 			Context.Reset();
-			if (firstStart) PlayerPrefs.DeleteAll();
+			if (firstStart)
+			{
+				PlayerPrefs.DeleteAll();
+				// the mock server's players that this process has loaded go with their saves
+				MockServerPlayerData.ClearPlayerData(MockPlayer);
+			}
 			_current = new GameRun();
 			Scenes.Register();
 			UnityPlayer.LoadScene("preloader_scene");

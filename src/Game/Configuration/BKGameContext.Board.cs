@@ -41,6 +41,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();
 			commandBinder.Bind<MovePlayerFinishedSignal>().To<MovePlayerFinishedCommand>();
+			commandBinder.Bind<RequestBuildingUpgradeSignal>().To<RequestBuildingUpgradeCommand>();
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
 			mediationBinder.Bind<BoardView>().To<BoardMediator>();

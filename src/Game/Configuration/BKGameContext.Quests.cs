@@ -12,11 +12,14 @@ namespace BoardKings.Game.Configuration
 		partial void BindQuests()
 		{
 			injectionBinder.Bind<ShowBunnysPointingToQuestSignal>().ToSingleton();
+			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
 			commandBinder.Bind<CleanQuestsSignal>().To<CleanQuestsCommand>();
 			commandBinder.Bind<ResponseLandingQuestPurchaseSuccessSignal>().To<ResponseLandingQuestPurchaseSuccessCommand>();
 			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
 			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
+			mediationBinder.Bind<SaleQuestView>().To<BuildingQuestViewMediator>().ToAbstraction<BuildingQuestView>();
+			mediationBinder.Bind<QuickRecoveryBuildingQuestView>().To<BuildingQuestViewMediator>().ToAbstraction<BuildingQuestView>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
 			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
 			mediationBinder.Bind<PoliceQuestView>().To<PoliceQuestMediator>();
