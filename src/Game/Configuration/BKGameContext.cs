@@ -143,6 +143,7 @@ namespace BoardKings.Game.Configuration
 			BindAnalytics();
 			BindServer();
 			BindBoard();
+			BindMainPanel();
 			BindBoardBuilder();
 			BindShop();
 			BindStickerBook();
@@ -165,6 +166,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindAnalytics();
 		partial void BindServer();
 		partial void BindBoard();
+		partial void BindMainPanel();
 		partial void BindBoardBuilder();
 		partial void BindShop();
 		partial void BindStickerBook();

@@ -27,6 +27,7 @@ namespace BoardKings.Landmarks
 	using Landmarks.Signals;
 	using RSG;
 	using MideRel.Logs;
+	using MideRel.Extensions;
 	using Object = System.Object;
 
 	public class LandmarkService : ILandmarkService
@@ -393,7 +394,7 @@ namespace BoardKings.Landmarks
 						CopType = CopType.LandmarkCop
 					};
 				
-					DispatchPoliceToTileSignal.Dispatch(dispatchPoliceToTileSignalContext);
+					DispatchPoliceToTileSignal.Dispatch((byte)dispatchPoliceToTileSignalContext.PathTileIndex);
 				}
 			}
 		}

@@ -13,5 +13,9 @@ namespace BoardKings.Services
 		bool CanOpenStickerPacks { get; }
 
 		bool CanOpenMissionQuest { get; }
+
+		bool CanOpenProgressionMap { get; }
+
+		bool IsProcessingQuest { get; set; }
 	}
 }

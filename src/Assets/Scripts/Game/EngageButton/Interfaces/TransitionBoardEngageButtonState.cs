@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace BoardKings.Game.EngageButton
 {
-    public class TransitionBoardEngageButtonState : BaseEngageButtonState
+    public class TransitionBoardEngageButtonState : BaseBoardEngageButtonState
     {
         const string BUTTON_BAR_TEXT = "Free";
 
@@ -21,8 +21,7 @@ namespace BoardKings.Game.EngageButton
             EngageButtonBarData barData = new EngageButtonBarData(BUTTON_BAR_TEXT);
             engageButtonView.SetBarData(barData);
             engageButtonView.IsBarVisible = false;
-            engageButtonView.IsRollsInfoVisible = false;
-            engageButtonView.SetVisualState(EngageButtonVisualType.MingleBoard, engageButton.CurrentState.Immediately);
+            engageButtonView.SetVisualState(EngageButtonVisualType.MingleBoard);
         }
     }
 }

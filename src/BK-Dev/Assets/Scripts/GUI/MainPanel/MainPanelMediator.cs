@@ -63,7 +63,7 @@ using strange.extensions.mediation.impl;
 
 namespace BoardKings.GUI.MainPanel
 {
-    public class MainPanelMediator : Mediator, IMainPanelDisplayer
+    public class MainPanelMediator : Mediator, IMainPanelDisplayer, IDisplayBorrower
     {
         private const string THROW_DICE_TIMEOUT = "Throw dice has timed out";
 
@@ -207,7 +207,7 @@ namespace BoardKings.GUI.MainPanel
 
             MediatedMainPanelView.AdminOpenable = !FeatureFlagsModel.NoAdmin;
 
-            JailPlayerSignal.AddListener(OnJailPlayer);
+            JailPlayerSignal.AddListener(OnJailPlayerInstant);
             JailPlayerInstantSignal.AddListener(OnJailPlayerInstant);
             UnJailPlayerToHomeSignal.AddListener(OnJailPlayerRelease);
 
@@ -300,7 +300,7 @@ namespace BoardKings.GUI.MainPanel
             {
                 var invisibleState = _invisibleState;
 
-                EngageButtonService.EngageButtonChangeStateSignal.Dispatch(invisibleState);
+                EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, invisibleState);
 
                 _currentEngageButtonState = invisibleState;
                 ShowHideAll(false, showTopUI, false);
@@ -404,7 +404,7 @@ namespace BoardKings.GUI.MainPanel
 
         public Vector3 GetInventoryWorldPosition(float distnaceFromCamera)
         {
-            return MainUICanvas.GetCanvasWorldPosition(RootCameraController.MainCamera, MediatedMainPanelView.InventoryIcon, distnaceFromCamera);
+            return MainUICanvas.GetCanvasWorldPosition(MediatedMainPanelView.InventoryIcon, distnaceFromCamera);
         }
 
         public Vector3 GetInventoryCanvasPosition()
@@ -465,7 +465,7 @@ namespace BoardKings.GUI.MainPanel
         {
             var invisibleState = _invisibleState;
 
-            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(invisibleState);
+            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, invisibleState);
             _currentEngageButtonState = invisibleState;
         }
 
@@ -510,7 +510,7 @@ namespace BoardKings.GUI.MainPanel
             SetTimerActive(false);
         }
 
-        private void OnBoardLoaded(BoardData boardData, bool isReload)
+        private void OnBoardLoaded(BoardData boardData, bool isReload, BoardInitializationType reason)
         {
             HandleEngageButtonSate(isReload);
         }
@@ -556,7 +556,7 @@ namespace BoardKings.GUI.MainPanel
             ShowHideBottomButtons(BoardModel.IsOwnBoard && PlayerModel.IsInTransition == false);
             MediatedMainPanelView.ShowHideTimer(BoardModel.IsOwnBoard && PlayerModel.IsOnTutorial == false && PlayerModel.IsInTransition == false);
 
-            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(targetState);
+            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, targetState);
             _currentEngageButtonState = targetState;
         }
 
@@ -609,7 +609,7 @@ namespace BoardKings.GUI.MainPanel
                     });
                 };
 
-            UIElementAnimator.AnimateUIElement(inviteFriendsAnimationData)
+            UIElementAnimator.AnimateUIElement(inviteFriendsAnimationData, null)
                 .Finally(() =>
                 {
                     OverlayManager.Hide(token);
@@ -915,7 +915,7 @@ namespace BoardKings.GUI.MainPanel
             MediatedMainPanelView.OpenQuestMenuButtonClicked.RemoveListener(OpenQuestMenuPanel);
             MediatedMainPanelView.OpenLandmarksButtonClicked.RemoveListener(ShowLandmarksPanel);
 
-            JailPlayerSignal.RemoveListener(OnJailPlayer);
+            JailPlayerSignal.RemoveListener(OnJailPlayerInstant);
 
             BoardDataLoadedSignal.RemoveListener(OnBoardLoaded);
 
