@@ -38,13 +38,7 @@ namespace BoardKings.Player
 
 		int MaxEnergy { get; set; }
 
-		int BaseMaxEnergy { get; set; }
-
-		int FinalMaxEnergy { get; }
-
 		bool IsInTransition { get; }
-
-		void ToggleIsInTransition( bool isInTransition );
 
 		string Name { get; set; }
 

@@ -739,7 +739,7 @@ namespace BoardKings.GUI.MainPanel
 
         public void OpenShop()
         {
-            OpenShopSignal.Dispatch(new ShopOpenParameters(PurchaseTriggerType.TopBar));
+            OpenShopSignal.Dispatch(OpenShopSourceType.TopBar, PurchaseItemType.Premium);
         }
 
         private void ShowInventoryPanel()
@@ -803,7 +803,7 @@ namespace BoardKings.GUI.MainPanel
                 ImmediateAnimation = true
             };
 
-            OpenInventoryPanelSignal.Dispatch(inventoryPanelTriggerData);
+            OpenInventoryPanelSignal.Dispatch(inventoryPanelTriggerData.Trigger);
         }
 
         private void OpenQuestMenuPanel()
@@ -828,7 +828,7 @@ namespace BoardKings.GUI.MainPanel
 
         private void SyncEnergy()
         {
-            MediatedMainPanelView.SetMaxEnergy(PlayerModel.FinalMaxEnergy);
+            MediatedMainPanelView.SetMaxEnergy(PlayerModel.MaxEnergy);
 
             long? hyperPowerTimeStamp = HyperPowerService.IsHyperPowerActive && HyperPowerService.ShowHyper ? HyperPowerService.HyperPowerEndTimeStamp : (long?)null;
 
@@ -863,7 +863,7 @@ namespace BoardKings.GUI.MainPanel
             {
                 return;
             }
-            localBoardState.UpdateEnergy(ResourcesModel.Energy, PlayerModel.FinalMaxEnergy);
+            localBoardState.UpdateEnergy(ResourcesModel.Energy, PlayerModel.MaxEnergy);
         }
 
         private void UpdateEnergyBarOnStateByDelta(IEngageButtonState state, int energyDelta)
@@ -880,7 +880,7 @@ namespace BoardKings.GUI.MainPanel
             var updatedValue = energyDelta +
                                MediatedMainPanelView.CurrentDisplayedResources.Energy;
 
-            localBoardState.UpdateEnergy(updatedValue, PlayerModel.FinalMaxEnergy);
+            localBoardState.UpdateEnergy(updatedValue, PlayerModel.MaxEnergy);
         }
 
         public override void OnRemove()
