@@ -8,7 +8,6 @@ using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.Signals;
 using BoardKings.Gatcha.Signals;
 using BoardKings.HyperPower.Signals;
-using BoardKings.Landmarks;
 using BoardKings.Landmarks.Signals;
 using BoardKings.MissionPanel.Signals;
 using BoardKings.PartyMode.Signals;
@@ -25,7 +24,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IEnergyModel>().To<EnergyModel>().ToSingleton();
 			injectionBinder.Bind<IHyperPowerService>().To<HyperPowerService>().ToSingleton();
 			injectionBinder.Bind<IUIElementAnimationService>().To<UIElementAnimationService>().ToSingleton();
-			injectionBinder.Bind<ILandmarkService>().To<LandmarkService>().ToSingleton();
 
 			injectionBinder.Bind<TransitionMovePlayerFinishedSignal>().ToSingleton();
 			injectionBinder.Bind<RequestTransitionDiceThrowSignal>().ToSingleton();

@@ -27,7 +27,6 @@ namespace BoardKings.Landmarks
 	using Landmarks.Signals;
 	using RSG;
 	using MideRel.Logs;
-	using MideRel.Extensions;
 	using Object = System.Object;
 
 	public class LandmarkService : ILandmarkService
@@ -394,7 +393,7 @@ namespace BoardKings.Landmarks
 						CopType = CopType.LandmarkCop
 					};
 				
-					DispatchPoliceToTileSignal.Dispatch((byte)dispatchPoliceToTileSignalContext.PathTileIndex);
+					DispatchPoliceToTileSignal.Dispatch(dispatchPoliceToTileSignalContext);
 				}
 			}
 		}
