@@ -6,9 +6,8 @@ namespace BoardKings.Dice
     {
         NoRolls,
         PlayerMoving,
+        NotEnoughRolls,
         Cancelled,
-        // the main panel's name for NoRolls (the throw commands answer NoRolls when the player has no rolls left)
-        NotEnoughRolls = NoRolls,
     }
 }
 
@@ -17,8 +16,5 @@ namespace BoardKings.Dice.Communication
     public interface IDiceResultsServerResponse
     {
         List<byte> DiceResults { get; }
-
-        // the bonus of a double throw (the server sends it when the dice are a double)
-        int? DoubleBonusFactor { get; }
     }
 }

@@ -153,9 +153,6 @@ namespace BoardKings.Player
 			set { _playerData.MaxEnergy = value; }
 		}
 
-		// the player is on the transition board, on the way to a new layout (the layout transition, not in the build, toggles it)
-		public bool IsInTransition { get; private set; }
-
 		public ICyclicTimer EnergyTimer { get; set; }
 
 		public string Name

@@ -63,7 +63,8 @@ namespace UnityEngine
             bool same = m_State.m_Hash == stateNameHash;
             if (!same)
                 foreach (var b in m_Behaviours.ToArray()) b.OnStateExit(this, m_State, 0);
-            m_State = new AnimatorStateInfo { m_Hash = stateNameHash, speed = 1f, normalizedTime = float.IsNegativeInfinity(normalizedTime) ? (same ? m_State.normalizedTime : 0f) : normalizedTime };
+            // there are no clips here: a state lasts as Unity's empty state does, one second (its normalized time counts seconds)
+            m_State = new AnimatorStateInfo { m_Hash = stateNameHash, speed = 1f, length = 1f, normalizedTime = float.IsNegativeInfinity(normalizedTime) ? (same ? m_State.normalizedTime : 0f) : normalizedTime };
             if (!same)
                 foreach (var b in m_Behaviours.ToArray()) b.OnStateEnter(this, m_State, 0);
         }

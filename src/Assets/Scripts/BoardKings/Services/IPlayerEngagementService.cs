@@ -13,9 +13,5 @@ namespace BoardKings.Services
 		bool CanOpenStickerPacks { get; }
 
 		bool CanOpenMissionQuest { get; }
-
-		bool CanOpenProgressionMap { get; }
-
-		bool IsProcessingQuest { get; set; }
 	}
 }

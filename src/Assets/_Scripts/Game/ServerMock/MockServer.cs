@@ -275,13 +275,6 @@ namespace BoardKings.Game.ServerMock.Server
                 RollsToUnlockKing = _playerData.RollsToUnlockSteal,
                 PlayersInTutorial = tutorialPlayers,
 				CurrentSettings = GetLoginSettingsData(),
-                // the rolls' refill and maximum, as the login settings and the player have them
-                CurrentEnergySettings = new EnergySettings()
-                {
-                    EnergyRefillAmount = GetLoginSettingsData().EnergyRefillTickAmount,
-                    EnergyRefillDurationInSeconds = GetLoginSettingsData().EnergyRefillTickDurationInSeconds,
-                    FullEnergyBase = _playerData.MaxEnergy
-                },
                 PassByBonuses = null,
 				CurrentPremiumShop = GenerateMockShop(),
 				ForbiddenWords = "ass|fuck",

@@ -118,9 +118,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 		public IPlayerModel PlayerModel { get; set; }
 
 		[Inject]
-		public BoardKings.Services.IEnergyModel EnergyModel { get; private set; }
-
-		[Inject]
 		public IInvitableFriendsModel InvitableFriendsModel { get; private set; }
 
 		[Inject]
@@ -272,7 +269,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 			double passedSecondsSinceEnergyReceived = TimestampUtil.GetSecondsFromTicks(LoginContext.LoginResponse.ServerTimestamp - lastReceivedEnergyTimestampInTicks);
 			int energyRefillTickDurationInSeconds = LoginContext.LoginResponse.CurrentSettings.EnergyRefillTickDurationInSeconds;
 			PlayerModel.EnergyTimer = new PassiveCyclicTimer(passedSecondsSinceEnergyReceived, energyRefillTickDurationInSeconds);
-			EnergyModel.Initialize(LoginContext.LoginResponse.CurrentEnergySettings);
 
 			InitializeLoginSettingsModel();
 

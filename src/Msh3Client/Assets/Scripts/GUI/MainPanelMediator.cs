@@ -11,7 +11,6 @@ using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
 using BoardKings.EngageButton;
-using BoardKings.Game.Data.PowerSupply;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Game.EngageButton;
 using BoardKings.Game.FeatureFlags;
@@ -25,22 +24,14 @@ using BoardKings.GUI.Signals;
 using BoardKings.GUI.UICanvas;
 using BoardKings.Gatcha;
 using BoardKings.Gatcha.Signals;
-using BoardKings.Gatcha.UI;
-using BoardKings.GatchaSlots;
 using BoardKings.Inventory.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.MiniGames.EngageButton;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Services;
-using BoardKings.Shared.Network.Signals;
 using BoardKings.Steal.Signals;
-using BoardKings.Utils.Addressables;
-using BoardKings.Utils.Json;
-using BoardKings.Utils.PowerUpUI;
 using BoardKings.Utils.StrangeIoc;
-using BoardKings.Utils.UIUtils.ScreenBlock;
-using BoardKings.Xsolla.Parsing;
 using strange.extensions.mediation.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
@@ -194,8 +185,9 @@ namespace Assets.Scripts.GUI
             MediatedMainPanelView.ShowHideQuestButton(isVisible);
         }
 
-        private void SetUIVisibility(bool isVisible)
+        private void SetUIVisibility(SetMainUIVisibilitySignalContext visibilityContext)
         {
+            bool isVisible = visibilityContext.ShowBottomUI ?? _engageButtonVisible;
             _engageButtonVisible = isVisible;
 
             if (_engageButtonVisible)
@@ -233,7 +225,7 @@ namespace Assets.Scripts.GUI
                 return;
             }
             
-            MediatedMainPanelView.ShowHideBottomButtons(show);
+            MediatedMainPanelView.ShowHideBottomButtons(show, false, false);
         }
 
         public void ShowHideMenuButton(bool show)
@@ -269,9 +261,16 @@ namespace Assets.Scripts.GUI
             _inventoryButtonDisabled = !enable;
         }
 
+        // this main panel shows no friends badge (its bottom buttons have no friends button): there is none to hide
+        public RSG.IPromise PlayHideFriendsBadge()
+        {
+            MediatedMainPanelView.ShowHideFriendsButton(false);
+            return RSG.Promise.Resolved();
+        }
+
         public void PlayInventoryButtonIndication()
         {
-            MediatedMainPanelView.PlayInventoryIndication();
+            MediatedMainPanelView.PlayInventoryIndication(MainPanelView.InventoryIconAnimationType.Unlock);
         }
 
         private void OnStealStarted(byte[] unused)
@@ -530,8 +529,8 @@ namespace Assets.Scripts.GUI
         private void SyncPanel()
         {
             MediatedMainPanelView.SetMaxEnergy(PlayerModel.MaxEnergy);
-            MediatedMainPanelView.SyncPlayerData(PlayerModel.GetPlayerDataClone());
-            MediatedMainPanelView.UpdateNextRollTime(PlayerModel.EnergyTimer, LoginSettingsModel.LoginSettings.EnergyRefillTickAmount);
+            MediatedMainPanelView.SyncPlayerData(PlayerModel.GetPlayerDataClone().Resources, PlayerModel.GetPlayerDataClone());
+            MediatedMainPanelView.UpdateNextRollTime(PlayerModel.EnergyTimer, LoginSettingsModel.LoginSettings.EnergyRefillTickAmount, null);
         }
         
         private void ApplyNoCashMode()

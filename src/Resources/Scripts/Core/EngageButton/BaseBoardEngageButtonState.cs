@@ -2,7 +2,6 @@ using System;
 using BoardKings.EngageButton;
 using BoardKings.Player;
 using strange.extensions.promise.api;
-using strange.extensions.promise.impl;
 using UnityEngine;
 
 namespace BoardKings.Game.EngageButton
@@ -46,18 +45,6 @@ namespace BoardKings.Game.EngageButton
             _pressHandler = onPressHandler;
             _targetVisualType = targetVisualType;
             _localPlayerService = localPlayerService;
-        }
-
-        // a press handler that answers no promise (the main panel's, which holds the player's engagement itself): the press is handled when it returns
-        public BaseBoardEngageButtonState( Action onPressHandler, EngageButtonVisualType targetVisualType, ILocalPlayerService localPlayerService )
-            : this( () =>
-            {
-                onPressHandler.Invoke();
-                IPromise handled = new Promise();
-                handled.Dispatch();
-                return handled;
-            }, targetVisualType, localPlayerService )
-        {
         }
 
         public override void OnEnter( IEngageButton engageButton, EngageButtonView engageButtonView, IEngageButtonState previousState )

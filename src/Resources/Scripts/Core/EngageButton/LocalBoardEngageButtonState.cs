@@ -15,8 +15,6 @@ namespace BoardKings.Game.EngageButton
 
         private Func<int> _currentEnergyGetter;
         private Func<int> _currentMaxEnergyGetter;
-        private int _energy;
-        private int _maxEnergy;
 
         public LocalBoardEngageButtonState( Func<IPromise> onPressHandler,
                                             Func<int> energyGetter,
@@ -27,25 +25,6 @@ namespace BoardKings.Game.EngageButton
         {
             _currentMaxEnergyGetter = maxEnergyGetter;
             _currentEnergyGetter = energyGetter;
-        }
-
-        // the rolls and their maximum come from UpdateEnergy (the main panel passes them as they change)
-        public LocalBoardEngageButtonState( Action onPressHandler, ILocalPlayerService localPlayerService )
-            : base( onPressHandler, EngageButtonVisualType.OwnBoard, localPlayerService )
-        {
-            _currentEnergyGetter = () => _energy;
-            _currentMaxEnergyGetter = () => _maxEnergy;
-        }
-
-        public void UpdateEnergy( int energy, int maxEnergy )
-        {
-            _energy = energy;
-            _maxEnergy = maxEnergy;
-
-            if( _view != null )
-            {
-                UpdateRollLabelText();
-            }
         }
 
         public override void OnEnter( IEngageButton engageButton, EngageButtonView engageButtonView, IEngageButtonState previousState )

@@ -17,11 +17,6 @@ namespace BoardKings.Game.EngageButton
         {
         }
 
-        public MingleBoardEngageButtonState( Action onPress, ILocalPlayerService localPlayerService )
-            : base( onPress, EngageButtonVisualType.MingleBoard, localPlayerService )
-        {
-        }
-
         public override void OnEnter( IEngageButton engageButton, EngageButtonView engageButtonView, IEngageButtonState previousState )
         {
             base.OnEnter( engageButton, engageButtonView, previousState );

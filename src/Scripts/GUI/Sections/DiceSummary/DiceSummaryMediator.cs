@@ -69,11 +69,6 @@ namespace BoardKings.GUI
 				bool isDouble = this._latestDiceResults.IsDouble();
 				this.MediatedView.ShowDiceResult(this._latestDiceResults.DiceResults, isDouble, this._latestDiceResults.DoubleBonusFactor);
 				summaryStarted = true;
-				// the dice flow moves the player on the summary's progress: the summary runs until the dice have landed
-				var summaryAnimationPromise = new strange.extensions.promise.impl.Promise();
-				diceAnimationPromise.Progress(summaryAnimationPromise.ReportProgress);
-				diceAnimationPromise.Then(diceLandData => summaryAnimationPromise.Dispatch());
-				this.GetSignal<DiceSummaryAnimationStartedSignal>().Dispatch(summaryAnimationPromise, isDouble);
 				SignalUtils.OnFirstOnce(new BaseSignal[]{ this.MovePlayerFinishedSignal, this.AttackMovePlayerFinishedSignal, this.UnJailPlayerToHomeSignal}, () =>
 				{
 					this.MediatedView.EndDoubleAnimation();

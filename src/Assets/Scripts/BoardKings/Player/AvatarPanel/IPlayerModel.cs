@@ -38,8 +38,6 @@ namespace BoardKings.Player
 
 		int MaxEnergy { get; set; }
 
-		bool IsInTransition { get; }
-
 		string Name { get; set; }
 
 		string FirstName { get; }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace BoardKings.Game.EngageButton
 {
-    public class TransitionBoardEngageButtonState : BaseBoardEngageButtonState
+    public class TransitionBoardEngageButtonState : BaseEngageButtonState
     {
         const string BUTTON_BAR_TEXT = "Free";
 
@@ -21,7 +21,8 @@ namespace BoardKings.Game.EngageButton
             EngageButtonBarData barData = new EngageButtonBarData(BUTTON_BAR_TEXT);
             engageButtonView.SetBarData(barData);
             engageButtonView.IsBarVisible = false;
-            engageButtonView.SetVisualState(EngageButtonVisualType.MingleBoard);
+            engageButtonView.IsRollsInfoVisible = false;
+            engageButtonView.SetVisualState(EngageButtonVisualType.MingleBoard, engageButton.CurrentState.Immediately);
         }
     }
 }

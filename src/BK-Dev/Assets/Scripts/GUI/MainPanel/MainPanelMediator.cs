@@ -63,7 +63,7 @@ using strange.extensions.mediation.impl;
 
 namespace BoardKings.GUI.MainPanel
 {
-    public class MainPanelMediator : Mediator, IMainPanelDisplayer, IDisplayBorrower
+    public class MainPanelMediator : Mediator, IMainPanelDisplayer
     {
         private const string THROW_DICE_TIMEOUT = "Throw dice has timed out";
 
@@ -207,7 +207,7 @@ namespace BoardKings.GUI.MainPanel
 
             MediatedMainPanelView.AdminOpenable = !FeatureFlagsModel.NoAdmin;
 
-            JailPlayerSignal.AddListener(OnJailPlayerInstant);
+            JailPlayerSignal.AddListener(OnJailPlayer);
             JailPlayerInstantSignal.AddListener(OnJailPlayerInstant);
             UnJailPlayerToHomeSignal.AddListener(OnJailPlayerRelease);
 
@@ -300,7 +300,7 @@ namespace BoardKings.GUI.MainPanel
             {
                 var invisibleState = _invisibleState;
 
-                EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, invisibleState);
+                EngageButtonService.EngageButtonChangeStateSignal.Dispatch(invisibleState);
 
                 _currentEngageButtonState = invisibleState;
                 ShowHideAll(false, showTopUI, false);
@@ -404,7 +404,7 @@ namespace BoardKings.GUI.MainPanel
 
         public Vector3 GetInventoryWorldPosition(float distnaceFromCamera)
         {
-            return MainUICanvas.GetCanvasWorldPosition(MediatedMainPanelView.InventoryIcon, distnaceFromCamera);
+            return MainUICanvas.GetCanvasWorldPosition(RootCameraController.MainCamera, MediatedMainPanelView.InventoryIcon, distnaceFromCamera);
         }
 
         public Vector3 GetInventoryCanvasPosition()
@@ -465,7 +465,7 @@ namespace BoardKings.GUI.MainPanel
         {
             var invisibleState = _invisibleState;
 
-            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, invisibleState);
+            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(invisibleState);
             _currentEngageButtonState = invisibleState;
         }
 
@@ -510,7 +510,7 @@ namespace BoardKings.GUI.MainPanel
             SetTimerActive(false);
         }
 
-        private void OnBoardLoaded(BoardData boardData, bool isReload, BoardInitializationType reason)
+        private void OnBoardLoaded(BoardData boardData, bool isReload)
         {
             HandleEngageButtonSate(isReload);
         }
@@ -556,7 +556,7 @@ namespace BoardKings.GUI.MainPanel
             ShowHideBottomButtons(BoardModel.IsOwnBoard && PlayerModel.IsInTransition == false);
             MediatedMainPanelView.ShowHideTimer(BoardModel.IsOwnBoard && PlayerModel.IsOnTutorial == false && PlayerModel.IsInTransition == false);
 
-            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(_currentEngageButtonState, targetState);
+            EngageButtonService.EngageButtonChangeStateSignal.Dispatch(targetState);
             _currentEngageButtonState = targetState;
         }
 
@@ -609,7 +609,7 @@ namespace BoardKings.GUI.MainPanel
                     });
                 };
 
-            UIElementAnimator.AnimateUIElement(inviteFriendsAnimationData, null)
+            UIElementAnimator.AnimateUIElement(inviteFriendsAnimationData)
                 .Finally(() =>
                 {
                     OverlayManager.Hide(token);
@@ -739,7 +739,7 @@ namespace BoardKings.GUI.MainPanel
 
         public void OpenShop()
         {
-            OpenShopSignal.Dispatch(OpenShopSourceType.TopBar, PurchaseItemType.Premium);
+            OpenShopSignal.Dispatch(new ShopOpenParameters(PurchaseTriggerType.TopBar));
         }
 
         private void ShowInventoryPanel()
@@ -803,7 +803,7 @@ namespace BoardKings.GUI.MainPanel
                 ImmediateAnimation = true
             };
 
-            OpenInventoryPanelSignal.Dispatch(inventoryPanelTriggerData.Trigger);
+            OpenInventoryPanelSignal.Dispatch(inventoryPanelTriggerData);
         }
 
         private void OpenQuestMenuPanel()
@@ -828,7 +828,7 @@ namespace BoardKings.GUI.MainPanel
 
         private void SyncEnergy()
         {
-            MediatedMainPanelView.SetMaxEnergy(PlayerModel.MaxEnergy);
+            MediatedMainPanelView.SetMaxEnergy(PlayerModel.FinalMaxEnergy);
 
             long? hyperPowerTimeStamp = HyperPowerService.IsHyperPowerActive && HyperPowerService.ShowHyper ? HyperPowerService.HyperPowerEndTimeStamp : (long?)null;
 
@@ -863,7 +863,7 @@ namespace BoardKings.GUI.MainPanel
             {
                 return;
             }
-            localBoardState.UpdateEnergy(ResourcesModel.Energy, PlayerModel.MaxEnergy);
+            localBoardState.UpdateEnergy(ResourcesModel.Energy, PlayerModel.FinalMaxEnergy);
         }
 
         private void UpdateEnergyBarOnStateByDelta(IEngageButtonState state, int energyDelta)
@@ -880,7 +880,7 @@ namespace BoardKings.GUI.MainPanel
             var updatedValue = energyDelta +
                                MediatedMainPanelView.CurrentDisplayedResources.Energy;
 
-            localBoardState.UpdateEnergy(updatedValue, PlayerModel.MaxEnergy);
+            localBoardState.UpdateEnergy(updatedValue, PlayerModel.FinalMaxEnergy);
         }
 
         public override void OnRemove()
@@ -915,7 +915,7 @@ namespace BoardKings.GUI.MainPanel
             MediatedMainPanelView.OpenQuestMenuButtonClicked.RemoveListener(OpenQuestMenuPanel);
             MediatedMainPanelView.OpenLandmarksButtonClicked.RemoveListener(ShowLandmarksPanel);
 
-            JailPlayerSignal.RemoveListener(OnJailPlayerInstant);
+            JailPlayerSignal.RemoveListener(OnJailPlayer);
 
             BoardDataLoadedSignal.RemoveListener(OnBoardLoaded);
 

@@ -17,7 +17,6 @@ namespace BoardKings.Dice.Communication
         public List<BuildingUpgradeData> QuestList { get; set; }
         public BoardData OwnedBoardState { get; set; }
         public List<byte> DiceResults { get; set; }
-        public int? DoubleBonusFactor { get; set; }
         public byte NewPosition { get; set; }
         public MingleTileType? LandedTileType { get; set; }
         public BuildingDamageType? BuildingDamage { get; set; }

@@ -20,7 +20,6 @@ namespace BoardKings.Dice.Communication
         }
 
         public List<byte> DiceResults { get; set; }
-        public int? DoubleBonusFactor { get; set; }
         public byte NewPosition { get; set; }
         public byte? NewCopPosition { get; set; }
         public List<BasePlayer> RevengeList { get; set; }

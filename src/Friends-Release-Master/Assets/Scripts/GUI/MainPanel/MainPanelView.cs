@@ -79,6 +79,8 @@ namespace BoardKings.GUI.MainPanel
         private GameObject _missionQuestButton;
         [SerializeField]
         private UIElementPathAnimationData _badgeDisappearAnimationData;
+        [SerializeField]
+        private DiceSummaryController _diceSummary;
 
         private WaitForSeconds _secondDelay = new WaitForSeconds(1);
         private BKResource _playerResources;
@@ -308,6 +310,17 @@ namespace BoardKings.GUI.MainPanel
             }
 
             OpenShopButtonClicked.Dispatch();
+        }
+
+        // the thrown dice and their sum; the promise reports the summary animation's progress
+        public strange.extensions.promise.api.IPromise ShowDiceResult(List<byte> diceResults, bool isDouble)
+        {
+            return _diceSummary.ShowDiceResult(diceResults, isDouble);
+        }
+
+        public void HideDiceResult()
+        {
+            _diceSummary.EndDoubleAnimation();
         }
 
         public void SetInventoryIcon(Sprite flatAvatar)
