@@ -29,6 +29,15 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IMissionQuestMilestoneMapper>().To<MissionQuestMilestoneMapper>().ToSingleton();
 			injectionBinder.Bind<IPlatformersService>().To<PlatformersService>().ToSingleton();
 			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
+			mediationBinder.Bind<PlatformerProgressionWorldView>().To<PlatformerProgressionWorldMediator>();
+			injectionBinder.Bind<BoardKings.LayoutGame.ILayoutGameService>().To<BoardKings.LayoutGame.LayoutGameService>().ToSingleton();
+			injectionBinder.Bind<ISomethingBigHappenedService>().To<SomethingBigHappenedService>().ToSingleton();
+			injectionBinder.Bind<BoardKings.EffectCamera.ShadowRecordSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.PartyMode.Signals.PartyAboutToStartSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.PartyMode.Signals.PartyEndedSignal>().ToSingleton();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameView>().To<BoardKings.LayoutGame.LayoutGameMediator>();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameUIView>().To<BoardKings.LayoutGame.LayoutGameUIMediator>();
+			mediationBinder.Bind<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelView>().To<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelMediator>();
 		}
 	}
 }
