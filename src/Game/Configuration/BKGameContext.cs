@@ -252,6 +252,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IBKCardDeckService>().To<BKCardDeckService>().ToSingleton();
 			injectionBinder.Bind<IBackManager>().To<BackManager>().ToSingleton();
 			injectionBinder.Bind<IEffectManager>().To<PooledEffectManager>().ToSingleton();
+			// the effects of the game's effect configuration, registered by name (the dice's landing and bounce, ...)
+			configurationManager.GetConfiguration<BoardKings.Effects.Configuration.EffectManagerConfiguration>().Configure(injectionBinder.GetInstance<IEffectManager>());
 			injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
 			injectionBinder.Bind<IPlayerEngagementService>().To<PlayerEngagementService>().ToSingleton();

@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields"}], "children": [...]}).
+// or {"type", "fields"}], "children": [...]}), x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +50,7 @@ namespace UnityEngine
                     if (lower.EndsWith(".prefab.json")) yield return (rel.Substring(0, rel.Length - 12), "prefab", f);
                     else if (lower.EndsWith(".asset.json")) yield return (rel.Substring(0, rel.Length - 11), "asset", f);
                     else if (lower.EndsWith(".json") || lower.EndsWith(".txt") || lower.EndsWith(".bytes")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "text", f);
+                    else if (lower.EndsWith(".wav") || lower.EndsWith(".ogg") || lower.EndsWith(".mp3")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "audio", f);
                 }
         }
 
@@ -107,6 +108,16 @@ namespace UnityEngine
                 return o;
             }
             if (wantsPrefab) return null;
+            if (f.kind == "audio")
+            {
+                if (!type.IsAssignableFrom(typeof(AudioClip))) return null;
+                return Cached(f.file, () =>
+                {
+                    var clip = (AudioClip)Activator.CreateInstance(typeof(AudioClip), true);
+                    clip.name = Path.GetFileName(f.path);
+                    return clip;
+                });
+            }
             if (f.kind == "asset")
             {
                 o = Cached(f.file, () =>
