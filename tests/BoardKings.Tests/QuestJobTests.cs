@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BoardKings.Board;
 using BoardKings.Building;
@@ -17,9 +18,18 @@ namespace BoardKings.Tests
 	// release, police and the town hall's level-up, as the mock server answers them.
 	public class QuestJobTests
 	{
+		private const string Coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
+		private const string Gems = "Game/UICanvas/MainPanel/Gems";
+
+		// the number a label of the HUD shows
+		private static long Shown(string label)
+		{
+			return long.Parse(Program.Find(label).GetComponent<Text>().text, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+		}
+
 
 		// C1: a new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button
-		// sends `build`, and the mock's answer raises that building a level and leaves the player the coins it answered.
+		// sends `build`, and the mock's answer raises that building a level and the HUD shows the coins and gems it answered.
 		[Fact]
 		public void TheBubblesBuyButtonUpgradesItsBuildingAsTheMockAnswers()
 		{
@@ -35,8 +45,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending build"));
 			Assert.Equal(level + 1, run.Get<IBoardModel>().GetBuildingById(building).Level);
 			Assert.Equal(level + 1, player.BoardData.Buildings[building].Level);
-			Assert.Equal(player.PlayerData.Resources.Keys, run.Get<IPlayerModel>().Keys);
-			Assert.Equal(player.PlayerData.Resources.PremiumCurrency, run.Get<IPlayerModel>().PremiumCurrency);
+			Assert.Equal(player.PlayerData.Resources.Keys, Shown(Coins));
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency, Shown(Gems));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 

@@ -143,6 +143,7 @@ namespace BoardKings.Game.Configuration
 			BindAnalytics();
 			BindServer();
 			BindBoard();
+			BindMainPanel();
 			BindBoardBuilder();
 			BindShop();
 			BindStickerBook();
@@ -165,6 +166,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindAnalytics();
 		partial void BindServer();
 		partial void BindBoard();
+		partial void BindMainPanel();
 		partial void BindBoardBuilder();
 		partial void BindShop();
 		partial void BindStickerBook();
@@ -250,6 +252,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IBKCardDeckService>().To<BKCardDeckService>().ToSingleton();
 			injectionBinder.Bind<IBackManager>().To<BackManager>().ToSingleton();
 			injectionBinder.Bind<IEffectManager>().To<PooledEffectManager>().ToSingleton();
+			// the effects of the game's effect configuration, registered by name (the dice's landing and bounce, ...)
+			configurationManager.GetConfiguration<BoardKings.Effects.Configuration.EffectManagerConfiguration>().Configure(injectionBinder.GetInstance<IEffectManager>());
 			injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
 			injectionBinder.Bind<IPlayerEngagementService>().To<PlayerEngagementService>().ToSingleton();
@@ -301,7 +305,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<SetMainUIVisibilitySignal>().ToSingleton();
 			injectionBinder.Bind<EndOutOfRollsSignal>().ToSingleton();
 			injectionBinder.Bind<OwnBoardDataInitializedSignal>().ToSingleton();
-			injectionBinder.Bind<RequestThrowDiceSignal>().ToSingleton();
 			injectionBinder.Bind<ThrowDiceStatusSignal>().ToSingleton();
 			injectionBinder.Bind<ShowDiceThrowSignal>().ToSingleton();
 			injectionBinder.Bind<DiceSummaryAnimationStartedSignal>().ToSingleton();

@@ -3,7 +3,7 @@
 // another asset such as an AudioClip ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
 // or {"type", "fields", "links", "calls"}], "children": [...]}); "links" set a component's fields to objects of the prefab itself, by
 // their path below its root ({"field": "Child/Path"} or {"field": ["Path1", "Path2"]} for an array), as a prefab file references them;
-// "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}).
+// "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}), x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,6 +52,7 @@ namespace UnityEngine
                     if (lower.EndsWith(".prefab.json")) yield return (rel.Substring(0, rel.Length - 12), "prefab", f);
                     else if (lower.EndsWith(".asset.json")) yield return (rel.Substring(0, rel.Length - 11), "asset", f);
                     else if (lower.EndsWith(".json") || lower.EndsWith(".txt") || lower.EndsWith(".bytes")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "text", f);
+                    else if (lower.EndsWith(".wav") || lower.EndsWith(".ogg") || lower.EndsWith(".mp3")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "audio", f);
                 }
         }
 
@@ -119,6 +120,16 @@ namespace UnityEngine
                 return o;
             }
             if (wantsPrefab) return null;
+            if (f.kind == "audio")
+            {
+                if (!type.IsAssignableFrom(typeof(AudioClip))) return null;
+                return Cached(f.file, () =>
+                {
+                    var clip = (AudioClip)Activator.CreateInstance(typeof(AudioClip), true);
+                    clip.name = Path.GetFileName(f.path);
+                    return clip;
+                });
+            }
             if (f.kind == "asset")
             {
                 o = Cached(f.file, () =>
