@@ -1,14 +1,19 @@
+using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
+using BoardKings.Admin;
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.GUI.QuestMenuPanel.ListItems;
 using BoardKings.Player;
+using BoardKings.Police;
 using BoardKings.Quests;
+using BoardKings.Utils;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,12 +26,19 @@ namespace BoardKings.Tests
 		private const string Coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
 		private const string Gems = "Game/UICanvas/MainPanel/Gems";
 
-		// the number a label of the HUD shows
-		private static long Shown(string label)
+		// the text of a label of the HUD
+		private static string Shown(string label)
 		{
-			return long.Parse(Program.Find(label).GetComponent<Text>().text, NumberStyles.AllowThousands, CultureInfo.InvariantCulture);
+			return Program.Find(label).GetComponent<Text>().text;
 		}
 
+		// coins as the HUD writes them
+		private static string AsCoins(long coins)
+		{
+			var label = new GameObject("Coins").AddComponent<Text>();
+			label.DisplayNumberForText(coins, NumberDisplayType.Short, false, Color.white);
+			return label.text;
+		}
 
 		// C1: a new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button
 		// sends `build`, and the mock's answer raises that building a level and the HUD shows the coins and gems it answered.
@@ -45,8 +57,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending build"));
 			Assert.Equal(level + 1, run.Get<IBoardModel>().GetBuildingById(building).Level);
 			Assert.Equal(level + 1, player.BoardData.Buildings[building].Level);
-			Assert.Equal(player.PlayerData.Resources.Keys, Shown(Coins));
-			Assert.Equal(player.PlayerData.Resources.PremiumCurrency, Shown(Gems));
+			Assert.Equal(AsCoins(player.PlayerData.Resources.Keys), Shown(Coins));
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
@@ -75,6 +87,63 @@ namespace BoardKings.Tests
 			Assert.False(run.Logged("Comms: Sending build"));
 			Assert.Equal(level, run.Get<IBoardModel>().GetBuildingById(townHall).Level);
 			Assert.Equal(level, player.BoardData.Buildings[townHall].Level);
+		}
+
+		// C2: the HUD's quests button opens the quest menu with an item a quest (the building's level now and after); with coins
+		// enough (the mock's player has them at the next start) an item's click closes the menu and sends `build` from the menu.
+		[Fact]
+		public void TheQuestMenuOpensFromTheHudAndBuysAnUpgrade()
+		{
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+
+			run.Click("Game/UICanvas/MainPanel/QuestsButton");
+			run.Frames(10);
+			var items = Object.FindObjectsOfType<RegularUpgradeQuestListItem>();
+			Assert.Equal(run.Get<IQuestModel>().IterateBuildingUpgradeData().Count(quest => quest.QuestType == QuestType.Regular), items.Length);
+			var levels = run.Get<IQuestModel>().IterateBuildingUpgradeData()
+				.ToDictionary(quest => quest.BuildingIndexToUpgrade, quest => run.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade).Level);
+
+			run.Click(Program.PathOf(items.First(item => item.IsEnabled).transform));
+			run.Frames(60);
+
+			Assert.Null(Program.Find("Game/UICanvas/QuestMenuPanel"));
+			Assert.True(run.Logged("Comms: Sending build"));
+			byte building = levels.Keys.Single(index => run.Get<IBoardModel>().GetBuildingById(index).Level == levels[index] + 1);
+			Assert.Equal(levels[building] + 1, player.BoardData.Buildings[building].Level);
+			Assert.Equal(AsCoins(player.PlayerData.Resources.Keys), Shown(Coins));
+		}
+
+		// C5: landing on the police station (the admin's dice, job G5, walk the player there) offers a cop over the station's
+		// bubble; its buy button sends BuyLandingQuest, the mock's answer takes the cop's gems (the HUD shows them) and a police car
+		// drives from the station to the cop's tile.
+		[Fact]
+		public void LandingOnThePoliceStationOffersACopWhoseCarDrivesToItsTile()
+		{
+			var run = GameRun.Start(300);
+			var board = run.Get<IBoardModel>();
+			byte station = board.GetFirstBuilding(BuildingType.Police).BuildingIndex;
+			int stationTile = board.PathTiles.First(tile => tile.PathTile.LinkedBuildingIndex == station).PathTileIndex;
+			int steps = (stationTile - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)Math.Min(6, steps - die * 6)).ToArray();
+			run.Click("Game/UICanvas/EngageButton");
+			run.Frames(400);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			var copTiles = player.BoardData.Tiles.Where(tile => tile.HasCop).ToList();
+			var cars = Object.FindObjectsOfType<PoliceView>();
+
+			run.Click(Program.PathOf(Object.FindObjectOfType<PoliceQuestView>().transform) + "/Cops/BuyCop");
+			run.Frames(300);
+
+			Assert.True(run.Logged("Comms: Sending BuyLandingQuest"));
+			var newCopTile = player.BoardData.Tiles.Single(tile => tile.HasCop && !copTiles.Contains(tile));
+			var newCar = Object.FindObjectsOfType<PoliceView>().Single(car => !cars.Contains(car));
+			Assert.Equal(board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition, newCar.transform.position);
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
 }

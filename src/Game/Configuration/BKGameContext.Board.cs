@@ -49,6 +49,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<PlayerView>().To<PlayerViewMediator>();
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
 			mediationBinder.Bind<PoliceManagerView>().To<PoliceManagerMediator>();
+			mediationBinder.Bind<PoliceView>().To<PoliceMediator>();
 			mediationBinder.Bind<ProgressBarView>().To<ProgressBarMediator>();
 			mediationBinder.Bind<ProgressionMapView>().To<ProgressionMapMediator>();
 			mediationBinder.Bind<MultiplierPanelView>().To<MultiplierPanelMediator>();

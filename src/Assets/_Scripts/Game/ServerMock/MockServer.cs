@@ -80,7 +80,11 @@ namespace BoardKings.Game.ServerMock.Server
 		public virtual ServerResponseLandingQuestPurchase MockLandingQuestPurchase(ServerRequestLandingQuestPurchase LandingQuestPurchaseData)
 		{
 			var response = new ServerResponseLandingQuestPurchase();
+			_playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+			_playerData.PlayerData.Resources -= PoliceLandingQuest().Price;
+			response.CurrentResources = _playerData.PlayerData.Resources.Clone();
 			response.NewCopPosition = GetNewCopsIndexIfNeeded();
+			_playerData.SavePlayerData();
 			response.LandingQuest = new LandingQuest();
 			response.LandingQuest.LandedBuildingType = BuildingType.Police;
 			response.LandingQuest.Price = new BKResource() { PremiumCurrency = 300 };
@@ -224,6 +228,7 @@ namespace BoardKings.Game.ServerMock.Server
             }
 
             responseData.NewCopPosition = GetNewCopsIndexIfNeeded();
+            if (responseData.LandedBuilding == BuildingType.Police) responseData.LandingQuest = PoliceLandingQuest();
 
             TakeBackBuildingIfNeeded(responseData);
 

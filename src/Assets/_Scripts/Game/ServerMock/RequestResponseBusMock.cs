@@ -4,6 +4,7 @@ using System.Text;
 using BoardKings.Appsflyer.Communication;
 using BoardKings.Billing.Communication;
 using BoardKings.Building;
+using BoardKings.Building.Communication;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
@@ -51,6 +52,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.THROW_DICE, Answer<ServerRequestThrowDice>((server, request) => server.MockThrow(request)) },
             { ServerEndpointsConsts.BUILD, Answer<ServerRequestBuildingUpgrade>((server, request) => server.MockUpgrade(request)) },
             { ServerEndpointsConsts.BUY_LANDING_QUEST, Answer<ServerRequestLandingQuestPurchase>((server, request) => server.MockLandingQuestPurchase(request)) },
+            { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
+            { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
             { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
             { ServerEndpointsConsts.PAY_JAIL_FINE, Answer<ServerRequestPayJailFine>((server, request) => server.MockPayJailFine(request)) },
