@@ -1,16 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
 using BoardKings.Game.Communication;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Player;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The board loop as the game's own mock server answers it (BKServerConfiguration.Mock): the throw (job B1) and the build (C1).
+	// The board loop: the throw from the HUD's engage button (job B1), and the build as the game's own mock server answers it (C1).
 	// Each test starts from the mock's first-time player, logged in, and leaves no saved player behind.
 	public class BoardTests : IDisposable
 	{
@@ -34,21 +39,54 @@ namespace BoardKings.Tests
 			MockServerPlayerData.ClearPlayerData(MockPlayer);
 		}
 
+		private const string EngageButton = "Game/UICanvas/EngageButton";
+
+		// B1: the engage button throws the dice: the mock answers throwdice, the player walks the dice's sum of tiles (a pass-by
+		// bonus for each), a roll is spent and the engage button's bar shows the rolls left.
 		[Fact]
-		public void AThrowMovesThePlayerByTheDiceTheMockAnswered()
+		public void TheEngageButtonThrowsTheDiceAndThePlayerWalksThem()
 		{
-			var mockServer = FreshMockServer();
-			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
-			byte start = player.PlayerData.CurrentTile;
-			int tiles = player.BoardData.Tiles.Count;
+			var run = GameRun.Start(300);
+			var player = run.Get<IPlayerModel>();
+			var board = GameObject.Find("Game/Board").GetComponent<BoardView>();
+			int start = player.CurrentOnBoardIndex, rolls = player.Energy;
+			var thrown = new List<ServerResponseDiceThrow>();
+			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
+			// the admin's dice (job G5) land the first throw on a plain house: a card, the police or the train start flows of their own
+			run.Get<IAdminModel>().NextThrowDiceResult = new byte[] { 2, 3 };
 
-			ServerResponseDiceThrow response = mockServer.MockThrow(new ServerRequestThrowDice { DebugDiceResult = new List<byte> { 3, 4 } });
+			run.Click(EngageButton);
+			run.Frames(200);
 
-			Assert.Equal(new byte[] { 3, 4 }, response.DiceResults);
-			Assert.Equal((start + 7) % tiles, response.NewPosition);
-			Assert.Equal(response.NewPosition, player.PlayerData.CurrentTile);
-			// MovePlayerCommand pays each step its pass-by bonuses: one entry per tile walked
-			Assert.Equal(7, response.PassbyBonuses.Count);
+			var response = Assert.Single(thrown);
+			int walked = response.DiceResults.Sum(die => die);
+			Assert.Equal((start + walked) % board.Tiles.Count, player.CurrentOnBoardIndex);
+			Assert.Equal(board.Tiles[player.CurrentOnBoardIndex].transform.position, GameObject.Find("Game/Player").transform.position);
+			Assert.Equal(walked, response.PassbyBonuses.Count);
+			Assert.Equal(rolls - 1, player.Energy);
+			Assert.Equal((rolls - 1) + "/" + player.MaxEnergy, GameObject.Find(EngageButton + "/Rolls/_barText").GetComponent<Text>().text);
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// B1's harmless mistake: with no rolls left the engage button throws nothing and takes the out-of-rolls path, whose popup
+		// (for a guest fresh from the tutorial, the Facebook connect offer) the popup manager loads.
+		[Fact]
+		public void WithNoRollsLeftTheEngageButtonTakesTheOutOfRollsPath()
+		{
+			var run = GameRun.Start(300);
+			var player = run.Get<IPlayerModel>();
+			int start = player.CurrentOnBoardIndex;
+			player.Energy = 0;
+			var thrown = new List<ServerResponseDiceThrow>();
+			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
+
+			run.Click(EngageButton);
+			run.Frames(30);
+
+			Assert.Empty(thrown);
+			Assert.Equal(start, player.CurrentOnBoardIndex);
+			Assert.NotNull(GameObject.Find("Game/UICanvas/PopupManager/_popupCanvas").transform.Find("Popup_FacebookConnect(Clone)"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
 		[Fact]
