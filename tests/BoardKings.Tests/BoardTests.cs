@@ -69,11 +69,14 @@ namespace BoardKings.Tests
 		}
 
 		// B1's harmless mistake: with no rolls left the engage button throws nothing and takes the out-of-rolls path, whose popup
-		// (for a guest fresh from the tutorial, the Facebook connect offer) the popup manager loads.
+		// (for a guest fresh from the tutorial, the Facebook connect offer) shows once the opening's popup (the Twitter share
+		// offer, queued once) is closed by its close button.
 		[Fact]
 		public void WithNoRollsLeftTheEngageButtonTakesTheOutOfRollsPath()
 		{
 			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
 			var player = run.Get<IPlayerModel>();
 			int start = player.CurrentOnBoardIndex;
 			player.Energy = 0;
@@ -85,7 +88,7 @@ namespace BoardKings.Tests
 
 			Assert.Empty(thrown);
 			Assert.Equal(start, player.CurrentOnBoardIndex);
-			Assert.NotNull(GameObject.Find("Game/UICanvas/PopupManager/_popupCanvas").transform.Find("Popup_FacebookConnect(Clone)"));
+			Assert.True(GameObject.Find("Game/UICanvas/PopupManager/_popupCanvas").transform.Find("Popup_FacebookConnect(Clone)").gameObject.activeInHierarchy);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 

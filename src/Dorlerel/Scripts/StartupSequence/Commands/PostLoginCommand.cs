@@ -260,7 +260,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 			ServerTimeTranslator.SetCurrentServerTimestamp(serverTimestampInSeconds);
 
 			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
-			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
 			PlayerModel.SetHighestScore(LoginContext.LoginResponse.HighestPlayerScore);
@@ -284,6 +283,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			// Creating the map now.
+			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 			CreateBoardFlow();
 			BeginAnalyticsSession();
 		}
