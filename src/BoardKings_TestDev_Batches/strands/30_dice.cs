@@ -17,6 +17,7 @@ namespace BoardKings.Dice.Communication
     {
         List<byte> DiceResults { get; }
 
+        // the bonus of a double throw (the server sends it when the dice are a double)
         int? DoubleBonusFactor { get; }
     }
 }

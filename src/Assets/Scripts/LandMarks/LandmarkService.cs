@@ -26,8 +26,8 @@ namespace BoardKings.Landmarks
 	using Economy;
 	using Landmarks.Signals;
 	using RSG;
-	using MideRel.Extensions;
 	using MideRel.Logs;
+	using MideRel.Extensions;
 	using Object = System.Object;
 
 	public class LandmarkService : ILandmarkService
