@@ -765,16 +765,6 @@ namespace BoardKings.Game.Communication
 
         #endregion
 
-        #region Promotions
-
-        public RSG.IPromise<ServerResponsePromotionalPopups> PromotionalPopupSetup()
-        {
-            var request = GenerateServerRequest<ServerRequestPromotionalPopups>();
-            return PromiseSessionRequest<ServerRequestPromotionalPopups, ServerResponsePromotionalPopups>(request, ServerEndpointsConsts.PROMO_POPUP_SETUP);
-        }
-
-        #endregion
-
         #region Terms Of Use
 
         public RSG.IPromise<BaseServerResponse> SendPlayerTermsOfUseDecision(TermsOfUseStatusType status, string termsOfUseVersion)

@@ -7,7 +7,6 @@ using BoardKings.FriendConnector.Communication.Responses;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GUI.AdminPanel.Communication.ServerObjects;
 using BoardKings.GUI.Leaderboard.Communication;
-using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.Invite.Communication;
@@ -98,8 +97,6 @@ namespace BoardKings.Game.Communication
         IPromise<ServerResponseSetAttributionData> SendAttributionData(string appsflyerId, string rawConversionData);
 
         IPromise<ServerResponseVideoReward> GetVideoRewards(RewardVideoSequenceTriggerType trigger, bool cheatForceReward = false);
-
-        RSG.IPromise<ServerResponsePromotionalPopups> PromotionalPopupSetup();
 
         RSG.IPromise<BaseServerResponse> SendPlayerTermsOfUseDecision(TermsOfUseStatusType status, string termsOfUseVersion);
 
