@@ -25,16 +25,16 @@ public class FastPool
 	public bool ParentOnCache;
 	public PoolItemNotificationType NotificationType = PoolItemNotificationType.Interface;
 
-	public FastPool(GameObject prefab)
-	{
-		_source = prefab;
-	}
-
 	// A pool whose returned clones are kept under the given parent.
 	public FastPool(GameObject prefab, Transform cacheParent)
 	{
 		_source = prefab;
 		_cacheParent = cacheParent;
+	}
+
+	public FastPool(GameObject prefab)
+	{
+		_source = prefab;
 	}
 
 	private Transform CacheParent
