@@ -23,6 +23,9 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<QuestPanelMetaView>().To<QuestPanelMetaMediator>();
 			mediationBinder.Bind<QuestMenuPanelView>().To<QuestMenuPanelMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
+			mediationBinder.Bind<MayorDependencyBunnyView>().To<MayorDependencyBunnyMediator>();
+			mediationBinder.Bind<NewMayorBunnyView>().To<NewMayorBunnyMediator>();
+			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using BoardKings.FeatureBunnies;
 using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Quests;
@@ -14,6 +15,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
+			mediationBinder.Bind<StorytellerBunnyView>().To<StorytellerBunnyMediator>();
 			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();
 		}
 	}

@@ -10,7 +10,10 @@ using BoardKings.Gatcha.Signals;
 using BoardKings.Logs;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
+using BoardKings.Progression;
+using BoardKings.QuestBunnies;
 using BoardKings.Quests.Signals;
+using UnityEngine;
 using strange.extensions.mediation.impl;
 
 namespace BoardKings.Quests
@@ -58,6 +61,9 @@ namespace BoardKings.Quests
 
         [Inject]
         public IBuildingTileBuildingOffsetDictionary BuildingTileBuildingOffsetDictionary { get; private set; }
+
+        [Inject]
+        public IProgressionService ProgressionService { get; private set; }
 
         private bool _autoHoverQuests;
 
@@ -227,6 +233,43 @@ namespace BoardKings.Quests
                 : 0;
 
             MediatedQuestPanelView.GenerateNewQuestViews(PlayerModel.GetPlayerResourcesClone(), playerProgress, quests, buildingOffsets);
+        }
+
+        // the mayor carries the active progression quest, the new mayor the layout's end quest; the others carry no quest data
+        public void ShowBunnyQuest(QuestBunnyType bunnyType, Transform bunnyTransform)
+        {
+            BuildingUpgradeData upgradeData = null;
+            switch (bunnyType)
+            {
+                case QuestBunnyType.Mayor:
+                    upgradeData = ProgressionService.ActiveProgressionQuest;
+                    break;
+                case QuestBunnyType.NewMayor:
+                    if (QuestModel.HasQuestData)
+                    {
+                        foreach (var quest in QuestModel.IterateBuildingUpgradeData())
+                        {
+                            if (quest.QuestType == QuestType.NewLayout)
+                            {
+                                upgradeData = quest;
+                                break;
+                            }
+                        }
+                    }
+                    break;
+            }
+
+            MediatedQuestPanelView.ShowBunnyQuest(bunnyType, upgradeData, bunnyTransform, ProgressionService.ProgressionLevel);
+        }
+
+        public void HideBunnyQuest(QuestBunnyType bunnyType)
+        {
+            MediatedQuestPanelView.HideBunnyQuest(bunnyType);
+        }
+
+        public void ShowBunny(Transform bunnyTransform)
+        {
+            MediatedQuestPanelView.ShowBunny(bunnyTransform);
         }
 
         private void AddOffsetToList(Dictionary<byte, BuildingOffsetData> buildingOffsets, byte BuildingIndex)

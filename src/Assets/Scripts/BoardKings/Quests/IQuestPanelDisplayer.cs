@@ -1,4 +1,6 @@
 using BoardKings.Game.DisplayManager;
+using BoardKings.QuestBunnies;
+using UnityEngine;
 
 namespace BoardKings.Quests
 {
@@ -11,5 +13,11 @@ namespace BoardKings.Quests
 		void Show();
 
 		void Hide();
+
+		void ShowBunnyQuest(QuestBunnyType bunnyType, Transform bunnyTransform);
+
+		void HideBunnyQuest(QuestBunnyType bunnyType);
+
+		void ShowBunny(Transform bunnyTransform);
 	}
 }

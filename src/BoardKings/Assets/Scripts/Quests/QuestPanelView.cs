@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Economy;
+using BoardKings.QuestBunnies;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 
@@ -22,6 +23,29 @@ namespace BoardKings.Quests
         private Dictionary<byte, QuestPanelMetaView> _currentBuildingQuests;
 
         private JailFineQuestView _jailFineQuestView;
+
+        [SerializeField]
+        private MayorBunnyQuestView _mayorBunnyQuestViewPrefab;
+
+        [SerializeField]
+        private PoliceBunnyQuestView _policeChiefBunnyQuestViewPrefab;
+
+        [SerializeField]
+        private LayoutEndQuestView _newMayorBunnyQuestViewPrefab;
+
+        [SerializeField]
+        private StorytellerBunnyQuestView _storytellerBunnyQuestViewPrefab;
+
+        // the quests shown over the quest bunnies, one view a bunny, made at its first showing
+        private readonly Dictionary<QuestBunnyType, BaseBunnyQuestView> _bunnyQuestViews = new Dictionary<QuestBunnyType, BaseBunnyQuestView>();
+        private readonly Dictionary<QuestBunnyType, BunnyQuestSetup> _bunnyQuestSetups = new Dictionary<QuestBunnyType, BunnyQuestSetup>();
+
+        private class BunnyQuestSetup
+        {
+            public BuildingUpgradeData UpgradeData;
+            public Transform BunnyTransform;
+            public int PlayerLevel;
+        }
 
         private List<IBaseQuestView> _sortingQuestsList;
 
@@ -132,6 +156,71 @@ namespace BoardKings.Quests
             _jailFineQuestView.Hide();
             _jailFineQuestView.gameObject.SetActive(false);
             _sortingQuestsList.Remove(_jailFineQuestView);
+        }
+
+        public void ShowBunnyQuest(QuestBunnyType bunnyType, BuildingUpgradeData upgradeData, Transform bunnyTransform, int playerLevel)
+        {
+            var view = GetBunnyQuestView(bunnyType);
+            if (view == null) return;
+
+            _bunnyQuestSetups[bunnyType] = new BunnyQuestSetup { UpgradeData = upgradeData, BunnyTransform = bunnyTransform, PlayerLevel = playerLevel };
+
+            view.gameObject.SetActive(true);
+            view.AutoHover = _autoHover;
+            view.BigModeAvailable = _bigQuest;
+            view.Setup(upgradeData, bunnyTransform, playerLevel);
+            view.StartFollowingBunny();
+
+            if (!_sortingQuestsList.Contains(view))
+            {
+                _sortingQuestsList.Add(view);
+            }
+        }
+
+        public void HideBunnyQuest(QuestBunnyType bunnyType)
+        {
+            BaseBunnyQuestView view;
+            if (!_bunnyQuestViews.TryGetValue(bunnyType, out view)) return;
+
+            view.Hide();
+            view.gameObject.SetActive(false);
+            _sortingQuestsList.Remove(view);
+        }
+
+        // shows again the quest of the bunny that stands at bunnyTransform, as it was last set up
+        public void ShowBunny(Transform bunnyTransform)
+        {
+            foreach (var setup in _bunnyQuestSetups)
+            {
+                if (setup.Value.BunnyTransform == bunnyTransform)
+                {
+                    ShowBunnyQuest(setup.Key, setup.Value.UpgradeData, bunnyTransform, setup.Value.PlayerLevel);
+                    return;
+                }
+            }
+        }
+
+        private BaseBunnyQuestView GetBunnyQuestView(QuestBunnyType bunnyType)
+        {
+            BaseBunnyQuestView view;
+            if (_bunnyQuestViews.TryGetValue(bunnyType, out view)) return view;
+
+            BaseBunnyQuestView prefab;
+            switch (bunnyType)
+            {
+                case QuestBunnyType.Mayor: prefab = _mayorBunnyQuestViewPrefab; break;
+                case QuestBunnyType.PoliceChief: prefab = _policeChiefBunnyQuestViewPrefab; break;
+                case QuestBunnyType.NewMayor: prefab = _newMayorBunnyQuestViewPrefab; break;
+                case QuestBunnyType.Storyteller: prefab = _storytellerBunnyQuestViewPrefab; break;
+                default: prefab = null; break;
+            }
+
+            if (prefab == null) return null;
+
+            view = Instantiate(prefab);
+            view.transform.SetParent(transform as RectTransform, false);
+            _bunnyQuestViews[bunnyType] = view;
+            return view;
         }
 
         public void CleanQuests()
