@@ -1,7 +1,14 @@
 using BoardKings.Board.Services;
+using BoardKings.Board.Signals;
+using BoardKings.Dice.Signals;
+using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;
+using BoardKings.MissonQuest.Signals;
 using BoardKings.Platformer;
 using BoardKings.Platformer.Progression;
+using BoardKings.Player.Signals;
+using BoardKings.Services;
+using BoardKings.TemporaryResources.Signals;
 
 namespace BoardKings.Game.Configuration
 {
@@ -11,10 +18,33 @@ namespace BoardKings.Game.Configuration
 		partial void BindLayouts()
 		{
 			injectionBinder.Bind<ILayoutProvider>().To<LayoutProvider>().ToSingleton();
+			injectionBinder.Bind<ApplyingNewBoardSignal>().ToSingleton();
+			injectionBinder.Bind<TransitionBoardHasMovedSignal>().ToSingleton();
+			injectionBinder.Bind<TransitionPlayerSteppedSignal>().ToSingleton();
+			injectionBinder.Bind<StartTransitionDiceFlowSignal>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProvider>().To<PlatformerProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
-			injectionBinder.Bind<IMissionQuestService>().To<MissionQuestService>().ToSingleton();
+			injectionBinder.Bind<IMissionQuestService>().Bind<IMissionQuestServiceUpdater>().To<MissionQuestService>().ToSingleton();
+			injectionBinder.Bind<IPerksTimersModel>().To<PerksTimersModel>().ToSingleton();
+			injectionBinder.Bind<MissionQuestShowBarTimerSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestFlowStartSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestFlowEndedSignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestEndedSuccessfullySignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestGainedEnergySignal>().ToSingleton();
+			injectionBinder.Bind<MissionQuestOpenPanelSignal>().ToSingleton();
+			injectionBinder.Bind<JuiceReceivedSignal>().ToSingleton();
+			injectionBinder.Bind<IMissionQuestMilestoneMapper>().To<MissionQuestMilestoneMapper>().ToSingleton();
+			injectionBinder.Bind<IPlatformersService>().To<PlatformersService>().ToSingleton();
 			mediationBinder.Bind<PlatformerWorldView>().To<PlatformerWorldMediator>();
+			mediationBinder.Bind<PlatformerProgressionWorldView>().To<PlatformerProgressionWorldMediator>();
+			injectionBinder.Bind<BoardKings.LayoutGame.ILayoutGameService>().To<BoardKings.LayoutGame.LayoutGameService>().ToSingleton();
+			injectionBinder.Bind<ISomethingBigHappenedService>().To<SomethingBigHappenedService>().ToSingleton();
+			injectionBinder.Bind<BoardKings.EffectCamera.ShadowRecordSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.PartyMode.Signals.PartyAboutToStartSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.PartyMode.Signals.PartyEndedSignal>().ToSingleton();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameView>().To<BoardKings.LayoutGame.LayoutGameMediator>();
+			mediationBinder.Bind<BoardKings.LayoutGame.LayoutGameUIView>().To<BoardKings.LayoutGame.LayoutGameUIMediator>();
+			mediationBinder.Bind<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelView>().To<BoardKings.GUI.LevelUp.LayoutLevelUpRewardPanelMediator>();
 		}
 	}
 }

@@ -2,6 +2,7 @@ using BoardKings.FeatureBunnies;
 using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Quests;
+using BoardKings.Services;
 using BoardKings.StickerSystem;
 
 namespace BoardKings.Game.Configuration
@@ -12,11 +13,13 @@ namespace BoardKings.Game.Configuration
 		partial void BindStickerBook()
 		{
 			injectionBinder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
+			injectionBinder.Bind<IBKLocatorService>().To<BKLocatorService>().ToSingleton();
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
 			mediationBinder.Bind<StorytellerBunnyView>().To<StorytellerBunnyMediator>();
 			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();
+			mediationBinder.Bind<StickerAlbumCompletionView>().To<StickerAlbumCompletionMediator>();
 		}
 	}
 }

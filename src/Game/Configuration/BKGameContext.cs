@@ -229,6 +229,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BoardKings.Avatars.IAvatarsResourceProvider>().To<BoardKings.Avatars.AvatarsResourceProvider>().ToSingleton();
 			injectionBinder.Bind<MideRel.PushNotifications.Interfaces.IPushNotificationsService>().To<MideRel.PushNotifications.Concrete.PushNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IBuildingResourceProvider>().To<BuildingResourceProvider>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Building.BuildingLoader.ILandmarkProvider>().To<LandmarkProvider>().ToSingleton();
 			injectionBinder.Bind<IBuildingPhotoBoothService>().To<BuildingPhotoBoothService>().ToSingleton();
 			injectionBinder.Bind<IBuildingTileBuildingOffsetDictionary>().To<BuildingTileBuildingOffsetDictionary>().ToSingleton();
 			injectionBinder.Bind<IGridBuilderService>().To<GridBuilderService>().ToSingleton();
@@ -330,6 +331,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<QuestViewOpenedSignal>().ToSingleton();
 			injectionBinder.Bind<StartAttackDiceFlowSignal>().ToSingleton();
 			injectionBinder.Bind<ApplyNewThemeSignal>().ToSingleton();
+			injectionBinder.Bind<PresentThemeSelectionSignal>().ToSingleton();
+			injectionBinder.Bind<AvatarChangeAppearanceSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelLongPressSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelViewClickSignal>().ToSingleton();
 			injectionBinder.Bind<BackPanelViewPointerDownSignal>().ToSingleton();
@@ -362,6 +365,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ShopDidDisappearSignal>().ToSingleton();
 			injectionBinder.Bind<ShowBKResourceChangeIndicatorSignal>().ToSingleton();
 			injectionBinder.Bind<ShowGatchaSignal>().ToSingleton();
+			injectionBinder.Bind<HideGatchaSignal>().ToSingleton();
+			injectionBinder.Bind<GatchaHiddenSignal>().ToSingleton();
+			injectionBinder.Bind<VendingMachineEnterAnimationStartedSignal>().ToSingleton();
 			injectionBinder.Bind<ShowInvitePanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShowLeaderboardPanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShowNewsPanelSignal>().ToSingleton();

@@ -1,5 +1,4 @@
 // Replaces StrangeIoC (strange.extensions.context.api/impl): ContextView, Context/CrossContext/MVCSContext with their startup sequence, firstContext and cross-context bindings.
-using System;
 using System.Collections.Generic;
 using strange.extensions.command.api;
 using strange.extensions.command.impl;
@@ -12,9 +11,6 @@ using UnityEngine;
 
 namespace strange.extensions.context.api
 {
-	[Flags]
-	public enum ContextStartupFlags { AUTOMATIC = 0, MANUAL_MAPPING = 1, MANUAL_LAUNCH = 2 }
-
 	public interface IContext
 	{
 		IContext Start();
@@ -45,21 +41,25 @@ namespace strange.extensions.context.impl
 		static readonly List<View> waiting = new List<View>();
 
 		public object contextView;
-		readonly ContextStartupFlags flags;
 		bool ready;
 
-		public Context(object view, ContextStartupFlags flags)
+		public Context(object view)
 		{
 			contextView = view;
-			this.flags = flags;
 			if (view is ContextView) ((ContextView)view).context = this;
 			contexts.Add(this);
 			if (firstContext == null) firstContext = this;
-			if ((flags & ContextStartupFlags.MANUAL_MAPPING) == 0) Start();
+			Start();
 		}
 
-		public Context(object view) : this(view, ContextStartupFlags.AUTOMATIC) { }
-		public Context(object view, bool autoStartup) : this(view, autoStartup ? ContextStartupFlags.AUTOMATIC : ContextStartupFlags.MANUAL_MAPPING) { }
+		// A fresh start for the host: no contexts, no views waiting for one, no cross-context bindings.
+		public static void Reset()
+		{
+			firstContext = null;
+			contexts.Clear();
+			waiting.Clear();
+			CrossContext.crossContextBinder = new InjectionBinder();
+		}
 
 		public virtual IContext Start()
 		{
@@ -71,7 +71,7 @@ namespace strange.extensions.context.impl
 			foreach (var v in waiting.ToArray())
 				if (v == null) waiting.Remove(v);
 				else if (ContextOf(v) == this) { waiting.Remove(v); Add(v, true); }
-			if ((flags & ContextStartupFlags.MANUAL_LAUNCH) == 0) Launch();
+			Launch();
 			return this;
 		}
 
@@ -87,20 +87,22 @@ namespace strange.extensions.context.impl
 			if (firstContext == this) firstContext = contexts.Count > 0 ? contexts[0] : null;
 		}
 
-		// The nearest ContextView's context up the view's parents; with none, the first context.
-		static Context ContextOf(View v)
+		// The nearest ContextView's context up the view's parents; with none, the first context (only on the view's last try).
+		static Context ContextOf(View v, bool finalTry = true)
 		{
 			for (var t = v.transform; t != null; t = t.parent)
 			{
 				var cv = t.GetComponent<ContextView>();
 				if (cv != null) return cv.context as Context;
 			}
-			return firstContext as Context;
+			return finalTry ? firstContext as Context : null;
 		}
 
-		internal static void Register(View v)
+		// A view tries on Awake with its parents, and again on Start (its last try), when it may have been placed in a context's hierarchy.
+		internal static void Register(View v, bool finalTry)
 		{
-			var c = ContextOf(v);
+			var c = ContextOf(v, finalTry);
+			if (c == null && !finalTry) return;
 			if (c != null && c.ready) c.Add(v, false);
 			else if (!waiting.Contains(v)) waiting.Add(v);
 		}
@@ -118,13 +120,11 @@ namespace strange.extensions.context.impl
 
 	public class CrossContext : Context, ICrossContextCapable
 	{
-		static readonly InjectionBinder crossContextBinder = new InjectionBinder();
+		internal static InjectionBinder crossContextBinder = new InjectionBinder();
 
 		public IInjectionBinder injectionBinder { get; set; }
 
-		public CrossContext(object view, ContextStartupFlags flags) : base(view, flags) { }
 		public CrossContext(object view) : base(view) { }
-		public CrossContext(object view, bool autoStartup) : base(view, autoStartup) { }
 
 		protected override void addCoreComponents()
 		{
@@ -140,8 +140,6 @@ namespace strange.extensions.context.impl
 		public IMediationBinder mediationBinder { get; set; }
 
 		public MVCSContext(MonoBehaviour view) : base(view) { }
-		public MVCSContext(MonoBehaviour view, ContextStartupFlags flags) : base(view, flags) { }
-		public MVCSContext(MonoBehaviour view, bool autoStartup) : base(view, autoStartup) { }
 
 		protected override void addCoreComponents()
 		{
