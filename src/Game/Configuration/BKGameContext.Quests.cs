@@ -1,5 +1,9 @@
 using BoardKings.DependencyBunnies;
+using BoardKings.DependencyBunnies.Signals;
+using BoardKings.Gatcha.Signals;
 using BoardKings.GUI.QuestMenuPanel;
+using BoardKings.Police.Signals;
+using BoardKings.QuestBunnies;
 using BoardKings.Quests;
 using BoardKings.Quests.Commands;
 using BoardKings.Quests.Signals;
@@ -13,6 +17,11 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<ShowBunnysPointingToQuestSignal>().ToSingleton();
 			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
+			injectionBinder.Bind<MayorChatEndedSignal>().ToSingleton();
+			injectionBinder.Bind<StartMayorChatSignal>().ToSingleton();
+			injectionBinder.Bind<MayorSpeechStartedSignal>().ToSingleton();
+			injectionBinder.Bind<PoliceRefreshOfferSettingsChangedSignal>().ToSingleton();
+			injectionBinder.Bind<GatchaFullyHiddenSignal>().ToSingleton();
 			commandBinder.Bind<CleanQuestsSignal>().To<CleanQuestsCommand>();
 			commandBinder.Bind<ResponseLandingQuestPurchaseSuccessSignal>().To<ResponseLandingQuestPurchaseSuccessCommand>();
 			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
@@ -27,6 +36,10 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<QuestPanelMetaView>().To<QuestPanelMetaMediator>();
 			mediationBinder.Bind<QuestMenuPanelView>().To<QuestMenuPanelMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
+			mediationBinder.Bind<MayorDependencyBunnyView>().To<MayorDependencyBunnyMediator>();
+			mediationBinder.Bind<NewMayorBunnyView>().To<NewMayorBunnyMediator>();
+			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
+			mediationBinder.Bind<QuestBunniesManagerView>().To<QuestBunniesManagerMediator>();
 		}
 	}
 }

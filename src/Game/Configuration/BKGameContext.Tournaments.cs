@@ -39,6 +39,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BoardKings.Tournament.Communication.Signals.TournamentPrizeCollectOpenedSignal>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
 			commandBinder.Bind<ShowChallengePrizeCollectPopupSignal>().To<ShowChallengePrizeCollectPopupCommand>();
+			injectionBinder.Bind<ChallengeDidResetSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Navigation.NavigationShowRelevantChallengeSignal>().ToSingleton();
 			mediationBinder.Bind<ChallengeCounterView>().To<BoardKings.GUI.Trial.Challenge.ChallengeCounterMediator>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();

@@ -19,6 +19,7 @@ namespace BoardKings.GameCamera
 		public Signal CameraPositionUpdate { get; private set; }
 		public Signal CameraFinishedMove { get; private set; }
 		public Signal CameraFinishedMoveToDefaultPosition { get; private set; }
+		public Signal CameraFollowStopped { get; private set; }
 
 		[SerializeField]
 		private float _defaultCameraDistance = 8;
@@ -133,6 +134,7 @@ namespace BoardKings.GameCamera
 			CameraPositionUpdate = new Signal();
 			CameraFinishedMove = new Signal();
 			CameraFinishedMoveToDefaultPosition = new Signal();
+			CameraFollowStopped = new Signal();
 			_defaultFOV = _mainCamera.fieldOfView;
 
 			_inputCont = GetComponent<TouchInputController>();
@@ -286,6 +288,7 @@ namespace BoardKings.GameCamera
 			_isFollowing = false;
 			_canAutoStopFollowing = false;
 			_currentFollowPosition = Vector3.zero;
+			CameraFollowStopped.Dispatch();
 		}
 
 		public void UpdateBoardSize(int tilesCount)
