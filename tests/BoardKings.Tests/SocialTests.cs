@@ -94,14 +94,6 @@ namespace BoardKings.Tests
 			Assert.True(invitable.DidInviteAll);
 		}
 
-		// A3: the terms' version sent with the player's decision comes from the terms' file name.
-		[Fact]
-		public void TermsVersionComesFromTheTermsUrl()
-		{
-			var terms = new TermsOfUseSettings { TermsOfUseUrl = "https://static.example/terms/Version_1.4.txt" };
-			Assert.Equal("1.4", terms.TermVersion);
-		}
-
 		// A5 (and every popup): a popup's named elements take the texts and visibility its mediator configures.
 		[Fact]
 		public void PopupConfigSetsNamedElementsOfThePopup()

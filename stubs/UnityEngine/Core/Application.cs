@@ -47,7 +47,7 @@ namespace UnityEngine
             RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer
             : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability => UnityPlayer.InternetReachability;
 
         public static void Quit() { Console.WriteLine("Application.Quit"); UnityPlayer.QuitRequested = true; }
         public static void OpenURL(string url) => Console.WriteLine("Application.OpenURL: " + url);

@@ -119,7 +119,7 @@ namespace UnityEngine
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (depth > 8) return Skip;
-            if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is UnityEventBase unityEvent) return unityEvent.CopyPersistent(target => target != null && map.TryGetValue(target, out var mapped) ? mapped : target);
             if (v is Array a)
             {
                 var r = Array.CreateInstance(t.GetElementType(), a.Length);

@@ -1,7 +1,9 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields"}], "children": [...]}).
+// or {"type", "fields", "calls"}], "children": [...]}); a component's "calls" are its events' persistent listeners:
+// {"onClick": [{"target": "path/below/the/root" ("" the root), "component": "Full.Type.Name", "method": "Name"}]}. A child named
+// as a serialized field of its parent's components is that field's placeholder (its components are added to it).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +104,13 @@ namespace UnityEngine
             if (f.kind == "prefab")
             {
                 if (!wantsPrefab && type != typeof(Object)) return null;
-                o = Cached(f.file, () => Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null));
+                o = Cached(f.file, () =>
+                {
+                    var calls = new List<(Component, JObject)>();
+                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, calls);
+                    foreach (var (component, events) in calls) AddPersistentCalls(root, component, events);
+                    return root;
+                });
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
                 return o;
             }
@@ -136,21 +144,41 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        static GameObject Prefab(JObject j, Transform parent)
+        static void AddPersistentCalls(GameObject root, Component component, JObject events)
         {
-            var go = (bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? "");
-            if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
-            else go.transform.SetParent(parent, false);
+            foreach (var e in events.Properties())
+            {
+                var member = component.GetType().GetMember(e.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).First();
+                var unityEvent = (Events.UnityEventBase)(member is System.Reflection.PropertyInfo p ? p.GetValue(component) : ((System.Reflection.FieldInfo)member).GetValue(component));
+                foreach (JObject call in (JArray)e.Value)
+                {
+                    string path = (string)call["target"] ?? "";
+                    var target = path == "" ? root.transform : root.transform.Find(path);
+                    unityEvent.AddPersistentListener(target.GetComponent(Engine.FindType((string)call["component"])), (string)call["method"]);
+                }
+            }
+        }
+
+        // existing: the child that its parent's components made for a serialized field (a placeholder of that name), which the
+        // prefab's child of that name is
+        static GameObject Prefab(JObject j, Transform parent, List<(Component, JObject)> calls, GameObject existing = null)
+        {
+            var go = existing ?? ((bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? ""));
+            if (existing == null && parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
+            else if (existing == null) go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
                 var t = Engine.FindType(typeName);
                 if (t == null) { Debug.LogError("Prefab " + go.name + ": unknown component type " + typeName); continue; }
-                var comp = go.AddComponent(t);
+                var comp = (existing != null ? go.GetComponent(t) : null) ?? go.AddComponent(t);
                 if (comp != null && c.Type == JTokenType.Object && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToString(), comp);
+                if (comp != null && c.Type == JTokenType.Object && c["calls"] != null) calls.Add((comp, (JObject)c["calls"]));
             }
-            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform);
+            var placeholders = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).ToList();
+            foreach (JObject child in (j["children"] as JArray) ?? new JArray())
+                Prefab(child, go.transform, calls, placeholders.FirstOrDefault(p => p.name == (string)child["name"]));
             return go;
         }
     }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step.
+// Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step,
+// and the device's network (the host may take it off, as the device's airplane mode: Application.internetReachability).
 using System;
 using System.Linq;
 
@@ -18,6 +19,7 @@ namespace UnityEngine
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(FrameTime); }
         public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
-        public static void Reset() { QuitRequested = false; Engine.Reset(); }
+        public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static void Reset() { QuitRequested = false; InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Engine.Reset(); }
     }
 }

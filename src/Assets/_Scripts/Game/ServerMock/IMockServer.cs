@@ -8,6 +8,7 @@ using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
+using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MiniGames.PiggyBank.Communication.ServerObjects;
@@ -77,5 +78,9 @@ namespace BoardKings.Game.ServerMock.Server
         ServerResponseTwitterRewards MockGetTwitterShareRewards(ServerRequestTwitterRewards request);
 
         ServerResponseSetAttributionData MockSendAttributionData(ServerRequestSetAttributionData requestAttributionData);
+
+        BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request);
+
+        BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
     }
 }

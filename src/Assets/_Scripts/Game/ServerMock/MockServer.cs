@@ -37,6 +37,11 @@ using MideRel.Logs;
 using BoardKings.Themes;
 using BoardKings.Billing.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.GUI.Popup.Communication;
+using BoardKings.Game.Configuration;
+using BoardKings.LoginSettings.Mock;
+using BoardKings.Tutorial;
+using MideRel.Configuration.Data;
 
 namespace BoardKings.Game.ServerMock.Server
 {
@@ -97,6 +102,23 @@ namespace BoardKings.Game.ServerMock.Server
 
             return response;
 	    }
+
+        public BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request)
+        {
+            return this.CreateOkResponse<BaseServerResponse>();
+        }
+
+        // the saved player's whole state: the board, the resources, the quests and the position
+        public BaseServerResponse MockGetFullUpdate(BaseServerRequest request)
+        {
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            var response = this.CreateOkResponse<BaseServerResponse>();
+            response.FullPlayerBoard = _playerData.BoardData.Clone();
+            response.FullPlayerResources = _playerData.PlayerData.Resources.Clone();
+            response.FullQuests = _playerData.CurrentQuests;
+            response.NewPlayerPosition = _playerData.PlayerData.CurrentTile;
+            return response;
+        }
 
         public ServerResponseTwitterRewards MockGetTwitterShareRewards(ServerRequestTwitterRewards request)
         {
@@ -285,7 +307,27 @@ namespace BoardKings.Game.ServerMock.Server
 
             };
 
+            response.CurrentSettings.TermsOfUseSettings = GetTermsOfUseSettings();
+
             return response;
+        }
+
+        // the terms of use that the mock's configuration asks the player to accept (none when off); a relative download url is
+        // a file of the static files server
+        private TermsOfUseSettings GetTermsOfUseSettings()
+        {
+            TermsOfUseMockConfiguration configuration = MockConfiguration.Instance.TermsOfUseMockConfiguration;
+            if (!configuration.IsActive)
+            {
+                return null;
+            }
+
+            var repositoryUrl = new Uri(ConfigurationSettings.Instance.Data.GetConfigurable<StaticFilesServerConfiguration>().RepositoryUrl);
+            return new TermsOfUseSettings
+            {
+                TermsOfUseUrl = new Uri(repositoryUrl, configuration.TermsDownloadUrl).ToString(),
+                IsSkippable = configuration.IsSkippable
+            };
         }
 
         private void ApplyPlayerStateFlags(MockServerPlayerData mockPlayerData)

@@ -12,6 +12,7 @@ using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
+using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MiniGames.PiggyBank.Communication.ServerObjects;
@@ -73,6 +74,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.REFRESH_THEME_SELECTION, Answer<ServerRequestRefreshThemeSelection>((server, request) => server.MockRequestRefreshThemes(request)) },
             { ServerEndpointsConsts.CLAIM_TWITTER_REWARD, Answer<ServerRequestTwitterRewards>((server, request) => server.MockGetTwitterShareRewards(request)) },
             { ServerEndpointsConsts.SET_ATTRIBUTION_DATA, Answer<ServerRequestSetAttributionData>((server, request) => server.MockSendAttributionData(request)) },
+            { ServerEndpointsConsts.SET_TERMS_OF_USE, Answer<ServerRequestTermsOfUse>((server, request) => server.MockSetTermsOfUse(request)) },
+            { ServerEndpointsConsts.GET_FULL_UPDATE, Answer<BaseServerRequest>((server, request) => server.MockGetFullUpdate(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_LOGIN, Answer<ServerRequestCollectiblesLogin>((server, request) => ((IMockCollectiblesServer)server).StickerBookLogin(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE, Answer<ServerRequestCollectiblesClaimPrize>((server, request) => ((IMockCollectiblesServer)server).StickerBookClaimPrize(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
