@@ -33,9 +33,14 @@ namespace BoardKings.Game
 			}
 
 			// One loading is shared by both scenes: the preloader shows the progress that the main scene's startup reports.
-			// A loading that has completed is over: the next start (e.g. after a logout) begins a fresh one.
-			if (injectionBinder.GetBinding<IBKLoadingService>() == null || injectionBinder.GetInstance<IBKLoadingService>().IsLoaded)
+			// A loading that has completed is over, and a preloader begins one: the next start (e.g. after a logout, even one
+			// during the loading) begins a fresh one, and the preloader of a loading left unfinished (kept across scenes) goes.
+			if (injectionBinder.GetBinding<IBKLoadingService>() == null || injectionBinder.GetInstance<IBKLoadingService>().IsLoaded || this is Preloader.BKPreloaderContext)
 			{
+				foreach (var preloader in Object.FindObjectsOfType<Preloader.BKPreloaderBootstrap>())
+				{
+					if (preloader != (Object)contextView) Object.Destroy(preloader.gameObject);
+				}
 				injectionBinder.Bind<BKLoadingContext>().ToSingleton().CrossContext();
 				injectionBinder.Bind<IBKLoadingService>().To<BKLoadingService>().ToSingleton().CrossContext();
 				injectionBinder.Bind<LoadLoadingTipsSignal>().ToSingleton().CrossContext();

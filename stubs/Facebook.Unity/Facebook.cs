@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): the SDK initializes, but there is no sign-in: a login
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): the SDK initializes (on a later frame, as it loads), but there is no sign-in: a login
 // ends on a later frame with an error and no access token, and the graph, share, app request and payment calls are
 // refused the same way; app events are not sent.
 using System;
@@ -62,8 +62,11 @@ namespace Facebook.Unity
 		public static void Init(string appId, bool cookie, bool logging, bool status, bool xfbml, bool frictionlessRequests,
 			string authResponse, string javascriptSDKLocale, HideUnityDelegate onHideUnity, InitDelegate onInitComplete)
 		{
-			IsInitialized = true;
-			if (onInitComplete != null) onInitComplete();
+			Later(() =>
+			{
+				IsInitialized = true;
+				if (onInitComplete != null) onInitComplete();
+			});
 		}
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) { Refuse(callback); }
@@ -97,9 +100,14 @@ namespace Facebook.Unity
 		static void Refuse<T>(FacebookDelegate<T> callback) where T : IResult
 		{
 			if (callback == null) return;
+			Later(() => callback((T)(object)new RefusedResult()));
+		}
+
+		static void Later(Action deliver)
+		{
 			var go = new GameObject("[Facebook]");
 			UnityEngine.Object.DontDestroyOnLoad(go);
-			go.AddComponent<Answer>().StartCoroutine(AnswerNextFrame(go, () => callback((T)(object)new RefusedResult())));
+			go.AddComponent<Answer>().StartCoroutine(AnswerNextFrame(go, deliver));
 		}
 
 		static IEnumerator AnswerNextFrame(GameObject answer, Action deliver)

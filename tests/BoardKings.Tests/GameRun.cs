@@ -14,7 +14,8 @@ namespace BoardKings.Tests
 {
 	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
-	// Each run begins with no objects, no contexts and no cross-context bindings, as a new process.
+	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type and the Facebook SDK not
+	// initialized, as a new process.
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
@@ -40,6 +41,8 @@ namespace BoardKings.Tests
 		{
 			UnityPlayer.Reset();
 			Context.Reset();
+			BKLogoutContext.SetNextSessionType(null);
+			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
 			if (firstStart) PlayerPrefs.DeleteAll();
 			_current = new GameRun();
 			Scenes.Register();

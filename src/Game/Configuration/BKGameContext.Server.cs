@@ -2,13 +2,14 @@ using BoardKings.Dice.Signals;
 using BoardKings.Game.Commands;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Signals;
+using BoardKings.GUI.Popup;
 using BoardKings.Mingleboard.Signals;
 using BoardKings.Player;
 using BoardKings.Police.Communication;
 
 namespace BoardKings.Game.Configuration
 {
-	// The login path's services and the server's signals.
+	// The login path's services, the server's signals and the connection's popups.
 	public partial class BKGameContext
 	{
 		partial void BindServer()
@@ -22,6 +23,11 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ResponsePayJailFineSuccessSignal>().ToSingleton();
 			injectionBinder.Bind<ResponsePayJailFineFailedSignal>().ToSingleton();
 			commandBinder.Bind<FullStateUpdateSignal>().To<FullStateUpdateCommand>();
+			// the connection's popups (no connection, time out, maintenance, outdated client)
+			mediationBinder.Bind<PopupNoConnectionView>().To<PopupNoConnectionMediator>();
+			mediationBinder.Bind<PopupConnectionTimeOutView>().To<PopupConnectionTimeOutMediator>();
+			mediationBinder.Bind<PopupMaintenanceModeView>().To<PopupMaintenanceModeMediator>();
+			mediationBinder.Bind<PopupBreakingChangesView>().To<PopupBreakingChangesMediator>();
 		}
 	}
 }

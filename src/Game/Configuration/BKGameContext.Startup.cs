@@ -59,8 +59,7 @@ namespace BoardKings.Game.Configuration
 				.To<LoadConfigurationCommand>()
 				.To<WaitForSetUpDevEnvironmentCommand>()
 				.To<InitializeResourceProvidersCommand>()
-				.To<ResourcePredictPreloadCommand>()
-				.To<CacheFriendsPicturesCommand>();
+				.To<ResourcePredictPreloadCommand>();
 			BindLoginSteps(sequence, loadingService);
 			sequence
 				.To<StartFetchingCurrentBoardBuildingsCommand>()
