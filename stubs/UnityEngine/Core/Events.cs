@@ -1,10 +1,8 @@
-// Stand-in for Unity's engine (UnityEngine.Events): UnityEvent and UnityAction; listeners are called for real. Persistent
-// listeners (a target object's method, as a prefab's or scene's event holds them) are called before the runtime ones; they
-// are the ones Instantiate copies (onto the copied targets).
+// Stand-in for Unity's engine (UnityEngine.Events): UnityEvent and UnityAction; listeners are called for real. The persistent
+// calls that a prefab or scene file links (a target object's method by name: no argument, the event's own argument, or a fixed
+// one) are called first, as Unity does, and go with the event into Instantiate's copy, their targets remapped.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -16,37 +14,36 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        internal sealed class PersistentCall
+        {
+            internal Object target;
+            internal string methodName;
+            internal bool hasArgument;
+            internal object argument;
+        }
+
         readonly List<Delegate> m_calls = new List<Delegate>();
-        readonly List<(Object target, string method)> m_persistentCalls = new List<(Object, string)>();
+        internal List<PersistentCall> m_persistentCalls = new List<PersistentCall>();
         protected void Add(Delegate d) { if (d != null) m_calls.Add(d); }
         protected void Remove(Delegate d) { int i = m_calls.LastIndexOf(d); if (i >= 0) m_calls.RemoveAt(i); }
         protected Delegate[] Calls => m_calls.ToArray();
         public void RemoveAllListeners() => m_calls.Clear();
 
-        internal void AddPersistentListener(Object target, string method) => m_persistentCalls.Add((target, method));
+        internal void AddPersistentCall(Object target, string methodName, bool hasArgument, object argument) =>
+            m_persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = hasArgument, argument = argument });
 
-        // a copy with the persistent listeners only, their targets mapped (Instantiate)
-        internal UnityEventBase CopyPersistent(Func<Object, Object> map)
+        protected void InvokePersistent(params object[] arguments)
         {
-            var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (var (target, method) in m_persistentCalls) copy.m_persistentCalls.Add((map(target), method));
-            return copy;
-        }
-
-        // the target's public method of that name taking the event's arguments, or none
-        protected void InvokePersistent(params object[] args)
-        {
-            foreach (var (target, method) in m_persistentCalls.ToArray())
+            foreach (var call in m_persistentCalls.ToArray())
             {
-                if (target == null) continue;
-                var methods = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == method).ToArray();
-                var withArgs = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length && args.Length > 0);
-                try
-                {
-                    if (withArgs != null) withArgs.Invoke(target, args);
-                    else methods.First(m => m.GetParameters().Length == 0).Invoke(target, null);
-                }
-                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+                if (call.target == null) continue;
+                int count = call.hasArgument ? 1 : arguments.Length;
+                var method = Engine.FindMethod(call.target.GetType(), call.methodName, count) ?? Engine.FindMethod(call.target.GetType(), call.methodName, 0);
+                if (method == null) { Debug.LogError("Missing method " + call.target.GetType().Name + "." + call.methodName); continue; }
+                object[] values = method.GetParameters().Length == 0 ? null
+                    : call.hasArgument ? new[] { Convert.ChangeType(call.argument, method.GetParameters()[0].ParameterType) } : arguments;
+                try { method.Invoke(call.target, values); }
+                catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
         }
     }

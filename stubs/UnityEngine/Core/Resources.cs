@@ -1,10 +1,10 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields", "calls"}], "children": [...]}), x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded). A prefab
-// component's "calls" are its events' persistent listeners: {"onClick": [{"target": "path/below/the/root" ("" the root),
-// "component": "Full.Type.Name", "method": "Name"}]}. A child named as a serialized field of its parent's components is that
-// field's placeholder (its components are added to it).
+// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
+// the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
+// persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
+// that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -108,9 +108,9 @@ namespace UnityEngine
                 if (!wantsPrefab && type != typeof(Object)) return null;
                 o = Cached(f.file, () =>
                 {
-                    var calls = new List<(Component, JObject)>();
-                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, calls);
-                    foreach (var (component, events) in calls) AddPersistentCalls(root, component, events);
+                    var links = new List<Action<GameObject>>();
+                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, links);
+                    foreach (var link in links) link(root);
                     return root;
                 });
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
@@ -156,42 +156,63 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        static void AddPersistentCalls(GameObject root, Component component, JObject events)
+        static GameObject Prefab(JObject j, Transform parent, List<Action<GameObject>> links)
         {
-            foreach (var e in events.Properties())
-            {
-                var member = component.GetType().GetMember(e.Name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).First();
-                var unityEvent = (Events.UnityEventBase)(member is System.Reflection.PropertyInfo p ? p.GetValue(component) : ((System.Reflection.FieldInfo)member).GetValue(component));
-                foreach (JObject call in (JArray)e.Value)
-                {
-                    string path = (string)call["target"] ?? "";
-                    var target = path == "" ? root.transform : root.transform.Find(path);
-                    unityEvent.AddPersistentListener(target.GetComponent(Engine.FindType((string)call["component"])), (string)call["method"]);
-                }
-            }
-        }
-
-        // existing: the child that its parent's components made for a serialized field (a placeholder of that name), which the
-        // prefab's child of that name is
-        static GameObject Prefab(JObject j, Transform parent, List<(Component, JObject)> calls, GameObject existing = null)
-        {
-            var go = existing ?? ((bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? ""));
-            if (existing == null && parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
-            else if (existing == null) go.transform.SetParent(parent, false);
+            var go = (bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? "");
+            if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
+            else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
                 var t = Engine.FindType(typeName);
                 if (t == null) { Debug.LogError("Prefab " + go.name + ": unknown component type " + typeName); continue; }
-                var comp = (existing != null ? go.GetComponent(t) : null) ?? go.AddComponent(t);
-                if (comp != null && c.Type == JTokenType.Object && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToString(), comp);
-                if (comp != null && c.Type == JTokenType.Object && c["calls"] != null) calls.Add((comp, (JObject)c["calls"]));
+                var comp = go.AddComponent(t);
+                if (comp != null && c.Type == JTokenType.Object && c["fields"] is JObject fields)
+                {
+                    var values = new JObject();
+                    foreach (var field in fields.Properties())
+                        if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
+                        else values.Add(field.Name, field.Value);
+                    JsonUtility.FromJsonOverwrite(values.ToString(), comp);
+                }
+                if (comp != null && c.Type == JTokenType.Object && c["calls"] is JObject calls)
+                    foreach (var e in calls.Properties())
+                        foreach (JObject call in (JArray)e.Value) links.Add(root => PersistentCall(comp, e.Name, call, root));
             }
-            var placeholders = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).ToList();
-            foreach (JObject child in (j["children"] as JArray) ?? new JArray())
-                Prefab(child, go.transform, calls, placeholders.FirstOrDefault(p => p.name == (string)child["name"]));
+            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform, links);
             return go;
+        }
+
+        // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
+        static void Reference(Component component, string memberName, string path, GameObject root)
+        {
+            var type = component.GetType();
+            var field = type.GetField(memberName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var property = field == null ? type.GetProperty(memberName) : null;
+            var memberType = field?.FieldType ?? property?.PropertyType;
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
+            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+        }
+
+        // the event (a field or property of the component) calls the target object's component
+        static void PersistentCall(Component component, string eventName, JObject call, GameObject root)
+        {
+            var type = component.GetType();
+            var member = (object)type.GetField(eventName) ?? type.GetProperty(eventName);
+            var unityEvent = (member as System.Reflection.FieldInfo)?.GetValue(component) ?? (member as System.Reflection.PropertyInfo)?.GetValue(component);
+            string path = (string)call["target"] ?? "", method = (string)call["method"];
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            var componentType = call["component"] == null ? null : Engine.FindType((string)call["component"]);
+            var targetComponent = target?.GetComponents<MonoBehaviour>().FirstOrDefault(b => componentType != null ? componentType.IsInstanceOfType(b) : b.GetType().GetMethods().Any(m => m.Name == method));
+            if (!(unityEvent is Events.UnityEventBase e) || targetComponent == null)
+            {
+                Debug.LogError("Prefab " + root.name + ": no event " + eventName + " on " + type.Name + " or no " + method + " at '" + path + "'");
+                return;
+            }
+            e.AddPersistentCall(targetComponent, method, call["argument"] != null, call["argument"]?.ToObject<object>());
         }
     }
 }
