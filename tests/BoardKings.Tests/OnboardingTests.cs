@@ -30,7 +30,7 @@ namespace BoardKings.Tests
 				Assert.Contains("By playing you agree", GameObject.Find(Popups + "Popup_GDPR(Clone)/_termsText").GetComponent<Text>().text);
 				Assert.False(run.Get<IBKLoadingService>().IsLoaded);
 
-				run.Click(Popups + "Popup_GDPR(Clone)/AgreeButton");
+				run.Click(Popups + "Popup_GDPR(Clone)/Agree");
 				run.Frames(300);
 
 				var userTerms = run.Get<IUserTermsService>();

@@ -1,5 +1,6 @@
 using BoardKings.Board;
 using BoardKings.Cards.Signals;
+using BoardKings.GUI.ChooseAvatarPanel;
 using BoardKings.Tutorial;
 using BoardKings.Tutorial.Commands;
 using BoardKings.Tutorial.Effects;
@@ -8,7 +9,8 @@ using BoardKings.Tutorial.Signals;
 
 namespace BoardKings.Game.Configuration
 {
-	// The first-time tutorial: its steps in the order of the mock server's baked answers (TutorialResponsesGenerator's cash sequence), its effects and boxes.
+	// The first-time tutorial: its steps in the order of the mock server's baked answers (TutorialResponsesGenerator's cash sequence), its effects and
+	// boxes, and its avatar choice.
 	public partial class BKGameContext
 	{
 		partial void BindTutorial()
@@ -41,6 +43,7 @@ namespace BoardKings.Game.Configuration
 				.Once();
 			mediationBinder.Bind<TutorialEffectsManagerView>().To<TutorialEffectsManagerMediator>();
 			mediationBinder.Bind<TutorialBoxView>().To<TutorialBoxMediator>();
+			mediationBinder.Bind<ChooseAvatarPanelView>().To<ChooseAvatarPanelMediator>();
 		}
 	}
 }
