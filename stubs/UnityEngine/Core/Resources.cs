@@ -194,6 +194,10 @@ namespace UnityEngine
             var target = path == "" ? root.transform : root.transform.Find(path);
             Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
             if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
+            // the blank placeholder that the field got when the component was added goes: the prefab links the field
+            var placeholder = (field != null ? field.GetValue(component) : property.GetValue(component)) as Object;
+            var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+            if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
