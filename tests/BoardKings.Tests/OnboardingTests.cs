@@ -2,7 +2,9 @@ using System.Linq;
 using BoardKings.External.Facebook;
 using BoardKings.Game;
 using BoardKings.Game.Communication;
+using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
+using BoardKings.Player;
 using BoardKings.Terms;
 using BoardKings.Tutorial;
 using UnityEngine;
@@ -16,6 +18,12 @@ namespace BoardKings.Tests
 	{
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 		private const string FacebookButton = "Preloader/PreloaderUI/LoginControls/FacebookButton";
+
+		// each test's player is new to the mock server
+		public OnboardingTests()
+		{
+			MockServerPlayerData.ClearPlayerData("default dana");
+		}
 
 		// A3: with the mock's terms of use on, the first start stops at the GDPR popup with the terms' text that the static files
 		// server holds; agreeing sends the decision with the terms' version (settermsofuse, answered by the mock) and the startup goes on.
@@ -74,27 +82,31 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find(GameRun.DeviceButton));
 		}
 
-		// A7: Facebook's sign-in is refused here (the SDK stand-in): a Facebook start shows the CantConnectFacebook popup and holds
-		// the loading; "connect" reconnects as Facebook (ReconnectAsFacebookCommand, through the preloader) and is refused again;
-		// "guest" starts as a guest, up to the board.
+		// A7: the guest out of rolls is offered to connect Facebook with its rewards (the login settings' connect bonuses); connecting
+		// logs out to a Facebook start (ReconnectAsFacebookCommand, through the preloader), whose Facebook login the SDK stand-in
+		// refuses: the CantConnectFacebook popup holds the loading, and "guest" starts as a guest again, up to the board.
 		[Fact]
-		public void AFacebookStartRefusedBySignInOffersToRetryOrToPlayAsAGuest()
+		public void TheFacebookConnectOfferLeadsToTheSignInsRefusalAndBackToAGuestStart()
 		{
-			var run = GameRun.Preloader();
-			run.Click(FacebookButton);
+			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
+			run.Get<IPlayerModel>().Energy = 0;
+			run.Click("Game/UICanvas/EngageButton");
+			run.Frames(30);
+			const string offer = Popups + "Popup_FacebookConnect(Clone)/RewardsDialog/Rewards(Clone)/";
+			Assert.Equal("+" + run.Get<ILoginSettingsModel>().GetFacebookConnectBonuses().PremiumCurrency, GameObject.Find(offer + "Gems").GetComponent<Text>().text);
+
+			run.Click(offer + "Connect");
 			run.Frames(60);
-			const string popup = Popups + "Popup_CantConnectFacebook(Clone)";
-			Assert.NotNull(GameObject.Find(popup));
+			const string refused = Popups + "Popup_CantConnectFacebook(Clone)";
+			Assert.Equal(BKSessionType.Facebook, run.Get<BKLoadingContext>().SessionType);
+			Assert.True(run.Logged("FacebookLoginCommand: Failed connecting to facebook"));
+			Assert.NotNull(GameObject.Find(refused));
 			Assert.False(run.Get<IBKFacebookService>().IsLoggedIn);
 			Assert.False(run.Get<IBKLoadingService>().IsLoaded);
 
-			run.Click(popup + "/connectButton");
-			run.Frames(60);
-			Assert.Equal(BKSessionType.Facebook, run.Get<BKLoadingContext>().SessionType);
-			Assert.NotNull(GameObject.Find(popup));
-			Assert.Equal(2, run.Log.Count(line => line.Contains("FacebookLoginCommand: Failed connecting to facebook")));
-
-			run.Click(popup + "/guestButton");
+			run.Click(refused + "/guestButton");
 			run.Frames(300);
 			Assert.Equal(BKSessionType.Device, run.Get<BKLoadingContext>().SessionType);
 			Assert.True(run.Get<IBKLoadingService>().IsLoaded);
