@@ -30,6 +30,16 @@ public class FastPool
 		_source = prefab;
 	}
 
+	// A pool that caches under cacheParent and is warmed at once (preloadCount clones), keeping at most capacity clones.
+	public FastPool(GameObject prefab, Transform cacheParent, bool warmOnLoad, int preloadCount, int capacity)
+	{
+		_source = prefab;
+		WarmOnLoad = warmOnLoad;
+		PreloadCount = preloadCount;
+		Capacity = capacity;
+		Init(cacheParent);
+	}
+
 	// A pool whose returned clones are kept under the given parent.
 	public FastPool(GameObject prefab, Transform cacheParent)
 	{

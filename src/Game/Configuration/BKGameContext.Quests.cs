@@ -1,4 +1,9 @@
 using BoardKings.DependencyBunnies;
+using BoardKings.DependencyBunnies.Signals;
+using BoardKings.Gatcha.Signals;
+using BoardKings.GUI.QuestMenuPanel;
+using BoardKings.Police.Signals;
+using BoardKings.QuestBunnies;
 using BoardKings.Quests;
 using BoardKings.Quests.Commands;
 using BoardKings.Quests.Signals;
@@ -11,14 +16,28 @@ namespace BoardKings.Game.Configuration
 		partial void BindQuests()
 		{
 			injectionBinder.Bind<ShowBunnysPointingToQuestSignal>().ToSingleton();
+			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
+			injectionBinder.Bind<MayorChatEndedSignal>().ToSingleton();
+			injectionBinder.Bind<StartMayorChatSignal>().ToSingleton();
+			injectionBinder.Bind<MayorSpeechStartedSignal>().ToSingleton();
+			injectionBinder.Bind<PoliceRefreshOfferSettingsChangedSignal>().ToSingleton();
+			injectionBinder.Bind<GatchaFullyHiddenSignal>().ToSingleton();
 			commandBinder.Bind<CleanQuestsSignal>().To<CleanQuestsCommand>();
 			commandBinder.Bind<ResponseLandingQuestPurchaseSuccessSignal>().To<ResponseLandingQuestPurchaseSuccessCommand>();
 			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
 			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
+			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
+			mediationBinder.Bind<PoliceQuestView>().To<PoliceQuestMediator>();
+			mediationBinder.Bind<QuestPanelView>().To<QuestPanelMediator>();
+			mediationBinder.Bind<QuestPanelMetaView>().To<QuestPanelMetaMediator>();
+			mediationBinder.Bind<QuestMenuPanelView>().To<QuestMenuPanelMediator>();
 			mediationBinder.Bind<MayorChatBrickStoryView>().To<MayorChatBrickStoryMediator>();
-			// DependencyBuildingQuestView → DependencyBuildingQuestMediator joins here when their files come into the build
+			mediationBinder.Bind<MayorDependencyBunnyView>().To<MayorDependencyBunnyMediator>();
+			mediationBinder.Bind<NewMayorBunnyView>().To<NewMayorBunnyMediator>();
+			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
+			mediationBinder.Bind<QuestBunniesManagerView>().To<QuestBunniesManagerMediator>();
 		}
 	}
 }

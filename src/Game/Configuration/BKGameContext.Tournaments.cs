@@ -1,4 +1,5 @@
 using BoardKings.Challenge;
+using BoardKings.Challenge.Commands;
 using BoardKings.Challenge.Signals;
 using BoardKings.GUI.Challenge;
 using BoardKings.GUI.Trial;
@@ -37,6 +38,10 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BoardKings.GUI.Trial.Tournament.Signals.RequestCloseTournamentCampaignUISignal>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Tournament.Communication.Signals.TournamentPrizeCollectOpenedSignal>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
+			commandBinder.Bind<ShowChallengePrizeCollectPopupSignal>().To<ShowChallengePrizeCollectPopupCommand>();
+			injectionBinder.Bind<ChallengeDidResetSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Navigation.NavigationShowRelevantChallengeSignal>().ToSingleton();
+			mediationBinder.Bind<ChallengeCounterView>().To<BoardKings.GUI.Trial.Challenge.ChallengeCounterMediator>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
 			mediationBinder.Bind<DynamicChallengeInfoView>().To<DynamicChallengeInfoMediator>();

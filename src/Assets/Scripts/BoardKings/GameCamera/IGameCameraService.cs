@@ -22,5 +22,7 @@ namespace BoardKings.GameCamera
         Signal ForceInteractionEnabled { get; }
         Signal<bool> SetCameraShakeEnabled { get; }
         Signal<float, float?> AnimateCameraFOV { get; }
+        Signal<Vector3> PanCameraToPosition { get; }
+        Signal CameraFollowingStopped { get; }
     }
 }

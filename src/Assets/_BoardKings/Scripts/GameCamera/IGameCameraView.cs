@@ -9,6 +9,7 @@ namespace BoardKings.GameCamera
 		Signal CameraPositionUpdate { get; }
 		Signal CameraFinishedMove { get; }
 		Signal CameraFinishedMoveToDefaultPosition { get; }
+		Signal CameraFollowStopped { get; }
 		bool IsFollowing { get; }
 
 		void Initialize(Vector3 worldCenter, int maxTileCount);
