@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): Instantiate's copy of an object or hierarchy (serialized fields copied, inner references remapped).
+// Stand-in for Unity's engine (UnityEngine): Instantiate's copy of an object or hierarchy (serialized fields copied, inner references remapped,
+// events' persistent calls too).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -119,10 +120,11 @@ namespace UnityEngine
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (depth > 8) return Skip;
-            if (v is UnityEventBase unityEvent)
+            if (v is UnityEventBase ev)
             {
                 var r = (UnityEventBase)Activator.CreateInstance(t, true);
-                foreach (var (target, method) in unityEvent.m_persistent) r.m_persistent.Add((target != null && map.TryGetValue(target, out var m) ? m : target, method));
+                foreach (var call in ev.m_persistentCalls)
+                    r.AddPersistentCall(call.target != null && map.TryGetValue(call.target, out var target) ? target : call.target, call.methodName, call.hasArgument, call.argument);
                 return r;
             }
             if (v is Array a)
