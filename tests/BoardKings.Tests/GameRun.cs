@@ -72,6 +72,23 @@ namespace BoardKings.Tests
 			Program.Click(path);
 		}
 
+		public void Type(string path, string text)
+		{
+			Program.Type(path + " " + text);
+		}
+
+		// the device's back key
+		public void Back()
+		{
+			UnityPlayer.PressKey(KeyCode.Escape);
+		}
+
+		// the application to the background (true) and back
+		public void Pause(bool paused)
+		{
+			UnityPlayer.Pause(paused);
+		}
+
 		public void Frames(int n)
 		{
 			UnityPlayer.Frames(n);

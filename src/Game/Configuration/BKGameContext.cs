@@ -157,6 +157,8 @@ namespace BoardKings.Game.Configuration
 			BindAttack();
 			BindFacebook();
 			BindVideoRewards();
+			BindAdmin();
+			BindSettings();
 			BindStartupSequence();
 		}
 
@@ -179,6 +181,8 @@ namespace BoardKings.Game.Configuration
 		partial void BindAttack();
 		partial void BindFacebook();
 		partial void BindVideoRewards();
+		partial void BindAdmin();
+		partial void BindSettings();
 		partial void BindStartupSequence();
 
 		private void BindModels()

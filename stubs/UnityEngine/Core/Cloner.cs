@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): Instantiate's copy of an object or hierarchy (serialized fields copied, inner references remapped).
+// Stand-in for Unity's engine (UnityEngine): Instantiate's copy of an object or hierarchy (serialized fields copied, inner references remapped,
+// events' persistent calls too).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -119,7 +120,13 @@ namespace UnityEngine
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (depth > 8) return Skip;
-            if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is UnityEventBase ev)
+            {
+                var r = (UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var call in ev.m_persistentCalls)
+                    r.AddPersistentCall(call.target != null && map.TryGetValue(call.target, out var target) ? target : call.target, call.methodName, call.hasArgument, call.argument);
+                return r;
+            }
             if (v is Array a)
             {
                 var r = Array.CreateInstance(t.GetElementType(), a.Length);

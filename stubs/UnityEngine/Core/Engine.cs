@@ -397,6 +397,18 @@ namespace UnityEngine
                     }
             }
         }
+        // an application message with its argument to every live, enabled behaviour
+        internal static void Broadcast(string message, object value)
+        {
+            foreach (var mb in s_behaviours.ToArray())
+            {
+                if (mb.m_destroyed || !mb.m_enabled || !mb.m_go.IsLive) continue;
+                var m = FindMethod(mb.GetType(), message, 1);
+                if (m == null) continue;
+                try { m.Invoke(mb, new[] { value }); }
+                catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            }
+        }
         static void Each(string message)
         {
             foreach (var mb in s_behaviours.ToArray())

@@ -1,7 +1,9 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields"}], "children": [...]}).
+// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
+// the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
+// persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "method": "Name", "argument": value}]}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +104,13 @@ namespace UnityEngine
             if (f.kind == "prefab")
             {
                 if (!wantsPrefab && type != typeof(Object)) return null;
-                o = Cached(f.file, () => Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null));
+                o = Cached(f.file, () =>
+                {
+                    var links = new List<Action<GameObject>>();
+                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, links);
+                    foreach (var link in links) link(root);
+                    return root;
+                });
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
                 return o;
             }
@@ -136,7 +144,7 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        static GameObject Prefab(JObject j, Transform parent)
+        static GameObject Prefab(JObject j, Transform parent, List<Action<GameObject>> links)
         {
             var go = (bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? "");
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
@@ -148,10 +156,50 @@ namespace UnityEngine
                 var t = Engine.FindType(typeName);
                 if (t == null) { Debug.LogError("Prefab " + go.name + ": unknown component type " + typeName); continue; }
                 var comp = go.AddComponent(t);
-                if (comp != null && c.Type == JTokenType.Object && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToString(), comp);
+                if (comp != null && c.Type == JTokenType.Object && c["fields"] is JObject fields)
+                {
+                    var values = new JObject();
+                    foreach (var field in fields.Properties())
+                        if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
+                        else values.Add(field.Name, field.Value);
+                    JsonUtility.FromJsonOverwrite(values.ToString(), comp);
+                }
+                if (comp != null && c.Type == JTokenType.Object && c["calls"] is JObject calls)
+                    foreach (var e in calls.Properties())
+                        foreach (JObject call in (JArray)e.Value) links.Add(root => PersistentCall(comp, e.Name, call, root));
             }
-            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform);
+            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform, links);
             return go;
+        }
+
+        // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
+        static void Reference(Component component, string memberName, string path, GameObject root)
+        {
+            var type = component.GetType();
+            var field = type.GetField(memberName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var property = field == null ? type.GetProperty(memberName) : null;
+            var memberType = field?.FieldType ?? property?.PropertyType;
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
+            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+        }
+
+        // the event (a field or property of the component) calls the first component of the target object that has the method
+        static void PersistentCall(Component component, string eventName, JObject call, GameObject root)
+        {
+            var type = component.GetType();
+            var member = (object)type.GetField(eventName) ?? type.GetProperty(eventName);
+            var unityEvent = (member as System.Reflection.FieldInfo)?.GetValue(component) ?? (member as System.Reflection.PropertyInfo)?.GetValue(component);
+            string path = (string)call["target"] ?? "", method = (string)call["method"];
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            var targetComponent = target?.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethods().Any(m => m.Name == method));
+            if (!(unityEvent is Events.UnityEventBase e) || targetComponent == null)
+            {
+                Debug.LogError("Prefab " + root.name + ": no event " + eventName + " on " + type.Name + " or no " + method + " at '" + path + "'");
+                return;
+            }
+            e.AddPersistentCall(targetComponent, method, call["argument"] != null, call["argument"]?.ToObject<object>());
         }
     }
 }

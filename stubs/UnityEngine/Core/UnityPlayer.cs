@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step.
+// Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step,
+// the device's keys (down for one frame) and the application going to the background and back (focus and pause messages).
 using System;
 using System.Linq;
 
@@ -16,6 +17,17 @@ namespace UnityEngine
         public static void LoadScene(string sceneName) => Engine.LoadNow(sceneName, SceneManagement.LoadSceneMode.Single);
         public static void Frame() => Engine.Frame(FrameTime);
         public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(FrameTime); }
+        public static void PressKey(KeyCode key)
+        {
+            Input.s_pressed.Add(key);
+            try { Frame(); }
+            finally { Input.s_pressed.Remove(key); }
+        }
+        public static void Pause(bool paused)
+        {
+            Engine.Broadcast("OnApplicationFocus", !paused);
+            Engine.Broadcast("OnApplicationPause", paused);
+        }
         public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
         public static void Reset() { QuitRequested = false; Engine.Reset(); }

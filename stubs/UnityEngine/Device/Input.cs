@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): the device has no input (no touches, no keys, the mouse at zero) and a 1080x1920 screen.
+// Stand-in for Unity's engine (UnityEngine): the device has no input (no touches, the mouse at zero; a key only in the frame the host
+// presses it: the device's back key is Escape) and a 1080x1920 screen.
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -25,7 +26,8 @@ namespace UnityEngine
         public static Gyroscope gyro { get { return s_Gyro; } }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        internal static readonly System.Collections.Generic.HashSet<KeyCode> s_pressed = new System.Collections.Generic.HashSet<KeyCode>();
+        public static bool GetKeyDown(KeyCode key) { return s_pressed.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }

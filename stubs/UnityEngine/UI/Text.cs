@@ -1,9 +1,9 @@
-// Stand-in for Unity's engine (UnityEngine.UI): Text keeps its string and settings; its sizes are estimated from the font size.
+// Stand-in for Unity's engine (UnityEngine.UI): Text keeps its string (serialized, as a prefab sets it) and settings; its sizes are estimated from the font size.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
     {
-        string m_Text = "";
+        [SerializeField] string m_Text = "";
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;

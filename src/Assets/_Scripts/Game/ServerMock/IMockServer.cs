@@ -6,6 +6,7 @@ using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
+using BoardKings.GUI.AdminPanel.Communication;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
@@ -77,5 +78,7 @@ namespace BoardKings.Game.ServerMock.Server
         ServerResponseTwitterRewards MockGetTwitterShareRewards(ServerRequestTwitterRewards request);
 
         ServerResponseSetAttributionData MockSendAttributionData(ServerRequestSetAttributionData requestAttributionData);
+
+        BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
     }
 }

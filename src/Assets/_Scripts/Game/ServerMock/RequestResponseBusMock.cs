@@ -10,6 +10,7 @@ using BoardKings.Game.Communication.Server;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
+using BoardKings.GUI.AdminPanel.Communication;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
@@ -73,6 +74,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.REFRESH_THEME_SELECTION, Answer<ServerRequestRefreshThemeSelection>((server, request) => server.MockRequestRefreshThemes(request)) },
             { ServerEndpointsConsts.CLAIM_TWITTER_REWARD, Answer<ServerRequestTwitterRewards>((server, request) => server.MockGetTwitterShareRewards(request)) },
             { ServerEndpointsConsts.SET_ATTRIBUTION_DATA, Answer<ServerRequestSetAttributionData>((server, request) => server.MockSendAttributionData(request)) },
+            { ServerEndpointsConsts.AUTOMATION_SET_PLAYER_STATE, Answer<ServerRequestChangePlayerState>((server, request) => server.MockSetPlayerState(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_LOGIN, Answer<ServerRequestCollectiblesLogin>((server, request) => ((IMockCollectiblesServer)server).StickerBookLogin(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE, Answer<ServerRequestCollectiblesClaimPrize>((server, request) => ((IMockCollectiblesServer)server).StickerBookClaimPrize(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
