@@ -33,10 +33,17 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<TournamentEndedSuccessfullySignal>().ToSingleton();
 			injectionBinder.Bind<TournamentPrizeCollectClosedSignal>().ToSingleton();
 			injectionBinder.Bind<ITournamentResponseHandler>().To<TournamentResponseHandler>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Trial.Tournament.Signals.TournamentSubViewShownSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Trial.Tournament.Signals.RequestCloseTournamentCampaignUISignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Tournament.Communication.Signals.TournamentPrizeCollectOpenedSignal>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
 			mediationBinder.Bind<DynamicChallengeInfoView>().To<DynamicChallengeInfoMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.Tournament.TournamentLeaderboardView>().To<BoardKings.GUI.Trial.Tournament.TournamentLeaderboardMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.Tournament.TournamentPrizeCollectView>().To<BoardKings.GUI.Trial.Tournament.TournamentPrizeCollectMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Trial.GlobalChallenge.GlobalChallengeLeaderboardView>().To<BoardKings.GUI.Trial.GlobalChallenge.GlobalChallengeLeaderboardMediator>();
+			mediationBinder.Bind<ChallengePrizeCollectView>().To<ChallengePrizeCollectMediator>();
 		}
 	}
 }

@@ -28,7 +28,6 @@ namespace UnityEngine.Events
         protected void Remove(Delegate d) { int i = m_calls.LastIndexOf(d); if (i >= 0) m_calls.RemoveAt(i); }
         protected Delegate[] Calls => m_calls.ToArray();
         public void RemoveAllListeners() => m_calls.Clear();
-        public int GetPersistentEventCount() => m_persistentCalls.Count;
 
         internal void AddPersistentCall(Object target, string methodName, bool hasArgument, object argument) =>
             m_persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, hasArgument = hasArgument, argument = argument });
