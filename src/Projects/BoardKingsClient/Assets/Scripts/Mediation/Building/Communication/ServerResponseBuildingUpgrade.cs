@@ -40,6 +40,10 @@ namespace BoardKings.Building
 		
 		public int? NextThemeUnlockScore { get; set; }
 
+		public int RateUsNumberOfStarsForThankYou { get; set; }
+
+		public bool RateUsSkipThankYou { get; set; }
+
 
 		public override string ToString()
 		{
