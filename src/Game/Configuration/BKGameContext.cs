@@ -159,6 +159,7 @@ namespace BoardKings.Game.Configuration
 			BindVideoRewards();
 			BindAdmin();
 			BindSettings();
+			BindNavigation();
 			BindStartupSequence();
 		}
 
@@ -183,6 +184,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindVideoRewards();
 		partial void BindAdmin();
 		partial void BindSettings();
+		partial void BindNavigation();
 		partial void BindStartupSequence();
 
 		private void BindModels()

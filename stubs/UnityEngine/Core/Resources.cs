@@ -3,7 +3,8 @@
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
 // the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
-// persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "method": "Name", "argument": value}]}.
+// persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
+// that has the method), "method": "Name", "argument": value (or the event's own)}]}.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -185,7 +186,7 @@ namespace UnityEngine
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
-        // the event (a field or property of the component) calls the first component of the target object that has the method
+        // the event (a field or property of the component) calls the target object's component
         static void PersistentCall(Component component, string eventName, JObject call, GameObject root)
         {
             var type = component.GetType();
@@ -193,7 +194,8 @@ namespace UnityEngine
             var unityEvent = (member as System.Reflection.FieldInfo)?.GetValue(component) ?? (member as System.Reflection.PropertyInfo)?.GetValue(component);
             string path = (string)call["target"] ?? "", method = (string)call["method"];
             var target = path == "" ? root.transform : root.transform.Find(path);
-            var targetComponent = target?.GetComponents<MonoBehaviour>().FirstOrDefault(b => b.GetType().GetMethods().Any(m => m.Name == method));
+            var componentType = call["component"] == null ? null : Engine.FindType((string)call["component"]);
+            var targetComponent = target?.GetComponents<MonoBehaviour>().FirstOrDefault(b => componentType != null ? componentType.IsInstanceOfType(b) : b.GetType().GetMethods().Any(m => m.Name == method));
             if (!(unityEvent is Events.UnityEventBase e) || targetComponent == null)
             {
                 Debug.LogError("Prefab " + root.name + ": no event " + eventName + " on " + type.Name + " or no " + method + " at '" + path + "'");

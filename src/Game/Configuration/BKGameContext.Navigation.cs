@@ -1,0 +1,18 @@
+using BoardKings.GUI;
+using BoardKings.GUI.MainButton;
+using BoardKings.GUI.MainMenu;
+
+namespace BoardKings.Game.Configuration
+{
+	// Navigating the HUD: the main menu button opens the side panel's main menu (and turns into its close and back button),
+	// whose buttons open the leaderboard, news, shop, quests, inventory, invite and settings; the background that highlights
+	// a view above the others.
+	public partial class BKGameContext
+	{
+		partial void BindNavigation()
+		{
+			mediationBinder.Bind<MainMenuButtonView>().To<MainMenuButtonMediator>();
+			mediationBinder.Bind<HighlightBackgroundView>().To<HighlightBackgroundMediator>();
+		}
+	}
+}
