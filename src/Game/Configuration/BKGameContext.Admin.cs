@@ -6,9 +6,10 @@ namespace BoardKings.Game.Configuration
 {
 	// The admin (cheat) panel: the main panel's secret button toggles it unless FeatureFlagsModel.NoAdmin (MainPanelMediator);
 	// its proxy holds the sub-panels: the next throw's dice, the player's resources (set through the server), time speed,
-	// the camera, a rewarded video, a simulated news item, the mission wheel, the startup command to fail, misc.
+	// the camera, a rewarded video, a simulated news item, the startup command to fail, misc.
 	// Not bound: ThemeAdminPanelMediator (ThemeChangeSignal has no listener), StickerBookAdminPanelMediator (IStickerBookService is not in yet),
-	// FacebookFailSimulatorPanelMediator (nothing reads IFacebookOverrideModel), TrialBundleUpdatePanelMediator (its bundle signals have no listener).
+	// FacebookFailSimulatorPanelMediator (nothing reads IFacebookOverrideModel), TrialBundleUpdatePanelMediator (its bundle signals have no listener),
+	// MissionQuestAdminPanelMediator (IMissionQuestService's MissionQuestService needs IStickerBookService).
 	public partial class BKGameContext
 	{
 		partial void BindAdmin()

@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step,
-// the device's keys (down for one frame) and the application going to the background and back (focus and pause messages).
+// the device's keys (down for one frame), the application going to the background and back (focus and pause messages), and the
+// local notifications that the device keeps scheduled.
 using System;
 using System.Linq;
 
@@ -28,6 +29,7 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationFocus", !paused);
             Engine.Broadcast("OnApplicationPause", paused);
         }
+        public static iOS.LocalNotification[] ScheduledLocalNotifications => iOS.NotificationServices.s_Scheduled.ToArray();
         public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
         public static void Reset() { QuitRequested = false; Engine.Reset(); }

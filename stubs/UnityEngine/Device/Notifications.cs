@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine.iOS: NotificationServices, the device's notifications): there is no device:
-// registering fails with "no device", so there is never a device token; scheduled local notifications are only kept,
-// and no notification ever arrives or opens the game.
+// registering fails with "no device", so there is never a device token; scheduled local notifications are only kept (the host
+// sees them: UnityPlayer.ScheduledLocalNotifications), and no notification ever arrives or opens the game.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace UnityEngine.iOS
 
     public static class NotificationServices
     {
-        static readonly List<LocalNotification> s_Scheduled = new List<LocalNotification>();
+        internal static readonly List<LocalNotification> s_Scheduled = new List<LocalNotification>();
 
         public static byte[] deviceToken { get { return null; } }
         public static string registrationError { get; private set; }

@@ -219,6 +219,9 @@ namespace BoardKings.Game.StartupSequence.Commands
 		[Inject]
 		public ShowPopupSignal ShowPopupSignal { get; set; }
 
+		[Inject]
+		public IResourcesModel ResourcesModel { get; set; }
+
 		[PostConstruct]
 		public void Initialize()
 		{
@@ -263,6 +266,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
+			ResourcesModel.InitPlayerResources(LoginContext.LoginResponse.Player);
 			PlayerModel.SetHighestScore(LoginContext.LoginResponse.HighestPlayerScore);
 
 			// Activate passive timer for energy refilling.
