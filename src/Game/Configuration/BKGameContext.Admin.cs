@@ -17,6 +17,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ResponseSetResourcesSignal>().ToSingleton();
 			commandBinder.Bind<RequestSetResourcesSignal>().To<AddPlayerResourcesCommand>();
 
+			mediationBinder.Bind<AdminPanelView>().To<AdminPanelMediator>();
 			mediationBinder.Bind<DicePanelView>().To<DicePanelMediator>();
 			mediationBinder.Bind<CoinsAdminPanelView>().To<CoinsAdminPanelMediator>();
 			mediationBinder.Bind<TimeSpeedPanelView>().To<TimeSpeedPanelMediator>();

@@ -1,4 +1,6 @@
 using BoardKings.GUI;
+using BoardKings.GUI.Invite.Signals;
+using BoardKings.GUI.LiveNewsPanel.Signals;
 using BoardKings.GUI.MainButton;
 using BoardKings.GUI.MainMenu;
 
@@ -11,7 +13,12 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindNavigation()
 		{
+			injectionBinder.Bind<ForceShowInvitePanelSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillShowSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillHideSignal>().ToSingleton();
+
 			mediationBinder.Bind<MainMenuButtonView>().To<MainMenuButtonMediator>();
+			mediationBinder.Bind<MainMenuPanelView>().To<MainMenuPanelMediator>();
 			mediationBinder.Bind<HighlightBackgroundView>().To<HighlightBackgroundMediator>();
 		}
 	}

@@ -4,7 +4,7 @@
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
 // the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
-// that has the method), "method": "Name", "argument": value (or the event's own)}]}.
+// that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +53,7 @@ namespace UnityEngine
                     if (lower.EndsWith(".prefab.json")) yield return (rel.Substring(0, rel.Length - 12), "prefab", f);
                     else if (lower.EndsWith(".asset.json")) yield return (rel.Substring(0, rel.Length - 11), "asset", f);
                     else if (lower.EndsWith(".json") || lower.EndsWith(".txt") || lower.EndsWith(".bytes")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "text", f);
+                    else if (lower.EndsWith(".wav") || lower.EndsWith(".ogg") || lower.EndsWith(".mp3")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "audio", f);
                 }
         }
 
@@ -116,6 +117,16 @@ namespace UnityEngine
                 return o;
             }
             if (wantsPrefab) return null;
+            if (f.kind == "audio")
+            {
+                if (!type.IsAssignableFrom(typeof(AudioClip))) return null;
+                return Cached(f.file, () =>
+                {
+                    var clip = (AudioClip)Activator.CreateInstance(typeof(AudioClip), true);
+                    clip.name = Path.GetFileName(f.path);
+                    return clip;
+                });
+            }
             if (f.kind == "asset")
             {
                 o = Cached(f.file, () =>
