@@ -1,0 +1,93 @@
+using System.Linq;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.StartupSequence.Context;
+using BoardKings.GameSettings;
+using MideRel.PushNotifications.Interfaces;
+using UnityEngine;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// Jobs G1-G5 (settings, rating the app, navigation, notifications, the admin panel) through the started program.
+	public class SettingsToolsTests
+	{
+		private const string MockPlayer = "default dana";
+		private const string MenuButton = "Game/UICanvas/MainMenuButton/_button";
+		private const string MainMenu = "Game/UICanvas/SidePanel/_shownContentContainer/MainMenu";
+		private const string Settings = "Game/UICanvas/SidePanel/_shownContentContainer/Settings";
+		private const string Admin = "Game/UICanvas/AdminPanel/AdminPanelProxy(Clone)";
+
+		private static void OpenSettings(GameRun run)
+		{
+			run.Click(MenuButton);
+			run.Frames(30);
+			run.Click(MainMenu + "/SettingsButton");
+			run.Frames(30);
+		}
+
+		// the menu button goes back from the settings to the main menu, then closes the side panel
+		private static void CloseSidePanel(GameRun run)
+		{
+			run.Click(MenuButton);
+			run.Frames(30);
+			run.Click(MenuButton);
+			run.Frames(30);
+		}
+
+		// G1: the music muted and the visitor notifications turned off in the side menu's settings: the music channel is muted and the
+		// choice saved on the device (the next start applies it), the visitor choice reaches the server when the side panel closes.
+		[Fact]
+		public void SettingsAreKeptAndTheVisitorNotificationsChoiceReachesTheServer()
+		{
+			var run = GameRun.Start(600);
+			OpenSettings(run);
+			run.Click(Settings + "/MusicButton");
+			run.Click(Settings + "/_visitorNotificationsToggle");
+			CloseSidePanel(run);
+
+			Assert.True(run.Logged("Sending updatesettings"));
+			Assert.False(MockServerPlayerData.GetPlayerData(MockPlayer).PlayerMetaData.IsPushEnabled);
+			Assert.False(run.Get<IGameSettingsModel>().ServerVisitorNotificationsEnabled);
+			var next = GameRun.Preloader(false);
+			next.Frames(600);
+			Assert.True(next.Get<IGameSettingsModel>().ActiveSettings.IsMusicMuted);
+		}
+
+		// G1's check: the visitor notifications turned off and on again before the panel closes send nothing (no change for the server).
+		[Fact]
+		public void VisitorNotificationsTurnedBackBeforeClosingSendNothing()
+		{
+			var run = GameRun.Start(600);
+			OpenSettings(run);
+			run.Click(Settings + "/_visitorNotificationsToggle");
+			run.Click(Settings + "/_visitorNotificationsToggle");
+			CloseSidePanel(run);
+
+			Assert.False(run.Logged("Sending updatesettings"));
+			Assert.True(MockServerPlayerData.GetPlayerData(MockPlayer).PlayerMetaData.IsPushEnabled);
+		}
+
+		// G4: the device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who
+		// turned the notifications on leaves the game: the full-rolls and miss-you reminders are scheduled on the device.
+		[Fact]
+		public void NoPushTokenAndTheRemindersAreScheduledWhenThePlayerLeaves()
+		{
+			var run = GameRun.Preloader();
+			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
+			player.PlayerData.Resources.Energy = 5;
+			player.SavePlayerData();
+			run.Click(GameRun.DeviceButton);
+			run.Frames(600);
+			OpenSettings(run);
+			run.Click(Settings + "/_generalNotificationsToggle");
+			CloseSidePanel(run);
+
+			run.Pause(true);
+
+			Assert.True(run.Get<IPushNotificationsService>().IsInitialized);
+			Assert.Null(run.Get<LoginContext>().PushNotificationsToken);
+			Assert.Equal(new[] { "You have full rolls! Use them!", "Your board misses you, come visit!" },
+				UnityPlayer.ScheduledLocalNotifications.Select(notification => notification.alertBody));
+		}
+	}
+}
