@@ -19,5 +19,7 @@ namespace BoardKings.GUI.InventoryPanel
         Menu,
         CompleteSet,
         ThemeSelect,
+        BottomPanel,
+        ShopClose,
     }
 }

@@ -8,7 +8,8 @@ namespace BoardKings.Game.Configuration
 {
 	// Navigating the HUD: the main menu button opens the side panel's main menu (and turns into its close and back button),
 	// whose buttons open the leaderboard, news, shop, quests, inventory, invite and settings; the background that highlights
-	// a view above the others.
+	// a view above the others. The bottom panel (BottomPanelMediator: the inventory, landmarks and missions bar) waits for the
+	// landmark service and the landmark and mission panels' signals.
 	public partial class BKGameContext
 	{
 		partial void BindNavigation()

@@ -13,5 +13,7 @@ namespace BoardKings.Services
 		bool CanOpenStickerPacks { get; }
 
 		bool CanOpenMissionQuest { get; }
+
+		bool IsProcessingQuest { get; set; }
 	}
 }

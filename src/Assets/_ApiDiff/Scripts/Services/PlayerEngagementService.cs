@@ -62,6 +62,9 @@ namespace BoardKings.Services {
             get { return !IsPlayerEngaged; }
         }
 
+        // a quest's purchase is on its way (set by the quest panels that buy it, cleared when it is done)
+        public bool IsProcessingQuest { get; set; }
+
         [PostConstruct]
         public void PostConstruct() {
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);

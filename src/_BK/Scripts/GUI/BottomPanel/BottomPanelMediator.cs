@@ -308,7 +308,7 @@ namespace BoardKings.GUI.BottomPanel
             OpenPanel(BottomPanelViewType.Landmarks, context);
         }
 
-        private void OnOpenInventoryPanel(object context)
+        private void OnOpenInventoryPanel(OpenInventorySourceType context)
         {
             OpenPanel(BottomPanelViewType.Inventory, context);
         }
