@@ -2,6 +2,8 @@ using System.Linq;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.GameSettings;
+using BoardKings.GUI.MainButton;
+using BoardKings.GUI.SidePanel;
 using MideRel.PushNotifications.Interfaces;
 using UnityEngine;
 using Xunit;
@@ -65,6 +67,37 @@ namespace BoardKings.Tests
 
 			Assert.False(run.Logged("Sending updatesettings"));
 			Assert.True(MockServerPlayerData.GetPlayerData(MockPlayer).PlayerMetaData.IsPushEnabled);
+		}
+
+		// G3: (the login's Twitter popup closed) the menu button opens the side menu; its leaderboard button moves the side panel to the leaderboard and the menu button
+		// turns into a back button; the device's back key goes back to the menu, closes the side panel, then asks before quitting: quit.
+		[Fact]
+		public void SideMenuNavigationAndTheBackKey()
+		{
+			var run = GameRun.Start(600);
+			var sidePanel = GameObject.Find("Game/UICanvas/SidePanel").GetComponent<SidePanelView>();
+			var menuButton = GameObject.Find("Game/UICanvas/MainMenuButton").GetComponent<MainMenuButtonView>();
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Click(MenuButton);
+			run.Frames(30);
+			Assert.Equal(SidePanelContentType.MainMenu, sidePanel.ActiveContent);
+			run.Click(MainMenu + "/LeaderboardButton");
+			run.Frames(30);
+			Assert.Equal(SidePanelContentType.Leaderboard, sidePanel.ActiveContent);
+			Assert.Equal(MainMenuButtonStateType.Back, menuButton.ActiveState);
+
+			run.Back();
+			run.Frames(30);
+			Assert.Equal(SidePanelContentType.MainMenu, sidePanel.ActiveContent);
+			Assert.Equal(MainMenuButtonStateType.Close, menuButton.ActiveState);
+			run.Back();
+			run.Frames(30);
+			Assert.Equal(SidePanelContentType.None, sidePanel.ActiveContent);
+			Assert.Equal(MainMenuButtonStateType.MainMenu, menuButton.ActiveState);
+			run.Back();
+			run.Frames(30);
+			run.Click("Game/UICanvas/PopupManager/_popupCanvas/Popup_Exit(Clone)/QuitButton");
+			Assert.True(UnityPlayer.QuitRequested);
 		}
 
 		// G4: the device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who

@@ -263,7 +263,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 			ServerTimeTranslator.SetCurrentServerTimestamp(serverTimestampInSeconds);
 
 			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
-			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
 			ResourcesModel.InitPlayerResources(LoginContext.LoginResponse.Player);
@@ -288,6 +287,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			// Creating the map now.
+			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 			CreateBoardFlow();
 			BeginAnalyticsSession();
 		}
