@@ -1,4 +1,5 @@
 using System.Linq;
+using BoardKings.Admin;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.GameSettings;
@@ -6,6 +7,7 @@ using BoardKings.GUI.MainButton;
 using BoardKings.GUI.SidePanel;
 using MideRel.PushNotifications.Interfaces;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace BoardKings.Tests
@@ -121,6 +123,29 @@ namespace BoardKings.Tests
 			Assert.Null(run.Get<LoginContext>().PushNotificationsToken);
 			Assert.Equal(new[] { "You have full rolls! Use them!", "Your board misses you, come visit!" },
 				UnityPlayer.ScheduledLocalNotifications.Select(notification => notification.alertBody));
+		}
+
+		// G5 (replaces the test that called the server mediator directly): the coins bar opens the admin panel (admin is on: no
+		// NoAdmin flag); the dice chosen there are the next throw's, once.
+		[Fact]
+		public void AdminPanelChoosesTheNextThrowsDice()
+		{
+			var run = GameRun.Start(600);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Click("Game/UICanvas/MainPanel/Coins");
+			run.Frames(5);
+			Assert.NotNull(GameObject.Find(Admin + "/DicePanel"));
+			run.Click(Admin + "/DicePanel/DieOne/5");
+			run.Click(Admin + "/DicePanel/DieTwo/6");
+			run.Click(Admin + "/DicePanel/SetButton");
+			run.Click("Game/UICanvas/MainPanel/Coins");
+			Assert.Null(GameObject.Find(Admin));
+
+			run.Click("Game/UICanvas/EngageButton");
+			run.Frames(200);
+
+			Assert.Equal("11", GameObject.Find("Game/UICanvas/MainPanel/DiceSummary/Sum").GetComponent<Text>().text);
+			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
 		}
 	}
 }

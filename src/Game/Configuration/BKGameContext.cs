@@ -262,6 +262,7 @@ namespace BoardKings.Game.Configuration
 			configurationManager.GetConfiguration<BoardKings.Effects.Configuration.EffectManagerConfiguration>().Configure(injectionBinder.GetInstance<IEffectManager>());
 			injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
+			injectionBinder.Bind<IPerkNotificationsService>().To<PerkNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IPlayerEngagementService>().To<PlayerEngagementService>().ToSingleton();
 			injectionBinder.Bind<IPopulationMoralService>().To<PopulationMoralService>().ToSingleton();
 			injectionBinder.Bind<IProgressionService>().To<ProgressionService>().ToSingleton();

@@ -15,5 +15,9 @@ namespace BoardKings.Services
 		bool CanOpenMissionQuest { get; }
 
 		bool IsProcessingQuest { get; set; }
+
+		bool CanGetPerks { get; }
+
+		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
 	}
 }

@@ -65,6 +65,15 @@ namespace BoardKings.Services {
         // a quest's purchase is on its way (set by the quest panels that buy it, cleared when it is done)
         public bool IsProcessingQuest { get; set; }
 
+        // the perks' animations wait until the player is not busy
+        public bool CanGetPerks
+        {
+            get { return !IsPlayerEngaged; }
+        }
+
+        // dispatched when a roll, the out-of-rolls flow or a retained engagement ends and nothing else keeps the player busy
+        public strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; } = new strange.extensions.signal.impl.Signal();
+
         [PostConstruct]
         public void PostConstruct() {
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);
@@ -81,6 +90,7 @@ namespace BoardKings.Services {
 
         public void ReleaseEngagement(string token) {
             _clientLockManager.ReturnToken(token);
+            DispatchIfNoLongerEngaged();
         }
 
         // a party starts only while the player is not busy with a roll, a train ride or a popup flow
@@ -94,6 +104,7 @@ namespace BoardKings.Services {
 
         private void FinishRoll(List<byte> diceResults) {
             _isInMiddleOfRoll = false;
+            DispatchIfNoLongerEngaged();
         }
 
         private void OnStartOutOfRolls() {
@@ -102,6 +113,13 @@ namespace BoardKings.Services {
 
         private void OnEndOutOfRolls() {
             _isInMiddleOfOutOfRollsPopup = false;
+            DispatchIfNoLongerEngaged();
+        }
+
+        private void DispatchIfNoLongerEngaged() {
+            if (!IsPlayerEngaged) {
+                PlayerNoLongerEngagedSignal.Dispatch();
+            }
         }
     }
 }
