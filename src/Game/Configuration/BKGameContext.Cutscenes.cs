@@ -1,3 +1,6 @@
+using BoardKings.Cutscenes;
+using BoardKings.Cutscenes.Action;
+using BoardKings.Cutscenes.Signals;
 using BoardKings.Cutscenes.Subsystems;
 
 namespace BoardKings.Game.Configuration
@@ -7,6 +10,9 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindCutscenes()
 		{
+			injectionBinder.Bind<ICutsceneSystem>().To<CutsceneSystem>().ToSingleton();
+			injectionBinder.Bind<CutsceneHasStartPlayingSignal>().ToSingleton();
+			injectionBinder.Bind<CutsceneHasEndedSignal>().ToSingleton();
 			injectionBinder.Bind<IBunnyCutsceneSubsystem>().To<BunnyCutsceneSubsystem>().ToSingleton();
 			injectionBinder.Bind<ITimeCutsceneSubsystem>().To<TimeCutsceneSubsystem>().ToSingleton();
 			injectionBinder.Bind<ITrainCutsceneSubsystem>().To<TrainCutsceneSubsystem>().ToSingleton();

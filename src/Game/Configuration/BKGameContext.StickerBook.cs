@@ -1,3 +1,4 @@
+using BoardKings.FeatureBunnies;
 using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Quests;
@@ -16,6 +17,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
+			mediationBinder.Bind<StorytellerBunnyView>().To<StorytellerBunnyMediator>();
 			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();
 			mediationBinder.Bind<StickerAlbumCompletionView>().To<StickerAlbumCompletionMediator>();
 		}

@@ -190,6 +190,14 @@ namespace BoardKings.Player
 			set { _playerData.JailFinesReceived = value; }
 		}
 
+		// set while the layout transition runs
+		public bool IsInTransition { get; private set; }
+
+		public void ToggleIsInTransition( bool isInTransition )
+		{
+			IsInTransition = isInTransition;
+		}
+
 		public bool IsOnTutorial
 		{
 			get { return _playerData.IsOnTutorial; }

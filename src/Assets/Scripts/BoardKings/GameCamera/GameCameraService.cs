@@ -25,6 +25,8 @@ namespace BoardKings.GameCamera
 			SetUserInteractionEnabled = new Signal<bool>();
 			SetCameraShakeEnabled = new Signal<bool>();
 			AnimateCameraFOV = new Signal<float, float?>();
+			PanCameraToPosition = new Signal<Vector3>();
+			CameraFollowingStopped = new Signal();
 			ForceInteractionDisabled = new Signal();
 			ForceInteractionEnabled = new Signal();
 			ForceInteractionDisabled.AddListener(() => SetUserInteractionEnabled.Dispatch(false));
@@ -48,6 +50,8 @@ namespace BoardKings.GameCamera
         public Signal ForceInteractionEnabled { get; private set; }
         public Signal<bool> SetCameraShakeEnabled { get; private set; }
         public Signal<float, float?> AnimateCameraFOV { get; private set; }
+        public Signal<Vector3> PanCameraToPosition { get; private set; }
+        public Signal CameraFollowingStopped { get; private set; }
         #endregion
 	}
 }
