@@ -9,6 +9,7 @@ using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.AdminPanel.Communication;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
+using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MiniGames.PiggyBank.Communication.ServerObjects;
@@ -80,5 +81,9 @@ namespace BoardKings.Game.ServerMock.Server
         ServerResponseSetAttributionData MockSendAttributionData(ServerRequestSetAttributionData requestAttributionData);
 
         BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
+
+        BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request);
+
+        BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
     }
 }
