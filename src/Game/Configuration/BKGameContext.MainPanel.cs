@@ -13,7 +13,6 @@ namespace BoardKings.Game.Configuration
 		{
 			// what the main panel's buttons ask for (the admin panel, the quest menu)
 			injectionBinder.Bind<ToggleAdminPanelSignal>().ToSingleton();
-			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
 
 			commandBinder.Bind<RequestThrowDiceSignal>().To<RequestDiceThrowCommand>();
 
