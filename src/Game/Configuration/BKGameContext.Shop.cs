@@ -33,6 +33,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<SpecialOfferSetUpSignal>().ToSingleton();
 			injectionBinder.Bind<OpenInventoryPanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShopResourceBoughtSignal>().ToSingleton();
+			commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
 		}

@@ -381,7 +381,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<StartStealFlowSignal>().ToSingleton();
 			injectionBinder.Bind<StartTravelToRemoteBoardTrainSequenceSignal>().ToSingleton();
 			injectionBinder.Bind<StickerAlbumSelectionClosedSignal>().ToSingleton();
-			injectionBinder.Bind<RequestItemPurchaseSignal>().ToSingleton();
 			injectionBinder.Bind<StickerAlbumsViewRequestSignal>().ToSingleton();
 		}
 

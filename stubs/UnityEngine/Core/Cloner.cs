@@ -119,7 +119,12 @@ namespace UnityEngine
             var t = v.GetType();
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (depth > 8) return Skip;
-            if (v is UnityEventBase) return Activator.CreateInstance(t, true);
+            if (v is UnityEventBase unityEvent)
+            {
+                var r = (UnityEventBase)Activator.CreateInstance(t, true);
+                foreach (var (target, method) in unityEvent.m_persistent) r.m_persistent.Add((target != null && map.TryGetValue(target, out var m) ? m : target, method));
+                return r;
+            }
             if (v is Array a)
             {
                 var r = Array.CreateInstance(t.GetElementType(), a.Length);

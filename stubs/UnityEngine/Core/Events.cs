@@ -17,7 +17,14 @@ namespace UnityEngine.Events
         protected void Remove(Delegate d) { int i = m_calls.LastIndexOf(d); if (i >= 0) m_calls.RemoveAt(i); }
         protected Delegate[] Calls => m_calls.ToArray();
         public void RemoveAllListeners() => m_calls.Clear();
-        public int GetPersistentEventCount() => 0;
+        // the calls that a prefab file sets (an object of the prefab and a method without arguments); Instantiate's copy calls its own copies
+        internal readonly List<(Object target, string method)> m_persistent = new List<(Object target, string method)>();
+        protected void InvokePersistent()
+        {
+            foreach (var (target, method) in m_persistent.ToArray())
+                if (target != null) target.GetType().GetMethod(method, Type.EmptyTypes).Invoke(target, null);
+        }
+        public int GetPersistentEventCount() => m_persistent.Count;
     }
 
     [Serializable]
@@ -25,7 +32,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction c in Calls) c(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction c in Calls) c(); }
     }
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase

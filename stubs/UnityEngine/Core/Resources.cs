@@ -1,7 +1,9 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
-// below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields"}], "children": [...]}).
+// below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject or
+// another asset such as an AudioClip ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
+// or {"type", "fields", "links", "calls"}], "children": [...]}); "links" set a component's fields to objects of the prefab itself, by
+// their path below its root ({"field": "Child/Path"} or {"field": ["Path1", "Path2"]} for an array), as a prefab file references them;
+// "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +104,17 @@ namespace UnityEngine
             if (f.kind == "prefab")
             {
                 if (!wantsPrefab && type != typeof(Object)) return null;
-                o = Cached(f.file, () => Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null));
+                o = Cached(f.file, () =>
+                {
+                    var links = new List<(Component, JObject)>();
+                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, links);
+                    foreach (var (component, spec) in links)
+                    {
+                        if (spec["links"] is JObject fields) Link(root.transform, component, fields);
+                        if (spec["calls"] is JObject calls) Call(root.transform, component, calls);
+                    }
+                    return root;
+                });
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
                 return o;
             }
@@ -112,7 +124,9 @@ namespace UnityEngine
                 o = Cached(f.file, () =>
                 {
                     var j = (JObject)JToken.Parse(File.ReadAllText(f.file));
-                    var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
+                    var assetType = Engine.FindType((string)j["type"]);
+                    // a ScriptableObject, or another asset of the engine's (an AudioClip)
+                    var so = typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : (Object)Activator.CreateInstance(assetType, true);
                     if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
                     so.name = Path.GetFileName(f.path);
                     return so;
@@ -136,7 +150,7 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        static GameObject Prefab(JObject j, Transform parent)
+        static GameObject Prefab(JObject j, Transform parent, List<(Component, JObject)> links)
         {
             var go = (bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? "");
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
@@ -149,9 +163,51 @@ namespace UnityEngine
                 if (t == null) { Debug.LogError("Prefab " + go.name + ": unknown component type " + typeName); continue; }
                 var comp = go.AddComponent(t);
                 if (comp != null && c.Type == JTokenType.Object && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToString(), comp);
+                if (comp != null && c.Type == JTokenType.Object && (c["links"] != null || c["calls"] != null)) links.Add((comp, (JObject)c));
             }
-            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform);
+            foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform, links);
             return go;
+        }
+
+        // a field (or, for the engine's own components, a property) set to the linked objects; the placeholder it held goes
+        static void Link(Transform root, Component component, JObject fields)
+        {
+            foreach (var field in fields.Properties())
+            {
+                var f = Serial.Fields(component.GetType()).FirstOrDefault(x => x.Name == field.Name);
+                var p = f == null ? component.GetType().GetProperty(field.Name) : null;
+                Type type = f != null ? f.FieldType : p.PropertyType;
+                object value;
+                if (field.Value is JArray paths)
+                {
+                    var array = Array.CreateInstance(type.GetElementType(), paths.Count);
+                    for (int i = 0; i < paths.Count; i++) array.SetValue(Find(root, (string)paths[i], type.GetElementType()), i);
+                    value = array;
+                }
+                else value = Find(root, (string)field.Value, type);
+                var placeholder = (f != null ? f.GetValue(component) : p.GetValue(component)) as Object;
+                if (f != null) f.SetValue(component, value); else p.SetValue(component, value);
+                var old = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+                if (old != null && old.name == field.Name && old.transform.parent == component.transform) Object.DestroyImmediate(old);
+            }
+        }
+
+        static void Call(Transform root, Component component, JObject events)
+        {
+            foreach (var e in events.Properties())
+            {
+                var f = Serial.Fields(component.GetType()).FirstOrDefault(x => x.Name == e.Name);
+                var unityEvent = (Events.UnityEventBase)(f != null ? f.GetValue(component) : component.GetType().GetProperty(e.Name).GetValue(component));
+                foreach (JObject call in (JArray)e.Value)
+                    unityEvent.m_persistent.Add((Find(root, (string)call["target"], Engine.FindType((string)call["type"])), (string)call["method"]));
+            }
+        }
+
+        static Object Find(Transform root, string path, Type type)
+        {
+            var t = path == "" ? root : root.Find(path);
+            if (t == null) throw new ArgumentException("Prefab " + root.name + ": no object at " + path);
+            return type == typeof(GameObject) ? t.gameObject : t.GetComponent(type);
         }
     }
 }
