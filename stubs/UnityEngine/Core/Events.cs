@@ -24,7 +24,6 @@ namespace UnityEngine.Events
             foreach (var (target, method) in m_persistent.ToArray())
                 if (target != null) target.GetType().GetMethod(method, Type.EmptyTypes).Invoke(target, null);
         }
-        public int GetPersistentEventCount() => m_persistent.Count;
     }
 
     [Serializable]
