@@ -1,9 +1,16 @@
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
+using BoardKings.GUI.BottomPanel.Signals;
 using BoardKings.GUI.InventoryPanel.Signals;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Commands;
+using BoardKings.GUI.Popup.OneClickBuy;
+using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.Landmarks.Signals;
+using BoardKings.MissionPanel.Signals;
 using BoardKings.Services;
 using BoardKings.Shop;
 using BoardKings.Shop.Services;
@@ -36,6 +43,16 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
+
+			// short of gems or juice: the one-click offer (or the plain out-of-gems popup), bought through the shop's purchase
+			injectionBinder.Bind<BottomPanelViewCloseSignal>().ToSingleton();
+			injectionBinder.Bind<OpenLandmarkBarSignal>().ToSingleton();
+			injectionBinder.Bind<OpenMissionPanelSignal>().ToSingleton();
+			commandBinder.Bind<StartNotEnoughGemsSignal>().To<NotEnoughGemsCommand>();
+			commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
+			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
+			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
+			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();
 		}
 	}
 }

@@ -276,6 +276,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			if(LoginContext.LoginResponse.Player.IsOnTutorial && !LoginContext.PreTutorialLoginOccured)
 			{
 				_logger.Log("Skipping board creation, Tutorial login will follow soon.", LogLevelType.Log);
+				BoardCreationFinishedSignal.RemoveListener(OnBoardCreationFinished);
 				LoadingService.ReportProgress<PostLoginCommand>(1f);
 
 				// Tutorial logins will be handled later.
