@@ -43,6 +43,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MainPanel.ShopNavigationView>().To<BoardKings.GUI.MainPanel.ShopNavigationMediator>();
 
 			// short of gems or juice: the one-click offer (or the plain out-of-gems popup), bought through the shop's purchase
 			injectionBinder.Bind<BottomPanelViewCloseSignal>().ToSingleton();
