@@ -1,6 +1,9 @@
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
+using BoardKings.Gatcha;
+using BoardKings.Gatcha.Signals;
 using BoardKings.GUI.BottomPanel.Signals;
+using BoardKings.GUI.GatchaPanel;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Commands;
@@ -11,6 +14,7 @@ using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.Landmarks.Signals;
 using BoardKings.MissionPanel.Signals;
+using BoardKings.Music.Signals;
 using BoardKings.Services;
 using BoardKings.Shop;
 using BoardKings.Shop.Services;
@@ -54,6 +58,17 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
 			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
 			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();
+
+			// the vending machine: boxes bought with gems, opened for an avatar, a die or resources
+			injectionBinder.Bind<GatchaShownSignal>().ToSingleton();
+			injectionBinder.Bind<OpenBoxAnimationStartedSignal>().ToSingleton();
+			injectionBinder.Bind<OpenBoxAnimationFinishedSignal>().ToSingleton();
+			injectionBinder.Bind<PlayerCompletedSetSignal>().ToSingleton();
+			injectionBinder.Bind<CompleteSetClosedSignal>().ToSingleton();
+			injectionBinder.Bind<InventoryDidDisappearSignal>().ToSingleton();
+			injectionBinder.Bind<ChangeMusicSignal>().ToSingleton();
+			mediationBinder.Bind<VendingMachineView>().To<VendingMachineMediator>();
+			mediationBinder.Bind<VendingMachinePanelView>().To<VendingMachinePanelMediator>();
 		}
 	}
 }

@@ -122,7 +122,8 @@ namespace UnityEngine
             if (v is UnityEventBase unityEvent)
             {
                 var r = (UnityEventBase)Activator.CreateInstance(t, true);
-                foreach (var (target, method) in unityEvent.m_persistent) r.m_persistent.Add((target != null && map.TryGetValue(target, out var m) ? m : target, method));
+                foreach (var (target, method, argument) in unityEvent.m_persistent)
+                    r.m_persistent.Add((target != null && map.TryGetValue(target, out var m) ? m : target, method, argument));
                 return r;
             }
             if (v is Array a)

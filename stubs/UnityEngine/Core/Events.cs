@@ -17,12 +17,14 @@ namespace UnityEngine.Events
         protected void Remove(Delegate d) { int i = m_calls.LastIndexOf(d); if (i >= 0) m_calls.RemoveAt(i); }
         protected Delegate[] Calls => m_calls.ToArray();
         public void RemoveAllListeners() => m_calls.Clear();
-        // the calls that a prefab file sets (an object of the prefab and a method without arguments); Instantiate's copy calls its own copies
-        internal readonly List<(Object target, string method)> m_persistent = new List<(Object target, string method)>();
+        // the calls that a prefab file sets (an object of the prefab, a method, and its argument if it takes one); Instantiate's copy calls its own copies
+        internal readonly List<(Object target, string method, object argument)> m_persistent = new List<(Object target, string method, object argument)>();
         protected void InvokePersistent()
         {
-            foreach (var (target, method) in m_persistent.ToArray())
-                if (target != null) target.GetType().GetMethod(method, Type.EmptyTypes).Invoke(target, null);
+            foreach (var (target, method, argument) in m_persistent.ToArray())
+                if (target != null)
+                    target.GetType().GetMethod(method, argument == null ? Type.EmptyTypes : new[] { argument.GetType() })
+                        .Invoke(target, argument == null ? null : new[] { argument });
         }
     }
 

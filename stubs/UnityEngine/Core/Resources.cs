@@ -2,8 +2,9 @@
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject or
 // another asset such as an AudioClip ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
 // or {"type", "fields", "links", "calls"}], "children": [...]}); "links" set a component's fields to objects of the prefab itself, by
-// their path below its root ({"field": "Child/Path"} or {"field": ["Path1", "Path2"]} for an array), as a prefab file references them;
-// "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}).
+// their path below its root ({"field": "Child/Path"} or {"field": ["Path1", "Path2"]} for an array) or to an asset ({"resource": "Path"}), as
+// a prefab file references them; "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name",
+// "method": "Name"}]}, with "int": n for a method that takes an int).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -181,10 +182,10 @@ namespace UnityEngine
                 if (field.Value is JArray paths)
                 {
                     var array = Array.CreateInstance(type.GetElementType(), paths.Count);
-                    for (int i = 0; i < paths.Count; i++) array.SetValue(Find(root, (string)paths[i], type.GetElementType()), i);
+                    for (int i = 0; i < paths.Count; i++) array.SetValue(Find(root, paths[i], type.GetElementType()), i);
                     value = array;
                 }
-                else value = Find(root, (string)field.Value, type);
+                else value = Find(root, field.Value, type);
                 var placeholder = (f != null ? f.GetValue(component) : p.GetValue(component)) as Object;
                 if (f != null) f.SetValue(component, value); else p.SetValue(component, value);
                 var old = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
@@ -199,12 +200,15 @@ namespace UnityEngine
                 var f = Serial.Fields(component.GetType()).FirstOrDefault(x => x.Name == e.Name);
                 var unityEvent = (Events.UnityEventBase)(f != null ? f.GetValue(component) : component.GetType().GetProperty(e.Name).GetValue(component));
                 foreach (JObject call in (JArray)e.Value)
-                    unityEvent.m_persistent.Add((Find(root, (string)call["target"], Engine.FindType((string)call["type"])), (string)call["method"]));
+                    unityEvent.m_persistent.Add((Find(root, call["target"], Engine.FindType((string)call["type"])), (string)call["method"], call["int"]?.ToObject<int>()));
             }
         }
 
-        static Object Find(Transform root, string path, Type type)
+        // an object of the prefab by its path, or an asset: {"resource": "Resources/Path"}
+        static Object Find(Transform root, JToken link, Type type)
         {
+            if (link is JObject asset) return Load((string)asset["resource"], type);
+            string path = (string)link;
             var t = path == "" ? root : root.Find(path);
             if (t == null) throw new ArgumentException("Prefab " + root.name + ": no object at " + path);
             return type == typeof(GameObject) ? t.gameObject : t.GetComponent(type);
