@@ -1,10 +1,11 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
-// below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject or
-// another asset such as an AudioClip ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields", "links", "calls"}], "children": [...]}); "links" set a component's fields to objects of the prefab itself, by
-// their path below its root ({"field": "Child/Path"} or {"field": ["Path1", "Path2"]} for an array) or to an asset ({"resource": "Path"}), as
-// a prefab file references them; "calls" give an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name",
-// "method": "Name"}]}, with "int": n for a method that takes an int).
+// below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
+// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
+// or {"type", "fields", "links", "calls"}], "children": [...]}), x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded). A prefab's
+// "links" set a component's fields to objects of the prefab itself, by their path below its root ({"field": "Child/Path"} or
+// {"field": ["Path1", "Path2"]} for an array) or to an asset ({"resource": "Path"}), as a prefab file references them; its "calls" give
+// an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}, with "int": n for a
+// method that takes an int).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -53,6 +54,7 @@ namespace UnityEngine
                     if (lower.EndsWith(".prefab.json")) yield return (rel.Substring(0, rel.Length - 12), "prefab", f);
                     else if (lower.EndsWith(".asset.json")) yield return (rel.Substring(0, rel.Length - 11), "asset", f);
                     else if (lower.EndsWith(".json") || lower.EndsWith(".txt") || lower.EndsWith(".bytes")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "text", f);
+                    else if (lower.EndsWith(".wav") || lower.EndsWith(".ogg") || lower.EndsWith(".mp3")) yield return (rel.Substring(0, rel.LastIndexOf('.')), "audio", f);
                 }
         }
 
@@ -120,14 +122,22 @@ namespace UnityEngine
                 return o;
             }
             if (wantsPrefab) return null;
+            if (f.kind == "audio")
+            {
+                if (!type.IsAssignableFrom(typeof(AudioClip))) return null;
+                return Cached(f.file, () =>
+                {
+                    var clip = (AudioClip)Activator.CreateInstance(typeof(AudioClip), true);
+                    clip.name = Path.GetFileName(f.path);
+                    return clip;
+                });
+            }
             if (f.kind == "asset")
             {
                 o = Cached(f.file, () =>
                 {
                     var j = (JObject)JToken.Parse(File.ReadAllText(f.file));
-                    var assetType = Engine.FindType((string)j["type"]);
-                    // a ScriptableObject, or another asset of the engine's (an AudioClip)
-                    var so = typeof(ScriptableObject).IsAssignableFrom(assetType) ? ScriptableObject.CreateInstance(assetType) : (Object)Activator.CreateInstance(assetType, true);
+                    var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
                     if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
                     so.name = Path.GetFileName(f.path);
                     return so;
