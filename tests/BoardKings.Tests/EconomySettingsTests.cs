@@ -47,10 +47,10 @@ namespace BoardKings.Tests
 		public void ChoosingAMultiplierAppliesOnlyUnlockedOnes()
 		{
 			var binder = new InjectionBinder();
-			binder.Bind<IBKLoggingService>().ToValue(DispatchProxy.Create<IBKLoggingService, ShopTests.NothingProxy>());
-			binder.Bind<IPerksTimersModel>().ToValue(DispatchProxy.Create<IPerksTimersModel, ShopTests.NothingProxy>());
-			binder.Bind<ITimerRunner>().ToValue(DispatchProxy.Create<ITimerRunner, ShopTests.NothingProxy>());
-			binder.Bind<IPerkNotificationsService>().ToValue(DispatchProxy.Create<IPerkNotificationsService, ShopTests.NothingProxy>());
+			binder.Bind<IBKLoggingService>().ToValue(DispatchProxy.Create<IBKLoggingService, OneClickRollsOfferTests.NothingProxy>());
+			binder.Bind<IPerksTimersModel>().ToValue(DispatchProxy.Create<IPerksTimersModel, OneClickRollsOfferTests.NothingProxy>());
+			binder.Bind<ITimerRunner>().ToValue(DispatchProxy.Create<ITimerRunner, OneClickRollsOfferTests.NothingProxy>());
+			binder.Bind<IPerkNotificationsService>().ToValue(DispatchProxy.Create<IPerkNotificationsService, OneClickRollsOfferTests.NothingProxy>());
 			binder.Bind<IProgressionService>().ToValue(DispatchProxy.Create<IProgressionService, LevelThree>());
 			binder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
 			binder.Bind<IMultiplierService>().To<MultiplierService>().ToSingleton();

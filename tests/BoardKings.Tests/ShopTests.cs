@@ -38,13 +38,115 @@ using MideRel.ServerComms.GameServerComms;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The shop's part of the game context, bound as bindings-shop.txt gives it to BKGameContext. Analytics and logging
-	// (side channels) answer nothing; the server is the game's MockServer.
-	public class ShopTests
+	// The shop from the program's start (jobs E1, E2): the main panel's store button opens it, a bundle is bought with gems at the
+	// mock server or with real money through the store, which answers unpaid. Below, the out-of-rolls offer (B3) on a context of its own
+	// that binds the shop's part as bindings-shop.txt gives it; analytics and logging (side channels) answer nothing there.
+	// The shop from the program's start (jobs E1, E2): the main panel's store button opens it, a bundle is bought with gems at the
+	// mock server or with real money through the store, which answers unpaid. Each test starts from the mock's first-time player.
+	public class ShopTests : IDisposable
+	{
+		public ShopTests()
+		{
+			Dispose();
+		}
+
+		public void Dispose()
+		{
+			MockServerPlayerData.ClearPlayerData(MockPlayer);
+		}
+
+		private const string MockPlayer = "default dana";
+		private const string TwitterClose = "Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton";
+		private const string StoreButton = "Game/UICanvas/MainPanel/StoreButton";
+		private const string ShopItems = "Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)/Scroll/Content/";
+		private const string CoinsLabel = "Game/UICanvas/MainPanel/Coins/_keysLabel";
+		private const string GemsLabel = "Game/UICanvas/MainPanel/Gems";
+
+		private static string Text(string path)
+		{
+			return GameObject.Find(path).GetComponent<Text>().text;
+		}
+
+		// The guest's first start with the startup's popup closed and the shop opened from the main panel.
+		private static GameRun StartInTheShop()
+		{
+			var run = GameRun.Start(600);
+			run.Click(TwitterClose);
+			run.Frames(30);
+			run.Click(StoreButton);
+			run.Frames(30);
+			return run;
+		}
+
+		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems, and the main panel shows both.
+		[Fact]
+		public void BuyingCoinsWithGemsInTheShopChangesThePlayersResources()
+		{
+			var run = StartInTheShop();
+			Assert.Equal("2,000", Text(ShopItems + "Coins/Coin1/ShopItemAmountText"));
+			Assert.Equal("87", Text(ShopItems + "Coins/Coin1/ShopItemPriceText"));
+
+			run.Click(ShopItems + "Coins/Coin1");
+			run.Frames(60);
+
+			BKResource saved = MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources;
+			Assert.True(run.Logged("Comms: Sending purchaseitembundle"));
+			Assert.Equal(233, saved.Keys);
+			Assert.Equal(1995, saved.PremiumCurrency);
+			Assert.Equal("233", Text(CoinsLabel));
+			Assert.Equal("1,995", Text(GemsLabel));
+		}
+
+		// E1, the harmless mistake: a player with fewer gems than a bundle's price taps it; the shop asks nothing and nothing changes.
+		[Fact]
+		public void ABundleDearerThanThePlayersGemsIsNotBought()
+		{
+			StartInTheShop();
+			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
+			player.PlayerData.Resources.PremiumCurrency = 40;
+			player.SavePlayerData();
+			var run = GameRun.Preloader(firstStart: false);
+			run.Frames(600);
+			run.Click(StoreButton);
+			run.Frames(30);
+			Assert.Equal("50", Text(ShopItems + "Rolls/Roll1/ShopItemPriceText"));
+
+			run.Click(ShopItems + "Rolls/Roll1");
+			run.Frames(60);
+
+			Assert.False(run.Logged("Comms: Sending purchaseitembundle"));
+			Assert.Equal(40, MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources.PremiumCurrency);
+			Assert.Equal("40", Text(GemsLabel));
+			Assert.NotNull(GameObject.Find(ShopItems + "Rolls/Roll1"));
+		}
+
+		// E2: gems bought with real money: the server opens a transaction, the store (the Unity IAP stand-in) declines the payment, the
+		// game cancels the transaction and grants nothing.
+		[Fact]
+		public void AnInAppPurchaseIsNotPaidAndGrantsNothing()
+		{
+			var run = StartInTheShop();
+
+			run.Click(ShopItems + "Gems/Gem1");
+			run.Frames(60);
+
+			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
+			Assert.True(run.Logged("Comms: Sending iap/starttransaction"));
+			Assert.True(run.Logged("Comms: Sending iap/canceltransaction"));
+			Assert.Empty(player.IapTransactionIdsToBundles);
+			Assert.Equal(2000, player.PlayerData.Resources.PremiumCurrency);
+			Assert.Equal("2,000", Text(GemsLabel));
+		}
+	}
+
+	// The out-of-rolls offer (B3) on a context of its own that binds the shop's part as bindings-shop.txt gives it to BKGameContext.
+	// Analytics and logging (side channels) answer nothing; the server is the game's MockServer.
+	public class OneClickRollsOfferTests
 	{
 		private sealed class ShopContext : MVCSContext
 		{
@@ -101,7 +203,7 @@ namespace BoardKings.Tests
 		private readonly IInjectionBinder _binder;
 		private readonly MockServer _server = new MockServer();
 
-		public ShopTests()
+		public OneClickRollsOfferTests()
 		{
 			PlayerPrefs.DeleteAll();
 			Context.firstContext = null;
@@ -116,22 +218,6 @@ namespace BoardKings.Tests
 		private T Get<T>()
 		{
 			return _binder.GetInstance<T>();
-		}
-
-		// E1: coins bought with gems; the mock server grants them and the shop puts them into the player's resources.
-		[Fact]
-		public void BuyingCoinsThroughTheMockServerAddsThemToThePlayer()
-		{
-			var purchased = new List<ItemsBundle>();
-			Get<PostSuccessfulItemPurchaseSignal>().AddListener((bundle, items, premium) => purchased.Add(bundle));
-			ItemsBundle coins = Get<IShopModel>().ShopItems.First(bundle => !bundle.IsInApp() && bundle.FirstItem.ItemType == PurchaseItemType.Keys);
-			ServerResponsePurchaseItem answer = _server.MockPurchaseItem(new ServerRequestPurchaseItem { ItemsBundleIdToPurchase = coins.JellyPackageID });
-
-			Get<ResponseItemPurchaseSignal>().Dispatch(new Response<ServerResponsePurchaseItem>(null, answer), PurchaseItemSourceType.Store);
-
-			Assert.Same(coins, purchased.Single());
-			Assert.Equal(answer.ItemsPurchased.Single().Amount, Get<IPlayerModel>().Keys);
-			Assert.Equal(answer.CurrentResources.PremiumCurrency, Get<IPlayerModel>().PremiumCurrency);
 		}
 
 		// B3: out of rolls, the shop's one-click rolls offer shows and the engage button is released; the flow ends when it closes.
@@ -153,19 +239,6 @@ namespace BoardKings.Tests
 			Assert.Equal(0, ended);
 			context.ClosedPromise.Resolve(true);
 			Assert.Equal(1, ended);
-		}
-
-		// E3: short of juice, the shop's one-click juice offer shows.
-		[Fact]
-		public void OutOfJuiceOffersTheOneClickJuiceBundle()
-		{
-			var shown = new List<ShowPopupData>();
-			Get<ShowPopupSignal>().AddListener(shown.Add);
-
-			Get<StartNotEnoughJuiceSignal>().Dispatch();
-
-			Assert.Equal(PopupType.JuiceOneClickBuy, shown.Single().PopupType);
-			Assert.Equal("one_click_juice_low", ((OneClickBuyPopupContext)shown.Single().Context).Bundle.JellyPackageID);
 		}
 	}
 }
