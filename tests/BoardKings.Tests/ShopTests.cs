@@ -46,8 +46,9 @@ namespace BoardKings.Tests
 	// The shop from the program's start (jobs E1, E2): the main panel's store button opens it, a bundle is bought with gems at the
 	// mock server or with real money through the store, which answers unpaid. Below, the out-of-rolls offer (B3) on a context of its own
 	// that binds the shop's part as bindings-shop.txt gives it; analytics and logging (side channels) answer nothing there.
-	// The shop from the program's start (jobs E1, E2): the main panel's store button opens it, a bundle is bought with gems at the
-	// mock server or with real money through the store, which answers unpaid. Each test starts from the mock's first-time player.
+	// The shop from the program's start (jobs E1, E2, E3): the main panel's store button opens it, a bundle is bought with gems at the
+	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it.
+	// Each test starts from the mock's first-time player.
 	public class ShopTests : IDisposable
 	{
 		public ShopTests()
@@ -66,6 +67,8 @@ namespace BoardKings.Tests
 		private const string ShopItems = "Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)/Scroll/Content/";
 		private const string CoinsLabel = "Game/UICanvas/MainPanel/Coins/_keysLabel";
 		private const string GemsLabel = "Game/UICanvas/MainPanel/Gems";
+		private const string EngageButton = "Game/UICanvas/EngageButton";
+		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
 		private static string Text(string path)
 		{
@@ -100,6 +103,7 @@ namespace BoardKings.Tests
 			Assert.Equal(1995, saved.PremiumCurrency);
 			Assert.Equal("233", Text(CoinsLabel));
 			Assert.Equal("1,995", Text(GemsLabel));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
 		// E1, the harmless mistake: a player with fewer gems than a bundle's price taps it; the shop asks nothing and nothing changes.
@@ -141,6 +145,38 @@ namespace BoardKings.Tests
 			Assert.Empty(player.IapTransactionIdsToBundles);
 			Assert.Equal(2000, player.PlayerData.Resources.PremiumCurrency);
 			Assert.Equal("2,000", Text(GemsLabel));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// E3: out of rolls with fewer gems than the rolls offer's price: the offer's gem button leads to the out-of-gems popup, whose
+		// store button opens the shop.
+		[Fact]
+		public void OutOfRollsAndShortOfGemsTheOffersLeadToTheShop()
+		{
+			var run = GameRun.Start(600);
+			run.Click(TwitterClose);
+			run.Frames(30);
+			var player = run.Get<IPlayerModel>();
+			player.Energy = 0;
+			player.PremiumCurrency = 40;
+			// a guest fresh from the tutorial is offered the Facebook connection the first time (B1's out-of-rolls path)
+			run.Click(EngageButton);
+			run.Frames(30);
+			run.Click(Popups + "Popup_FacebookConnect(Clone)/closeButton");
+			run.Frames(30);
+
+			run.Click(EngageButton);
+			run.Frames(30);
+			Assert.Equal("50", Text(Popups + "Popup_OutOfRolls(Clone)/gemGreyedAmount"));
+			run.Click(Popups + "Popup_OutOfRolls(Clone)/gemButton");
+			run.Frames(30);
+			run.Click(Popups + "Popup_OutOfGems(Clone)/goToStoreButton");
+			run.Frames(30);
+
+			Assert.NotNull(GameObject.Find("Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)"));
+			Assert.Null(GameObject.Find(Popups + "Popup_OutOfGems(Clone)"));
+			Assert.False(run.Logged("Comms: Sending purchaseitembundle"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
 

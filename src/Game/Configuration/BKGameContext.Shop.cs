@@ -49,12 +49,13 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
 			mediationBinder.Bind<BoardKings.GUI.MainPanel.ShopNavigationView>().To<BoardKings.GUI.MainPanel.ShopNavigationMediator>();
 
-			// short of gems or juice: the one-click offer (or the plain out-of-gems popup), bought through the shop's purchase
+			// short of rolls, gems or juice: the offer (rolls for gems, the one-click offer or the plain out-of-gems popup), bought through the shop's purchase
 			injectionBinder.Bind<BottomPanelViewCloseSignal>().ToSingleton();
 			injectionBinder.Bind<OpenLandmarkBarSignal>().ToSingleton();
 			injectionBinder.Bind<OpenMissionPanelSignal>().ToSingleton();
 			commandBinder.Bind<StartNotEnoughGemsSignal>().To<NotEnoughGemsCommand>();
 			commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
+			mediationBinder.Bind<PopupOutOfRollsView>().To<PopupOutOfRollsMediator>();
 			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
 			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
 			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();

@@ -260,7 +260,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 			ServerTimeTranslator.SetCurrentServerTimestamp(serverTimestampInSeconds);
 
 			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
-			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
 			PlayerModel.SetHighestScore(LoginContext.LoginResponse.HighestPlayerScore);
@@ -276,7 +275,6 @@ namespace BoardKings.Game.StartupSequence.Commands
 			if(LoginContext.LoginResponse.Player.IsOnTutorial && !LoginContext.PreTutorialLoginOccured)
 			{
 				_logger.Log("Skipping board creation, Tutorial login will follow soon.", LogLevelType.Log);
-				BoardCreationFinishedSignal.RemoveListener(OnBoardCreationFinished);
 				LoadingService.ReportProgress<PostLoginCommand>(1f);
 
 				// Tutorial logins will be handled later.
@@ -285,6 +283,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			// Creating the map now.
+			BoardCreationFinishedSignal.AddOnce(OnBoardCreationFinished);
 			CreateBoardFlow();
 			BeginAnalyticsSession();
 		}
