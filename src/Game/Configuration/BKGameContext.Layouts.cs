@@ -1,9 +1,12 @@
 using BoardKings.Board.Services;
+using BoardKings.Board.Signals;
+using BoardKings.Dice.Signals;
 using BoardKings.MissonQuest;
 using BoardKings.MissonQuest.Service;
 using BoardKings.MissonQuest.Signals;
 using BoardKings.Platformer;
 using BoardKings.Platformer.Progression;
+using BoardKings.Player.Signals;
 using BoardKings.Services;
 using BoardKings.TemporaryResources.Signals;
 
@@ -15,6 +18,10 @@ namespace BoardKings.Game.Configuration
 		partial void BindLayouts()
 		{
 			injectionBinder.Bind<ILayoutProvider>().To<LayoutProvider>().ToSingleton();
+			injectionBinder.Bind<ApplyingNewBoardSignal>().ToSingleton();
+			injectionBinder.Bind<TransitionBoardHasMovedSignal>().ToSingleton();
+			injectionBinder.Bind<TransitionPlayerSteppedSignal>().ToSingleton();
+			injectionBinder.Bind<StartTransitionDiceFlowSignal>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProvider>().To<PlatformerProvider>().ToSingleton();
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
 			injectionBinder.Bind<IMissionQuestService>().Bind<IMissionQuestServiceUpdater>().To<MissionQuestService>().ToSingleton();

@@ -1,11 +1,10 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields", "links", "calls"}], "children": [...]}), x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded). A prefab's
-// "links" set a component's fields to objects of the prefab itself, by their path below its root ({"field": "Child/Path"} or
-// {"field": ["Path1", "Path2"]} for an array) or to an asset ({"resource": "Path"}), as a prefab file references them; its "calls" give
-// an event's persistent calls ({"onClick": [{"target": "Child/Path", "type": "Full.Type.Name", "method": "Name"}]}, with "int": n for a
-// method that takes an int).
+// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
+// the prefab, as the prefab file's references do (an array of them an array field), {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
+// persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
+// that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,13 +108,9 @@ namespace UnityEngine
                 if (!wantsPrefab && type != typeof(Object)) return null;
                 o = Cached(f.file, () =>
                 {
-                    var links = new List<(Component, JObject)>();
+                    var links = new List<Action<GameObject>>();
                     var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, links);
-                    foreach (var (component, spec) in links)
-                    {
-                        if (spec["links"] is JObject fields) Link(root.transform, component, fields);
-                        if (spec["calls"] is JObject calls) Call(root.transform, component, calls);
-                    }
+                    foreach (var link in links) link(root);
                     return root;
                 });
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
@@ -161,7 +156,7 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        static GameObject Prefab(JObject j, Transform parent, List<(Component, JObject)> links)
+        static GameObject Prefab(JObject j, Transform parent, List<Action<GameObject>> links)
         {
             var go = (bool?)j["rect"] == true ? new GameObject((string)j["name"] ?? "", typeof(RectTransform)) : new GameObject((string)j["name"] ?? "");
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
@@ -173,55 +168,84 @@ namespace UnityEngine
                 var t = Engine.FindType(typeName);
                 if (t == null) { Debug.LogError("Prefab " + go.name + ": unknown component type " + typeName); continue; }
                 var comp = go.AddComponent(t);
-                if (comp != null && c.Type == JTokenType.Object && c["fields"] != null) JsonUtility.FromJsonOverwrite(c["fields"].ToString(), comp);
-                if (comp != null && c.Type == JTokenType.Object && (c["links"] != null || c["calls"] != null)) links.Add((comp, (JObject)c));
+                if (comp != null && c.Type == JTokenType.Object && c["fields"] is JObject fields)
+                {
+                    var values = new JObject();
+                    foreach (var field in fields.Properties())
+                        if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
+                        else if (field.Value is JObject a && a["resource"] != null) links.Add(root => Asset(comp, field.Name, (string)a["resource"], root));
+                        else if (field.Value is JArray refs && refs.Count > 0 && refs[0] is JObject first && first["ref"] != null)
+                            links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
+                        else values.Add(field.Name, field.Value);
+                    JsonUtility.FromJsonOverwrite(values.ToString(), comp);
+                }
+                if (comp != null && c.Type == JTokenType.Object && c["calls"] is JObject calls)
+                    foreach (var e in calls.Properties())
+                        foreach (JObject call in (JArray)e.Value) links.Add(root => PersistentCall(comp, e.Name, call, root));
             }
             foreach (JObject child in (j["children"] as JArray) ?? new JArray()) Prefab(child, go.transform, links);
             return go;
         }
 
-        // a field (or, for the engine's own components, a property) set to the linked objects; the placeholder it held goes
-        static void Link(Transform root, Component component, JObject fields)
+        // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
+        static void Reference(Component component, string memberName, string path, GameObject root)
         {
-            foreach (var field in fields.Properties())
-            {
-                var f = Serial.Fields(component.GetType()).FirstOrDefault(x => x.Name == field.Name);
-                var p = f == null ? component.GetType().GetProperty(field.Name) : null;
-                Type type = f != null ? f.FieldType : p.PropertyType;
-                object value;
-                if (field.Value is JArray paths)
-                {
-                    var array = Array.CreateInstance(type.GetElementType(), paths.Count);
-                    for (int i = 0; i < paths.Count; i++) array.SetValue(Find(root, paths[i], type.GetElementType()), i);
-                    value = array;
-                }
-                else value = Find(root, field.Value, type);
-                var placeholder = (f != null ? f.GetValue(component) : p.GetValue(component)) as Object;
-                if (f != null) f.SetValue(component, value); else p.SetValue(component, value);
-                var old = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
-                if (old != null && old.name == field.Name && old.transform.parent == component.transform) Object.DestroyImmediate(old);
-            }
+            var type = component.GetType();
+            var field = type.GetField(memberName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var property = field == null ? type.GetProperty(memberName) : null;
+            var memberType = field?.FieldType ?? property?.PropertyType;
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
+            // the blank placeholder that the field got when the component was added goes: the prefab links the field
+            var placeholder = (field != null ? field.GetValue(component) : property.GetValue(component)) as Object;
+            var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+            if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
+            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
-        static void Call(Transform root, Component component, JObject events)
+        // an array field set to the objects at paths below the prefab's root (their components of the element type)
+        static void References(Component component, string fieldName, string[] paths, GameObject root)
         {
-            foreach (var e in events.Properties())
+            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var elementType = field.FieldType.GetElementType();
+            var array = Array.CreateInstance(elementType, paths.Length);
+            for (int i = 0; i < paths.Length; i++)
             {
-                var f = Serial.Fields(component.GetType()).FirstOrDefault(x => x.Name == e.Name);
-                var unityEvent = (Events.UnityEventBase)(f != null ? f.GetValue(component) : component.GetType().GetProperty(e.Name).GetValue(component));
-                foreach (JObject call in (JArray)e.Value)
-                    unityEvent.m_persistent.Add((Find(root, call["target"], Engine.FindType((string)call["type"])), (string)call["method"], call["int"]?.ToObject<int>()));
+                var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
+                array.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
+            field.SetValue(component, array);
         }
 
-        // an object of the prefab by its path, or an asset: {"resource": "Resources/Path"}
-        static Object Find(Transform root, JToken link, Type type)
+        // a field set to an asset (Resources.Load at its path); the blank placeholder it got goes
+        static void Asset(Component component, string fieldName, string path, GameObject root)
         {
-            if (link is JObject asset) return Load((string)asset["resource"], type);
-            string path = (string)link;
-            var t = path == "" ? root : root.Find(path);
-            if (t == null) throw new ArgumentException("Prefab " + root.name + ": no object at " + path);
-            return type == typeof(GameObject) ? t.gameObject : t.GetComponent(type);
+            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var value = Load(path, field.FieldType);
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no asset at " + path + " for " + fieldName); return; }
+            var placeholder = field.GetValue(component) as Object;
+            var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+            if (placeholderObject != null && placeholderObject.name == fieldName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
+            field.SetValue(component, value);
+        }
+
+        // the event (a field or property of the component) calls the target object's component
+        static void PersistentCall(Component component, string eventName, JObject call, GameObject root)
+        {
+            var type = component.GetType();
+            var member = (object)type.GetField(eventName) ?? type.GetProperty(eventName);
+            var unityEvent = (member as System.Reflection.FieldInfo)?.GetValue(component) ?? (member as System.Reflection.PropertyInfo)?.GetValue(component);
+            string path = (string)call["target"] ?? "", method = (string)call["method"];
+            var target = path == "" ? root.transform : root.transform.Find(path);
+            var componentType = call["component"] == null ? null : Engine.FindType((string)call["component"]);
+            var targetComponent = target?.GetComponents<MonoBehaviour>().FirstOrDefault(b => componentType != null ? componentType.IsInstanceOfType(b) : b.GetType().GetMethods().Any(m => m.Name == method));
+            if (!(unityEvent is Events.UnityEventBase e) || targetComponent == null)
+            {
+                Debug.LogError("Prefab " + root.name + ": no event " + eventName + " on " + type.Name + " or no " + method + " at '" + path + "'");
+                return;
+            }
+            e.AddPersistentCall(targetComponent, method, call["argument"] != null, call["argument"]?.ToObject<object>());
         }
     }
 }

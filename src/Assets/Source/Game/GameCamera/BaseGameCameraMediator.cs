@@ -65,6 +65,8 @@ namespace BoardKings.GameCamera
 
 		bool _userInteractionEnabled = true;
 
+		Transform _panTarget;
+
 		#endregion
 
 		#region UnityEvents
@@ -76,6 +78,7 @@ namespace BoardKings.GameCamera
 			MediatedGameCameraView.CameraPositionUpdate.AddListener(this.CameraPositionUpdated);
 			MediatedGameCameraView.CameraFinishedMove.AddListener (this.OnCameraFinishedMove);
 			MediatedGameCameraView.CameraFinishedMoveToDefaultPosition.AddListener(this.OnCameraDefaulted);
+			MediatedGameCameraView.CameraFollowStopped.AddListener(this.OnCameraFollowStopped);
 			BackPanelViewPointerDownSignal.AddListener(this.BackPanelDragStart);
 			BackPanelViewPointerUpSignal.AddListener(this.BackPanelStartDragEnd);
 			UnJailPlayerSignal.AddListener( this.JailCameraLockEnd );
@@ -90,6 +93,7 @@ namespace BoardKings.GameCamera
 			GameCameraService.StopCameraFollow.AddListener(this.OnStopCameraFollow);
 			GameCameraService.SetUserInteractionEnabled.AddListener(this.OnSetUserInteractionEnabled);
 			GameCameraService.AnimateCameraFOV.AddListener(this.OnAnimateCameraFOV);
+			GameCameraService.PanCameraToPosition.AddListener(this.OnPanCameraToPosition);
 
 			// We may be getting registered after an initial camera state has been set.
 			// Synchorize our state machine.
@@ -101,6 +105,7 @@ namespace BoardKings.GameCamera
 			MediatedGameCameraView.CameraPositionUpdate.RemoveListener(this.CameraPositionUpdated);
 			MediatedGameCameraView.CameraFinishedMove.RemoveListener (this.OnCameraFinishedMove);
 			MediatedGameCameraView.CameraFinishedMoveToDefaultPosition.RemoveListener(this.OnCameraDefaulted);
+			MediatedGameCameraView.CameraFollowStopped.RemoveListener(this.OnCameraFollowStopped);
 			BackPanelViewPointerDownSignal.RemoveListener(this.BackPanelDragStart);
 			BackPanelViewPointerUpSignal.RemoveListener(this.BackPanelStartDragEnd);
 			UnJailPlayerSignal.RemoveListener( this.JailCameraLockEnd );
@@ -115,6 +120,7 @@ namespace BoardKings.GameCamera
 			GameCameraService.StopCameraFollow.RemoveListener(this.OnStopCameraFollow);
 			GameCameraService.SetUserInteractionEnabled.RemoveListener(this.OnSetUserInteractionEnabled);
 			GameCameraService.AnimateCameraFOV.RemoveListener(this.OnAnimateCameraFOV);
+			GameCameraService.PanCameraToPosition.RemoveListener(this.OnPanCameraToPosition);
 			
 			base.OnRemove();
 		}
@@ -142,6 +148,25 @@ namespace BoardKings.GameCamera
 			}
 
 			MediatedGameCameraView.StartFollowTarget(target);
+		}
+
+		// a pan follows a point until the camera looks at it, then stops by itself
+		void OnPanCameraToPosition(Vector3 lookAt)
+		{
+			if (_panTarget == null)
+			{
+				_panTarget = new GameObject("CameraPanTarget").transform;
+				_panTarget.SetParent(transform, false);
+			}
+
+			_panTarget.position = lookAt;
+			OnStartCameraFollow(_panTarget);
+			MediatedGameCameraView.SoftStopFollowingTarget();
+		}
+
+		void OnCameraFollowStopped()
+		{
+			GameCameraService.CameraFollowingStopped.Dispatch();
 		}
 
 		void OnStopCameraFollow()
