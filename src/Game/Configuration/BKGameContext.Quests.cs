@@ -27,6 +27,8 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<SendPoliceQuestAnalyticSignal>().To<SendPoliceQuestAnalyticCommand>();
 			mediationBinder.Bind<BuildingQuestView>().To<BuildingQuestViewMediator>();
 			mediationBinder.Bind<CanAlmostAffordBuildingQuestView>().To<CanAlmostAffordBuildingQuestMediator>();
+			mediationBinder.Bind<SaleQuestView>().To<BuildingQuestViewMediator>().ToAbstraction<BuildingQuestView>();
+			mediationBinder.Bind<QuickRecoveryBuildingQuestView>().To<BuildingQuestViewMediator>().ToAbstraction<BuildingQuestView>();
 			mediationBinder.Bind<QuickExpansionQuestView>().To<QuickExpansionQuestMediator>();
 			mediationBinder.Bind<DependencyBuildingQuestView>().To<DependencyBuildingQuestMediator>();
 			mediationBinder.Bind<PoliceQuestView>().To<PoliceQuestMediator>();

@@ -1,8 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
-// the prefab, as the prefab file's references do (an array of them an array field), {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
+// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -174,7 +174,7 @@ namespace UnityEngine
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
                         else if (field.Value is JObject a && a["resource"] != null) links.Add(root => Asset(comp, field.Name, (string)a["resource"], root));
-                        else if (field.Value is JArray refs && refs.Count > 0 && refs[0] is JObject first && first["ref"] != null)
+                        else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
                     JsonUtility.FromJsonOverwrite(values.ToString(), comp);
@@ -191,7 +191,7 @@ namespace UnityEngine
         static void Reference(Component component, string memberName, string path, GameObject root)
         {
             var type = component.GetType();
-            var field = type.GetField(memberName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var field = Serial.Fields(type).FirstOrDefault(f => f.Name == memberName);
             var property = field == null ? type.GetProperty(memberName) : null;
             var memberType = field?.FieldType ?? property?.PropertyType;
             var target = path == "" ? root.transform : root.transform.Find(path);
@@ -204,29 +204,29 @@ namespace UnityEngine
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
-        // an array field set to the objects at paths below the prefab's root (their components of the element type)
-        static void References(Component component, string fieldName, string[] paths, GameObject root)
+        // an array field of the component set to the objects at paths below the prefab's root (their components of its element type)
+        static void References(Component component, string memberName, string[] paths, GameObject root)
         {
-            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
             var elementType = field.FieldType.GetElementType();
-            var array = Array.CreateInstance(elementType, paths.Length);
+            var values = Array.CreateInstance(elementType, paths.Length);
             for (int i = 0; i < paths.Length; i++)
             {
                 var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
-                array.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
+                values.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
-            field.SetValue(component, array);
+            field.SetValue(component, values);
         }
 
-        // a field set to an asset (Resources.Load at its path); the blank placeholder it got goes
-        static void Asset(Component component, string fieldName, string path, GameObject root)
+        // a field of the component set to an asset (Resources.Load at its path); the blank placeholder it got goes
+        static void Asset(Component component, string memberName, string path, GameObject root)
         {
-            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
             var value = Load(path, field.FieldType);
-            if (value == null) { Debug.LogError("Prefab " + root.name + ": no asset at " + path + " for " + fieldName); return; }
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no asset at " + path + " for " + memberName); return; }
             var placeholder = field.GetValue(component) as Object;
             var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
-            if (placeholderObject != null && placeholderObject.name == fieldName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
+            if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
             field.SetValue(component, value);
         }
 

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
+using BoardKings.Building;
+using BoardKings.Economy;
+using BoardKings.Example;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.GUI.QuestMenuPanel.ListItems;
+using BoardKings.Player;
+using BoardKings.Police;
+using BoardKings.Quests;
+using BoardKings.Utils;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// Issue 25 (jobs C1-C7) from the program's start: the quest bubbles over the board's buildings, the quest menu, repair,
+	// release, police and the town hall's level-up, as the mock server answers them.
+	public class QuestJobTests
+	{
+		private const string Coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
+		private const string Gems = "Game/UICanvas/MainPanel/Gems";
+
+		// the text of a label of the HUD
+		private static string Shown(string label)
+		{
+			return Program.Find(label).GetComponent<Text>().text;
+		}
+
+		// coins as the HUD writes them
+		private static string AsCoins(long coins)
+		{
+			var label = new GameObject("Coins").AddComponent<Text>();
+			label.DisplayNumberForText(coins, NumberDisplayType.Short, false, Color.white);
+			return label.text;
+		}
+
+		// C1: a new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button
+		// sends `build`, and the mock's answer raises that building a level and the HUD shows the coins and gems it answered.
+		[Fact]
+		public void TheBubblesBuyButtonUpgradesItsBuildingAsTheMockAnswers()
+		{
+			var run = GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			var bubble = Object.FindObjectsOfType<BuildingQuestView>().First(view => view.QuestData.UpgradeData.QuestType == QuestType.Regular);
+			byte building = bubble.QuestData.UpgradeData.BuildingIndexToUpgrade;
+			byte level = run.Get<IBoardModel>().GetBuildingById(building).Level;
+
+			run.Click(Program.PathOf(bubble.transform) + "/BuyButton");
+			run.Frames(60);
+
+			Assert.True(run.Logged("Comms: Sending build"));
+			Assert.Equal(level + 1, run.Get<IBoardModel>().GetBuildingById(building).Level);
+			Assert.Equal(level + 1, player.BoardData.Buildings[building].Level);
+			Assert.Equal(AsCoins(player.PlayerData.Resources.Keys), Shown(Coins));
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// C1's harmless mistake: the town hall's upgrade costs more coins than a new player has, so its bubble's buy button is
+		// disabled and a click on it sends nothing. (The mock server offers that upgrade at the player's next start.)
+		[Fact]
+		public void TheTownHallsBubbleDoesNothingWhileTheCoinsAreTooFew()
+		{
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte townHall = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.TownHall);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
+			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
+			byte level = run.Get<IBoardModel>().GetBuildingById(townHall).Level;
+
+			string buyButton = Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton";
+			Assert.False(Program.Find(buyButton).GetComponent<Button>().interactable);
+
+			run.Click(buyButton);
+			run.Frames(60);
+
+			Assert.True(run.Get<IPlayerModel>().Keys < 2000);
+			Assert.False(run.Logged("Comms: Sending build"));
+			Assert.Equal(level, run.Get<IBoardModel>().GetBuildingById(townHall).Level);
+			Assert.Equal(level, player.BoardData.Buildings[townHall].Level);
+		}
+
+		// C2: the HUD's quests button opens the quest menu with an item a quest (the building's level now and after); with coins
+		// enough (the mock's player has them at the next start) an item's click closes the menu and sends `build` from the menu.
+		[Fact]
+		public void TheQuestMenuOpensFromTheHudAndBuysAnUpgrade()
+		{
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+
+			run.Click("Game/UICanvas/MainPanel/QuestsButton");
+			run.Frames(10);
+			var items = Object.FindObjectsOfType<RegularUpgradeQuestListItem>();
+			Assert.Equal(run.Get<IQuestModel>().IterateBuildingUpgradeData().Count(quest => quest.QuestType == QuestType.Regular), items.Length);
+			var levels = run.Get<IQuestModel>().IterateBuildingUpgradeData()
+				.ToDictionary(quest => quest.BuildingIndexToUpgrade, quest => run.Get<IBoardModel>().GetBuildingById(quest.BuildingIndexToUpgrade).Level);
+
+			run.Click(Program.PathOf(items.First(item => item.IsEnabled).transform));
+			run.Frames(60);
+
+			Assert.Null(Program.Find("Game/UICanvas/QuestMenuPanel"));
+			Assert.True(run.Logged("Comms: Sending build"));
+			byte building = levels.Keys.Single(index => run.Get<IBoardModel>().GetBuildingById(index).Level == levels[index] + 1);
+			Assert.Equal(levels[building] + 1, player.BoardData.Buildings[building].Level);
+			Assert.Equal(AsCoins(player.PlayerData.Resources.Keys), Shown(Coins));
+		}
+
+		// C5: landing on the police station (the admin's dice, job G5, walk the player there) offers a cop over the station's
+		// bubble; its buy button sends BuyLandingQuest, the mock's answer takes the cop's gems (the HUD shows them) and a police car
+		// drives from the station to the cop's tile.
+		[Fact]
+		public void LandingOnThePoliceStationOffersACopWhoseCarDrivesToItsTile()
+		{
+			var run = GameRun.Start(300);
+			var board = run.Get<IBoardModel>();
+			byte station = board.GetFirstBuilding(BuildingType.Police).BuildingIndex;
+			int stationTile = board.PathTiles.First(tile => tile.PathTile.LinkedBuildingIndex == station).PathTileIndex;
+			int steps = (stationTile - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)Math.Min(6, steps - die * 6)).ToArray();
+			run.Click("Game/UICanvas/EngageButton");
+			run.Frames(400);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			var copTiles = player.BoardData.Tiles.Where(tile => tile.HasCop).ToList();
+			var cars = Object.FindObjectsOfType<PoliceView>();
+
+			run.Click(Program.PathOf(Object.FindObjectOfType<PoliceQuestView>().transform) + "/Cops/BuyCop");
+			run.Frames(300);
+
+			Assert.True(run.Logged("Comms: Sending BuyLandingQuest"));
+			var newCopTile = player.BoardData.Tiles.Single(tile => tile.HasCop && !copTiles.Contains(tile));
+			var newCar = Object.FindObjectsOfType<PoliceView>().Single(car => !cars.Contains(car));
+			Assert.Equal(board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition, newCar.transform.position);
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+	}
+}
