@@ -358,6 +358,26 @@ namespace BoardKings.Game.ServerMock.Server
             };
         }
 
+	    // The login's promotions (promopopupsetup): the mock promotion below, as the promotion popups' data, under an id of its own.
+	    public ServerResponsePromotionalPopups MockPromotionalPopupSetup(ServerRequestPromotionalPopups request)
+	    {
+		    PromotionPopupData mockPromotion = GenerateMockPromotionalPopupData();
+		    var response = CreateOkResponse<ServerResponsePromotionalPopups>();
+		    response.PromotionalPopups = new[]
+		    {
+			    new BoardKings.Promotion.PromotionPopupData
+			    {
+				    PromoPopupID = "mock_promotion",
+				    BackgroundUrl = mockPromotion.BackgroundUrl,
+				    CenterCoordinates = mockPromotion.CenterCoordinates,
+				    GemPriceForItemBundle = mockPromotion.GemPriceForItemBundle,
+				    Buttons = mockPromotion.Buttons,
+				    ItemBundle = mockPromotion.ItemBundle
+			    }
+		    };
+		    return response;
+	    }
+
 	    private PromotionPopupData GenerateMockPromotionalPopupData()
 	    {
 		    var popupData = new PromotionPopupData()

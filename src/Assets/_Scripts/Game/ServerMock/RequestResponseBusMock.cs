@@ -71,6 +71,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.IAP_START_TRANSACTION, Answer<ServerRequestStartTransaction>((server, request) => server.MockStartIAPTransaction(request)) },
             { ServerEndpointsConsts.IAP_VALIDATE, Answer<ServerRequestValidate>((server, request) => server.MockIAPValidate(request)) },
             { ServerEndpointsConsts.IAP_CANCEL_TRANSACTION, Answer<ServerRequestCancelTransaction>((server, request) => server.MockCancelIAPTransaction(request)) },
+            { ServerEndpointsConsts.PROMO_POPUP_SETUP, Answer<ServerRequestPromotionalPopups>((server, request) => ((MockServer)server).MockPromotionalPopupSetup(request)) },
             { ServerEndpointsConsts.CLAIM_VIDEO_REWARD, Answer<ServerRequestVideoReward>((server, request) => server.MockGetVideoRewards(request)) },
             { ServerEndpointsConsts.INVITE_ALL_FRIENDS, Answer<ServerRequestInviteAllFriends>((server, request) => server.MockRequestInviteAll(request)) },
             { ServerEndpointsConsts.UNLOCK_THEME, Answer<ServerRequestUnlockTheme>((server, request) => server.MockRequestUnlockTheme(request)) },
