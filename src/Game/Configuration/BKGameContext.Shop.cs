@@ -1,9 +1,20 @@
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
+using BoardKings.Gatcha;
+using BoardKings.Gatcha.Signals;
+using BoardKings.GUI.BottomPanel.Signals;
+using BoardKings.GUI.GatchaPanel;
 using BoardKings.GUI.InventoryPanel.Signals;
+using BoardKings.GUI.Popup;
+using BoardKings.GUI.Popup.Commands;
+using BoardKings.GUI.Popup.OneClickBuy;
+using BoardKings.GUI.Popup.Signals;
 using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.Landmarks.Signals;
+using BoardKings.MissionPanel.Signals;
+using BoardKings.Music.Signals;
 using BoardKings.Services;
 using BoardKings.Shop;
 using BoardKings.Shop.Services;
@@ -33,9 +44,32 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<SpecialOfferSetUpSignal>().ToSingleton();
 			injectionBinder.Bind<OpenInventoryPanelSignal>().ToSingleton();
 			injectionBinder.Bind<ShopResourceBoughtSignal>().ToSingleton();
+			commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
 			commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
 			mediationBinder.Bind<ShopView>().To<ShopMediator>();
 			mediationBinder.Bind<BoardKings.GUI.MainPanel.ShopNavigationView>().To<BoardKings.GUI.MainPanel.ShopNavigationMediator>();
+
+			// short of rolls, gems or juice: the offer (rolls for gems, the one-click offer or the plain out-of-gems popup), bought through the shop's purchase
+			injectionBinder.Bind<BottomPanelViewCloseSignal>().ToSingleton();
+			injectionBinder.Bind<OpenLandmarkBarSignal>().ToSingleton();
+			injectionBinder.Bind<OpenMissionPanelSignal>().ToSingleton();
+			commandBinder.Bind<StartNotEnoughGemsSignal>().To<NotEnoughGemsCommand>();
+			commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
+			mediationBinder.Bind<PopupOutOfRollsView>().To<PopupOutOfRollsMediator>();
+			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
+			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
+			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();
+
+			// the vending machine: boxes bought with gems, opened for an avatar, a die or resources
+			injectionBinder.Bind<GatchaShownSignal>().ToSingleton();
+			injectionBinder.Bind<OpenBoxAnimationStartedSignal>().ToSingleton();
+			injectionBinder.Bind<OpenBoxAnimationFinishedSignal>().ToSingleton();
+			injectionBinder.Bind<PlayerCompletedSetSignal>().ToSingleton();
+			injectionBinder.Bind<CompleteSetClosedSignal>().ToSingleton();
+			injectionBinder.Bind<InventoryDidDisappearSignal>().ToSingleton();
+			injectionBinder.Bind<ChangeMusicSignal>().ToSingleton();
+			mediationBinder.Bind<VendingMachineView>().To<VendingMachineMediator>();
+			mediationBinder.Bind<VendingMachinePanelView>().To<VendingMachinePanelMediator>();
 		}
 	}
 }

@@ -2,7 +2,7 @@
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
-// links an object of the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -173,6 +173,7 @@ namespace UnityEngine
                     var values = new JObject();
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
+                        else if (field.Value is JObject a && a["resource"] != null) links.Add(root => Asset(comp, field.Name, (string)a["resource"], root));
                         else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
@@ -215,6 +216,18 @@ namespace UnityEngine
                 values.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
             field.SetValue(component, values);
+        }
+
+        // a field of the component set to an asset (Resources.Load at its path); the blank placeholder it got goes
+        static void Asset(Component component, string memberName, string path, GameObject root)
+        {
+            var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
+            var value = Load(path, field.FieldType);
+            if (value == null) { Debug.LogError("Prefab " + root.name + ": no asset at " + path + " for " + memberName); return; }
+            var placeholder = field.GetValue(component) as Object;
+            var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
+            if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
+            field.SetValue(component, value);
         }
 
         // the event (a field or property of the component) calls the target object's component
