@@ -1,11 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
-using BoardKings.Logs;
-using BoardKings.Multipliers;
-using BoardKings.Progression;
-using BoardKings.Services;
-using BoardKings.Timing.Timer;
-using strange.extensions.injector.impl;
 using BoardKings.Admin;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
@@ -14,7 +7,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Economy and settings jobs (jobs.md G5, B2) through the started program's own bindings.
+	// Economy and settings jobs (jobs.md G5) through the started program's own bindings.
 	public class EconomySettingsTests
 	{
 		// G5: the admin dice panel's choice travels with the next throw and the mock server throws exactly those dice, once.
@@ -31,45 +24,6 @@ namespace BoardKings.Tests
 
 			Assert.Equal(new byte[] { 5, 6 }, Assert.Single(thrown).DiceResults);
 			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
-		}
-
-		public class LevelThree : DispatchProxy
-		{
-			protected override object Invoke(MethodInfo method, object[] args)
-			{
-				return method.ReturnType == typeof(int) ? 3 : null;
-			}
-		}
-
-		// B2: the multiplier service as MultiplierPanelMediator drives it: an unlocked multiplier becomes the current one,
-		// a locked one (above the player's level) is refused.
-		[Fact]
-		public void ChoosingAMultiplierAppliesOnlyUnlockedOnes()
-		{
-			var binder = new InjectionBinder();
-			binder.Bind<IBKLoggingService>().ToValue(DispatchProxy.Create<IBKLoggingService, ShopTests.NothingProxy>());
-			binder.Bind<IPerksTimersModel>().ToValue(DispatchProxy.Create<IPerksTimersModel, ShopTests.NothingProxy>());
-			binder.Bind<ITimerRunner>().ToValue(DispatchProxy.Create<ITimerRunner, ShopTests.NothingProxy>());
-			binder.Bind<IPerkNotificationsService>().ToValue(DispatchProxy.Create<IPerkNotificationsService, ShopTests.NothingProxy>());
-			binder.Bind<IProgressionService>().ToValue(DispatchProxy.Create<IProgressionService, LevelThree>());
-			binder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
-			binder.Bind<IMultiplierService>().To<MultiplierService>().ToSingleton();
-			var service = binder.GetInstance<IMultiplierService>();
-			service.Initialize(new List<MultiplierSetting>
-			{
-				new MultiplierSetting { MultiplierId = 0, Multiplier = 1 },
-				new MultiplierSetting { MultiplierId = 1, Multiplier = 2, UnlockLevel = 3 },
-				new MultiplierSetting { MultiplierId = 2, Multiplier = 5, UnlockLevel = 4 },
-			}, 0, MultiplierOutOfRollsStrategy.DontChange);
-			int changed = 0;
-			service.ChangedMultiplierSignal.AddListener(() => changed++);
-
-			service.SetCurrentMultiplier(1);
-			service.SetCurrentMultiplier(2);
-
-			Assert.Equal(2, service.CurrentMultiplier.Multiplier);
-			Assert.Equal(1, service.CurrentMultiplierId);
-			Assert.Equal(1, changed);
 		}
 	}
 }

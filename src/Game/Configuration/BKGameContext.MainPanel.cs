@@ -1,8 +1,10 @@
 using Assets.Scripts.GUI;
 using BoardKings.Dice.Commands;
 using BoardKings.Dice.Signals;
+using BoardKings.EngageButton;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.Signals;
+using BoardKings.Services;
 
 namespace BoardKings.Game.Configuration
 {
@@ -18,6 +20,10 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<RequestThrowDiceSignal>().To<RequestDiceThrowCommand>();
 
 			mediationBinder.Bind<MainPanelView>().To<MainPanelMediator>();
+
+			// the roll's multiplier: the engage button's charge button shows it; the perks' timers queue their popups
+			injectionBinder.Bind<IPerkNotificationsService>().To<PerkNotificationsService>().ToSingleton();
+			mediationBinder.Bind<ChargeButtonView>().To<ChargeButtonMediator>();
 		}
 	}
 }

@@ -4,6 +4,10 @@ namespace BoardKings.Services
 	{
 		bool CanParty { get; }
 
+		bool CanGetPerks { get; }
+
+		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
+
 		string RetainEngagement();
 
 		void ReleaseEngagement( string token );

@@ -7,6 +7,7 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.TrainSystem;
 using BoardKings.Utils.Tokens;
 using strange.extensions.mediation.impl;
+using strange.extensions.signal.impl;
 using MideRel.Logs;
 using MideRel.Utils;
 
@@ -78,11 +79,26 @@ namespace BoardKings.Services {
 
         public void ReleaseEngagement(string token) {
             _clientLockManager.ReturnToken(token);
+            DispatchIfNoLongerEngaged();
         }
 
         // a party starts only while the player is not busy with a roll, a train ride or a popup flow
         public bool CanParty {
             get { return !IsPlayerEngaged; }
+        }
+
+        // the perks' popups wait while the player is busy with a roll, a train ride or a popup flow
+        public bool CanGetPerks {
+            get { return !IsPlayerEngaged; }
+        }
+
+        // dispatched when a roll, the out-of-rolls flow or a client lock ends and nothing else keeps the player busy
+        public Signal PlayerNoLongerEngagedSignal { get; } = new Signal();
+
+        private void DispatchIfNoLongerEngaged() {
+            if (!IsPlayerEngaged) {
+                PlayerNoLongerEngagedSignal.Dispatch();
+            }
         }
 
         private void OnStartDiceFlow(IDiceResultsServerResponse diceResult) {
@@ -91,6 +107,7 @@ namespace BoardKings.Services {
 
         private void FinishRoll(List<byte> diceResults) {
             _isInMiddleOfRoll = false;
+            DispatchIfNoLongerEngaged();
         }
 
         private void OnStartOutOfRolls() {
@@ -99,6 +116,7 @@ namespace BoardKings.Services {
 
         private void OnEndOutOfRolls() {
             _isInMiddleOfOutOfRollsPopup = false;
+            DispatchIfNoLongerEngaged();
         }
     }
 }

@@ -166,6 +166,7 @@ namespace BoardKings.Game.ServerMock.Server
             };
 
             BoardTraverseResult result = MockBoardTraverser.TraverseBoard(traverseConfig);
+            ApplyRollMultiplier(result, requestThrowDice.MultiplierId);
 
             ApplyGameResourceToPlayerData(playerData, result);
 
@@ -277,6 +278,9 @@ namespace BoardKings.Game.ServerMock.Server
 				CurrentSettings = GetLoginSettingsData(),
                 PassByBonuses = null,
 				CurrentPremiumShop = GenerateMockShop(),
+				AvailableMultiplierSettings = GetAvailableMultiplierSettings(),
+				MultiplierId = GetCurrentMultiplierId(),
+				MultiplierOORStrategy = GetMultiplierOutOfRollsStrategy(),
 				ForbiddenWords = "ass|fuck",
 				NameRegex = "^[0-9A-Za-z ]*$",
                 VendingMachineState = GenerateVendingMachineState(),

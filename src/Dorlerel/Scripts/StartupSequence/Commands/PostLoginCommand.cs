@@ -217,6 +217,9 @@ namespace BoardKings.Game.StartupSequence.Commands
 		public IThemeAssetsProvider ThemeAssetsProvider { get; set; }
 
 		[Inject]
+		public BoardKings.Services.IMultiplierService MultiplierService { get; set; }
+
+		[Inject]
 		public ShowPopupSignal ShowPopupSignal { get; set; }
 
 		[PostConstruct]
@@ -322,6 +325,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 					InitializeVendingMachine();
 					InitializeInvitableFriends();
 					InitializeLandingQuest();
+					InitializeMultipliers();
 					ApplyGameSettings();
 					DisplayLoginRewards();
 					UseRemoteDice();
@@ -424,6 +428,12 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			LandingQuestManager.UpdateLandingQuest(LoginContext.LoginResponse.LandingQuest);
+		}
+
+		private void InitializeMultipliers()
+		{
+			ServerResponseLogin response = LoginContext.LoginResponse;
+			MultiplierService.Initialize(response.AvailableMultiplierSettings, response.MultiplierId, response.MultiplierOORStrategy);
 		}
 
 		private void ApplyGameSettings()

@@ -98,6 +98,9 @@ namespace BoardKings.Game.Communication
         public IAdminModel AdminModel { get; private set; }
 
         [Inject]
+        public BoardKings.Services.IMultiplierService MultiplierService { get; private set; }
+
+        [Inject]
         public IMockRequestHasher MockRequestHasher { get; private set; }
 
         [Inject]
@@ -344,6 +347,7 @@ namespace BoardKings.Game.Communication
         public void RequestThrowDice()
         {
             ServerRequestThrowDice request = GenerateServerRequest<ServerRequestThrowDice>();
+            request.MultiplierId = MultiplierService.CurrentMultiplierId;
 
             if (AdminModel.NextThrowDiceResult != null)
             {

@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
+using BoardKings.LoginSettings;
+using BoardKings.Player;
+using BoardKings.Services;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// Jobs B2-B6 from the start: the roll's multiplier, running out of rolls, the cards, the video card, the transition board.
+	public class RollJobTests
+	{
+		private const string EngageButton = "Game/UICanvas/EngageButton";
+
+		private static string Text(string path)
+		{
+			var found = GameObject.Find(path);
+			return found == null ? null : found.GetComponent<Text>().text;
+		}
+
+		// the admin's dice (no double) that take the player from its tile to the nearest tile of the given building
+		private static byte[] DiceTo(GameRun run, BuildingType type)
+		{
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			int start = run.Get<IPlayerModel>().CurrentOnBoardIndex;
+			for (int steps = 3; steps <= 11; steps++)
+			{
+				if (board.Buildings[board.Tiles[(start + steps) % board.Tiles.Count].LinkedBuildingIndex].Type == type)
+				{
+					int first = Mathf.Max(1, steps - 6);
+					return new[] { (byte)first, (byte)(steps - first) };
+				}
+			}
+			throw new System.InvalidOperationException("no " + type + " within a throw");
+		}
+
+		private static List<ServerResponseDiceThrow> Throws(GameRun run)
+		{
+			var thrown = new List<ServerResponseDiceThrow>();
+			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
+			return thrown;
+		}
+
+		// B2: the mock's login offers x1, x2 and x5 (x5 from level 3). A multiplier chosen as the multiplier panel's buttons choose it
+		// (the panel's mediator waits for the sticker book's service) shows on the engage button's charge button; a locked one is
+		// refused. The engage button's throw carries it: the mock spends two rolls and pays each pass-by twice.
+		[Fact]
+		public void TheChosenMultiplierSpendsAndMultipliesTheNextRoll()
+		{
+			var run = GameRun.Start(300);
+			var player = run.Get<IPlayerModel>();
+			var multipliers = run.Get<IMultiplierService>();
+			int rolls = player.Energy;
+			var thrown = Throws(run);
+			byte[] dice = run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Regular);
+
+			multipliers.SetCurrentMultiplier(2);
+			Assert.Null(Text(EngageButton + "/ChargeButton/Multiplier"));
+			multipliers.SetCurrentMultiplier(1);
+			Assert.Equal("x2", Text(EngageButton + "/ChargeButton/Multiplier"));
+			run.Click(EngageButton);
+			run.Frames(200);
+
+			// each step pays twice a house's (or the town hall's) pass-by bonus
+			var passBy = run.Get<ILoginSettingsModel>().LoginSettings.PassBonuses;
+			Assert.Equal(dice[0] + dice[1], Assert.Single(thrown).PassbyBonuses.Count);
+			Assert.All(thrown[0].PassbyBonuses, step => Assert.Contains(step.Single(), new[] { passBy.RegularBuilding * 2, passBy.BaseGoTile * 2 }));
+			Assert.Equal(rolls - 2, player.Energy);
+			Assert.Equal((rolls - 2) + "/" + player.MaxEnergy, Text(EngageButton + "/Rolls/_barText"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+	}
+}
