@@ -4,8 +4,10 @@ using BoardKings.Admin;
 using BoardKings.Board;
 using BoardKings.Board.Data;
 using BoardKings.Building;
+using BoardKings.Cards;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
+using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Services;
@@ -20,18 +22,24 @@ namespace BoardKings.Tests
 	{
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 
+		// each test starts from the mock's first-time player, on the board's first tile (the mock keeps its players in memory across runs)
+		public RollJobTests()
+		{
+			MockServerPlayerData.ClearPlayerData("default dana");
+		}
+
 		private static string Text(string path)
 		{
 			var found = GameObject.Find(path);
 			return found == null ? null : found.GetComponent<Text>().text;
 		}
 
-		// the admin's dice (no double) that take the player from its tile to the nearest tile of the given building
+		// the admin's dice that take the player from its tile to the nearest tile of the given building (a double only for 2 or 12)
 		private static byte[] DiceTo(GameRun run, BuildingType type)
 		{
 			BoardData board = run.Get<IBoardModel>().BoardData;
 			int start = run.Get<IPlayerModel>().CurrentOnBoardIndex;
-			for (int steps = 3; steps <= 11; steps++)
+			for (int steps = 2; steps <= 12; steps++)
 			{
 				if (board.Buildings[board.Tiles[(start + steps) % board.Tiles.Count].LinkedBuildingIndex].Type == type)
 				{
@@ -40,6 +48,12 @@ namespace BoardKings.Tests
 				}
 			}
 			throw new System.InvalidOperationException("no " + type + " within a throw");
+		}
+
+		private static void FramesUntil(GameRun run, System.Func<bool> condition, int most = 300)
+		{
+			for (int frame = 0; frame < most && !condition(); frame++) run.Frames(1);
+			Assert.True(condition());
 		}
 
 		private static List<ServerResponseDiceThrow> Throws(GameRun run)
@@ -75,6 +89,33 @@ namespace BoardKings.Tests
 			Assert.All(thrown[0].PassbyBonuses, step => Assert.Contains(step.Single(), new[] { passBy.RegularBuilding * 2, passBy.BaseGoTile * 2 }));
 			Assert.Equal(rolls - 2, player.Energy);
 			Assert.Equal((rolls - 2) + "/" + player.MaxEnergy, Text(EngageButton + "/Rolls/_barText"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: a move card, with its own throw); the card's
+		// model flies from the deck and the card shows on the HUD; tapped, it is used: the player moves on by the card's throw.
+		[Fact]
+		public void ACardWonOnTheBoardShowsAndATapUsesIt()
+		{
+			const string Card = "Game/UICanvas/CardManager/_cardUIDisplayPivot/Card(Clone)";
+			var run = GameRun.Start(300);
+			var player = run.Get<IPlayerModel>();
+			var thrown = Throws(run);
+			run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Card);
+			Random.seed = 1;
+
+			run.Click(EngageButton);
+			FramesUntil(run, () => thrown.Count == 1 && GameObject.Find(Card + "/Faces/" + thrown[0].Card.Type) != null);
+			CardData card = thrown[0].Card;
+			// the card can be used once its model has flown in (it is used by itself four seconds after it shows)
+			run.Frames(70);
+			Assert.Single(thrown);
+			run.Click(Card);
+			Assert.Equal(2, thrown.Count);
+			Assert.Same(card.ThrowResult, thrown[1]);
+			run.Frames(200);
+
+			Assert.Equal(card.ThrowResult.NewPosition, player.CurrentOnBoardIndex);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -4,7 +4,10 @@ using BoardKings.Board.Signals;
 using BoardKings.Building;
 using BoardKings.Building.Commands;
 using BoardKings.Building.Signals;
+using BoardKings.Cards;
+using BoardKings.Cards.Commands;
 using BoardKings.Cards.Deck;
+using BoardKings.Cards.Signals;
 using BoardKings.EngageButton;
 using BoardKings.Game.Signals;
 using BoardKings.LevelUp.Signals;
@@ -52,6 +55,15 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<ProgressionMapView>().To<ProgressionMapMediator>();
 			mediationBinder.Bind<MultiplierPanelView>().To<MultiplierPanelMediator>();
 			mediationBinder.Bind<CardDeckView>().To<CardDeckMediator>();
+
+			// a card won on the board: its model flies from the deck, the card shows on the HUD and is used when tapped (or after a
+			// while); Big Bertha's view waits for IPathTileController (PathTileController needs the sticker book's service)
+			injectionBinder.Bind<ShowCardAnimationFinished>().ToSingleton();
+			injectionBinder.Bind<ActivateBigBerthaSignal>().ToSingleton();
+			commandBinder.Bind<ActivateCardSignal>().To<ActivateCardCommand>();
+			mediationBinder.Bind<CardAnimatedModelView>().To<CardAnimatedModelMediator>();
+			mediationBinder.Bind<CardManagerView>().To<CardManagerMediator>();
+			mediationBinder.Bind<BigBerthaView>().To<BigBerthaMediator>();
 		}
 	}
 }

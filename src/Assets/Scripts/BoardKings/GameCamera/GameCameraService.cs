@@ -20,6 +20,7 @@ namespace BoardKings.GameCamera
 			ResetCameraToDefaultFinished = new Signal();
 			ShakeCamera = new Signal<CameraShakeData>();
 			ShakeCameraArray = new Signal<CameraShakeData[]>();
+			ShakeCameraWithAnimator = new Signal();
 			StartCameraFollow = new Signal<Transform>();
 			StopCameraFollow = new Signal();
 			SetUserInteractionEnabled = new Signal<bool>();
@@ -41,6 +42,7 @@ namespace BoardKings.GameCamera
         public Signal ResetCameraToDefaultFinished { get; private set; }
         public Signal<CameraShakeData> ShakeCamera { get; private set; }
         public Signal<CameraShakeData[]> ShakeCameraArray { get; private set; }
+        public Signal ShakeCameraWithAnimator { get; private set; }
         public Signal<Transform> StartCameraFollow { get; private set; }
         public Signal StopCameraFollow { get; private set; }
         public Signal<bool> SetUserInteractionEnabled { get; private set; }

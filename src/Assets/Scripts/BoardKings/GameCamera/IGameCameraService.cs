@@ -15,6 +15,7 @@ namespace BoardKings.GameCamera
         Signal ResetCameraToDefaultFinished { get; }
         Signal<CameraShakeData> ShakeCamera { get; }
         Signal<CameraShakeData[]> ShakeCameraArray { get; }
+        Signal ShakeCameraWithAnimator { get; }
         Signal<Transform> StartCameraFollow { get; }
         Signal StopCameraFollow { get; }
         Signal<bool> SetUserInteractionEnabled { get; }
