@@ -30,6 +30,16 @@ public class FastPool
 		_source = prefab;
 	}
 
+	// A pool that caches under cacheParent and is warmed at once (preloadCount clones), keeping at most capacity clones.
+	public FastPool(GameObject prefab, Transform cacheParent, bool warmOnLoad, int preloadCount, int capacity)
+	{
+		_source = prefab;
+		WarmOnLoad = warmOnLoad;
+		PreloadCount = preloadCount;
+		Capacity = capacity;
+		Init(cacheParent);
+	}
+
 	// A pool whose returned clones are kept under the given parent.
 	public FastPool(GameObject prefab, Transform cacheParent)
 	{
@@ -59,16 +69,18 @@ public class FastPool
 		GameObject clone = null;
 		while (clone == null && _cache.Count > 0)
 			clone = _cache.Pop();
+		// a new clone wakes (Awake, its mediator's registration, Start); only a clone taken again from the cache is told OnFastInstantiate
 		if (clone == null)
-			clone = Object.Instantiate(_source, parent);
-		else
 		{
-			Transform t = clone.transform;
-			t.SetParent(parent, false);
-			t.localPosition = _source.transform.localPosition;
-			t.localRotation = _source.transform.localRotation;
-			t.localScale = _source.transform.localScale;
+			clone = Object.Instantiate(_source, parent);
+			clone.SetActive(true);
+			return clone;
 		}
+		Transform t = clone.transform;
+		t.SetParent(parent, false);
+		t.localPosition = _source.transform.localPosition;
+		t.localRotation = _source.transform.localRotation;
+		t.localScale = _source.transform.localScale;
 		clone.SetActive(true);
 		if (NotificationType == PoolItemNotificationType.Interface || NotificationType == PoolItemNotificationType.OnSpawn)
 			foreach (IFastPoolItem item in clone.GetComponentsInChildren<IFastPoolItem>(true))

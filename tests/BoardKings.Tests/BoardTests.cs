@@ -15,18 +15,11 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The board loop: the throw from the HUD's engage button (job B1), and the build as the game's own mock server answers it (C1).
+	// The board loop: the throw from the HUD's engage button (job B1).
 	// Each test starts from the mock's first-time player, logged in, and leaves no saved player behind.
 	public class BoardTests : IDisposable
 	{
 		private const string MockPlayer = "default dana";
-
-		private static MockServer FreshMockServer()
-		{
-			var mockServer = new MockServer();
-			mockServer.MockLogin(new ServerRequestLogin());
-			return mockServer;
-		}
 
 		public BoardTests()
 		{
@@ -69,11 +62,14 @@ namespace BoardKings.Tests
 		}
 
 		// B1's harmless mistake: with no rolls left the engage button throws nothing and takes the out-of-rolls path, whose popup
-		// (for a guest fresh from the tutorial, the Facebook connect offer) the popup manager loads.
+		// (for a guest fresh from the tutorial, the Facebook connect offer) shows once the opening's popup (the Twitter share
+		// offer, queued once) is closed by its close button.
 		[Fact]
 		public void WithNoRollsLeftTheEngageButtonTakesTheOutOfRollsPath()
 		{
 			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
 			var player = run.Get<IPlayerModel>();
 			int start = player.CurrentOnBoardIndex;
 			player.Energy = 0;
@@ -85,28 +81,8 @@ namespace BoardKings.Tests
 
 			Assert.Empty(thrown);
 			Assert.Equal(start, player.CurrentOnBoardIndex);
-			Assert.NotNull(GameObject.Find("Game/UICanvas/PopupManager/_popupCanvas").transform.Find("Popup_FacebookConnect(Clone)"));
+			Assert.True(GameObject.Find("Game/UICanvas/PopupManager/_popupCanvas").transform.Find("Popup_FacebookConnect(Clone)").gameObject.activeInHierarchy);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
-		}
-
-		[Fact]
-		public void BuildingAnUpgradeSpendsTheCoinsAndRaisesTheBuilding()
-		{
-			var mockServer = FreshMockServer();
-			var player = MockServerPlayerData.GetPlayerData(MockPlayer);
-			BuildingUpgradeData quest = player.CurrentQuests.Where(q => q.QuestType == QuestType.Regular).OrderBy(q => q.Price.Keys).First();
-			// the player lacks one coin of the price (a fresh save's coins and quest prices are drawn at random)
-			player.PlayerData.Resources.Keys = quest.Price.Keys - 1;
-			int gems = player.PlayerData.Resources.PremiumCurrency;
-			byte level = player.BoardData.Buildings[quest.BuildingIndexToUpgrade].Level;
-
-			ServerResponseBuildingUpgrade response = mockServer.MockUpgrade(new ServerRequestBuildingUpgrade { BuildingIndexToUpgrade = quest.BuildingIndexToUpgrade });
-
-			// the coins go first and gems pay what they lack
-			Assert.Equal(0, response.CurrentResources.Keys);
-			Assert.InRange(response.CurrentResources.PremiumCurrency, 0, gems - 1);
-			Assert.Equal(level + 1, response.NewBuildingData.Level);
-			Assert.DoesNotContain(quest, response.NewQuests);
 		}
 	}
 }

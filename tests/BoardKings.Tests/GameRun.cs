@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BoardKings.Example;
 using BoardKings.Game;
+using BoardKings.Game.ServerMock.Server;
 using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
@@ -14,10 +15,13 @@ namespace BoardKings.Tests
 {
 	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
-	// Each run begins with no objects, no contexts and no cross-context bindings, as a new process.
+	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type and the Facebook SDK not
+	// initialized, as a new process.
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
+		// the player that the mock server makes for a guest on this device
+		public const string MockPlayer = "default dana";
 
 		private static GameRun _current;
 
@@ -40,7 +44,14 @@ namespace BoardKings.Tests
 		{
 			UnityPlayer.Reset();
 			Context.Reset();
-			if (firstStart) PlayerPrefs.DeleteAll();
+			BKLogoutContext.SetNextSessionType(null);
+			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+			if (firstStart)
+			{
+				PlayerPrefs.DeleteAll();
+				// the mock server's players that this process has loaded go with their saves
+				MockServerPlayerData.ClearPlayerData(MockPlayer);
+			}
 			_current = new GameRun();
 			Scenes.Register();
 			UnityPlayer.LoadScene("preloader_scene");

@@ -7,7 +7,6 @@ using BoardKings.Building;
 using BoardKings.Cards;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
-using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Services;
@@ -21,12 +20,6 @@ namespace BoardKings.Tests
 	public class RollJobTests
 	{
 		private const string EngageButton = "Game/UICanvas/EngageButton";
-
-		// each test starts from the mock's first-time player, on the board's first tile (the mock keeps its players in memory across runs)
-		public RollJobTests()
-		{
-			MockServerPlayerData.ClearPlayerData("default dana");
-		}
 
 		private static string Text(string path)
 		{

@@ -44,6 +44,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();
 			commandBinder.Bind<MovePlayerFinishedSignal>().To<MovePlayerFinishedCommand>();
+			commandBinder.Bind<RequestBuildingUpgradeSignal>().To<RequestBuildingUpgradeCommand>();
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
 			mediationBinder.Bind<BoardView>().To<BoardMediator>();
@@ -51,6 +52,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<PlayerView>().To<PlayerViewMediator>();
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
 			mediationBinder.Bind<PoliceManagerView>().To<PoliceManagerMediator>();
+			mediationBinder.Bind<PoliceView>().To<PoliceMediator>();
 			mediationBinder.Bind<ProgressBarView>().To<ProgressBarMediator>();
 			mediationBinder.Bind<ProgressionMapView>().To<ProgressionMapMediator>();
 			mediationBinder.Bind<MultiplierPanelView>().To<MultiplierPanelMediator>();

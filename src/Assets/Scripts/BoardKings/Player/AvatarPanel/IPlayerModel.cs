@@ -52,6 +52,10 @@ namespace BoardKings.Player
 
 		bool IsOnTutorial { get; }
 
+		bool IsInTransition { get; }
+
+		void ToggleIsInTransition( bool isInTransition );
+
 		bool IsMoving { get; set; }
 
 		bool ShowPerksAfterLevelUp { get; set; }
