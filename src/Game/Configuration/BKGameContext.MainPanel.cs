@@ -4,7 +4,6 @@ using BoardKings.Dice.Signals;
 using BoardKings.EngageButton;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.Signals;
-using BoardKings.Services;
 
 namespace BoardKings.Game.Configuration
 {
@@ -21,8 +20,7 @@ namespace BoardKings.Game.Configuration
 
 			mediationBinder.Bind<MainPanelView>().To<MainPanelMediator>();
 
-			// the roll's multiplier: the engage button's charge button shows it; the perks' timers queue their popups
-			injectionBinder.Bind<IPerkNotificationsService>().To<PerkNotificationsService>().ToSingleton();
+			// the roll's multiplier: the engage button's charge button shows it
 			mediationBinder.Bind<ChargeButtonView>().To<ChargeButtonMediator>();
 		}
 	}

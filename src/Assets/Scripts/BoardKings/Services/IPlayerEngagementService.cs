@@ -4,10 +4,6 @@ namespace BoardKings.Services
 	{
 		bool CanParty { get; }
 
-		bool CanGetPerks { get; }
-
-		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
-
 		string RetainEngagement();
 
 		void ReleaseEngagement( string token );
@@ -17,5 +13,11 @@ namespace BoardKings.Services
 		bool CanOpenStickerPacks { get; }
 
 		bool CanOpenMissionQuest { get; }
+
+		bool IsProcessingQuest { get; set; }
+
+		bool CanGetPerks { get; }
+
+		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
 	}
 }

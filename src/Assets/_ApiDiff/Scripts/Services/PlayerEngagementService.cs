@@ -7,7 +7,6 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.TrainSystem;
 using BoardKings.Utils.Tokens;
 using strange.extensions.mediation.impl;
-using strange.extensions.signal.impl;
 using MideRel.Logs;
 using MideRel.Utils;
 
@@ -63,6 +62,18 @@ namespace BoardKings.Services {
             get { return !IsPlayerEngaged; }
         }
 
+        // a quest's purchase is on its way (set by the quest panels that buy it, cleared when it is done)
+        public bool IsProcessingQuest { get; set; }
+
+        // the perks' animations wait until the player is not busy
+        public bool CanGetPerks
+        {
+            get { return !IsPlayerEngaged; }
+        }
+
+        // dispatched when a roll, the out-of-rolls flow or a retained engagement ends and nothing else keeps the player busy
+        public strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; } = new strange.extensions.signal.impl.Signal();
+
         [PostConstruct]
         public void PostConstruct() {
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);
@@ -87,20 +98,6 @@ namespace BoardKings.Services {
             get { return !IsPlayerEngaged; }
         }
 
-        // the perks' popups wait while the player is busy with a roll, a train ride or a popup flow
-        public bool CanGetPerks {
-            get { return !IsPlayerEngaged; }
-        }
-
-        // dispatched when a roll, the out-of-rolls flow or a client lock ends and nothing else keeps the player busy
-        public Signal PlayerNoLongerEngagedSignal { get; } = new Signal();
-
-        private void DispatchIfNoLongerEngaged() {
-            if (!IsPlayerEngaged) {
-                PlayerNoLongerEngagedSignal.Dispatch();
-            }
-        }
-
         private void OnStartDiceFlow(IDiceResultsServerResponse diceResult) {
             _isInMiddleOfRoll = true;
         }
@@ -117,6 +114,12 @@ namespace BoardKings.Services {
         private void OnEndOutOfRolls() {
             _isInMiddleOfOutOfRollsPopup = false;
             DispatchIfNoLongerEngaged();
+        }
+
+        private void DispatchIfNoLongerEngaged() {
+            if (!IsPlayerEngaged) {
+                PlayerNoLongerEngagedSignal.Dispatch();
+            }
         }
     }
 }

@@ -222,6 +222,9 @@ namespace BoardKings.Game.StartupSequence.Commands
 		[Inject]
 		public ShowPopupSignal ShowPopupSignal { get; set; }
 
+		[Inject]
+		public IResourcesModel ResourcesModel { get; set; }
+
 		[PostConstruct]
 		public void Initialize()
 		{
@@ -265,6 +268,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			LoginContext.OpeningSequencePromise = new strange.extensions.promise.impl.Promise();
 
 			PlayerModel.SetPlayerData(LoginContext.LoginResponse.Player);
+			ResourcesModel.InitPlayerResources(LoginContext.LoginResponse.Player);
 			PlayerModel.SetHighestScore(LoginContext.LoginResponse.HighestPlayerScore);
 
 			// Activate passive timer for energy refilling.
