@@ -4,6 +4,8 @@ using BoardKings.Dice.Signals;
 using BoardKings.EngageButton;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.Signals;
+using BoardKings.Player.Commands;
+using BoardKings.Player.Signals;
 
 namespace BoardKings.Game.Configuration
 {
@@ -17,6 +19,15 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
 
 			commandBinder.Bind<RequestThrowDiceSignal>().To<RequestDiceThrowCommand>();
+
+			// the roll on the transition board between two layouts (its dice come with the layout's transition, job C8): the transition
+			// manager (TransitionSequenceMediator, still out) answers the request, the dice show and the player walks the transition's tiles
+			injectionBinder.Bind<TransitionMovePlayerFinishedSignal>().ToSingleton();
+			injectionBinder.Bind<ShowTransitionPlayerMoveSignal>().ToSingleton();
+			commandBinder.Bind<RequestTransitionDiceThrowSignal>().To<RequestTransitionDiceThrowCommand>();
+			commandBinder.Bind<ResponseTransitionDiceThrowSignal>().To<ResponseTransitionDiceThrowCommand>();
+			commandBinder.Bind<StartTransitionDiceFlowSignal>().To<TransitionDiceFlowCommand>();
+			commandBinder.Bind<TransitionMovePlayerSignal>().To<TransitionMovePlayerCommand>();
 
 			mediationBinder.Bind<MainPanelView>().To<MainPanelMediator>();
 

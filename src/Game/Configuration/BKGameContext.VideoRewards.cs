@@ -1,4 +1,5 @@
 using BoardKings.Cards.Signals;
+using BoardKings.GUI.Popup;
 using BoardKings.GUI.RewardVideo;
 using BoardKings.VideoReward;
 using BoardKings.VideoReward.Commands;
@@ -20,6 +21,8 @@ namespace BoardKings.Game.Configuration
 				.To<RewardVideoSequenceHideCardCommand>()
 				.InSequence();
 			mediationBinder.Bind<ExtraCardMenuButtonView>().To<ExtraCardMenuButtonMediator>();
+			// no video to watch: the popup that tells the menu's extra card is not there
+			mediationBinder.Bind<PopupVideoCapReachedView>().To<PopupVideoCapReachedMediator>();
 		}
 	}
 }

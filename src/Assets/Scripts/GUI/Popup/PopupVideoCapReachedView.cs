@@ -1,0 +1,7 @@
+namespace BoardKings.GUI.Popup
+{
+	public class PopupVideoCapReachedView : PopupView
+	{
+
+	}
+}
