@@ -117,7 +117,7 @@ namespace BoardKings.GUI.LevelUp
                 return;
             }
 
-            ChangeMusicSignal.Dispatch(MusicType.TownHall, 0.0f);
+            ChangeMusicSignal.Dispatch(MusicType.TownHall);
 
             _signalContext = signalContext;
 
@@ -165,8 +165,8 @@ namespace BoardKings.GUI.LevelUp
                     return new CapacityIndicatorParameters()
                     {
                         CurrentAmount = ResourcesModel.Energy,
-                        OldCapacity = PlayerModel.BaseMaxEnergy,
-                        NewCapacity = PlayerModel.BaseMaxEnergy + additionCount
+                        OldCapacity = PlayerModel.MaxEnergy,
+                        NewCapacity = PlayerModel.MaxEnergy + additionCount
                     };
             }
 
@@ -306,7 +306,7 @@ namespace BoardKings.GUI.LevelUp
                     });
             }
 
-            ChangeMusicSignal.Dispatch(MusicType.Local, 0.0f);
+            ChangeMusicSignal.Dispatch(MusicType.Local);
 
             TownHallService.FinishSequence();
 

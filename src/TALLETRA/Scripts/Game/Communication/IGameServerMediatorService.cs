@@ -13,6 +13,7 @@ using BoardKings.GUI.Invite.Communication;
 using BoardKings.Landmarks;
 using BoardKings.LayoutGame;
 using BoardKings.Layouts;
+using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MissonQuest.Communication;
@@ -117,7 +118,11 @@ namespace BoardKings.Game.Communication
 
         RSG.IPromise<ServerResponseRemoveLandmark> RemoveLandmark(int landmarkId, byte buildingIndex);
 
+        RSG.IPromise<ServerResponseAutoPlaceLandmarks> AutoPlaceLandmarks();
+
         RSG.IPromise<ServerResponseCollectLandmarkReward> CollectLandmarkReward(int landmarkId);
+
+        RSG.IPromise<ServerResponseSelectUpgradePerk> SelectUpgradePerk(string buyToken);
 
         RSG.IPromise<ServerResponseStartParty> StartParty();
 
