@@ -33,6 +33,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<TournamentEndedSuccessfullySignal>().ToSingleton();
 			injectionBinder.Bind<TournamentPrizeCollectClosedSignal>().ToSingleton();
 			injectionBinder.Bind<ITournamentResponseHandler>().To<TournamentResponseHandler>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Trial.Tournament.Signals.TournamentSubViewShownSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Trial.Tournament.Signals.RequestCloseTournamentCampaignUISignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Tournament.Communication.Signals.TournamentPrizeCollectOpenedSignal>().ToSingleton();
 			commandBinder.Bind<ShowTournamentPrizeCollectPopupSignal>().To<ShowTournamentPrizeCollectPopupCommand>();
 			mediationBinder.Bind<TrialResourcesAnimationView>().To<TrialResourcesAnimationMediator>();
 			mediationBinder.Bind<TrialOutOfServiceView>().To<TrialOutOfServiceMediator>();
