@@ -41,6 +41,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<AttackMovePlayerSignal>().ToSingleton();
 			injectionBinder.Bind<StealFlowEndedSignal>().ToSingleton();
 			commandBinder.Bind<RequestAttackDiceThrowSignal>().To<RequestAttackDiceThrowCommand>();
+			commandBinder.Bind<ResponseAttackDiceThrowSuccessSignal>().To<ResponseAttackDiceThrowSuccessCommand>();
+			commandBinder.Bind<StartAttackDiceFlowSignal>().To<AttackDiceFlowCommand>();
+			commandBinder.Bind<AttackMovePlayerSignal>().To<AttackMovePlayerCommand>();
 			commandBinder.Bind<AttackMovePlayerFinishedSignal>().To<AttackMovePlayerFinishedCommand>();
 			commandBinder.Bind<GotBackToPlayerBoardSignal>().To<GotBackToPlayerBoardCommand>();
 			commandBinder.Bind<RequestPiggyBankMiniGameResultSignal>().To<RequestPiggyBankSubmitResultCommand>();

@@ -1,8 +1,10 @@
+using BoardKings.GUI.Invite.Signals;
 using BoardKings.GUI.TrainPanel;
 using BoardKings.GUI.TrainPanel.Signals;
 using BoardKings.Mingleboard.Commands;
 using BoardKings.Mingleboard.Signals;
 using BoardKings.TrainSystem;
+using BoardKings.TrainSystem.Commands;
 using BoardKings.TrainSystem.Signals;
 
 namespace BoardKings.Game.Configuration
@@ -17,9 +19,13 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<TrainUIPlayerButtonClickedSignal>().ToSingleton();
 			injectionBinder.Bind<SelectAttackTargetSignal>().ToSingleton();
 			injectionBinder.Bind<GotToRemoteBoardSignal>().ToSingleton();
-			injectionBinder.Bind<StartTravelBackToOwnBoardTrainSequenceSignal>().ToSingleton();
+			injectionBinder.Bind<ForceShowInvitePanelSignal>().ToSingleton();
 			commandBinder.Bind<RequestGoToBoardSignal>().To<RequestGoToBoardCommand>();
 			commandBinder.Bind<ResponseGoToBoardSuccessSignal>().To<ResponseGoToBoardSuccessCommand>();
+			commandBinder.Bind<ResponseGoToBoardFailedSignal>().To<ResponseGoToBoardFailedCommand>();
+			commandBinder.Bind<StartTravelToRemoteBoardTrainSequenceSignal>().To<StartTravelToRemoteBoardTrainSequenceCommand>();
+			commandBinder.Bind<StartTravelBackToOwnBoardTrainSequenceSignal>().To<StartTravelBackToOwnBoardTrainSequenceCommand>();
+			commandBinder.Bind<TrainSequenceFinallyArrivedRemoteBoardSignal>().To<TrainSequenceFinallyArrivedRemoteBoardCommand>();
 			mediationBinder.Bind<TrainUIPanelView>().To<TrainUIPanelMediator>();
 			mediationBinder.Bind<TrainNoConnectionsView>().To<TrainNoConnectionsMediator>();
 			mediationBinder.Bind<TrainSystemView>().To<TrainSystemMediator>();

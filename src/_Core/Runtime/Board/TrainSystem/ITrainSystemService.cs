@@ -8,9 +8,9 @@ namespace BoardKings.TrainSystem
     {
         TrainMovementData LastMovementData { get; set; }
         TrainStationMinglePlayerSign TrainStationMinglePlayerSign { get; set; }
-        bool IsOnTrain { get; }
+        bool IsOnTrain { get; set; }
         int RoundsCount { get; set; }
-        TravelToRemoteBoardData TravelToRemoteData { get; }
+        TravelToRemoteBoardData TravelToRemoteData { get; set; }
         Transform TrainTransform { get; }
 
         Signal TrainReachedMidWayBackToLocalBoard { get; }
