@@ -6,6 +6,9 @@ using BoardKings.GUI.Leaderboard;
 using BoardKings.GUI.Leaderboard.Communication.Commands;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.LiveNewsPanel;
+using BoardKings.GUI.LiveNewsPanel.Signals;
+using BoardKings.GUI.News;
+using BoardKings.GUI.News.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.PartyMode;
 using BoardKings.GUI.Popup.Signals;
@@ -38,6 +41,10 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<EndGDPRSignal>().ToSingleton();
 			injectionBinder.Bind<IFriendshipPrizeService>().To<FriendshipPrizeService>().ToSingleton();
 			injectionBinder.Bind<InvitableFriendsLoadedSignal>().ToSingleton();
+			injectionBinder.Bind<NewsSortedSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillShowSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillHideSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsDidHideSignal>().ToSingleton();
 			// the remote players' events: the service that BKRemoteEventServiceConfiguration chooses (not enabled: the null service)
 			injectionBinder.Bind<IOpLogEventProvider>().To<OpLogEventProvider>().ToSingleton();
 			injectionBinder.Bind<IBKRemoteEventService>().ToValue(injectionBinder.GetInstance<IConfigurationManager>()
@@ -50,6 +57,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<LoadInvitableFriendsSignal>().To<LoadInvitableFriendsCommand>();
 			commandBinder.Bind<ResponseInviteAllFriendsSuccessSignal>().To<ResponseInviteAllFriendsSuccessCommand>();
 			mediationBinder.Bind<LiveNewsPanelView>().To<LiveNewsPanelMediator>();
+			mediationBinder.Bind<NewsPanelView>().To<NewsPanelMediator>();
 			mediationBinder.Bind<RemotePlayerCollectionView>().To<RemotePlayerCollectionMediator>();
 			mediationBinder.Bind<LeaderboardUIView>().To<LeaderboardUIMediator>();
 			mediationBinder.Bind<PopupFriendshipInvitationView>().To<PopupFriendshipInvitationMediator>();
