@@ -1,4 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): Animator keeps its parameters and current state and tells its state machine behaviours; nothing is animated.
+// A controller given as an AnimatorStateMachine (the stand-in's own form of a controller asset's states, which scene and prefab data
+// give) runs as Unity runs one: the animator enters its default state, each frame after the Update messages a set trigger takes its
+// transition and a state whose time is up leaves for its next state, and only the behaviours on a state hear of its entry and exit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +23,28 @@ namespace UnityEngine
         public AnimationClip[] animationClips { get; } = new AnimationClip[0];
     }
 
+    // The states of a controller asset, as its data holds them: each state's length in seconds, the state it leaves for when its time
+    // is up (none: it stays) and the behaviours on it; the transitions that a trigger takes from a state (or from any state).
+    // The first state is the default state.
+    public class AnimatorStateMachine : RuntimeAnimatorController
+    {
+        internal class StateData { internal int hash; internal float length; internal int? next; internal Type[] behaviours; }
+        internal readonly List<StateData> m_States = new List<StateData>();
+        internal readonly List<(int? from, int trigger, int to)> m_Transitions = new List<(int? from, int trigger, int to)>();
+
+        public AnimatorStateMachine State(string name, float length = 1f, string next = null, params Type[] behaviours)
+        {
+            m_States.Add(new StateData { hash = Animator.StringToHash(name), length = length, next = next == null ? (int?)null : Animator.StringToHash(next), behaviours = behaviours });
+            return this;
+        }
+
+        public AnimatorStateMachine Transition(string from, string trigger, string to)
+        {
+            m_Transitions.Add((from == null ? (int?)null : Animator.StringToHash(from), Animator.StringToHash(trigger), Animator.StringToHash(to)));
+            return this;
+        }
+    }
+
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
@@ -32,6 +57,10 @@ namespace UnityEngine
         readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
         readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         AnimatorStateInfo m_State;
+        // a state machine controller's run: the behaviours of each state (this animator's own, not a clone's)
+        class MachineRun { internal Animator owner; internal Dictionary<int, StateMachineBehaviour[]> behaviours; }
+        MachineRun m_Run;
+        internal static readonly List<Animator> s_Machines = new List<Animator>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; } = new RuntimeAnimatorController();
         public float speed { get; set; } = 1f;
@@ -47,7 +76,7 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id) { m_Parameters[id] = true; }
+        public void SetTrigger(int id) { m_Parameters[id] = true; Run(); }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { m_Parameters[id] = false; }
         public void SetBool(string name, bool value) { m_Parameters[StringToHash(name)] = value; }
@@ -60,6 +89,7 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
+            if (Run() != null) { if (m_State.m_Hash != stateNameHash || !float.IsNegativeInfinity(normalizedTime)) Enter(stateNameHash); return; }
             bool same = m_State.m_Hash == stateNameHash;
             if (!same)
                 foreach (var b in m_Behaviours.ToArray()) b.OnStateExit(this, m_State, 0);
@@ -80,18 +110,66 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
+            var machine = Run() != null ? (AnimatorStateMachine)runtimeAnimatorController : null;
+            if (machine != null)
+            {
+                var state = machine.m_States.First(x => x.hash == m_State.m_Hash);
+                m_State.normalizedTime += deltaTime * speed / state.length;
+                foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateUpdate(this, m_State, 0);
+                var taken = machine.m_Transitions.FirstOrDefault(x => (x.from == null || x.from == m_State.m_Hash) && m_Parameters.TryGetValue(x.trigger, out var set) && Equals(set, true));
+                if (taken.to != 0) { m_Parameters[taken.trigger] = false; Enter(taken.to); }
+                else if (state.next.HasValue && m_State.normalizedTime >= 1f) Enter(state.next.Value);
+                return;
+            }
             m_State.normalizedTime += deltaTime * speed;
             foreach (var b in m_Behaviours.ToArray()) b.OnStateUpdate(this, m_State, 0);
         }
 
+        // the controller's state machine, its behaviours made and its default state entered on first use
+        MachineRun Run()
+        {
+            var machine = runtimeAnimatorController as AnimatorStateMachine;
+            if (machine == null || machine.m_States.Count == 0) return null;
+            if (m_Run != null && ReferenceEquals(m_Run.owner, this)) return m_Run;
+            m_Run = new MachineRun
+            {
+                owner = this,
+                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray())
+            };
+            s_Machines.Add(this);
+            m_State = new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
+            foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateEnter(this, m_State, 0);
+            return m_Run;
+        }
+
+        void Enter(int stateHash)
+        {
+            var machine = (AnimatorStateMachine)runtimeAnimatorController;
+            var state = machine.m_States.FirstOrDefault(x => x.hash == stateHash);
+            if (state == null) return;
+            foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateExit(this, m_State, 0);
+            m_State = new AnimatorStateInfo { m_Hash = stateHash, speed = 1f, length = state.length };
+            foreach (var b in m_Run.behaviours[stateHash]) b.OnStateEnter(this, m_State, 0);
+        }
+
+        // the frame loop: animators with a state machine, after the Update messages
+        internal static void StepMachines(float deltaTime)
+        {
+            s_Machines.RemoveAll(a => a.m_destroyed);
+            foreach (var a in s_Machines.ToArray())
+                if (a.m_enabled && a.m_go != null && a.m_go.IsLive) a.Update(deltaTime);
+        }
+
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
+            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().FirstOrDefault();
             var found = m_Behaviours.OfType<T>().FirstOrDefault();
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); m_Behaviours.Add(found); }
             return found;
         }
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
+            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().ToArray();
             GetBehaviour<T>();
             return m_Behaviours.OfType<T>().ToArray();
         }

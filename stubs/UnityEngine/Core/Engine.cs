@@ -362,6 +362,7 @@ namespace UnityEngine
                 Each("FixedUpdate");
             }
             Each("Update");
+            Animator.StepMachines(Time.deltaTime);
             RunInvokes();
             RunCoroutines();
             Each("LateUpdate");
@@ -407,6 +408,7 @@ namespace UnityEngine
             foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear(); s_loads.Clear(); s_loaded.Clear();
             WebFetch.Reset();
+            Animator.s_Machines.Clear();
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
