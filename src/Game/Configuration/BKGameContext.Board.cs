@@ -7,6 +7,7 @@ using BoardKings.Building.Signals;
 using BoardKings.Cards.Deck;
 using BoardKings.EngageButton;
 using BoardKings.Game.Signals;
+using BoardKings.GameCamera;
 using BoardKings.LevelUp.Signals;
 using BoardKings.Multipliers;
 using BoardKings.Path;
@@ -37,6 +38,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BuildingGraphicChangedSignal>().ToSingleton();
 			injectionBinder.Bind<UpgradeAnimationStartedSignal>().ToSingleton();
 			injectionBinder.Bind<QuickRecoveryActivatedSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Signals.BackPanelViewPointerUpSignal>().ToSingleton();
 
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();
@@ -44,6 +46,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
 			mediationBinder.Bind<BoardView>().To<BoardMediator>();
+			mediationBinder.Bind<GameCameraView>().To<GameCameraMediator>();
 			mediationBinder.Bind<BuildingTileView>().To<BuildingTileMediator>();
 			mediationBinder.Bind<PlayerView>().To<PlayerViewMediator>();
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
