@@ -44,6 +44,7 @@ namespace BoardKings.GameCamera
         public Signal CameraPositionUpdate { get; private set; }
         public Signal CameraFinishedMove { get; private set; }
         public Signal CameraFinishedMoveToDefaultPosition { get; private set; }
+        public Signal CameraFollowStopped { get; private set; }
         public bool IsFollowing { get; private set; }
         #endregion
 
@@ -54,6 +55,7 @@ namespace BoardKings.GameCamera
             CameraPositionUpdate = new Signal();
             CameraFinishedMove = new Signal();
             CameraFinishedMoveToDefaultPosition = new Signal();
+            CameraFollowStopped = new Signal();
 
 			if (TargetPlatformHelper.CurrentDeploymentPlatform == TargetPlatformType.iOS || TargetPlatformHelper.CurrentDeploymentPlatform == TargetPlatformType.Facebook)
 			{
@@ -153,6 +155,7 @@ namespace BoardKings.GameCamera
         public void StopFollowingTarget()
         {
             _cameraState = CameraMaxStatesType.UserFree;
+            CameraFollowStopped.Dispatch();
         }
 
         #endregion
