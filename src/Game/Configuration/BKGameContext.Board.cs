@@ -10,6 +10,7 @@ using BoardKings.Cards.Deck;
 using BoardKings.Cards.Signals;
 using BoardKings.EngageButton;
 using BoardKings.Game.Signals;
+using BoardKings.GameCamera;
 using BoardKings.LevelUp.Signals;
 using BoardKings.Multipliers;
 using BoardKings.Path;
@@ -40,6 +41,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BuildingGraphicChangedSignal>().ToSingleton();
 			injectionBinder.Bind<UpgradeAnimationStartedSignal>().ToSingleton();
 			injectionBinder.Bind<QuickRecoveryActivatedSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.GUI.Signals.BackPanelViewPointerUpSignal>().ToSingleton();
 
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();
@@ -48,6 +50,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<ResponseBuildingUpgradeSuccessSignal>().To<ResponseBuildingUpgradeSuccessCommand>();
 
 			mediationBinder.Bind<BoardView>().To<BoardMediator>();
+			mediationBinder.Bind<GameCameraView>().To<GameCameraMediator>();
 			mediationBinder.Bind<BuildingTileView>().To<BuildingTileMediator>();
 			mediationBinder.Bind<PlayerView>().To<PlayerViewMediator>();
 			mediationBinder.Bind<EngageButtonView>().To<EngageButtonMediator>();
