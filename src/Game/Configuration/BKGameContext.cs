@@ -158,6 +158,9 @@ namespace BoardKings.Game.Configuration
 			BindAttack();
 			BindFacebook();
 			BindVideoRewards();
+			BindAdmin();
+			BindSettings();
+			BindNavigation();
 			BindStartupSequence();
 		}
 
@@ -181,6 +184,9 @@ namespace BoardKings.Game.Configuration
 		partial void BindAttack();
 		partial void BindFacebook();
 		partial void BindVideoRewards();
+		partial void BindAdmin();
+		partial void BindSettings();
+		partial void BindNavigation();
 		partial void BindStartupSequence();
 
 		private void BindModels()
@@ -256,6 +262,7 @@ namespace BoardKings.Game.Configuration
 			configurationManager.GetConfiguration<BoardKings.Effects.Configuration.EffectManagerConfiguration>().Configure(injectionBinder.GetInstance<IEffectManager>());
 			injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersService>().To<PerksTimersService>().ToSingleton();
+			injectionBinder.Bind<IPerkNotificationsService>().To<PerkNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IPlayerEngagementService>().To<PlayerEngagementService>().ToSingleton();
 			injectionBinder.Bind<IPopulationMoralService>().To<PopulationMoralService>().ToSingleton();
 			injectionBinder.Bind<IProgressionService>().To<ProgressionService>().ToSingleton();

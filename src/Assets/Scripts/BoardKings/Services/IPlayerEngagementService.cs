@@ -13,5 +13,11 @@ namespace BoardKings.Services
 		bool CanOpenStickerPacks { get; }
 
 		bool CanOpenMissionQuest { get; }
+
+		bool IsProcessingQuest { get; set; }
+
+		bool CanGetPerks { get; }
+
+		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
 	}
 }

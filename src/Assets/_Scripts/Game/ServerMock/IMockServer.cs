@@ -6,6 +6,7 @@ using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
+using BoardKings.GUI.AdminPanel.Communication;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Popup.Communication;
@@ -82,5 +83,7 @@ namespace BoardKings.Game.ServerMock.Server
         BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request);
 
         BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
+
+        BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
     }
 }

@@ -146,6 +146,8 @@ namespace Assets.Scripts.GUI
             MediatedMainPanelView.OpenInventoryButtonClicked.AddListener(ShowInventoryPanel);
             MediatedMainPanelView.OpenQuestMenuButtonClicked.AddListener(OpenQuestMenuPanel);
 
+            MediatedMainPanelView.AdminOpenable = !FeatureFlagsModel.NoAdmin;
+
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);
             StartAttackDiceFlowSignal.AddListener(OnStartDiceFlow);
             DiceFlowEndedSignal.AddListener(FinishRoll);
