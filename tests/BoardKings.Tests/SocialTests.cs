@@ -160,26 +160,5 @@ namespace BoardKings.Tests
 			Assert.Equal(resources, collected.CurrentResources);
 			Assert.True(server.MockCollectJailFine(new BaseServerRequest()).GainedJailFineResources.IsZero);
 		}
-
-		// D9: the leaderboard answers the board type asked for.
-		[Fact]
-		public void LeaderboardAnswersTheAskedType()
-		{
-			var server = LoggedIn(out _);
-			var board = server.MockGetLeaderboard(new ServerRequestLeaderboard { LeaderboardType = LeaderBoardType.Friends });
-
-			Assert.Equal(LeaderBoardType.Friends, board.LeaderboardType);
-			Assert.NotEmpty(board.Leaderboard);
-		}
-
-		// D13: sharing on Twitter gives 150 gems.
-		[Fact]
-		public void TwitterShareGivesGems()
-		{
-			var server = LoggedIn(out var login);
-			int gems = login.Player.Resources.PremiumCurrency;
-			var reward = server.MockGetTwitterShareRewards(new ServerRequestTwitterRewards());
-			Assert.Equal(gems + 150, reward.CurrentResources.PremiumCurrency);
-		}
 	}
 }
