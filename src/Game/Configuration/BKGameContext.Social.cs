@@ -2,7 +2,9 @@ using BoardKings.GUI.Invite;
 using BoardKings.GUI.Invite.Commands;
 using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Invite.Signals;
+using BoardKings.Invite;
 using BoardKings.GUI.Leaderboard;
+using BoardKings.GUI.ManageFriends;
 using BoardKings.GUI.Leaderboard.Communication.Commands;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
 using BoardKings.GUI.LiveNewsPanel;
@@ -25,7 +27,8 @@ using MideRel.Configuration.Interfaces;
 
 namespace BoardKings.Game.Configuration
 {
-	// Friends, invites, news, leaderboard, party, terms of use and the player's name.
+	// Friends (the invite panel with the player's code and the friendship prizes, the friends' management, the search by code),
+	// invites, news, leaderboard, party, terms of use and the player's name.
 	public partial class BKGameContext
 	{
 		partial void BindSocial()
@@ -54,6 +57,9 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<LeaderboardUIView>().To<LeaderboardUIMediator>();
 			mediationBinder.Bind<PopupFriendshipInvitationView>().To<PopupFriendshipInvitationMediator>();
 			mediationBinder.Bind<PopupDeleteFriendView>().To<PopupDeleteFriendMediator>();
+			mediationBinder.Bind<PopupSearchFriendsView>().To<PopupSearchFriendsMediator>();
+			mediationBinder.Bind<InviteFriendsView>().To<InviteFriendsMediator>();
+			mediationBinder.Bind<ManageFriendsView>().To<ManageFriendsMediator>();
 			mediationBinder.Bind<InvitePanelView>().To<InvitePanelMediator>();
 			mediationBinder.Bind<InviteFriendsBadgeView>().To<InviteFriendsBadgeMediator>();
 			mediationBinder.Bind<PopupInvitedAllFriendsView>().To<PopupInvitedAllFriendsMediator>();

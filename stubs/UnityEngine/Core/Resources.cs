@@ -173,6 +173,8 @@ namespace UnityEngine
                     var values = new JObject();
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
+                        else if (field.Value is JArray refs && refs.Count > 0 && refs.All(e => e is JObject o && o["ref"] != null))
+                            links.Add(root => References(comp, field.Name, refs.Select(e => (string)e["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
                     JsonUtility.FromJsonOverwrite(values.ToString(), comp);
                 }
@@ -199,6 +201,21 @@ namespace UnityEngine
             var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
             if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+        }
+
+        // an array field of the component set to the objects at paths below the prefab's root (their components of the element type)
+        static void References(Component component, string fieldName, string[] paths, GameObject root)
+        {
+            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var elementType = field?.FieldType.GetElementType();
+            if (elementType == null) { Debug.LogError("Prefab " + root.name + ": no array " + fieldName + " on " + component.GetType().Name); return; }
+            var values = Array.CreateInstance(elementType, paths.Length);
+            for (int i = 0; i < paths.Length; i++)
+            {
+                var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
+                values.SetValue(target == null ? null : elementType == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(elementType), i);
+            }
+            field.SetValue(component, values);
         }
 
         // the event (a field or property of the component) calls the target object's component

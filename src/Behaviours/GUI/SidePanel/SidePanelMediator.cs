@@ -66,6 +66,9 @@ namespace BoardKings.GUI.SidePanel
 		[Inject]
 		public SidePanelContentWillChangeSignal SidePanelContentWillChangeSignal { get; set; }
 
+		[Inject]
+		public FriendConnector.Signals.ShowFriendsManagementSignal ShowFriendsManagementSignal { get; set; }
+
 		public override void OnRegister()
 		{
 			ShowSettingsSignal.AddListener(OnShowSettings);
@@ -73,6 +76,7 @@ namespace BoardKings.GUI.SidePanel
 		    ShowNewsPanelSignal.AddListener(OnShowNews);
 			MainButtonClickedSignal.AddListener( OnMainButtonClick );
 			ShowLeaderboardPanelSignal.AddListener( OnShowLeaderboard );
+			ShowFriendsManagementSignal.AddListener(OnShowManageFriends);
 			BackPanelViewClickSignal.AddListener(OnBackPanelClicked);
 			MainMenuIconClickedSignal.AddListener(OnMainMenuIconClicked);
 			MediatedSidePanelView.BackPanelClicked.AddListener(Hide);
@@ -87,6 +91,7 @@ namespace BoardKings.GUI.SidePanel
 		    ShowNewsPanelSignal.RemoveListener(OnShowNews);
 			MainButtonClickedSignal.RemoveListener( OnMainButtonClick );
 			ShowLeaderboardPanelSignal.RemoveListener( OnShowLeaderboard );
+			ShowFriendsManagementSignal.RemoveListener(OnShowManageFriends);
 			BackPanelViewClickSignal.RemoveListener(OnBackPanelClicked);
 			MainMenuIconClickedSignal.RemoveListener(OnMainMenuIconClicked);
 			MediatedSidePanelView.BackPanelClicked.RemoveListener(Hide);
@@ -116,6 +121,13 @@ namespace BoardKings.GUI.SidePanel
 		{
 			OnShowOrTransition( SidePanelContentType.Leaderboard );
 			BackManager.RegisterBack(this, OnBackAction, true);
+		}
+
+		// the friends' management opens as the side panel's root content (the menu button has no back-to-back transition)
+		private void OnShowManageFriends(Analytics.Events.ManageFriendsTriggeredBy triggeredBy)
+		{
+			Hide();
+			Show(SidePanelContentType.ManageFriends);
 		}
 
 		private void OnBackAction()

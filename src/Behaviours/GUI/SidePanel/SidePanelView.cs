@@ -36,6 +36,9 @@ namespace BoardKings.GUI.SidePanel
 		private GameObject _leaderboardContent;
 
 		[SerializeField]
+		private GameObject _manageFriendsContent;
+
+		[SerializeField]
 		private GameObject _backgroundObject;
 
 		[SerializeField]
@@ -66,6 +69,7 @@ namespace BoardKings.GUI.SidePanel
 				{ SidePanelContentType.Invite, _inviteContent },
 				{ SidePanelContentType.News, _newsContent },
 				{ SidePanelContentType.Leaderboard, _leaderboardContent },
+				{ SidePanelContentType.ManageFriends, _manageFriendsContent },
 				{ SidePanelContentType.None, null }
 			};
 			ActiveContent = SidePanelContentType.None;

@@ -4,6 +4,9 @@ using BoardKings.Building;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
+using BoardKings.FriendConnector.Communication.Requests;
+using BoardKings.FriendConnector.Communication.Responses;
+using BK.FriendConnector;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.AdminPanel.Communication;
@@ -85,5 +88,21 @@ namespace BoardKings.Game.ServerMock.Server
         BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
 
         BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
+
+        ServerResponseListFriends MockListFriends(ServerRequestListFriends request);
+
+        ServerResponseListFriendshipInvites MockListFriendshipInvites(ServerRequestListFriendshipInvites request);
+
+        ServerResponseSearchFriend MockSearchFriend(ServerRequestSearchFriend request);
+
+        ServerResponseAddFriend MockInvitePlayer(ServerRequestInvitePlayer request);
+
+        ServerResponseApproveFriendRequest MockApproveFriendRequest(ServerRequestApproveFriendRequest request);
+
+        ServerResponseIgnoreFriendRequest MockIgnoreFriendRequest(ServerRequestIgnoreFriendRequest request);
+
+        ServerResponseBlockPlayer MockBlockPlayer(ServerRequestBlockPlayer request);
+
+        ServerResponseClaimFriendPrize MockClaimFriendPrize(ServerRequestClaimFriendPrize request);
     }
 }

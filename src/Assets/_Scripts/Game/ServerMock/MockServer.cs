@@ -303,7 +303,9 @@ namespace BoardKings.Game.ServerMock.Server
 				NameRegex = "^[0-9A-Za-z ]*$",
                 VendingMachineState = GenerateVendingMachineState(),
 				AnalyticsProperties = propeties,
-                TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD
+                TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
+                InviteMetaData = GetInviteMetaData(),
+                FriendshipPrizeData = GetFriendsData().Prizes
 
             };
 

@@ -7,6 +7,8 @@ using BoardKings.Building;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
+using BoardKings.FriendConnector.Communication.Requests;
+using BK.FriendConnector;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
@@ -78,6 +80,14 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.SET_TERMS_OF_USE, Answer<ServerRequestTermsOfUse>((server, request) => server.MockSetTermsOfUse(request)) },
             { ServerEndpointsConsts.GET_FULL_UPDATE, Answer<BaseServerRequest>((server, request) => server.MockGetFullUpdate(request)) },
             { ServerEndpointsConsts.AUTOMATION_SET_PLAYER_STATE, Answer<ServerRequestChangePlayerState>((server, request) => server.MockSetPlayerState(request)) },
+            { ServerEndpointsConsts.LIST_FRIENDS, Answer<ServerRequestListFriends>((server, request) => server.MockListFriends(request)) },
+            { ServerEndpointsConsts.LIST_FRIENDSHIP_INVITES, Answer<ServerRequestListFriendshipInvites>((server, request) => server.MockListFriendshipInvites(request)) },
+            { ServerEndpointsConsts.SEARCH_FRIEND, Answer<ServerRequestSearchFriend>((server, request) => server.MockSearchFriend(request)) },
+            { ServerEndpointsConsts.INVITE_PLAYER, Answer<ServerRequestInvitePlayer>((server, request) => server.MockInvitePlayer(request)) },
+            { ServerEndpointsConsts.APPROVE_FRIEND_REQUEST, Answer<ServerRequestApproveFriendRequest>((server, request) => server.MockApproveFriendRequest(request)) },
+            { ServerEndpointsConsts.IGNORE_FRIEND_REQUEST, Answer<ServerRequestIgnoreFriendRequest>((server, request) => server.MockIgnoreFriendRequest(request)) },
+            { ServerEndpointsConsts.BLOCK_PLAYER, Answer<ServerRequestBlockPlayer>((server, request) => server.MockBlockPlayer(request)) },
+            { ServerEndpointsConsts.CLAIM_FRIEND_PRIZE, Answer<ServerRequestClaimFriendPrize>((server, request) => server.MockClaimFriendPrize(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_LOGIN, Answer<ServerRequestCollectiblesLogin>((server, request) => ((IMockCollectiblesServer)server).StickerBookLogin(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE, Answer<ServerRequestCollectiblesClaimPrize>((server, request) => ((IMockCollectiblesServer)server).StickerBookClaimPrize(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },

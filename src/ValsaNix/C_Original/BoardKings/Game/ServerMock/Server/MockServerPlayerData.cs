@@ -64,6 +64,8 @@ namespace BoardKings.Game.ServerMock.Server
 
 		public List<int> LocalMissionQuestTiles = new List<int>();
 
+		public MockServerFriendsData FriendsData;
+
 		private static Dictionary<string, MockServerPlayerData> _savedPlayers;
 
 		public void SavePlayerData()
