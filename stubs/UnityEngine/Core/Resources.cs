@@ -1,8 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
-// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} links an object of
-// the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
+// or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
+// links an object of the prefab, as the prefab file's references do; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -173,8 +173,8 @@ namespace UnityEngine
                     var values = new JObject();
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
-                        else if (field.Value is JArray refs && refs.Count > 0 && refs.All(e => e is JObject o && o["ref"] != null))
-                            links.Add(root => References(comp, field.Name, refs.Select(e => (string)e["ref"]).ToArray(), root));
+                        else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
+                            links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
                     JsonUtility.FromJsonOverwrite(values.ToString(), comp);
                 }
@@ -190,7 +190,7 @@ namespace UnityEngine
         static void Reference(Component component, string memberName, string path, GameObject root)
         {
             var type = component.GetType();
-            var field = type.GetField(memberName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var field = Serial.Fields(type).FirstOrDefault(f => f.Name == memberName);
             var property = field == null ? type.GetProperty(memberName) : null;
             var memberType = field?.FieldType ?? property?.PropertyType;
             var target = path == "" ? root.transform : root.transform.Find(path);
@@ -203,17 +203,16 @@ namespace UnityEngine
             if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
         }
 
-        // an array field of the component set to the objects at paths below the prefab's root (their components of the element type)
-        static void References(Component component, string fieldName, string[] paths, GameObject root)
+        // an array field of the component set to the objects at paths below the prefab's root (their components of its element type)
+        static void References(Component component, string memberName, string[] paths, GameObject root)
         {
-            var field = component.GetType().GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            var elementType = field?.FieldType.GetElementType();
-            if (elementType == null) { Debug.LogError("Prefab " + root.name + ": no array " + fieldName + " on " + component.GetType().Name); return; }
+            var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
+            var elementType = field.FieldType.GetElementType();
             var values = Array.CreateInstance(elementType, paths.Length);
             for (int i = 0; i < paths.Length; i++)
             {
                 var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
-                values.SetValue(target == null ? null : elementType == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(elementType), i);
+                values.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
             field.SetValue(component, values);
         }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step,
-// the device's network (the host may take it off, as the device's airplane mode: Application.internetReachability),
-// the device's keys (down for one frame), the application going to the background and back (focus and pause messages), and the
-// local notifications that the device keeps scheduled.
+// the device's keys (down for one frame), the application going to the background and back (focus and pause messages), the
+// local notifications that the device keeps scheduled, and the device's network (the host may take it off, as the device's
+// airplane mode: Application.internetReachability).
 using System;
 using System.Linq;
 

@@ -83,11 +83,11 @@ namespace BoardKings.Game.ServerMock.Server
 
         ServerResponseSetAttributionData MockSendAttributionData(ServerRequestSetAttributionData requestAttributionData);
 
+        BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
+
         BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request);
 
         BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
-
-        BaseServerResponse MockSetPlayerState(ServerRequestChangePlayerState request);
 
         ServerResponseListFriends MockListFriends(ServerRequestListFriends request);
 

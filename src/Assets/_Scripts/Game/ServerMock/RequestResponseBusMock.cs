@@ -4,6 +4,7 @@ using System.Text;
 using BoardKings.Appsflyer.Communication;
 using BoardKings.Billing.Communication;
 using BoardKings.Building;
+using BoardKings.Building.Communication;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Server;
@@ -55,6 +56,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.THROW_DICE, Answer<ServerRequestThrowDice>((server, request) => server.MockThrow(request)) },
             { ServerEndpointsConsts.BUILD, Answer<ServerRequestBuildingUpgrade>((server, request) => server.MockUpgrade(request)) },
             { ServerEndpointsConsts.BUY_LANDING_QUEST, Answer<ServerRequestLandingQuestPurchase>((server, request) => server.MockLandingQuestPurchase(request)) },
+            { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
+            { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
             { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
             { ServerEndpointsConsts.PAY_JAIL_FINE, Answer<ServerRequestPayJailFine>((server, request) => server.MockPayJailFine(request)) },
@@ -77,9 +80,9 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.REFRESH_THEME_SELECTION, Answer<ServerRequestRefreshThemeSelection>((server, request) => server.MockRequestRefreshThemes(request)) },
             { ServerEndpointsConsts.CLAIM_TWITTER_REWARD, Answer<ServerRequestTwitterRewards>((server, request) => server.MockGetTwitterShareRewards(request)) },
             { ServerEndpointsConsts.SET_ATTRIBUTION_DATA, Answer<ServerRequestSetAttributionData>((server, request) => server.MockSendAttributionData(request)) },
+            { ServerEndpointsConsts.AUTOMATION_SET_PLAYER_STATE, Answer<ServerRequestChangePlayerState>((server, request) => server.MockSetPlayerState(request)) },
             { ServerEndpointsConsts.SET_TERMS_OF_USE, Answer<ServerRequestTermsOfUse>((server, request) => server.MockSetTermsOfUse(request)) },
             { ServerEndpointsConsts.GET_FULL_UPDATE, Answer<BaseServerRequest>((server, request) => server.MockGetFullUpdate(request)) },
-            { ServerEndpointsConsts.AUTOMATION_SET_PLAYER_STATE, Answer<ServerRequestChangePlayerState>((server, request) => server.MockSetPlayerState(request)) },
             { ServerEndpointsConsts.LIST_FRIENDS, Answer<ServerRequestListFriends>((server, request) => server.MockListFriends(request)) },
             { ServerEndpointsConsts.LIST_FRIENDSHIP_INVITES, Answer<ServerRequestListFriendshipInvites>((server, request) => server.MockListFriendshipInvites(request)) },
             { ServerEndpointsConsts.SEARCH_FRIEND, Answer<ServerRequestSearchFriend>((server, request) => server.MockSearchFriend(request)) },
