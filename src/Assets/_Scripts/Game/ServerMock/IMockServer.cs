@@ -104,5 +104,7 @@ namespace BoardKings.Game.ServerMock.Server
         ServerResponseBlockPlayer MockBlockPlayer(ServerRequestBlockPlayer request);
 
         ServerResponseClaimFriendPrize MockClaimFriendPrize(ServerRequestClaimFriendPrize request);
+
+        BaseServerResponse MockGetMissingOpLogs(BaseServerRequest request);
     }
 }

@@ -91,6 +91,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.IGNORE_FRIEND_REQUEST, Answer<ServerRequestIgnoreFriendRequest>((server, request) => server.MockIgnoreFriendRequest(request)) },
             { ServerEndpointsConsts.BLOCK_PLAYER, Answer<ServerRequestBlockPlayer>((server, request) => server.MockBlockPlayer(request)) },
             { ServerEndpointsConsts.CLAIM_FRIEND_PRIZE, Answer<ServerRequestClaimFriendPrize>((server, request) => server.MockClaimFriendPrize(request)) },
+            { ServerEndpointsConsts.GET_MISSING_OPLOGS, Answer<BaseServerRequest>((server, request) => server.MockGetMissingOpLogs(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_LOGIN, Answer<ServerRequestCollectiblesLogin>((server, request) => ((IMockCollectiblesServer)server).StickerBookLogin(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_COLLECT_PRIZE, Answer<ServerRequestCollectiblesClaimPrize>((server, request) => ((IMockCollectiblesServer)server).StickerBookClaimPrize(request)) },
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
