@@ -4,6 +4,9 @@ using BoardKings.Building;
 using BoardKings.Dice.Communication;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
+using BoardKings.FriendConnector.Communication.Requests;
+using BoardKings.FriendConnector.Communication.Responses;
+using BK.FriendConnector;
 using BoardKings.Gatcha.Communication;
 using BoardKings.GameSettings.Communications;
 using BoardKings.GUI.AdminPanel.Communication;
@@ -85,5 +88,23 @@ namespace BoardKings.Game.ServerMock.Server
         BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request);
 
         BaseServerResponse MockGetFullUpdate(BaseServerRequest request);
+
+        ServerResponseListFriends MockListFriends(ServerRequestListFriends request);
+
+        ServerResponseListFriendshipInvites MockListFriendshipInvites(ServerRequestListFriendshipInvites request);
+
+        ServerResponseSearchFriend MockSearchFriend(ServerRequestSearchFriend request);
+
+        ServerResponseAddFriend MockInvitePlayer(ServerRequestInvitePlayer request);
+
+        ServerResponseApproveFriendRequest MockApproveFriendRequest(ServerRequestApproveFriendRequest request);
+
+        ServerResponseIgnoreFriendRequest MockIgnoreFriendRequest(ServerRequestIgnoreFriendRequest request);
+
+        ServerResponseBlockPlayer MockBlockPlayer(ServerRequestBlockPlayer request);
+
+        ServerResponseClaimFriendPrize MockClaimFriendPrize(ServerRequestClaimFriendPrize request);
+
+        BaseServerResponse MockGetMissingOpLogs(BaseServerRequest request);
     }
 }
