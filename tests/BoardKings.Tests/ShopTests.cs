@@ -49,19 +49,9 @@ namespace BoardKings.Tests
 	// The shop from the program's start (jobs E1, E2, E3): the main panel's store button opens it, a bundle is bought with gems at the
 	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it.
 	// Each test starts from the mock's first-time player.
-	public class ShopTests : IDisposable
+	public class ShopTests
 	{
-		public ShopTests()
-		{
-			Dispose();
-		}
-
-		public void Dispose()
-		{
-			MockServerPlayerData.ClearPlayerData(MockPlayer);
-		}
-
-		private const string MockPlayer = "default dana";
+		private const string MockPlayer = GameRun.MockPlayer;
 		private const string TwitterClose = "Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton";
 		private const string StoreButton = "Game/UICanvas/MainPanel/StoreButton";
 		private const string ShopItems = "Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)/Scroll/Content/";

@@ -1,0 +1,26 @@
+using BoardKings.GUI;
+using BoardKings.GUI.Invite.Signals;
+using BoardKings.GUI.LiveNewsPanel.Signals;
+using BoardKings.GUI.MainButton;
+using BoardKings.GUI.MainMenu;
+
+namespace BoardKings.Game.Configuration
+{
+	// Navigating the HUD: the main menu button opens the side panel's main menu (and turns into its close and back button),
+	// whose buttons open the leaderboard, news, shop, quests, inventory, invite and settings; the background that highlights
+	// a view above the others. The bottom panel (BottomPanelMediator: the inventory, landmarks and missions bar) waits for the
+	// landmark service and the landmark and mission panels' signals.
+	public partial class BKGameContext
+	{
+		partial void BindNavigation()
+		{
+			injectionBinder.Bind<ForceShowInvitePanelSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillShowSignal>().ToSingleton();
+			injectionBinder.Bind<LiveNewsWillHideSignal>().ToSingleton();
+
+			mediationBinder.Bind<MainMenuButtonView>().To<MainMenuButtonMediator>();
+			mediationBinder.Bind<MainMenuPanelView>().To<MainMenuPanelMediator>();
+			mediationBinder.Bind<HighlightBackgroundView>().To<HighlightBackgroundMediator>();
+		}
+	}
+}
