@@ -217,6 +217,9 @@ namespace BoardKings.Game.StartupSequence.Commands
 		public IThemeAssetsProvider ThemeAssetsProvider { get; set; }
 
 		[Inject]
+		public BoardKings.Services.IMultiplierService MultiplierService { get; set; }
+
+		[Inject]
 		public ShowPopupSignal ShowPopupSignal { get; set; }
 
 		[Inject]
@@ -326,6 +329,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 					InitializeVendingMachine();
 					InitializeInvitableFriends();
 					InitializeLandingQuest();
+					InitializeMultipliers();
 					ApplyGameSettings();
 					DisplayLoginRewards();
 					UseRemoteDice();
@@ -428,6 +432,12 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 
 			LandingQuestManager.UpdateLandingQuest(LoginContext.LoginResponse.LandingQuest);
+		}
+
+		private void InitializeMultipliers()
+		{
+			ServerResponseLogin response = LoginContext.LoginResponse;
+			MultiplierService.Initialize(response.AvailableMultiplierSettings, response.MultiplierId, response.MultiplierOORStrategy);
 		}
 
 		private void ApplyGameSettings()
