@@ -192,6 +192,7 @@ namespace BoardKings.Game.ServerMock.Server
             };
 
             BoardTraverseResult result = MockBoardTraverser.TraverseBoard(traverseConfig);
+            ApplyRollMultiplier(result, requestThrowDice.MultiplierId);
 
             ApplyGameResourceToPlayerData(playerData, result);
 
@@ -304,6 +305,9 @@ namespace BoardKings.Game.ServerMock.Server
 				CurrentSettings = GetLoginSettingsData(),
                 PassByBonuses = null,
 				CurrentPremiumShop = GenerateMockShop(),
+				AvailableMultiplierSettings = GetAvailableMultiplierSettings(),
+				MultiplierId = GetCurrentMultiplierId(),
+				MultiplierOORStrategy = GetMultiplierOutOfRollsStrategy(),
 				ForbiddenWords = "ass|fuck",
 				NameRegex = "^[0-9A-Za-z ]*$",
                 VendingMachineState = GenerateVendingMachineState(),
@@ -359,6 +363,26 @@ namespace BoardKings.Game.ServerMock.Server
                 VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList()
             };
         }
+
+	    // The login's promotions (promopopupsetup): the mock promotion below, as the promotion popups' data, under an id of its own.
+	    public ServerResponsePromotionalPopups MockPromotionalPopupSetup(ServerRequestPromotionalPopups request)
+	    {
+		    PromotionPopupData mockPromotion = GenerateMockPromotionalPopupData();
+		    var response = CreateOkResponse<ServerResponsePromotionalPopups>();
+		    response.PromotionalPopups = new[]
+		    {
+			    new BoardKings.Promotion.PromotionPopupData
+			    {
+				    PromoPopupID = "mock_promotion",
+				    BackgroundUrl = mockPromotion.BackgroundUrl,
+				    CenterCoordinates = mockPromotion.CenterCoordinates,
+				    GemPriceForItemBundle = mockPromotion.GemPriceForItemBundle,
+				    Buttons = mockPromotion.Buttons,
+				    ItemBundle = mockPromotion.ItemBundle
+			    }
+		    };
+		    return response;
+	    }
 
 	    private PromotionPopupData GenerateMockPromotionalPopupData()
 	    {
