@@ -17,6 +17,7 @@ using BoardKings.GUI.Popup.Signals;
 using BoardKings.News;
 using BoardKings.PartyMode;
 using BoardKings.Player.Friends;
+using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Player.Miscousy;
 using BoardKings.Player.Remote;
 using BoardKings.RemoteEventService;
@@ -56,6 +57,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<SetRemoteObjectVisibilitySignal>().ToSingleton();
 			injectionBinder.Bind<IMiscousyController>().To<MiscousyController>().ToSingleton();
 			injectionBinder.Bind<IPartyModeService>().To<PartyModeService>().ToSingleton();
+			// the remote players' name panels (RemotePlayerCollectionMediator), on the UI canvas
+			injectionBinder.Bind<IAvatarInfoPanelManager>().ToValue(Root.GetComponentInChildren<AvatarInfoPanelManager>(true));
 			commandBinder.Bind<RequestLeaderboardSignal>().To<RequestLeaderboardCommand>();
 			commandBinder.Bind<LoadInvitableFriendsSignal>().To<LoadInvitableFriendsCommand>();
 			commandBinder.Bind<ResponseInviteAllFriendsSuccessSignal>().To<ResponseInviteAllFriendsSuccessCommand>();

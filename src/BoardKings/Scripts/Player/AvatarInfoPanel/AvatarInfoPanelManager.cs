@@ -12,7 +12,7 @@ namespace BoardKings.Player.AvatarInfoPanel
     public class AvatarInfoPanelManager : MonoBehaviour, IAvatarInfoPanelManager
     {
         [SerializeField]
-        private GameCameraSelectorView _cameraSelector;
+        private RootCamera _cameraSelector;
         [SerializeField]
         private AvatarInfoPanelController _avatarInfoPanelPrefab;
 
@@ -89,7 +89,7 @@ namespace BoardKings.Player.AvatarInfoPanel
 
             var panel = InstantiateAvatarInfoPanel();
             panel.SetVisible(!_hideAll);
-            panel.Attach(holder, _cameraSelector.GetCamera(), uiCanvas, player, profilePictureProvider);
+            panel.Attach(holder, _cameraSelector.MainCamera, uiCanvas, player, profilePictureProvider);
             _avatarInfoPanelByHolder[holder] = panel;
             panel.UpdatePosition();
             
