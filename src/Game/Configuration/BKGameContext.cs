@@ -419,6 +419,7 @@ namespace BoardKings.Game.Configuration
 		{
 			mediationBinder.Bind<ApplicationLifecycleView>().To<ApplicationLifecycleMediator>();
 			mediationBinder.Bind<RootCamera>().To<RootCameraMediator>();
+			mediationBinder.Bind<GameCameraSelectorView>().To<GameCameraSelectorMediator>();
 			mediationBinder.Bind<PopupManagerView>().To<PopupManagerMediator>();
 			mediationBinder.Bind<PopupExitView>().To<PopupExitMediator>();
 			mediationBinder.Bind<PopupCalculatingTournamentPrizesView>().To<PopupCalculatingTournamentPrizesMediator>();

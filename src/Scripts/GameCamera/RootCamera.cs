@@ -102,6 +102,14 @@ namespace  BoardKings.GameCamera
             _gameCameraService = gameCameraService;
         }
 
+        public void SetCamera(Camera mainCamera, Camera camera3DEffects, Camera mainUiCamera)
+        {
+            _mainCamera = mainCamera;
+            _uiEffectCamera = camera3DEffects;
+            _uiCamera = mainUiCamera;
+            MainGameCamera = mainCamera;
+        }
+
         public Vector3 GetCanvasWorldPosition(RectTransform canvasPosition, float distanceFromMainCamera)
         {
             Vector3 screenPoint = this.MainUICamera.WorldToScreenPoint(canvasPosition.position);

@@ -16,7 +16,7 @@ namespace BoardKings.GameCamera
         [SerializeField]
         GameObject _maxCamera;
         [SerializeField]
-        RootCameraController _rootCameraController;
+        RootCamera _rootCameraController;
 
         Camera _mainCamera;
 
