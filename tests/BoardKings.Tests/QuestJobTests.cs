@@ -119,29 +119,46 @@ namespace BoardKings.Tests
 
 		// C5: landing on the police station (the admin's dice, job G5, walk the player there) offers a cop over the station's
 		// bubble; its buy button sends BuyLandingQuest, the mock's answer takes the cop's gems (the HUD shows them) and a police car
-		// drives from the station to the cop's tile.
+		// drives from the station to the cop's tile. (The mock gives its fifth quest to a random dependency building as a regular
+		// quest; on the station that quest's bubble stands in the cop's place, so the station's quest is taken off before the start.)
 		[Fact]
 		public void LandingOnThePoliceStationOffersACopWhoseCarDrivesToItsTile()
 		{
-			var run = GameRun.Start(300);
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte station = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.Police);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == station);
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
 			var board = run.Get<IBoardModel>();
-			byte station = board.GetFirstBuilding(BuildingType.Police).BuildingIndex;
 			int stationTile = board.PathTiles.First(tile => tile.PathTile.LinkedBuildingIndex == station).PathTileIndex;
 			int steps = (stationTile - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
 			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)Math.Min(6, steps - die * 6)).ToArray();
 			run.Click("Game/UICanvas/EngageButton");
-			run.Frames(400);
-			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			string buyCop = null;
+			for (int i = 0; i < 100 && buyCop == null; i++)
+			{
+				run.Frames(10);
+				var bubble = Object.FindObjectOfType<PoliceQuestView>();
+				if (bubble != null && Program.Find(Program.PathOf(bubble.transform) + "/Cops/BuyCop") != null) buyCop = Program.PathOf(bubble.transform) + "/Cops/BuyCop";
+			}
 			var copTiles = player.BoardData.Tiles.Where(tile => tile.HasCop).ToList();
 			var cars = Object.FindObjectsOfType<PoliceView>();
 
-			run.Click(Program.PathOf(Object.FindObjectOfType<PoliceQuestView>().transform) + "/Cops/BuyCop");
-			run.Frames(300);
+			run.Click(buyCop);
+			PoliceView newCar = null;
+			Vector3 copPosition = Vector3.zero;
+			for (int i = 0; i < 100 && (newCar == null || newCar.transform.position != copPosition); i++)
+			{
+				run.Frames(10);
+				var newCopTile = player.BoardData.Tiles.SingleOrDefault(tile => tile.HasCop && !copTiles.Contains(tile));
+				newCar = Object.FindObjectsOfType<PoliceView>().SingleOrDefault(car => !cars.Contains(car));
+				if (newCopTile != null) copPosition = board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition;
+			}
 
 			Assert.True(run.Logged("Comms: Sending BuyLandingQuest"));
-			var newCopTile = player.BoardData.Tiles.Single(tile => tile.HasCop && !copTiles.Contains(tile));
-			var newCar = Object.FindObjectsOfType<PoliceView>().Single(car => !cars.Contains(car));
-			Assert.Equal(board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition, newCar.transform.position);
+			Assert.NotNull(newCar);
+			Assert.Equal(copPosition, newCar.transform.position);
 			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
