@@ -10,6 +10,7 @@ using BoardKings.Dice.Signals;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Services;
+using BoardKings.VideoReward;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -109,6 +110,30 @@ namespace BoardKings.Tests
 			run.Frames(200);
 
 			Assert.Equal(card.ThrowResult.NewPosition, player.CurrentOnBoardIndex);
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// B5: the side menu's extra card button (shown: the prelogin turns the rewarded videos on) starts the video card's sequence; the
+		// IronSource stand-in has no video, so no card is drawn nor claimed and the game shows the video cap popup, whose button closes it.
+		[Fact]
+		public void TheExtraCardButtonFindsNoVideoAndShowsTheVideoCapPopup()
+		{
+			const string VideoCap = "Game/UICanvas/PopupManager/_popupCanvas/Popup_VideoCapReached(Clone)";
+			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
+			run.Click("Game/UICanvas/MainMenuButton/_button");
+			run.Frames(30);
+
+			run.Click("Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/_videoButton/ExtraCardButton");
+			FramesUntil(run, () => GameObject.Find(VideoCap) != null);
+			run.Frames(30);
+			var videos = run.Get<IBKVideoRewardAdapter>();
+			Assert.True(videos.IsEnabled);
+			Assert.False(videos.IsVideoAvailable);
+			Assert.False(run.Logged("Comms: Sending " + BoardKings.Game.Communication.Server.ServerEndpointsConsts.CLAIM_VIDEO_REWARD));
+			run.Click(VideoCap + "/okButton");
+			FramesUntil(run, () => GameObject.Find(VideoCap) == null);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
