@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Example;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// Jobs D1-D7 (issue 27) from the program's start: the train to another board, the attack there, the piggy bank, the Carrot
+	// King, the jail and its fines, the news.
+	public class TravelJailJobTests
+	{
+		private const string EngageButton = "Game/UICanvas/EngageButton";
+		private const string Train = "Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/";
+		private const string Sign = "Game/TrainSystem/RemoteBoardSign/";
+
+		private static GameObject Find(string path)
+		{
+			return Program.Find(path);
+		}
+
+		private static string Text(string path)
+		{
+			return Find(path).GetComponent<Text>().text;
+		}
+
+		private static void FramesUntil(GameRun run, Func<bool> condition, int most = 1500)
+		{
+			for (int frames = 0; frames < most && !condition(); frames += 10) run.Frames(10);
+			Assert.True(condition());
+		}
+
+		private static void NoException(GameRun run)
+		{
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
+		}
+
+		// the start, its Twitter popup closed
+		private static GameRun Start()
+		{
+			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
+			return run;
+		}
+
+		// the admin's dice (job G5) for the next throw: from the player's tile to the first tile (2 to 12 steps on) that matches
+		private static void DiceTo(GameRun run, Func<int, bool> tile)
+		{
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			int start = run.Get<IPlayerModel>().CurrentOnBoardIndex;
+			int steps = Enumerable.Range(2, 11).First(step => tile((start + step) % board.Tiles.Count));
+			int first = Mathf.Max(1, steps - 6);
+			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)first, (byte)(steps - first) };
+		}
+
+		private static Func<int, bool> Building(GameRun run, BuildingType type)
+		{
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			return tile => board.Buildings[board.Tiles[tile].LinkedBuildingIndex].Type == type;
+		}
+
+		// a roll onto the train station: the train comes and its panel offers the players to visit
+		private static GameRun StartToTrain()
+		{
+			var run = Start();
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			return run;
+		}
+
+		// D1: a roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
+		// train travels and the mock's board is built as the remote board, the player at its station, its owner on the sign.
+		[Fact]
+		public void TheTrainTakesThePlayerToTheRandomPlayersBoard()
+		{
+			var run = StartToTrain();
+			var board = run.Get<IBoardModel>();
+			Assert.True(board.IsOwnBoard);
+
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+
+			Assert.True(run.Logged("Comms: Sending gotoboard"));
+			Assert.False(board.IsOwnBoard);
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			Assert.Equal(mock.AttackPlayerData.Name, Text(Sign + "Owner"));
+			Assert.Equal(board.BoardOwner.Name, mock.AttackPlayerData.Name);
+			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
+			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
+			NoException(run);
+		}
+	}
+}
