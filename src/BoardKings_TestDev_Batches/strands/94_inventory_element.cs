@@ -21,5 +21,6 @@ namespace BoardKings.GUI.InventoryPanel
         ThemeSelect,
         BottomPanel,
         ShopClose,
+        Promotion,
     }
 }

@@ -1,17 +1,25 @@
 using BoardKings.GUI;
 using BoardKings.GUI.MainButton;
 using BoardKings.GUI.MainMenu;
+using BoardKings.Navigation;
+using BoardKings.Services;
 
 namespace BoardKings.Game.Configuration
 {
 	// Navigating the HUD: the main menu button opens the side panel's main menu (and turns into its close and back button),
 	// whose buttons open the leaderboard, news, shop, quests, inventory, invite and settings; the background that highlights
 	// a view above the others. The bottom panel (BottomPanelMediator: the inventory, landmarks and missions bar) waits for the
-	// landmark service and the landmark and mission panels' signals.
+	// landmark service and the landmark and mission panels' signals. The navigation service (where a promotion's or a navigation
+	// offer's button leads: a shop section, a panel, a popup, a purchase, a URL) waits for the sticker book service
+	// (IStickerBookService, which no class implements yet), and so do the startup commands and the buttons that use it.
 	public partial class BKGameContext
 	{
 		partial void BindNavigation()
 		{
+			injectionBinder.Bind<INavigationService>().To<NavigationService>().ToSingleton();
+			injectionBinder.Bind<NavigationOfferSetupSignal>().ToSingleton();
+			injectionBinder.Bind<IImageProvider>().To<ImageProvider>().ToSingleton();
+
 			mediationBinder.Bind<MainMenuButtonView>().To<MainMenuButtonMediator>();
 			mediationBinder.Bind<MainMenuPanelView>().To<MainMenuPanelMediator>();
 			mediationBinder.Bind<HighlightBackgroundView>().To<HighlightBackgroundMediator>();

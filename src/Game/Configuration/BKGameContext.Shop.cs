@@ -59,6 +59,9 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
 			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
 			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();
+			// the one-click gems (or rolls) offer of NotEnoughGemsCommand waits for the sticker book service (IStickerBookService)
+			injectionBinder.Bind<IHyperPowerService>().To<HyperPowerService>().ToSingleton();
+			mediationBinder.Bind<PopupOneClickBuyView>().To<PopupOneClickBuyMediator>();
 
 			// the vending machine: boxes bought with gems, opened for an avatar, a die or resources
 			injectionBinder.Bind<GatchaShownSignal>().ToSingleton();

@@ -205,6 +205,11 @@ namespace BoardKings.GUI.Popup.OneClickBuy
 		//----------------------------------------------------------------------------------------------------------
 		// Server responses
 		//----------------------------------------------------------------------------------------------------------
+		private void OnSuccessfulPurchase(ItemsBundle bundle, List<PurchasedItem> purchasedItems, int newPremiumCurrencyCount)
+		{
+			OnSuccessfulPurchase(new SuccessfulPurchaseData { ItemBundle = bundle, PurchasedItems = purchasedItems, CurrentPremiumCurrencyAmount = newPremiumCurrencyCount });
+		}
+
 		private void OnSuccessfulPurchase(SuccessfulPurchaseData purchaseData)
 		{
 			float delay = 0f;
@@ -270,7 +275,9 @@ namespace BoardKings.GUI.Popup.OneClickBuy
 			PurchaseTriggerType purchaseTriggerType = _context.OneClickBuyType == OneClickBuyType.Energy
 				? PurchaseTriggerType.EnergyPurchase
 				: PurchaseTriggerType.GemsPurchase;
-			OpenShopSignal.Dispatch(new ShopOpenParameters(purchaseTriggerType, ShopSectionType.Bundle));
+			OpenShopSourceType openType;
+			Enum.TryParse(purchaseTriggerType.ToString(), out openType);
+			OpenShopSignal.Dispatch(openType, _context.OneClickBuyType == OneClickBuyType.Energy ? PurchaseItemType.Energy : PurchaseItemType.Premium);
 		}
 
 		private void SetUpPopup()
@@ -320,7 +327,7 @@ namespace BoardKings.GUI.Popup.OneClickBuy
 			
 			SetStickerState();
 
-			MediatedPopupView.SetUpPopup(_offeredResources, formattedPrice, _offeredItemsBundle.PartyModeEnabled, PlayerModel.FinalMaxEnergy, hyperPowerDurationMinutes, hyperPower);
+			MediatedPopupView.SetUpPopup(_offeredResources, formattedPrice, _offeredItemsBundle.PartyModeEnabled, PlayerModel.MaxEnergy, hyperPowerDurationMinutes, hyperPower);
 		}
 
 		private void SetStickerState()

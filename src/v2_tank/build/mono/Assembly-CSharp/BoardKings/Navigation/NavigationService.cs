@@ -2,12 +2,10 @@ using BoardKings.Analytics;
 using BoardKings.Analytics.Events.Landmarks;
 using BoardKings.Board;
 using BoardKings.Game.DisplayManager;
-using BoardKings.GameCamera.Signals;
 using BoardKings.GUI.InventoryPanel;
 using BoardKings.GUI.InventoryPanel.Data;
 using BoardKings.GUI.InventoryPanel.Signals;
 using BoardKings.GUI.Leaderboard.Communication.Signals;
-using BoardKings.GUI.Mediation;
 using BoardKings.GUI.News.Signals;
 using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
@@ -19,17 +17,14 @@ using BoardKings.GUI.Trial.Tournament;
 using BoardKings.Landmarks.Data;
 using BoardKings.Landmarks.Signals;
 using BoardKings.Logs;
-using BoardKings.Map.Data;
 using BoardKings.MissionPanel.Signals;
 using BoardKings.MissonQuest.Signals;
 using BoardKings.Music;
 using BoardKings.Multipliers.Signals;
 using BoardKings.PlayerTrial.Data;
-using BoardKings.Promotion.IAPPromo;
 using BoardKings.QuestBunnies;
 using BoardKings.Services;
 using BoardKings.Shop;
-using BoardKings.Shop.Data;
 using BoardKings.StickerSystem.Services;
 using BoardKings.Stickerbook.Signals;
 using BoardKings.Timing;
@@ -427,7 +422,7 @@ namespace BoardKings.Navigation
 					Trigger = OpenInventorySourceType.Promotion,
 					ImmediateAnimation = true
 				};
-				OpenInventoryPanelSignal.Dispatch(data);
+				OpenInventoryPanelSignal.Dispatch(data.Trigger);
 			}
 		}
 
@@ -479,7 +474,7 @@ namespace BoardKings.Navigation
 							ShowImmediate = true,
 							IndicateAlbumId = indicateAlbumId,
 							ShowAlbumId = showAlbumId,
-							StickerBookOpenAlbumTriggerType = AnalyticsHelpers.StickerBookOpenAlbumTriggerType.PromoPopup
+							StickerBookOpenAlbumTriggerType = GUI.StickerBook.AnalyticsHelpers.StickerBookOpenAlbumTriggerType.PromoPopup
 						};
 						DisplayManager.ReturnDisplayer(questBunnyDisplayer, this);
 						StickerAlbumsViewRequestSignal.Dispatch(stickerAlbumViewContextToPort);
@@ -500,8 +495,11 @@ namespace BoardKings.Navigation
 				triggerType = PurchaseTriggerType.NavigationButton;
 				break;
 			}
-			ShopOpenParameters shopOpenParams = new ShopOpenParameters(triggerType, sectionItemType);
-			OpenShopSignal.Dispatch(shopOpenParams);
+			OpenShopSourceType openType;
+			Enum.TryParse(triggerType.ToString(), out openType);
+			Economy.PurchaseItemType sectionType;
+			Enum.TryParse(sectionItemType.ToString(), out sectionType);
+			OpenShopSignal.Dispatch(openType, sectionType);
 		}
 
 		private void PreformMultiplierAction()
