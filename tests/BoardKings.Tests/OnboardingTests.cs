@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using BoardKings.External.Facebook;
 using BoardKings.Game;
@@ -7,6 +8,7 @@ using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Terms;
 using BoardKings.Tutorial;
+using MideRel.Configuration.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -111,6 +113,70 @@ namespace BoardKings.Tests
 			Assert.Equal(BKSessionType.Device, run.Get<BKLoadingContext>().SessionType);
 			Assert.True(run.Get<IBKLoadingService>().IsLoaded);
 			Assert.Null(GameObject.Find("Preloader"));
+		}
+
+		// The game's own tutorial settings as CheckStartTutorialCommand reads them (the shipped configuration skips the tutorial);
+		// the first start plays the tutorial from the given step (-1: from the saved step, the first for a new player).
+		private static GameRun StartTutorial(int fromStep, Func<GameRun, bool> until)
+		{
+			var tutorial = ConfigurationSettings.Instance.Data.GetConfigurable<TutorialConfiguration>();
+			tutorial.SkipTutorial = false;
+			tutorial.StartTutorialStepNumber = fromStep;
+			try
+			{
+				var run = GameRun.Start(60);
+				for (int i = 0; i < 100 && !until(run); i++) run.Frames(10);
+				return run;
+			}
+			finally
+			{
+				tutorial.SkipTutorial = true;
+				tutorial.StartTutorialStepNumber = -1;
+			}
+		}
+
+		// A5: the tutorial's second step shows the avatar choice (the login's tutorial avatars, drawn at random); its Select button
+		// takes the avatar drawn: the tutorial's server (TutorialMockServer) saves it at setappearance.
+		[Fact]
+		public void TheTutorialsAvatarChoiceIsSavedThroughSetAppearance()
+		{
+			const string choice = "Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/";
+			var run = StartTutorial(-1, r => GameObject.Find(choice + "Select") != null && GameObject.Find(choice + "Select").GetComponent<Button>().interactable);
+			var tutorial = run.Get<ITutorialModel>().TutorialState;
+			Assert.Null(tutorial.SelectedAvatar);
+
+			run.Click(choice + "Select");
+			for (int i = 0; i < 30 && !run.Logged("TutorialServer: Sending setappearance"); i++) run.Frames(10);
+			run.Frames(10);
+
+			Assert.NotNull(tutorial.SelectedAvatar);
+			Assert.Contains(tutorial.SelectedAvatar.Value, tutorial.AvailableAvatarIds);
+			Assert.Equal(tutorial.SelectedAvatar.Value, MockServerPlayerData.GetPlayerData("tutorial_player").PlayerData.Avatar);
+			Assert.Null(GameObject.Find("Game/UICanvas/ChooseAvatarPanel"));
+		}
+
+		// A5: on the tutorial's step of the second remote visit (started there through the tutorial settings' start step), the first
+		// roll asks a guest for a name (EnterName). An empty name is refused with the warning (a harmless mistake); a name of three
+		// letters or more closes the popup and becomes the player's name, which the login at the tutorial's end sends.
+		[Fact]
+		public void TheTutorialsNamePopupRefusesAnEmptyNameAndTakesAGoodOne()
+		{
+			const string popup = "Game/UICanvas/Popup_EnterName(Clone)/";
+			var run = StartTutorial(16, r => r.Get<IBKLoadingService>().IsLoaded);
+			run.Click("Game/UICanvas/EngageButton");
+			for (int i = 0; i < 60 && GameObject.Find(popup + "goButton") == null; i++) run.Frames(10);
+
+			run.Click(popup + "goButton");
+			run.Frames(10);
+			Assert.NotNull(GameObject.Find(popup + "warningMessage"));
+			Assert.NotNull(GameObject.Find(popup));
+
+			run.Type(popup + "input", "Tester");
+			run.Click(popup + "goButton");
+			run.Frames(30);
+			Assert.Null(GameObject.Find(popup));
+			Assert.Equal("Tester", run.Get<ITutorialModel>().TutorialState.ChosenPlayerName);
+			Assert.Equal("Tester", run.Get<IPlayerModel>().Name);
 		}
 	}
 }

@@ -1,13 +1,22 @@
+using System.Collections.Generic;
 using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
+using BoardKings.Economy;
+using BoardKings.Game.DisplayManager;
 using strange.extensions.mediation.impl;
+using strange.extensions.promise.api;
+using strange.extensions.promise.impl;
 
 namespace BoardKings.Board
 {
 	// The board in the scene: when the board's data is initialized (at login, after an expansion, on arrival at another board),
 	// the board builder lays its path tiles and building tiles into the view, then the board's creation has finished.
-	public class BoardMediator : Mediator
+	// It is the board's displayer (the tutorial's steps hide and show the tiles' visuals and indicators); the board has no population here.
+	public class BoardMediator : Mediator, IBoardDisplayer
 	{
+		[Inject]
+		public IDisplayManager DisplayManager { get; private set; }
+
 		[Inject]
 		public BoardView MediatedBoardView { get; private set; }
 
@@ -24,6 +33,7 @@ namespace BoardKings.Board
 		{
 			BoardBuilderService.Initialize(MediatedBoardView);
 			BoardInitializedSignal.AddListener(OnBoardInitialized);
+			DisplayManager.RegisterDisplayer<IBoardDisplayer>(this);
 		}
 
 		public override void OnRemove()
@@ -39,6 +49,36 @@ namespace BoardKings.Board
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
 			BoardCreationFinishedSignal.Dispatch();
+		}
+	
+		public void ChangePathTilesVisualsVisibility(bool isVisible)
+		{
+			MediatedBoardView.Tiles.ForEach(tile => tile.ChangeOnTopVisualsVisibility(isVisible));
+		}
+
+		public IPromise AnimatePathTilesVisualsVisibility(bool isVisible, int fromTileIndex, List<BKResource> tileResources = null)
+		{
+			ChangePathTilesVisualsVisibility(isVisible);
+			Promise promise = new Promise();
+			promise.Dispatch();
+			return promise;
+		}
+
+		public void ChangePopulationVisibility(bool isVisible)
+		{
+		}
+
+		public void ChangeProgressionIndicatiorsVisibility(bool isVisible)
+		{
+			MediatedBoardView.Tiles.ForEach(tile => tile.ChangeUpgradeIndicatorsVisibility(isVisible));
+		}
+
+		public void AnimateBuildingsToLandOnTile(int tileIndex, List<BKResource> tileResources, bool animate, System.Action onEnd = null)
+		{
+			if (onEnd != null)
+			{
+				onEnd();
+			}
 		}
 	}
 }
