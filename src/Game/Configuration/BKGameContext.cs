@@ -146,6 +146,7 @@ namespace BoardKings.Game.Configuration
 			BindMainPanel();
 			BindBoardBuilder();
 			BindShop();
+			BindInventory();
 			BindStickerBook();
 			BindLayouts();
 			BindTutorial();
@@ -172,6 +173,7 @@ namespace BoardKings.Game.Configuration
 		partial void BindMainPanel();
 		partial void BindBoardBuilder();
 		partial void BindShop();
+		partial void BindInventory();
 		partial void BindStickerBook();
 		partial void BindLayouts();
 		partial void BindTutorial();
@@ -370,7 +372,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<PreLevelUpSignal>().ToSingleton();
 			injectionBinder.Bind<QuestDataChangedSignal>().ToSingleton();
 			injectionBinder.Bind<RefreshPoliceCarsSignal>().ToSingleton();
-			injectionBinder.Bind<ResponseChangeAppearanceSuccessSignal>().ToSingleton();
 			injectionBinder.Bind<SetStorytellerSortSignal>().ToSingleton();
 			injectionBinder.Bind<ShopDidDisappearSignal>().ToSingleton();
 			injectionBinder.Bind<ShowBKResourceChangeIndicatorSignal>().ToSingleton();

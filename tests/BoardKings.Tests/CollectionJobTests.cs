@@ -1,0 +1,86 @@
+using BoardKings.Example;
+using BoardKings.Game.FeatureFlags;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Gatcha;
+using BoardKings.Inventory;
+using BoardKings.Player;
+using UnityEngine;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// The collections from the program's start (jobs F1-F8 of issue 30): the inventory, the sticker book and its trades, packs and prizes.
+	public class CollectionJobTests
+	{
+		private const string TwitterClose = "Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton";
+		private const string MenuButton = "Game/UICanvas/MainMenuButton/_button";
+		private const string MainMenu = "Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/";
+		private const string Inventory = "Game/UICanvas/InventoryPanel/";
+		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
+		private const string Dice = Inventory + "_contentMover/ScreenTwo/Items/";
+
+		// The guest's first start with the startup's popup closed.
+		private static GameRun StartOnTheBoard()
+		{
+			var run = GameRun.Start(600);
+			run.Click(TwitterClose);
+			run.Frames(30);
+			return run;
+		}
+
+		private static bool Shown(string path)
+		{
+			var found = Program.Find(path);
+			return found != null && found.activeInHierarchy;
+		}
+
+		private static void WaitFor(GameRun run, System.Func<bool> condition)
+		{
+			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
+			Assert.True(condition());
+		}
+
+		// F1: with the vending machine on and unlocked, the side menu's collection button opens the inventory on the board's theme with
+		// the player's die (the second) chosen; a tap on the theme's first die chooses it, and a tap on the back panel sends setappearance:
+		// the mock's player and the inventory have that die.
+		[Fact]
+		public void TheInventoryChangesThePlayersDice()
+		{
+			var run = StartOnTheBoard();
+			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
+			run.Get<IVendingMachineModel>().IsGatchaUnlocked = true;
+			var inventory = run.Get<IInventoryModel>();
+			Assert.Equal(11, inventory.SelectedDiceId);
+
+			run.Click(MenuButton);
+			run.Frames(30);
+			run.Click(MainMenu + "CollectionButton");
+			WaitFor(run, () => Shown(Dice + "Dice1/Selected"));
+			Assert.False(Shown(Dice + "Dice0/Selected"));
+			run.Click(Dice + "Dice0");
+			run.Frames(10);
+			Assert.True(Shown(Dice + "Dice0/Selected"));
+			run.Click("Game/UICanvas/BackPanel");
+			WaitFor(run, () => inventory.SelectedDiceId == 10);
+
+			Assert.True(run.Logged("Comms: Sending setappearance"));
+			Assert.Equal(10, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerMetaData.CurrentDice);
+			WaitFor(run, () => !Shown("Game/UICanvas/InventoryPanel"));
+		}
+
+		// F1, the harmless mistake: with the vending machine still locked the collection button shows the coming soon popup and sends nothing.
+		[Fact]
+		public void ALockedVendingMachineShowsTheInventoryComingSoon()
+		{
+			var run = StartOnTheBoard();
+
+			run.Click(MenuButton);
+			run.Frames(30);
+			run.Click(MainMenu + "CollectionButton");
+			WaitFor(run, () => Shown(Popups + "Popup_GatchaComingSoon(Clone)"));
+
+			Assert.False(run.Logged("Comms: Sending setappearance"));
+			Assert.False(Shown("Game/UICanvas/InventoryPanel"));
+		}
+	}
+}
