@@ -14,7 +14,7 @@ namespace BoardKings.Game.Configuration
 	{
 		partial void BindServer()
 		{
-			injectionBinder.Bind<IGameServerMediatorService>().To<GameServerMediatorService>().ToSingleton();
+			injectionBinder.Bind<IGameServerMediatorService>().Bind<BoardKings.StickerSystem.Communication.ICollectiblesServerMediatorService>().To<GameServerMediatorService>().ToSingleton();
 			injectionBinder.Bind<ILocalPlayerService>().To<LocalPlayerService>().ToSingleton();
 			injectionBinder.Bind<ResponseLoginSuccessSignal>().ToSingleton();
 			injectionBinder.Bind<ResponseAttackDiceThrowSuccessSignal>().ToSingleton();

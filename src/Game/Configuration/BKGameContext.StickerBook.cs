@@ -4,6 +4,7 @@ using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Quests;
 using BoardKings.Services;
 using BoardKings.StickerSystem;
+using BoardKings.StickerSystem.Services;
 
 namespace BoardKings.Game.Configuration
 {
@@ -13,6 +14,8 @@ namespace BoardKings.Game.Configuration
 		partial void BindStickerBook()
 		{
 			injectionBinder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
+			injectionBinder.Bind<IStickerBookService>().Bind<IStickerBookUpdater>().To<StickerBookService>().ToSingleton();
+			injectionBinder.Bind<StickerPacksRewardSignal>().ToSingleton();
 			injectionBinder.Bind<IBKLocatorService>().To<BKLocatorService>().ToSingleton();
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();

@@ -33,14 +33,18 @@ namespace BoardKings.Game.ServerMock.Server
             ServerResponseCollectiblesClaimPrize response = MockStickerBookHandler.StickerBookClaimPrize(request, MockConfiguration.Instance.MockStickerBookConfiguration,
                 InjectionBinder.GetInstance<IStickerBookModel>(), _playerData.PlayerData);
             _playerData.SavePlayerData();
-            response.CurrentResources = _playerData.PlayerData.Resources;
             return response;
         }
 
         public ServerResponseCollectiblesExchange StickerBookExchangeStickers(ServerRequestCollectiblesExchange request)
         {
-            return MockStickerBookHandler.StickerBookExchangeStickers(request, MockConfiguration.Instance.MockStickerBookConfiguration,
+            _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+            ServerResponseCollectiblesExchange response = MockStickerBookHandler.StickerBookExchangeStickers(request, MockConfiguration.Instance.MockStickerBookConfiguration,
                 InjectionBinder.GetInstance<IStickerBookModel>(), InjectionBinder.GetInstance<IStickerBookDuplicatesModel>());
+            // the traded stars' resources go to the player, as the claimed prizes do
+            _playerData.PlayerData.Resources += response.GainedResources;
+            _playerData.SavePlayerData();
+            return response;
         }
 
         public ServerResponseMissionsLogin MockMissionsLogin(ServerRequestMissionsLogin request)

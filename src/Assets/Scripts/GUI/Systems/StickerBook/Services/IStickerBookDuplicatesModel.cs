@@ -1,3 +1,4 @@
+using BoardKings.Economy;
 using System.Collections.Generic;
 using Assets.Scripts.GUI.StickerBook;
 using BoardKings.GUI.StickerBook.Model;
@@ -13,6 +14,8 @@ namespace StickerSystem.Services
         StickerStarsConversionTable StickerStarsConversionTable { get; }
         List<StickerViewModel> AllDuplicates { get; }
         Signal<string, int> AlbumDuplicatesUpdated { get; }
+
+        void Initialize(string albumId, Dictionary<int, BKResource> starsConversionMap, bool isTradingActive);
 
         void SelectSticker(string stickerId, bool selectAllOwned = false);
         void SelectAllOrNone(bool selectAll);
