@@ -7,6 +7,8 @@ using BoardKings.Building;
 using BoardKings.Cards;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
+using BoardKings.Economy;
+using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Services;
@@ -134,6 +136,50 @@ namespace BoardKings.Tests
 			Assert.False(run.Logged("Comms: Sending " + BoardKings.Game.Communication.Server.ServerEndpointsConsts.CLAIM_VIDEO_REWARD));
 			run.Click(VideoCap + "/okButton");
 			FramesUntil(run, () => GameObject.Find(VideoCap) == null);
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+	
+
+		// B3: a player out of rolls (the mock's saved player, at the next start) rolls: the out-of-rolls popup offers the cheapest
+		// rolls bundle (+10 for 50 gems); its gem button buys it at the mock's purchaseitembundle, the rolls rise and the popup closes.
+		// (Short of gems, the same button leads to the out-of-gems popup: ShopTests.OutOfRollsAndShortOfGemsTheOffersLeadToTheShop.)
+		[Fact]
+		public void OutOfRollsTheOffersGemButtonBuysRolls()
+		{
+			const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
+			const string OutOfRolls = Popups + "Popup_OutOfRolls(Clone)";
+			GameRun.Start(300);
+			var saved = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			saved.PlayerData.Resources.Energy = 0;
+			saved.SavePlayerData();
+			var run = GameRun.Preloader(firstStart: false);
+			run.Frames(600);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
+			var player = run.Get<IPlayerModel>();
+			int gems = player.PremiumCurrency;
+			Assert.Equal(0, player.Energy);
+
+			// a guest fresh from the tutorial is offered the Facebook connection the first time (B1's out-of-rolls path)
+			run.Click(EngageButton);
+			FramesUntil(run, () => GameObject.Find(Popups + "Popup_FacebookConnect(Clone)") != null);
+			run.Frames(30);
+			run.Click(Popups + "Popup_FacebookConnect(Clone)/closeButton");
+			run.Frames(30);
+			run.Click(EngageButton);
+			FramesUntil(run, () => GameObject.Find(OutOfRolls) != null);
+			run.Frames(30);
+			int amount = int.Parse(Text(OutOfRolls + "/rollAmount").Substring(1));
+			run.Click(OutOfRolls + "/gemButton");
+			FramesUntil(run, () => GameObject.Find(OutOfRolls) == null);
+
+			Assert.True(run.Logged("Comms: Sending purchaseitembundle"));
+			Assert.Equal(amount, player.Energy);
+			// the mock's purchase takes a flat 5 gems
+			BKResource bought = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources;
+			Assert.Equal(amount, bought.Energy);
+			Assert.Equal(bought.PremiumCurrency, player.PremiumCurrency);
+			Assert.True(player.PremiumCurrency < gems);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
