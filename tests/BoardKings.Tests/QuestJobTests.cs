@@ -8,6 +8,8 @@ using BoardKings.Economy;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.QuestMenuPanel.ListItems;
+using BoardKings.LevelUp;
+using BoardKings.LevelUp.Communication;
 using BoardKings.Player;
 using BoardKings.Police;
 using BoardKings.Quests;
@@ -160,6 +162,50 @@ namespace BoardKings.Tests
 			Assert.NotNull(newCar);
 			Assert.Equal(copPosition, newCar.transform.position);
 			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
+		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
+		// office entered) offers them on the perk panel; a click on the left perk sends selectperk, the panel closes, the office is left
+		// and the mock keeps the perk (more rolls at most, or its one-time resources).
+		[Fact]
+		public void TheTownHallsLevelUpOffersPerksAndTheMockKeepsThePerkChosen()
+		{
+			const string LeftPerk = "Game/UICanvas/LevelUpLoader/LevelUpRewardPanel(Clone)/LeftPerk";
+			const string Office = "Game/TownHallController/TownHallOffice(Clone)";
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte townHall = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.TownHall);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
+			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
+			run.Click(Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton");
+			for (int i = 0; i < 30 && player.PendingPerks == null; i++) run.Frames(10);
+			var perk = player.PendingPerks.Perks[0];
+			int maxEnergy = player.PlayerData.MaxEnergy;
+			var resources = player.PlayerData.Resources.Clone();
+
+			run = GameRun.Preloader(false);
+			bool entered = false;
+			for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
+			{
+				run.Frames(10);
+				entered |= Program.Find(Office) != null;
+				if (Program.Find(LeftPerk) != null) run.Click(LeftPerk);
+			}
+			for (int i = 0; i < 50 && Program.Find(LeftPerk) != null; i++) run.Frames(10);
+
+			Assert.True(run.Logged("Comms: Sending selectperk"));
+			Assert.Null(Program.Find(LeftPerk));
+			Assert.Null(player.PendingPerks);
+			Assert.True(entered);
+			Assert.Null(Program.Find(Office));
+			if (perk.PerkType == UpgradePerkType.IncreaseRollsCapacity) Assert.Equal(maxEnergy + perk.Amount, player.PlayerData.MaxEnergy);
+			else Assert.Equal(resources + BKResourceUtils.GetPurchasedItemResources(perk.ItemType, perk.Amount), player.PlayerData.Resources);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Economy;
+using BoardKings.GameCamera.Data;
 using BoardKings.Layouts.Definitions;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
@@ -59,6 +60,7 @@ namespace BoardKings.Board
         PathTileViewData GetPathTileByBuildingId(byte buildingIndex);
         PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);
         int GetMaxPoliceCarLimit();
+        MoveCameraData GetTownHallCameraZoomData();
         int GetHouseOrderPosition(int buildingIndex);
         void ApplyOwnedBoard(BoardData ownedBoard);
         void UpdateOccupiedCount(BoardData ownedBoard);

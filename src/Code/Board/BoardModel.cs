@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.Board.Data;
 using BoardKings.Board.Signals;
 using BoardKings.Building;
+using BoardKings.GameCamera.Data;
 using BoardKings.Layouts.Definitions;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
@@ -15,6 +16,8 @@ namespace BoardKings.Board
     // The board on screen (the player's own or a visited one) and the player's own board.
     public class BoardModel : IBoardModel
     {
+        private static readonly Vector3 TOWN_HALL_ZOOM_OFFSET = new Vector3(0f, 6f, -8f);
+
         [Inject]
         public ILoginSettingsModel LoginSettingsModel { get; private set; }
 
@@ -185,6 +188,13 @@ namespace BoardKings.Board
         public int GetMaxPoliceCarLimit()
         {
             return LoginSettingsModel.GetPoliceCarLimitForPoliceStationLevel(OwnBoardPoliceLevel);
+        }
+
+        // the camera's zoom on the town hall (the level-up): in front of it and above, looking at its middle
+        public MoveCameraData GetTownHallCameraZoomData()
+        {
+            Vector3 townHall = GetFirstBuilding(BuildingType.TownHall).Position;
+            return new MoveCameraData { WorldPosition = townHall + TOWN_HALL_ZOOM_OFFSET, LookAt = townHall };
         }
 
         public int GetHouseOrderPosition(int buildingIndex)

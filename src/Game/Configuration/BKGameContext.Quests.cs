@@ -1,16 +1,22 @@
 using BoardKings.DependencyBunnies;
 using BoardKings.DependencyBunnies.Signals;
 using BoardKings.Gatcha.Signals;
+using BoardKings.GUI.LevelUp;
+using BoardKings.GUI.LevelUp.Signals;
 using BoardKings.GUI.QuestMenuPanel;
+using BoardKings.LevelUp;
+using BoardKings.LevelUp.Signals;
 using BoardKings.Police.Signals;
 using BoardKings.QuestBunnies;
+using BoardKings.Services;
 using BoardKings.Quests;
 using BoardKings.Quests.Commands;
 using BoardKings.Quests.Signals;
 
 namespace BoardKings.Game.Configuration
 {
-	// The board's quests and the mayor's story.
+	// The board's quests and the mayor's story; the town hall's level-up (a login's pending perks: the office that the level-up
+	// enters and the perk panel, whose choice the mock's selectperk keeps).
 	public partial class BKGameContext
 	{
 		partial void BindQuests()
@@ -40,6 +46,12 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<NewMayorBunnyView>().To<NewMayorBunnyMediator>();
 			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
 			mediationBinder.Bind<QuestBunniesManagerView>().To<QuestBunniesManagerMediator>();
+			injectionBinder.Bind<ITownHallService>().To<TownHallService>().ToSingleton();
+			injectionBinder.Bind<IEnergyModel>().To<EnergyModel>().ToSingleton();
+			injectionBinder.Bind<UpgradePerkSelectedSignal>().ToSingleton();
+			injectionBinder.Bind<LevelUpPanelClosedSignal>().ToSingleton();
+			mediationBinder.Bind<TownHallControllerView>().To<TownHallControllerMediator>();
+			mediationBinder.Bind<LevelUpRewardPanelView>().To<LevelUpRewardPanelMediator>();
 		}
 	}
 }

@@ -23,7 +23,8 @@ namespace BoardKings.Game.Configuration
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
 	// the board), PostLoginAnalytics (it reads the inventory that the board's login fills), WaitForOpenningSequence (the board built and
-	// its opening played) and StartupSequenceComplete (the loading at 100 %).
+	// its opening played), StartupSequenceComplete (the loading at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the
+	// town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
 	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup
@@ -75,6 +76,7 @@ namespace BoardKings.Game.Configuration
 				.To<PostLoginAnalyticsCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()
+				.To<OpenLevelUpPopupStartupCommand>()
 				.InSequence()
 				.Once();
 		}

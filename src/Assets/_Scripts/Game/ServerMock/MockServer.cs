@@ -71,7 +71,7 @@ namespace BoardKings.Game.ServerMock.Server
 
         public virtual ServerResponseBuildingUpgrade MockUpgrade(ServerRequestBuildingUpgrade buildingData)
 		{
-			return InternalUpgrade(buildingData);
+			return PendLevelUpPerks(InternalUpgrade(buildingData));
 		}
 
         protected ServerResponseBuildingUpgrade InternalUpgrade(ServerRequestBuildingUpgrade buildingData, List<BuildingUpgradeData> newQuests = null)
@@ -298,6 +298,7 @@ namespace BoardKings.Game.ServerMock.Server
                 Quests = _playerData.CurrentQuests,
                 ServerTimestamp = GetCurrentServerTimestampInTicks(),
                 RemoteBoardOwner = _playerData.PlayerData.IsInJail ? _playerData.PlayerData : null,
+                UpgradePerkPopupData = _playerData.PendingPerks,
                 RemoteBoardTileData = _playerData.PlayerData.IsInJail ? _playerData.CurrentMingleTileDistribution : null,
                 CarrotKingPlayer = _playerData.CarrotKingPlayer,
                 RollsToUnlockKing = _playerData.RollsToUnlockSteal,

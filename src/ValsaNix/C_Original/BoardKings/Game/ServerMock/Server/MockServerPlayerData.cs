@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Gatcha;
+using BoardKings.LevelUp.Communication;
 using BoardKings.LoginSettings;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Path.Data;
@@ -65,6 +66,9 @@ namespace BoardKings.Game.ServerMock.Server
 		public List<int> LocalMissionQuestTiles = new List<int>();
 
 		public MockServerFriendsData FriendsData;
+
+		// the town hall's level-up perks that wait for the player's choice (selectperk)
+		public UpgradePerkPopupData PendingPerks;
 
 		private static Dictionary<string, MockServerPlayerData> _savedPlayers;
 
