@@ -51,14 +51,30 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// the admin's dice (job G5) for the next throw: from the player's tile to the first tile (2 to 12 steps on) that matches
-		private static void DiceTo(GameRun run, Func<int, bool> tile)
+		// the admin's dice (job G5) for the next throw: from the player's tile to the first tile (1 to 12 steps on) that matches
+		// (true), else six steps on (false)
+		private static bool DiceTo(GameRun run, Func<int, bool> tile)
 		{
 			BoardData board = run.Get<IBoardModel>().BoardData;
 			int start = run.Get<IPlayerModel>().CurrentOnBoardIndex;
-			int steps = Enumerable.Range(2, 11).First(step => tile((start + step) % board.Tiles.Count));
+			int steps = Enumerable.Range(1, 12).FirstOrDefault(step => tile((start + step) % board.Tiles.Count));
 			int first = Mathf.Max(1, steps - 6);
-			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)first, (byte)(steps - first) };
+			run.Get<IAdminModel>().NextThrowDiceResult = steps == 0 ? new byte[] { 6 } : steps == 1 ? new byte[] { 1 } : new[] { (byte)first, (byte)(steps - first) };
+			return steps != 0;
+		}
+
+		// rolls until the throw that lands on a tile that matches (the throws before, six steps each)
+		private static void RollTo(GameRun run, Func<int, bool> tile)
+		{
+			var player = run.Get<IPlayerModel>();
+			while (!DiceTo(run, tile))
+			{
+				int from = player.CurrentOnBoardIndex;
+				run.Click(EngageButton);
+				FramesUntil(run, () => player.CurrentOnBoardIndex != from && !player.IsMoving);
+				run.Frames(100);
+			}
+			run.Click(EngageButton);
 		}
 
 		private static Func<int, bool> Building(GameRun run, BuildingType type)
@@ -96,6 +112,51 @@ namespace BoardKings.Tests
 			Assert.Equal(board.BoardOwner.Name, mock.AttackPlayerData.Name);
 			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
 			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
+			NoException(run);
+		}
+
+		private const string Jail = "Game/UICanvas/GetOutOfJail/GetOutOfJailProxy(Clone)/JailPanel/";
+
+		// a landing on the police station places a cop on a tile of the board (job C5); the train goes to the mock's board (a copy of the
+		// player's, with that cop), and a roll there onto the cop's tile jails the player: the jail panel shows the fine
+		private static GameRun StartToJail()
+		{
+			var run = Start();
+			var player = run.Get<IPlayerModel>();
+			DiceTo(run, Building(run, BuildingType.Police));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Building(run, BuildingType.Police)(player.CurrentOnBoardIndex) && !player.IsMoving);
+			run.Frames(200);
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			RollTo(run, tile => board.Tiles[tile].HasCop);
+			FramesUntil(run, () => Find(Jail + "PayFine") != null);
+			return run;
+		}
+
+		// D5: jailed on the other board, the jail panel's pay button sends payjailfine: the mock takes the fine and the player
+		// is home again, at its train station, with the coins the mock answered.
+		[Fact]
+		public void PayingTheJailFineTakesThePlayerHome()
+		{
+			var run = StartToJail();
+			var player = run.Get<IPlayerModel>();
+			Assert.True(player.IsInJail);
+			long coins = player.Keys;
+			long fine = player.JailFine.Keys;
+			Assert.Equal(BoardKings.Utils.StringFormattingUtils.GetCommaCurrency(fine), Text(Jail + "Fine"));
+
+			run.Click(Jail + "PayFine");
+			FramesUntil(run, () => !player.IsInJail && run.Get<IBoardModel>().IsOwnBoard);
+
+			Assert.True(run.Logged("Comms: Sending payjailfine"));
+			Assert.Equal(coins - fine, player.Keys);
+			Assert.Equal(MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys, player.Keys);
+			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
 			NoException(run);
 		}
 	}
