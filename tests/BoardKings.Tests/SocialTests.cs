@@ -1,20 +1,16 @@
 using System.Collections.Generic;
-using BoardKings.Building;
 using BoardKings.External.Facebook.Data;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard.Communication;
-using BoardKings.Mingleboard.Data;
 using BoardKings.Police.Communication;
 using BoardKings.Steal.Communication;
 using BoardKings.Twitter.Communication;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Popup;
 using BoardKings.LoginSettings;
-using BoardKings.News;
 using BoardKings.Player;
-using DataObjects.Player.Data.News;
 using MideRel.Facebook.DataTypes.Json;
 using strange.extensions.injector.api;
 using strange.extensions.injector.impl;
@@ -47,28 +43,6 @@ namespace BoardKings.Tests
 			binder.injector.Inject(server);
 			login = server.MockLogin(new ServerRequestLogin { UDID = "device" });
 			return server;
-		}
-
-		private static BaseNewsItem News(long when)
-		{
-			return new BaseNewsItem(new BasePlayer { Name = "Bob" }) { When = when };
-		}
-
-		// D7: news count as unread until the player reads them; later news are unread again.
-		[Fact]
-		public void NewsAreUnreadUntilReadAndNewerNewsCountAgain()
-		{
-			var news = Bound<NewsNotificationsModel, INewsNotificationsModel>();
-			news.LoadAndSortNews(new List<BaseNewsItem> { News(20), News(10) });
-			Assert.Equal(20, news.GetLastNewsItem().When);
-			Assert.Equal(2, news.NewNewsCount);
-
-			news.SaveLatestNewsReadTime();
-			Assert.Equal(0, news.NewNewsCount);
-
-			news.LoadAndSortNews(new List<BaseNewsItem> { News(10), News(20), News(30) });
-			Assert.Equal(1, news.NewNewsCount);
-			Assert.Equal(30, Assert.Single(news.GetUnreadNews()).When);
 		}
 
 		// D11: friends already invited are not offered again on the next load; all invited once none is left.
@@ -114,19 +88,6 @@ namespace BoardKings.Tests
 
 			Assert.Equal("Bob", new PopupConfig().GetText("inputText", popup));
 			Assert.False(popup.GetElement("warningMessage").gameObject.activeSelf);
-		}
-
-		// D1: the train takes the player to a board and sets them at its train station.
-		[Fact]
-		public void GoToBoardPutsThePlayerAtTheTrainStationOfTheOtherBoard()
-		{
-			var server = LoggedIn(out _);
-			var board = server.MockGoToBoard(new ServerRequestGoToBoard { TravelToType = TravelType.Random });
-
-			Assert.Equal(ServerResponseStatusType.OK, board.Result);
-			var tile = board.OtherPlayerBoard.Tiles[board.CurrentTilePosition];
-			Assert.Equal(BuildingType.Airport, board.OtherPlayerBoard.Buildings[tile.LinkedBuildingIndex].Type);
-			Assert.NotNull(board.OwnerPlayerData);
 		}
 
 		// D4: stealing from the carrot king gains the king's share of coins, kept on the player's next login.

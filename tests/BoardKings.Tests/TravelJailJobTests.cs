@@ -159,5 +159,40 @@ namespace BoardKings.Tests
 			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
 			NoException(run);
 		}
+
+		private const string News = "Game/UICanvas/SidePanel/_shownContentContainer/News/NewsList/NewsListItem(Clone)/";
+
+		// D7: the mock's login brings the news of a visit to the player's board; the main menu's news button shows the feed (the
+		// visitor and the news' text) and marks it read. The visitor is on the train's revenge list, whose button sends gotoboard
+		// for revenge: the train takes the player to the visitor's board (D1).
+		[Fact]
+		public void TheNewsTellTheVisitAndTheTrainTakesThePlayerToTakeRevenge()
+		{
+			var run = Start();
+			var news = run.Get<BoardKings.News.INewsNotificationsModel>();
+			Assert.Equal(1, news.NewNewsCount);
+			run.Click("Game/UICanvas/MainMenuButton/_button");
+			run.Frames(30);
+			run.Click("Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/NewsButton");
+			run.Frames(30);
+
+			string visitor = news.GetLastNewsItem().ByWhom.Name;
+			Assert.Equal(visitor, Text(News + "_profileName"));
+			Assert.Equal("Visited your board", Text(News + "_infoText"));
+			Assert.Equal(0, news.NewNewsCount);
+
+			run.Click("Game/UICanvas/MainMenuButton/_button");
+			run.Frames(30);
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "Revenge/TrainPlayerListItem(Clone)/Button") != null);
+			Assert.Equal(visitor, Text(Train + "Revenge/TrainPlayerListItem(Clone)/Name"));
+			run.Click(Train + "Revenge/TrainPlayerListItem(Clone)/Button");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+
+			Assert.Equal(visitor, Text(Sign + "Owner"));
+			Assert.Equal(visitor, run.Get<IBoardModel>().BoardOwner.Name);
+			NoException(run);
+		}
 	}
 }

@@ -213,6 +213,7 @@ namespace BoardKings.Game.ServerMock.Server
             if (responseData.LandedBuilding == BuildingType.Airport)
             {
                 responseData.RandomDestination = FakeFacebook.Friends.GetRandom();
+                responseData.RevengeList = GetRevengeList();
             }
 
             else if (responseData.LandedBuilding == BuildingType.Gatcha)
@@ -314,7 +315,8 @@ namespace BoardKings.Game.ServerMock.Server
 				AnalyticsProperties = propeties,
                 TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
                 InviteMetaData = GetInviteMetaData(),
-                FriendshipPrizeData = GetFriendsData().Prizes
+                FriendshipPrizeData = GetFriendsData().Prizes,
+                News = GetVisitNews()
 
             };
 
