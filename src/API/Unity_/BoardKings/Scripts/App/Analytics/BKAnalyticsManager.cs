@@ -159,6 +159,11 @@ namespace BoardKings.Analytics {
             SendSessionEvent(luckyStickerEvent);
         }
 
+        // a startup promotion that was not shown (StartupPromotionalPopupsCommand)
+        public void SendPromotionFailEvent(string promotionId, PromotionFailReasonType failReason, string failReasonDescription) {
+            SendSessionEvent(new BKAnalyticsEventPromotionFail(promotionId, PromotionTriggerByType.Intro, failReason, failReasonDescription));
+        }
+
         private void SendSessionEventInternal(BaseBKAnalyticsSessionEvent bkAnalyticsEvent, bool setEventTime = true) {
             CommonPopulateSessionEvent(bkAnalyticsEvent, setEventTime);
 

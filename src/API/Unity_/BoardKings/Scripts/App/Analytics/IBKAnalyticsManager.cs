@@ -15,6 +15,7 @@ namespace BoardKings.Analytics {
         void SendPreloadingEvent(BaseBKPreloadAnalyticsEvent bkPreloadAnalyticsEvent);
         void SendPeopleUpdate(BKAnalyticsComplexPeopleUpdateEvent bkComplexPeopleUpdateEvent);
         void SendLuckyStickerEvent(BKAnalyticsLuckyStickerEvent luckyStickerEvent);
+        void SendPromotionFailEvent(string promotionId, PromotionFailReasonType failReason, string failReasonDescription);
         void ReinitializeAnonymousTracking();
         void BeginSession();
         void BeginTravel(TravelType travelType, bool isSuggested = false);
