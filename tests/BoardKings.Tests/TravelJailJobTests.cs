@@ -1,0 +1,198 @@
+using System;
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Example;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// Jobs D1-D7 (issue 27) from the program's start: the train to another board, the attack there, the piggy bank, the Carrot
+	// King, the jail and its fines, the news.
+	public class TravelJailJobTests
+	{
+		private const string EngageButton = "Game/UICanvas/EngageButton";
+		private const string Train = "Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/";
+		private const string Sign = "Game/TrainSystem/RemoteBoardSign/";
+
+		private static GameObject Find(string path)
+		{
+			return Program.Find(path);
+		}
+
+		private static string Text(string path)
+		{
+			return Find(path).GetComponent<Text>().text;
+		}
+
+		private static void FramesUntil(GameRun run, Func<bool> condition, int most = 1500)
+		{
+			for (int frames = 0; frames < most && !condition(); frames += 10) run.Frames(10);
+			Assert.True(condition());
+		}
+
+		private static void NoException(GameRun run)
+		{
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
+		}
+
+		// the start, its Twitter popup closed
+		private static GameRun Start()
+		{
+			var run = GameRun.Start(300);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Frames(30);
+			return run;
+		}
+
+		// the admin's dice (job G5) for the next throw: from the player's tile to the first tile (1 to 12 steps on) that matches
+		// (true), else six steps on (false)
+		private static bool DiceTo(GameRun run, Func<int, bool> tile)
+		{
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			int start = run.Get<IPlayerModel>().CurrentOnBoardIndex;
+			int steps = Enumerable.Range(1, 12).FirstOrDefault(step => tile((start + step) % board.Tiles.Count));
+			int first = Mathf.Max(1, steps - 6);
+			run.Get<IAdminModel>().NextThrowDiceResult = steps == 0 ? new byte[] { 6 } : steps == 1 ? new byte[] { 1 } : new[] { (byte)first, (byte)(steps - first) };
+			return steps != 0;
+		}
+
+		// rolls until the throw that lands on a tile that matches (the throws before, six steps each)
+		private static void RollTo(GameRun run, Func<int, bool> tile)
+		{
+			var player = run.Get<IPlayerModel>();
+			while (!DiceTo(run, tile))
+			{
+				int from = player.CurrentOnBoardIndex;
+				run.Click(EngageButton);
+				FramesUntil(run, () => player.CurrentOnBoardIndex != from && !player.IsMoving);
+				run.Frames(100);
+			}
+			run.Click(EngageButton);
+		}
+
+		private static Func<int, bool> Building(GameRun run, BuildingType type)
+		{
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			return tile => board.Buildings[board.Tiles[tile].LinkedBuildingIndex].Type == type;
+		}
+
+		// a roll onto the train station: the train comes and its panel offers the players to visit
+		private static GameRun StartToTrain()
+		{
+			var run = Start();
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			return run;
+		}
+
+		// D1: a roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
+		// train travels and the mock's board is built as the remote board, the player at its station, its owner on the sign.
+		[Fact]
+		public void TheTrainTakesThePlayerToTheRandomPlayersBoard()
+		{
+			var run = StartToTrain();
+			var board = run.Get<IBoardModel>();
+			Assert.True(board.IsOwnBoard);
+
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+
+			Assert.True(run.Logged("Comms: Sending gotoboard"));
+			Assert.False(board.IsOwnBoard);
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			Assert.Equal(mock.AttackPlayerData.Name, Text(Sign + "Owner"));
+			Assert.Equal(board.BoardOwner.Name, mock.AttackPlayerData.Name);
+			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
+			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
+			NoException(run);
+		}
+
+		private const string Jail = "Game/UICanvas/GetOutOfJail/GetOutOfJailProxy(Clone)/JailPanel/";
+
+		// a landing on the police station places a cop on a tile of the board (job C5); the train goes to the mock's board (a copy of the
+		// player's, with that cop), and a roll there onto the cop's tile jails the player: the jail panel shows the fine
+		private static GameRun StartToJail()
+		{
+			var run = Start();
+			var player = run.Get<IPlayerModel>();
+			DiceTo(run, Building(run, BuildingType.Police));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Building(run, BuildingType.Police)(player.CurrentOnBoardIndex) && !player.IsMoving);
+			run.Frames(200);
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			BoardData board = run.Get<IBoardModel>().BoardData;
+			RollTo(run, tile => board.Tiles[tile].HasCop);
+			FramesUntil(run, () => Find(Jail + "PayFine") != null);
+			return run;
+		}
+
+		// D5: jailed on the other board, the jail panel's pay button sends payjailfine: the mock takes the fine and the player
+		// is home again, at its train station, with the coins the mock answered.
+		[Fact]
+		public void PayingTheJailFineTakesThePlayerHome()
+		{
+			var run = StartToJail();
+			var player = run.Get<IPlayerModel>();
+			Assert.True(player.IsInJail);
+			long coins = player.Keys;
+			long fine = player.JailFine.Keys;
+			Assert.Equal(BoardKings.Utils.StringFormattingUtils.GetCommaCurrency(fine), Text(Jail + "Fine"));
+
+			run.Click(Jail + "PayFine");
+			FramesUntil(run, () => !player.IsInJail && run.Get<IBoardModel>().IsOwnBoard);
+
+			Assert.True(run.Logged("Comms: Sending payjailfine"));
+			Assert.Equal(coins - fine, player.Keys);
+			Assert.Equal(MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys, player.Keys);
+			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
+			NoException(run);
+		}
+
+		private const string News = "Game/UICanvas/SidePanel/_shownContentContainer/News/NewsList/NewsListItem(Clone)/";
+
+		// D7: the mock's login brings the news of a visit to the player's board; the main menu's news button shows the feed (the
+		// visitor and the news' text) and marks it read. The visitor is on the train's revenge list, whose button sends gotoboard
+		// for revenge: the train takes the player to the visitor's board (D1).
+		[Fact]
+		public void TheNewsTellTheVisitAndTheTrainTakesThePlayerToTakeRevenge()
+		{
+			var run = Start();
+			var news = run.Get<BoardKings.News.INewsNotificationsModel>();
+			Assert.Equal(1, news.NewNewsCount);
+			run.Click("Game/UICanvas/MainMenuButton/_button");
+			run.Frames(30);
+			run.Click("Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/NewsButton");
+			run.Frames(30);
+
+			string visitor = news.GetLastNewsItem().ByWhom.Name;
+			Assert.Equal(visitor, Text(News + "_profileName"));
+			Assert.Equal("Visited your board", Text(News + "_infoText"));
+			Assert.Equal(0, news.NewNewsCount);
+
+			run.Click("Game/UICanvas/MainMenuButton/_button");
+			run.Frames(30);
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "Revenge/TrainPlayerListItem(Clone)/Button") != null);
+			Assert.Equal(visitor, Text(Train + "Revenge/TrainPlayerListItem(Clone)/Name"));
+			run.Click(Train + "Revenge/TrainPlayerListItem(Clone)/Button");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+
+			Assert.Equal(visitor, Text(Sign + "Owner"));
+			Assert.Equal(visitor, run.Get<IBoardModel>().BoardOwner.Name);
+			NoException(run);
+		}
+	}
+}
