@@ -168,7 +168,8 @@ namespace BoardKings.Tests
 		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
 		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
 		// office entered) offers them on the perk panel; a click on the left perk sends selectperk, the panel closes, the office is left
-		// and the mock keeps the perk (more rolls at most, or its one-time resources).
+		// and the mock keeps the perk (more rolls at most, or its one-time resources). The harmless mistake: a click before the perks
+		// have played in is not taken.
 		[Fact]
 		public void TheTownHallsLevelUpOffersPerksAndTheMockKeepsThePerkChosen()
 		{
@@ -190,11 +191,15 @@ namespace BoardKings.Tests
 			var resources = player.PlayerData.Resources.Clone();
 
 			run = GameRun.Preloader(false);
-			bool entered = false;
+			for (int i = 0; i < 100 && Program.Find(LeftPerk) == null; i++) run.Frames(10);
+			// a perk's click while the office is still being entered (the perks not yet played in) is not taken
+			bool entered = Program.Find(Office) != null;
+			run.Click(LeftPerk);
+			run.Frames(10);
+			Assert.False(run.Logged("Comms: Sending selectperk"));
 			for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
 			{
 				run.Frames(10);
-				entered |= Program.Find(Office) != null;
 				if (Program.Find(LeftPerk) != null) run.Click(LeftPerk);
 			}
 			for (int i = 0; i < 50 && Program.Find(LeftPerk) != null; i++) run.Frames(10);
