@@ -5,5 +5,6 @@ namespace BoardKings.Building
         public bool IsFiredFromQuestMenu;
         public BuildingUpgradeData BuildingUpgradeData;
         public int NumberOfGemsUsed;
+        public BoardKings.Economy.BKResource VisualPrice;
     }
 }

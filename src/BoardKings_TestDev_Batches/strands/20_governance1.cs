@@ -61,6 +61,7 @@ namespace BoardKings.Board
         PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);
         int GetMaxPoliceCarLimit();
         MoveCameraData GetTownHallCameraZoomData();
+        void SetTargetBuildingLevel(int targetLevel);
         int GetHouseOrderPosition(int buildingIndex);
         void ApplyOwnedBoard(BoardData ownedBoard);
         void UpdateOccupiedCount(BoardData ownedBoard);

@@ -43,6 +43,8 @@ namespace BoardKings.Board
         public DefinitionLayout DefinitionLayout { get; set; }
         public int CopCapacity { get; set; }
         public int TownhallGemCapacity { get; set; }
+        // the level that the buildings rise to in the town hall's current level (a level-up's answer sets it)
+        public int TargetBuildingLevel { get; private set; }
 
         // a board without a layout name is the square board of its tile count
         public string LayoutId { get { return GetLayoutId(BoardData); } }
@@ -188,6 +190,11 @@ namespace BoardKings.Board
         public int GetMaxPoliceCarLimit()
         {
             return LoginSettingsModel.GetPoliceCarLimitForPoliceStationLevel(OwnBoardPoliceLevel);
+        }
+
+        public void SetTargetBuildingLevel(int targetLevel)
+        {
+            TargetBuildingLevel = targetLevel;
         }
 
         // the camera's zoom on the town hall (the level-up): in front of it and above, looking at its middle

@@ -240,7 +240,7 @@ namespace BoardKings.LevelUp.Commands
             Promise promise = new Promise();
             UpgradeAnimationCompleteSignal.AddOnce(promise.Resolve);
 
-            BuildingDataChangedSignal.Dispatch(buildingIndex);
+            BuildingDataChangedSignal.Dispatch();
 
             return promise;
         }
@@ -443,7 +443,7 @@ namespace BoardKings.LevelUp.Commands
         {
             if (_paramServerResponseSelectPerk.NewPlayerTilePosition != null)
             {
-                PlayerModel.CurrentOnBoardIndex = (int) _paramServerResponseSelectPerk.NewPlayerTilePosition;
+                PlayerModel.CurrentOnBoardIndex = (byte) _paramServerResponseSelectPerk.NewPlayerTilePosition;
                 PlayerHardMovedSignal.Dispatch();
             }
         }

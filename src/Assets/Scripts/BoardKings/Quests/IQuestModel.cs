@@ -10,6 +10,7 @@ namespace BoardKings.Quests
 		void SetBuildingUpgradeData(BuildingUpgradeData[] buildingUpgradeData, bool silent =false);
 
 		BuildingUpgradeData[] CopyBuildingUpgradeData();
+		void AddBuildingUpdateData(BuildingUpgradeData buildingUpgradeData);
 
 		bool TryGetBuildingUpgradeData(byte buildingIndex, out BuildingUpgradeData buildingUpgradeData);
 

@@ -27,5 +27,7 @@ namespace BoardKings.Shop
 		ItemsBundle OneClickBuyJuiceOffer { get; }
 
 		SpecialOfferData SpecialOffer { get; }
+
+		void UpdatePremiumShop(PremiumShopData currentPremiumShop);
 	}
 }

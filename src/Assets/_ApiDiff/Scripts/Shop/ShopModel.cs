@@ -115,7 +115,11 @@ namespace BoardKings.Shop {
         }
 
         private void OnBuildResponse(ServerResponseBuildingUpgrade responseBuildingUpgrade, BuildingUpgradeRequestData buildingUpgradeRequestData) {
-            var currentPremiumShop = responseBuildingUpgrade.CurrentPremiumShop;
+            UpdatePremiumShop(responseBuildingUpgrade.CurrentPremiumShop);
+        }
+
+        // the premium shop that an answer brings (a build's, a level-up perk's): its bundles keep the prices already formatted
+        public void UpdatePremiumShop(PremiumShopData currentPremiumShop) {
             if (currentPremiumShop == null) {
                 return;
             }

@@ -37,6 +37,7 @@ namespace BoardKings.Player
 		int Energy { get; set; }
 
 		int MaxEnergy { get; set; }
+		int BaseMaxEnergy { get; set; }
 
 		string Name { get; set; }
 

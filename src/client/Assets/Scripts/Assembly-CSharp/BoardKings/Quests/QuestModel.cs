@@ -74,6 +74,14 @@ namespace BoardKings.Quests
                 QuestDataChangedSignal.Dispatch();
         }
 
+        // a quest added to the current ones (in place of the building's quest before it)
+        public void AddBuildingUpdateData(BuildingUpgradeData buildingUpgradeData)
+        {
+            SetBuildingUpgradeData(CopyBuildingUpgradeData()
+                .Where(data => data.BuildingIndexToUpgrade != buildingUpgradeData.BuildingIndexToUpgrade)
+                .Concat(new[] { buildingUpgradeData }).ToArray());
+        }
+
         public BuildingUpgradeData[] CopyBuildingUpgradeData()
         {
             if (!HasQuestData)
