@@ -46,6 +46,9 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<NewMayorBunnyView>().To<NewMayorBunnyMediator>();
 			mediationBinder.Bind<PoliceChiefDependencyBunnyView>().To<PoliceChiefDependencyBunnyMediator>();
 			mediationBinder.Bind<QuestBunniesManagerView>().To<QuestBunniesManagerMediator>();
+			// the police chief's refresh offer (its bubble over the chief, Quests/PoliceChiefBunnyQuest): buypolicerefreshoffer
+			injectionBinder.Bind<PoliceRefreshOfferPurchasedSignal>().ToSingleton();
+			mediationBinder.Bind<PoliceBunnyQuestView>().To<PoliceBunnyQuestMediator>();
 			injectionBinder.Bind<ITownHallService>().To<TownHallService>().ToSingleton();
 			injectionBinder.Bind<IEnergyModel>().To<EnergyModel>().ToSingleton();
 			injectionBinder.Bind<UpgradePerkSelectedSignal>().ToSingleton();
