@@ -98,6 +98,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
             { ServerEndpointsConsts.MISSIONS_LOGIN, Answer<ServerRequestMissionsLogin>((server, request) => ((IMockMissionsServer)server).MockMissionsLogin(request)) },
             { ServerEndpointsConsts.SPIN_MISSION_WHEEL, Answer<ServerRequestSpinMissionWheel>((server, request) => ((IMockMissionsServer)server).MockSpinMissionWheel(request)) },
+            { ServerEndpointsConsts.BUY_QUEST_ITEMS, Answer<BoardKings.Layouts.ServerRequestBuyQuestItems>((server, request) => ((MockServer)server).MockBuyQuestItems(request)) },
+            { ServerEndpointsConsts.LAYOUT_TRANSITION, Answer<BoardKings.Layouts.ServerRequestLayoutTransition>((server, request) => ((MockServer)server).MockLayoutTransition(request)) },
         };
 
         public RequestResponseBusMock(IMockServer mockServer, string url, byte[] serializedRequest, Dictionary<string, string> headers)
