@@ -6,6 +6,7 @@ using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,13 +64,17 @@ namespace BoardKings.Tests
 			return steps != 0;
 		}
 
-		// rolls until the throw that lands on a tile that matches (the throws before, six steps each)
+		// on the other board, rolls until the throw that lands on a tile that matches (the throws before land on its cash and key
+		// tiles)
 		private static void RollTo(GameRun run, Func<int, bool> tile)
 		{
 			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
 			while (!DiceTo(run, tile))
 			{
 				int from = player.CurrentOnBoardIndex;
+				int farthest = Enumerable.Range(1, 12).Last(step => remote[(from + step) % remote.Count].Type == MingleTileType.Cash || remote[(from + step) % remote.Count].Type == MingleTileType.Key);
+				DiceTo(run, at => at == (from + farthest) % remote.Count);
 				run.Click(EngageButton);
 				FramesUntil(run, () => player.CurrentOnBoardIndex != from && !player.IsMoving);
 				run.Frames(100);
@@ -192,6 +197,53 @@ namespace BoardKings.Tests
 
 			Assert.Equal(visitor, Text(Sign + "Owner"));
 			Assert.Equal(visitor, run.Get<IBoardModel>().BoardOwner.Name);
+			NoException(run);
+		}
+
+		// three buildings raised a level (job C1), so that the other board (the mock's copy) has damage, destroy and occupy tiles,
+		// and the train taken to it
+		private static GameRun StartToBoardWithBuildings()
+		{
+			var run = Start();
+			for (int i = 0; i < 3; i++)
+			{
+				run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
+				run.Frames(60);
+			}
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			return run;
+		}
+
+		// D2: on the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
+		// ends it: the building is levelled and the mock's bonus paid. A roll onto the train station takes the player home.
+		[Fact]
+		public void DestroyingABuildingOnTheOtherBoardAndGoingHome()
+		{
+			var run = StartToBoardWithBuildings();
+			var board = run.Get<IBoardModel>();
+			var player = run.Get<IPlayerModel>();
+			var remote = board.CurrenMingleTileTypeDistribution;
+			int destroy = Enumerable.Range(0, remote.Count).Single(tile => remote[tile].Type == MingleTileType.Destroy);
+			BuildingData building = board.GetAttachedBuilding((byte)destroy).BuildingData;
+			Assert.NotEqual(0, building.Level);
+
+			RollTo(run, tile => tile == destroy);
+			// the tap counts once the camera has come to the mini game
+			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
+			run.Click("Game/UICanvas/_miniGameUI");
+			FramesUntil(run, () => building.Level == 0);
+
+			Assert.True(run.Logged("Comms: Sending throwdiceother"));
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
+			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") == null);
+			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
+			FramesUntil(run, () => board.IsOwnBoard);
+			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
 			NoException(run);
 		}
 	}
