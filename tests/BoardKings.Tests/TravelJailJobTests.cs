@@ -246,5 +246,29 @@ namespace BoardKings.Tests
 			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
 			NoException(run);
 		}
+
+		// D3: on the other board, a roll onto the piggy bank's tile swings the hammer over it; a tap sends piggybankminigame with the
+		// hammer's aim, and the keys that the mock answers reach the player when the hammer hits.
+		[Fact]
+		public void SmashingThePiggyBankTakesItsKeys()
+		{
+			var run = StartToTrain();
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.PiggyBank);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+			run.Frames(60);
+			string ui = Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform);
+			long keys = player.Keys;
+
+			run.Click(ui);
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
+
+			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
+			NoException(run);
+		}
 	}
 }
