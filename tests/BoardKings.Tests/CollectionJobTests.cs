@@ -4,6 +4,9 @@ using BoardKings.Game.ServerMock.Server;
 using BoardKings.Gatcha;
 using BoardKings.Inventory;
 using BoardKings.Player;
+using BoardKings.StickerSystem;
+using BoardKings.StickerSystem.Services;
+using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
 
@@ -81,6 +84,52 @@ namespace BoardKings.Tests
 
 			Assert.False(run.Logged("Comms: Sending setappearance"));
 			Assert.False(Shown("Game/UICanvas/InventoryPanel"));
+		}
+
+		// F2: the startup logs in to the sticker book after the tutorial's skip (stickerbooklogin): the mock's album is the active one, its
+		// stickers are in the book as the mock owns them, and its duplicates are ready to trade.
+		[Fact]
+		public void TheStartupLogsInToTheStickerBook()
+		{
+			var run = StartOnTheBoard();
+
+			var service = run.Get<IStickerBookService>();
+			var book = run.Get<IStickerBookModel>();
+			Assert.True(run.Logged("Comms: Sending stickerbooklogin"));
+			Assert.True(service.IsStickerBookActive);
+			Assert.True(service.IsInteractable);
+			Assert.Equal("Album_1", service.ActiveAlbumId);
+			Assert.Equal(6, book.Map.GetStickersOfAlbumId("Album_1").Count);
+			Assert.Equal(3, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
+			Assert.True(run.Get<IStickerBookDuplicatesModel>().IsTradeAvailable("Album_1"));
+			Assert.False(service.IsTradingLocked);
+		}
+
+		// F3: the album's duplicates selected (a sticker's last card is never selected) and traded: the mock converts their four stars into
+		// its four-star tier's gems, and the traded cards leave the book.
+		[Fact]
+		public void TradingDuplicateStickersGivesTheirTiersGems()
+		{
+			var run = StartOnTheBoard();
+			var duplicates = run.Get<IStickerBookDuplicatesModel>();
+			var book = run.Get<IStickerBookModel>();
+			int gems = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency;
+
+			duplicates.SelectSticker("S1_1");
+			duplicates.SelectSticker("S1_1");
+			duplicates.SelectSticker("S1_1");
+			duplicates.SelectSticker("S1_2", true);
+			duplicates.SelectSticker("S2_1");
+			Assert.Equal(4, duplicates.TotalSelectedStars);
+			bool traded = false;
+			run.Get<IStickerBookUpdater>().ExchangeSelectedDuplicates().Then(result => traded = result.Resource.PremiumCurrency == 10);
+			WaitFor(run, () => traded);
+
+			Assert.True(run.Logged("Comms: Sending stickerbookexchange"));
+			Assert.Equal(gems + 10, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency);
+			Assert.Equal(1, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
+			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
+			Assert.Equal(1, book.Map.GetStickerById("S2_1").Definition.AmountOwned);
 		}
 	}
 }

@@ -6,12 +6,11 @@ using MideRel.Configuration.Concrete;
 using MideRel.Configuration.Data;
 using MideRel.Configuration.Interfaces;
 using strange.extensions.injector.impl;
-using StickerSystem.Services;
 using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The sticker book's models (jobs F3, F4), made and injected as the game context binds them.
+	// The sticker book's models (job F4), made and injected as the game context binds them.
 	public class FeatureTests
 	{
 		private readonly InjectionBinder _binder = new InjectionBinder();
@@ -24,7 +23,6 @@ namespace BoardKings.Tests
 			_binder.Bind<IConfigurationManager>().ToValue(new ConfigurationManager(configurationSettings));
 			_binder.Bind<IBKLoggingService>().To<BKLoggingService>().ToSingleton();
 			_binder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
-			_binder.Bind<StickerBookDuplicatesModel>().ToSingleton();
 		}
 
 		private static StickerDefinition Sticker(string id, StickerRarityType rarity, int owned)
@@ -43,32 +41,6 @@ namespace BoardKings.Tests
 				}
 			});
 			return model;
-		}
-
-		// F3: the selected duplicates are traded for the highest star tier they reach, with the fewest stickers.
-		[Fact]
-		public void SelectedDuplicatesTradeForTheHighestTierTheirStarsReach()
-		{
-			Book(new StickerSetDefinition
-			{
-				SetId = "set",
-				Stickers = new List<StickerDefinition> { Sticker("x", StickerRarityType.Star_3, 2), Sticker("y", StickerRarityType.Star_2, 3), Sticker("z", StickerRarityType.Star_1, 1) }
-			});
-			var duplicates = _binder.GetInstance<StickerBookDuplicatesModel>();
-			duplicates.Initialize("album", new Dictionary<int, BKResource> { { 3, new BKResource { Cash = 100 } }, { 5, new BKResource { Cash = 300 } } }, true);
-
-			duplicates.SelectSticker("x");
-			duplicates.SelectSticker("x"); // the last card of a sticker is never traded
-			duplicates.SelectSticker("y", true);
-			duplicates.SelectSticker("z"); // no duplicate
-
-			Assert.Equal(7, duplicates.TotalSelectedStars);
-			var result = duplicates.GetCurrentConversionResult();
-			Assert.Equal(5, result.Tier.Stars);
-			Assert.Equal(300, result.Tier.Resource.Cash);
-			Assert.Equal(1, result.StickerAmountsByIdMap["x"]);
-			Assert.Equal(1, result.StickerAmountsByIdMap["y"]);
-			Assert.True(duplicates.IsTradeAvailable("album"));
 		}
 
 		// F4: only completed sets whose prize is pending (and has resources) wait to be claimed.
