@@ -7,9 +7,9 @@ namespace BoardKings.Game.Configuration
 	// The admin (cheat) panel: the main panel's secret button toggles it unless FeatureFlagsModel.NoAdmin (MainPanelMediator);
 	// its proxy holds the sub-panels: the next throw's dice, the player's resources (set through the server), time speed,
 	// the camera, a rewarded video, a simulated news item, the startup command to fail, misc.
-	// Not bound: ThemeAdminPanelMediator (ThemeChangeSignal has no listener), StickerBookAdminPanelMediator (IStickerBookService is not in yet),
+	// Not bound: ThemeAdminPanelMediator (ThemeChangeSignal has no listener), StickerBookAdminPanelMediator (its view is not in the admin proxy),
 	// FacebookFailSimulatorPanelMediator (nothing reads IFacebookOverrideModel), TrialBundleUpdatePanelMediator (its bundle signals have no listener),
-	// MissionQuestAdminPanelMediator (IMissionQuestService's MissionQuestService needs IStickerBookService).
+	// MissionQuestAdminPanelMediator (MissionQuestService's IPlatformersService needs LandmarkService's IAutoPlaceLandmarksService, out).
 	public partial class BKGameContext
 	{
 		partial void BindAdmin()
