@@ -2,6 +2,10 @@ using Assets.Scripts.GUI;
 using BoardKings.Dice.Commands;
 using BoardKings.Dice.Signals;
 using BoardKings.EngageButton;
+using BoardKings.FreeEconomyTimersPanel;
+using BoardKings.FreeEconomyTimersPanel.Signals;
+using BoardKings.Game.Signals;
+using BoardKings.GUI.Popup;
 using BoardKings.GUI.MainPanel;
 using BoardKings.GUI.Signals;
 using BoardKings.Player.Commands;
@@ -27,6 +31,16 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<ResponseTransitionDiceThrowSignal>().To<ResponseTransitionDiceThrowCommand>();
 			commandBinder.Bind<StartTransitionDiceFlowSignal>().To<TransitionDiceFlowCommand>();
 			commandBinder.Bind<TransitionMovePlayerSignal>().To<TransitionMovePlayerCommand>();
+
+			// the free economy's perk timers (StartPerksTimersCommand starts their service at the startup): the engage button's timer
+			// button, the timers panel and the perks popup. Nothing in the sources gives the service its timers (PerksTimersService.Initialize
+			// has no caller and the login answer has no perk timers), so no timer starts, shows or ends.
+			injectionBinder.Bind<FreeEconomyTimersPanelVisibilityChangingSignal>().ToSingleton();
+			injectionBinder.Bind<OnPerksAnimationEndedSignal>().ToSingleton();
+			injectionBinder.Bind<OnPerksPopupInitializedSignal>().ToSingleton();
+			mediationBinder.Bind<FreeEconomyPerksTimerButtonView>().To<FreeEconomyPerksTimerButtonMediator>();
+			mediationBinder.Bind<FreeEconomyTimersPanelView>().To<FreeEconomyTimersPanelMediator>();
+			mediationBinder.Bind<PopupFreeEconomyPerksView>().To<PopupFreeEconomyPerksMediator>();
 
 			mediationBinder.Bind<MainPanelView>().To<MainPanelMediator>();
 

@@ -22,11 +22,12 @@ namespace BoardKings.Game.Configuration
 	// PostLoginCommand (BKGameContext.Login.cs), then post-login: the current board's buildings fetched and awaited, the friends'
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
-	// the board), PostLoginAnalytics (it reads the inventory that the board's login fills), WaitForOpenningSequence (the board built and
+	// the board), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads the inventory
+	// that the board's login fills), WaitForOpenningSequence (the board built and
 	// its opening played) and StartupSequenceComplete (the loading at 100 %).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup
+	// SetLayoutQuestCutscene, NavigationButtonSetup (NavigationService waits for the sticker book service); StickerBookSetup, StorytellerSetup
 	// and RequestMissionsLogin wait for the sticker book service; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
@@ -72,6 +73,7 @@ namespace BoardKings.Game.Configuration
 				.To<SpecialOfferSetUpCommand>()
 				.To<InitializeTrialCommand>()
 				.To<CheckStartTutorialCommand>()
+				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()
