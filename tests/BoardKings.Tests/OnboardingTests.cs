@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.External.Facebook;
 using BoardKings.Game;
 using BoardKings.Game.Communication;
+using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
@@ -116,12 +117,16 @@ namespace BoardKings.Tests
 		}
 
 		// The game's own tutorial settings as CheckStartTutorialCommand reads them (the shipped configuration skips the tutorial);
-		// the first start plays the tutorial from the given step (-1: from the saved step, the first for a new player).
+		// the first start plays the tutorial from the given step (-1: from the saved step, the first for a new player). The cash
+		// tutorial's prices (the first quest's 390 cash: 13 tiles passed at 30) are those of the gains before the progression
+		// changes, which the mock's own throws give (the feature flag PreProgressionChanges, which the tutorial's mock reads).
 		private static GameRun StartTutorial(int fromStep, Func<GameRun, bool> until)
 		{
 			var tutorial = ConfigurationSettings.Instance.Data.GetConfigurable<TutorialConfiguration>();
+			var flags = ConfigurationSettings.Instance.Data.GetConfigurable<FeatureFlagsConfiguration>();
 			tutorial.SkipTutorial = false;
 			tutorial.StartTutorialStepNumber = fromStep;
+			flags.PreProgressionChanges = true;
 			try
 			{
 				var run = GameRun.Start(60);
@@ -132,6 +137,7 @@ namespace BoardKings.Tests
 			{
 				tutorial.SkipTutorial = true;
 				tutorial.StartTutorialStepNumber = -1;
+				flags.PreProgressionChanges = false;
 			}
 		}
 
@@ -177,6 +183,43 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find(popup));
 			Assert.Equal("Tester", run.Get<ITutorialModel>().TutorialState.ChosenPlayerName);
 			Assert.Equal("Tester", run.Get<IPlayerModel>().Name);
+		}
+
+		private static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		// A4: the tutorial from its start: the avatar chosen, the engage button rolls the tutorial server's baked throws, the bubble
+		// that the tutorial shows is bought (the first house, the police station, the town hall's first level: build), the first
+		// visitors come, the train takes the player to a remote board (gotoboard) whose rolls (throwdiceother) land on an occupy mini
+		// game (its UI clicked) and home again, where the town hall is built. The tutorial then waits on the piggy bank's step.
+		[Fact]
+		public void TheTutorialPlaysFromTheAvatarChoiceToTheTownHall()
+		{
+			const string quests = "Game/UICanvas/QuestPanel";
+			var run = StartTutorial(-1, r => GameObject.Find("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select") != null);
+			run.Frames(60);
+			run.Click("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select");
+			var tutorial = run.Get<ITutorialModel>().TutorialState;
+			for (int i = 0; i < 60 && tutorial.CurrentStepNumber < 13; i++)
+			{
+				// a roll, a walk or a camera move of the tutorial's takes its time
+				run.Frames(300);
+				var buy = GameObject.Find(quests) == null ? null : GameObject.Find(quests).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "BuyButton" && b.interactable);
+				if (buy != null) run.Click(PathOf(buy.transform));
+				else if (GameObject.Find("Game/UICanvas/_miniGameUI") != null) run.Click("Game/UICanvas/_miniGameUI");
+				else run.Click("Game/UICanvas/EngageButton");
+			}
+
+			Assert.Equal(13, tutorial.CurrentStepNumber);
+			Assert.True(run.Logged("TutorialServer: Sending gotoboard"));
+			Assert.True(run.Logged("TutorialServer: Sending throwdiceother"));
+			var board = MockServerPlayerData.GetPlayerData("tutorial_player").BoardData;
+			Assert.Equal(1, board.Buildings[TutorialConsts.FIRST_BUILDING_INDEX].Level);
+			Assert.Equal(1, board.Buildings[4].Level);
+			Assert.Equal(1, board.Buildings[0].Level);
+			Assert.True(run.Get<IPlayerModel>().IsOnTutorial);
 		}
 	}
 }

@@ -16,23 +16,6 @@ namespace BoardKings.Tests
 	// Quests and tutorial (jobs A4, C1).
 	public class QuestTutorialTests
 	{
-		// A4: the tutorial's mock server hands out the cash tutorial's baked answers step by step, in its step packs' order.
-		[Fact]
-		public void TutorialSequenceAnswersTheFirstRollWithDiceToItsTileAndRefusesAnotherKindOfRequest()
-		{
-			var sequence = TutorialResponsesGenerator.GenerateCashTutorialSequence();
-
-			BakedUpgradeResponse upgrade;
-			BakedThorwResponse roll;
-			Assert.Equal(SequenceProgressResultType.Invalid, sequence.TryProgressTutorialSequence(out upgrade));
-			Assert.Equal(SequenceProgressResultType.Ok, sequence.TryProgressTutorialSequence(out roll));
-
-			var board = new BoardData();
-			board.Tiles.AddRange(Enumerable.Range(0, 20).Select(i => new PathTileData()));
-			roll.PreProcess(new MockServerPlayerData { PlayerData = new PlayerData { CurrentTile = 18 }, BoardData = board }, null);
-			Assert.Equal(new byte[] { 6, 6, 5 }, roll.DiceResults);
-		}
-
 		// C1: a building quest is affordable at its sale price only while the player stands at that building.
 		[Fact]
 		public void QuestSalePriceCountsOnlyAtTheBuildingThePlayerStandsOn()

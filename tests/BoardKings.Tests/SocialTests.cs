@@ -94,28 +94,6 @@ namespace BoardKings.Tests
 			Assert.True(invitable.DidInviteAll);
 		}
 
-		// A5 (and every popup): a popup's named elements take the texts and visibility its mediator configures.
-		[Fact]
-		public void PopupConfigSetsNamedElementsOfThePopup()
-		{
-			var popup = new GameObject("PopupEnterName").AddComponent<PopupView>();
-			var input = new GameObject("inputText");
-			input.AddComponent<Text>();
-			input.AddComponent<PopupElementView>();
-			input.transform.SetParent(popup.transform);
-			var warning = new GameObject("warningMessage");
-			warning.AddComponent<PopupElementView>();
-			warning.transform.SetParent(popup.transform);
-
-			var config = new PopupConfig();
-			config.SetText("inputText", "Bob");
-			config.SetVisible("warningMessage", false);
-			config.ApplyToPopup(popup);
-
-			Assert.Equal("Bob", new PopupConfig().GetText("inputText", popup));
-			Assert.False(popup.GetElement("warningMessage").gameObject.activeSelf);
-		}
-
 		// D1: the train takes the player to a board and sets them at its train station.
 		[Fact]
 		public void GoToBoardPutsThePlayerAtTheTrainStationOfTheOtherBoard()

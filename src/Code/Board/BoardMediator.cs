@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
@@ -48,6 +49,14 @@ namespace BoardKings.Board
 			BoardBuilderService.CalibrateBoardPositionAndSize();
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
+			StartCoroutine(FinishCreation());
+		}
+
+		// the building tiles load their models meanwhile: the creation finishes on the next frame (those that wait on it, as the
+		// return to the own board, listen once they have asked for the board)
+		private IEnumerator FinishCreation()
+		{
+			yield return null;
 			BoardCreationFinishedSignal.Dispatch();
 		}
 	
