@@ -71,7 +71,7 @@ namespace BoardKings.Game.ServerMock.Server
 
         public virtual ServerResponseBuildingUpgrade MockUpgrade(ServerRequestBuildingUpgrade buildingData)
 		{
-			return InternalUpgrade(buildingData);
+			return PendLevelUpPerks(InternalUpgrade(buildingData));
 		}
 
         protected ServerResponseBuildingUpgrade InternalUpgrade(ServerRequestBuildingUpgrade buildingData, List<BuildingUpgradeData> newQuests = null)
@@ -213,6 +213,7 @@ namespace BoardKings.Game.ServerMock.Server
             if (responseData.LandedBuilding == BuildingType.Airport)
             {
                 responseData.RandomDestination = FakeFacebook.Friends.GetRandom();
+                responseData.RevengeList = GetRevengeList();
             }
 
             else if (responseData.LandedBuilding == BuildingType.Gatcha)
@@ -298,6 +299,7 @@ namespace BoardKings.Game.ServerMock.Server
                 Quests = _playerData.CurrentQuests,
                 ServerTimestamp = GetCurrentServerTimestampInTicks(),
                 RemoteBoardOwner = _playerData.PlayerData.IsInJail ? _playerData.PlayerData : null,
+                UpgradePerkPopupData = _playerData.PendingPerks,
                 RemoteBoardTileData = _playerData.PlayerData.IsInJail ? _playerData.CurrentMingleTileDistribution : null,
                 CarrotKingPlayer = _playerData.CarrotKingPlayer,
                 RollsToUnlockKing = _playerData.RollsToUnlockSteal,
@@ -314,7 +316,8 @@ namespace BoardKings.Game.ServerMock.Server
 				AnalyticsProperties = propeties,
                 TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
                 InviteMetaData = GetInviteMetaData(),
-                FriendshipPrizeData = GetFriendsData().Prizes
+                FriendshipPrizeData = GetFriendsData().Prizes,
+                News = GetVisitNews()
 
             };
 
