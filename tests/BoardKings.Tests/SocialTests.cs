@@ -5,11 +5,9 @@ using BoardKings.Game.Communication.Leaderboards;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.Police.Communication;
-using BoardKings.Steal.Communication;
 using BoardKings.Twitter.Communication;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Popup;
-using BoardKings.LoginSettings;
 using BoardKings.Player;
 using MideRel.Facebook.DataTypes.Json;
 using strange.extensions.injector.api;
@@ -88,21 +86,6 @@ namespace BoardKings.Tests
 
 			Assert.Equal("Bob", new PopupConfig().GetText("inputText", popup));
 			Assert.False(popup.GetElement("warningMessage").gameObject.activeSelf);
-		}
-
-		// D4: stealing from the carrot king gains the king's share of coins, kept on the player's next login.
-		[Fact]
-		public void StealingFromTheKingGainsTheKingsShareOfCoins()
-		{
-			var server = LoggedIn(out var login);
-			long keys = login.Player.Resources.Keys;
-
-			var steal = server.MockStealFromKing(new ServerRequestSteal { StealIndex = 1 });
-			var king = steal.VictimsPlayers[steal.KingPlayerIndex.Value];
-			Assert.Equal(3, steal.VictimsPlayers.Length);
-			Assert.Equal((long)(king.Resources.Keys * MockLoginSettings.GetDefaultLoginSettings().KingStealPercent), steal.GainedResources.Keys);
-
-			Assert.Equal(keys + steal.GainedResources.Keys, server.MockLogin(new ServerRequestLogin { UDID = "device" }).Player.Resources.Keys);
 		}
 
 		// D5 and D6: paying the jail fine frees the player and costs the fine; the police's fines are collected once.

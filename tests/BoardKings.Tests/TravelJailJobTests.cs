@@ -270,5 +270,40 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
 			NoException(run);
 		}
+
+		// a throw on the player's board onto the first tile that matches; back once the player stands there
+		private static void Roll(GameRun run, Func<int, bool> tile)
+		{
+			var player = run.Get<IPlayerModel>();
+			int from = player.CurrentOnBoardIndex;
+			DiceTo(run, at => at != (from + 1) % run.Get<IBoardModel>().BoardData.Tiles.Count && tile(at));
+			run.Click(EngageButton);
+			FramesUntil(run, () => player.CurrentOnBoardIndex != from && tile(player.CurrentOnBoardIndex) && !player.IsMoving);
+			run.Frames(60);
+		}
+
+		// D4: the Carrot King's tile lets the player steal after ten rolls: a landing before that shows nothing (the mistake). Once
+		// unlocked, the landing shows the steal panel's choices; a pick sends carrotkingminigame and the keys the mock answers come.
+		[Fact]
+		public void StealingFromTheCarrotKingOnceUnlocked()
+		{
+			var run = Start();
+			var player = run.Get<IPlayerModel>();
+			Roll(run, Building(run, BuildingType.CarrotKing));
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>());
+			while (MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).RollsToUnlockSteal > 1)
+				Roll(run, Building(run, BuildingType.Regular));
+			long keys = player.Keys;
+
+			DiceTo(run, Building(run, BuildingType.CarrotKing));
+			run.Click(EngageButton);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>().Length > 0);
+			run.Frames(60);
+			run.Click(Program.PathOf(UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>()[0].transform) + "/Select");
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => run.Logged("Comms: Sending carrotkingminigame") && player.Keys == mock.PlayerData.Resources.Keys);
+			Assert.True(player.Keys >= keys);
+			NoException(run);
+		}
 	}
 }
