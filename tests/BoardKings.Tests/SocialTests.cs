@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using BoardKings.External.Facebook.Data;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
-using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard.Communication;
-using BoardKings.Police.Communication;
 using BoardKings.Twitter.Communication;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Popup;
@@ -28,19 +26,6 @@ namespace BoardKings.Tests
 			var binder = new InjectionBinder();
 			binder.Bind<T>().To<TImpl>().ToSingleton();
 			return binder.GetInstance<T>();
-		}
-
-		// the mock server after the default player's login, and that login's answer
-		private static MockServer LoggedIn(out ServerResponseLogin login)
-		{
-			PlayerPrefs.DeleteAll();
-			MockServerPlayerData.ClearPlayerData("default dana");
-			var binder = new InjectionBinder();
-			binder.Bind<IInjectionBinder>().ToValue(binder);
-			var server = new MockServer();
-			binder.injector.Inject(server);
-			login = server.MockLogin(new ServerRequestLogin { UDID = "device" });
-			return server;
 		}
 
 		// D11: friends already invited are not offered again on the next load; all invited once none is left.
@@ -86,23 +71,6 @@ namespace BoardKings.Tests
 
 			Assert.Equal("Bob", new PopupConfig().GetText("inputText", popup));
 			Assert.False(popup.GetElement("warningMessage").gameObject.activeSelf);
-		}
-
-		// D5 and D6: paying the jail fine frees the player and costs the fine; the police's fines are collected once.
-		[Fact]
-		public void JailFineIsPaidOnceAndCollectedOnce()
-		{
-			var server = LoggedIn(out var login);
-			var resources = login.Player.Resources;
-			var fine = login.Player.CurrentJailFine;
-
-			var paid = server.MockPayJailFine(new ServerRequestPayJailFine());
-			Assert.Equal(resources - fine, paid.CurrentResources);
-
-			var collected = server.MockCollectJailFine(new BaseServerRequest());
-			Assert.Equal(fine, collected.GainedJailFineResources);
-			Assert.Equal(resources, collected.CurrentResources);
-			Assert.True(server.MockCollectJailFine(new BaseServerRequest()).GainedJailFineResources.IsZero);
 		}
 	}
 }

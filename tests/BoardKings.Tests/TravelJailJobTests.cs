@@ -305,5 +305,31 @@ namespace BoardKings.Tests
 			Assert.True(player.Keys >= keys);
 			NoException(run);
 		}
+
+		// D6: the fine paid in D5 went to the board's owner (the mock's board is the player's own copy): the next throw at home tells
+		// the fines to collect, and the police station's jail fine bubble shows them; its button sends collectjailfine and the
+		// coins come.
+		[Fact]
+		public void CollectingTheJailFinesOfThePlayersPolice()
+		{
+			var run = StartToJail();
+			var player = run.Get<IPlayerModel>();
+			long fine = player.JailFine.Keys;
+			run.Click(Jail + "PayFine");
+			FramesUntil(run, () => !player.IsInJail && run.Get<IBoardModel>().IsOwnBoard);
+			run.Frames(200);
+			Roll(run, Building(run, BuildingType.Regular));
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.Quests.JailFineQuestView>() != null);
+			string bubble = Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.JailFineQuestView>().transform);
+			Assert.Equal(fine, player.JailFinesReceived.Keys);
+			long keys = player.Keys;
+
+			run.Click(bubble + "/BuyButton");
+			FramesUntil(run, () => player.Keys == keys + fine);
+
+			Assert.True(run.Logged("Comms: Sending collectjailfine"));
+			Assert.Equal(MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys, player.Keys);
+			NoException(run);
+		}
 	}
 }
