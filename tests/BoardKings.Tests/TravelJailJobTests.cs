@@ -64,8 +64,7 @@ namespace BoardKings.Tests
 			return steps != 0;
 		}
 
-		// on the other board, rolls until the throw that lands on a tile that matches (the throws before land on its cash and key
-		// tiles)
+		// on the other board, rolls until the throw that lands on a tile that matches (the throws before land on its cash tiles)
 		private static void RollTo(GameRun run, Func<int, bool> tile)
 		{
 			var player = run.Get<IPlayerModel>();
@@ -73,7 +72,7 @@ namespace BoardKings.Tests
 			while (!DiceTo(run, tile))
 			{
 				int from = player.CurrentOnBoardIndex;
-				int farthest = Enumerable.Range(1, 12).Last(step => remote[(from + step) % remote.Count].Type == MingleTileType.Cash || remote[(from + step) % remote.Count].Type == MingleTileType.Key);
+				int farthest = Enumerable.Range(1, 12).Last(step => remote[(from + step) % remote.Count].Type == MingleTileType.Cash);
 				DiceTo(run, at => at == (from + farthest) % remote.Count);
 				run.Click(EngageButton);
 				FramesUntil(run, () => player.CurrentOnBoardIndex != from && !player.IsMoving);
@@ -124,7 +123,7 @@ namespace BoardKings.Tests
 
 		// a landing on the police station places a cop on a tile of the board (job C5); the train goes to the mock's board (a copy of the
 		// player's, with that cop), and a roll there onto the cop's tile jails the player: the jail panel shows the fine
-		private static GameRun StartToJail()
+		private static GameRun StartToJail(bool spend = false)
 		{
 			var run = Start();
 			var player = run.Get<IPlayerModel>();
@@ -132,6 +131,7 @@ namespace BoardKings.Tests
 			run.Click(EngageButton);
 			FramesUntil(run, () => Building(run, BuildingType.Police)(player.CurrentOnBoardIndex) && !player.IsMoving);
 			run.Frames(200);
+			if (spend) run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
@@ -303,6 +303,23 @@ namespace BoardKings.Tests
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
 			FramesUntil(run, () => run.Logged("Comms: Sending carrotkingminigame") && player.Keys == mock.PlayerData.Resources.Keys);
 			Assert.True(player.Keys >= keys);
+			NoException(run);
+		}
+
+		// D5's mistake: with fewer coins than the fine (an upgrade bought with the coins and gems before the travel), the pay button
+		// sends nothing and the player stays in jail.
+		[Fact]
+		public void ThePayButtonWithTooFewCoinsLeavesThePlayerInJail()
+		{
+			var run = StartToJail(spend: true);
+			var player = run.Get<IPlayerModel>();
+			Assert.True(player.Keys < player.JailFine.Keys);
+
+			run.Click(Jail + "PayFine");
+			run.Frames(100);
+
+			Assert.False(run.Logged("Comms: Sending payjailfine"));
+			Assert.True(player.IsInJail);
 			NoException(run);
 		}
 
