@@ -11,7 +11,9 @@ using BoardKings.EngageButton;
 using BoardKings.External.Facebook;
 using BoardKings.Game.Session;
 using BoardKings.Multipliers.Signals;
+using BoardKings.Navigation;
 using BoardKings.Progression;
+using BoardKings.Promotion;
 using BoardKings.Services;
 using BoardKings.Tutorial;
 using BoardKings.Twitter.Popup;
@@ -166,6 +168,21 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find("Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)"));
 			Assert.Null(GameObject.Find(Popups + "Popup_OutOfGems(Clone)"));
 			Assert.False(run.Logged("Comms: Sending purchaseitembundle"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// E4 (its start): after the tutorial check the startup asks the mock for its promotions (promopopupsetup); the promotion manager
+		// holds the mock's promotion, with its bundle, for the startup's promotion chain, and the login gives no navigation offer.
+		[Fact]
+		public void TheStartupTakesTheMocksPromotions()
+		{
+			var run = GameRun.Start(600);
+
+			Assert.True(run.Logged("Comms: Sending promopopupsetup"));
+			var promotion = Assert.Single(run.Get<IPromotionManager>().SequentialPromotions);
+			Assert.Equal("mock_promotion", promotion.Data.PromoPopupID);
+			Assert.Equal(33, promotion.Data.ItemBundle.Items.Single().Amount);
+			Assert.Null(run.Get<INavigationService>().ActiveNavigationOffer);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

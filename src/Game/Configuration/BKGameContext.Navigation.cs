@@ -9,9 +9,8 @@ namespace BoardKings.Game.Configuration
 	// Navigating the HUD: the main menu button opens the side panel's main menu (and turns into its close and back button),
 	// whose buttons open the leaderboard, news, shop, quests, inventory, invite and settings; the background that highlights
 	// a view above the others. The bottom panel (BottomPanelMediator: the inventory, landmarks and missions bar) waits for the
-	// landmark service and the landmark and mission panels' signals. The navigation service (where a promotion's or a navigation
-	// offer's button leads: a shop section, a panel, a popup, a purchase, a URL) waits for the sticker book service
-	// (IStickerBookService, which no class implements yet), and so do the startup commands and the buttons that use it.
+	// landmark service and the landmark and mission panels' signals. The navigation service: where a promotion's or a navigation
+	// offer's button leads (a shop section, a panel, a popup, a purchase, a URL).
 	public partial class BKGameContext
 	{
 		partial void BindNavigation()

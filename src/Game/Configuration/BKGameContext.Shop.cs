@@ -59,7 +59,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<PopupOutOfGemsView>().To<PopupOutOfGemsMediator>();
 			mediationBinder.Bind<PopupOutOfCoinsView>().To<PopupOutOfCoinsMediator>();
 			mediationBinder.Bind<PopupJuiceOneClickBuyView>().To<PopupJuiceOneClickBuyMediator>();
-			// the one-click gems (or rolls) offer of NotEnoughGemsCommand waits for the sticker book service (IStickerBookService)
+			// the one-click gems (or rolls) offer of NotEnoughGemsCommand (the mock's shop has no one-click gems offer: the out-of-gems popup shows)
 			injectionBinder.Bind<IHyperPowerService>().To<HyperPowerService>().ToSingleton();
 			mediationBinder.Bind<PopupOneClickBuyView>().To<PopupOneClickBuyMediator>();
 

@@ -23,13 +23,14 @@ namespace BoardKings.Game.Configuration
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
 	// the board), the sticker book's login and storyteller (StickerBookSetup, StorytellerSetup: a player past the tutorial),
-	// StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads the inventory that the
-	// board's login fills), WaitForOpenningSequence (the board built and
+	// PromotionLogin (the mock's promotions for the promotion chain and the navigation offer), NavigationButtonSetup (the offer, if
+	// the login gives one), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads
+	// the inventory that the board's login fills), WaitForOpenningSequence (the board built and
 	// its opening played), StartupSequenceComplete (the loading at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the
 	// town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, NavigationButtonSetup; RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), InitializeCutsceneSubsystems,
+	// SetLayoutQuestCutscene, StartupPromotionChain (the layout quest service); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
@@ -76,6 +77,8 @@ namespace BoardKings.Game.Configuration
 				.To<CheckStartTutorialCommand>()
 				.To<BoardKings.StickerSystem.StickerBookSetupCommand>()
 				.To<BoardKings.StickerSystem.StorytellerSetupCommand>()
+				.To<PromotionLoginCommand>()
+				.To<NavigationButtonSetupCommand>()
 				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
 				.To<WaitForOpenningSequenceCommand>()
