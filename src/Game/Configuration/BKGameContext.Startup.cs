@@ -18,7 +18,7 @@ using strange.extensions.command.api;
 namespace BoardKings.Game.Configuration
 {
 	// The startup sequence: StartSignal runs its commands in order; a command that retains holds the sequence until it releases.
-	// Boot (the game settings, the configuration, the dev environment's choice, the resource providers), then pre-login, login and
+	// Boot (the game settings, the configuration, the dev environment's choice, the asset bundles' manifest, the resource providers), then pre-login, login and
 	// PostLoginCommand (BKGameContext.Login.cs), then post-login: the current board's buildings fetched and awaited, the friends'
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
@@ -26,7 +26,7 @@ namespace BoardKings.Game.Configuration
 	// its opening played), StartupSequenceComplete (the loading at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the
 	// town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
+	// Waiting for classes still out of the build: PromotionLogin, InitializeCutsceneSubsystems,
 	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
@@ -42,6 +42,7 @@ namespace BoardKings.Game.Configuration
 			var loadingService = injectionBinder.GetInstance<IBKLoadingService>();
 			loadingService.RegisterProgressUpdater<LoadGameSettingsCommand>();
 			loadingService.RegisterProgressUpdater<LoadConfigurationCommand>();
+			loadingService.RegisterProgressUpdater<AssetBundleManifestSetupCommand>();
 			loadingService.RegisterProgressUpdater<InitializeResourceProvidersCommand>();
 			loadingService.RegisterProgressUpdater<ResourcePredictPreloadCommand>();
 			loadingService.RegisterProgressUpdater<InitializeVideoRewardAdapterCommand>();
@@ -58,6 +59,7 @@ namespace BoardKings.Game.Configuration
 				.To<LoadGameSettingsCommand>()
 				.To<LoadConfigurationCommand>()
 				.To<WaitForSetUpDevEnvironmentCommand>()
+				.To<AssetBundleManifestSetupCommand>()
 				.To<InitializeResourceProvidersCommand>()
 				.To<ResourcePredictPreloadCommand>();
 			BindLoginSteps(sequence, loadingService);
