@@ -24,6 +24,7 @@ namespace BoardKings.Board
         bool IsOwnBoard { get; }
         int OwnProgressionLevel { get; }
         int ProgressionLevel { get; }
+        bool SetProgressionLevel(int level);
         int OwnBoardLevel { get; }
         string OwnLayoutId { get; }
         string LayoutId { get; }

@@ -25,6 +25,7 @@ namespace BoardKings.Board
         public OwnBoardDataInitializedSignal OwnBoardDataInitializedSignal { get; private set; }
 
         private BoardData _ownedBoard;
+        private int? _ownProgressionLevel;
         private PathTileViewData[] _pathTiles = new PathTileViewData[0];
         private IList<BuildingTileData> _buildingTiles = new List<BuildingTileData>();
         private IDictionary<byte, byte> _attachmentMap = new Dictionary<byte, byte>();
@@ -64,8 +65,16 @@ namespace BoardKings.Board
             }
         }
 
-        public int ProgressionLevel { get { return BoardData == null ? 0 : BuildingUtils.GetProgressionLevel(BoardData); } }
-        public int OwnProgressionLevel { get { return _ownedBoard == null ? 0 : BuildingUtils.GetProgressionLevel(_ownedBoard); } }
+        public int ProgressionLevel { get { return IsOwnBoard && _ownProgressionLevel.HasValue ? _ownProgressionLevel.Value : BoardData == null ? 0 : BuildingUtils.GetProgressionLevel(BoardData); } }
+        public int OwnProgressionLevel { get { return _ownProgressionLevel ?? (_ownedBoard == null ? 0 : BuildingUtils.GetProgressionLevel(_ownedBoard)); } }
+
+        // the server's progression level of the own board (a layout transition's answer), kept until the own board is applied again; true when it rose
+        public bool SetProgressionLevel(int level)
+        {
+            bool increased = level > OwnProgressionLevel;
+            _ownProgressionLevel = level;
+            return increased;
+        }
         public int BoardLevel { get { return BoardData == null ? 0 : BoardData.Level; } }
         public int OwnBoardLevel { get { return _ownedBoard == null ? 0 : _ownedBoard.Level; } }
         public int OwnBoardTileCount { get { return _ownedBoard == null ? 0 : _ownedBoard.Tiles.Count; } }
@@ -212,6 +221,7 @@ namespace BoardKings.Board
         public void ApplyOwnedBoard(BoardData ownedBoard)
         {
             _ownedBoard = ownedBoard;
+            _ownProgressionLevel = null;
             UpdateOccupiedCount(ownedBoard);
             OwnBoardDataInitializedSignal.Dispatch();
         }

@@ -26,6 +26,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IPlatformerProgressionProvider>().To<PlatformerProgressionProvider>().ToSingleton();
 			injectionBinder.Bind<IMissionQuestService>().Bind<IMissionQuestServiceUpdater>().To<MissionQuestService>().ToSingleton();
 			injectionBinder.Bind<IPerksTimersModel>().To<PerksTimersModel>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Layouts.ILayoutQuestService>().Bind<BoardKings.Layouts.ILayoutQuestServiceUpdater>().To<BoardKings.Layouts.LayoutQuestService>().ToSingleton();
+			injectionBinder.Bind<BoardKings.ProgressionMap.UnlockProgressionMapSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.LayoutTransition.Signals.LayoutLevelUpSignal>().ToSingleton();
 			injectionBinder.Bind<MissionQuestShowBarTimerSignal>().ToSingleton();
 			injectionBinder.Bind<MissionQuestFlowStartSignal>().ToSingleton();
 			injectionBinder.Bind<MissionQuestFlowEndedSignal>().ToSingleton();

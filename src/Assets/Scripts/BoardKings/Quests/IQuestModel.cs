@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Economy;
+using strange.extensions.signal.impl;
 
 namespace BoardKings.Quests
 {
@@ -27,6 +28,10 @@ namespace BoardKings.Quests
 		BuildingType ActiveProgressionDependency { get; }
 
 		BuildingUpgradeData ActiveProgressionQuest { get; }
+
+		Signal ActiveProgressionQuestChanged { get; }
+
+		BaseQuestData GetFirstQuestByType(QuestType questType);
 
 		int FixQuestsCount { get; }
 

@@ -28,5 +28,9 @@ namespace BoardKings.Dice.Communication
         public int? MissionEnergyBalance { get; set; }
         public List<int> MissionEnergyItems { get; set; }
         public List<int> MingleMissionEnergyItems { get; set; }
+        public int? NewQuestItemBalance { get; set; }
+        public BKResource? EndLayoutQuestPrice { get; set; }
+        public List<int> LocalQuestItemTiles { get; set; }
+        public List<int> MingleQuestItemTiles { get; set; }
     }
 }

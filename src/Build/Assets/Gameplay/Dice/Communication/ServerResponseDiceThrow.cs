@@ -53,6 +53,9 @@ namespace BoardKings.Dice.Communication
         public List<int> LocalRewardPackLocations { get; set; }
         public int? MissionEnergyBalance { get; set; }
         public List<int> MissionEnergyItems { get; set; }
+        public int? NewQuestItemBalance { get; set; }
+        public BKResource? EndLayoutQuestPrice { get; set; }
+        public List<int> LocalQuestItemTiles { get; set; }
 
         public override string ToString()
         {

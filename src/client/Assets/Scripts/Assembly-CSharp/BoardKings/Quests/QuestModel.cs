@@ -9,6 +9,7 @@ using BoardKings.Quests.Signals;
 using BoardKings.Timing;
 using System;
 using System.Linq;
+using strange.extensions.signal.impl;
 
 namespace BoardKings.Quests
 {
@@ -39,6 +40,9 @@ namespace BoardKings.Quests
         /// </summary>
         public BuildingUpgradeData ActiveProgressionQuest { get; private set; }
 
+        // dispatched when a new quest list changes the active progression quest (its last dependency done, the new layout's quest comes)
+        public Signal ActiveProgressionQuestChanged { get; } = new Signal();
+
         public int FixQuestsCount { get; private set; }
 
         public int ProgressionPercentage { get; private set; }
@@ -63,6 +67,7 @@ namespace BoardKings.Quests
 
             _upgradeDataByBuildingIndex = removeDuplicates.ToDictionary(data => data.BuildingIndexToUpgrade);
 
+            BuildingUpgradeData previousProgressionQuest = ActiveProgressionQuest;
             ActiveProgressionQuest = buildingUpgradeData.FirstOrDefault(quest => quest.QuestType == QuestType.Dependency);
 
             FixQuestsCount = CalculateFixQuestsAmount(buildingUpgradeData);
@@ -72,6 +77,13 @@ namespace BoardKings.Quests
 
             if (!silent)
                 QuestDataChangedSignal.Dispatch();
+            if (!silent && ActiveProgressionQuest != previousProgressionQuest)
+                ActiveProgressionQuestChanged.Dispatch();
+        }
+
+        public BaseQuestData GetFirstQuestByType(QuestType questType)
+        {
+            return BuildingUpgradesData.FirstOrDefault(quest => quest.QuestType == questType);
         }
 
         // a quest added to the current ones (in place of the building's quest before it)

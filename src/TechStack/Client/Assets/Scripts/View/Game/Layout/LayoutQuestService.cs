@@ -467,7 +467,7 @@ namespace BoardKings.Layouts
 
             int firstCollectibleTile = QuestCollectibleTiles.FirstOrDefault();
 
-            PathTileViewData pathTile = BoardModel.GetPathTile(firstCollectibleTile);
+            PathTileViewData pathTile = BoardModel.GetPathTile((byte)firstCollectibleTile);
             MoveCameraData brickCameraData = new MoveCameraData()
             {
                 LookAt = pathTile.Position,
@@ -476,7 +476,7 @@ namespace BoardKings.Layouts
 
             List<CutsceneActionBase> actionPlan = new List<CutsceneActionBase>()
             {   
-                new PanCameraCutsceneAction( trainWarpPosition, followBunny: true ),
+                new PanCameraCutsceneAction( trainWarpPosition ),
 
                 new StopBunnyMovementCutsceneAction( QuestBunnyType.Mayor ),
 
@@ -491,35 +491,29 @@ namespace BoardKings.Layouts
                 new MoveBunnyToLocationCutsceneAction(   QuestBunnyType.NewMayor,
                                                          mayorPosition + NEW_MAYOR_OFFSET,
                                                          mayorRotation,
-                                                         lookAtDestination: true,
-                                                         useUnpathableTiles: false,
-                                                         showBunny: true,
                                                          jumpDuration: NEW_MAYOR_JUMP_DURATION ),
 
-                new MoveCameraCutsceneAction(    mayorCameraData, merge: true ),
+                new MoveCameraCutsceneAction(    mayorCameraData, shouldWait: true ),
 
-                new TrainCutsceneAction( TrainCutsceneActionType.DepartLocal, merge: false , TrainDirectionType.Front, TrainSpeedType.Slow ),
+                new TrainCutsceneAction( TrainCutsceneActionType.DepartLocal, false, TrainDirectionType.Front, TrainSpeedType.Slow ),
 
                 new MoveBunnyToBunnyCutsceneAction( QuestBunnyType.Mayor, QuestBunnyType.NewMayor ),
 
                 new AnimateBunnyCutsceneAction( QuestBunnyType.NewMayor, BunnyAnimationType.Talk ),
                 
-                new BunnyTalkCutsceneAction( QuestBunnyType.NewMayor, DependencyBunnies.MayorChatType.CurrentLayout, merge: true ),
+                new BunnyTalkCutsceneAction( QuestBunnyType.NewMayor, DependencyBunnies.MayorChatType.CurrentLayout, shouldWait: true ),
 
-                QuestCollectibleTiles.IsNullOrEmpty() ? null : new MoveCameraCutsceneAction( brickCameraData, merge: true ),
+                QuestCollectibleTiles.IsNullOrEmpty() ? null : new MoveCameraCutsceneAction( brickCameraData, shouldWait: true ),
 
                 new DelayCutsceneAction(SHOW_BRICK_DELAY),
 
-                new ResetCameraCutsceneAction( modifyFov: false, merge: true ),
+                new ResetCameraCutsceneAction( shouldWait: true ),
 
                 new AnimateBunnyCutsceneAction( QuestBunnyType.NewMayor, BunnyAnimationType.Idle ),
 
                 new MoveBunnyToLocationCutsceneAction(   QuestBunnyType.Mayor,
                                                          mayorTargetPosition,
-                                                             mayorTargetRotation,
-                                                         lookAtDestination: false,
-                                                         useUnpathableTiles: true,
-                                                         showBunny: false ),
+                                                             mayorTargetRotation ),
             };
 
             return CutsceneSystem.PlayCutscene( actionPlan );
@@ -529,7 +523,7 @@ namespace BoardKings.Layouts
         {
             if ( response.NewQuests != null )
             {
-                QuestModel.SetBuildingUpgradeData( response.NewQuests.ToArray(), isFromLogin : false );
+                QuestModel.SetBuildingUpgradeData( response.NewQuests.ToArray() );
             }
 
             SetCutsceneSeen( false );
