@@ -98,13 +98,15 @@ namespace BoardKings.Tests
 		}
 
 		// D1: a roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
-		// train travels and the mock's board is built as the remote board, the player at its station, its owner on the sign.
+		// train travels and that player's board (the mock's) is built as the remote board, the player at its station, its owner on
+		// the sign.
 		[Fact]
 		public void TheTrainTakesThePlayerToTheRandomPlayersBoard()
 		{
 			var run = StartToTrain();
 			var board = run.Get<IBoardModel>();
 			Assert.True(board.IsOwnBoard);
+			string random = Text(Train + "RandomPlayer/Name");
 
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
@@ -112,8 +114,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending gotoboard"));
 			Assert.False(board.IsOwnBoard);
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
-			Assert.Equal(mock.AttackPlayerData.Name, Text(Sign + "Owner"));
-			Assert.Equal(board.BoardOwner.Name, mock.AttackPlayerData.Name);
+			Assert.Equal(random, Text(Sign + "Owner"));
+			Assert.Equal(random, board.BoardOwner.Name);
 			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
 			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
 			NoException(run);

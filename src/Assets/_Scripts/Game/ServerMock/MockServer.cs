@@ -214,6 +214,7 @@ namespace BoardKings.Game.ServerMock.Server
             {
                 responseData.RandomDestination = FakeFacebook.Friends.GetRandom();
                 responseData.RevengeList = GetRevengeList();
+                _playerData.PlayerMetaData.RandomAttackTarget = responseData.RandomDestination;
             }
 
             else if (responseData.LandedBuilding == BuildingType.Gatcha)

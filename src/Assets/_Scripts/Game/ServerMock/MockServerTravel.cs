@@ -8,10 +8,10 @@ using DataObjects.Player.Data.News;
 namespace BoardKings.Game.ServerMock.Server
 {
     /// <summary>
-    /// The mock server's visits to the saved player's board, which MockServer lacks: a new player's board has been visited by
-    /// the first mock player (FakeFacebook). The login's news tell each visit, the train's revenge list (a throw onto the train
-    /// station) holds the visitors, and a travel by revenge goes to the chosen visitor's board (the mock's boards are copies of
-    /// the player's own, as a random travel's).
+    /// The mock server's answers for travels, which MockServer lacks: a new player's board has been visited by the first mock
+    /// player (FakeFacebook). The login's news tell each visit and the train's revenge list (a throw onto the train station)
+    /// holds the visitors; that throw's random player is kept. A travel goes to the chosen player's board (the random player,
+    /// the visitor, or the friend of that Facebook id; the mock's boards are copies of the player's own).
     /// </summary>
     public partial class MockServer
     {
@@ -31,16 +31,18 @@ namespace BoardKings.Game.ServerMock.Server
             return GetRevengeList().Select(visitor => (BaseNewsItem)new BoardUnderAttackNewsItem(visitor) { When = now }).ToList();
         }
 
-        public ServerResponseGoToBoard MockGoToRevengeBoard(ServerRequestGoToBoard request)
+        public ServerResponseGoToBoard MockGoToChosenBoard(ServerRequestGoToBoard request)
         {
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
-            if (request.TravelToType != TravelType.Revenge || request.RevengeIndex == null)
+            BasePlayer target = request.TravelToType == TravelType.Revenge && request.RevengeIndex != null ? GetRevengeList()[request.RevengeIndex.Value]
+                : request.TravelToType == TravelType.Random ? _playerData.PlayerMetaData.RandomAttackTarget
+                : FakeFacebook.Friends.FirstOrDefault(friend => friend.FacebookId == request.FriendFBID);
+            if (target == null)
             {
                 return MockGoToBoard(request);
             }
-            BasePlayer revenge = GetRevengeList()[request.RevengeIndex.Value];
-            var visitor = new BasePublicPlayer(revenge, revenge.PublicPlayerId);
-            return InternalGoToBoard(request, null, null, new MinglePlayer(visitor, _playerData.PlayerData.Resources));
+            var owner = new BasePublicPlayer(target, target.PublicPlayerId ?? target.FacebookId);
+            return InternalGoToBoard(request, null, null, new MinglePlayer(owner, _playerData.PlayerData.Resources));
         }
     }
 }
