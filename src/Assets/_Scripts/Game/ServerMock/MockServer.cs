@@ -511,7 +511,7 @@ namespace BoardKings.Game.ServerMock.Server
 
         public virtual ServerResponseGoToBoard MockGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard)
         {
-            return InternalGoToBoard(serverRequestGoToBoard);
+            return InternalGoToBoard(serverRequestGoToBoard, null, null, ChosenBoardOwner(serverRequestGoToBoard));
         }
 
         protected ServerResponseGoToBoard InternalGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard, BoardData targetBoard = null, List<RemotePathTileData> targetBoardDistribution = null, MinglePlayer targetPlayer = null)

@@ -31,7 +31,8 @@ namespace BoardKings.Game.ServerMock.Server
             return GetRevengeList().Select(visitor => (BaseNewsItem)new BoardUnderAttackNewsItem(visitor) { When = now }).ToList();
         }
 
-        public ServerResponseGoToBoard MockGoToChosenBoard(ServerRequestGoToBoard request)
+        // the owner of the board that a travel goes to: the chosen player (none: the saved player's own)
+        private MinglePlayer ChosenBoardOwner(ServerRequestGoToBoard request)
         {
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
             BasePlayer target = request.TravelToType == TravelType.Revenge && request.RevengeIndex != null ? GetRevengeList()[request.RevengeIndex.Value]
@@ -39,10 +40,10 @@ namespace BoardKings.Game.ServerMock.Server
                 : FakeFacebook.Friends.FirstOrDefault(friend => friend.FacebookId == request.FriendFBID);
             if (target == null)
             {
-                return MockGoToBoard(request);
+                return null;
             }
             var owner = new BasePublicPlayer(target, target.PublicPlayerId ?? target.FacebookId);
-            return InternalGoToBoard(request, null, null, new MinglePlayer(owner, _playerData.PlayerData.Resources));
+            return new MinglePlayer(owner, _playerData.PlayerData.Resources);
         }
     }
 }

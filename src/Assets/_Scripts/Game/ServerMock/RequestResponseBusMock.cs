@@ -58,7 +58,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.BUY_LANDING_QUEST, Answer<ServerRequestLandingQuestPurchase>((server, request) => server.MockLandingQuestPurchase(request)) },
             { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
             { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
-            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => ((MockServer)server).MockGoToChosenBoard(request)) },
+            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
             { ServerEndpointsConsts.PAY_JAIL_FINE, Answer<ServerRequestPayJailFine>((server, request) => server.MockPayJailFine(request)) },
             { ServerEndpointsConsts.CHOOSE_JAIL_ACTION, Answer<ServerRequestChooseJailAction>((server, request) => server.MockServerRequestChooseJailAction(request)) },
