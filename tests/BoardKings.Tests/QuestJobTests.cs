@@ -8,6 +8,8 @@ using BoardKings.Economy;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.QuestMenuPanel.ListItems;
+using BoardKings.LevelUp;
+using BoardKings.LevelUp.Communication;
 using BoardKings.Player;
 using BoardKings.Police;
 using BoardKings.Quests;
@@ -119,30 +121,96 @@ namespace BoardKings.Tests
 
 		// C5: landing on the police station (the admin's dice, job G5, walk the player there) offers a cop over the station's
 		// bubble; its buy button sends BuyLandingQuest, the mock's answer takes the cop's gems (the HUD shows them) and a police car
-		// drives from the station to the cop's tile.
+		// drives from the station to the cop's tile. (The mock gives its fifth quest to a random dependency building as a regular
+		// quest; on the station that quest's bubble stands in the cop's place, so the station's quest is taken off before the start.)
 		[Fact]
 		public void LandingOnThePoliceStationOffersACopWhoseCarDrivesToItsTile()
 		{
-			var run = GameRun.Start(300);
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte station = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.Police);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == station);
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
 			var board = run.Get<IBoardModel>();
-			byte station = board.GetFirstBuilding(BuildingType.Police).BuildingIndex;
 			int stationTile = board.PathTiles.First(tile => tile.PathTile.LinkedBuildingIndex == station).PathTileIndex;
 			int steps = (stationTile - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
 			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)Math.Min(6, steps - die * 6)).ToArray();
 			run.Click("Game/UICanvas/EngageButton");
-			run.Frames(400);
-			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			string buyCop = null;
+			for (int i = 0; i < 100 && buyCop == null; i++)
+			{
+				run.Frames(10);
+				var bubble = Object.FindObjectOfType<PoliceQuestView>();
+				if (bubble != null && Program.Find(Program.PathOf(bubble.transform) + "/Cops/BuyCop") != null) buyCop = Program.PathOf(bubble.transform) + "/Cops/BuyCop";
+			}
 			var copTiles = player.BoardData.Tiles.Where(tile => tile.HasCop).ToList();
 			var cars = Object.FindObjectsOfType<PoliceView>();
 
-			run.Click(Program.PathOf(Object.FindObjectOfType<PoliceQuestView>().transform) + "/Cops/BuyCop");
-			run.Frames(300);
+			run.Click(buyCop);
+			PoliceView newCar = null;
+			Vector3 copPosition = Vector3.zero;
+			for (int i = 0; i < 100 && (newCar == null || newCar.transform.position != copPosition); i++)
+			{
+				run.Frames(10);
+				var newCopTile = player.BoardData.Tiles.SingleOrDefault(tile => tile.HasCop && !copTiles.Contains(tile));
+				newCar = Object.FindObjectsOfType<PoliceView>().SingleOrDefault(car => !cars.Contains(car));
+				if (newCopTile != null) copPosition = board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition;
+			}
 
 			Assert.True(run.Logged("Comms: Sending BuyLandingQuest"));
-			var newCopTile = player.BoardData.Tiles.Single(tile => tile.HasCop && !copTiles.Contains(tile));
-			var newCar = Object.FindObjectsOfType<PoliceView>().Single(car => !cars.Contains(car));
-			Assert.Equal(board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(newCopTile)).GridCell.WorldPosition, newCar.transform.position);
+			Assert.NotNull(newCar);
+			Assert.Equal(copPosition, newCar.transform.position);
 			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
+		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
+		// office entered) offers them on the perk panel; a click on the left perk sends selectperk, the panel closes, the office is left
+		// and the mock keeps the perk (more rolls at most, or its one-time resources). The harmless mistake: a click before the perks
+		// have played in is not taken.
+		[Fact]
+		public void TheTownHallsLevelUpOffersPerksAndTheMockKeepsThePerkChosen()
+		{
+			const string LeftPerk = "Game/UICanvas/LevelUpLoader/LevelUpRewardPanel(Clone)/LeftPerk";
+			const string Office = "Game/TownHallController/TownHallOffice(Clone)";
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte townHall = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.TownHall);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
+			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
+			run.Click(Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton");
+			for (int i = 0; i < 30 && player.PendingPerks == null; i++) run.Frames(10);
+			var perk = player.PendingPerks.Perks[0];
+			int maxEnergy = player.PlayerData.MaxEnergy;
+			var resources = player.PlayerData.Resources.Clone();
+
+			run = GameRun.Preloader(false);
+			for (int i = 0; i < 100 && Program.Find(LeftPerk) == null; i++) run.Frames(10);
+			// a perk's click while the office is still being entered (the perks not yet played in) is not taken
+			bool entered = Program.Find(Office) != null;
+			run.Click(LeftPerk);
+			run.Frames(10);
+			Assert.False(run.Logged("Comms: Sending selectperk"));
+			for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
+			{
+				run.Frames(10);
+				if (Program.Find(LeftPerk) != null) run.Click(LeftPerk);
+			}
+			for (int i = 0; i < 50 && Program.Find(LeftPerk) != null; i++) run.Frames(10);
+
+			Assert.True(run.Logged("Comms: Sending selectperk"));
+			Assert.Null(Program.Find(LeftPerk));
+			Assert.Null(player.PendingPerks);
+			Assert.True(entered);
+			Assert.Null(Program.Find(Office));
+			if (perk.PerkType == UpgradePerkType.IncreaseRollsCapacity) Assert.Equal(maxEnergy + perk.Amount, player.PlayerData.MaxEnergy);
+			else Assert.Equal(resources + BKResourceUtils.GetPurchasedItemResources(perk.ItemType, perk.Amount), player.PlayerData.Resources);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -18,16 +18,19 @@ using strange.extensions.command.api;
 namespace BoardKings.Game.Configuration
 {
 	// The startup sequence: StartSignal runs its commands in order; a command that retains holds the sequence until it releases.
-	// Boot (the game settings, the configuration, the dev environment's choice, the resource providers), then pre-login, login and
+	// Boot (the game settings, the configuration, the dev environment's choice, the asset bundles' manifest, the resource providers), then pre-login, login and
 	// PostLoginCommand (BKGameContext.Login.cs), then post-login: the current board's buildings fetched and awaited, the friends'
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
-	// the board), PostLoginAnalytics (it reads the inventory that the board's login fills), WaitForOpenningSequence (the board built and
-	// its opening played) and StartupSequenceComplete (the loading at 100 %).
+	// the board), the sticker book's login and storyteller (StickerBookSetup, StorytellerSetup: a player past the tutorial),
+	// PromotionLogin (the mock's promotions for the promotion chain and the navigation offer), NavigationButtonSetup (the offer, if
+	// the login gives one), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads
+	// the inventory that the board's login fills), WaitForOpenningSequence (the board built and
+	// its opening played), StartupSequenceComplete (the loading at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the
+	// town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, NavigationButtonSetup, StartPerksTimers (PerkNotificationsService); StickerBookSetup, StorytellerSetup
-	// and RequestMissionsLogin wait for the sticker book service; StartupMusic plays the board's music, whose clips the sources do
+	// Waiting for classes still out of the build: InitializeCutsceneSubsystems,
+	// SetLayoutQuestCutscene, StartupPromotionChain (the layout quest service); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
@@ -42,6 +45,7 @@ namespace BoardKings.Game.Configuration
 			var loadingService = injectionBinder.GetInstance<IBKLoadingService>();
 			loadingService.RegisterProgressUpdater<LoadGameSettingsCommand>();
 			loadingService.RegisterProgressUpdater<LoadConfigurationCommand>();
+			loadingService.RegisterProgressUpdater<AssetBundleManifestSetupCommand>();
 			loadingService.RegisterProgressUpdater<InitializeResourceProvidersCommand>();
 			loadingService.RegisterProgressUpdater<ResourcePredictPreloadCommand>();
 			loadingService.RegisterProgressUpdater<InitializeVideoRewardAdapterCommand>();
@@ -58,6 +62,7 @@ namespace BoardKings.Game.Configuration
 				.To<LoadGameSettingsCommand>()
 				.To<LoadConfigurationCommand>()
 				.To<WaitForSetUpDevEnvironmentCommand>()
+				.To<AssetBundleManifestSetupCommand>()
 				.To<InitializeResourceProvidersCommand>()
 				.To<ResourcePredictPreloadCommand>();
 			BindLoginSteps(sequence, loadingService);
@@ -72,9 +77,15 @@ namespace BoardKings.Game.Configuration
 				.To<SpecialOfferSetUpCommand>()
 				.To<InitializeTrialCommand>()
 				.To<CheckStartTutorialCommand>()
+				.To<BoardKings.StickerSystem.StickerBookSetupCommand>()
+				.To<BoardKings.StickerSystem.StorytellerSetupCommand>()
+				.To<PromotionLoginCommand>()
+				.To<NavigationButtonSetupCommand>()
+				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()
+				.To<OpenLevelUpPopupStartupCommand>()
 				.InSequence()
 				.Once();
 		}

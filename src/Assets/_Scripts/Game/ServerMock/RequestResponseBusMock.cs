@@ -18,6 +18,7 @@ using BoardKings.GUI.Invite.Communication;
 using BoardKings.GUI.Leaderboard.Communication;
 using BoardKings.GUI.Popup.Communication;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
+using BoardKings.LevelUp.Communication;
 using BoardKings.Mingleboard.Data;
 using BoardKings.MiniGames.PiggyBank.Communication.ServerObjects;
 using BoardKings.MissonQuest.Communication;
@@ -57,6 +58,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.BUILD, Answer<ServerRequestBuildingUpgrade>((server, request) => server.MockUpgrade(request)) },
             { ServerEndpointsConsts.BUY_LANDING_QUEST, Answer<ServerRequestLandingQuestPurchase>((server, request) => server.MockLandingQuestPurchase(request)) },
             { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
+            { ServerEndpointsConsts.SELECT_PERK, Answer<ServerRequestSelectUpgradePerk>((server, request) => ((MockServer)server).MockSelectUpgradePerk(request)) },
             { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
             { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
@@ -98,6 +100,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
             { ServerEndpointsConsts.MISSIONS_LOGIN, Answer<ServerRequestMissionsLogin>((server, request) => ((IMockMissionsServer)server).MockMissionsLogin(request)) },
             { ServerEndpointsConsts.SPIN_MISSION_WHEEL, Answer<ServerRequestSpinMissionWheel>((server, request) => ((IMockMissionsServer)server).MockSpinMissionWheel(request)) },
+            { ServerEndpointsConsts.BUY_QUEST_ITEMS, Answer<BoardKings.Layouts.ServerRequestBuyQuestItems>((server, request) => ((MockServer)server).MockBuyQuestItems(request)) },
+            { ServerEndpointsConsts.LAYOUT_TRANSITION, Answer<BoardKings.Layouts.ServerRequestLayoutTransition>((server, request) => ((MockServer)server).MockLayoutTransition(request)) },
         };
 
         public RequestResponseBusMock(IMockServer mockServer, string url, byte[] serializedRequest, Dictionary<string, string> headers)
