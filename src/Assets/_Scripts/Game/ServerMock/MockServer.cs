@@ -214,6 +214,7 @@ namespace BoardKings.Game.ServerMock.Server
             {
                 responseData.RandomDestination = FakeFacebook.Friends.GetRandom();
                 responseData.RevengeList = GetRevengeList();
+                _playerData.PlayerMetaData.RandomAttackTarget = responseData.RandomDestination;
             }
 
             else if (responseData.LandedBuilding == BuildingType.Gatcha)
@@ -511,7 +512,7 @@ namespace BoardKings.Game.ServerMock.Server
 
         public virtual ServerResponseGoToBoard MockGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard)
         {
-            return InternalGoToBoard(serverRequestGoToBoard);
+            return InternalGoToBoard(serverRequestGoToBoard, null, null, ChosenBoardOwner(serverRequestGoToBoard));
         }
 
         protected ServerResponseGoToBoard InternalGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard, BoardData targetBoard = null, List<RemotePathTileData> targetBoardDistribution = null, MinglePlayer targetPlayer = null)

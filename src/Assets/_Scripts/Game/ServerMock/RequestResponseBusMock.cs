@@ -60,7 +60,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
             { ServerEndpointsConsts.SELECT_PERK, Answer<ServerRequestSelectUpgradePerk>((server, request) => ((MockServer)server).MockSelectUpgradePerk(request)) },
             { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
-            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => ((MockServer)server).MockGoToRevengeBoard(request)) },
+            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
             { ServerEndpointsConsts.PAY_JAIL_FINE, Answer<ServerRequestPayJailFine>((server, request) => server.MockPayJailFine(request)) },
             { ServerEndpointsConsts.CHOOSE_JAIL_ACTION, Answer<ServerRequestChooseJailAction>((server, request) => server.MockServerRequestChooseJailAction(request)) },
