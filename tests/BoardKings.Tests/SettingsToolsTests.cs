@@ -5,6 +5,7 @@ using BoardKings.Game.StartupSequence.Context;
 using BoardKings.GameSettings;
 using BoardKings.GUI.MainButton;
 using BoardKings.GUI.SidePanel;
+using BoardKings.Navigation;
 using MideRel.PushNotifications.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
@@ -100,6 +101,23 @@ namespace BoardKings.Tests
 			run.Frames(30);
 			run.Click("Game/UICanvas/PopupManager/_popupCanvas/Popup_Exit(Clone)/QuitButton");
 			Assert.True(UnityPlayer.QuitRequested);
+		}
+
+		// G3, the navigation offer: the login's promotions give the mock's navigation offer (to the rolls store, its image a file of the
+		// static files server); its button shows on the HUD and opens the shop.
+		[Fact]
+		public void TheNavigationOffersButtonOpensTheShop()
+		{
+			var run = GameRun.Start(600);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			for (int i = 0; i < 30 && GameObject.Find("Game/UICanvas/NavigationButton") == null; i++) run.Frames(10);
+			Assert.Equal(NavigationActionType.ThrowsStore, run.Get<INavigationService>().ActiveNavigationOffer.NavigationAction);
+
+			run.Click("Game/UICanvas/NavigationButton");
+			run.Frames(30);
+
+			Assert.NotNull(GameObject.Find("Game/UICanvas/Shop/ShopPanel/ShopProxy(Clone)"));
+			Assert.True(run.Logged("Sending Analytic Event: Store_Open"));
 		}
 
 		// G4: the device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who

@@ -11,7 +11,6 @@ using BoardKings.EngageButton;
 using BoardKings.External.Facebook;
 using BoardKings.Game.Session;
 using BoardKings.Multipliers.Signals;
-using BoardKings.Navigation;
 using BoardKings.Progression;
 using BoardKings.Promotion;
 using BoardKings.Services;
@@ -172,7 +171,7 @@ namespace BoardKings.Tests
 		}
 
 		// E4 (its start): after the tutorial check the startup asks the mock for its promotions (promopopupsetup); the promotion manager
-		// holds the mock's promotion, with its bundle, for the startup's promotion chain, and the login gives no navigation offer.
+		// holds the mock's promotion, with its bundle, for the startup's promotion chain.
 		[Fact]
 		public void TheStartupTakesTheMocksPromotions()
 		{
@@ -182,7 +181,6 @@ namespace BoardKings.Tests
 			var promotion = Assert.Single(run.Get<IPromotionManager>().SequentialPromotions);
 			Assert.Equal("mock_promotion", promotion.Data.PromoPopupID);
 			Assert.Equal(33, promotion.Data.ItemBundle.Items.Single().Amount);
-			Assert.Null(run.Get<INavigationService>().ActiveNavigationOffer);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -1,4 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): WWW and UnityWebRequest fetch http(s) and file URLs for real.
+// Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): WWW and UnityWebRequest fetch http(s) and file URLs for real
+// (a fetched PNG gives a blank texture of its size).
 // The answer is taken in by the frame loop at the start of a frame (a frame waits at most its own length for pending answers);
 // where nothing answers, the request ends with an error string, as in Unity. No asset bundle loads.
 using System;
@@ -110,7 +111,16 @@ namespace UnityEngine
         public string text { get { using (var reader = new StreamReader(new MemoryStream(bytes), Encoding.UTF8, true)) return reader.ReadToEnd(); } }
         public byte[] bytes => m_fetch.bytes;
         public int bytesDownloaded => bytes.Length;
-        public Texture2D texture { get { return null; } }
+        // a PNG's texture, of the size its header gives (its pixels are not decoded); other answers give none
+        public Texture2D texture
+        {
+            get
+            {
+                var b = bytes;
+                if (b == null || b.Length < 24 || b[0] != 0x89 || b[1] != 'P' || b[2] != 'N' || b[3] != 'G') return null;
+                return new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]);
+            }
+        }
         public AssetBundle assetBundle { get { return null; } }
         public override bool keepWaiting => !isDone;
         public void LoadImageIntoTexture(Texture2D texture) { }

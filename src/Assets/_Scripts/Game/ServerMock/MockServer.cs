@@ -384,7 +384,27 @@ namespace BoardKings.Game.ServerMock.Server
 				    ItemBundle = mockPromotion.ItemBundle
 			    }
 		    };
+		    response.NavigationButtonOffer = GetNavigationOffer();
 		    return response;
+	    }
+
+	    // the navigation offer that the mock's configuration shows (none when off); a relative image url is a file of the static files server
+	    private BoardKings.Navigation.NavigationOffer GetNavigationOffer()
+	    {
+		    var offer = MockConfiguration.Instance.NavigationOffer;
+		    if (!MockConfiguration.Instance.ShowNavigationOffer || offer == null)
+		    {
+			    return null;
+		    }
+
+		    var repositoryUrl = new Uri(ConfigurationSettings.Instance.Data.GetConfigurable<StaticFilesServerConfiguration>().RepositoryUrl);
+		    return new BoardKings.Navigation.NavigationOffer
+		    {
+			    NavigationAction = offer.NavigationAction,
+			    RedirectionURL = offer.RedirectionURL,
+			    NavigationImageURL = new Uri(repositoryUrl, offer.NavigationImageURL).ToString(),
+			    AvailableInMingle = offer.AvailableInMingle
+		    };
 	    }
 
 	    private PromotionPopupData GenerateMockPromotionalPopupData()
