@@ -44,9 +44,6 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The shop from the program's start (jobs E1, E2): the main panel's store button opens it, a bundle is bought with gems at the
-	// mock server or with real money through the store, which answers unpaid. Below, the out-of-rolls offer (B3) on a context of its own
-	// that binds the shop's part as bindings-shop.txt gives it; analytics and logging (side channels) answer nothing there.
 	// The shop from the program's start (jobs E1, E2, E3): the main panel's store button opens it, a bundle is bought with gems at the
 	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it.
 	// Each test starts from the mock's first-time player.
@@ -182,104 +179,6 @@ namespace BoardKings.Tests
 			Assert.Equal("mock_promotion", promotion.Data.PromoPopupID);
 			Assert.Equal(33, promotion.Data.ItemBundle.Items.Single().Amount);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
-		}
-	}
-
-	// The out-of-rolls offer (B3) on a context of its own that binds the shop's part as bindings-shop.txt gives it to BKGameContext.
-	// Analytics and logging (side channels) answer nothing; the server is the game's MockServer.
-	public class OneClickRollsOfferTests
-	{
-		private sealed class ShopContext : MVCSContext
-		{
-			public ShopContext(MonoBehaviour view) : base(view) { }
-
-			protected override void mapBindings()
-			{
-				injectionBinder.Bind<IBKAnalyticsManager>().ToValue(Nothing<IBKAnalyticsManager>());
-				injectionBinder.Bind<IBKLoggingService>().ToValue(Nothing<IBKLoggingService>());
-				injectionBinder.Bind<ILoginSettingsModel>().ToValue(Nothing<ILoginSettingsModel>());
-				injectionBinder.Bind<IServerTimeTranslator>().To<ServerTimeTranslator>().ToSingleton();
-				// what the out-of-rolls flow asks after the one-click offer closes (not reached while it is open)
-				injectionBinder.Bind<ITutorialModel>().ToValue(Nothing<ITutorialModel>());
-				injectionBinder.Bind<ITwitterShareFlowManager>().ToValue(Nothing<ITwitterShareFlowManager>());
-				injectionBinder.Bind<IResourcesModel>().ToValue(Nothing<IResourcesModel>());
-				injectionBinder.Bind<ISessionModel>().ToValue(Nothing<ISessionModel>());
-				injectionBinder.Bind<IMultiplierService>().ToValue(Nothing<IMultiplierService>());
-				injectionBinder.Bind<IProgressionService>().ToValue(Nothing<IProgressionService>());
-				injectionBinder.Bind<IBKFacebookService>().ToValue(Nothing<IBKFacebookService>());
-				injectionBinder.Bind<IEngageButtonService>().To<EngageButtonService>().ToSingleton();
-				foreach (Type signal in new[] { typeof(ResponseLoginSuccessSignal), typeof(ResponseBuildingUpgradeSuccessSignal), typeof(PostSuccessfulItemPurchaseSignal),
-					typeof(PostFailedItemPurchaseSignal), typeof(PlayerDataChangedSignal), typeof(PlayerKeysUpdatedSignal), typeof(PlayerResourcesModifiedSignal),
-					typeof(BuildingDataChangedSignal), typeof(ShowPopupSignal), typeof(ShopClosedSignal), typeof(EndOutOfRollsSignal), typeof(ChangeMultiplierPanelVisibilitySignal) })
-				{
-					injectionBinder.Bind(signal).ToSingleton();
-				}
-				injectionBinder.Bind<IPlayerModel>().To<PlayerModel>().ToSingleton();
-				injectionBinder.Bind<IShopModel>().To<ShopModel>().ToSingleton();
-				injectionBinder.Bind<IBKBillingManager>().To<BKBillingManager>().ToSingleton();
-				injectionBinder.Bind<IBillingManagerPromiseWrapper>().To<BillingManagerPromiseWrapper>().ToSingleton();
-				injectionBinder.Bind<IBillingManager>().To<BillingManager>().ToSingleton();
-				injectionBinder.Bind<IBillingEngineFactory>().To<BillingEngineFactory>().ToSingleton();
-				injectionBinder.Bind<IBillingAnalyticsReporter>().To<BillingAnalyticsReporter>().ToSingleton();
-				commandBinder.Bind<RequestItemPurchaseSignal>().To<RequestPurchaseItemCommand>();
-				commandBinder.Bind<ResponseItemPurchaseSignal>().To<ResponsePurchaseItemCommand>();
-				commandBinder.Bind<StartNotEnoughJuiceSignal>().To<NotEnoughJuiceCommand>();
-				commandBinder.Bind<StartOutOfRollsSignal>().To<NotEnoughRollsCommand>();
-			}
-		}
-
-		public class NothingProxy : DispatchProxy
-		{
-			protected override object Invoke(MethodInfo method, object[] args)
-			{
-				return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-			}
-		}
-
-		private static T Nothing<T>()
-		{
-			return DispatchProxy.Create<T, NothingProxy>();
-		}
-
-		private readonly IInjectionBinder _binder;
-		private readonly MockServer _server = new MockServer();
-
-		public OneClickRollsOfferTests()
-		{
-			PlayerPrefs.DeleteAll();
-			Context.firstContext = null;
-			_binder = new ShopContext(new GameObject("Shop").AddComponent<ContextView>()).injectionBinder;
-			_binder.Bind<IGameServerMediatorService>().ToValue(Nothing<IGameServerMediatorService>());
-			_binder.GetInstance<IPlayerModel>().SetPlayerData(new PlayerData());
-			// The shop model is there before the login, which hands it the mock server's shop setup.
-			_binder.GetInstance<IShopModel>();
-			_binder.GetInstance<ResponseLoginSuccessSignal>().Dispatch(new ServerResponseLogin { CurrentPremiumShop = MockShopSetupTypeExtensions.ToMockShopData(MockShopSetupType.Default) });
-		}
-
-		private T Get<T>()
-		{
-			return _binder.GetInstance<T>();
-		}
-
-		// B3: out of rolls, the shop's one-click rolls offer shows and the engage button is released; the flow ends when it closes.
-		[Fact]
-		public void OutOfRollsOffersTheOneClickRollsBundle()
-		{
-			var shown = new List<ShowPopupData>();
-			int released = 0, ended = 0;
-			Get<ShowPopupSignal>().AddListener(shown.Add);
-			Get<IEngageButtonService>().EngageButtonRequestReleaseSignal.AddListener(() => released++);
-			Get<EndOutOfRollsSignal>().AddListener(() => ended++);
-
-			Get<StartOutOfRollsSignal>().Dispatch();
-
-			var context = (OneClickBuyPopupContext)shown.Single().Context;
-			Assert.Equal(PopupType.OneClickBuy, shown.Single().PopupType);
-			Assert.Same(Get<IShopModel>().OneClickBuyRollsOffer, context.Bundle);
-			Assert.Equal(1, released);
-			Assert.Equal(0, ended);
-			context.ClosedPromise.Resolve(true);
-			Assert.Equal(1, ended);
 		}
 	}
 }
