@@ -235,7 +235,7 @@ namespace BoardKings.Tests
 
 			RollTo(run, tile => tile == destroy);
 			// the tap counts once the camera has come to the mini game
-			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
+			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") != null && UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
 			run.Click("Game/UICanvas/_miniGameUI");
 			FramesUntil(run, () => building.Level == 0);
 
