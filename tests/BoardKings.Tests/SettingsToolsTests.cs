@@ -120,6 +120,32 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Sending Analytic Event: Store_Open"));
 		}
 
+		// G3's check: a navigation offer that leads to a promotion the login did not give shows no button.
+		[Fact]
+		public void ANavigationOfferToAnUnknownPromotionShowsNoButton()
+		{
+			var run = GameRun.Preloader();
+			var configuration = BoardKings.Tutorial.MockConfiguration.Instance;
+			var offer = configuration.NavigationOffer;
+			configuration.NavigationOffer = new NavigationOffer
+			{
+				NavigationAction = NavigationActionType.Promotion, RedirectionURL = "no_such_promotion", NavigationImageURL = offer.NavigationImageURL
+			};
+			try
+			{
+				run.Click(GameRun.DeviceButton);
+				run.Frames(600);
+
+				Assert.True(run.Logged("There is navigation to promotion, but no promotion"));
+				Assert.Null(GameObject.Find("Game/UICanvas/NavigationButton"));
+				Assert.Null(run.Get<INavigationService>().ActiveNavigationOffer);
+			}
+			finally
+			{
+				configuration.NavigationOffer = offer;
+			}
+		}
+
 		// G4: the device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who
 		// turned the notifications on leaves the game: the full-rolls and miss-you reminders are scheduled on the device.
 		[Fact]
