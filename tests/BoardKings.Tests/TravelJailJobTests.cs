@@ -6,6 +6,7 @@ using BoardKings.Board.Data;
 using BoardKings.Building;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
 using UnityEngine;
 using UnityEngine.UI;
@@ -63,13 +64,16 @@ namespace BoardKings.Tests
 			return steps != 0;
 		}
 
-		// rolls until the throw that lands on a tile that matches (the throws before, six steps each)
+		// on the other board, rolls until the throw that lands on a tile that matches (the throws before land on its cash tiles)
 		private static void RollTo(GameRun run, Func<int, bool> tile)
 		{
 			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
 			while (!DiceTo(run, tile))
 			{
 				int from = player.CurrentOnBoardIndex;
+				int farthest = Enumerable.Range(1, 12).Last(step => remote[(from + step) % remote.Count].Type == MingleTileType.Cash);
+				DiceTo(run, at => at == (from + farthest) % remote.Count);
 				run.Click(EngageButton);
 				FramesUntil(run, () => player.CurrentOnBoardIndex != from && !player.IsMoving);
 				run.Frames(100);
@@ -94,13 +98,15 @@ namespace BoardKings.Tests
 		}
 
 		// D1: a roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
-		// train travels and the mock's board is built as the remote board, the player at its station, its owner on the sign.
+		// train travels and that player's board (the mock's) is built as the remote board, the player at its station, its owner on
+		// the sign.
 		[Fact]
 		public void TheTrainTakesThePlayerToTheRandomPlayersBoard()
 		{
 			var run = StartToTrain();
 			var board = run.Get<IBoardModel>();
 			Assert.True(board.IsOwnBoard);
+			string random = Text(Train + "RandomPlayer/Name");
 
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
@@ -108,8 +114,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending gotoboard"));
 			Assert.False(board.IsOwnBoard);
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
-			Assert.Equal(mock.AttackPlayerData.Name, Text(Sign + "Owner"));
-			Assert.Equal(board.BoardOwner.Name, mock.AttackPlayerData.Name);
+			Assert.Equal(random, Text(Sign + "Owner"));
+			Assert.Equal(random, board.BoardOwner.Name);
 			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
 			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
 			NoException(run);
@@ -119,7 +125,7 @@ namespace BoardKings.Tests
 
 		// a landing on the police station places a cop on a tile of the board (job C5); the train goes to the mock's board (a copy of the
 		// player's, with that cop), and a roll there onto the cop's tile jails the player: the jail panel shows the fine
-		private static GameRun StartToJail()
+		private static GameRun StartToJail(bool spend = false)
 		{
 			var run = Start();
 			var player = run.Get<IPlayerModel>();
@@ -127,6 +133,7 @@ namespace BoardKings.Tests
 			run.Click(EngageButton);
 			FramesUntil(run, () => Building(run, BuildingType.Police)(player.CurrentOnBoardIndex) && !player.IsMoving);
 			run.Frames(200);
+			if (spend) run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
@@ -192,6 +199,155 @@ namespace BoardKings.Tests
 
 			Assert.Equal(visitor, Text(Sign + "Owner"));
 			Assert.Equal(visitor, run.Get<IBoardModel>().BoardOwner.Name);
+			NoException(run);
+		}
+
+		// three buildings raised a level (job C1), so that the other board (the mock's copy) has damage, destroy and occupy tiles,
+		// and the train taken to it
+		private static GameRun StartToBoardWithBuildings()
+		{
+			var run = Start();
+			for (int i = 0; i < 3; i++)
+			{
+				run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
+				run.Frames(60);
+			}
+			DiceTo(run, Building(run, BuildingType.Airport));
+			run.Click(EngageButton);
+			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			return run;
+		}
+
+		// D2: on the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
+		// ends it: the building is levelled and the mock's bonus paid. A roll onto the train station takes the player home.
+		[Fact]
+		public void DestroyingABuildingOnTheOtherBoardAndGoingHome()
+		{
+			var run = StartToBoardWithBuildings();
+			var board = run.Get<IBoardModel>();
+			var player = run.Get<IPlayerModel>();
+			var remote = board.CurrenMingleTileTypeDistribution;
+			int destroy = Enumerable.Range(0, remote.Count).Single(tile => remote[tile].Type == MingleTileType.Destroy);
+			BuildingData building = board.GetAttachedBuilding((byte)destroy).BuildingData;
+			Assert.NotEqual(0, building.Level);
+
+			RollTo(run, tile => tile == destroy);
+			// the tap counts once the camera has come to the mini game
+			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
+			run.Click("Game/UICanvas/_miniGameUI");
+			FramesUntil(run, () => building.Level == 0);
+
+			Assert.True(run.Logged("Comms: Sending throwdiceother"));
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
+			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") == null);
+			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
+			FramesUntil(run, () => board.IsOwnBoard);
+			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
+			NoException(run);
+		}
+
+		// D3: on the other board, a roll onto the piggy bank's tile swings the hammer over it; a tap sends piggybankminigame with the
+		// hammer's aim, and the keys that the mock answers reach the player when the hammer hits.
+		[Fact]
+		public void SmashingThePiggyBankTakesItsKeys()
+		{
+			var run = StartToTrain();
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.PiggyBank);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+			run.Frames(60);
+			string ui = Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform);
+			long keys = player.Keys;
+
+			run.Click(ui);
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
+
+			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
+			NoException(run);
+		}
+
+		// a throw on the player's board onto the first tile that matches; back once the player stands there
+		private static void Roll(GameRun run, Func<int, bool> tile)
+		{
+			var player = run.Get<IPlayerModel>();
+			int from = player.CurrentOnBoardIndex;
+			DiceTo(run, at => at != (from + 1) % run.Get<IBoardModel>().BoardData.Tiles.Count && tile(at));
+			run.Click(EngageButton);
+			FramesUntil(run, () => player.CurrentOnBoardIndex != from && tile(player.CurrentOnBoardIndex) && !player.IsMoving);
+			run.Frames(60);
+		}
+
+		// D4: the Carrot King's tile lets the player steal after ten rolls: a landing before that shows nothing (the mistake). Once
+		// unlocked, the landing shows the steal panel's choices; a pick sends carrotkingminigame and the keys the mock answers come.
+		[Fact]
+		public void StealingFromTheCarrotKingOnceUnlocked()
+		{
+			var run = Start();
+			var player = run.Get<IPlayerModel>();
+			Roll(run, Building(run, BuildingType.CarrotKing));
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>());
+			while (MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).RollsToUnlockSteal > 1)
+				Roll(run, Building(run, BuildingType.Regular));
+			long keys = player.Keys;
+
+			DiceTo(run, Building(run, BuildingType.CarrotKing));
+			run.Click(EngageButton);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>().Length > 0);
+			run.Frames(60);
+			run.Click(Program.PathOf(UnityEngine.Object.FindObjectsOfType<BoardKings.GUI.Steal.StealPlayerSelectPanel>()[0].transform) + "/Select");
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => run.Logged("Comms: Sending carrotkingminigame") && player.Keys == mock.PlayerData.Resources.Keys);
+			Assert.True(player.Keys >= keys);
+			NoException(run);
+		}
+
+		// D5's mistake: with fewer coins than the fine (an upgrade bought with the coins and gems before the travel), the pay button
+		// sends nothing and the player stays in jail.
+		[Fact]
+		public void ThePayButtonWithTooFewCoinsLeavesThePlayerInJail()
+		{
+			var run = StartToJail(spend: true);
+			var player = run.Get<IPlayerModel>();
+			Assert.True(player.Keys < player.JailFine.Keys);
+
+			run.Click(Jail + "PayFine");
+			run.Frames(100);
+
+			Assert.False(run.Logged("Comms: Sending payjailfine"));
+			Assert.True(player.IsInJail);
+			NoException(run);
+		}
+
+		// D6: the fine paid in D5 went to the board's owner (the mock's board is the player's own copy): the next throw at home tells
+		// the fines to collect, and the police station's jail fine bubble shows them; its button sends collectjailfine and the
+		// coins come.
+		[Fact]
+		public void CollectingTheJailFinesOfThePlayersPolice()
+		{
+			var run = StartToJail();
+			var player = run.Get<IPlayerModel>();
+			long fine = player.JailFine.Keys;
+			run.Click(Jail + "PayFine");
+			FramesUntil(run, () => !player.IsInJail && run.Get<IBoardModel>().IsOwnBoard);
+			run.Frames(200);
+			Roll(run, Building(run, BuildingType.Regular));
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.Quests.JailFineQuestView>() != null);
+			string bubble = Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.JailFineQuestView>().transform);
+			Assert.Equal(fine, player.JailFinesReceived.Keys);
+			long keys = player.Keys;
+
+			run.Click(bubble + "/BuyButton");
+			FramesUntil(run, () => player.Keys == keys + fine);
+
+			Assert.True(run.Logged("Comms: Sending collectjailfine"));
+			Assert.Equal(MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys, player.Keys);
 			NoException(run);
 		}
 	}

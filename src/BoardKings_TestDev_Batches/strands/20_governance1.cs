@@ -24,6 +24,7 @@ namespace BoardKings.Board
         bool IsOwnBoard { get; }
         int OwnProgressionLevel { get; }
         int ProgressionLevel { get; }
+        bool SetProgressionLevel(int level);
         int OwnBoardLevel { get; }
         string OwnLayoutId { get; }
         string LayoutId { get; }
@@ -61,6 +62,7 @@ namespace BoardKings.Board
         PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);
         int GetMaxPoliceCarLimit();
         MoveCameraData GetTownHallCameraZoomData();
+        void SetTargetBuildingLevel(int targetLevel);
         int GetHouseOrderPosition(int buildingIndex);
         void ApplyOwnedBoard(BoardData ownedBoard);
         void UpdateOccupiedCount(BoardData ownedBoard);

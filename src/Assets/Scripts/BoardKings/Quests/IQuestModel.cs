@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.Economy;
+using strange.extensions.signal.impl;
 
 namespace BoardKings.Quests
 {
@@ -10,6 +11,7 @@ namespace BoardKings.Quests
 		void SetBuildingUpgradeData(BuildingUpgradeData[] buildingUpgradeData, bool silent =false);
 
 		BuildingUpgradeData[] CopyBuildingUpgradeData();
+		void AddBuildingUpdateData(BuildingUpgradeData buildingUpgradeData);
 
 		bool TryGetBuildingUpgradeData(byte buildingIndex, out BuildingUpgradeData buildingUpgradeData);
 
@@ -26,6 +28,10 @@ namespace BoardKings.Quests
 		BuildingType ActiveProgressionDependency { get; }
 
 		BuildingUpgradeData ActiveProgressionQuest { get; }
+
+		Signal ActiveProgressionQuestChanged { get; }
+
+		BaseQuestData GetFirstQuestByType(QuestType questType);
 
 		int FixQuestsCount { get; }
 

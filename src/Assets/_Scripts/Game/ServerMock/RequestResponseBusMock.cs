@@ -60,7 +60,7 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.START_QUICK_RECOVERY_QUEST, Answer<ServerRequestStartQuickRecovery>((server, request) => ((MockServer)server).MockStartQuickRecovery(request)) },
             { ServerEndpointsConsts.SELECT_PERK, Answer<ServerRequestSelectUpgradePerk>((server, request) => ((MockServer)server).MockSelectUpgradePerk(request)) },
             { ServerEndpointsConsts.BUY_POLICE_REFRESH_OFFER, Answer<ServerRequestBuyPoliceRefreshOffer>((server, request) => ((MockServer)server).MockBuyPoliceRefreshOffer(request)) },
-            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => ((MockServer)server).MockGoToRevengeBoard(request)) },
+            { ServerEndpointsConsts.GO_TO_OTHER_BOARD, Answer<ServerRequestGoToBoard>((server, request) => server.MockGoToBoard(request)) },
             { ServerEndpointsConsts.REMOTE_THROW_DICE, Answer<ServerRequestAttackThrowDice>((server, request) => server.MockAttackThrowDice(request)) },
             { ServerEndpointsConsts.PAY_JAIL_FINE, Answer<ServerRequestPayJailFine>((server, request) => server.MockPayJailFine(request)) },
             { ServerEndpointsConsts.CHOOSE_JAIL_ACTION, Answer<ServerRequestChooseJailAction>((server, request) => server.MockServerRequestChooseJailAction(request)) },
@@ -100,6 +100,8 @@ namespace BoardKings.Game.ServerMock.Communicator
             { ServerEndpointsConsts.STICKER_BOOK_EXCHANGE, Answer<ServerRequestCollectiblesExchange>((server, request) => ((IMockCollectiblesServer)server).StickerBookExchangeStickers(request)) },
             { ServerEndpointsConsts.MISSIONS_LOGIN, Answer<ServerRequestMissionsLogin>((server, request) => ((IMockMissionsServer)server).MockMissionsLogin(request)) },
             { ServerEndpointsConsts.SPIN_MISSION_WHEEL, Answer<ServerRequestSpinMissionWheel>((server, request) => ((IMockMissionsServer)server).MockSpinMissionWheel(request)) },
+            { ServerEndpointsConsts.BUY_QUEST_ITEMS, Answer<BoardKings.Layouts.ServerRequestBuyQuestItems>((server, request) => ((MockServer)server).MockBuyQuestItems(request)) },
+            { ServerEndpointsConsts.LAYOUT_TRANSITION, Answer<BoardKings.Layouts.ServerRequestLayoutTransition>((server, request) => ((MockServer)server).MockLayoutTransition(request)) },
         };
 
         public RequestResponseBusMock(IMockServer mockServer, string url, byte[] serializedRequest, Dictionary<string, string> headers)
