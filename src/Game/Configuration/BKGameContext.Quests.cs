@@ -49,6 +49,8 @@ namespace BoardKings.Game.Configuration
 			// the police chief's refresh offer (its bubble over the chief, Quests/PoliceChiefBunnyQuest): buypolicerefreshoffer
 			injectionBinder.Bind<PoliceRefreshOfferPurchasedSignal>().ToSingleton();
 			mediationBinder.Bind<PoliceBunnyQuestView>().To<PoliceBunnyQuestMediator>();
+			// the new mayor's bubble at a layout's end (Quests/NewMayorBunnyQuest): buyquestitems, then layouttransition
+			mediationBinder.Bind<LayoutEndQuestView>().To<LayoutEndQuestMediator>();
 			injectionBinder.Bind<ITownHallService>().To<TownHallService>().ToSingleton();
 			injectionBinder.Bind<IEnergyModel>().To<EnergyModel>().ToSingleton();
 			injectionBinder.Bind<UpgradePerkSelectedSignal>().ToSingleton();

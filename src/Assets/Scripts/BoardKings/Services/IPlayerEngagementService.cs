@@ -19,5 +19,7 @@ namespace BoardKings.Services
 		bool CanGetPerks { get; }
 
 		strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; }
+
+		strange.extensions.signal.impl.Signal PlayerIsEngagedSignal { get; }
 	}
 }

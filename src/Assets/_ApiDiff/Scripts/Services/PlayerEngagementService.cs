@@ -74,6 +74,9 @@ namespace BoardKings.Services {
         // dispatched when a roll, the out-of-rolls flow or a retained engagement ends and nothing else keeps the player busy
         public strange.extensions.signal.impl.Signal PlayerNoLongerEngagedSignal { get; } = new strange.extensions.signal.impl.Signal();
 
+        // dispatched when a roll, the out-of-rolls flow or a retained engagement makes the player busy who was not
+        public strange.extensions.signal.impl.Signal PlayerIsEngagedSignal { get; } = new strange.extensions.signal.impl.Signal();
+
         [PostConstruct]
         public void PostConstruct() {
             StartDiceFlowSignal.AddListener(OnStartDiceFlow);
@@ -85,7 +88,10 @@ namespace BoardKings.Services {
         }
 
         public string RetainEngagement() {
-            return _clientLockManager.GetToken();
+            bool wasEngaged = IsPlayerEngaged;
+            string token = _clientLockManager.GetToken();
+            DispatchIfNewlyEngaged(wasEngaged);
+            return token;
         }
 
         public void ReleaseEngagement(string token) {
@@ -99,7 +105,9 @@ namespace BoardKings.Services {
         }
 
         private void OnStartDiceFlow(IDiceResultsServerResponse diceResult) {
+            bool wasEngaged = IsPlayerEngaged;
             _isInMiddleOfRoll = true;
+            DispatchIfNewlyEngaged(wasEngaged);
         }
 
         private void FinishRoll(List<byte> diceResults) {
@@ -108,12 +116,20 @@ namespace BoardKings.Services {
         }
 
         private void OnStartOutOfRolls() {
+            bool wasEngaged = IsPlayerEngaged;
             _isInMiddleOfOutOfRollsPopup = true;
+            DispatchIfNewlyEngaged(wasEngaged);
         }
 
         private void OnEndOutOfRolls() {
             _isInMiddleOfOutOfRollsPopup = false;
             DispatchIfNoLongerEngaged();
+        }
+
+        private void DispatchIfNewlyEngaged(bool wasEngaged) {
+            if (!wasEngaged && IsPlayerEngaged) {
+                PlayerIsEngagedSignal.Dispatch();
+            }
         }
 
         private void DispatchIfNoLongerEngaged() {
