@@ -24,11 +24,12 @@ namespace BoardKings.Game.Configuration
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
 	// the board), the sticker book's login and storyteller (StickerBookSetup, StorytellerSetup: a player past the tutorial),
 	// StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads the inventory that the
-	// board's login fills), WaitForOpenningSequence (the board built and its opening played), StartupSequenceComplete (the loading
-	// at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
+	// board's login fills), SetLayoutQuestCutscene (the login's new-layout quest and its items handed to LayoutQuestService),
+	// WaitForOpenningSequence (the board built and its opening played), StartupSequenceComplete (the loading at 100 %) and
+	// OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Waiting for classes still out of the build: AssetBundleManifestSetup (boot), PromotionLogin, InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, NavigationButtonSetup; RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// NavigationButtonSetup; RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
@@ -77,6 +78,7 @@ namespace BoardKings.Game.Configuration
 				.To<BoardKings.StickerSystem.StorytellerSetupCommand>()
 				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
+				.To<SetLayoutQuestCutsceneCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()
 				.To<OpenLevelUpPopupStartupCommand>()
