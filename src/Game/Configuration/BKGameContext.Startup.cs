@@ -25,12 +25,11 @@ namespace BoardKings.Game.Configuration
 	// the board), the sticker book's login and storyteller (StickerBookSetup, StorytellerSetup: a player past the tutorial),
 	// PromotionLogin (the mock's promotions for the promotion chain and the navigation offer), NavigationButtonSetup (the offer, if
 	// the login gives one), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads
-	// the inventory that the board's login fills), WaitForOpenningSequence (the board built and
-	// its opening played), StartupSequenceComplete (the loading at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the
-	// town hall's level-up panel).
+	// the inventory that the board's login fills), SetLayoutQuestCutscene (the login's new-layout quest and its items handed to
+	// LayoutQuestService), WaitForOpenningSequence (the board built and its opening played), StartupSequenceComplete (the loading
+	// at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Waiting for classes still out of the build: InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, StartupPromotionChain (the layout quest service); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// Not in the sequence: InitializeCutsceneSubsystems, StartupPromotionChain; RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
@@ -83,6 +82,7 @@ namespace BoardKings.Game.Configuration
 				.To<NavigationButtonSetupCommand>()
 				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
+				.To<SetLayoutQuestCutsceneCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()
 				.To<OpenLevelUpPopupStartupCommand>()
