@@ -74,6 +74,12 @@ namespace BoardKings.Building
             return Mathf.Max(boardData.Buildings.Where(bd => bd.Type.IsDependency()).Sum(bd => bd.Level - 1) + 1, 0);
         }
 
+        // unbuilt ground, where a for-sale sign stands while a regular quest offers it
+        public static bool IsEmptyGround(BuildingData buildingData)
+        {
+            return buildingData.Level == 0;
+        }
+
         public static bool IsDamaged(BuildingData buildingData)
         {
             return buildingData.IsDamaged && buildingData.Level > 0;

@@ -57,6 +57,7 @@ namespace BoardKings.Board
         BuildingTileData FindFirstBuildingByType(BuildingType buildingToFind);
         BuildingTileData GetFirstBuildingByType(BuildingType buildingToFind);
         BuildingTileData GetBuildingTileByBuildingId(int buildingIndex);
+        byte? GetLandmarkBuildingId(int landmarkId);
         int GetTileIndexByBuildingId(int buildingIndex);
         PathTileViewData GetPathTileByBuildingId(byte buildingIndex);
         PathTileViewData[] GetAllPathTilesByBuildingId(byte buildingIndex);

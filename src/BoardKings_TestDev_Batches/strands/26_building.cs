@@ -61,6 +61,7 @@ namespace BoardKings.Building
         PowerPlant,
         LuxuryHotel,
         Hotel,
+        Crm,
     }
 
     public interface IBuildingPhotoBoothService

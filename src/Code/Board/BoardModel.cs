@@ -165,6 +165,13 @@ namespace BoardKings.Board
             return _buildingTiles.FirstOrDefault(tile => tile.BuildingIndex == buildingIndex);
         }
 
+        // the index of the building on which the landmark stands, if it is placed
+        public byte? GetLandmarkBuildingId(int landmarkId)
+        {
+            BuildingTileData tile = _buildingTiles == null ? null : _buildingTiles.FirstOrDefault(t => t.BuildingData != null && t.BuildingData.LandmarkId == landmarkId);
+            return tile == null ? (byte?)null : tile.BuildingIndex;
+        }
+
         public int GetTileIndexByBuildingId(int buildingIndex)
         {
             PathTileViewData pathTile = GetPathTileByBuildingId((byte)buildingIndex);

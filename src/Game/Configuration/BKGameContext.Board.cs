@@ -42,6 +42,10 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<UpgradeAnimationStartedSignal>().ToSingleton();
 			injectionBinder.Bind<QuickRecoveryActivatedSignal>().ToSingleton();
 			injectionBinder.Bind<BoardKings.GUI.Signals.BackPanelViewPointerUpSignal>().ToSingleton();
+			injectionBinder.Bind<IBuildingTileController>().To<BuildingTileController>().ToSingleton();
+			injectionBinder.Bind<BuildingBonusClaimedSignal>().ToSingleton();
+			injectionBinder.Bind<QuickExpansionAvailableSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.PlayerTrial.Signals.ResetCRMTileSignal>().ToSingleton();
 
 			commandBinder.Bind<BoardDataLoadedSignal>().To<BuildRectangularBoardCommand>();
 			commandBinder.Bind<PlayerSteppedSignal>().To<PlayerSteppedCommand>();

@@ -38,7 +38,8 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<JuiceReceivedSignal>().ToSingleton();
 			injectionBinder.Bind<IMissionQuestMilestoneMapper>().To<MissionQuestMilestoneMapper>().ToSingleton();
 			injectionBinder.Bind<IPlatformersService>().To<PlatformersService>().ToSingleton();
-			// the platformers' (and the sticker packs' reward's) landmark service: its IAutoPlaceLandmarksService (LayoutTransition/AutoPlaceLandmarksService.cs) is still out
+			injectionBinder.Bind<BoardKings.LayoutTransition.IAutoPlaceLandmarksService>().To<BoardKings.LayoutTransition.AutoPlaceLandmarksService>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Landmarks.Signals.LandmarkLandedSignal>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Landmarks.ILandmarkService>().To<BoardKings.Landmarks.LandmarkService>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Landmarks.Signals.LandmarkActionPerformedSignal>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Landmarks.Signals.LandmarksCapUpdatedSignal>().ToSingleton();

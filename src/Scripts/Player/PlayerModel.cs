@@ -211,6 +211,9 @@ namespace BoardKings.Player
 		// The level-up panels animate the unlocked perks unless this is turned off.
 		public bool ShowPerksAfterLevelUp { get; set; } = true;
 
+		// After a layout transition the owned landmarks are placed on the new board unless this is turned off.
+		public bool EnableAutoPlaceLandmarksAfterLayoutTransition { get; set; } = true;
+
 		public void SetPlayerData( PlayerData playerData )
 		{
 			_playerData = playerData;

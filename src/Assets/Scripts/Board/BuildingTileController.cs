@@ -107,7 +107,7 @@ namespace BoardKings.Board
             _logger = LoggingService.GetLogger(LOGGER_PREFIX);
 
             BoardCreationFinishedSignal.AddListener(InitializeBuildings);
-            BuildingDataChangedSignal.AddListener(OnBuildingDataChanged);
+            BuildingDataChangedSignal.AddListener(InitializeBuildings);
             BuildingFixedSignal.AddListener(OnBuildingFixed);
             BuildingTakenOverDuringAttackSignal.AddListener(OnBuildingTakeOver);
             PiggyBankAttackedSignal.AddListener(OnPiggyAttacked);
@@ -227,7 +227,7 @@ namespace BoardKings.Board
             }
         }
 
-        private void OnBuildingTakeOver(int buildingId, bool interactive)
+        private void OnBuildingTakeOver(byte buildingId, bool interactive)
         {
             if (_buildingDictionary.TryGetValue(buildingId, out var building))
             {
@@ -242,7 +242,7 @@ namespace BoardKings.Board
             BoardModel.UpdateOccupiedCount(BoardModel.BoardData);
         }
 
-        private void OnBuildingLiberated(int buildingId, BasePlayer occupier)
+        private void OnBuildingLiberated(byte buildingId, BasePlayer occupier)
         {
             var isOwnBoard = BoardModel.IsOwnBoard;
             
@@ -273,7 +273,7 @@ namespace BoardKings.Board
             BoardModel.UpdateOccupiedCount(BoardModel.BoardData);
         }
 
-        private void OnBuildingDamaged(int buildingId)
+        private void OnBuildingDamaged(byte buildingId)
         {
             if (_buildingDictionary.TryGetValue(buildingId, out var building))
             {
@@ -288,7 +288,7 @@ namespace BoardKings.Board
             }
         }
 
-        private void OnBuildingFixed(int buildingId)
+        private void OnBuildingFixed(byte buildingId)
         {
             if (_buildingDictionary.TryGetValue(buildingId, out var building))
             {
@@ -310,7 +310,7 @@ namespace BoardKings.Board
             }
         }
 
-        private void OnBuildingDestroyed(int buildingId, bool interactive)
+        private void OnBuildingDestroyed(byte buildingId, bool interactive)
         {
             if (_buildingDictionary.TryGetValue(buildingId, out var building))
             {
@@ -336,7 +336,7 @@ namespace BoardKings.Board
             }
         }
 
-        private void OnPiggyAttacked(int buildingId, bool interactive)
+        private void OnPiggyAttacked(byte buildingId, bool interactive)
         {
             if (_buildingDictionary.TryGetValue(buildingId, out var building))
             {

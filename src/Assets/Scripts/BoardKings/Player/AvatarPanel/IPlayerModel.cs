@@ -61,6 +61,8 @@ namespace BoardKings.Player
 
 		bool ShowPerksAfterLevelUp { get; set; }
 
+		bool EnableAutoPlaceLandmarksAfterLayoutTransition { get; set; }
+
 		void SetPlayerData( PlayerData playerData );
 
 		string LockResources();
