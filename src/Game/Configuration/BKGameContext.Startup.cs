@@ -30,7 +30,7 @@ namespace BoardKings.Game.Configuration
 	// town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Waiting for classes still out of the build: InitializeCutsceneSubsystems,
-	// SetLayoutQuestCutscene, StartupPromotionChain (the layout quest service); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// SetLayoutQuestCutscene, StartupPromotionChain (PopupDynamicIAP, the popup it shows); RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
