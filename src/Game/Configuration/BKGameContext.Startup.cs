@@ -29,7 +29,8 @@ namespace BoardKings.Game.Configuration
 	// LayoutQuestService), WaitForOpenningSequence (the board built and its opening played), StartupSequenceComplete (the loading
 	// at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Not in the sequence: InitializeCutsceneSubsystems, StartupPromotionChain; RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// Not in the sequence: InitializeCutsceneSubsystems, StartupPromotionChain (PopupDynamicIAP, the popup it shows, is out);
+	// RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
