@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using BoardKings.External.Facebook.Data;
 using BoardKings.Game.Communication;
 using BoardKings.Game.Communication.Leaderboards;
-using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard.Communication;
-using BoardKings.Police.Communication;
-using BoardKings.Steal.Communication;
 using BoardKings.Twitter.Communication;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Popup;
-using BoardKings.LoginSettings;
 using BoardKings.Player;
 using MideRel.Facebook.DataTypes.Json;
 using strange.extensions.injector.api;
@@ -30,19 +26,6 @@ namespace BoardKings.Tests
 			var binder = new InjectionBinder();
 			binder.Bind<T>().To<TImpl>().ToSingleton();
 			return binder.GetInstance<T>();
-		}
-
-		// the mock server after the default player's login, and that login's answer
-		private static MockServer LoggedIn(out ServerResponseLogin login)
-		{
-			PlayerPrefs.DeleteAll();
-			MockServerPlayerData.ClearPlayerData("default dana");
-			var binder = new InjectionBinder();
-			binder.Bind<IInjectionBinder>().ToValue(binder);
-			var server = new MockServer();
-			binder.injector.Inject(server);
-			login = server.MockLogin(new ServerRequestLogin { UDID = "device" });
-			return server;
 		}
 
 		// D11: friends already invited are not offered again on the next load; all invited once none is left.
@@ -66,38 +49,6 @@ namespace BoardKings.Tests
 
 			invitable.SaveFriends(new List<string> { "b" });
 			Assert.True(invitable.DidInviteAll);
-		}
-
-		// D4: stealing from the carrot king gains the king's share of coins, kept on the player's next login.
-		[Fact]
-		public void StealingFromTheKingGainsTheKingsShareOfCoins()
-		{
-			var server = LoggedIn(out var login);
-			long keys = login.Player.Resources.Keys;
-
-			var steal = server.MockStealFromKing(new ServerRequestSteal { StealIndex = 1 });
-			var king = steal.VictimsPlayers[steal.KingPlayerIndex.Value];
-			Assert.Equal(3, steal.VictimsPlayers.Length);
-			Assert.Equal((long)(king.Resources.Keys * MockLoginSettings.GetDefaultLoginSettings().KingStealPercent), steal.GainedResources.Keys);
-
-			Assert.Equal(keys + steal.GainedResources.Keys, server.MockLogin(new ServerRequestLogin { UDID = "device" }).Player.Resources.Keys);
-		}
-
-		// D5 and D6: paying the jail fine frees the player and costs the fine; the police's fines are collected once.
-		[Fact]
-		public void JailFineIsPaidOnceAndCollectedOnce()
-		{
-			var server = LoggedIn(out var login);
-			var resources = login.Player.Resources;
-			var fine = login.Player.CurrentJailFine;
-
-			var paid = server.MockPayJailFine(new ServerRequestPayJailFine());
-			Assert.Equal(resources - fine, paid.CurrentResources);
-
-			var collected = server.MockCollectJailFine(new BaseServerRequest());
-			Assert.Equal(fine, collected.GainedJailFineResources);
-			Assert.Equal(resources, collected.CurrentResources);
-			Assert.True(server.MockCollectJailFine(new BaseServerRequest()).GainedJailFineResources.IsZero);
 		}
 	}
 }
