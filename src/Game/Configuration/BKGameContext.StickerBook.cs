@@ -15,7 +15,7 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<IStickerBookModel>().To<StickerBookModel>().ToSingleton();
 			injectionBinder.Bind<IStickerBookService>().Bind<IStickerBookUpdater>().To<StickerBookService>().ToSingleton();
-			injectionBinder.Bind<StickerPacksRewardSignal>().ToSingleton();
+			commandBinder.Bind<StickerPacksRewardSignal>().To<StickerPacksRewardCommand>();
 			injectionBinder.Bind<IBKLocatorService>().To<BKLocatorService>().ToSingleton();
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();

@@ -12,7 +12,6 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 			injectionBinder.Bind<IStickerResponseHandler>().To<StickerResponseHandler>().ToSingleton();
-			// StickerPacksRewardSignal → StickerPacksRewardCommand joins when ILandmarkService's IAutoPlaceLandmarksService is in the build
 			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
 			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
 			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
