@@ -9,7 +9,7 @@ namespace BoardKings.Game.Configuration
 	// the camera, a rewarded video, a simulated news item, the startup command to fail, misc.
 	// Not bound: ThemeAdminPanelMediator (ThemeChangeSignal has no listener), StickerBookAdminPanelMediator (its view is not in the admin proxy),
 	// FacebookFailSimulatorPanelMediator (nothing reads IFacebookOverrideModel), TrialBundleUpdatePanelMediator (its bundle signals have no listener),
-	// MissionQuestAdminPanelMediator (MissionQuestService's IPlatformersService needs LandmarkService's IAutoPlaceLandmarksService, out).
+	// MissionQuestAdminPanelMediator (its view is not in the admin proxy).
 	public partial class BKGameContext
 	{
 		partial void BindAdmin()
