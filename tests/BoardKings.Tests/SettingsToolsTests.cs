@@ -191,5 +191,24 @@ namespace BoardKings.Tests
 			Assert.Equal("11", GameObject.Find("Game/UICanvas/MainPanel/DiceSummary/Sum").GetComponent<Text>().text);
 			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
 		}
+
+		// G5, set resources: the admin panel's coins field and Set button send automation/setplayerstate; the mock saves the coins
+		// and the HUD shows them (the command sets the player model, which the main panel reads, as well as the resources model).
+		[Fact]
+		public void AdminPanelSetsTheCoins()
+		{
+			var run = GameRun.Start(600);
+			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			run.Click("Game/UICanvas/MainPanel/Coins");
+			run.Frames(5);
+			run.Type(Admin + "/CoinsPanel/Coins", "777");
+			run.Click(Admin + "/CoinsPanel/SetButton");
+			const string coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
+			for (int i = 0; i < 30 && GameObject.Find(coins).GetComponent<Text>().text != "777"; i++) run.Frames(10);
+
+			Assert.True(run.Logged("Comms: Sending automation/setplayerstate"));
+			Assert.Equal("777", GameObject.Find(coins).GetComponent<Text>().text);
+			Assert.Equal(777, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+		}
 	}
 }

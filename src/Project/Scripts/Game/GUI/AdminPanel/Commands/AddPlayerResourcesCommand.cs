@@ -1,6 +1,7 @@
 using BoardKings.Economy;
 using BoardKings.GUI.AdminPanel.Signals;
 using BoardKings.MissonQuest;
+using BoardKings.Player;
 using BoardKings.Game.Communication;
 using MideRel.Logs;
 using RSG;
@@ -23,6 +24,9 @@ namespace BoardKings.GUI.AdminPanel.Commands
 		public IResourcesModel ResourcesModel{get; set;}
 		
 		[Inject]
+		public IPlayerModel PlayerModel{get; set;}
+		
+		[Inject]
 		public IPlatformersService PlatformersService {get; private set;}
 		
 		public override void Execute ()
@@ -40,6 +44,7 @@ namespace BoardKings.GUI.AdminPanel.Commands
 						Energy = this.ParamPlayerAddResources.ResourcesFieldModel.Rolls ?? this.ResourcesModel.Energy,
 					};
 					
+					this.PlayerModel.SetPlayerResources(resources);
 					this.ResourcesModel.SetPlayerResources(resources);
 					
 					this.ResponseSetResourcesSignal.Dispatch(true, null);
