@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): WWW and UnityWebRequest fetch http(s) and file URLs for real
 // (a fetched PNG gives a blank texture of its size).
-// The answer is taken in by the frame loop at the start of a frame (a frame waits for this machine's answers, at most its own
-// length for the others', so that a busy machine does not change what the game does frame by frame);
+// The answer is taken in by the frame loop at the start of a frame (a frame waits at most its own length for pending answers);
 // where nothing answers, the request ends with an error string, as in Unity. No asset bundle loads.
 using System;
 using System.Collections.Generic;
@@ -25,13 +24,11 @@ namespace UnityEngine
 
         readonly Task<Answer> m_task;
         readonly Action m_onDone;
-        readonly bool m_loopback;
         Answer m_answer;
 
         internal WebFetch(string method, string url, byte[] body, Dictionary<string, string> headers, Action onDone)
         {
             m_onDone = onDone;
-            m_loopback = Uri.TryCreate(url, UriKind.Absolute, out var uri) && (uri.IsLoopback || uri.IsFile);
             m_task = Task.Run(() => Fetch(method, url, body, headers));
             s_pending.Add(this);
         }
@@ -46,7 +43,6 @@ namespace UnityEngine
         internal static void Poll(float frameTime)
         {
             if (s_pending.Count == 0) return;
-            Task.WaitAll(s_pending.Where(p => p.m_loopback).Select(p => (Task)p.m_task).ToArray(), TimeSpan.FromSeconds(10));
             Task.WaitAll(s_pending.Select(p => (Task)p.m_task).ToArray(), TimeSpan.FromSeconds(frameTime));
             foreach (var p in s_pending.Where(p => p.m_task.IsCompleted).ToArray())
             {
