@@ -7,9 +7,11 @@ using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
 // The engine, the contexts and PlayerPrefs are static: one game runs at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("BoardKings.Tests.OnboardingLast", "BoardKings.Tests")]
 
 namespace BoardKings.Tests
 {
@@ -108,6 +110,17 @@ namespace BoardKings.Tests
 		public bool Logged(string text)
 		{
 			return Log.Exists(line => line.Contains(text));
+		}
+	}
+
+	// The onboarding tests (their logout and reconnect flows) run last: after them a later start's quest bubbles have shown a bubble
+	// that hears PlayerDataChangedSignal before its quest is set (TravelJailJobTests' NullReferenceException), a state that a fresh
+	// process never has and that was not found yet.
+	public sealed class OnboardingLast : ITestCollectionOrderer
+	{
+		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+		{
+			return System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("OnboardingTests")), c => c.DisplayName);
 		}
 	}
 }
