@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BoardKings.Example;
 using BoardKings.Game;
 using BoardKings.Game.ServerMock.Server;
@@ -120,7 +121,7 @@ namespace BoardKings.Tests
 	{
 		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
 		{
-			return System.Linq.Enumerable.ThenBy(System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName.Contains("OnboardingTests")), c => c.DisplayName);
+			return testCollections.OrderBy(c => c.DisplayName.Contains("OnboardingTests")).ThenBy(c => c.DisplayName);
 		}
 	}
 }

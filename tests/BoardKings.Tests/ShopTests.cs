@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using BoardKings.Analytics;
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
@@ -36,8 +35,6 @@ using BoardKings.Timing;
 using MideRel.Billing;
 using MideRel.Billing.Interfaces;
 using MideRel.ServerComms.GameServerComms;
-using strange.extensions.context.impl;
-using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
