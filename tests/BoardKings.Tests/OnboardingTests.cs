@@ -163,7 +163,7 @@ namespace BoardKings.Tests
 
 		// A5: on the tutorial's step of the second remote visit (started there through the tutorial settings' start step), the first
 		// roll asks a guest for a name (EnterName). An empty name is refused with the warning (a harmless mistake); a name of three
-		// letters or more closes the popup and becomes the player's name, which the login at the tutorial's end sends.
+		// letters or more closes the popup and becomes the player's name, which the side menu greets and the login at the tutorial's end sends.
 		[Fact]
 		public void TheTutorialsNamePopupRefusesAnEmptyNameAndTakesAGoodOne()
 		{
@@ -183,6 +183,7 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find(popup));
 			Assert.Equal("Tester", run.Get<ITutorialModel>().TutorialState.ChosenPlayerName);
 			Assert.Equal("Tester", run.Get<IPlayerModel>().Name);
+			Assert.Equal("HELLO, TESTER!", GameObject.Find("Game/UICanvas/SidePanel/MainMenu/_playerNameText").GetComponent<Text>().text);
 		}
 
 		private static string PathOf(Transform t)

@@ -34,12 +34,10 @@ namespace BoardKings.Tests
 			return Program.Find(label).GetComponent<Text>().text;
 		}
 
-		// coins as the HUD writes them
+		// coins as the HUD writes them below a billion (from a billion its scale is an image)
 		private static string AsCoins(long coins)
 		{
-			var label = new GameObject("Coins").AddComponent<Text>();
-			label.DisplayNumberForText(coins, NumberDisplayType.Short, false, Color.white);
-			return label.text;
+			return coins.ToString("N0");
 		}
 
 		// C1: a new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button

@@ -175,11 +175,11 @@ namespace BoardKings.Tests
 
 			Assert.True(run.Logged("Comms: Sending purchaseitembundle"));
 			Assert.Equal(amount, player.Energy);
-			// the mock's purchase takes a flat 5 gems
+			// the mock's purchase takes the bundle's price
 			BKResource bought = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources;
 			Assert.Equal(amount, bought.Energy);
 			Assert.Equal(bought.PremiumCurrency, player.PremiumCurrency);
-			Assert.True(player.PremiumCurrency < gems);
+			Assert.Equal(gems - 50, player.PremiumCurrency);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -39,8 +39,9 @@ namespace BoardKings.Tests
 			run.Frames(30);
 		}
 
-		// G1: the music muted and the visitor notifications turned off in the side menu's settings: the music channel is muted and the
-		// choice saved on the device (the next start applies it), the visitor choice reaches the server when the side panel closes.
+		// G1: the music muted, the visitor notifications turned off and the general ones on in the side menu's settings: the music channel
+		// is muted and the choices saved on the device (the next start's settings show them), the visitor choice reaches the server when
+		// the side panel closes.
 		[Fact]
 		public void SettingsAreKeptAndTheVisitorNotificationsChoiceReachesTheServer()
 		{
@@ -48,6 +49,7 @@ namespace BoardKings.Tests
 			OpenSettings(run);
 			run.Click(Settings + "/MusicButton");
 			run.Click(Settings + "/_visitorNotificationsToggle");
+			run.Click(Settings + "/_generalNotificationsToggle");
 			CloseSidePanel(run);
 
 			Assert.True(run.Logged("Sending updatesettings"));
@@ -56,6 +58,9 @@ namespace BoardKings.Tests
 			var next = GameRun.Preloader(false);
 			next.Frames(600);
 			Assert.True(next.Get<IGameSettingsModel>().ActiveSettings.IsMusicMuted);
+			OpenSettings(next);
+			Assert.True(GameObject.Find(Settings + "/_generalNotificationsToggle").GetComponent<Toggle>().isOn);
+			Assert.False(GameObject.Find(Settings + "/_visitorNotificationsToggle").GetComponent<Toggle>().isOn);
 		}
 
 		// G1's check: the visitor notifications turned off and on again before the panel closes send nothing (no change for the server).

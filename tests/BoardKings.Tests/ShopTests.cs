@@ -71,7 +71,8 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems, and the main panel shows both.
+		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems (those its shop shows), and
+		// the main panel shows both.
 		[Fact]
 		public void BuyingCoinsWithGemsInTheShopChangesThePlayersResources()
 		{
@@ -84,10 +85,10 @@ namespace BoardKings.Tests
 
 			BKResource saved = MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources;
 			Assert.True(run.Logged("Comms: Sending purchaseitembundle"));
-			Assert.Equal(233, saved.Keys);
-			Assert.Equal(1995, saved.PremiumCurrency);
-			Assert.Equal("233", Text(CoinsLabel));
-			Assert.Equal("1,995", Text(GemsLabel));
+			Assert.Equal(2200, saved.Keys);
+			Assert.Equal(1913, saved.PremiumCurrency);
+			Assert.Equal("2,200", Text(CoinsLabel));
+			Assert.Equal("1,913", Text(GemsLabel));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 

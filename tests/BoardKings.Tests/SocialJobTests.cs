@@ -149,7 +149,7 @@ namespace BoardKings.Tests
 		}
 
 		// D11: a friend accepted makes the invite content's first friendship prize claimable; claiming it (claimfriendprize) gives
-		// its 25 gems at the mock and in the game's resources, and the prize shows the friend who brought it. The Facebook invite
+		// its 25 gems at the mock, in the game's resources and on the HUD, and the prize shows the friend who brought it. The Facebook invite
 		// asks for the sign-in, which the SDK refuses (CantConnectFacebook).
 		[Fact]
 		public void AFriendsPrizeIsClaimedAndTheFacebookInviteAsksForTheSignIn()
@@ -173,6 +173,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending claimfriendprize"));
 			Assert.Equal(gems + 25, MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources.PremiumCurrency);
 			Assert.Equal(gems + 25, run.Get<IResourcesModel>().PremiumCurrency);
+			for (int i = 0; i < 30 && Text("Game/UICanvas/MainPanel/Gems") != (gems + 25).ToString("N0"); i++) run.Frames(10);
+			Assert.Equal((gems + 25).ToString("N0"), Text("Game/UICanvas/MainPanel/Gems"));
 			Assert.Equal("Dana K", Text(prize + "_playerNameLabel"));
 			Assert.Null(Find(prize + "_claimButton"));
 

@@ -185,7 +185,7 @@ namespace BoardKings.Game.ServerMock.Server
 				},
 				DestroyBuildingBonus = new BKResource
 				{
-					Cash = 400
+					Keys = 400
 				},
 				RemoteBoardCashResources = new BKResource
 				{

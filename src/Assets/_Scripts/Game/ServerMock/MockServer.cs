@@ -800,7 +800,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "4":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 33,
+						Amount = 2000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -808,7 +808,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "5":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 66,
+						Amount = 8000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -816,7 +816,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "6":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 99,
+						Amount = 15000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -850,7 +850,7 @@ namespace BoardKings.Game.ServerMock.Server
 			_playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
 
 			GrantPurchasedResources(_playerData.PlayerData, resources);
-            _playerData.PlayerData.Resources.PremiumCurrency -= 5;
+            _playerData.PlayerData.Resources.PremiumCurrency -= GenerateMockShop().ShopItems.First(item => item.JellyPackageID == request.ItemsBundleIdToPurchase).Price;
 
 			_playerData.SavePlayerData();
 

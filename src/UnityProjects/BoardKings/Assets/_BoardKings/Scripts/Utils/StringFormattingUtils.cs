@@ -84,12 +84,13 @@ namespace BoardKings.Utils
         }
 
         /// <summary>
-        /// The number as the display type asks (Short: three digits on its own scale, the scale's suffix if withSuffix).
+        /// The number as the display type asks (Short: three digits on its own scale, the scale's suffix if withSuffix; without
+        /// the suffix, whose caller shows the scale as an image from a billion, below a billion in full with commas).
         /// </summary>
         public static string GetNumberDisplay(long number, NumberDisplayType numberDisplayType, bool withSuffix = false)
         {
             NumberDescriptionType type = NumberUtils.DescriptionTypeForNumber(Math.Abs(number));
-            return type == NumberDescriptionType.None ? GetCommaCurrency(number) : FormatOnScale(number, type, 3, withSuffix);
+            return type == NumberDescriptionType.None || (!withSuffix && type < NumberDescriptionType.Billion) ? GetCommaCurrency(number) : FormatOnScale(number, type, 3, withSuffix);
         }
 
         public static string GetAdditionCurrencyText(this string amountText)

@@ -49,6 +49,8 @@ namespace BoardKings.Tutorial.Commands
         public ShowPopupSignal ShowPopupSignal { get; private set; }
         [Inject]
         public IBKFacebookService BKFacebookService { get; set; }
+        [Inject]
+        public PlayerDataChangedSignal PlayerDataChangedSignal { get; private set; }
 
         private BasePlayer _firstVisitOwnerPlayer;
 
@@ -79,6 +81,7 @@ namespace BoardKings.Tutorial.Commands
         private void OnCloseWelcomePopup()
         {
             PlayerModel.Name = TutorialModel.TutorialState.ChosenPlayerName;
+            PlayerDataChangedSignal.Dispatch();
             DelayedDispatcher.Dispatch(ShowTrainBeforeSendingRequest, OTHER_VISITOR_MOVE_TIME);
         }
 
