@@ -52,6 +52,14 @@ namespace UnityEngine
                 ? Activator.CreateInstance(t, true) : null;
         }
 
+        // a blank asset of the type (an asset bundle's asset that no file describes)
+        internal static Object Asset(Type t, string name)
+        {
+            var o = Blank(t, name, null, 0, new List<Type>()) as Object;
+            if (o != null) o.name = name;
+            return o;
+        }
+
         internal static ScriptableObject NewScriptableObject(Type type, int depth, List<Type> chain)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -106,13 +106,7 @@ namespace UnityEngine
             if (f.kind == "prefab")
             {
                 if (!wantsPrefab && type != typeof(Object)) return null;
-                o = Cached(f.file, () =>
-                {
-                    var links = new List<Action<GameObject>>();
-                    var root = Prefab((JObject)JToken.Parse(File.ReadAllText(f.file)), null, links);
-                    foreach (var link in links) link(root);
-                    return root;
-                });
+                o = Cached(f.file, () => Prefab((JObject)JToken.Parse(File.ReadAllText(f.file))));
                 if (typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
                 return o;
             }
@@ -129,14 +123,7 @@ namespace UnityEngine
             }
             if (f.kind == "asset")
             {
-                o = Cached(f.file, () =>
-                {
-                    var j = (JObject)JToken.Parse(File.ReadAllText(f.file));
-                    var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
-                    if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
-                    so.name = Path.GetFileName(f.path);
-                    return so;
-                });
+                o = Cached(f.file, () => Asset((JObject)JToken.Parse(File.ReadAllText(f.file)), Path.GetFileName(f.path)));
                 return type.IsInstanceOfType(o) ? o : null;
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type) && f.file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
@@ -154,6 +141,23 @@ namespace UnityEngine
         {
             if (s_cache.TryGetValue(key, out var o) && o != null) return o;
             return s_cache[key] = make();
+        }
+
+        // an .asset.json body: the ScriptableObject of its type with its fields
+        internal static ScriptableObject Asset(JObject j, string name)
+        {
+            var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
+            if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
+            so.name = name;
+            return so;
+        }
+        // a .prefab.json body: the prefab's root with its links made
+        internal static GameObject Prefab(JObject j)
+        {
+            var links = new List<Action<GameObject>>();
+            var root = Prefab(j, null, links);
+            foreach (var link in links) link(root);
+            return root;
         }
 
         static GameObject Prefab(JObject j, Transform parent, List<Action<GameObject>> links)

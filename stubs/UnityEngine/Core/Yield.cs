@@ -72,11 +72,13 @@ namespace UnityEngine
         public float progress => m_done ? 1f : m_allow ? 0.5f : 0.9f;
         public int priority { get; set; }
         public bool allowSceneActivation { get => m_allow; set => m_allow = value; }
-        public event Action<AsyncOperation> completed;
+        Action<AsyncOperation> m_completed;
+        // a handler added after the operation completed runs at once
+        public event Action<AsyncOperation> completed { add { if (m_done) value(this); else m_completed += value; } remove { m_completed -= value; } }
         internal void Complete()
         {
             m_done = true;
-            try { completed?.Invoke(this); }
+            try { m_completed?.Invoke(this); }
             catch (Exception e) { Debug.LogException(e); }
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine, UnityEngine.Networking): WWW and UnityWebRequest fetch http(s) and file URLs for real
 // (a fetched PNG gives a blank texture of its size).
 // The answer is taken in by the frame loop at the start of a frame (a frame waits at most its own length for pending answers);
-// where nothing answers, the request ends with an error string, as in Unity. No asset bundle loads.
+// where nothing answers, the request ends with an error string, as in Unity.
+// An asset bundle is a bundle file (JSON, see AssetBundle) served as any other file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,8 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -121,7 +124,8 @@ namespace UnityEngine
                 return new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]);
             }
         }
-        public AssetBundle assetBundle { get { return null; } }
+        AssetBundle m_assetBundle;
+        public AssetBundle assetBundle => m_assetBundle ??= isDone && error == null ? AssetBundle.FromFile(Path.GetFileName(new Uri(url).AbsolutePath), bytes) : null;
         public override bool keepWaiting => !isDone;
         public void LoadImageIntoTexture(Texture2D texture) { }
         public void Dispose() { m_fetch.Abort(); }
@@ -130,20 +134,50 @@ namespace UnityEngine
 
     public class AssetBundleRequest : AsyncOperation
     {
-        internal AssetBundleRequest() { m_done = true; }
-        public Object asset { get { return null; } }
+        internal AssetBundleRequest(Object asset) { this.asset = asset; Complete(); }
+        public Object asset { get; }
     }
 
+    // A bundle file is JSON: {"assets": {"<name>": <an .asset.json or .prefab.json body>}}; each listed asset is built as Resources
+    // builds its files. A typed load of a name the bundle does not list gives a blank asset of that type, an untyped one null.
     public class AssetBundle : Object
     {
+        readonly Dictionary<string, JObject> m_bodies = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, Object> m_built = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
         AssetBundle() { }
-        public Object LoadAsset(string name) { return null; }
-        public Object LoadAsset(string name, Type type) { return null; }
-        public T LoadAsset<T>(string name) where T : Object { return null; }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(); }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) { return new AssetBundleRequest(); }
-        public Object[] LoadAssetWithSubAssets(string name, Type type) { return new Object[0]; }
-        public string[] GetAllAssetNames() { return new string[0]; }
+        internal static AssetBundle FromFile(string name, byte[] bytes)
+        {
+            JObject file;
+            try { file = JObject.Parse(Encoding.UTF8.GetString(bytes)); }
+            catch (JsonException) { Debug.LogError("The AssetBundle '" + name + "' could not be loaded: not a bundle file"); return null; }
+            var bundle = new AssetBundle { name = name };
+            foreach (var asset in (file["assets"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>()) bundle.m_bodies[asset.Name] = (JObject)asset.Value;
+            return bundle;
+        }
+
+        Object Listed(string name)
+        {
+            if (!m_bodies.TryGetValue(name, out var body)) return null;
+            if (!m_built.TryGetValue(name, out var o) || o == null)
+                m_built[name] = o = body["type"] != null ? Resources.Asset(body, Path.GetFileNameWithoutExtension(name)) : (Object)Resources.Prefab(body);
+            return o;
+        }
+        public Object LoadAsset(string name) { return Listed(name); }
+        public Object LoadAsset(string name, Type type)
+        {
+            var o = Listed(name);
+            if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+            if (o != null) return type.IsInstanceOfType(o) ? o : null;
+            string key = name + "|" + type.FullName;
+            if (!m_built.TryGetValue(key, out var blank) || blank == null) m_built[key] = blank = Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
+            return blank;
+        }
+        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
+        public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
+        public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAssetAsync(name, typeof(T)); }
+        public Object[] LoadAssetWithSubAssets(string name, Type type) { var o = LoadAsset(name, type); return o == null ? new Object[0] : new[] { o }; }
+        public string[] GetAllAssetNames() { return m_bodies.Keys.ToArray(); }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 }
