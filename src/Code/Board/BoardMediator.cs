@@ -4,9 +4,11 @@ using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
+using BoardKings.Layouts.Definitions;
 using strange.extensions.mediation.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
+using UnityEngine;
 
 namespace BoardKings.Board
 {
@@ -30,6 +32,17 @@ namespace BoardKings.Board
 		[Inject]
 		public BoardCreationFinishedSignal BoardCreationFinishedSignal { get; private set; }
 
+		[Inject]
+		public ILayoutProvider LayoutProvider { get; private set; }
+
+		[Inject]
+		public IBoardModel BoardModel { get; private set; }
+
+		[Inject]
+		public ApplyingNewBoardSignal ApplyingNewBoardSignal { get; private set; }
+
+		private GameObject _layoutInstance;
+
 		public override void OnRegister()
 		{
 			BoardBuilderService.Initialize(MediatedBoardView);
@@ -49,7 +62,27 @@ namespace BoardKings.Board
 			BoardBuilderService.CalibrateBoardPositionAndSize();
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
+			CreateLayout();
 			StartCoroutine(FinishCreation());
+		}
+
+		// the board's layout (its anchors: where the mayor, the police chief, the storyteller... stand) under the board
+		private void CreateLayout()
+		{
+			LayoutProvider.GetCurrentBoardLayout().Then(layout =>
+			{
+				if (_layoutInstance != null)
+				{
+					Destroy(_layoutInstance);
+				}
+
+				_layoutInstance = layout == null || layout.Layout == null ? null : Instantiate(layout.Layout.gameObject, MediatedBoardView.transform);
+				if (_layoutInstance != null)
+				{
+					BoardModel.DefinitionLayout = _layoutInstance.GetComponent<DefinitionLayout>();
+					ApplyingNewBoardSignal.Dispatch(layout);
+				}
+			});
 		}
 
 		// the building tiles load their models meanwhile: the creation finishes on the next frame (those that wait on it, as the

@@ -1,8 +1,9 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
+// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "position" {x, y, z}, "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
-// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too), a serialized class's
+// member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -133,7 +134,15 @@ namespace UnityEngine
                 {
                     var j = (JObject)JToken.Parse(File.ReadAllText(f.file));
                     var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
-                    if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
+                    var fields = j["fields"] as JObject ?? new JObject();
+                    var assets = fields.Properties().Where(p => p.Value is JObject a && a["resource"] != null).ToArray();
+                    foreach (var a in assets) a.Remove();
+                    JsonUtility.FromJsonOverwrite(fields.ToString(), so);
+                    foreach (var a in assets)
+                    {
+                        var field = Serial.Fields(so.GetType()).First(x => x.Name == a.Name);
+                        field.SetValue(so, Load((string)a.Value["resource"], field.FieldType));
+                    }
                     so.name = Path.GetFileName(f.path);
                     return so;
                 });
@@ -162,6 +171,7 @@ namespace UnityEngine
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
             else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
+            if (j["position"] is JObject at) go.transform.localPosition = new Vector3((float)at["x"], (float)at["y"], (float)at["z"]);
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
@@ -174,6 +184,9 @@ namespace UnityEngine
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
                         else if (field.Value is JObject a && a["resource"] != null) links.Add(root => Asset(comp, field.Name, (string)a["resource"], root));
+                        else if (field.Value is JObject nested && nested.Properties().Any(p => p.Value is JObject n && n["ref"] != null))
+                            foreach (var member in nested.Properties())
+                                links.Add(root => Reference(comp, field.Name + "." + member.Name, (string)member.Value["ref"], root));
                         else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
@@ -190,7 +203,15 @@ namespace UnityEngine
         // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
         static void Reference(Component component, string memberName, string path, GameObject root)
         {
-            var type = component.GetType();
+            // "Member.Inner": the field Inner of the component's serialized class Member (its placeholder sits on the component's object too)
+            object owner = component;
+            int dot = memberName.IndexOf('.');
+            if (dot >= 0)
+            {
+                owner = Serial.Fields(component.GetType()).First(f => f.Name == memberName.Substring(0, dot)).GetValue(component);
+                memberName = memberName.Substring(dot + 1);
+            }
+            var type = owner.GetType();
             var field = Serial.Fields(type).FirstOrDefault(f => f.Name == memberName);
             var property = field == null ? type.GetProperty(memberName) : null;
             var memberType = field?.FieldType ?? property?.PropertyType;
@@ -198,10 +219,10 @@ namespace UnityEngine
             Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
             if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
             // the blank placeholder that the field got when the component was added goes: the prefab links the field
-            var placeholder = (field != null ? field.GetValue(component) : property.GetValue(component)) as Object;
+            var placeholder = (field != null ? field.GetValue(owner) : property.GetValue(owner)) as Object;
             var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
             if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
-            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+            if (field != null) field.SetValue(owner, value); else property.SetValue(owner, value);
         }
 
         // an array field of the component set to the objects at paths below the prefab's root (their components of its element type)
