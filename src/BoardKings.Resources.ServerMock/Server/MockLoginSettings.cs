@@ -7,6 +7,7 @@ using BoardKings.Economy;
 using BoardKings.GUI.Invite;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.LoginSettings;
+using BoardKings.Police;
 using BoardKings.Quests;
 using BoardKings.Timing;
 using BoardKings.Utils.Tokens;
@@ -239,6 +240,11 @@ namespace BoardKings.Game.ServerMock.Server
 				TutorialAvailableIdolz = new int[]
 				{
 					2, 3, 6, 8, 9
+				},
+				PoliceRefreshOfferSettings = new PoliceRefreshOfferSettings
+				{
+					TimeFromSessionStartSeconds = 0,
+					TimeToPoliceOfferDisappearSeconds = 300
 				}
 			};
 		}

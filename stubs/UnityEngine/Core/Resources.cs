@@ -225,18 +225,18 @@ namespace UnityEngine
             if (field != null) field.SetValue(owner, value); else property.SetValue(owner, value);
         }
 
-        // an array field of the component set to the objects at paths below the prefab's root (their components of its element type)
+        // an array (or list) field of the component set to the objects at paths below the prefab's root (their components of its element type)
         static void References(Component component, string memberName, string[] paths, GameObject root)
         {
             var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
-            var elementType = field.FieldType.GetElementType();
+            var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
             var values = Array.CreateInstance(elementType, paths.Length);
             for (int i = 0; i < paths.Length; i++)
             {
                 var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
                 values.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
-            field.SetValue(component, values);
+            field.SetValue(component, field.FieldType.IsArray ? values : Activator.CreateInstance(field.FieldType, values));
         }
 
         // a field of the component set to an asset (Resources.Load at its path); the blank placeholder it got goes

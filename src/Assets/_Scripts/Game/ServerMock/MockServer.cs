@@ -318,7 +318,8 @@ namespace BoardKings.Game.ServerMock.Server
                 TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
                 InviteMetaData = GetInviteMetaData(),
                 FriendshipPrizeData = GetFriendsData().Prizes,
-                News = GetVisitNews()
+                News = GetVisitNews(),
+                CopOfferPrice = COP_OFFER_PRICE
 
             };
 

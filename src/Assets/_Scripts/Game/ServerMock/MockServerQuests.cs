@@ -18,6 +18,8 @@ namespace BoardKings.Game.ServerMock.Server
     public partial class MockServer
     {
         private const int MAX_COPS_ON_BOARD = 4;
+        // the gems of the police chief's offer (buypolicerefreshoffer) that the login offers
+        private const int COP_OFFER_PRICE = 20;
 
         private static LandingQuest PoliceLandingQuest()
         {

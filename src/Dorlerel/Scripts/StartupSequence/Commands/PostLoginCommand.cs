@@ -597,6 +597,10 @@ namespace BoardKings.Game.StartupSequence.Commands
 
 			BoardModel.ApplyOwnedBoard(boardData);
 			LocalPlayerPoliceModel.SetPoliceCount(boardData.GetPoliceCount());
+			if(LoginContext.LoginResponse.CopOfferPrice.HasValue)
+			{
+				LocalPlayerPoliceModel.PoliceRefreshOfferPrice = LoginContext.LoginResponse.CopOfferPrice.Value;
+			}
 		}
 
 		private void InitializeInventory()
