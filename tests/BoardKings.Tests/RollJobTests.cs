@@ -8,10 +8,10 @@ using BoardKings.Cards;
 using BoardKings.Dice.Communication;
 using BoardKings.Dice.Signals;
 using BoardKings.Economy;
+using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
-using BoardKings.Services;
 using BoardKings.VideoReward;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,7 +26,7 @@ namespace BoardKings.Tests
 
 		private static string Text(string path)
 		{
-			var found = GameObject.Find(path);
+			var found = Program.Find(path);
 			return found == null ? null : found.GetComponent<Text>().text;
 		}
 
@@ -59,22 +59,31 @@ namespace BoardKings.Tests
 			return thrown;
 		}
 
-		// B2: the mock's login offers x1, x2 and x5 (x5 from level 3). A multiplier chosen as the multiplier panel's buttons choose it
-		// (the panel's mediator waits for the sticker book's service) shows on the engage button's charge button; a locked one is
-		// refused. The engage button's throw carries it: the mock spends two rolls and pays each pass-by twice.
+		// B2: the mock's login offers x1, x2 and x5 (x5 from level 3). The engage button's charge button opens the multiplier panel (its
+		// mediator waits for the sticker book's service; the first opening shows the multipliers' help popup): a click on the locked x5
+		// is refused, a click on x2 chooses it, the panel closes and the charge button shows it. The engage button's throw carries it:
+		// the mock spends two rolls and pays each pass-by twice.
 		[Fact]
 		public void TheChosenMultiplierSpendsAndMultipliesTheNextRoll()
 		{
+			const string Buttons = "Game/UICanvas/MultiplierPanel/_listHolder/MultiplierButton(Clone)";
 			var run = GameRun.Start(300);
 			var player = run.Get<IPlayerModel>();
-			var multipliers = run.Get<IMultiplierService>();
 			int rolls = player.Energy;
 			var thrown = Throws(run);
 			byte[] dice = run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Regular);
 
-			multipliers.SetCurrentMultiplier(2);
+			run.Click(EngageButton + "/ChargeButton");
+			run.Frames(30);
+			run.Click("Game/UICanvas/Popup_ChargeHelp(Clone)/closeButton");
+			Assert.Equal("x5", Text(Buttons + "[3]/Multiplier"));
+			run.Click(Buttons + "[3]");
 			Assert.Null(Text(EngageButton + "/ChargeButton/Multiplier"));
-			multipliers.SetCurrentMultiplier(1);
+			Assert.Equal("x2", Text(Buttons + "[2]/Multiplier"));
+			run.Click(Buttons + "[2]");
+			run.Frames(100);
+			Assert.Null(Program.Find("Game/UICanvas/MultiplierPanel"));
+			Assert.Null(Program.Find("Game/UICanvas/Popup_ChargeHelp(Clone)"));
 			Assert.Equal("x2", Text(EngageButton + "/ChargeButton/Multiplier"));
 			run.Click(EngageButton);
 			run.Frames(200);

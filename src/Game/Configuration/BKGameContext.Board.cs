@@ -63,6 +63,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<ProgressBarView>().To<ProgressBarMediator>();
 			mediationBinder.Bind<ProgressionMapView>().To<ProgressionMapMediator>();
 			mediationBinder.Bind<MultiplierPanelView>().To<MultiplierPanelMediator>();
+			mediationBinder.Bind<BoardKings.GUI.Popup.PopupChargeHelpView>().To<BoardKings.GUI.Popup.PopupChargeHelpMediator>();
 			mediationBinder.Bind<CardDeckView>().To<CardDeckMediator>();
 
 			// a card won on the board: its model flies from the deck, the card shows on the HUD and is used when tapped (or after a

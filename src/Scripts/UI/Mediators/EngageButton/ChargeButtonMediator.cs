@@ -16,6 +16,9 @@ namespace BoardKings.EngageButton {
         [Inject]
         public MultiplierPanelVisibilityChangingSignal MultiplierPanelVisibilityChangingSignal { get; private set; }
 
+        [Inject]
+        public ChangeMultiplierPanelVisibilitySignal ChangeMultiplierPanelVisibilitySignal { get; private set; }
+
         #endregion
 
         #region event handling
@@ -27,6 +30,7 @@ namespace BoardKings.EngageButton {
             MultiplierService.ChangedMultiplierSignal.AddListener(MultiplierChanged);
             MultiplierService.ServiceInitializedSignal.AddListener(OnMultipliersInit);
             MediatedView.Initialize();
+            MediatedView.OnClickedAction = OnButtonClicked;
         }
 
         public override void OnRemove() {
@@ -35,6 +39,11 @@ namespace BoardKings.EngageButton {
             MultiplierPanelVisibilityChangingSignal.RemoveListener(OnMultiplierPanelVisibilityChanging);
             MultiplierService.ChangedMultiplierSignal.RemoveListener(MultiplierChanged);
             MultiplierService.ServiceInitializedSignal.RemoveListener(OnMultipliersInit);
+            MediatedView.OnClickedAction = null;
+        }
+
+        private void OnButtonClicked() {
+            ChangeMultiplierPanelVisibilitySignal.Dispatch(true);
         }
 
         private void OnMultipliersInit() {

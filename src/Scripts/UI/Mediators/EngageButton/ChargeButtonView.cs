@@ -1,4 +1,6 @@
+using System;
 using BoardKings.Multipliers;
+using MideRel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -29,6 +31,11 @@ namespace BoardKings.EngageButton {
 
         #endregion
 
+        public Action OnClickedAction;
+
+        public void OnClicked() {
+            OnClickedAction.SafeInvoke();
+        }
 
         public void ConfigureVisuals(MultiplierSetting setting) {
             if (setting == null) {
