@@ -34,7 +34,12 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<MissionQuestFlowEndedSignal>().ToSingleton();
 			injectionBinder.Bind<MissionQuestEndedSuccessfullySignal>().ToSingleton();
 			injectionBinder.Bind<MissionQuestGainedEnergySignal>().ToSingleton();
-			injectionBinder.Bind<MissionQuestOpenPanelSignal>().ToSingleton();
+			// the mission quest: its HUD button and counter open its panel (the PlatformerUI panel of PlatformerLazyLoader) with its wheel
+			commandBinder.Bind<MissionQuestOpenPanelSignal>().To<BoardKings.MissonQuest.Commands.MissionQuestOpenPanelCommand>();
+			mediationBinder.Bind<BoardKings.GUI.MissionQuest.MissionQuestUIButtonView>().To<BoardKings.GUI.MissionQuest.MissionQuestUIButtonMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MissionQuest.MissionQuestCounterView>().To<BoardKings.GUI.MissionQuest.MissionQuestCounterMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MissionQuest.MissionQuestPanelView>().To<BoardKings.GUI.MissionQuest.MissionQuestPanelMediator>();
+			mediationBinder.Bind<BoardKings.GUI.MissionQuest.MissionQuestWheelView>().To<BoardKings.GUI.MissionQuest.MissionQuestWheelMediator>();
 			injectionBinder.Bind<JuiceReceivedSignal>().ToSingleton();
 			injectionBinder.Bind<IMissionQuestMilestoneMapper>().To<MissionQuestMilestoneMapper>().ToSingleton();
 			injectionBinder.Bind<IPlatformersService>().To<PlatformersService>().ToSingleton();

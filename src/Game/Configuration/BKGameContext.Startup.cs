@@ -23,6 +23,7 @@ namespace BoardKings.Game.Configuration
 	// pictures awaited, the services' and the scene's set-up, CheckStartTutorial (a player on the tutorial logs in again, through the
 	// tutorial's mock server at its start, or with the tutorial finished at its skip: the instant login of BKGameContext.Login.cs builds
 	// the board), the sticker book's login and storyteller (StickerBookSetup, StorytellerSetup: a player past the tutorial),
+	// RequestMissionsLogin (the missions' login: the mission, its wheel's perk timer and the platformers' bundles),
 	// PromotionLogin (the mock's promotions for the promotion chain and the navigation offer), NavigationButtonSetup (the offer, if
 	// the login gives one), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads
 	// the inventory that the board's login fills), SetLayoutQuestCutscene (the login's new-layout quest and its items handed to
@@ -30,7 +31,7 @@ namespace BoardKings.Game.Configuration
 	// at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Not in the sequence: InitializeCutsceneSubsystems, StartupPromotionChain (PopupDynamicIAP, the popup it shows, is out);
-	// RequestMissionsLogin; StartupMusic plays the board's music, whose clips the sources do
+	// StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
 	{
@@ -79,6 +80,7 @@ namespace BoardKings.Game.Configuration
 				.To<CheckStartTutorialCommand>()
 				.To<BoardKings.StickerSystem.StickerBookSetupCommand>()
 				.To<BoardKings.StickerSystem.StorytellerSetupCommand>()
+				.To<BoardKings.MissonQuest.Commands.RequestMissionsLoginCommand>()
 				.To<PromotionLoginCommand>()
 				.To<NavigationButtonSetupCommand>()
 				.To<StartPerksTimersCommand>()

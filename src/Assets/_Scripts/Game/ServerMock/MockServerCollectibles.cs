@@ -50,7 +50,8 @@ namespace BoardKings.Game.ServerMock.Server
         public ServerResponseMissionsLogin MockMissionsLogin(ServerRequestMissionsLogin request)
         {
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
-            ServerResponseMissionsLogin response = MockMissionQuestHandler.HandleMockMissionLogin(request, MockConfiguration.Instance, _playerData);
+            ServerResponseMissionsLogin response = MockMissionQuestHandler.HandleMockMissionLogin(request, MockConfiguration.Instance, _playerData,
+                MockConfiguration.Instance.PerksTimersSettings.GetRealInGameTimer(MockConfiguration.Instance.MultipliersMockConfiguration));
             _playerData.SavePlayerData();
             return response;
         }

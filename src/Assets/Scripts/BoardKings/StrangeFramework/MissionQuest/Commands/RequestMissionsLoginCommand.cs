@@ -14,6 +14,7 @@ namespace BoardKings.MissonQuest.Commands
     {
         [Inject] public IGameServerMediatorService GameServerMediatorService { get; private set ; }
         [Inject] public IPlatformersService PlatformersService { get; private set; }
+        [Inject] public BoardKings.Platformer.IPlatformerProvider PlatformerProvider { get; private set; }
         [Inject] public Player.IPlayerModel PlayerModel { get; private set; }
         
         [Inject] public Board.IBoardModel BoardModel { get; private set; }
@@ -53,6 +54,7 @@ namespace BoardKings.MissonQuest.Commands
                     ? response.MissionEnergyItems
                     : response.MingleMissionEnergyItems;
                 
+                PlatformerProvider.Initialize();
                 PlatformersService.Initialize(response.MissionConfiguration, missionEnergyItems, response);
                 
             }).Finally(Release);
