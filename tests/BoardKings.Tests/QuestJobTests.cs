@@ -167,13 +167,13 @@ namespace BoardKings.Tests
 
 		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
 		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
-		// office entered) offers them on the perk panel; a click on the left perk sends selectperk, the panel closes, the office is left
-		// and the mock keeps the perk (more rolls at most, or its one-time resources). The harmless mistake: a click before the perks
-		// have played in is not taken.
+		// office entered) offers them on the perk panel; a click on the one-time resources perk sends selectperk, the panel closes, the
+		// office is left, the mock keeps the perk and the client takes its answer (ResponseSelectUpgradePerkCommand: the resources).
+		// The harmless mistake: a click before the perks have played in is not taken.
 		[Fact]
 		public void TheTownHallsLevelUpOffersPerksAndTheMockKeepsThePerkChosen()
 		{
-			const string LeftPerk = "Game/UICanvas/LevelUpLoader/LevelUpRewardPanel(Clone)/LeftPerk";
+			const string Panel = "Game/UICanvas/LevelUpLoader/LevelUpRewardPanel(Clone)/";
 			const string Office = "Game/TownHallController/TownHallOffice(Clone)";
 			GameRun.Start(300);
 			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
@@ -186,31 +186,33 @@ namespace BoardKings.Tests
 			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
 			run.Click(Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton");
 			for (int i = 0; i < 30 && player.PendingPerks == null; i++) run.Frames(10);
-			var perk = player.PendingPerks.Perks[0];
-			int maxEnergy = player.PlayerData.MaxEnergy;
+			int chosen = player.PendingPerks.Perks.FindIndex(data => data.PerkType == UpgradePerkType.OneTimeResources);
+			var perk = player.PendingPerks.Perks[chosen];
+			string perkButton = Panel + (chosen == 0 ? "LeftPerk" : "RightPerk");
 			var resources = player.PlayerData.Resources.Clone();
 
 			run = GameRun.Preloader(false);
-			for (int i = 0; i < 100 && Program.Find(LeftPerk) == null; i++) run.Frames(10);
+			for (int i = 0; i < 100 && Program.Find(perkButton) == null; i++) run.Frames(10);
 			// a perk's click while the office is still being entered (the perks not yet played in) is not taken
 			bool entered = Program.Find(Office) != null;
-			run.Click(LeftPerk);
+			run.Click(perkButton);
 			run.Frames(10);
 			Assert.False(run.Logged("Comms: Sending selectperk"));
 			for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
 			{
 				run.Frames(10);
-				if (Program.Find(LeftPerk) != null) run.Click(LeftPerk);
+				if (Program.Find(perkButton) != null) run.Click(perkButton);
 			}
-			for (int i = 0; i < 50 && Program.Find(LeftPerk) != null; i++) run.Frames(10);
+			for (int i = 0; i < 50 && Program.Find(perkButton) != null; i++) run.Frames(10);
 
 			Assert.True(run.Logged("Comms: Sending selectperk"));
-			Assert.Null(Program.Find(LeftPerk));
+			Assert.Null(Program.Find(perkButton));
 			Assert.Null(player.PendingPerks);
 			Assert.True(entered);
 			Assert.Null(Program.Find(Office));
-			if (perk.PerkType == UpgradePerkType.IncreaseRollsCapacity) Assert.Equal(maxEnergy + perk.Amount, player.PlayerData.MaxEnergy);
-			else Assert.Equal(resources + BKResourceUtils.GetPurchasedItemResources(perk.ItemType, perk.Amount), player.PlayerData.Resources);
+			Assert.Equal(resources + BKResourceUtils.GetPurchasedItemResources(perk.ItemType, perk.Amount), player.PlayerData.Resources);
+			for (int i = 0; i < 50 && !player.PlayerData.Resources.Equals(run.Get<IResourcesModel>().GetRealPlayerResourcesClone()); i++) run.Frames(10);
+			Assert.Equal(player.PlayerData.Resources, run.Get<IResourcesModel>().GetRealPlayerResourcesClone());
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

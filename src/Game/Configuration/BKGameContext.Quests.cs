@@ -54,6 +54,12 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ITownHallService>().To<TownHallService>().ToSingleton();
 			injectionBinder.Bind<IEnergyModel>().To<EnergyModel>().ToSingleton();
 			injectionBinder.Bind<UpgradePerkSelectedSignal>().ToSingleton();
+			// the chosen perk's answer taken by the client: the rolls' settings, the quests, the board's expansion, new cops, resources
+			commandBinder.Bind<UpgradePerkSelectedSignal>().To<BoardKings.LevelUp.Commands.ResponseSelectUpgradePerkCommand>();
+			injectionBinder.Bind<BoardKings.Board.IBoardExpansionService>().To<BoardKings.Board.BoardExpansionService>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Board.Signals.KickOffInitializeBoardSignal>().ToSingleton();
+			injectionBinder.Bind<BoardKings.Building.Signals.UpgradeAnimationCompleteSignal>().ToSingleton();
+			injectionBinder.Bind<DispatchMultiplePoliceToTilesSignal>().ToSingleton();
 			injectionBinder.Bind<LevelUpPanelClosedSignal>().ToSingleton();
 			mediationBinder.Bind<TownHallControllerView>().To<TownHallControllerMediator>();
 			mediationBinder.Bind<LevelUpRewardPanelView>().To<LevelUpRewardPanelMediator>();

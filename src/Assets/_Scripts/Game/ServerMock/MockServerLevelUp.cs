@@ -46,6 +46,7 @@ namespace BoardKings.Game.ServerMock.Server
             response.MaxEnergy = _playerData.PlayerData.MaxEnergy;
             response.Score = _playerData.PlayerData.Score;
             response.NewBuildingData = _playerData.BoardData.Buildings.First(building => building.Type == BuildingType.TownHall).Clone();
+            response.NewQuests = _playerData.CurrentQuests;
             return response;
         }
     }
