@@ -1,3 +1,7 @@
+using System.Linq;
+using BoardKings.Admin;
+using BoardKings.Board;
+using BoardKings.Building;
 using BoardKings.Example;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
@@ -43,15 +47,29 @@ namespace BoardKings.Tests
 			Assert.True(condition());
 		}
 
-		// F1: with the vending machine on and unlocked, the side menu's collection button opens the inventory on the board's theme with
-		// the player's die (the second) chosen; a tap on the theme's first die chooses it, and a tap on the back panel sends setappearance:
-		// the mock's player and the inventory have that die.
+		// F1: with the vending machine on, a player whose score reached its unlock score (the login settings' 85) lands on it: the mock
+		// sends its boxes and keeps it unlocked, and the next login says so (PostLoginCommand). Then the side menu's collection button
+		// opens the inventory on the board's theme with the player's die (the second) chosen; a tap on the theme's first die chooses it,
+		// and a tap on the back panel sends setappearance: the mock's player and the inventory have that die.
 		[Fact]
 		public void TheInventoryChangesThePlayersDice()
 		{
 			var run = StartOnTheBoard();
 			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
-			run.Get<IVendingMachineModel>().IsGatchaUnlocked = true;
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			player.PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
+			var board = run.Get<IBoardModel>();
+			int machine = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Gatcha).PathTileIndex;
+			int steps = (machine - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
+			run.Click("Game/UICanvas/EngageButton");
+			WaitFor(run, () => player.PlayerMetaData.IsVendingMachineUnlocked);
+			Assert.NotEmpty(run.Get<IVendingMachineModel>().MachineSlots);
+
+			run = GameRun.Preloader(false);
+			run.Frames(300);
+			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
+			Assert.True(run.Get<IVendingMachineModel>().IsGatchaUnlocked);
 			var inventory = run.Get<IInventoryModel>();
 			Assert.Equal(11, inventory.SelectedDiceId);
 

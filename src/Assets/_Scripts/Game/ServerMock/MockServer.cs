@@ -217,8 +217,11 @@ namespace BoardKings.Game.ServerMock.Server
                 _playerData.PlayerMetaData.RandomAttackTarget = responseData.RandomDestination;
             }
 
-            else if (responseData.LandedBuilding == BuildingType.Gatcha)
+            // the vending machine opens to a player whose score reached its settings' unlock score, and stays unlocked (the login says so)
+            else if (responseData.LandedBuilding == BuildingType.Gatcha && (_playerData.PlayerMetaData.IsVendingMachineUnlocked
+                || playerData.Score >= loginSettings.VendingMachineSettings.MinScoreToUnlockVendingMachine))
             {
+                _playerData.PlayerMetaData.IsVendingMachineUnlocked = true;
                 responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
 
                 _playerData.JustLandedOnGatcha = true;
