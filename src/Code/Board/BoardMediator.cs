@@ -30,16 +30,26 @@ namespace BoardKings.Board
 		[Inject]
 		public BoardCreationFinishedSignal BoardCreationFinishedSignal { get; private set; }
 
+		[Inject]
+		public PlayPreExpandAnimationSignal PlayPreExpandAnimationSignal { get; private set; }
+
+		[Inject]
+		public PlayPostExpandAnimationSignal PlayPostExpandAnimationSignal { get; private set; }
+
 		public override void OnRegister()
 		{
 			BoardBuilderService.Initialize(MediatedBoardView);
 			BoardInitializedSignal.AddListener(OnBoardInitialized);
+			PlayPreExpandAnimationSignal.AddListener(OnPreExpandAnimation);
+			PlayPostExpandAnimationSignal.AddListener(OnPostExpandAnimation);
 			DisplayManager.RegisterDisplayer<IBoardDisplayer>(this);
 		}
 
 		public override void OnRemove()
 		{
 			BoardInitializedSignal.RemoveListener(OnBoardInitialized);
+			PlayPreExpandAnimationSignal.RemoveListener(OnPreExpandAnimation);
+			PlayPostExpandAnimationSignal.RemoveListener(OnPostExpandAnimation);
 		}
 
 		private void OnBoardInitialized(BoardInitializationType initializationType)
@@ -80,6 +90,17 @@ namespace BoardKings.Board
 		public void ChangeProgressionIndicatiorsVisibility(bool isVisible)
 		{
 			MediatedBoardView.Tiles.ForEach(tile => tile.ChangeUpgradeIndicatorsVisibility(isVisible));
+		}
+
+		// the board's expansion (its new tiles) has no animation here: the expansion goes on at once
+		private void OnPreExpandAnimation(int tileCount, System.Action onEnd)
+		{
+			onEnd();
+		}
+
+		private void OnPostExpandAnimation(System.Action onEnd)
+		{
+			onEnd();
 		}
 
 		public void AnimateBuildingsToLandOnTile(int tileIndex, List<BKResource> tileResources, bool animate, System.Action onEnd = null)
