@@ -1,6 +1,9 @@
 using BoardKings.FeatureBunnies;
 using BoardKings.GUI;
 using BoardKings.GUI.StickerBook.Signals;
+using BoardKings.Police.Signals;
+using BoardKings.Stickerbook.Commands;
+using BoardKings.Stickerbook.Signals;
 using BoardKings.Quests;
 using BoardKings.Services;
 using BoardKings.StickerSystem;
@@ -18,6 +21,9 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<StickerPacksRewardSignal>().To<StickerPacksRewardCommand>();
 			injectionBinder.Bind<IBKLocatorService>().To<BKLocatorService>().ToSingleton();
 			commandBinder.Bind<GainRewardFromStoryTellerSignal>().To<GainRewardFromStoryTellerCommand>();
+			// the storyteller's bubble opens the albums' screen (the selection, or the active album: the sticker panels' loaders)
+			commandBinder.Bind<StickerAlbumsViewRequestSignal>().To<StickerAlbumsViewCommand>();
+			injectionBinder.Bind<DispatchMultiplePoliceToTilesSignal>().ToSingleton();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
 			mediationBinder.Bind<StorytellerBunnyView>().To<StorytellerBunnyMediator>();

@@ -393,7 +393,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<StartStealFlowSignal>().ToSingleton();
 			injectionBinder.Bind<StartTravelToRemoteBoardTrainSequenceSignal>().ToSingleton();
 			injectionBinder.Bind<StickerAlbumSelectionClosedSignal>().ToSingleton();
-			injectionBinder.Bind<StickerAlbumsViewRequestSignal>().ToSingleton();
 		}
 
 		private void BindCommands()
