@@ -321,7 +321,8 @@ namespace BoardKings.Game.ServerMock.Server
                 TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
                 InviteMetaData = GetInviteMetaData(),
                 FriendshipPrizeData = GetFriendsData().Prizes,
-                News = GetVisitNews()
+                News = GetVisitNews(),
+                CopOfferPrice = COP_OFFER_PRICE
 
             };
 
@@ -803,7 +804,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "4":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 33,
+						Amount = 2000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -811,7 +812,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "5":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 66,
+						Amount = 8000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -819,7 +820,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "6":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 99,
+						Amount = 15000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -853,7 +854,7 @@ namespace BoardKings.Game.ServerMock.Server
 			_playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
 
 			GrantPurchasedResources(_playerData.PlayerData, resources);
-            _playerData.PlayerData.Resources.PremiumCurrency -= 5;
+            _playerData.PlayerData.Resources.PremiumCurrency -= GenerateMockShop().ShopItems.First(item => item.JellyPackageID == request.ItemsBundleIdToPurchase).Price;
 
 			_playerData.SavePlayerData();
 
