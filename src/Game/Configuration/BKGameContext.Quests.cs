@@ -59,7 +59,6 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<BoardKings.Board.IBoardExpansionService>().To<BoardKings.Board.BoardExpansionService>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Board.Signals.KickOffInitializeBoardSignal>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Building.Signals.UpgradeAnimationCompleteSignal>().ToSingleton();
-			injectionBinder.Bind<DispatchMultiplePoliceToTilesSignal>().ToSingleton();
 			injectionBinder.Bind<LevelUpPanelClosedSignal>().ToSingleton();
 			mediationBinder.Bind<TownHallControllerView>().To<TownHallControllerMediator>();
 			mediationBinder.Bind<LevelUpRewardPanelView>().To<LevelUpRewardPanelMediator>();
