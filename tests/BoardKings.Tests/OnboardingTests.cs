@@ -85,6 +85,29 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find(GameRun.DeviceButton));
 		}
 
+		// A6 as a guest: offline, the guest start's login is not sent and NoConnection shows; back online, trying again closes it and
+		// the login held back is sent again (GameServerMediatorService): the startup goes on to the board.
+		[Fact]
+		public void OfflineAtAGuestStartTheLoginIsSentOnceTheDeviceIsBackOnline()
+		{
+			var run = GameRun.Preloader();
+			UnityPlayer.InternetReachability = NetworkReachability.NotReachable;
+			run.Click(GameRun.DeviceButton);
+			run.Frames(60);
+			const string popup = Popups + "Popup_NoConnection(Clone)";
+			Assert.NotNull(GameObject.Find(popup + "/tryAgainText"));
+			Assert.False(run.Logged("Comms: Sending login"));
+
+			UnityPlayer.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			run.Click(popup + "/tryAgainButton");
+			run.Frames(300);
+
+			Assert.True(run.Logged("Comms: Sending login"));
+			Assert.Null(GameObject.Find(popup));
+			Assert.True(run.Get<IBKLoadingService>().IsLoaded);
+			Assert.NotNull(GameObject.Find("Game/UICanvas/EngageButton"));
+		}
+
 		// A7: the guest out of rolls is offered to connect Facebook with its rewards (the login settings' connect bonuses); connecting
 		// logs out to a Facebook start (ReconnectAsFacebookCommand, through the preloader), whose Facebook login the SDK stand-in
 		// refuses: the CantConnectFacebook popup holds the loading, and "guest" starts as a guest again, up to the board.

@@ -1077,7 +1077,7 @@ namespace BoardKings.Game.Communication
             //Don't send any requests if we don't have any internet connection
             if (!ConnectivityService.IsInternetReachable)
             {
-                ConnectivityService.ShowNoConnection(showRetryButton: false);
+                ConnectivityService.ShowNoConnection(showRetryButton: false, () => SendRequest(endPoint, request, callback, requestParameters, urlParameters));
                 return;
             }
 
