@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using BoardKings.Example;
 using BoardKings.Game;
 using BoardKings.Game.ServerMock.Server;
@@ -8,11 +7,9 @@ using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // The engine, the contexts and PlayerPrefs are static: one game runs at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCollectionOrderer("BoardKings.Tests.OnboardingLast", "BoardKings.Tests")]
 
 namespace BoardKings.Tests
 {
@@ -111,17 +108,6 @@ namespace BoardKings.Tests
 		public bool Logged(string text)
 		{
 			return Log.Exists(line => line.Contains(text));
-		}
-	}
-
-	// The onboarding tests (their logout and reconnect flows) run last: after them a later start's quest bubbles have shown a bubble
-	// that hears PlayerDataChangedSignal before its quest is set (TravelJailJobTests' NullReferenceException), a state that a fresh
-	// process never has and that was not found yet.
-	public sealed class OnboardingLast : ITestCollectionOrderer
-	{
-		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
-		{
-			return testCollections.OrderBy(c => c.DisplayName.Contains("OnboardingTests")).ThenBy(c => c.DisplayName);
 		}
 	}
 }

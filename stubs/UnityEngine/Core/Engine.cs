@@ -417,7 +417,8 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r);
+            // what an OnDestroy makes on the way (a helper made again on first use) goes too: nothing is left alive and undriven
+            while (s_roots.Exists(r => !r.m_destroyed)) foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroyQueue.Clear(); s_loads.Clear(); s_loaded.Clear();
             WebFetch.Reset();
             Animator.s_Machines.Clear();
