@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine.iOS: NotificationServices, the device's notifications): there is no device:
 // registering fails with "no device", so there is never a device token; scheduled local notifications are only kept (the host
-// sees them: UnityPlayer.ScheduledLocalNotifications), and no notification ever arrives or opens the game.
+// sees them: UnityPlayer.ScheduledLocalNotifications), and no notification ever arrives or opens the game. What it is asked
+// (the registration and its refusal, each reminder scheduled, the cancelling) goes to the log.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,10 +36,15 @@ namespace UnityEngine.iOS
         public static void RegisterForNotifications(NotificationType notificationTypes, bool registerForRemote)
         {
             if (registerForRemote) registrationError = "no device";
+            Debug.Log("NotificationServices.RegisterForNotifications(" + notificationTypes + ", remote: " + registerForRemote + "): " + (registrationError ?? "local only"));
         }
 
-        public static void ScheduleLocalNotification(LocalNotification notification) { s_Scheduled.Add(notification); }
-        public static void CancelAllLocalNotifications() { s_Scheduled.Clear(); }
+        public static void ScheduleLocalNotification(LocalNotification notification)
+        {
+            s_Scheduled.Add(notification);
+            Debug.Log("NotificationServices.ScheduleLocalNotification: " + notification.fireDate.ToString("yyyy-MM-dd HH:mm:ss") + " \"" + notification.alertTitle + "\" \"" + notification.alertBody + "\"");
+        }
+        public static void CancelAllLocalNotifications() { s_Scheduled.Clear(); Debug.Log("NotificationServices.CancelAllLocalNotifications"); }
         public static void ClearLocalNotifications() { }
         public static void ClearRemoteNotifications() { }
     }
