@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BoardKings.Admin;
 using BoardKings.Analytics;
 using BoardKings.Billing;
 using BoardKings.Billing.Analytics;
+using BoardKings.Board;
+using BoardKings.Building;
 using BoardKings.Building.Signals;
 using BoardKings.Economy;
 using BoardKings.EngageButton;
+using BoardKings.Example;
 using BoardKings.External.Facebook;
+using BoardKings.Game.FeatureFlags;
+using BoardKings.Gatcha;
 using BoardKings.Game.Session;
 using BoardKings.Multipliers.Signals;
 using BoardKings.Progression;
@@ -41,8 +47,9 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The shop from the program's start (jobs E1, E2, E3): the main panel's store button opens it, a bundle is bought with gems at the
-	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it.
+	// The shop from the program's start (jobs E1, E2, E3, E5): the main panel's store button opens it, a bundle is bought with gems at the
+	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it; the
+	// vending machine sells boxes.
 	// Each test starts from the mock's first-time player.
 	public class ShopTests
 	{
@@ -54,6 +61,39 @@ namespace BoardKings.Tests
 		private const string GemsLabel = "Game/UICanvas/MainPanel/Gems";
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
+
+		// E5: with the vending machine on and unlocked, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
+		// model with the mock's boxes; a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
+		// opens it with its prize: an avatar in the box, or the coins, rolls or cop of a utility box.
+		[Fact]
+		public void AVendingMachineBoxIsBoughtAndOpensWithItsPrize()
+		{
+			const string Machine = "Game/Board/BuildingTile(Clone)[8]/_modelPlaceholder/W01_S01_T1_LV01(Clone)/";
+			var run = GameRun.Start(600);
+			run.Click(TwitterClose);
+			run.Frames(30);
+			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
+			run.Get<IVendingMachineModel>().IsGatchaUnlocked = true;
+			var board = run.Get<IBoardModel>().BoardData;
+			int steps = Enumerable.Range(2, 11).First(n => board.Buildings[board.Tiles[(run.Get<IPlayerModel>().CurrentOnBoardIndex + n) % board.Tiles.Count].LinkedBuildingIndex].Type == BuildingType.Gatcha);
+			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)Mathf.Max(1, steps - 6), (byte)(steps - Mathf.Max(1, steps - 6)) };
+
+			run.Click(EngageButton);
+			run.Frames(400);
+			Assert.Equal("10", Program.Find(Machine + "Boxes/Box0/Price").GetComponent<Text>().text);
+			run.Click(Machine + "Boxes/Box0");
+			// the machine's timed refresh (GetVendingMachineState) passes before the fallen box is tapped
+			run.Frames(200);
+			Assert.True(run.Logged("Comms: Sending BuyVendingMachineBox"));
+			Assert.Equal(1990, run.Get<IPlayerModel>().PremiumCurrency);
+			run.Click(Machine + "FallenBoxes/Box 0");
+			run.Frames(60);
+
+			var box = Program.Find(Machine + "FallenBoxes/Box 0");
+			bool avatarInTheBox = box.GetComponentsInChildren<Transform>().Any(t => t.parent != null && t.parent.name == "Avatar_Holder_01");
+			Assert.True(avatarInTheBox || Program.Find(Machine + "_boxOpenUtilityText").GetComponent<Text>().text != "");
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: ") || line.Contains("Exception was thrown opening box"));
+		}
 
 		private static string Text(string path)
 		{

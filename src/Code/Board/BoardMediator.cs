@@ -4,6 +4,8 @@ using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
+using BoardKings.Themes;
+using BoardKings.Themes.Signals;
 using strange.extensions.mediation.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
@@ -11,7 +13,8 @@ using strange.extensions.promise.impl;
 namespace BoardKings.Board
 {
 	// The board in the scene: when the board's data is initialized (at login, after an expansion, on arrival at another board),
-	// the board builder lays its path tiles and building tiles into the view, then the board's creation has finished.
+	// the board builder lays its path tiles and building tiles into the view and the board takes its theme's skin, then the board's
+	// creation has finished.
 	// It is the board's displayer (the tutorial's steps hide and show the tiles' visuals and indicators); the board has no population here.
 	public class BoardMediator : Mediator, IBoardDisplayer
 	{
@@ -29,6 +32,12 @@ namespace BoardKings.Board
 
 		[Inject]
 		public BoardCreationFinishedSignal BoardCreationFinishedSignal { get; private set; }
+
+		[Inject]
+		public IBoardModel BoardModel { get; private set; }
+
+		[Inject]
+		public IThemeChangeService ThemeChangeService { get; private set; }
 
 		public override void OnRegister()
 		{
@@ -49,6 +58,7 @@ namespace BoardKings.Board
 			BoardBuilderService.CalibrateBoardPositionAndSize();
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
+			ThemeChangeService.ChangeTheme(new ThemeChangeData(BoardModel.Skin, BoardModel.Skin, true));
 			StartCoroutine(FinishCreation());
 		}
 

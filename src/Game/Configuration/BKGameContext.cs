@@ -236,6 +236,7 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<IGameCameraService>().To<GameCameraService>().ToSingleton();
 			injectionBinder.Bind<IThemeAssetsProvider>().To<ThemeAssetsProvider>().ToSingleton();
 			injectionBinder.Bind<IThemeAssetsLoader>().To<ThemeAssetsLoader>().ToSingleton();
+			injectionBinder.Bind<IThemeChangeService>().To<ThemeChangeService>().ToSingleton();
 			injectionBinder.Bind<BoardKings.Avatars.IAvatarsResourceProvider>().To<BoardKings.Avatars.AvatarsResourceProvider>().ToSingleton();
 			injectionBinder.Bind<MideRel.PushNotifications.Interfaces.IPushNotificationsService>().To<MideRel.PushNotifications.Concrete.PushNotificationsService>().ToSingleton();
 			injectionBinder.Bind<IBuildingResourceProvider>().To<BuildingResourceProvider>().ToSingleton();

@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "components": ["Full.Type.Name"
+// or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position": [x, y, z], "rotation": [Euler angles], "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
 // links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
@@ -143,10 +143,11 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        // an .asset.json body: the ScriptableObject of its type with its fields
-        internal static ScriptableObject Asset(JObject j, string name)
+        // an .asset.json body: the ScriptableObject (or other asset: a Material) of its type with its fields
+        internal static Object Asset(JObject j, string name)
         {
-            var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
+            var type = Engine.FindType((string)j["type"]);
+            var so = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Placeholders.Asset(type, name);
             if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
             so.name = name;
             return so;
@@ -166,6 +167,9 @@ namespace UnityEngine
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
             else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
+            if (j["layer"] != null) go.layer = LayerMask.NameToLayer((string)j["layer"]);
+            if (j["position"] is JArray at) go.transform.localPosition = new Vector3((float)at[0], (float)at[1], (float)at[2]);
+            if (j["rotation"] is JArray angles) go.transform.localEulerAngles = new Vector3((float)angles[0], (float)angles[1], (float)angles[2]);
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];

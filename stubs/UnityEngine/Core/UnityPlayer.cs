@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): UnityPlayer, the stand-in's own entry for the host: scenes to build, frames to step,
 // the device's keys (down for one frame), the application going to the background and back (focus and pause messages), the
-// local notifications that the device keeps scheduled, and the device's network (the host may take it off, as the device's
+// local notifications that the device keeps scheduled, where the host's pointer touches the screen (Input.mousePosition), and the device's network (the host may take it off, as the device's
 // airplane mode: Application.internetReachability).
 using System;
 using System.Linq;
@@ -31,9 +31,10 @@ namespace UnityEngine
             Engine.Broadcast("OnApplicationPause", paused);
         }
         public static iOS.LocalNotification[] ScheduledLocalNotifications => iOS.NotificationServices.s_Scheduled.ToArray();
+        public static Vector3 PointerPosition { get; set; }
         public static bool QuitRequested { get; internal set; }
         public static GameObject[] Roots => Engine.SceneRoots().ToArray();
         public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static void Reset() { QuitRequested = false; InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Engine.Reset(); }
+        public static void Reset() { QuitRequested = false; PointerPosition = Vector3.zero; InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; Engine.Reset(); }
     }
 }

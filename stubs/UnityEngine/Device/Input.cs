@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine (UnityEngine): the device has no input (no touches, the mouse at zero; a key only in the frame the host
-// presses it: the device's back key is Escape) and a 1080x1920 screen.
+// Stand-in for Unity's engine (UnityEngine): the device has no input (no touches, the mouse where the host's last tap was; a key only in
+// the frame the host presses it: the device's back key is Escape) and a 1080x1920 screen.
 namespace UnityEngine
 {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -23,7 +23,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Gyroscope s_Gyro = new Gyroscope();
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get { return UnityPlayer.PointerPosition; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static Gyroscope gyro { get { return s_Gyro; } }
         public static int touchCount { get { return 0; } }

@@ -26,8 +26,10 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] Vector3 m_Size = Vector3.one;
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Size; set => m_Size = value; }
     }
 
     public class Rigidbody : Component

@@ -4,6 +4,7 @@ using BoardKings.Inventory.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Themes.Communication;
+using BoardKings.Themes.Signals;
 using strange.extensions.command.impl;
 using UnityEngine;
 
@@ -21,6 +22,9 @@ namespace BoardKings.Themes.Commands
 		[Inject]
 		public IInventoryModel InventoryModel { get; private set; }
 		
+		[Inject]
+		public IThemeChangeService ThemeChangeService { get; private set; }
+
 		[Inject]
 		public PlayerDataChangedSignal PlayerDataChangedSignal { get; private set; }
 		
@@ -54,7 +58,9 @@ namespace BoardKings.Themes.Commands
 			//If its our own board, change it
 			if (BoardModel.IsOwnBoard)
 			{
+				var fromSkinId = BoardModel.Skin;
 				BoardModel.SetSkin(skinId);
+				ThemeChangeService.ChangeTheme(new ThemeChangeData(fromSkinId, skinId, true));
 			}
 			//update the selected theme to apply to my own board in the future
 			InventoryModel.SelectedThemeId = skinId;
