@@ -5,6 +5,8 @@ using BoardKings.Board.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
 using BoardKings.Layouts.Definitions;
+using BoardKings.Themes;
+using BoardKings.Themes.Signals;
 using strange.extensions.mediation.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
@@ -13,7 +15,8 @@ using UnityEngine;
 namespace BoardKings.Board
 {
 	// The board in the scene: when the board's data is initialized (at login, after an expansion, on arrival at another board),
-	// the board builder lays its path tiles and building tiles into the view, then the board's creation has finished.
+	// the board builder lays its path tiles and building tiles into the view and the board takes its theme's skin, then the board's
+	// creation has finished.
 	// It is the board's displayer (the tutorial's steps hide and show the tiles' visuals and indicators); the board has no population here.
 	public class BoardMediator : Mediator, IBoardDisplayer
 	{
@@ -41,13 +44,16 @@ namespace BoardKings.Board
 		[Inject]
 		public ApplyingNewBoardSignal ApplyingNewBoardSignal { get; private set; }
 
-		private GameObject _layoutInstance;
-
 		[Inject]
 		public PlayPreExpandAnimationSignal PlayPreExpandAnimationSignal { get; private set; }
 
 		[Inject]
 		public PlayPostExpandAnimationSignal PlayPostExpandAnimationSignal { get; private set; }
+
+		[Inject]
+		public IThemeChangeService ThemeChangeService { get; private set; }
+
+		private GameObject _layoutInstance;
 
 		public override void OnRegister()
 		{
@@ -73,6 +79,7 @@ namespace BoardKings.Board
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
 			CreateLayout();
+			ThemeChangeService.ChangeTheme(new ThemeChangeData(BoardModel.Skin, BoardModel.Skin, true));
 			StartCoroutine(FinishCreation());
 		}
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "position" {x, y, z}, "components": ["Full.Type.Name"
+// or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position": [x, y, z], "rotation": [Euler angles], "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
 // links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too), a serialized class's
 // member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
@@ -144,10 +144,11 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        // an .asset.json body: the ScriptableObject of its type with its fields
-        internal static ScriptableObject Asset(JObject j, string name)
+        // an .asset.json body: the ScriptableObject (or other asset: a Material) of its type with its fields
+        internal static Object Asset(JObject j, string name)
         {
-            var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
+            var type = Engine.FindType((string)j["type"]);
+            var so = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Placeholders.Asset(type, name);
             var fields = j["fields"] as JObject ?? new JObject();
             // a field that links another resource: {"resource": "<path>"}
             var assets = fields.Properties().Where(p => p.Value is JObject a && a["resource"] != null).ToArray();
@@ -176,7 +177,9 @@ namespace UnityEngine
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
             else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
-            if (j["position"] is JObject at) go.transform.localPosition = new Vector3((float)at["x"], (float)at["y"], (float)at["z"]);
+            if (j["layer"] != null) go.layer = LayerMask.NameToLayer((string)j["layer"]);
+            if (j["position"] is JArray at) go.transform.localPosition = new Vector3((float)at[0], (float)at[1], (float)at[2]);
+            if (j["rotation"] is JArray angles) go.transform.localEulerAngles = new Vector3((float)angles[0], (float)angles[1], (float)angles[2]);
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
