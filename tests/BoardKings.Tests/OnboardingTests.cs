@@ -5,6 +5,7 @@ using BoardKings.Game;
 using BoardKings.Game.Communication;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.StartupSequence.Context;
 using BoardKings.LoginSettings;
 using BoardKings.Player;
 using BoardKings.Terms;
@@ -142,14 +143,16 @@ namespace BoardKings.Tests
 		// The game's own tutorial settings as CheckStartTutorialCommand reads them (the shipped configuration skips the tutorial);
 		// the first start plays the tutorial from the given step (-1: from the saved step, the first for a new player). The cash
 		// tutorial's prices (the first quest's 390 cash: 13 tiles passed at 30) are those of the gains before the progression
-		// changes, which the mock's own throws give (the feature flag PreProgressionChanges, which the tutorial's mock reads).
-		private static GameRun StartTutorial(int fromStep, Func<GameRun, bool> until)
+		// changes, which the mock's own throws give (the feature flag PreProgressionChanges, which the tutorial's mock reads); the
+		// no-cash tutorial (the feature flag NoCashMode) is the sequence that the first commit's data lets end.
+		private static GameRun StartTutorial(int fromStep, Func<GameRun, bool> until, bool noCash = false)
 		{
 			var tutorial = ConfigurationSettings.Instance.Data.GetConfigurable<TutorialConfiguration>();
 			var flags = ConfigurationSettings.Instance.Data.GetConfigurable<FeatureFlagsConfiguration>();
 			tutorial.SkipTutorial = false;
 			tutorial.StartTutorialStepNumber = fromStep;
-			flags.PreProgressionChanges = true;
+			flags.PreProgressionChanges = !noCash;
+			flags.NoCashMode = noCash;
 			try
 			{
 				var run = GameRun.Start(60);
@@ -161,6 +164,7 @@ namespace BoardKings.Tests
 				tutorial.SkipTutorial = true;
 				tutorial.StartTutorialStepNumber = -1;
 				flags.PreProgressionChanges = false;
+				flags.NoCashMode = false;
 			}
 		}
 
@@ -214,36 +218,54 @@ namespace BoardKings.Tests
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
-		// A4: the tutorial from its start: the avatar chosen, the engage button rolls the tutorial server's baked throws, the bubble
-		// that the tutorial shows is bought (the first house, the police station, the town hall's first level: build), the first
+		// A4: the no-cash tutorial from its start to its end: the avatar chosen, the engage button rolls the tutorial server's baked
+		// throws, the bubble that the tutorial shows is bought (the first house, the police station, the train station), the first
 		// visitors come, the train takes the player to a remote board (gotoboard) whose rolls (throwdiceother) land on an occupy mini
-		// game (its UI clicked) and home again, where the town hall is built. The tutorial then waits on the piggy bank's step.
+		// game (its UI clicked) and home again; the second visitor's jail fine is collected and the town hall's quest expands the board;
+		// the second remote visit asks for the name (EnterName) and its piggy bank mini game is clicked; at home the steal panel's first
+		// king is chosen, the card comes, and TutorialCompletedCommand logs in to the regular mock: the regular HUD shows.
 		[Fact]
-		public void TheTutorialPlaysFromTheAvatarChoiceToTheTownHall()
+		public void TheTutorialPlaysFromTheAvatarChoiceToItsEnd()
 		{
 			const string quests = "Game/UICanvas/QuestPanel";
-			var run = StartTutorial(-1, r => GameObject.Find("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select") != null);
+			const string name = "Game/UICanvas/Popup_EnterName(Clone)/";
+			const string steal = "Game/UICanvas/StealPanel/_playerSelectionContainer/StealPlayerSelectPanel(Clone)/Select";
+			var run = StartTutorial(-1, r => GameObject.Find("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select") != null, true);
 			run.Frames(60);
 			run.Click("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select");
 			var tutorial = run.Get<ITutorialModel>().TutorialState;
-			for (int i = 0; i < 60 && tutorial.CurrentStepNumber < 13; i++)
+			for (int i = 0; i < 100 && !tutorial.IsTutorialFinished; i++)
 			{
-				// a roll, a walk or a camera move of the tutorial's takes its time
+				// a roll, a walk or a camera move of the tutorial's takes its time; the bubbles are the tutorial's (the mayor's landing
+				// quest that an earlier start in this process leaves in the panel is not)
 				run.Frames(300);
-				var buy = GameObject.Find(quests) == null ? null : GameObject.Find(quests).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "BuyButton" && b.interactable);
+				var buy = GameObject.Find(quests) == null ? null : GameObject.Find(quests).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "BuyButton" && b.interactable && !PathOf(b.transform).Contains("MayorBunnyQuest"));
 				if (buy != null) run.Click(PathOf(buy.transform));
 				else if (GameObject.Find("Game/UICanvas/_miniGameUI") != null) run.Click("Game/UICanvas/_miniGameUI");
+				else if (GameObject.Find("Game/UICanvas/MiniGamePiggyBankUI(Clone)") != null) run.Click("Game/UICanvas/MiniGamePiggyBankUI(Clone)");
+				else if (GameObject.Find(name + "goButton") != null)
+				{
+					run.Type(name + "input", "Tester");
+					run.Click(name + "goButton");
+				}
+				else if (GameObject.Find(steal) != null) run.Click(steal);
 				else run.Click("Game/UICanvas/EngageButton");
 			}
+			run.Frames(60);
 
-			Assert.Equal(13, tutorial.CurrentStepNumber);
+			Assert.True(tutorial.IsTutorialFinished);
 			Assert.True(run.Logged("TutorialServer: Sending gotoboard"));
-			Assert.True(run.Logged("TutorialServer: Sending throwdiceother"));
+			Assert.True(run.Logged("TutorialServer: Sending piggybankminigame"));
+			Assert.True(run.Logged("TutorialServer: Sending carrotkingminigame"));
+			// the next login after the tutorial server's last request goes to the regular mock
+			Assert.True(run.Log.FindLastIndex(l => l.Contains("Comms: Sending login")) > run.Log.FindLastIndex(l => l.Contains("TutorialServer: Sending")));
+			// the login at the tutorial's end sends the name chosen (the mock's login keeps its own player's name)
+			Assert.Equal("Tester", run.Get<LoginContext>().ChosenPlayerName);
+			Assert.False(run.Get<IPlayerModel>().IsOnTutorial);
 			var board = MockServerPlayerData.GetPlayerData("tutorial_player").BoardData;
 			Assert.Equal(1, board.Buildings[TutorialConsts.FIRST_BUILDING_INDEX].Level);
-			Assert.Equal(1, board.Buildings[4].Level);
-			Assert.Equal(1, board.Buildings[0].Level);
-			Assert.True(run.Get<IPlayerModel>().IsOnTutorial);
+			Assert.NotNull(GameObject.Find("Game/UICanvas/MainPanel/StoreButton"));
+			Assert.NotNull(GameObject.Find("Game/UICanvas/MainPanel/QuestsButton"));
 		}
 	}
 }
