@@ -236,8 +236,8 @@ namespace BoardKings.Tests
 			var tutorial = run.Get<ITutorialModel>().TutorialState;
 			for (int i = 0; i < 100 && !tutorial.IsTutorialFinished; i++)
 			{
-				// a roll, a walk or a camera move of the tutorial's takes its time; the bubbles are the tutorial's (the mayor's landing
-				// quest that an earlier start in this process leaves in the panel is not)
+				// a roll, a walk or a camera move of the tutorial's takes its time; the bubbles are the tutorial's (the mayor bunny's, which
+				// shows after the town hall's build and whose button does nothing on the tutorial, is not)
 				run.Frames(300);
 				var buy = GameObject.Find(quests) == null ? null : GameObject.Find(quests).GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "BuyButton" && b.interactable && !PathOf(b.transform).Contains("MayorBunnyQuest"));
 				if (buy != null) run.Click(PathOf(buy.transform));
