@@ -74,6 +74,7 @@ namespace BoardKings.Tests
 			run.Frames(30);
 			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
 			run.Get<IVendingMachineModel>().IsGatchaUnlocked = true;
+			MockServerPlayerData.GetPlayerData(MockPlayer).PlayerMetaData.IsVendingMachineUnlocked = true;
 			var board = run.Get<IBoardModel>().BoardData;
 			int steps = Enumerable.Range(2, 11).First(n => board.Buildings[board.Tiles[(run.Get<IPlayerModel>().CurrentOnBoardIndex + n) % board.Tiles.Count].LinkedBuildingIndex].Type == BuildingType.Gatcha);
 			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)Mathf.Max(1, steps - 6), (byte)(steps - Mathf.Max(1, steps - 6)) };
