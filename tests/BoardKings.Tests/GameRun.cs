@@ -18,8 +18,8 @@ namespace BoardKings.Tests
 {
 	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
-	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type and the Facebook SDK not
-	// initialized, as a new process.
+	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type, the Facebook SDK not
+	// initialized and the mock's missions not handed out, as a new process.
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
@@ -49,6 +49,9 @@ namespace BoardKings.Tests
 			Context.Reset();
 			BKLogoutContext.SetNextSessionType(null);
 			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+			// the mock's missions, handed out once a process (the next login gets the next mission)
+			typeof(BoardKings.MissonQuest.Mock.MockPlatformersConfiguration).GetField("_platformerIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+			BoardKings.MissonQuest.Mock.MockPlatformersConfiguration.PlatformerMissionConfigurations = null;
 			if (firstStart)
 			{
 				PlayerPrefs.DeleteAll();

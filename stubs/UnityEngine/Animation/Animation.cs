@@ -37,7 +37,7 @@ namespace UnityEngine
     {
         readonly List<AnimationState> m_States = new List<AnimationState>();
         readonly Queue<AnimationState> m_Queue = new Queue<AnimationState>();
-        AnimationClip m_Clip;
+        [SerializeField] AnimationClip m_Clip; // the default clip, serialized as the component's (a blank clip where no scene data gives one)
 
         public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && State(value.name) == null) AddClip(value, value.name); } }
 

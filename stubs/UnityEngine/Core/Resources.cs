@@ -2,7 +2,7 @@
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
 // ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "position" {x, y, z}, "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
-// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too), a serialized class's
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too, their serialized classes' members and arrays of them), a serialized class's
 // member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
@@ -149,17 +149,30 @@ namespace UnityEngine
         {
             var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
             var fields = j["fields"] as JObject ?? new JObject();
-            // a field that links another resource: {"resource": "<path>"}
-            var assets = fields.Properties().Where(p => p.Value is JObject a && a["resource"] != null).ToArray();
-            foreach (var a in assets) a.Remove();
-            JsonUtility.FromJsonOverwrite(fields.ToString(), so);
-            foreach (var a in assets)
-            {
-                var field = Serial.Fields(so.GetType()).First(x => x.Name == a.Name);
-                field.SetValue(so, Load((string)a.Value["resource"], field.FieldType));
-            }
+            // a field (or a member of a serialized class) that links other resources: {"resource": "<path>"}, or an array of them
+            var values = (JObject)fields.DeepClone();
+            foreach (var link in values.Descendants().OfType<JProperty>().Where(p => IsLink(p.Value)).ToList()) link.Remove();
+            JsonUtility.FromJsonOverwrite(values.ToString(), so);
+            AssetLinks(so, fields);
             so.name = name;
             return so;
+        }
+        static bool IsLink(JToken v) => v is JObject o && o["resource"] != null || v is JArray a && a.Count > 0 && a.All(x => x is JObject e && e["resource"] != null);
+        static void AssetLinks(object owner, JObject fields)
+        {
+            foreach (var p in fields.Properties())
+            {
+                var f = Serial.Fields(owner.GetType()).FirstOrDefault(x => x.Name == p.Name);
+                if (f == null) continue;
+                if (p.Value is JArray refs && IsLink(refs))
+                {
+                    var values = Array.CreateInstance(f.FieldType.GetElementType(), refs.Count);
+                    for (int i = 0; i < refs.Count; i++) values.SetValue(Load((string)refs[i]["resource"], f.FieldType.GetElementType()), i);
+                    f.SetValue(owner, values);
+                }
+                else if (p.Value is JObject o && o["resource"] != null) f.SetValue(owner, Load((string)o["resource"], f.FieldType));
+                else if (p.Value is JObject inner && f.GetValue(owner) is object value && !(value is Object)) AssetLinks(value, inner);
+            }
         }
         // a .prefab.json body: the prefab's root with its links made
         internal static GameObject Prefab(JObject j)

@@ -21,6 +21,7 @@ namespace BoardKings.MissonQuest.Commands
         
         
         [Inject] public IPerksTimersModel PerksTimersModel { get; private set; }
+        [Inject] public IPerksTimersService PerksTimersService { get; private set; }
         
         public override void Execute()
         {
@@ -40,6 +41,7 @@ namespace BoardKings.MissonQuest.Commands
                     return;
                 }
 
+                PerksTimersService.Initialize(response.PerkTimers);
                 if (response.PerkTimers != null && !response.PerkTimers.ActiveInGameTimers.IsNullOrEmpty() &&
                     response.PerkTimers.ActiveInGameTimers.ContainsKey(PerkTimerType.MissionWheels))
                 {
