@@ -484,6 +484,8 @@ namespace BoardKings.Building
                 return;
             }
 
+            _occupyMiniGame.MiniGameHighlight.RemoveListener(OnOccupyMiniGameHighlight);
+            _occupyMiniGame.MiniGameFinished.RemoveListener(OnOccupyMiniGameFinished);
             _occupyMiniGame.ForceMiniGameCleanup();
             KillMiniGameInstance(_occupyMiniGamePrefab, _occupyMiniGame);
             _occupyMiniGame = null;

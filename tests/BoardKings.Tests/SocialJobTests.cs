@@ -1,15 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
 using BK.FriendConnector;
+using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard;
 using BoardKings.GUI.Leaderboard.PlayerList;
+using BoardKings.Player.AvatarInfoPanel;
+using BoardKings.Player.Remote;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs D8-D13 (issue 28) from the program's start: live players, the leaderboard, friends, invites, the party, Twitter.
+	// Jobs D8-D13 (issues 28, 38) from the program's start: live players, the leaderboard, friends, invites, the party, Twitter.
 	public class SocialJobTests
 	{
 		private const string MockPlayer = "default dana";
@@ -50,6 +55,54 @@ namespace BoardKings.Tests
 			run.Click(MenuButton);
 			run.Frames(30);
 			return run;
+		}
+
+		// the tile that a remote player stands on (alone, not stepping), else -1
+		private static int TileOf(IBoardModel board, RemotePlayerView player)
+		{
+			if (player.IsAnimating) return -1;
+			return Enumerable.Range(0, board.PathTileCount)
+				.FirstOrDefault(tile => Vector3.Distance(board.GetPathTile((byte)tile).GridCell.WorldPosition, player.transform.position) < 0.01f, -1);
+		}
+
+		// D8: after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each with its name panel,
+		// and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's name (a click on
+		// another player's panel focuses that one, and the invisible overlay then around it closes it).
+		[Fact]
+		public void LivePlayersWalkOnTheBoardAndTheirPanelShowsTheirName()
+		{
+			var run = GameRun.Start(600, othersOnBoard: true);
+			run.Click(Twitter + "CloseButton");
+			var board = run.Get<IBoardModel>();
+			var firstTiles = new Dictionary<string, int>();
+			RemotePlayerView walker = null;
+			for (int frames = 0; frames < 900 && walker == null; frames += 5)
+			{
+				run.Frames(5);
+				foreach (var player in Object.FindObjectsOfType<RemotePlayerView>())
+				{
+					int tile = TileOf(board, player);
+					if (tile < 0) continue;
+					if (!firstTiles.ContainsKey(player.PublicId)) firstTiles[player.PublicId] = tile;
+					else if (firstTiles[player.PublicId] != tile) walker = player;
+				}
+			}
+			Assert.NotNull(walker);
+			Assert.Equal("Game/RemotePlayers/RemotePlayer(" + walker.PublicId + ")", BoardKings.Example.Program.PathOf(walker.transform));
+
+			var panels = run.Get<IAvatarInfoPanelManager>();
+			AvatarInfoPanelController panel = null;
+			foreach (var each in Object.FindObjectsOfType<AvatarInfoPanelController>())
+			{
+				run.Click(BoardKings.Example.Program.PathOf(each.transform));
+				if (panels.IsFocusedAvatar(walker)) { panel = each; break; }
+				// another player's panel: a tap on the invisible overlay around it closes it
+				run.Click("Game/UICanvas/Overlay/Invisible");
+			}
+			Assert.NotNull(panel);
+			Assert.True(panel.IsFocused);
+			Assert.Contains(panel.transform.Find("_nameText").GetComponent<Text>().text, new[] { "Dana K", "Eli R", "Maya L" });
+			NoException(run);
 		}
 
 		// D9: the side menu's leaderboard button asks the mock for the leaderboards (getgloballeaderboard); the global list shows

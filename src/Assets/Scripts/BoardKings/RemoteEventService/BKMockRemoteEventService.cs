@@ -68,6 +68,8 @@ namespace BoardKings.RemoteEventService
 
         protected void Awake()
         {
+            // the first events 20 s after the service starts (a new game in the same process, after a logout or a sign-in, starts it again)
+            _nextCommandTime = Time.time + 20;
             _messageActionChances.RegisterChance(ReceiveMockBuildMessage, 2);
             _messageActionChances.RegisterChance(ReceiveMockStealPiggyBankMessage, 3);
             _messageActionChances.RegisterChance(ReceiveRemotePlayerStoleCarrotKingMessage, 2);
@@ -313,7 +315,7 @@ namespace BoardKings.RemoteEventService
             LogSentMessage(message);
             RemotePlayerMoved.Dispatch(message);
         
-            _pathTileByPlayerId[playerId] += stepCount;
+            _pathTileByPlayerId[playerId] = (byte)((_pathTileByPlayerId[playerId] + stepCount) % _boardData.Tiles.Count);
 
             if (actionType == RealTimeLandingActionType.DidLeaveThroughAirPort)
             {
