@@ -15,8 +15,8 @@ namespace BoardKings.Tests
 {
 	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
-	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type and the Facebook SDK not
-	// initialized, as a new process.
+	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type, the Facebook SDK not
+	// initialized and the mock's missions not handed out, as a new process.
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
@@ -46,6 +46,9 @@ namespace BoardKings.Tests
 			Context.Reset();
 			BKLogoutContext.SetNextSessionType(null);
 			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+			// the mock's missions, handed out once a process (the next login gets the next mission)
+			typeof(BoardKings.MissonQuest.Mock.MockPlatformersConfiguration).GetField("_platformerIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+			BoardKings.MissonQuest.Mock.MockPlatformersConfiguration.PlatformerMissionConfigurations = null;
 			if (firstStart)
 			{
 				PlayerPrefs.DeleteAll();
@@ -59,10 +62,12 @@ namespace BoardKings.Tests
 			return _current;
 		}
 
-		// The device (guest) button clicked and main_scene's startup run for the given frames.
-		public static GameRun Start(int frames = 60)
+		// The device (guest) button clicked and main_scene's startup run for the given frames. With othersOnBoard the mock's live
+		// players (job D8) walk on the board after 20 s of game time; else nobody else plays there (see Frames).
+		public static GameRun Start(int frames = 60, bool othersOnBoard = false)
 		{
 			var run = Preloader();
+			run.OthersOnBoard = othersOnBoard;
 			run.Click(DeviceButton);
 			run.Frames(frames);
 			return run;
@@ -100,9 +105,19 @@ namespace BoardKings.Tests
 			UnityPlayer.Pause(paused);
 		}
 
+		// the mock's live players (BKMockRemoteEventService, which the shipped configuration selects) walk on every board after
+		// 20 s of game time; the tests of the other jobs play alone: the mock is stopped once main_scene has made it
+		public bool OthersOnBoard;
+
 		public void Frames(int n)
 		{
-			UnityPlayer.Frames(n);
+			for (int step; n > 0; n -= step)
+			{
+				step = Math.Min(n, 100);
+				UnityPlayer.Frames(step);
+				var others = OthersOnBoard ? null : UnityEngine.Object.FindObjectOfType<BoardKings.RemoteEventService.BKMockRemoteEventService>();
+				if (others != null) others.enabled = false;
+			}
 		}
 
 		public bool Logged(string text)
