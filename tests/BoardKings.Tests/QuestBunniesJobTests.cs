@@ -2,6 +2,7 @@ using System.Linq;
 using BoardKings.Board;
 using BoardKings.Economy;
 using BoardKings.Example;
+using BoardKings.Building;
 using BoardKings.Game.ServerMock.Server;
 using UnityEngine;
 using Xunit;
@@ -46,6 +47,30 @@ namespace BoardKings.Tests
 			run.Frames(300);
 
 			Assert.NotNull(Program.Find("Game/UICanvas/StickerAlbumUILoader/StickerAlbumUI(Clone)"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+	
+		// C13: a login with the new-layout quest (the layout's end, which the mock's saved player gets here) plays its cutscene: the
+		// train brings the new mayor, who talks (BunnyTalk: StartMayorChatSignal, MayorChatCommand) in his chat, MayorChat/MayorChat;
+		// a click on the chat ends its story and shows its buttons, whose exit closes it, and the cutscene goes on.
+		[Fact]
+		public void TheMayorsChatOpensAndClosesByClicks()
+		{
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			player.CurrentQuests.Add(new BuildingUpgradeData { QuestType = QuestType.NewLayout, Enabled = true, QuestItemsRequired = 5, TargetProgress = 1 });
+			player.SavePlayerData();
+			var run = GameRun.Preloader(false);
+			run.Frames(600);
+			const string chat = "Game/UICanvas/MayorChat(Clone)";
+			Assert.NotNull(Program.Find(chat));
+
+			run.Click(chat);
+			run.Frames(10);
+			run.Click(chat + "/ChatButtons(Clone)/Exit");
+			run.Frames(120);
+
+			Assert.Null(Program.Find(chat));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

@@ -24,7 +24,9 @@ namespace BoardKings.Game.Configuration
 			injectionBinder.Bind<ShowBunnysPointingToQuestSignal>().ToSingleton();
 			injectionBinder.Bind<OpenQuestMenuPanelSignal>().ToSingleton();
 			injectionBinder.Bind<MayorChatEndedSignal>().ToSingleton();
-			injectionBinder.Bind<StartMayorChatSignal>().ToSingleton();
+			// the mayor's chat (a cutscene's BunnyTalk): its bubble, MayorChat/MayorChat, over the talking bunny
+			commandBinder.Bind<StartMayorChatSignal>().To<MayorChatCommand>();
+			mediationBinder.Bind<MayorChatView>().To<MayorChatMediator>();
 			injectionBinder.Bind<MayorSpeechStartedSignal>().ToSingleton();
 			injectionBinder.Bind<PoliceRefreshOfferSettingsChangedSignal>().ToSingleton();
 			injectionBinder.Bind<GatchaFullyHiddenSignal>().ToSingleton();

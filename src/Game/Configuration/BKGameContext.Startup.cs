@@ -26,11 +26,11 @@ namespace BoardKings.Game.Configuration
 	// RequestMissionsLogin (the missions' login: the mission, its wheel's perk timer and the platformers' bundles),
 	// PromotionLogin (the mock's promotions for the promotion chain and the navigation offer), NavigationButtonSetup (the offer, if
 	// the login gives one), StartPerksTimers (the free economy's timers, once the tutorial is over), PostLoginAnalytics (it reads
-	// the inventory that the board's login fills), SetLayoutQuestCutscene (the login's new-layout quest and its items handed to
+	// the inventory that the board's login fills), InitializeCutsceneSubsystems (the cutscenes' train, bunnies, camera and time), SetLayoutQuestCutscene (the login's new-layout quest and its items handed to
 	// LayoutQuestService), WaitForOpenningSequence (the board built and its opening played), StartupSequenceComplete (the loading
 	// at 100 %) and OpenLevelUpPopupStartup (a login's pending perks: the town hall's level-up panel).
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
-	// Not in the sequence: InitializeCutsceneSubsystems, StartupPromotionChain (PopupDynamicIAP, the popup it shows, is out);
+	// Not in the sequence: StartupPromotionChain (PopupDynamicIAP, the popup it shows, is out);
 	// StartupMusic plays the board's music, whose clips the sources do
 	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
 	public partial class BKGameContext
@@ -85,6 +85,7 @@ namespace BoardKings.Game.Configuration
 				.To<NavigationButtonSetupCommand>()
 				.To<StartPerksTimersCommand>()
 				.To<PostLoginAnalyticsCommand>()
+				.To<InitializeCutsceneSubsystemsCommand>()
 				.To<SetLayoutQuestCutsceneCommand>()
 				.To<WaitForOpenningSequenceCommand>()
 				.To<StartupSequenceCompleteCommand>()

@@ -115,7 +115,7 @@ namespace strange.extensions.command.impl
 		Command Create(Type type, Run run)
 		{
 			var injector = (Injector)injectionBinder.injector;
-			var c = (Command)injector.Construct(type);
+			var c = (Command)injector.Construct(type, run.args);
 			c.run = run;
 			injector.Inject(c, run.args);
 			return c;

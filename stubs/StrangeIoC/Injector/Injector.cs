@@ -47,14 +47,16 @@ namespace strange.extensions.injector.impl
 			catch (InjectionException e) { throw new InjectionException(e.Message + "\n\tinjecting " + m.info.DeclaringType.FullName + "." + m.info.Name); }
 		}
 
-		internal object Construct(Type t)
+		// a command's constructor gets its signal's arguments too (extra), as StrangeIoC binds them while the command is made
+		internal object Construct(Type t, List<KeyValuePair<Type, object>> extra = null)
 		{
 			if (t.IsAbstract || t.IsInterface) throw new InjectionException("Cannot instantiate " + t.FullName + ": bind it To a concrete type");
 			var ctors = t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			var c = ctors.FirstOrDefault(x => x.IsDefined(typeof(Construct), true))
 				?? ctors.OrderBy(x => x.IsPublic ? 0 : 1).ThenBy(x => x.GetParameters().Length).FirstOrDefault();
 			if (c == null) return Activator.CreateInstance(t);
-			var args = c.GetParameters().Select(p => binder.GetInstance(p.ParameterType)).ToArray();
+			var args = c.GetParameters().Select(p => extra != null && extra.Any(e => e.Key == p.ParameterType)
+				? extra.First(e => e.Key == p.ParameterType).Value : binder.GetInstance(p.ParameterType)).ToArray();
 			object o = null;
 			Unwrap(() => o = c.Invoke(args));
 			return o;

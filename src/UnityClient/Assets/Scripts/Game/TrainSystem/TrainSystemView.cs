@@ -315,6 +315,7 @@ namespace BoardKings.TrainSystem
             while (elapsed <= duration);
 
             _train.Idle();
+            FireTrainSystemAnimatedEvent(TrainModeType.Idle);
             completionPromise.Dispatch();
         }
 
