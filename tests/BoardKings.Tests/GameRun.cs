@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using BoardKings.Example;
 using BoardKings.Game;
 using BoardKings.Game.ServerMock.Server;
@@ -8,18 +7,16 @@ using strange.extensions.context.impl;
 using strange.extensions.injector.api;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 // The engine, the contexts and PlayerPrefs are static: one game runs at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
-[assembly: TestCollectionOrderer("BoardKings.Tests.OnboardingLast", "BoardKings.Tests")]
 
 namespace BoardKings.Tests
 {
 	// Starts the program as the example does: the host's start (the static files server), its scenes, preloader_scene, a click on the device (guest) button, frames.
 	// Gives the tests the game context's injection binder (the game's signals, models, services) and the log lines.
-	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type and the Facebook SDK not
-	// initialized, as a new process.
+	// Each run begins with no objects, no contexts, no cross-context bindings, no logout's session type, the Facebook SDK not
+	// initialized and the mock's missions not handed out, as a new process.
 	public sealed class GameRun
 	{
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
@@ -49,6 +46,9 @@ namespace BoardKings.Tests
 			Context.Reset();
 			BKLogoutContext.SetNextSessionType(null);
 			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+			// the mock's missions, handed out once a process (the next login gets the next mission)
+			typeof(BoardKings.MissonQuest.Mock.MockPlatformersConfiguration).GetField("_platformerIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
+			BoardKings.MissonQuest.Mock.MockPlatformersConfiguration.PlatformerMissionConfigurations = null;
 			if (firstStart)
 			{
 				PlayerPrefs.DeleteAll();
@@ -111,17 +111,6 @@ namespace BoardKings.Tests
 		public bool Logged(string text)
 		{
 			return Log.Exists(line => line.Contains(text));
-		}
-	}
-
-	// The onboarding tests (their logout and reconnect flows) run last: after them a later start's quest bubbles have shown a bubble
-	// that hears PlayerDataChangedSignal before its quest is set (TravelJailJobTests' NullReferenceException), a state that a fresh
-	// process never has and that was not found yet.
-	public sealed class OnboardingLast : ITestCollectionOrderer
-	{
-		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
-		{
-			return testCollections.OrderBy(c => c.DisplayName.Contains("OnboardingTests")).ThenBy(c => c.DisplayName);
 		}
 	}
 }

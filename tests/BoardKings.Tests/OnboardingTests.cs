@@ -85,6 +85,29 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find(GameRun.DeviceButton));
 		}
 
+		// A6 as a guest: offline, the guest start's login is not sent and NoConnection shows; back online, trying again closes it and
+		// the login held back is sent again (GameServerMediatorService): the startup goes on to the board.
+		[Fact]
+		public void OfflineAtAGuestStartTheLoginIsSentOnceTheDeviceIsBackOnline()
+		{
+			var run = GameRun.Preloader();
+			UnityPlayer.InternetReachability = NetworkReachability.NotReachable;
+			run.Click(GameRun.DeviceButton);
+			run.Frames(60);
+			const string popup = Popups + "Popup_NoConnection(Clone)";
+			Assert.NotNull(GameObject.Find(popup + "/tryAgainText"));
+			Assert.False(run.Logged("Comms: Sending login"));
+
+			UnityPlayer.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			run.Click(popup + "/tryAgainButton");
+			run.Frames(300);
+
+			Assert.True(run.Logged("Comms: Sending login"));
+			Assert.Null(GameObject.Find(popup));
+			Assert.True(run.Get<IBKLoadingService>().IsLoaded);
+			Assert.NotNull(GameObject.Find("Game/UICanvas/EngageButton"));
+		}
+
 		// A7: the guest out of rolls is offered to connect Facebook with its rewards (the login settings' connect bonuses); connecting
 		// logs out to a Facebook start (ReconnectAsFacebookCommand, through the preloader), whose Facebook login the SDK stand-in
 		// refuses: the CantConnectFacebook popup holds the loading, and "guest" starts as a guest again, up to the board.
@@ -163,7 +186,7 @@ namespace BoardKings.Tests
 
 		// A5: on the tutorial's step of the second remote visit (started there through the tutorial settings' start step), the first
 		// roll asks a guest for a name (EnterName). An empty name is refused with the warning (a harmless mistake); a name of three
-		// letters or more closes the popup and becomes the player's name, which the login at the tutorial's end sends.
+		// letters or more closes the popup and becomes the player's name, which the side menu greets and the login at the tutorial's end sends.
 		[Fact]
 		public void TheTutorialsNamePopupRefusesAnEmptyNameAndTakesAGoodOne()
 		{
@@ -183,6 +206,7 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find(popup));
 			Assert.Equal("Tester", run.Get<ITutorialModel>().TutorialState.ChosenPlayerName);
 			Assert.Equal("Tester", run.Get<IPlayerModel>().Name);
+			Assert.Equal("HELLO, TESTER!", GameObject.Find("Game/UICanvas/SidePanel/MainMenu/_playerNameText").GetComponent<Text>().text);
 		}
 
 		private static string PathOf(Transform t)

@@ -1,8 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "position" {x, y, z}, "components": ["Full.Type.Name"
+// or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position": [x, y, z], "rotation": [Euler angles], "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
-// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too), a serialized class's
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too, their serialized classes' members and arrays of them), a serialized class's
 // member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
@@ -144,22 +144,36 @@ namespace UnityEngine
             return s_cache[key] = make();
         }
 
-        // an .asset.json body: the ScriptableObject of its type with its fields
-        internal static ScriptableObject Asset(JObject j, string name)
+        // an .asset.json body: the ScriptableObject (or other asset: a Material) of its type with its fields
+        internal static Object Asset(JObject j, string name)
         {
-            var so = ScriptableObject.CreateInstance(Engine.FindType((string)j["type"]));
+            var type = Engine.FindType((string)j["type"]);
+            var so = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Placeholders.Asset(type, name);
             var fields = j["fields"] as JObject ?? new JObject();
-            // a field that links another resource: {"resource": "<path>"}
-            var assets = fields.Properties().Where(p => p.Value is JObject a && a["resource"] != null).ToArray();
-            foreach (var a in assets) a.Remove();
-            JsonUtility.FromJsonOverwrite(fields.ToString(), so);
-            foreach (var a in assets)
-            {
-                var field = Serial.Fields(so.GetType()).First(x => x.Name == a.Name);
-                field.SetValue(so, Load((string)a.Value["resource"], field.FieldType));
-            }
+            // a field (or a member of a serialized class) that links other resources: {"resource": "<path>"}, or an array of them
+            var values = (JObject)fields.DeepClone();
+            foreach (var link in values.Descendants().OfType<JProperty>().Where(p => IsLink(p.Value)).ToList()) link.Remove();
+            JsonUtility.FromJsonOverwrite(values.ToString(), so);
+            AssetLinks(so, fields);
             so.name = name;
             return so;
+        }
+        static bool IsLink(JToken v) => v is JObject o && o["resource"] != null || v is JArray a && a.Count > 0 && a.All(x => x is JObject e && e["resource"] != null);
+        static void AssetLinks(object owner, JObject fields)
+        {
+            foreach (var p in fields.Properties())
+            {
+                var f = Serial.Fields(owner.GetType()).FirstOrDefault(x => x.Name == p.Name);
+                if (f == null) continue;
+                if (p.Value is JArray refs && IsLink(refs))
+                {
+                    var values = Array.CreateInstance(f.FieldType.GetElementType(), refs.Count);
+                    for (int i = 0; i < refs.Count; i++) values.SetValue(Load((string)refs[i]["resource"], f.FieldType.GetElementType()), i);
+                    f.SetValue(owner, values);
+                }
+                else if (p.Value is JObject o && o["resource"] != null) f.SetValue(owner, Load((string)o["resource"], f.FieldType));
+                else if (p.Value is JObject inner && f.GetValue(owner) is object value && !(value is Object)) AssetLinks(value, inner);
+            }
         }
         // a .prefab.json body: the prefab's root with its links made
         internal static GameObject Prefab(JObject j)
@@ -176,7 +190,9 @@ namespace UnityEngine
             if (parent == null) { Engine.RemoveRoot(go); go.m_asset = true; }
             else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
-            if (j["position"] is JObject at) go.transform.localPosition = new Vector3((float)at["x"], (float)at["y"], (float)at["z"]);
+            if (j["layer"] != null) go.layer = LayerMask.NameToLayer((string)j["layer"]);
+            if (j["position"] is JArray at) go.transform.localPosition = new Vector3((float)at[0], (float)at[1], (float)at[2]);
+            if (j["rotation"] is JArray angles) go.transform.localEulerAngles = new Vector3((float)angles[0], (float)angles[1], (float)angles[2]);
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
