@@ -30,6 +30,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending buypolicerefreshoffer"));
 			Assert.Equal(gems - 20, player.PlayerData.Resources.PremiumCurrency);
 			Assert.Equal(gems - 20, run.Get<IResourcesModel>().PremiumCurrency);
+			Assert.Equal((gems - 20).ToString("N0"), Program.Find("Game/UICanvas/MainPanel/Gems").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.False(bubble.activeInHierarchy);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
