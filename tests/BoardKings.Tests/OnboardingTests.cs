@@ -259,8 +259,9 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("TutorialServer: Sending carrotkingminigame"));
 			// the next login after the tutorial server's last request goes to the regular mock
 			Assert.True(run.Log.FindLastIndex(l => l.Contains("Comms: Sending login")) > run.Log.FindLastIndex(l => l.Contains("TutorialServer: Sending")));
-			// the login at the tutorial's end sends the name chosen (the mock's login keeps its own player's name)
+			// the login at the tutorial's end sends the name chosen, which the mock keeps and the side menu greets
 			Assert.Equal("Tester", run.Get<LoginContext>().ChosenPlayerName);
+			Assert.Equal("HELLO, TESTER!", GameObject.Find("Game/UICanvas/SidePanel/MainMenu/_playerNameText").GetComponent<Text>().text);
 			Assert.False(run.Get<IPlayerModel>().IsOnTutorial);
 			var board = MockServerPlayerData.GetPlayerData("tutorial_player").BoardData;
 			Assert.Equal(1, board.Buildings[TutorialConsts.FIRST_BUILDING_INDEX].Level);

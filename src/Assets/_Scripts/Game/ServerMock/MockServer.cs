@@ -276,7 +276,7 @@ namespace BoardKings.Game.ServerMock.Server
             _playerData.JustLandedOnGatcha = false;
             _playerData.PlayerData.FacebookId = requestLoginData.FBID;
             _playerData.PlayerData.PublicPlayerId = GetDefaultPlayerSaveId();
-            ApplyLoginOption(requestLoginData.EndTutorial, requestLoginData.AvatarIndex, _playerData.PlayerData);
+            ApplyLoginOption(requestLoginData.EndTutorial, requestLoginData.AvatarIndex, requestLoginData.Name, _playerData.PlayerData);
             ApplyPlayerStateFlags(_playerData);
 
 			_playerData.SavePlayerData();
@@ -517,7 +517,7 @@ namespace BoardKings.Game.ServerMock.Server
             return items;
         }
 
-        private void ApplyLoginOption(bool? endTutorial, int? avatarIndex, PlayerData playerData)
+        private void ApplyLoginOption(bool? endTutorial, int? avatarIndex, string name, PlayerData playerData)
         {
             if (!endTutorial.HasValue || !endTutorial.Value)
             {
@@ -532,6 +532,8 @@ namespace BoardKings.Game.ServerMock.Server
 
             playerData.IsOnTutorial = false;
             playerData.Avatar = avatarIndex.Value;
+            // the name chosen on the tutorial (a Facebook player chooses none)
+            if (!string.IsNullOrEmpty(name)) playerData.Name = name;
         }
 
         public virtual ServerResponseGoToBoard MockGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard)
