@@ -62,7 +62,7 @@ namespace BoardKings.Tests
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
-		// E5: with the vending machine on and unlocked, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
+		// E5: with the vending machine on and the player's score at its unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
 		// model with the mock's boxes; a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
 		// opens it with its prize: an avatar in the box, or the coins, rolls or cop of a utility box.
 		[Fact]
@@ -73,7 +73,7 @@ namespace BoardKings.Tests
 			run.Click(TwitterClose);
 			run.Frames(30);
 			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
-			run.Get<IVendingMachineModel>().IsGatchaUnlocked = true;
+			MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
 			var board = run.Get<IBoardModel>().BoardData;
 			int steps = Enumerable.Range(2, 11).First(n => board.Buildings[board.Tiles[(run.Get<IPlayerModel>().CurrentOnBoardIndex + n) % board.Tiles.Count].LinkedBuildingIndex].Type == BuildingType.Gatcha);
 			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)Mathf.Max(1, steps - 6), (byte)(steps - Mathf.Max(1, steps - 6)) };
@@ -111,7 +111,8 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems, and the main panel shows both.
+		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems (those its shop shows), and
+		// the main panel shows both.
 		[Fact]
 		public void BuyingCoinsWithGemsInTheShopChangesThePlayersResources()
 		{
@@ -124,10 +125,10 @@ namespace BoardKings.Tests
 
 			BKResource saved = MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources;
 			Assert.True(run.Logged("Comms: Sending purchaseitembundle"));
-			Assert.Equal(233, saved.Keys);
-			Assert.Equal(1995, saved.PremiumCurrency);
-			Assert.Equal("233", Text(CoinsLabel));
-			Assert.Equal("1,995", Text(GemsLabel));
+			Assert.Equal(2200, saved.Keys);
+			Assert.Equal(1913, saved.PremiumCurrency);
+			Assert.Equal("2,200", Text(CoinsLabel));
+			Assert.Equal("1,913", Text(GemsLabel));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 

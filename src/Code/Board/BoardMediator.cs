@@ -4,11 +4,13 @@ using BoardKings.Board.Services;
 using BoardKings.Board.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.DisplayManager;
+using BoardKings.Layouts.Definitions;
 using BoardKings.Themes;
 using BoardKings.Themes.Signals;
 using strange.extensions.mediation.impl;
 using strange.extensions.promise.api;
 using strange.extensions.promise.impl;
+using UnityEngine;
 
 namespace BoardKings.Board
 {
@@ -34,7 +36,21 @@ namespace BoardKings.Board
 		public BoardCreationFinishedSignal BoardCreationFinishedSignal { get; private set; }
 
 		[Inject]
+		public ILayoutProvider LayoutProvider { get; private set; }
+
+		[Inject]
 		public IBoardModel BoardModel { get; private set; }
+
+		[Inject]
+		public ApplyingNewBoardSignal ApplyingNewBoardSignal { get; private set; }
+
+		private GameObject _layoutInstance;
+
+		[Inject]
+		public PlayPreExpandAnimationSignal PlayPreExpandAnimationSignal { get; private set; }
+
+		[Inject]
+		public PlayPostExpandAnimationSignal PlayPostExpandAnimationSignal { get; private set; }
 
 		[Inject]
 		public IThemeChangeService ThemeChangeService { get; private set; }
@@ -43,12 +59,16 @@ namespace BoardKings.Board
 		{
 			BoardBuilderService.Initialize(MediatedBoardView);
 			BoardInitializedSignal.AddListener(OnBoardInitialized);
+			PlayPreExpandAnimationSignal.AddListener(OnPreExpandAnimation);
+			PlayPostExpandAnimationSignal.AddListener(OnPostExpandAnimation);
 			DisplayManager.RegisterDisplayer<IBoardDisplayer>(this);
 		}
 
 		public override void OnRemove()
 		{
 			BoardInitializedSignal.RemoveListener(OnBoardInitialized);
+			PlayPreExpandAnimationSignal.RemoveListener(OnPreExpandAnimation);
+			PlayPostExpandAnimationSignal.RemoveListener(OnPostExpandAnimation);
 		}
 
 		private void OnBoardInitialized(BoardInitializationType initializationType)
@@ -58,8 +78,28 @@ namespace BoardKings.Board
 			BoardBuilderService.CalibrateBoardPositionAndSize();
 			BoardBuilderService.CreateGoTileAnimationsObject();
 			BoardBuilderService.CreatePiggybankTileAnimationsObject();
+			CreateLayout();
 			ThemeChangeService.ChangeTheme(new ThemeChangeData(BoardModel.Skin, BoardModel.Skin, true));
 			StartCoroutine(FinishCreation());
+		}
+
+		// the board's layout (its anchors: where the mayor, the police chief, the storyteller... stand) under the board
+		private void CreateLayout()
+		{
+			LayoutProvider.GetCurrentBoardLayout().Then(layout =>
+			{
+				if (_layoutInstance != null)
+				{
+					Destroy(_layoutInstance);
+				}
+
+				_layoutInstance = layout == null || layout.Layout == null ? null : Instantiate(layout.Layout.gameObject, MediatedBoardView.transform);
+				if (_layoutInstance != null)
+				{
+					BoardModel.DefinitionLayout = _layoutInstance.GetComponent<DefinitionLayout>();
+					ApplyingNewBoardSignal.Dispatch(layout);
+				}
+			});
 		}
 
 		// the building tiles load their models meanwhile: the creation finishes on the next frame (those that wait on it, as the
@@ -90,6 +130,17 @@ namespace BoardKings.Board
 		public void ChangeProgressionIndicatiorsVisibility(bool isVisible)
 		{
 			MediatedBoardView.Tiles.ForEach(tile => tile.ChangeUpgradeIndicatorsVisibility(isVisible));
+		}
+
+		// the board's expansion (its new tiles) has no animation here: the expansion goes on at once
+		private void OnPreExpandAnimation(int tileCount, System.Action onEnd)
+		{
+			onEnd();
+		}
+
+		private void OnPostExpandAnimation(System.Action onEnd)
+		{
+			onEnd();
 		}
 
 		public void AnimateBuildingsToLandOnTile(int tileIndex, List<BKResource> tileResources, bool animate, System.Action onEnd = null)

@@ -1,8 +1,10 @@
 // Stand-in for Unity's engine (UnityEngine): Resources, TextAsset, ResourceRequest. Looks in every folder named Resources
 // below Application.dataPath: x.json/.txt/.bytes is a TextAsset (or fills a ScriptableObject), x.asset.json a ScriptableObject
-// or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position": [x, y, z], "rotation": [Euler angles], "components": ["Full.Type.Name"
+// or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position" {x, y, z},
+// "rotation" {x, y, z} (Euler angles), "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
-// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset; "calls" links a component's events to methods, as the prefab file's
+// links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too), a serialized class's
+// member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -148,7 +150,16 @@ namespace UnityEngine
         {
             var type = Engine.FindType((string)j["type"]);
             var so = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Placeholders.Asset(type, name);
-            if (j["fields"] != null) JsonUtility.FromJsonOverwrite(j["fields"].ToString(), so);
+            var fields = j["fields"] as JObject ?? new JObject();
+            // a field that links another resource: {"resource": "<path>"}
+            var assets = fields.Properties().Where(p => p.Value is JObject a && a["resource"] != null).ToArray();
+            foreach (var a in assets) a.Remove();
+            JsonUtility.FromJsonOverwrite(fields.ToString(), so);
+            foreach (var a in assets)
+            {
+                var field = Serial.Fields(so.GetType()).First(x => x.Name == a.Name);
+                field.SetValue(so, Load((string)a.Value["resource"], field.FieldType));
+            }
             so.name = name;
             return so;
         }
@@ -168,8 +179,8 @@ namespace UnityEngine
             else go.transform.SetParent(parent, false);
             go.m_activeSelf = (bool?)j["active"] ?? true;
             if (j["layer"] != null) go.layer = LayerMask.NameToLayer((string)j["layer"]);
-            if (j["position"] is JArray at) go.transform.localPosition = new Vector3((float)at[0], (float)at[1], (float)at[2]);
-            if (j["rotation"] is JArray angles) go.transform.localEulerAngles = new Vector3((float)angles[0], (float)angles[1], (float)angles[2]);
+            if (j["position"] is JObject at) go.transform.localPosition = new Vector3((float)at["x"], (float)at["y"], (float)at["z"]);
+            if (j["rotation"] is JObject angles) go.transform.localEulerAngles = new Vector3((float)angles["x"], (float)angles["y"], (float)angles["z"]);
             foreach (var c in (j["components"] as JArray) ?? new JArray())
             {
                 string typeName = c.Type == JTokenType.String ? (string)c : (string)c["type"];
@@ -182,6 +193,9 @@ namespace UnityEngine
                     foreach (var field in fields.Properties())
                         if (field.Value is JObject r && r["ref"] != null) links.Add(root => Reference(comp, field.Name, (string)r["ref"], root));
                         else if (field.Value is JObject a && a["resource"] != null) links.Add(root => Asset(comp, field.Name, (string)a["resource"], root));
+                        else if (field.Value is JObject nested && nested.Properties().Any(p => p.Value is JObject n && n["ref"] != null))
+                            foreach (var member in nested.Properties())
+                                links.Add(root => Reference(comp, field.Name + "." + member.Name, (string)member.Value["ref"], root));
                         else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
@@ -198,7 +212,15 @@ namespace UnityEngine
         // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
         static void Reference(Component component, string memberName, string path, GameObject root)
         {
-            var type = component.GetType();
+            // "Member.Inner": the field Inner of the component's serialized class Member (its placeholder sits on the component's object too)
+            object owner = component;
+            int dot = memberName.IndexOf('.');
+            if (dot >= 0)
+            {
+                owner = Serial.Fields(component.GetType()).First(f => f.Name == memberName.Substring(0, dot)).GetValue(component);
+                memberName = memberName.Substring(dot + 1);
+            }
+            var type = owner.GetType();
             var field = Serial.Fields(type).FirstOrDefault(f => f.Name == memberName);
             var property = field == null ? type.GetProperty(memberName) : null;
             var memberType = field?.FieldType ?? property?.PropertyType;
@@ -206,24 +228,24 @@ namespace UnityEngine
             Object value = target == null || memberType == null ? null : memberType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(memberType);
             if (value == null) { Debug.LogError("Prefab " + root.name + ": no " + memberName + " on " + type.Name + " or nothing for it at '" + path + "'"); return; }
             // the blank placeholder that the field got when the component was added goes: the prefab links the field
-            var placeholder = (field != null ? field.GetValue(component) : property.GetValue(component)) as Object;
+            var placeholder = (field != null ? field.GetValue(owner) : property.GetValue(owner)) as Object;
             var placeholderObject = placeholder as GameObject ?? (placeholder as Component)?.gameObject;
             if (placeholderObject != null && placeholderObject.name == memberName && placeholderObject.transform.parent == component.transform) Object.DestroyImmediate(placeholderObject);
-            if (field != null) field.SetValue(component, value); else property.SetValue(component, value);
+            if (field != null) field.SetValue(owner, value); else property.SetValue(owner, value);
         }
 
-        // an array field of the component set to the objects at paths below the prefab's root (their components of its element type)
+        // an array (or list) field of the component set to the objects at paths below the prefab's root (their components of its element type)
         static void References(Component component, string memberName, string[] paths, GameObject root)
         {
             var field = Serial.Fields(component.GetType()).First(f => f.Name == memberName);
-            var elementType = field.FieldType.GetElementType();
+            var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType.GetGenericArguments()[0];
             var values = Array.CreateInstance(elementType, paths.Length);
             for (int i = 0; i < paths.Length; i++)
             {
                 var target = paths[i] == "" ? root.transform : root.transform.Find(paths[i]);
                 values.SetValue(target == null ? null : elementType == typeof(GameObject) ? target.gameObject : (Object)target.GetComponent(elementType), i);
             }
-            field.SetValue(component, values);
+            field.SetValue(component, field.FieldType.IsArray ? values : Activator.CreateInstance(field.FieldType, values));
         }
 
         // a field of the component set to an asset (Resources.Load at its path); the blank placeholder it got goes

@@ -217,8 +217,11 @@ namespace BoardKings.Game.ServerMock.Server
                 _playerData.PlayerMetaData.RandomAttackTarget = responseData.RandomDestination;
             }
 
-            else if (responseData.LandedBuilding == BuildingType.Gatcha)
+            // the vending machine opens to a player whose score reached its settings' unlock score, and stays unlocked (the login says so)
+            else if (responseData.LandedBuilding == BuildingType.Gatcha && (_playerData.PlayerMetaData.IsVendingMachineUnlocked
+                || playerData.Score >= loginSettings.VendingMachineSettings.MinScoreToUnlockVendingMachine))
             {
+                _playerData.PlayerMetaData.IsVendingMachineUnlocked = true;
                 responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
 
                 _playerData.JustLandedOnGatcha = true;
@@ -318,7 +321,8 @@ namespace BoardKings.Game.ServerMock.Server
                 TwitterPopupGemsReward = TWITTER_POPUP_PREMIUM_REWARD,
                 InviteMetaData = GetInviteMetaData(),
                 FriendshipPrizeData = GetFriendsData().Prizes,
-                News = GetVisitNews()
+                News = GetVisitNews(),
+                CopOfferPrice = COP_OFFER_PRICE
 
             };
 
@@ -800,7 +804,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "4":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 33,
+						Amount = 2000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -808,7 +812,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "5":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 66,
+						Amount = 8000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -816,7 +820,7 @@ namespace BoardKings.Game.ServerMock.Server
 				case "6":
 					resources.Add(new PurchasedItem()
 					{
-						Amount = 99,
+						Amount = 15000,
 						ItemType = PurchaseItemType.Keys
 					});
 					break;
@@ -850,7 +854,7 @@ namespace BoardKings.Game.ServerMock.Server
 			_playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
 
 			GrantPurchasedResources(_playerData.PlayerData, resources);
-            _playerData.PlayerData.Resources.PremiumCurrency -= 5;
+            _playerData.PlayerData.Resources.PremiumCurrency -= GenerateMockShop().ShopItems.First(item => item.JellyPackageID == request.ItemsBundleIdToPurchase).Price;
 
 			_playerData.SavePlayerData();
 
