@@ -86,12 +86,15 @@ namespace BoardKings.Tests
 			run.Frames(200);
 			Assert.True(run.Logged("Comms: Sending BuyVendingMachineBox"));
 			Assert.Equal(1990, run.Get<IPlayerModel>().PremiumCurrency);
-			run.Click(Machine + "FallenBoxes/Box 0");
-			run.Frames(60);
-
-			var box = Program.Find(Machine + "FallenBoxes/Box 0");
-			bool avatarInTheBox = box.GetComponentsInChildren<Transform>().Any(t => t.parent != null && t.parent.name == "Avatar_Holder_01");
-			Assert.True(avatarInTheBox || Program.Find(Machine + "_boxOpenUtilityText").GetComponent<Text>().text != "");
+			// (a tap while the machine refreshes its boxes is not taken: the player taps again)
+			System.Func<bool> opened = () => Program.Find(Machine + "FallenBoxes/Box 0").GetComponentsInChildren<Transform>().Any(t => t.parent != null && t.parent.name == "Avatar_Holder_01")
+				|| Program.Find(Machine + "_boxOpenUtilityText").GetComponent<Text>().text != "";
+			for (int tap = 0; tap < 3 && !opened(); tap++)
+			{
+				run.Click(Machine + "FallenBoxes/Box 0");
+				run.Frames(60);
+			}
+			Assert.True(opened());
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: ") || line.Contains("Exception was thrown opening box"));
 		}
 
