@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine (UnityEngine): Animator keeps its parameters and current state and tells its state machine behaviours; nothing is animated.
 // A controller given as an AnimatorStateMachine (the stand-in's own form of a controller asset's states, which scene and prefab data
 // give) runs as Unity runs one: the animator enters its default state, each frame after the Update messages a set trigger takes its
-// transition and a state whose time is up leaves for its next state, and only the behaviours on a state hear of its entry and exit.
+// transition and a state whose time is up leaves for its next state, and only the behaviours on a state (or on the machine itself) hear of its entry and exit.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,13 +24,20 @@ namespace UnityEngine
     }
 
     // The states of a controller asset, as its data holds them: each state's length in seconds, the state it leaves for when its time
-    // is up (none: it stays) and the behaviours on it; the transitions that a trigger takes from a state (or from any state).
-    // The first state is the default state.
+    // is up (none: it stays) and the behaviours on it; the transitions that a trigger takes from a state (or from any state); the
+    // behaviours on the state machine itself, which hear every state. The first state is the default state.
     public class AnimatorStateMachine : RuntimeAnimatorController
     {
         internal class StateData { internal int hash; internal float length; internal int? next; internal Type[] behaviours; }
         internal readonly List<StateData> m_States = new List<StateData>();
         internal readonly List<(int? from, int trigger, int to)> m_Transitions = new List<(int? from, int trigger, int to)>();
+        internal Type[] m_Shared = new Type[0];
+
+        public AnimatorStateMachine Behaviours(params Type[] behaviours)
+        {
+            m_Shared = behaviours;
+            return this;
+        }
 
         public AnimatorStateMachine State(string name, float length = 1f, string next = null, params Type[] behaviours)
         {
@@ -58,7 +65,8 @@ namespace UnityEngine
         readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         AnimatorStateInfo m_State;
         // a state machine controller's run: the behaviours of each state (this animator's own, not a clone's)
-        class MachineRun { internal Animator owner; internal Dictionary<int, StateMachineBehaviour[]> behaviours; }
+        class MachineRun { internal Animator owner; internal Dictionary<int, StateMachineBehaviour[]> behaviours; internal StateMachineBehaviour[] shared;
+            internal IEnumerable<StateMachineBehaviour> Of(int state) => shared.Concat(behaviours[state]); }
         MachineRun m_Run;
         internal static readonly List<Animator> s_Machines = new List<Animator>();
 
@@ -115,7 +123,7 @@ namespace UnityEngine
             {
                 var state = machine.m_States.First(x => x.hash == m_State.m_Hash);
                 m_State.normalizedTime += deltaTime * speed / state.length;
-                foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateUpdate(this, m_State, 0);
+                foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateUpdate(this, m_State, 0);
                 var taken = machine.m_Transitions.FirstOrDefault(x => (x.from == null || x.from == m_State.m_Hash) && m_Parameters.TryGetValue(x.trigger, out var set) && Equals(set, true));
                 if (taken.to != 0) { m_Parameters[taken.trigger] = false; Enter(taken.to); }
                 else if (state.next.HasValue && m_State.normalizedTime >= 1f) Enter(state.next.Value);
@@ -134,11 +142,12 @@ namespace UnityEngine
             m_Run = new MachineRun
             {
                 owner = this,
-                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray())
+                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray()),
+                shared = machine.m_Shared.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray()
             };
             s_Machines.Add(this);
             m_State = new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
-            foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateEnter(this, m_State, 0);
+            foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateEnter(this, m_State, 0);
             return m_Run;
         }
 
@@ -147,9 +156,9 @@ namespace UnityEngine
             var machine = (AnimatorStateMachine)runtimeAnimatorController;
             var state = machine.m_States.FirstOrDefault(x => x.hash == stateHash);
             if (state == null) return;
-            foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateExit(this, m_State, 0);
+            foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateExit(this, m_State, 0);
             m_State = new AnimatorStateInfo { m_Hash = stateHash, speed = 1f, length = state.length };
-            foreach (var b in m_Run.behaviours[stateHash]) b.OnStateEnter(this, m_State, 0);
+            foreach (var b in m_Run.Of(stateHash)) b.OnStateEnter(this, m_State, 0);
         }
 
         // the frame loop: animators with a state machine, after the Update messages
@@ -162,14 +171,14 @@ namespace UnityEngine
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
-            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().FirstOrDefault();
+            if (Run() != null) return m_Run.shared.Concat(m_Run.behaviours.Values.SelectMany(x => x)).OfType<T>().FirstOrDefault();
             var found = m_Behaviours.OfType<T>().FirstOrDefault();
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); m_Behaviours.Add(found); }
             return found;
         }
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
-            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().ToArray();
+            if (Run() != null) return m_Run.shared.Concat(m_Run.behaviours.Values.SelectMany(x => x)).OfType<T>().ToArray();
             GetBehaviour<T>();
             return m_Behaviours.OfType<T>().ToArray();
         }
