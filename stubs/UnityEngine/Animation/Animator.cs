@@ -156,10 +156,15 @@ namespace UnityEngine
             var machine = (AnimatorStateMachine)runtimeAnimatorController;
             var state = machine.m_States.FirstOrDefault(x => x.hash == stateHash);
             if (state == null) return;
-            foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateExit(this, m_State, 0);
-            m_State = new AnimatorStateInfo { m_Hash = stateHash, speed = 1f, length = state.length };
-            foreach (var b in m_Run.Of(stateHash)) b.OnStateEnter(this, m_State, 0);
+            // as in Unity, the state left hears of its exit once the animator is in the next state (whose entry it may change again)
+            var left = m_State;
+            var entered = m_State = new AnimatorStateInfo { m_Hash = stateHash, speed = 1f, length = state.length };
+            int entries = ++m_Entries;
+            foreach (var b in m_Run.Of(left.m_Hash)) b.OnStateExit(this, left, 0);
+            if (entries != m_Entries) return;
+            foreach (var b in m_Run.Of(stateHash)) b.OnStateEnter(this, entered, 0);
         }
+        int m_Entries;
 
         // the frame loop: animators with a state machine, after the Update messages
         internal static void StepMachines(float deltaTime)

@@ -1,0 +1,78 @@
+using System.Linq;
+using BoardKings.Building;
+using BoardKings.Economy;
+using BoardKings.Example;
+using BoardKings.Game.ServerMock.Server;
+using BoardKings.Game.ServerMock.Server.Utils;
+using BoardKings.Gatcha;
+using BoardKings.Inventory;
+using BoardKings.Quests;
+using UnityEngine;
+using Xunit;
+
+namespace BoardKings.Tests
+{
+	// C9 (issue 40) from the program's start: the theme selection that a dependency upgrade offers.
+	public class ThemeSelectionJobTests
+	{
+		private const string LevelUp = "Game/UICanvas/TownHallLevelUpPanel/Content/";
+		private const string Selection = "Game/UICanvas/SelectThemePanel/Content/";
+		private const string InventoryBoxes = "Game/UICanvas/InventoryPanel/Themes/_boxesRoot/";
+
+		private static bool Shown(string path)
+		{
+			var found = Program.Find(path);
+			return found != null && found.activeInHierarchy;
+		}
+
+		private static void WaitFor(GameRun run, System.Func<bool> condition)
+		{
+			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
+			Assert.True(condition());
+		}
+
+		// C9: the town hall's build answers the mock's list of the themes the player lacks; its level-up panel shows, and its close presents
+		// the list, a box per theme with the refresh's gems. A tap opens a box and its choose button sends unlocktheme: the mock's player and
+		// the inventory have the theme, the selection closes and the inventory opens on the theme, unlocked.
+		[Fact]
+		public void TheTownHallsLevelUpOffersThemesAndTheChosenOneIsUnlocked()
+		{
+			GameRun.Start(300);
+			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			byte townHall = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.TownHall);
+			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
+			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			var offered = MockUtils.GetRandomThemes(player);
+			var run = GameRun.Preloader(false);
+			run.Frames(300);
+
+			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
+			run.Click(Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton");
+			WaitFor(run, () => Shown(LevelUp + "ContinueButton"));
+			run.Click(LevelUp + "ContinueButton");
+			WaitFor(run, () => Shown(Selection + "Refresh/RefreshButton"));
+
+			var boxes = Object.FindObjectsOfType<OpenThemeVendingBox>().Where(box => box.gameObject.activeInHierarchy).ToList();
+			Assert.Equal(offered, boxes.Select(box => box.ThemeId));
+			Assert.Equal("10", Program.Find(Selection + "Refresh/Price").GetComponent<UnityEngine.UI.Text>().text);
+
+			string chosen = Program.PathOf(boxes[1].transform);
+			byte theme = boxes[1].ThemeId;
+			run.Click(chosen);
+			WaitFor(run, () => Shown(chosen + "/ChooseButton"));
+			run.Click(chosen + "/ChooseButton");
+			run.Frames(70);
+
+			Assert.True(run.Logged("Comms: Sending UnlockTheme"));
+			Assert.Contains(theme, player.PlayerMetaData.AvailableBoardSkins);
+			var inventory = run.Get<IInventoryModel>().InventoryData;
+			Assert.Contains(theme, inventory.UnlockedThemeIds);
+			Assert.False(Shown(Selection + "Boxes"));
+			string inventoryBox = InventoryBoxes + "ThemeBox(Clone)[" + (inventory.GetThemeSortingIndex(theme) + 1) + "]";
+			Assert.True(Shown(inventoryBox));
+			Assert.False(Shown(inventoryBox + "/_lock"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+	}
+}
