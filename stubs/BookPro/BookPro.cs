@@ -1,5 +1,6 @@
 // Stand-in for the "Book - Page Curl Pro" asset (global BookPro, AutoFlip, Paper, FlipMode): a book of papers that turn by drag or by script; the book's state changes as a real turn would, nothing is drawn.
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -146,7 +147,7 @@ public class BookPro : MonoBehaviour
 	}
 }
 
-// Turns a book's pages by script, at once.
+// Turns a book's pages by script, a paper a frame.
 public class AutoFlip : MonoBehaviour
 {
 	public BookPro ControledBook;
@@ -160,33 +161,35 @@ public class AutoFlip : MonoBehaviour
 
 	public void FlipRightPage(int count)
 	{
-		Flip(FlipMode.RightToLeft, count);
+		FlipRightPage(count, null);
 	}
 
 	public void FlipLeftPage(int count)
 	{
-		Flip(FlipMode.LeftToRight, count);
+		FlipLeftPage(count, null);
 	}
 
-	// Turns the pages, then calls onComplete (turns happen at once here).
+	// Turns the pages, then calls onComplete.
 	public void FlipRightPage(int count, Action onComplete)
 	{
-		FlipRightPage(count);
-		onComplete();
+		StartCoroutine(Flip(FlipMode.RightToLeft, count, onComplete));
 	}
 
 	public void FlipLeftPage(int count, Action onComplete)
 	{
-		FlipLeftPage(count);
-		onComplete();
+		StartCoroutine(Flip(FlipMode.LeftToRight, count, onComplete));
 	}
 
-	private void Flip(FlipMode flipMode, int count)
+	// A turn starts, and ends a frame later.
+	private IEnumerator Flip(FlipMode flipMode, int count, Action onComplete)
 	{
 		for (int i = 0; i < count && ControledBook.CanTurn(flipMode); i++)
 		{
 			ControledBook.OnFlipStart.Invoke(ControledBook.Target(flipMode));
+			yield return null;
 			ControledBook.Turn(flipMode);
 		}
+		if (onComplete != null)
+			onComplete();
 	}
 }

@@ -25,6 +25,9 @@ namespace BoardKings.Tests
 		private const string Inventory = "Game/UICanvas/InventoryPanel/";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 		private const string Dice = Inventory + "_contentMover/ScreenTwo/Items/";
+		private const string Album = "Game/UICanvas/StickerAlbumUILoader/StickerAlbumUI(Clone)/";
+		private const string Duplicates = Album + "Book/Duplicates_0/Duplicates/Screens/DuplicatesScreen(Clone)/";
+		private const string ConfirmTrade = Popups + "Popup_StickerBookConfirmTrade(Clone)/";
 
 		// The guest's first start with the startup's popup closed.
 		private static GameRun StartOnTheBoard()
@@ -33,6 +36,21 @@ namespace BoardKings.Tests
 			run.Click(TwitterClose);
 			run.Frames(30);
 			return run;
+		}
+
+		// The storyteller's bubble clicked: the albums' screen opens on the mock's one album.
+		private static GameRun OpenTheAlbum()
+		{
+			var run = StartOnTheBoard();
+			run.Click("Game/UICanvas/QuestPanel/StorytellerBunnyQuest(Clone)/BuyButton");
+			WaitFor(run, () => Shown(Album + "Book/Index_0/Sets/Set1"));
+			run.Frames(60);
+			return run;
+		}
+
+		private static string Text(string path)
+		{
+			return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 		}
 
 		private static bool Shown(string path)
@@ -123,31 +141,51 @@ namespace BoardKings.Tests
 			Assert.False(service.IsTradingLocked);
 		}
 
-		// F3: the album's duplicates selected (a sticker's last card is never selected) and traded: the mock converts their four stars into
-		// its four-star tier's gems, and the traded cards leave the book.
+		// F2: the storyteller's bubble opens the mock's one album on its index page: the header shows its progress (3 of its 6 stickers) and
+		// its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers the player has.
 		[Fact]
-		public void TradingDuplicateStickersGivesTheirTiersGems()
+		public void TheAlbumsScreenShowsItsSets()
 		{
-			var run = StartOnTheBoard();
-			var duplicates = run.Get<IStickerBookDuplicatesModel>();
-			var book = run.Get<IStickerBookModel>();
-			int gems = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency;
+			var run = OpenTheAlbum();
 
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_2", true);
-			duplicates.SelectSticker("S2_1");
-			Assert.Equal(4, duplicates.TotalSelectedStars);
-			bool traded = false;
-			run.Get<IStickerBookUpdater>().ExchangeSelectedDuplicates().Then(result => traded = result.Resource.PremiumCurrency == 10);
-			WaitFor(run, () => traded);
+			Assert.Equal("50 %", Text(Album + "Book/Index_0/Header/_progressCounter"));
+			Assert.Equal("50", Text(Album + "Book/Index_0/Header/Reward/Gems"));
+			Assert.Equal("2/3", Text(Album + "Book/Index_0/Sets/Set1/_counterText"));
+			Assert.Equal("1/3", Text(Album + "Book/Index_0/Sets/Set2/_counterText"));
+			Assert.False(Shown(Album + "Book/Index_0/Sets/Set3"));
+			Assert.True(Shown(Album + "CommonButtons/Duplicates"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// F3: on the album's duplicates page (its button) a click on a duplicate selects one of its cards: one of S1_1's (one star) and one of
+		// S1_2's (two stars) make three stars, whose best tier is the mock's two-star tier (500 coins); the trade button asks to confirm (a star
+		// is left over: S1_1's card is saved) and the confirmation sends stickerbookexchange: the mock gives the coins, S1_2's traded card leaves
+		// the book and the page shows +500 and the two stars of S1_1's duplicates left to trade.
+		[Fact]
+		public void DuplicatesAreTradedFromTheAlbumsScreen()
+		{
+			var run = OpenTheAlbum();
+			var book = run.Get<IStickerBookModel>();
+			long coins = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys;
+
+			run.Click(Album + "CommonButtons/Duplicates");
+			WaitFor(run, () => Shown(Duplicates + "Duplicate(Clone)[2]"));
+			run.Click(Duplicates + "Duplicate(Clone)");
+			run.Click(Duplicates + "Duplicate(Clone)[2]");
+			run.Frames(10);
+			Assert.Equal("3/4", Text(Album + "Book/Duplicates_0/SelectedStars"));
+			run.Click(Album + "TradeButton");
+			WaitFor(run, () => Shown(ConfirmTrade) && Text(ConfirmTrade + "ConfirmPopupMainText") != "");
+			Assert.Contains("1 stars will be saved", Text(ConfirmTrade + "ConfirmPopupMainText"));
+			run.Click(ConfirmTrade + "ConfirmButton");
+			WaitFor(run, () => Text(Album + "Book/Duplicates_0/Conversion/_text") == "+500");
 
 			Assert.True(run.Logged("Comms: Sending stickerbookexchange"));
-			Assert.Equal(gems + 10, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency);
-			Assert.Equal(1, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
+			Assert.Equal(coins + 500, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(3, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
-			Assert.Equal(1, book.Map.GetStickerById("S2_1").Definition.AmountOwned);
+			Assert.Equal("0/2", Text(Album + "Book/Duplicates_0/SelectedStars"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
 }

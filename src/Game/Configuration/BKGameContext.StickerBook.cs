@@ -1,5 +1,6 @@
 using BoardKings.FeatureBunnies;
 using BoardKings.GUI;
+using BoardKings.GUI.StickerBook;
 using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.Police.Signals;
 using BoardKings.Stickerbook.Commands;
@@ -25,6 +26,7 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<StickerAlbumsViewRequestSignal>().To<StickerAlbumsViewCommand>();
 			injectionBinder.Bind<DispatchMultiplePoliceToTilesSignal>().ToSingleton();
 			mediationBinder.Bind<StickerAlbumSelectionView>().To<StickerAlbumSelectionMediator>();
+			mediationBinder.Bind<StickerAlbumUIView>().To<StickerAlbumUIMediator>();
 			mediationBinder.Bind<StorytellerBunnyQuestView>().To<StorytellerBunnyQuestMediator>();
 			mediationBinder.Bind<StorytellerBunnyView>().To<StorytellerBunnyMediator>();
 			mediationBinder.Bind<PopupStickerAlbumExpiredView>().To<PopupStickerAlbumExpiredMediator>();

@@ -1,4 +1,6 @@
 using BoardKings.GUI.StickerBook;
+using BoardKings.GUI.StickerBook.Duplicates;
+using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.StickerSystem;
 using BoardKings.Stickerbook.UI;
 using StickerSystem.Services;
@@ -15,6 +17,10 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
 			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
 			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
+			injectionBinder.Bind<StickerBookInteractivityLockSignal>().ToSingleton();
+			injectionBinder.Bind<StickerBookStickersTradeResultSignal>().ToSingleton();
+			mediationBinder.Bind<StickerDuplicatesView>().To<StickerDuplicatesMediator>();
+			mediationBinder.Bind<PopupConfirmTradeView>().To<PopupConfirmTradeMediator>();
 		}
 	}
 }

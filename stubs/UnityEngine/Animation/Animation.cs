@@ -41,7 +41,12 @@ namespace UnityEngine
 
         public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; if (value != null && State(value.name) == null) AddClip(value, value.name); } }
 
-        AnimationState State(string name) { return m_States.FirstOrDefault(s => s.name == name); }
+        // the default clip is one of its clips, by its name
+        AnimationState State(string name)
+        {
+            if (m_Clip != null && m_Clip.name == name && !m_States.Any(s => s.name == name)) AddClip(m_Clip, name);
+            return m_States.FirstOrDefault(s => s.name == name);
+        }
 
         public AnimationState this[string name]
         {

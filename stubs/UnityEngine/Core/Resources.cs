@@ -211,7 +211,7 @@ namespace UnityEngine
                         else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
                         else values.Add(field.Name, field.Value);
-                    JsonUtility.FromJsonOverwrite(values.ToString(), comp);
+                    if (values.Count > 0) JsonUtility.FromJsonOverwrite(values.ToString(), comp);
                 }
                 if (comp != null && c.Type == JTokenType.Object && c["calls"] is JObject calls)
                     foreach (var e in calls.Properties())
