@@ -142,7 +142,7 @@ namespace BoardKings.Tests
 		}
 
 		// F2: the storyteller's bubble opens the mock's one album on its index page: the header shows its progress (3 of its 6 stickers) and
-		// its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers the player has.
+		// its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers the player has; its exit closes it.
 		[Fact]
 		public void TheAlbumsScreenShowsItsSets()
 		{
@@ -154,6 +154,9 @@ namespace BoardKings.Tests
 			Assert.Equal("1/3", Text(Album + "Book/Index_0/Sets/Set2/_counterText"));
 			Assert.False(Shown(Album + "Book/Index_0/Sets/Set3"));
 			Assert.True(Shown(Album + "CommonButtons/Duplicates"));
+
+			run.Click(Album + "CommonButtons/Exit");
+			WaitFor(run, () => !Shown(Album));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 

@@ -104,7 +104,13 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
 
-        public void Rebind() { m_Parameters.Clear(); m_State = default(AnimatorStateInfo); }
+        // back to the default state (a state machine's first)
+        public void Rebind()
+        {
+            m_Parameters.Clear();
+            var machine = Run() != null ? (AnimatorStateMachine)runtimeAnimatorController : null;
+            m_State = machine == null ? default(AnimatorStateInfo) : new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
+        }
         public void StopPlayback() { }
         public void Stop() { }
 
