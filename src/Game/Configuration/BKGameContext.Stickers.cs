@@ -14,13 +14,13 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 			injectionBinder.Bind<IStickerResponseHandler>().To<StickerResponseHandler>().ToSingleton();
-			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
-			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
-			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
 			injectionBinder.Bind<StickerBookInteractivityLockSignal>().ToSingleton();
 			injectionBinder.Bind<StickerBookStickersTradeResultSignal>().ToSingleton();
 			mediationBinder.Bind<StickerDuplicatesView>().To<StickerDuplicatesMediator>();
 			mediationBinder.Bind<PopupConfirmTradeView>().To<PopupConfirmTradeMediator>();
+			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
+			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
+			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
 		}
 	}
 }
