@@ -31,6 +31,7 @@ using BoardKings.GUI.Shop;
 using BoardKings.GUI.Shop.Communication.Commands;
 using BoardKings.GUI.Shop.Communication.ServerObjects;
 using BoardKings.GUI.Shop.Communication.Signals;
+using BoardKings.Inventory;
 using BoardKings.LoginSettings;
 using BoardKings.Logs;
 using BoardKings.Player;
@@ -63,30 +64,59 @@ namespace BoardKings.Tests
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
 		// E5: with the vending machine on and the player's score at its unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
-		// model with the mock's boxes; a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops. (The fallen box's
-		// opening depends on the mock's random box and the machine's timed refresh; it is not asserted here.)
+		// model with the mock's boxes; a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
+		// opens it with the prize the mock put in it (its box is random): an avatar in the box's holder that goes to the inventory, new, or a
+		// utility box's 5,000 coins, added to the player's coins.
 		[Fact]
 		public void AVendingMachineBoxIsBoughtAndOpensWithItsPrize()
 		{
-			const string Machine = "Game/Board/BuildingTile(Clone)[8]/_modelPlaceholder/W01_S01_T1_LV01(Clone)/";
+			const string Machine = "Game/Board/BuildingTile(Clone)[8]/_modelPlaceholder/W01_S01_T1_LV01(Clone)";
 			var run = GameRun.Start(600);
 			run.Click(TwitterClose);
 			run.Frames(30);
 			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
-			MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
+			var mockPlayer = MockServerPlayerData.GetPlayerData(MockPlayer);
+			mockPlayer.PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
 			var board = run.Get<IBoardModel>().BoardData;
 			int steps = Enumerable.Range(2, 11).First(n => board.Buildings[board.Tiles[(run.Get<IPlayerModel>().CurrentOnBoardIndex + n) % board.Tiles.Count].LinkedBuildingIndex].Type == BuildingType.Gatcha);
 			run.Get<IAdminModel>().NextThrowDiceResult = new[] { (byte)Mathf.Max(1, steps - 6), (byte)(steps - Mathf.Max(1, steps - 6)) };
 
 			run.Click(EngageButton);
 			run.Frames(400);
-			Assert.Equal("10", Program.Find(Machine + "Boxes/Box0/Price").GetComponent<Text>().text);
-			run.Click(Machine + "Boxes/Box0");
-			// the machine's timed refresh (GetVendingMachineState) passes before the fallen box is tapped
-			run.Frames(200);
+			Assert.Equal("10", Program.Find(Machine + "/Boxes/Box0/Price").GetComponent<Text>().text);
+			var collected = mockPlayer.PlayerMetaData.AvailableAvatars.ToDictionary(a => a.AvatarId, a => a.TimesCollected);
+			run.Click(Machine + "/Boxes/Box0");
+			run.Frames(30);
 			Assert.True(run.Logged("Comms: Sending BuyVendingMachineBox"));
 			Assert.Equal(1990, run.Get<IPlayerModel>().PremiumCurrency);
-			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: ") || line.Contains("Exception was thrown opening box"));
+
+			// the player taps the fallen box once the machine takes taps (not while it refreshes its boxes, GetVendingMachineState)
+			var view = Program.Find(Machine).GetComponent<VendingMachineView>();
+			for (int frames = 0; view.InteractionDisabled && frames < 300; frames += 10)
+				run.Frames(10);
+			var box = Program.Find(Machine + "/FallenBoxes/Box 0");
+			bool utility = box.GetComponent<VendingMachineBox>().Definition.GatchaData.BoxType == GatchaBoxType.Utility;
+			run.Click(Machine + "/FallenBoxes/Box 0");
+			run.Frames(60);
+			if (utility)
+				Assert.Equal("5,000", Program.Find(Machine + "/_boxOpenUtilityText").GetComponent<Text>().text);
+			else
+				Assert.Contains(box.GetComponentsInChildren<Transform>(), t => t.parent != null && t.parent.name == "Avatar_Holder_01");
+
+			run.Frames(150);
+			Assert.Null(Program.Find(Machine + "/FallenBoxes/Box 0"));
+			if (utility)
+			{
+				Assert.Equal(5200, run.Get<IPlayerModel>().Keys);
+				Assert.Equal("5,200", Text(CoinsLabel));
+			}
+			else
+			{
+				var avatar = mockPlayer.PlayerMetaData.AvailableAvatars.Single(a => !collected.ContainsKey(a.AvatarId) || collected[a.AvatarId] != a.TimesCollected);
+				Assert.Equal(avatar.TimesCollected, run.Get<IInventoryModel>().InventoryData.GetAvatarById(avatar.AvatarId).TimesCollected);
+				Assert.True(run.Get<IInventoryNewCollectedModel>().IsAvatarNew(avatar.AvatarId));
+			}
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: ") || line.Contains("Exception was thrown opening box") || line.Contains("open box exception"));
 		}
 
 		private static string Text(string path)

@@ -1,7 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): Animator keeps its parameters and current state and tells its state machine behaviours; nothing is animated.
 // A controller given as an AnimatorStateMachine (the stand-in's own form of a controller asset's states, which scene and prefab data
 // give) runs as Unity runs one: the animator enters its default state, each frame after the Update messages a set trigger takes its
-// transition and a state whose time is up leaves for its next state, and only the behaviours on a state hear of its entry and exit.
+// transition and a state whose time is up leaves for its next state, and only the behaviours on a state (or on the whole machine) hear of
+// its entry and exit; a clip's event calls its function on the animator's object when the state's time passes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,6 +32,8 @@ namespace UnityEngine
         internal class StateData { internal int hash; internal float length; internal int? next; internal Type[] behaviours; }
         internal readonly List<StateData> m_States = new List<StateData>();
         internal readonly List<(int? from, int trigger, int to)> m_Transitions = new List<(int? from, int trigger, int to)>();
+        internal readonly List<Type> m_Behaviours = new List<Type>();
+        internal readonly List<(int state, float time, string function, string argument)> m_Events = new List<(int state, float time, string function, string argument)>();
 
         public AnimatorStateMachine State(string name, float length = 1f, string next = null, params Type[] behaviours)
         {
@@ -41,6 +44,20 @@ namespace UnityEngine
         public AnimatorStateMachine Transition(string from, string trigger, string to)
         {
             m_Transitions.Add((from == null ? (int?)null : Animator.StringToHash(from), Animator.StringToHash(trigger), Animator.StringToHash(to)));
+            return this;
+        }
+
+        // a behaviour on the machine itself hears of every state's entry and exit
+        public AnimatorStateMachine Behaviour(Type behaviour)
+        {
+            m_Behaviours.Add(behaviour);
+            return this;
+        }
+
+        // an event of a state's clip at a normalized time: its function called with its argument
+        public AnimatorStateMachine Event(string state, float time, string function, string argument)
+        {
+            m_Events.Add((Animator.StringToHash(state), time, function, argument));
             return this;
         }
     }
@@ -114,7 +131,10 @@ namespace UnityEngine
             if (machine != null)
             {
                 var state = machine.m_States.First(x => x.hash == m_State.m_Hash);
+                float before = m_State.normalizedTime;
                 m_State.normalizedTime += deltaTime * speed / state.length;
+                foreach (var e in machine.m_Events.Where(x => x.state == m_State.m_Hash && before < x.time && m_State.normalizedTime >= x.time).ToArray())
+                    gameObject.SendMessage(e.function, e.argument);
                 foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateUpdate(this, m_State, 0);
                 var taken = machine.m_Transitions.FirstOrDefault(x => (x.from == null || x.from == m_State.m_Hash) && m_Parameters.TryGetValue(x.trigger, out var set) && Equals(set, true));
                 if (taken.to != 0) { m_Parameters[taken.trigger] = false; Enter(taken.to); }
@@ -131,10 +151,11 @@ namespace UnityEngine
             var machine = runtimeAnimatorController as AnimatorStateMachine;
             if (machine == null || machine.m_States.Count == 0) return null;
             if (m_Run != null && ReferenceEquals(m_Run.owner, this)) return m_Run;
+            var shared = machine.m_Behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray();
             m_Run = new MachineRun
             {
                 owner = this,
-                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray())
+                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).Concat(shared).ToArray())
             };
             s_Machines.Add(this);
             m_State = new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
@@ -169,7 +190,7 @@ namespace UnityEngine
         }
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
-            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().ToArray();
+            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().Distinct().ToArray();
             GetBehaviour<T>();
             return m_Behaviours.OfType<T>().ToArray();
         }

@@ -642,7 +642,9 @@ namespace BoardKings.Game.ServerMock.Server
 
 			if (currentGatcha.BoxType == GatchaBoxType.Utility)
 			{
-				_playerData.PlayerData.Resources += new BKResource() { Keys = 5000L };
+				currentGatcha.ItemType = PurchaseItemType.Keys;
+				currentGatcha.Amount = 5000;
+				_playerData.PlayerData.Resources += new BKResource() { Keys = currentGatcha.Amount };
 				responseData.CurrentResources = _playerData.PlayerData.Resources;
 				responseData.NewCopPosition = GetNewCopsIndex();
 			}
