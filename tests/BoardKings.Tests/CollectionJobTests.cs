@@ -2,6 +2,8 @@ using System.Linq;
 using BoardKings.Admin;
 using BoardKings.Board;
 using BoardKings.Building;
+using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
 using BoardKings.Example;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
@@ -148,6 +150,50 @@ namespace BoardKings.Tests
 			Assert.Equal(1, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S2_1").Definition.AmountOwned);
+		}
+
+		// F4: the roll onto the train station wins the mock's pack (its roll's chance is 1: three stickers, seeded) and its stickers join the
+		// book at once; the pack's panel shows where the game hands packs out, at the arrival on the other board: a tap opens the pack and
+		// shows its stickers, the collect button closes it. Its first S1_3 completes Set_1, whose prize is claimed (stickerbookcollectprize:
+		// the mock's 1000 coins) and whose panel shows and closes by itself.
+		[Fact]
+		public void APackWonByARollShowsItsPanelAndItsStickersJoinTheBook()
+		{
+			const string Reward = "Game/UICanvas/StickerRewardUILoader/StickerRewardUI(Clone)/";
+			var run = StartOnTheBoard();
+			var book = run.Get<IStickerBookModel>();
+			var owned = book.Map.GetStickersOfAlbumId("Album_1").ToDictionary(sticker => sticker.Definition.StickerId, sticker => sticker.Definition.AmountOwned);
+			var board = run.Get<IBoardModel>();
+			int station = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Airport).PathTileIndex;
+			int steps = (station - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
+			var thrown = new System.Collections.Generic.List<ServerResponseDiceThrow>();
+			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
+			Random.seed = 2;
+			run.Click("Game/UICanvas/EngageButton");
+			WaitFor(run, () => Shown("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer"));
+			var pack = Assert.Single(Assert.Single(thrown).Stickers);
+			Assert.Equal(new[] { "S2_1", "S1_3", "S1_1" }, pack.StickerIds);
+			foreach (var id in pack.StickerIds.Distinct())
+				Assert.Equal(owned[id] + pack.StickerIds.Count(x => x == id), book.Map.GetStickerById(id).Definition.AmountOwned);
+			Assert.False(Shown(Reward));
+
+			run.Click("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer");
+			WaitFor(run, () => Shown(Reward + "Pack"));
+			run.Click(Reward + "Pack");
+			run.Frames(10);
+			Assert.All(pack.StickerIds, id => Assert.True(Shown(Reward + "Stickers/" + id)));
+			long coins = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys;
+			run.Click(Reward + "Collect");
+			run.Frames(10);
+			Assert.False(Shown(Reward));
+
+			WaitFor(run, () => Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
+			Assert.True(run.Logged("Comms: Sending stickerbookcollectprize"));
+			Assert.Equal(coins + 1000, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetSetById("Set_1").Definition.PrizeState);
+			WaitFor(run, () => !Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 	}
 }

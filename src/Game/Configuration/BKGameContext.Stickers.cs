@@ -15,6 +15,7 @@ namespace BoardKings.Game.Configuration
 			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
 			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
 			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
+			mediationBinder.Bind<StickerRewardUIView>().To<StickerRewardUIMediator>();
 		}
 	}
 }

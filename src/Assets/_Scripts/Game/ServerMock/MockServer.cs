@@ -41,6 +41,8 @@ using BoardKings.GUI.Popup.Communication;
 using BoardKings.Game.Configuration;
 using BoardKings.LoginSettings.Mock;
 using BoardKings.Tutorial;
+using BoardKings.Services;
+using BoardKings.StickerSystem;
 using MideRel.Configuration.Data;
 
 namespace BoardKings.Game.ServerMock.Server
@@ -259,6 +261,10 @@ namespace BoardKings.Game.ServerMock.Server
             if (responseData.LandedBuilding == BuildingType.Police) responseData.LandingQuest = PoliceLandingQuest();
 
             TakeBackBuildingIfNeeded(responseData);
+
+            // the sticker book's packs that the roll wins (MockStickerBookHandler: the roll's chance, a pack's tile, a pack card)
+            MockStickerBookHandler.HandleThrowDiceResponse(requestThrowDice, responseData, MockConfiguration.Instance.MockStickerBookConfiguration,
+                _playerData, InjectionBinder.GetInstance<IMultiplierService>());
 
             responseData.CurrentResources = playerData.Resources.Clone();
 
