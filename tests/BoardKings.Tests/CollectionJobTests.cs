@@ -12,6 +12,7 @@ using BoardKings.Inventory;
 using BoardKings.Player;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
+using BoardKings.Tutorial;
 using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
@@ -152,8 +153,8 @@ namespace BoardKings.Tests
 			Assert.Equal(1, book.Map.GetStickerById("S2_1").Definition.AmountOwned);
 		}
 
-		// F4: the roll onto the train station wins the mock's pack (its roll's chance is 1: three stickers, seeded) and its stickers join the
-		// book at once; the pack's panel shows where the game hands packs out, at the arrival on the other board: a tap opens the pack and
+		// F4: the roll onto the train station wins the mock's pack (its roll's chance, 1 in its data: three stickers, seeded) and its
+		// stickers join the book at once; the pack's panel shows where the game hands packs out, at the arrival on the other board: a tap opens the pack and
 		// shows its stickers, the collect button closes it. Its first S1_3 completes Set_1, whose prize is claimed (stickerbookcollectprize:
 		// the mock's 1000 coins) and whose panel shows and closes by itself.
 		[Fact]
@@ -161,6 +162,7 @@ namespace BoardKings.Tests
 		{
 			const string Reward = "Game/UICanvas/StickerRewardUILoader/StickerRewardUI(Clone)/";
 			var run = StartOnTheBoard();
+			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 1;
 			var book = run.Get<IStickerBookModel>();
 			var owned = book.Map.GetStickersOfAlbumId("Album_1").ToDictionary(sticker => sticker.Definition.StickerId, sticker => sticker.Definition.AmountOwned);
 			var board = run.Get<IBoardModel>();
@@ -191,6 +193,7 @@ namespace BoardKings.Tests
 			WaitFor(run, () => Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
 			Assert.True(run.Logged("Comms: Sending stickerbookcollectprize"));
 			Assert.Equal(coins + 1000, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(coins + 1000, run.Get<BoardKings.Economy.IResourcesModel>().Keys);
 			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetSetById("Set_1").Definition.PrizeState);
 			WaitFor(run, () => !Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));

@@ -8,6 +8,7 @@ using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Mingleboard.Data;
 using BoardKings.Player;
+using BoardKings.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -43,10 +44,12 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 
-		// the start, its Twitter popup closed
+		// the start, its Twitter popup closed; the rolls here win no sticker packs (the mock's chance, 1 in its data: job F4), whose panels
+		// would show on the arrival on the other board
 		private static GameRun Start()
 		{
 			var run = GameRun.Start(300);
+			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 0;
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
 			run.Frames(30);
 			return run;
