@@ -2,6 +2,8 @@ using System.Linq;
 using BoardKings.Admin;
 using BoardKings.Board;
 using BoardKings.Building;
+using BoardKings.Dice.Communication;
+using BoardKings.Dice.Signals;
 using BoardKings.Example;
 using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
@@ -10,6 +12,7 @@ using BoardKings.Inventory;
 using BoardKings.Player;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
+using BoardKings.Tutorial;
 using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
@@ -25,6 +28,9 @@ namespace BoardKings.Tests
 		private const string Inventory = "Game/UICanvas/InventoryPanel/";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 		private const string Dice = Inventory + "_contentMover/ScreenTwo/Items/";
+		private const string Album = "Game/UICanvas/StickerAlbumUILoader/StickerAlbumUI(Clone)/";
+		private const string Duplicates = Album + "Book/Duplicates_0/Duplicates/Screens/DuplicatesScreen(Clone)/";
+		private const string ConfirmTrade = Popups + "Popup_StickerBookConfirmTrade(Clone)/";
 
 		// The guest's first start with the startup's popup closed.
 		private static GameRun StartOnTheBoard()
@@ -33,6 +39,21 @@ namespace BoardKings.Tests
 			run.Click(TwitterClose);
 			run.Frames(30);
 			return run;
+		}
+
+		// The storyteller's bubble clicked: the albums' screen opens on the mock's one album.
+		private static GameRun OpenTheAlbum()
+		{
+			var run = StartOnTheBoard();
+			run.Click("Game/UICanvas/QuestPanel/StorytellerBunnyQuest(Clone)/BuyButton");
+			WaitFor(run, () => Shown(Album + "Book/Index_0/Sets/Set1"));
+			run.Frames(60);
+			return run;
+		}
+
+		private static string Text(string path)
+		{
+			return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 		}
 
 		private static bool Shown(string path)
@@ -123,31 +144,100 @@ namespace BoardKings.Tests
 			Assert.False(service.IsTradingLocked);
 		}
 
-		// F3: the album's duplicates selected (a sticker's last card is never selected) and traded: the mock converts their four stars into
-		// its four-star tier's gems, and the traded cards leave the book.
+		// F2: the storyteller's bubble opens the mock's one album on its index page: the header shows its progress (3 of its 6 stickers) and
+		// its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers the player has; its exit closes it.
 		[Fact]
-		public void TradingDuplicateStickersGivesTheirTiersGems()
+		public void TheAlbumsScreenShowsItsSets()
 		{
-			var run = StartOnTheBoard();
-			var duplicates = run.Get<IStickerBookDuplicatesModel>();
-			var book = run.Get<IStickerBookModel>();
-			int gems = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency;
+			var run = OpenTheAlbum();
 
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_1");
-			duplicates.SelectSticker("S1_2", true);
-			duplicates.SelectSticker("S2_1");
-			Assert.Equal(4, duplicates.TotalSelectedStars);
-			bool traded = false;
-			run.Get<IStickerBookUpdater>().ExchangeSelectedDuplicates().Then(result => traded = result.Resource.PremiumCurrency == 10);
-			WaitFor(run, () => traded);
+			Assert.Equal("50 %", Text(Album + "Book/Index_0/Header/_progressCounter"));
+			Assert.Equal("50", Text(Album + "Book/Index_0/Header/Reward/Gems"));
+			Assert.Equal("2/3", Text(Album + "Book/Index_0/Sets/Set1/_counterText"));
+			Assert.Equal("1/3", Text(Album + "Book/Index_0/Sets/Set2/_counterText"));
+			Assert.False(Shown(Album + "Book/Index_0/Sets/Set3"));
+			Assert.True(Shown(Album + "CommonButtons/Duplicates"));
+
+			run.Click(Album + "CommonButtons/Exit");
+			WaitFor(run, () => !Shown(Album));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// F3: on the album's duplicates page (its button) a click on a duplicate selects one of its cards: one of S1_1's (one star) and one of
+		// S1_2's (two stars) make three stars, whose best tier is the mock's two-star tier (500 coins); the trade button asks to confirm (a star
+		// is left over: S1_1's card is saved) and the confirmation sends stickerbookexchange: the mock gives the coins, S1_2's traded card leaves
+		// the book and the page shows +500 and the two stars of S1_1's duplicates left to trade.
+		[Fact]
+		public void DuplicatesAreTradedFromTheAlbumsScreen()
+		{
+			var run = OpenTheAlbum();
+			var book = run.Get<IStickerBookModel>();
+			long coins = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys;
+
+			run.Click(Album + "CommonButtons/Duplicates");
+			WaitFor(run, () => Shown(Duplicates + "Duplicate(Clone)[2]"));
+			run.Click(Duplicates + "Duplicate(Clone)");
+			run.Click(Duplicates + "Duplicate(Clone)[2]");
+			run.Frames(10);
+			Assert.Equal("3/4", Text(Album + "Book/Duplicates_0/SelectedStars"));
+			run.Click(Album + "TradeButton");
+			WaitFor(run, () => Shown(ConfirmTrade) && Text(ConfirmTrade + "ConfirmPopupMainText") != "");
+			Assert.Contains("1 stars will be saved", Text(ConfirmTrade + "ConfirmPopupMainText"));
+			run.Click(ConfirmTrade + "ConfirmButton");
+			WaitFor(run, () => Text(Album + "Book/Duplicates_0/Conversion/_text") == "+500");
 
 			Assert.True(run.Logged("Comms: Sending stickerbookexchange"));
-			Assert.Equal(gems + 10, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency);
-			Assert.Equal(1, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
+			Assert.Equal(coins + 500, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(3, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
-			Assert.Equal(1, book.Map.GetStickerById("S2_1").Definition.AmountOwned);
+			Assert.Equal("0/2", Text(Album + "Book/Duplicates_0/SelectedStars"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// F4: the roll onto the train station wins the mock's pack (its roll's chance, 1 in its data: three stickers, seeded) and its
+		// stickers join the book at once; the pack's panel shows where the game hands packs out, at the arrival on the other board: a tap opens the pack and
+		// shows its stickers, the collect button closes it. Its first S1_3 completes Set_1, whose prize is claimed (stickerbookcollectprize:
+		// the mock's 1000 coins) and whose panel shows and closes by itself.
+		[Fact]
+		public void APackWonByARollShowsItsPanelAndItsStickersJoinTheBook()
+		{
+			const string Reward = "Game/UICanvas/StickerRewardUILoader/StickerRewardUI(Clone)/";
+			var run = StartOnTheBoard();
+			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 1;
+			var book = run.Get<IStickerBookModel>();
+			var owned = book.Map.GetStickersOfAlbumId("Album_1").ToDictionary(sticker => sticker.Definition.StickerId, sticker => sticker.Definition.AmountOwned);
+			var board = run.Get<IBoardModel>();
+			int station = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Airport).PathTileIndex;
+			int steps = (station - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
+			var thrown = new System.Collections.Generic.List<ServerResponseDiceThrow>();
+			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
+			Random.seed = 2;
+			run.Click("Game/UICanvas/EngageButton");
+			WaitFor(run, () => Shown("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer"));
+			var pack = Assert.Single(Assert.Single(thrown).Stickers);
+			Assert.Equal(new[] { "S2_1", "S1_3", "S1_1" }, pack.StickerIds);
+			foreach (var id in pack.StickerIds.Distinct())
+				Assert.Equal(owned[id] + pack.StickerIds.Count(x => x == id), book.Map.GetStickerById(id).Definition.AmountOwned);
+			Assert.False(Shown(Reward));
+
+			run.Click("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer");
+			WaitFor(run, () => Shown(Reward + "Pack"));
+			run.Click(Reward + "Pack");
+			run.Frames(10);
+			Assert.All(pack.StickerIds, id => Assert.True(Shown(Reward + "Stickers/" + id)));
+			long coins = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys;
+			run.Click(Reward + "Collect");
+			run.Frames(10);
+			Assert.False(Shown(Reward));
+
+			WaitFor(run, () => Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
+			Assert.True(run.Logged("Comms: Sending stickerbookcollectprize"));
+			Assert.Equal(coins + 1000, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(coins + 1000, run.Get<BoardKings.Economy.IResourcesModel>().Keys);
+			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetSetById("Set_1").Definition.PrizeState);
+			WaitFor(run, () => !Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using BoardKings.GUI.StickerBook;
+using BoardKings.GUI.StickerBook.Duplicates;
+using BoardKings.GUI.StickerBook.Signals;
 using BoardKings.StickerSystem;
 using BoardKings.Stickerbook.UI;
 using StickerSystem.Services;
@@ -12,9 +14,14 @@ namespace BoardKings.Game.Configuration
 		{
 			injectionBinder.Bind<IStickerBookDuplicatesModel>().To<StickerBookDuplicatesModel>().ToSingleton();
 			injectionBinder.Bind<IStickerResponseHandler>().To<StickerResponseHandler>().ToSingleton();
+			injectionBinder.Bind<StickerBookInteractivityLockSignal>().ToSingleton();
+			injectionBinder.Bind<StickerBookStickersTradeResultSignal>().ToSingleton();
+			mediationBinder.Bind<StickerDuplicatesView>().To<StickerDuplicatesMediator>();
+			mediationBinder.Bind<PopupConfirmTradeView>().To<PopupConfirmTradeMediator>();
 			mediationBinder.Bind<StickerPackOnTileView>().To<StickerPackOnTileMediator>();
 			mediationBinder.Bind<StickerBookBadgeView>().To<StickerBookBadgeMediator>();
 			mediationBinder.Bind<StickerSetCompletionView>().To<StickerSetCompletionMediator>();
+			mediationBinder.Bind<StickerRewardUIView>().To<StickerRewardUIMediator>();
 		}
 	}
 }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's engine (UnityEngine): Animator keeps its parameters and current state and tells its state machine behaviours; nothing is animated.
 // A controller given as an AnimatorStateMachine (the stand-in's own form of a controller asset's states, which scene and prefab data
 // give) runs as Unity runs one: the animator enters its default state, each frame after the Update messages a set trigger takes its
-// transition and a state whose time is up leaves for its next state, and only the behaviours on a state (or on the machine itself) hear of its entry and exit.
+// transition and a state whose time is up leaves for its next state, and only the behaviours on a state (or on the whole machine) hear of
+// its entry and exit; a clip's event calls its function on the animator's object when the state's time passes it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,20 +25,15 @@ namespace UnityEngine
     }
 
     // The states of a controller asset, as its data holds them: each state's length in seconds, the state it leaves for when its time
-    // is up (none: it stays) and the behaviours on it; the transitions that a trigger takes from a state (or from any state); the
-    // behaviours on the state machine itself, which hear every state. The first state is the default state.
+    // is up (none: it stays) and the behaviours on it; the transitions that a trigger takes from a state (or from any state).
+    // The first state is the default state.
     public class AnimatorStateMachine : RuntimeAnimatorController
     {
         internal class StateData { internal int hash; internal float length; internal int? next; internal Type[] behaviours; }
         internal readonly List<StateData> m_States = new List<StateData>();
         internal readonly List<(int? from, int trigger, int to)> m_Transitions = new List<(int? from, int trigger, int to)>();
-        internal Type[] m_Shared = new Type[0];
-
-        public AnimatorStateMachine Behaviours(params Type[] behaviours)
-        {
-            m_Shared = behaviours;
-            return this;
-        }
+        internal readonly List<Type> m_Behaviours = new List<Type>();
+        internal readonly List<(int state, float time, string function, string argument)> m_Events = new List<(int state, float time, string function, string argument)>();
 
         public AnimatorStateMachine State(string name, float length = 1f, string next = null, params Type[] behaviours)
         {
@@ -48,6 +44,20 @@ namespace UnityEngine
         public AnimatorStateMachine Transition(string from, string trigger, string to)
         {
             m_Transitions.Add((from == null ? (int?)null : Animator.StringToHash(from), Animator.StringToHash(trigger), Animator.StringToHash(to)));
+            return this;
+        }
+
+        // a behaviour on the machine itself hears of every state's entry and exit
+        public AnimatorStateMachine Behaviour(Type behaviour)
+        {
+            m_Behaviours.Add(behaviour);
+            return this;
+        }
+
+        // an event of a state's clip at a normalized time: its function called with its argument
+        public AnimatorStateMachine Event(string state, float time, string function, string argument)
+        {
+            m_Events.Add((Animator.StringToHash(state), time, function, argument));
             return this;
         }
     }
@@ -65,8 +75,7 @@ namespace UnityEngine
         readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         AnimatorStateInfo m_State;
         // a state machine controller's run: the behaviours of each state (this animator's own, not a clone's)
-        class MachineRun { internal Animator owner; internal Dictionary<int, StateMachineBehaviour[]> behaviours; internal StateMachineBehaviour[] shared;
-            internal IEnumerable<StateMachineBehaviour> Of(int state) => shared.Concat(behaviours[state]); }
+        class MachineRun { internal Animator owner; internal Dictionary<int, StateMachineBehaviour[]> behaviours; }
         MachineRun m_Run;
         internal static readonly List<Animator> s_Machines = new List<Animator>();
 
@@ -112,7 +121,13 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex) { return false; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return m_State; }
 
-        public void Rebind() { m_Parameters.Clear(); m_State = default(AnimatorStateInfo); }
+        // back to the default state (a state machine's first)
+        public void Rebind()
+        {
+            m_Parameters.Clear();
+            var machine = Run() != null ? (AnimatorStateMachine)runtimeAnimatorController : null;
+            m_State = machine == null ? default(AnimatorStateInfo) : new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
+        }
         public void StopPlayback() { }
         public void Stop() { }
 
@@ -122,8 +137,11 @@ namespace UnityEngine
             if (machine != null)
             {
                 var state = machine.m_States.First(x => x.hash == m_State.m_Hash);
+                float before = m_State.normalizedTime;
                 m_State.normalizedTime += deltaTime * speed / state.length;
-                foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateUpdate(this, m_State, 0);
+                foreach (var e in machine.m_Events.Where(x => x.state == m_State.m_Hash && before < x.time && m_State.normalizedTime >= x.time).ToArray())
+                    gameObject.SendMessage(e.function, e.argument);
+                foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateUpdate(this, m_State, 0);
                 var taken = machine.m_Transitions.FirstOrDefault(x => (x.from == null || x.from == m_State.m_Hash) && m_Parameters.TryGetValue(x.trigger, out var set) && Equals(set, true));
                 if (taken.to != 0) { m_Parameters[taken.trigger] = false; Enter(taken.to); }
                 else if (state.next.HasValue && m_State.normalizedTime >= 1f) Enter(state.next.Value);
@@ -139,15 +157,15 @@ namespace UnityEngine
             var machine = runtimeAnimatorController as AnimatorStateMachine;
             if (machine == null || machine.m_States.Count == 0) return null;
             if (m_Run != null && ReferenceEquals(m_Run.owner, this)) return m_Run;
+            var shared = machine.m_Behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray();
             m_Run = new MachineRun
             {
                 owner = this,
-                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray()),
-                shared = machine.m_Shared.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).ToArray()
+                behaviours = machine.m_States.ToDictionary(x => x.hash, x => x.behaviours.Select(t => (StateMachineBehaviour)ScriptableObject.CreateInstance(t)).Concat(shared).ToArray())
             };
             s_Machines.Add(this);
             m_State = new AnimatorStateInfo { m_Hash = machine.m_States[0].hash, speed = 1f, length = machine.m_States[0].length };
-            foreach (var b in m_Run.Of(m_State.m_Hash)) b.OnStateEnter(this, m_State, 0);
+            foreach (var b in m_Run.behaviours[m_State.m_Hash]) b.OnStateEnter(this, m_State, 0);
             return m_Run;
         }
 
@@ -160,9 +178,9 @@ namespace UnityEngine
             var left = m_State;
             var entered = m_State = new AnimatorStateInfo { m_Hash = stateHash, speed = 1f, length = state.length };
             int entries = ++m_Entries;
-            foreach (var b in m_Run.Of(left.m_Hash)) b.OnStateExit(this, left, 0);
+            foreach (var b in m_Run.behaviours[left.m_Hash]) b.OnStateExit(this, left, 0);
             if (entries != m_Entries) return;
-            foreach (var b in m_Run.Of(stateHash)) b.OnStateEnter(this, entered, 0);
+            foreach (var b in m_Run.behaviours[stateHash]) b.OnStateEnter(this, entered, 0);
         }
         int m_Entries;
 
@@ -176,14 +194,14 @@ namespace UnityEngine
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
-            if (Run() != null) return m_Run.shared.Concat(m_Run.behaviours.Values.SelectMany(x => x)).OfType<T>().FirstOrDefault();
+            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().FirstOrDefault();
             var found = m_Behaviours.OfType<T>().FirstOrDefault();
             if (found == null && !typeof(T).IsAbstract) { found = ScriptableObject.CreateInstance<T>(); m_Behaviours.Add(found); }
             return found;
         }
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour
         {
-            if (Run() != null) return m_Run.shared.Concat(m_Run.behaviours.Values.SelectMany(x => x)).OfType<T>().ToArray();
+            if (Run() != null) return m_Run.behaviours.Values.SelectMany(x => x).OfType<T>().Distinct().ToArray();
             GetBehaviour<T>();
             return m_Behaviours.OfType<T>().ToArray();
         }

@@ -41,6 +41,8 @@ using BoardKings.GUI.Popup.Communication;
 using BoardKings.Game.Configuration;
 using BoardKings.LoginSettings.Mock;
 using BoardKings.Tutorial;
+using BoardKings.Services;
+using BoardKings.StickerSystem;
 using MideRel.Configuration.Data;
 
 namespace BoardKings.Game.ServerMock.Server
@@ -259,6 +261,11 @@ namespace BoardKings.Game.ServerMock.Server
             if (responseData.LandedBuilding == BuildingType.Police) responseData.LandingQuest = PoliceLandingQuest();
 
             TakeBackBuildingIfNeeded(responseData);
+
+            // the sticker book's packs that the roll wins (MockStickerBookHandler: the roll's chance, a pack's tile, a pack card); the
+            // tutorial has no sticker book yet
+            if (!playerData.IsOnTutorial) MockStickerBookHandler.HandleThrowDiceResponse(requestThrowDice, responseData, MockConfiguration.Instance.MockStickerBookConfiguration,
+                _playerData, InjectionBinder.GetInstance<IMultiplierService>());
 
             responseData.CurrentResources = playerData.Resources.Clone();
 
@@ -642,7 +649,9 @@ namespace BoardKings.Game.ServerMock.Server
 
 			if (currentGatcha.BoxType == GatchaBoxType.Utility)
 			{
-				_playerData.PlayerData.Resources += new BKResource() { Keys = 5000L };
+				currentGatcha.ItemType = PurchaseItemType.Keys;
+				currentGatcha.Amount = 5000;
+				_playerData.PlayerData.Resources += new BKResource() { Keys = currentGatcha.Amount };
 				responseData.CurrentResources = _playerData.PlayerData.Resources;
 				responseData.NewCopPosition = GetNewCopsIndex();
 			}
