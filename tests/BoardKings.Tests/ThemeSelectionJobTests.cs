@@ -62,16 +62,13 @@ namespace BoardKings.Tests
 			run.Click(chosen);
 			WaitFor(run, () => Shown(chosen + "/ChooseButton"));
 			run.Click(chosen + "/ChooseButton");
-			run.Frames(70);
+			var inventory = run.Get<IInventoryModel>().InventoryData;
+			string inventoryBox = InventoryBoxes + "ThemeBox(Clone)[" + (inventory.GetThemeSortingIndex(theme) + 1) + "]";
+			WaitFor(run, () => !Shown(Selection + "Boxes") && Shown(inventoryBox) && !Shown(inventoryBox + "/_lock"));
 
 			Assert.True(run.Logged("Comms: Sending UnlockTheme"));
 			Assert.Contains(theme, player.PlayerMetaData.AvailableBoardSkins);
-			var inventory = run.Get<IInventoryModel>().InventoryData;
 			Assert.Contains(theme, inventory.UnlockedThemeIds);
-			Assert.False(Shown(Selection + "Boxes"));
-			string inventoryBox = InventoryBoxes + "ThemeBox(Clone)[" + (inventory.GetThemeSortingIndex(theme) + 1) + "]";
-			Assert.True(Shown(inventoryBox));
-			Assert.False(Shown(inventoryBox + "/_lock"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
