@@ -3,6 +3,7 @@ using BoardKings.Admin;
 using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Dice.Communication;
+using BoardKings.Economy;
 using BoardKings.Dice.Signals;
 using BoardKings.Example;
 using BoardKings.Game.FeatureFlags;
@@ -173,6 +174,7 @@ namespace BoardKings.Tests
 			var run = OpenTheAlbum();
 			var book = run.Get<IStickerBookModel>();
 			long coins = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys;
+			long shownCoins = run.Get<IResourcesModel>().Keys;
 
 			run.Click(Album + "CommonButtons/Duplicates");
 			WaitFor(run, () => Shown(Duplicates + "Duplicate(Clone)[2]"));
@@ -188,6 +190,7 @@ namespace BoardKings.Tests
 
 			Assert.True(run.Logged("Comms: Sending stickerbookexchange"));
 			Assert.Equal(coins + 500, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(shownCoins + 500, run.Get<IResourcesModel>().Keys);
 			Assert.Equal(3, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
 			Assert.Equal("0/2", Text(Album + "Book/Duplicates_0/SelectedStars"));

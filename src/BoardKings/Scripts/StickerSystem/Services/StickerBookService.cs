@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BoardKings.Economy;
 using BoardKings.GUI.Economy;
 using BoardKings.GUI.StickerBook.Data;
 using BoardKings.GUI.StickerBook.Model;
@@ -49,6 +50,9 @@ namespace BoardKings.StickerSystem.Services
 
 		[Inject]
 		public ITimerRunner TimerRunner { get; private set; }
+
+		[Inject]
+		public IResourcesModel ResourcesModel { get; private set; }
 
 		public event Action AlbumTimerTicked;
 		public event Action DuplicatesLockTimerTicked;
@@ -230,6 +234,7 @@ namespace BoardKings.StickerSystem.Services
 					}
 
 					_tradeLockRemainingTimeInSec = response.TradeLockRemainingTimeInSec;
+					ResourcesModel.UpdateResourceModel(response.GainedResources);
 					StickerBookDuplicatesModel.AlbumDuplicatesUpdated.Dispatch(string.Empty, 0);
 					return new StickersTradeResult
 					{
