@@ -445,6 +445,8 @@ namespace BoardKings.Building
                 return;
             }
 
+            _destroyMiniGame.MiniGameHighlight.RemoveListener(OnDestroyMiniGameHighlight);
+            _destroyMiniGame.MiniGameFinished.RemoveListener(OnDestroyMiniGameFinished);
             _destroyMiniGame.ForceMiniGameCleanup();
             KillMiniGameInstance(_destroyMiniGamePrefab, _destroyMiniGame);
             _destroyMiniGame = null;

@@ -54,6 +54,10 @@ namespace BoardKings.RemoteEventService
 
         private readonly ChanceTable<Action<string>> _messageActionChances = new ChanceTable<Action<string>>();
 
+        // the board the game shows, whose tiles the mock's players walk (their messages are for any board: WILDCARD_BOARD_ID)
+        [Inject]
+        public IBoardModel BoardModel { get; set; }
+
         public Signal<RemotePlayerMoveMessage> RemotePlayerMoved { get; private set; }
 
         public Signal<OwnerBuiltBuildingMessage> BoardOwnerBuiltBuilding { get; private set; }
@@ -302,7 +306,7 @@ namespace BoardKings.RemoteEventService
                 {
                     Avatar = (byte)UnityEngine.Random.Range(0, 3), Name = GenerateRandomName(), AvatarSize = 1
                 },
-                StartTile = _pathTileByPlayerId[playerId],
+                StartTile = (byte)(_pathTileByPlayerId[playerId] % BoardModel.PathTileCount),
                 SenderPublicPlayerId = playerId,
                 StepCount = stepCount,
                 ActionType = actionType,
@@ -315,7 +319,7 @@ namespace BoardKings.RemoteEventService
             LogSentMessage(message);
             RemotePlayerMoved.Dispatch(message);
         
-            _pathTileByPlayerId[playerId] = (byte)((_pathTileByPlayerId[playerId] + stepCount) % _boardData.Tiles.Count);
+            _pathTileByPlayerId[playerId] = (byte)((message.StartTile + stepCount) % BoardModel.PathTileCount);
 
             if (actionType == RealTimeLandingActionType.DidLeaveThroughAirPort)
             {
