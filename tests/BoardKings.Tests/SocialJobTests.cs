@@ -67,10 +67,12 @@ namespace BoardKings.Tests
 
 		// D8: after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each with its name panel,
 		// and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's name (a click on
-		// another player's panel focuses that one, and the invisible overlay then around it closes it).
+		// another player's panel focuses that one, and the invisible overlay then around it closes it). They walk the tiles of the
+		// board shown: with seed 3 one walks past tile 15 of the 16-tile board before the mock shows its own 20-tile board.
 		[Fact]
 		public void LivePlayersWalkOnTheBoardAndTheirPanelShowsTheirName()
 		{
+			Random.seed = 3;
 			var run = GameRun.Start(600, othersOnBoard: true);
 			run.Click(Twitter + "CloseButton");
 			var board = run.Get<IBoardModel>();
@@ -102,6 +104,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(panel);
 			Assert.True(panel.IsFocused);
 			Assert.Contains(panel.transform.Find("_nameText").GetComponent<Text>().text, new[] { "Dana K", "Eli R", "Maya L" });
+			run.Frames(500);
 			NoException(run);
 		}
 
