@@ -17,6 +17,7 @@ using BoardKings.Tutorial;
 using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
+using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
@@ -55,18 +56,6 @@ namespace BoardKings.Tests
 		private static string Text(string path)
 		{
 			return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
-		}
-
-		private static bool Shown(string path)
-		{
-			var found = Program.Find(path);
-			return found != null && found.activeInHierarchy;
-		}
-
-		private static void WaitFor(GameRun run, System.Func<bool> condition)
-		{
-			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
-			Assert.True(condition());
 		}
 
 		// F1: with the vending machine on, a player whose score reached its unlock score (the login settings' 85) lands on it: the mock

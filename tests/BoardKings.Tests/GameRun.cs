@@ -124,5 +124,19 @@ namespace BoardKings.Tests
 		{
 			return Log.Exists(line => line.Contains(text));
 		}
+
+		// Whether the object at the path is in the scene and active.
+		public static bool Shown(string path)
+		{
+			var found = Program.Find(path);
+			return found != null && found.activeInHierarchy;
+		}
+
+		// Frames, ten at a time, until the condition holds (at most 600).
+		public static void WaitFor(GameRun run, Func<bool> condition)
+		{
+			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
+			Assert.True(condition());
+		}
 	}
 }

@@ -11,6 +11,7 @@ using BoardKings.Inventory;
 using BoardKings.Quests;
 using UnityEngine;
 using Xunit;
+using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
@@ -20,18 +21,6 @@ namespace BoardKings.Tests
 		private const string LevelUp = "Game/UICanvas/TownHallLevelUpPanel/Content/";
 		private const string Selection = "Game/UICanvas/SelectThemePanel/Content/";
 		private const string InventoryBoxes = "Game/UICanvas/InventoryPanel/Themes/_boxesRoot/";
-
-		private static bool Shown(string path)
-		{
-			var found = Program.Find(path);
-			return found != null && found.activeInHierarchy;
-		}
-
-		private static void WaitFor(GameRun run, System.Func<bool> condition)
-		{
-			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
-			Assert.True(condition());
-		}
 
 		// C9: the town hall's build answers the mock's list of the themes the player lacks; its level-up panel shows, and its close presents
 		// the list, a box per theme with the refresh's gems. A tap opens a box and its choose button sends unlocktheme: the mock's player and
