@@ -355,7 +355,7 @@ namespace BoardKings.MissonQuest.Service
 					wheelDisplayer.EnableWheel(false);
 					wheelDisplayer.ChangeWheelConfiguration(this.CurrentWheelConfiguration).Then(() =>
 					{
-						wheelDisplayer.EnableWheel(false);
+						wheelDisplayer.EnableWheel(true);
 					});
 				});
 			}
