@@ -33,8 +33,8 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<TransitionMovePlayerSignal>().To<TransitionMovePlayerCommand>();
 
 			// the free economy's perk timers (StartPerksTimersCommand starts their service at the startup): the engage button's timer
-			// button, the timers panel and the perks popup. Nothing in the sources gives the service its timers (PerksTimersService.Initialize
-			// has no caller and the login answer has no perk timers), so no timer starts, shows or ends.
+			// button, the timers panel and the perks popup. The missions' login gives the service its timers (RequestMissionsLoginCommand):
+			// the mock's is the mission wheels' timer, which is no free-economy perk, so these views show nothing of it.
 			injectionBinder.Bind<FreeEconomyTimersPanelVisibilityChangingSignal>().ToSingleton();
 			injectionBinder.Bind<OnPerksAnimationEndedSignal>().ToSingleton();
 			injectionBinder.Bind<OnPerksPopupInitializedSignal>().ToSingleton();
