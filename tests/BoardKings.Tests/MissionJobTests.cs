@@ -1,3 +1,4 @@
+using BoardKings.EngageButton;
 using BoardKings.Example;
 using BoardKings.LoginSettings;
 using BoardKings.MissonQuest;
@@ -9,11 +10,12 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The mission quest from the program's start (jobs F5 and E6 of issue 41).
+	// The mission quest from the program's start (jobs F5 and E6 of issues 41 and 49).
 	public class MissionJobTests
 	{
 		private const string Counter = "Game/UICanvas/MissionQuestCounterLoader/MissionQuestCounter(Clone)/";
 		private const string Panel = "Game/UICanvas/PlatformerLoader/MissionQuestPanel(Clone)/";
+		private const string PerksTimerButton = "Game/UICanvas/EngageButton/PerksTimerButton";
 
 		private static string Text(string path)
 		{
@@ -32,36 +34,65 @@ namespace BoardKings.Tests
 		}
 
 		// F5, E6: the missions' login gives the mock's mission and its wheels' perk timer (whose timers tick in real time, as the
-		// device's clock); the mission's button opens its panel (its milestones, the time left, the free wheel of the timer) and a
-		// tap on the wheel spins it at the mock's spinmissionwheel: the player walks the spin's tiles and spends a spin.
+		// device's clock, the first a second after the start); the mission's button opens its panel (its milestones, the time left, the
+		// help the first time) before that tick, which swaps the wheel for the timer's free wheel; then a tap on the wheel spins it at the
+		// mock's spinmissionwheel: the player walks the spin's tiles and spends a spin. The help shows again from the info button and its
+		// close button hides it; the panel's close button closes the panel. The free economy's perk timer button and timers panel stand
+		// in main_scene, and show nothing of the wheels' timer, which is no free-economy perk.
 		[Fact]
 		public void TheMissionsWheelIsSpunFromItsPanel()
 		{
-			// the mock's wheels and spin are drawn at random: a seed gives the same spin each run
+			// the mock's wheels are drawn at random at the login: a seed gives the same wheels each run
 			UnityEngine.Random.seed = 1;
-			var run = GameRun.Start(600);
+			var run = GameRun.Start(120);
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
 			var timers = run.Get<IPerksTimersService>();
-			WaitFor(run, () => timers.IsTimerOfTypeActive(PerkTimerType.MissionWheels));
 			Assert.Equal("10", Text(Counter + "Energy"));
 
 			run.Click(Counter + "MissionButton");
-			run.Frames(200);
+			run.Frames(2);
+			Assert.True(GameRun.Shown(Panel + "Tutorial"));
+			WaitFor(run, () => timers.IsTimerOfTypeActive(PerkTimerType.MissionWheels));
+			// the wheel's change to the timer's free wheel (its close and open)
+			run.Frames(100);
 			Assert.Equal("1 / 200 TILES", Text(Panel + "_indicatorController/_indicationText"));
 			Assert.Equal("TILE 100", Text(Panel + "Milestones/Milestone(Clone)/Tile"));
 			Assert.Equal("TILE 200", Text(Panel + "Milestones/Milestone(Clone)[2]/Tile"));
+			// the first help's acts are over: it hides by itself
+			Assert.False(GameRun.Shown(Panel + "Tutorial"));
 			WaitFor(run, () => Text(Panel + "Timer") != "");
 			Assert.StartsWith("6d 23:", Text(Panel + "Timer"));
 			var wheel = run.Get<IMissionQuestService>().CurrentWheelConfiguration;
 			Assert.Same(((MissionsTimerData)timers.GetPerkTimerDataOfType(PerkTimerType.MissionWheels)).FreePathWheel, wheel);
 
+			// no free-economy timer: the perk timer button (with its mediator) opens no timers panel
+			Assert.False(timers.ShouldAnyTimerBeVisible());
+			Assert.NotNull(Program.Find(PerksTimerButton).GetComponent<FreeEconomyPerksTimerButtonMediator>());
+			run.Click(PerksTimerButton);
+			run.Frames(30);
+			Assert.False(GameRun.Shown("Game/UICanvas/FreeEconomyTimersPanel"));
+
+			// the mock's spin is drawn at random too (after as many frames as the timer took): a seed gives the same spin each run
+			UnityEngine.Random.seed = 1;
 			run.Click(Panel + "Wheel/SpinButton");
 			run.Frames(300);
 			Assert.True(run.Logged("Comms: Sending spinmissionwheel"));
-			// the seed's spin: 20 tiles on the timer's free wheel
-			Assert.Equal(20, run.Get<IMissionStateModel>().CurrentLocation);
-			Assert.Equal("21 / 200 TILES", Text(Panel + "_indicatorController/_indicationText"));
+			// the seed's spin: 10 tiles on the timer's free wheel
+			Assert.Equal(10, run.Get<IMissionStateModel>().CurrentLocation);
+			Assert.Equal("11 / 200 TILES", Text(Panel + "_indicatorController/_indicationText"));
 			Assert.Equal("9", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
+
+			run.Click(Panel + "InfoButton");
+			run.Frames(30);
+			Assert.True(GameRun.Shown(Panel + "Tutorial/ActsParent/TutorialAct(Clone)"));
+			run.Click(Panel + "Tutorial/CloseButton");
+			run.Frames(30);
+			Assert.False(GameRun.Shown(Panel + "Tutorial"));
+
+			run.Click(Panel + "CloseButton");
+			run.Frames(60);
+			Assert.Null(Program.Find(Panel));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
 }
