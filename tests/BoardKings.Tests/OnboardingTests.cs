@@ -31,6 +31,7 @@ namespace BoardKings.Tests
 
 		// A3: with the mock's terms of use on, the first start stops at the GDPR popup with the terms' text that the static files
 		// server holds; agreeing sends the decision with the terms' version (settermsofuse, answered by the mock) and the startup goes on.
+		// The mock keeps the version agreed to: the same player's next start goes to the board without the popup.
 		[Fact]
 		public void TheTermsOfUseAgreedToAtTheFirstStartAreSentAndTheStartupGoesOn()
 		{
@@ -49,6 +50,12 @@ namespace BoardKings.Tests
 				Assert.Equal(TermsOfUseStatusType.Agree, userTerms.CurrentTermsDecision);
 				Assert.Equal("1.0.0", userTerms.TermsOfUseSettings.TermVersion);
 				Assert.True(run.Logged("Comms: Sending settermsofuse"));
+				Assert.Null(GameObject.Find(Popups + "Popup_GDPR(Clone)"));
+				Assert.True(run.Get<IBKLoadingService>().IsLoaded);
+				Assert.Equal("1.0.0", MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).AgreedTermsOfUseVersion);
+
+				run = GameRun.Preloader(false);
+				run.Frames(300);
 				Assert.Null(GameObject.Find(Popups + "Popup_GDPR(Clone)"));
 				Assert.True(run.Get<IBKLoadingService>().IsLoaded);
 			}

@@ -109,8 +109,15 @@ namespace BoardKings.Game.ServerMock.Server
             return response;
 	    }
 
+        // the saved player keeps the version agreed to; Continue on a skippable version keeps nothing (the next login asks again)
         public BaseServerResponse MockSetTermsOfUse(ServerRequestTermsOfUse request)
         {
+            if (request.Status == TermsOfUseStatusType.Agree)
+            {
+                _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
+                _playerData.AgreedTermsOfUseVersion = request.TermsOfUseVersion;
+                _playerData.SavePlayerData();
+            }
             return this.CreateOkResponse<BaseServerResponse>();
         }
 
@@ -338,8 +345,8 @@ namespace BoardKings.Game.ServerMock.Server
             return response;
         }
 
-        // the terms of use that the mock's configuration asks the player to accept (none when off); a relative download url is
-        // a file of the static files server
+        // the terms of use that the mock's configuration asks the player to accept (none when off, or when the saved player agreed
+        // to their version); a relative download url is a file of the static files server
         private TermsOfUseSettings GetTermsOfUseSettings()
         {
             TermsOfUseMockConfiguration configuration = MockConfiguration.Instance.TermsOfUseMockConfiguration;
@@ -349,11 +356,12 @@ namespace BoardKings.Game.ServerMock.Server
             }
 
             var repositoryUrl = new Uri(ConfigurationSettings.Instance.Data.GetConfigurable<StaticFilesServerConfiguration>().RepositoryUrl);
-            return new TermsOfUseSettings
+            var settings = new TermsOfUseSettings
             {
                 TermsOfUseUrl = new Uri(repositoryUrl, configuration.TermsDownloadUrl).ToString(),
                 IsSkippable = configuration.IsSkippable
             };
+            return _playerData.AgreedTermsOfUseVersion != null && _playerData.AgreedTermsOfUseVersion == settings.TermVersion ? null : settings;
         }
 
         private void ApplyPlayerStateFlags(MockServerPlayerData mockPlayerData)

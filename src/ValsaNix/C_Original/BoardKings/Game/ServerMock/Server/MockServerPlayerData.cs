@@ -70,6 +70,9 @@ namespace BoardKings.Game.ServerMock.Server
 		// the town hall's level-up perks that wait for the player's choice (selectperk)
 		public UpgradePerkPopupData PendingPerks;
 
+		// the terms of use's version that the player agreed to (settermsofuse); the login asks again for any other
+		public string AgreedTermsOfUseVersion;
+
 		private static Dictionary<string, MockServerPlayerData> _savedPlayers;
 
 		public void SavePlayerData()
