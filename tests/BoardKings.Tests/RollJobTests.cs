@@ -97,31 +97,47 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: a move card, with its own throw); the card's
-		// model flies from the deck and the card shows on the HUD; tapped, it is used: the player moves on by the card's throw.
+		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: a move card with its own throw, the raining
+		// dice's throw of five dice, a Keys card); the card's model flies from the deck and the card shows on the HUD; tapped, it is
+		// used: the player moves on by the card's throw, or the HUD shows the resources that the mock saved with the card's gain.
 		[Fact]
 		public void ACardWonOnTheBoardShowsAndATapUsesIt()
 		{
 			const string Card = "Game/UICanvas/CardManager/_cardUIDisplayPivot/Card(Clone)";
-			var run = GameRun.Start(300);
-			var player = run.Get<IPlayerModel>();
-			var thrown = Throws(run);
-			run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Card);
-			Random.seed = 1;
+			foreach (var (seed, type) in new[] { (1, CardType.MoveToAirPort), (34, CardType.RainingDice), (8, CardType.Keys) })
+			{
+				var run = GameRun.Start(300);
+				var player = run.Get<IPlayerModel>();
+				var thrown = Throws(run);
+				run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Card);
+				Random.seed = seed;
 
-			run.Click(EngageButton);
-			FramesUntil(run, () => thrown.Count == 1 && GameObject.Find(Card + "/Faces/" + thrown[0].Card.Type) != null);
-			CardData card = thrown[0].Card;
-			// the card can be used once its model has flown in (it is used by itself four seconds after it shows)
-			run.Frames(70);
-			Assert.Single(thrown);
-			run.Click(Card);
-			Assert.Equal(2, thrown.Count);
-			Assert.Same(card.ThrowResult, thrown[1]);
-			run.Frames(200);
-
-			Assert.Equal(card.ThrowResult.NewPosition, player.CurrentOnBoardIndex);
-			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+				run.Click(EngageButton);
+				FramesUntil(run, () => thrown.Count == 1 && GameObject.Find(Card + "/Faces/" + thrown[0].Card.Type) != null);
+				CardData card = thrown[0].Card;
+				Assert.Equal(type, card.Type);
+				// the card can be used once its model has flown in (it is used by itself four seconds after it shows)
+				run.Frames(70);
+				Assert.Single(thrown);
+				run.Click(Card);
+				if (type == CardType.Keys)
+				{
+					run.Frames(200);
+					Assert.Single(thrown);
+					BKResource saved = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources;
+					Assert.Equal(saved.Keys, player.Keys);
+					Assert.Equal(saved.Keys.ToString("N0"), Text("Game/UICanvas/MainPanel/Coins/_keysLabel"));
+				}
+				else
+				{
+					Assert.Equal(2, thrown.Count);
+					Assert.Same(card.ThrowResult, thrown[1]);
+					Assert.Equal(type == CardType.RainingDice ? 5 : 2, card.ThrowResult.DiceResults.Count);
+					run.Frames(200);
+					Assert.Equal(card.ThrowResult.NewPosition, player.CurrentOnBoardIndex);
+				}
+				Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+			}
 		}
 
 		// B5: the side menu's extra card button (shown: the prelogin turns the rewarded videos on) starts the video card's sequence; the

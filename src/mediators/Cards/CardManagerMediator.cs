@@ -130,7 +130,8 @@ namespace BoardKings.Cards{
 			}
 			
 			HideCard();
-			PlayerModel.SetPlayerResources(_currentResponse.CurrentResources);
+			// the throw's resources hold the card's gain already; the card adds it (ActivateCardCommand) to those before it
+			PlayerModel.SetPlayerResources(_currentResponse.CurrentResources - _currentResponse.Card.GainedResources);
 			ActivateCardSignal.Dispatch(_currentResponse.Card);
 			CardDismissedSignal.Dispatch();
 		}
