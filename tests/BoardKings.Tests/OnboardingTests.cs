@@ -264,6 +264,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("TutorialServer: Sending gotoboard"));
 			Assert.True(run.Logged("TutorialServer: Sending piggybankminigame"));
 			Assert.True(run.Logged("TutorialServer: Sending carrotkingminigame"));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 			// the next login after the tutorial server's last request goes to the regular mock
 			Assert.True(run.Log.FindLastIndex(l => l.Contains("Comms: Sending login")) > run.Log.FindLastIndex(l => l.Contains("TutorialServer: Sending")));
 			// the login at the tutorial's end sends the name chosen, which the mock keeps and the side menu greets

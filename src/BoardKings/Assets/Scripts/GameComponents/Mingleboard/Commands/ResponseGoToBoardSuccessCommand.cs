@@ -75,6 +75,8 @@ namespace BoardKings.Mingleboard.Commands
 					  {
 					  	UpdateDiceModel();
 					  	SetupBoard();
+					  	// the player's tile is the remote board's: the player is placed on it once that board is set up
+					  	PlayerHardMovedSignal.Dispatch();
 					  	ReportToAnalytics();
 					  	GotToRemoteBoardSignal.Dispatch();
 					  });
@@ -100,7 +102,6 @@ namespace BoardKings.Mingleboard.Commands
 		private void UpdatePlayerModel()
 		{
 			PlayerModel.CurrentOnBoardIndex = ParamServerResponseGoToBoard.CurrentTilePosition;
-			PlayerHardMovedSignal.Dispatch();
 		}
 
 		private void UpdateDiceModel()
