@@ -71,6 +71,7 @@ namespace BoardKings.Tests
 		public void AVendingMachineBoxIsBoughtAndOpensWithItsPrize()
 		{
 			const string Machine = "Game/Board/BuildingTile(Clone)[8]/_modelPlaceholder/W01_S01_T1_LV01(Clone)";
+			const string Panel = "Game/UICanvas/VendingMachinePanel";
 			var run = GameRun.Start(600);
 			run.Click(TwitterClose);
 			run.Frames(30);
@@ -116,7 +117,26 @@ namespace BoardKings.Tests
 				Assert.Equal(avatar.TimesCollected, run.Get<IInventoryModel>().InventoryData.GetAvatarById(avatar.AvatarId).TimesCollected);
 				Assert.True(run.Get<IInventoryNewCollectedModel>().IsAvatarNew(avatar.AvatarId));
 			}
+
+			// the panel's BackToBoard (shown once the machine is) closes the machine and gives the board back (the engagement too): a
+			// throw moves the player on
+			GameRun.WaitFor(run, () => GameRun.Shown(Panel + "/BackToBoard"));
+			run.Click(Panel + "/BackToBoard");
+			GameRun.WaitFor(run, () => !GameRun.Shown(Panel) && !run.Get<IPlayerEngagementService>().IsPlayerEngaged);
+			Assert.Equal(VendingMachineViewState.LowPoly, view.ViewState);
+			var player = run.Get<IPlayerModel>();
+			int tile = player.CurrentOnBoardIndex;
+			run.Get<IAdminModel>().NextThrowDiceResult = new byte[] { 1, 2 };
+			run.Click(EngageButton);
+			GameRun.WaitFor(run, () => player.CurrentOnBoardIndex == (tile + 3) % board.Tiles.Count);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: ") || line.Contains("Exception was thrown opening box") || line.Contains("open box exception"));
+
+			// the next start (the saved player, off the machine's tile) opens on the board, not in the machine
+			run = GameRun.Preloader(firstStart: false);
+			run.Frames(600);
+			Assert.Equal((tile + 3) % board.Tiles.Count, run.Get<IPlayerModel>().CurrentOnBoardIndex);
+			Assert.False(GameRun.Shown(Panel));
+			Assert.Equal(VendingMachineViewState.LowPoly, Program.Find(Machine).GetComponent<VendingMachineView>().ViewState);
 		}
 
 		private static string Text(string path)
