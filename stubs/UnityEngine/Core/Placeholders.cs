@@ -52,7 +52,7 @@ namespace UnityEngine
                 ? Activator.CreateInstance(t, true) : null;
         }
 
-        // a blank asset of the type (an asset bundle's asset that no file describes)
+        // a blank asset of the type (an asset file's asset that is no ScriptableObject: a Material, a Sprite)
         internal static Object Asset(Type t, string name)
         {
             var o = Blank(t, name, null, 0, new List<Type>()) as Object;

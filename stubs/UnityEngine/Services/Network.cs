@@ -139,7 +139,7 @@ namespace UnityEngine
     }
 
     // A bundle file is JSON: {"assets": {"<name>": <an .asset.json or .prefab.json body>}}; each listed asset is built as Resources
-    // builds its files. A typed load of a name the bundle does not list gives a blank asset of that type, an untyped one null.
+    // builds its files. A load of a name the bundle does not list gives null, as in Unity.
     public class AssetBundle : Object
     {
         readonly Dictionary<string, JObject> m_bodies = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
@@ -168,10 +168,7 @@ namespace UnityEngine
         {
             var o = Listed(name);
             if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-            if (o != null) return type.IsInstanceOfType(o) ? o : null;
-            string key = name + "|" + type.FullName;
-            if (!m_built.TryGetValue(key, out var blank) || blank == null) m_built[key] = blank = Placeholders.Asset(type, Path.GetFileNameWithoutExtension(name));
-            return blank;
+            return type.IsInstanceOfType(o) ? o : null;
         }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type)); }
