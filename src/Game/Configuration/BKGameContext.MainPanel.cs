@@ -33,8 +33,9 @@ namespace BoardKings.Game.Configuration
 			commandBinder.Bind<TransitionMovePlayerSignal>().To<TransitionMovePlayerCommand>();
 
 			// the free economy's perk timers (StartPerksTimersCommand starts their service at the startup): the engage button's timer
-			// button, the timers panel and the perks popup. Nothing in the sources gives the service its timers (PerksTimersService.Initialize
-			// has no caller and the login answer has no perk timers), so no timer starts, shows or ends.
+			// button, the timers panel and the perks popup. The service's timers are those of the missions' login (RequestMissionsLoginCommand
+			// calls PerksTimersService.Initialize; the login answer has no perk timers): the mock gives only the mission wheels' timer, which
+			// none of these views shows.
 			injectionBinder.Bind<FreeEconomyTimersPanelVisibilityChangingSignal>().ToSingleton();
 			injectionBinder.Bind<OnPerksAnimationEndedSignal>().ToSingleton();
 			injectionBinder.Bind<OnPerksPopupInitializedSignal>().ToSingleton();
