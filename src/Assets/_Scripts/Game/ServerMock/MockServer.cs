@@ -264,8 +264,11 @@ namespace BoardKings.Game.ServerMock.Server
 
             // the sticker book's packs that the roll wins (MockStickerBookHandler: the roll's chance, a pack's tile, a pack card); the
             // tutorial has no sticker book yet
-            if (!playerData.IsOnTutorial) MockStickerBookHandler.HandleThrowDiceResponse(requestThrowDice, responseData, MockConfiguration.Instance.MockStickerBookConfiguration,
-                _playerData, InjectionBinder.GetInstance<IMultiplierService>());
+            if (!playerData.IsOnTutorial)
+            {
+                MockStickerBookHandler.HandleThrowDiceResponse(requestThrowDice, responseData, MockConfiguration.Instance.MockStickerBookConfiguration,
+                    _playerData, InjectionBinder.GetInstance<IMultiplierService>());
+            }
 
             responseData.CurrentResources = playerData.Resources.Clone();
 
