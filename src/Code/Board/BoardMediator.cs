@@ -93,12 +93,9 @@ namespace BoardKings.Board
 					Destroy(_layoutInstance);
 				}
 
-				_layoutInstance = layout == null || layout.Layout == null ? null : Instantiate(layout.Layout.gameObject, MediatedBoardView.transform);
-				if (_layoutInstance != null)
-				{
-					BoardModel.DefinitionLayout = _layoutInstance.GetComponent<DefinitionLayout>();
-					ApplyingNewBoardSignal.Dispatch(layout);
-				}
+				_layoutInstance = Instantiate(layout.Layout.gameObject, MediatedBoardView.transform);
+				BoardModel.DefinitionLayout = _layoutInstance.GetComponent<DefinitionLayout>();
+				ApplyingNewBoardSignal.Dispatch(layout);
 			});
 		}
 

@@ -46,11 +46,6 @@ namespace BoardKings.StickerSystem
             foreach (string stickerId in _context.StickerPack.StickerIds)
             {
                 StickerViewModel sticker = StickerBookModel.Map.GetStickerById(stickerId);
-                if (sticker == null)
-                {
-                    continue;
-                }
-
                 PackRewardStickerController view = MediatedView.AddSticker(stickerId);
                 view.SetRarity(sticker.Definition.Rarity);
                 view.SetIsNew(sticker.IsNew);
@@ -60,11 +55,6 @@ namespace BoardKings.StickerSystem
 
         private void OnCloseRequested()
         {
-            if (_context == null)
-            {
-                return;
-            }
-
             StickerBookUpdater.MarkStickersViewedInPack(_context.StickerPack.StickerIds);
             MediatedView.gameObject.SetActive(false);
             UIPanelClosedSignal.Dispatch(UIPanelType.StickerRewardUI);
