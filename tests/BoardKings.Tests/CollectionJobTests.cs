@@ -13,7 +13,6 @@ using BoardKings.Inventory;
 using BoardKings.Player;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
-using BoardKings.Tutorial;
 using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
@@ -195,7 +194,6 @@ namespace BoardKings.Tests
 		{
 			const string Reward = "Game/UICanvas/StickerRewardUILoader/StickerRewardUI(Clone)/";
 			var run = StartOnTheBoard();
-			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 1;
 			var book = run.Get<IStickerBookModel>();
 			var owned = book.Map.GetStickersOfAlbumId("Album_1").ToDictionary(sticker => sticker.Definition.StickerId, sticker => sticker.Definition.AmountOwned);
 			var board = run.Get<IBoardModel>();

@@ -6,6 +6,7 @@ using DataObjects.Timers;
 using BoardKings.Services;
 using UnityEngine.UI;
 using Xunit;
+using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
@@ -18,17 +19,6 @@ namespace BoardKings.Tests
 		private static string Text(string path)
 		{
 			return Program.Find(path).GetComponent<Text>().text;
-		}
-
-		// frames while the device's clock runs (the missions' timers tick by it), until the condition holds
-		private static void WaitFor(GameRun run, System.Func<bool> condition)
-		{
-			for (int i = 0; i < 200 && !condition(); i++)
-			{
-				run.Frames(5);
-				System.Threading.Thread.Sleep(10);
-			}
-			Assert.True(condition());
 		}
 
 		// F5, E6: the missions' login gives the mock's mission and its wheels' perk timer (whose timers tick in real time, as the

@@ -17,8 +17,17 @@ namespace BoardKings.Tests
 {
 	// Jobs D1-D7 (issue 27) from the program's start: the train to another board, the attack there, the piggy bank, the Carrot
 	// King, the jail and its fines, the news.
-	public class TravelJailJobTests
+	public class TravelJailJobTests : IDisposable
 	{
+		// the mock's sticker pack chance as shipped, which Start sets to none: the mock's configuration (MockEmbeded) is loaded once a
+		// process, so each test gives it back for the tests after it
+		private readonly float _packChance = MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability;
+
+		public void Dispose()
+		{
+			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = _packChance;
+		}
+
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Train = "Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/";
 		private const string Sign = "Game/TrainSystem/RemoteBoardSign/";
