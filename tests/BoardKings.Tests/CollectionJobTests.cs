@@ -6,7 +6,6 @@ using BoardKings.Dice.Communication;
 using BoardKings.Economy;
 using BoardKings.Dice.Signals;
 using BoardKings.Example;
-using BoardKings.Game.FeatureFlags;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Gatcha;
 using BoardKings.Inventory;
@@ -57,28 +56,22 @@ namespace BoardKings.Tests
 			return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 		}
 
-		// F1: with the vending machine on, a player whose score reached its unlock score (the login settings' 85) lands on it: the mock
-		// sends its boxes and keeps it unlocked, and the next login says so (PostLoginCommand). Then the side menu's collection button
-		// opens the inventory on the board's theme with the player's die (the second) chosen; a tap on the theme's first die chooses it,
-		// and a tap on the back panel sends setappearance: the mock's player and the inventory have that die.
+		// F1: a player whose vending machine is unlocked (the mock keeps it, once the player's score reached its unlock score and the player landed on
+		// it) logs in, and the login says so (PostLoginCommand). Then the side menu's collection button opens the inventory on the board's theme with
+		// the player's die (the second) chosen; a tap on the theme's first die chooses it, a tap on the box of a theme the player has (Pirates, as the
+		// theme selection unlocks one: C9) and its use button choose that theme, and a tap on the back panel sends setappearance: the mock's player
+		// and the inventory have that die, and the mock's board and the own board take the theme's skin.
 		[Fact]
-		public void TheInventoryChangesThePlayersDice()
+		public void TheInventoryChangesThePlayersDiceAndTheme()
 		{
-			var run = StartOnTheBoard();
-			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
+			const int Pirates = 1;
+			GameRun.Start(300);
 			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
-			player.PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
-			var board = run.Get<IBoardModel>();
-			int machine = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Gatcha).PathTileIndex;
-			int steps = (machine - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
-			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
-			run.Click("Game/UICanvas/EngageButton");
-			WaitFor(run, () => player.PlayerMetaData.IsVendingMachineUnlocked);
-			Assert.NotEmpty(run.Get<IVendingMachineModel>().MachineSlots);
+			player.PlayerMetaData.IsVendingMachineUnlocked = true;
+			player.PlayerMetaData.AvailableBoardSkins.Add(Pirates);
 
-			run = GameRun.Preloader(false);
+			var run = GameRun.Preloader(false);
 			run.Frames(300);
-			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
 			Assert.True(run.Get<IVendingMachineModel>().IsGatchaUnlocked);
 			var inventory = run.Get<IInventoryModel>();
 			Assert.Equal(11, inventory.SelectedDiceId);
@@ -91,11 +84,18 @@ namespace BoardKings.Tests
 			run.Click(Dice + "Dice0");
 			run.Frames(10);
 			Assert.True(Shown(Dice + "Dice0/Selected"));
+			string box = Inventory + "Themes/_boxesRoot/ThemeBox(Clone)[" + (inventory.InventoryData.GetThemeSortingIndex(Pirates) + 1) + "]";
+			run.Click(box);
+			WaitFor(run, () => Shown(box + "/_useThemeButton"));
+			run.Click(box + "/_useThemeButton");
+			Assert.True(Shown(box + "/_currentlySelected"));
 			run.Click("Game/UICanvas/BackPanel");
-			WaitFor(run, () => inventory.SelectedDiceId == 10);
+			WaitFor(run, () => inventory.SelectedDiceId == 10 && inventory.SelectedThemeId == Pirates);
 
 			Assert.True(run.Logged("Comms: Sending setappearance"));
-			Assert.Equal(10, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerMetaData.CurrentDice);
+			Assert.Equal(10, player.PlayerMetaData.CurrentDice);
+			Assert.Equal(Pirates, player.BoardData.Skin);
+			Assert.Equal(Pirates, run.Get<IBoardModel>().Skin);
 			WaitFor(run, () => !Shown("Game/UICanvas/InventoryPanel"));
 		}
 
@@ -133,13 +133,15 @@ namespace BoardKings.Tests
 			Assert.False(service.IsTradingLocked);
 		}
 
-		// F2: the storyteller's bubble opens the mock's one album on its index page: the header shows its progress (3 of its 6 stickers) and
-		// its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers the player has; its exit closes it.
+		// F2: the storyteller stands at the board layout's anchor; his bubble opens the mock's one album on its index page: the header shows its
+		// progress (3 of its 6 stickers) and its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers
+		// the player has; its exit closes it.
 		[Fact]
 		public void TheAlbumsScreenShowsItsSets()
 		{
 			var run = OpenTheAlbum();
 
+			Assert.Equal(run.Get<IBoardModel>().DefinitionLayout.Anchors.Storyteller.position, Program.Find("Game/QuestBunnies/Storyteller(Clone)").transform.position);
 			Assert.Equal("50 %", Text(Album + "Book/Index_0/Header/_progressCounter"));
 			Assert.Equal("50", Text(Album + "Book/Index_0/Header/Reward/Gems"));
 			Assert.Equal("2/3", Text(Album + "Book/Index_0/Sets/Set1/_counterText"));

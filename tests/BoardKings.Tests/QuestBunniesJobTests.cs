@@ -35,22 +35,6 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// F2's opening: the storyteller stands at the layout's anchor; his bubble's click (StickerAlbumsViewRequestSignal, its command) moves
-		// the camera to him, opens his bag and opens the albums' screen: the mock's one active album (album_1) is opened directly by its loader.
-		[Fact]
-		public void TheStorytellersBubbleOpensTheAlbumsScreen()
-		{
-			var run = GameRun.Start(300);
-			var storyteller = Program.Find("Game/QuestBunnies/Storyteller(Clone)");
-			Assert.Equal(run.Get<IBoardModel>().DefinitionLayout.Anchors.Storyteller.position, storyteller.transform.position);
-
-			run.Click("Game/UICanvas/QuestPanel/StorytellerBunnyQuest(Clone)/BuyButton");
-			run.Frames(300);
-
-			Assert.NotNull(Program.Find("Game/UICanvas/StickerAlbumUILoader/StickerAlbumUI(Clone)"));
-			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
-		}
-	
 		// C13: a login with the new-layout quest (the layout's end, which the mock's saved player gets here) plays its cutscene: the
 		// train brings the new mayor, who talks (BunnyTalk: StartMayorChatSignal, MayorChatCommand) in his chat, MayorChat/MayorChat;
 		// a click on the chat ends its story and shows its buttons, whose exit closes it, and the cutscene goes on.

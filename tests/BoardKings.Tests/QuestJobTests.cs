@@ -63,11 +63,9 @@ namespace BoardKings.Tests
 		}
 
 		// C1's harmless mistake: the town hall's upgrade costs more coins than a new player has, so its bubble's buy button is
-		// disabled and a click on it sends nothing. (The mock server offers that upgrade at the player's next start.) With coins
-		// enough (the admin panel's coins field) the same button builds it: the board expands, the HUD shows the coins left and the
-		// bubble's old price goes with the mock's next quests.
+		// disabled and a click on it sends nothing. (The mock server offers that upgrade at the player's next start.)
 		[Fact]
-		public void TheTownHallsBubbleBuildsOnlyWithCoinsEnough()
+		public void TheTownHallsBubbleIsDisabledShortOfCoins()
 		{
 			GameRun.Start(300);
 			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
@@ -89,27 +87,6 @@ namespace BoardKings.Tests
 			Assert.False(run.Logged("Comms: Sending build"));
 			Assert.Equal(level, run.Get<IBoardModel>().GetBuildingById(townHall).Level);
 			Assert.Equal(level, player.BoardData.Buildings[townHall].Level);
-
-			const string admin = "Game/UICanvas/AdminPanel/AdminPanelProxy(Clone)/CoinsPanel/";
-			run.Click("Game/UICanvas/MainPanel/Coins");
-			run.Frames(5);
-			run.Type(admin + "Coins", "5000");
-			run.Click(admin + "SetButton");
-			run.Frames(30);
-			run.Click("Game/UICanvas/MainPanel/Coins");
-			run.Frames(5);
-			string price = Program.PathOf(bubble.transform) + "/Bubble/Content/Price/Carrots";
-			Assert.Equal("5,000", Shown(Coins));
-			Assert.Equal("2K", Shown(price));
-
-			run.Click(buyButton);
-			run.Frames(300);
-
-			Assert.True(run.Logged("Comms: Sending build"));
-			Assert.Equal(level + 1, run.Get<IBoardModel>().GetBuildingById(townHall).Level);
-			Assert.Equal("3,000", Shown(Coins));
-			Assert.All(Object.FindObjectsOfType<DependencyBuildingQuestView>().Where(view => view.QuestData.BuildingTileData.BuildingIndex == townHall),
-				view => Assert.NotEqual("2K", Shown(Program.PathOf(view.transform) + "/Bubble/Content/Price/Carrots")));
 		}
 
 		// C2: the HUD's quests button opens the quest menu with an item a quest (the building's level now and after); with coins

@@ -12,7 +12,6 @@ using BoardKings.Economy;
 using BoardKings.EngageButton;
 using BoardKings.Example;
 using BoardKings.External.Facebook;
-using BoardKings.Game.FeatureFlags;
 using BoardKings.Gatcha;
 using BoardKings.Game.Session;
 using BoardKings.Multipliers.Signals;
@@ -63,8 +62,8 @@ namespace BoardKings.Tests
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
-		// E5: with the vending machine on and the player's score at its unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
-		// model with the mock's boxes; a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
+		// E5: with the player's score at the vending machine's unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
+		// model with the mock's boxes (the mock keeps it unlocked); a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
 		// opens it with the prize the mock put in it (its box is random): an avatar in the box's holder that goes to the inventory, new, or a
 		// utility box's 5,000 coins, added to the player's coins.
 		[Fact]
@@ -74,7 +73,6 @@ namespace BoardKings.Tests
 			var run = GameRun.Start(600);
 			run.Click(TwitterClose);
 			run.Frames(30);
-			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
 			var mockPlayer = MockServerPlayerData.GetPlayerData(MockPlayer);
 			mockPlayer.PlayerData.Score = run.Get<IVendingMachineModel>().BunniesToUnlockAmount;
 			var board = run.Get<IBoardModel>().BoardData;
@@ -84,6 +82,7 @@ namespace BoardKings.Tests
 			run.Click(EngageButton);
 			run.Frames(400);
 			Assert.Equal("10", Program.Find(Machine + "/Boxes/Box0/Price").GetComponent<Text>().text);
+			Assert.True(mockPlayer.PlayerMetaData.IsVendingMachineUnlocked);
 			var collected = mockPlayer.PlayerMetaData.AvailableAvatars.ToDictionary(a => a.AvatarId, a => a.TimesCollected);
 			run.Click(Machine + "/Boxes/Box0");
 			run.Frames(30);

@@ -1,11 +1,9 @@
 using System.Linq;
-using BoardKings.Board;
 using BoardKings.Building;
 using BoardKings.Economy;
 using BoardKings.Example;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.ServerMock.Server.Utils;
-using BoardKings.Game.FeatureFlags;
 using BoardKings.Gatcha;
 using BoardKings.Inventory;
 using BoardKings.Quests;
@@ -24,9 +22,7 @@ namespace BoardKings.Tests
 
 		// C9: the town hall's build answers the mock's list of the themes the player lacks; its level-up panel shows, and its close presents
 		// the list, a box per theme with the refresh's gems. A tap opens a box and its choose button sends unlocktheme: the mock's player and
-		// the inventory have the theme, the selection closes and the inventory opens on the theme, unlocked, and closes. With the vending
-		// machine on (off as shipped), the side menu's collection button opens the inventory again: a tap opens the theme's box, its use
-		// button uses it, and the back panel's tap sends setappearance: the mock's board and the own board take the theme's skin.
+		// the inventory have the theme, the selection closes and the inventory opens on the theme, unlocked, and closes.
 		[Fact]
 		public void TheTownHallsLevelUpOffersThemesAndTheChosenOneIsUnlocked()
 		{
@@ -36,7 +32,6 @@ namespace BoardKings.Tests
 			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
 			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
 			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
-			player.PlayerMetaData.IsVendingMachineUnlocked = true;
 			var offered = MockUtils.GetRandomThemes(player);
 			var run = GameRun.Preloader(false);
 			run.Frames(300);
@@ -65,21 +60,6 @@ namespace BoardKings.Tests
 			Assert.Contains(theme, inventory.UnlockedThemeIds);
 
 			WaitFor(run, () => !Shown("Game/UICanvas/InventoryPanel"));
-			((FeatureFlagsModel)run.Get<IFeatureFlagsModel>()).VendingMachine = true;
-			run.Click("Game/UICanvas/MainMenuButton/_button");
-			run.Frames(30);
-			run.Click("Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/CollectionButton");
-			WaitFor(run, () => Shown(inventoryBox));
-			run.Click(inventoryBox);
-			WaitFor(run, () => Shown(inventoryBox + "/_useThemeButton"));
-			run.Click(inventoryBox + "/_useThemeButton");
-			Assert.True(Shown(inventoryBox + "/_currentlySelected"));
-			run.Click("Game/UICanvas/BackPanel");
-			WaitFor(run, () => run.Get<IInventoryModel>().SelectedThemeId == theme && !Shown("Game/UICanvas/InventoryPanel"));
-
-			Assert.True(run.Logged("Comms: Sending setappearance"));
-			Assert.Equal(theme, player.BoardData.Skin);
-			Assert.Equal(theme, run.Get<IBoardModel>().Skin);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}
