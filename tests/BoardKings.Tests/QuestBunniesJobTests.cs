@@ -4,7 +4,9 @@ using BoardKings.Economy;
 using BoardKings.Example;
 using BoardKings.Building;
 using BoardKings.Game.ServerMock.Server;
+using BoardKings.Police;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace BoardKings.Tests
@@ -13,21 +15,35 @@ namespace BoardKings.Tests
 	public class QuestBunniesJobTests
 	{
 		// C6: the login offers the police chief's refresh (its price, the mock's 20 gems); the chief stands at the layout's police anchor
-		// with his bubble, whose buy button sends buypolicerefreshoffer: the mock takes the gems, and the bubble goes.
+		// with his bubble, whose buy button sends buypolicerefreshoffer: the mock takes the gems and answers the new cops' tiles, the
+		// bubble goes, and a police car drives from the station to each answered tile (PoliceRefreshOfferPurchasedSignal).
 		[Fact]
 		public void ThePoliceChiefsOfferIsBoughtByItsBubble()
 		{
 			var run = GameRun.Start(300);
 			var player = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
 			int gems = player.PlayerData.Resources.PremiumCurrency;
+			var board = run.Get<IBoardModel>();
 			var chief = Program.Find("Game/QuestBunnies/PoliceChief(Clone)");
-			Assert.Equal(run.Get<IBoardModel>().DefinitionLayout.Anchors.PoliceChief.position, chief.transform.position);
+			Assert.Equal(board.DefinitionLayout.Anchors.PoliceChief.position, chief.transform.position);
 			var bubble = Program.Find("Game/UICanvas/QuestPanel/PoliceChiefBunnyQuest(Clone)");
+			var copTiles = player.BoardData.Tiles.Where(tile => tile.HasCop).ToList();
+			var cars = Object.FindObjectsOfType<PoliceView>();
 
 			run.Click(Program.PathOf(bubble.transform) + "/BuyButton");
 			run.Frames(60);
+			var answered = player.BoardData.Tiles.Where(tile => tile.HasCop && !copTiles.Contains(tile))
+				.Select(tile => board.GetPathTile((byte)player.BoardData.Tiles.IndexOf(tile)).GridCell.WorldPosition).OrderBy(at => at.x).ThenBy(at => at.z).ToList();
+			System.Collections.Generic.List<Vector3> driven = null;
+			for (int i = 0; i < 50 && (driven == null || !driven.SequenceEqual(answered)); i++)
+			{
+				run.Frames(10);
+				driven = Object.FindObjectsOfType<PoliceView>().Where(car => !cars.Contains(car)).Select(car => car.transform.position).OrderBy(at => at.x).ThenBy(at => at.z).ToList();
+			}
 
 			Assert.True(run.Logged("Comms: Sending buypolicerefreshoffer"));
+			Assert.NotEmpty(answered);
+			Assert.Equal(answered, driven);
 			Assert.Equal(gems - 20, player.PlayerData.Resources.PremiumCurrency);
 			Assert.Equal(gems - 20, run.Get<IResourcesModel>().PremiumCurrency);
 			Assert.Equal((gems - 20).ToString("N0"), Program.Find("Game/UICanvas/MainPanel/Gems").GetComponent<UnityEngine.UI.Text>().text);

@@ -32,6 +32,8 @@ namespace BoardKings.Police
         [Inject] public JailPlayerSignal JailPlayerSignal { get; private set; }
         [Inject] public BoardInitializedSignal BoardInitializedSignal { get; set; }
         [Inject] public DispatchPoliceToTileSignal DispatchPoliceToTileSignal { get; set; }
+        [Inject] public DispatchMultiplePoliceToTilesSignal DispatchMultiplePoliceToTilesSignal { get; set; }
+        [Inject] public PoliceRefreshOfferPurchasedSignal PoliceRefreshOfferPurchasedSignal { get; set; }
         [Inject] public ShowResourceChangeIndicatorSignal ShowResourceChangeIndicatorSignal { get; set; }
         [Inject] public RefreshPoliceCarsSignal RefreshPoliceCarsSignal { get; private set; }
         [Inject] public LandingQuestUpdatedSignal LandingQuestUpdatedSignal { get; set; }
@@ -42,6 +44,8 @@ namespace BoardKings.Police
             
             BoardInitializedSignal.AddListener(OnBoardInitialized);
             DispatchPoliceToTileSignal.AddListener(DispatchPoliceFromStationToPathTile);
+            DispatchMultiplePoliceToTilesSignal.AddListener(DispatchPoliceFromStationToPathTiles);
+            PoliceRefreshOfferPurchasedSignal.AddListener(DispatchPoliceFromStationToPathTiles);
             JailPlayerSignal.AddListener(RefreshPoliceCarsOnAllPathTiles);
             RefreshPoliceCarsSignal.AddListener(RefreshPoliceCarsOnAllPathTiles);
         }
@@ -51,6 +55,8 @@ namespace BoardKings.Police
             JailPlayerSignal.RemoveListener(RefreshPoliceCarsOnAllPathTiles);
             BoardInitializedSignal.RemoveListener(OnBoardInitialized);
             DispatchPoliceToTileSignal.RemoveListener(DispatchPoliceFromStationToPathTile);
+            DispatchMultiplePoliceToTilesSignal.RemoveListener(DispatchPoliceFromStationToPathTiles);
+            PoliceRefreshOfferPurchasedSignal.RemoveListener(DispatchPoliceFromStationToPathTiles);
             RefreshPoliceCarsSignal.RemoveListener(RefreshPoliceCarsOnAllPathTiles);
             
             base.OnRemove();
@@ -70,6 +76,11 @@ namespace BoardKings.Police
             {
                 LocalPlayerPoliceModel.SetPoliceCount(tills.Count);
             }
+        }
+
+        private void DispatchPoliceFromStationToPathTiles(List<byte> pathTileIndexes)
+        {
+            pathTileIndexes.ForEach(DispatchPoliceFromStationToPathTile);
         }
 
         private void DispatchPoliceFromStationToPathTile(byte pathTileIndex)

@@ -13,7 +13,7 @@ namespace BoardKings.Game.ServerMock.Server
     /// <summary>
     /// The mock server's quest answers that MockServer lacks: the police station's cop offer (the landing quest "cop"), which a
     /// landing on the station offers at the price that the answer to its purchase names for the next cop; the quick recovery
-    /// of a building's quest (its timer starts now); and the police refresh offer (the cops back to the board's full count).
+    /// of a building's quest (its timer starts now); and the police refresh offer (the cops back to the board's full count; its answer names the new cops' tiles).
     /// </summary>
     public partial class MockServer
     {
@@ -43,15 +43,16 @@ namespace BoardKings.Game.ServerMock.Server
         {
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
             _playerData.PlayerData.Resources -= new BKResource { PremiumCurrency = request.ExpectedPrice };
+            var copsPositions = new List<byte>();
             while (_playerData.CopsOnBoardAmount < MAX_COPS_ON_BOARD)
             {
-                GetNewCopsIndex();
+                copsPositions.Add(GetNewCopsIndex().Value);
             }
             _playerData.SavePlayerData();
 
             var response = this.CreateOkResponse<ServerResponseBuyPoliceRefreshOffer>();
             response.CurrentResources = _playerData.PlayerData.Resources.Clone();
-            response.CopsPositions = _playerData.BoardData.Tiles.Where(tile => tile.HasCop).Select(tile => (byte)_playerData.BoardData.Tiles.IndexOf(tile)).ToList();
+            response.CopsPositions = copsPositions;
             response.CopOfferPrice = request.ExpectedPrice;
             return response;
         }
