@@ -24,6 +24,7 @@ namespace BoardKings.Tests
 	// The collections from the program's start (jobs F1-F8 of issue 30): the inventory, the sticker book and its trades, packs and prizes.
 	public class CollectionJobTests
 	{
+		private const string Coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
 		private const string TwitterClose = "Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton";
 		private const string MenuButton = "Game/UICanvas/MainMenuButton/_button";
 		private const string MainMenu = "Game/UICanvas/SidePanel/_shownContentContainer/MainMenu/";
@@ -180,6 +181,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending stickerbookexchange"));
 			Assert.Equal(coins + 500, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
 			Assert.Equal(shownCoins + 500, run.Get<IResourcesModel>().Keys);
+			WaitFor(run, () => Text(Coins) == (coins + 500).ToString("N0"));
 			Assert.Equal(3, book.Map.GetStickerById("S1_1").Definition.AmountOwned);
 			Assert.Equal(1, book.Map.GetStickerById("S1_2").Definition.AmountOwned);
 			Assert.Equal("0/2", Text(Album + "Book/Duplicates_0/SelectedStars"));
@@ -227,6 +229,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending stickerbookcollectprize"));
 			Assert.Equal(coins + 1000, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
 			Assert.Equal(coins + 1000, run.Get<BoardKings.Economy.IResourcesModel>().Keys);
+			WaitFor(run, () => Text(Coins) == (coins + 1000).ToString("N0"));
 			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetSetById("Set_1").Definition.PrizeState);
 			WaitFor(run, () => !Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));

@@ -188,8 +188,10 @@ namespace BoardKings.Tests
 
 		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
 		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
-		// office entered) offers them on the perk panel; a click on the one-time resources perk sends selectperk, the panel closes, the
-		// office is left, the mock keeps the perk and the client takes its answer (ResponseSelectUpgradePerkCommand: the resources).
+		// office entered) offers them on the perk panel; a click on the one-time resources perk (made the mock's gems here: its item is
+		// random) sends selectperk, the panel closes, the office is left, the mock keeps the perk and the client takes its answer
+		// (ResponseSelectUpgradePerkCommand): the HUD shows the gems at once. The same two perks offered again at the next start, the
+		// rolls' capacity perk raises the rolls' bar's maximum at once (the answer's energy settings): "49/55".
 		// The harmless mistake: a click before the perks have played in is not taken.
 		[Fact]
 		public void TheTownHallsLevelUpOffersPerksAndTheMockKeepsThePerkChosen()
@@ -201,16 +203,29 @@ namespace BoardKings.Tests
 			byte townHall = (byte)player.BoardData.Buildings.FindIndex(building => building.Type == BuildingType.TownHall);
 			player.CurrentQuests.RemoveAll(quest => quest.BuildingIndexToUpgrade == townHall);
 			player.CurrentQuests.Add(new BuildingUpgradeData { BuildingIndexToUpgrade = townHall, QuestType = QuestType.Dependency, Price = new BKResource { Keys = 2000 } });
-			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency };
+			player.PlayerData.Resources = new BKResource { Keys = 10000, PremiumCurrency = player.PlayerData.Resources.PremiumCurrency, Energy = player.PlayerData.MaxEnergy - 1 };
 			var run = GameRun.Preloader(false);
 			run.Frames(300);
 			var bubble = Object.FindObjectsOfType<DependencyBuildingQuestView>().Single(view => view.QuestData.BuildingTileData.BuildingIndex == townHall);
 			run.Click(Program.PathOf(bubble.transform) + "/Bubble/Content/BuyButton");
 			for (int i = 0; i < 30 && player.PendingPerks == null; i++) run.Frames(10);
-			int chosen = player.PendingPerks.Perks.FindIndex(data => data.PerkType == UpgradePerkType.OneTimeResources);
-			var perk = player.PendingPerks.Perks[chosen];
-			string perkButton = Panel + (chosen == 0 ? "LeftPerk" : "RightPerk");
+			var perks = player.PendingPerks;
+			var perk = perks.Perks.Single(data => data.PerkType == UpgradePerkType.OneTimeResources);
+			perk.ItemType = PurchaseItemType.Premium;
+			perk.Amount = 150;
+			player.SavePlayerData();
+			string PerkButton(UpgradePerkType type) => Panel + (perks.Perks.FindIndex(data => data.PerkType == type) == 0 ? "LeftPerk" : "RightPerk");
+			string perkButton = PerkButton(UpgradePerkType.OneTimeResources);
 			var resources = player.PlayerData.Resources.Clone();
+			void Choose()
+			{
+				for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
+				{
+					run.Frames(10);
+					if (Program.Find(perkButton) != null) run.Click(perkButton);
+				}
+				for (int i = 0; i < 50 && Program.Find(perkButton) != null; i++) run.Frames(10);
+			}
 
 			run = GameRun.Preloader(false);
 			for (int i = 0; i < 100 && Program.Find(perkButton) == null; i++) run.Frames(10);
@@ -219,12 +234,7 @@ namespace BoardKings.Tests
 			run.Click(perkButton);
 			run.Frames(10);
 			Assert.False(run.Logged("Comms: Sending selectperk"));
-			for (int i = 0; i < 100 && !run.Logged("Comms: Sending selectperk"); i++)
-			{
-				run.Frames(10);
-				if (Program.Find(perkButton) != null) run.Click(perkButton);
-			}
-			for (int i = 0; i < 50 && Program.Find(perkButton) != null; i++) run.Frames(10);
+			Choose();
 
 			Assert.True(run.Logged("Comms: Sending selectperk"));
 			Assert.Null(Program.Find(perkButton));
@@ -234,6 +244,23 @@ namespace BoardKings.Tests
 			Assert.Equal(resources + BKResourceUtils.GetPurchasedItemResources(perk.ItemType, perk.Amount), player.PlayerData.Resources);
 			for (int i = 0; i < 50 && !player.PlayerData.Resources.Equals(run.Get<IResourcesModel>().GetRealPlayerResourcesClone()); i++) run.Frames(10);
 			Assert.Equal(player.PlayerData.Resources, run.Get<IResourcesModel>().GetRealPlayerResourcesClone());
+			// the HUD counts up to the gems
+			for (int i = 0; i < 20 && Shown(Gems) != player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(); i++) run.Frames(10);
+			Assert.Equal(player.PlayerData.Resources.PremiumCurrency.GetCommaCurrency(), Shown(Gems));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+
+			player.PendingPerks = perks;
+			player.SavePlayerData();
+			perkButton = PerkButton(UpgradePerkType.IncreaseRollsCapacity);
+			int rollsCapacity = player.PlayerData.MaxEnergy + (int)perks.Perks.Single(data => data.PerkType == UpgradePerkType.IncreaseRollsCapacity).Amount;
+			run = GameRun.Preloader(false);
+			Choose();
+
+			Assert.True(run.Logged("Comms: Sending selectperk"));
+			Assert.Equal(rollsCapacity, player.PlayerData.MaxEnergy);
+			for (int i = 0; i < 50 && Program.Find("Game/UICanvas/EngageButton/Rolls/_barText") == null; i++) run.Frames(10);
+			run.Frames(3);
+			Assert.Equal(player.PlayerData.Resources.Energy + "/" + rollsCapacity, Shown("Game/UICanvas/EngageButton/Rolls/_barText"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

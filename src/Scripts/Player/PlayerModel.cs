@@ -205,8 +205,13 @@ namespace BoardKings.Player
 
 		public bool IsMoving { get; set; }
 
-		// the rolls' capacity of the energy settings (without a perk's timed raise), which a chosen level-up perk updates
-		public int BaseMaxEnergy { get; set; }
+		// the rolls' capacity of the energy settings (without a perk's timed raise), which a chosen level-up perk updates: the
+		// player's MaxEnergy, which the rolls' bar reads
+		public int BaseMaxEnergy
+		{
+			get { return MaxEnergy; }
+			set { MaxEnergy = value; }
+		}
 
 		// The level-up panels animate the unlocked perks unless this is turned off.
 		public bool ShowPerksAfterLevelUp { get; set; } = true;

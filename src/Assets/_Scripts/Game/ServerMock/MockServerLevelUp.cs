@@ -3,6 +3,7 @@ using System.Linq;
 using BoardKings.Building;
 using BoardKings.Building.Communication;
 using BoardKings.LevelUp.Communication;
+using BoardKings.LoginSettings;
 using BoardKings.Utils;
 
 namespace BoardKings.Game.ServerMock.Server
@@ -10,7 +11,7 @@ namespace BoardKings.Game.ServerMock.Server
     /// <summary>
     /// The mock server's answers for the town hall's level-up that MockServer lacks: a town hall's upgrade leaves two perks
     /// (MockPerkPopupDataGenerator's) waiting for the player's choice, which the next login offers; selectperk keeps the chosen
-    /// perk (more rolls at most, or its one-time resources) and clears the choice.
+    /// perk (more rolls at most, or its one-time resources) and clears the choice; its answer carries the energy settings (the rolls' capacity).
     /// </summary>
     public partial class MockServer
     {
@@ -43,7 +44,9 @@ namespace BoardKings.Game.ServerMock.Server
 
             var response = this.CreateOkResponse<ServerResponseSelectUpgradePerk>();
             response.CurrentResources = _playerData.PlayerData.Resources.Clone();
-            response.MaxEnergy = _playerData.PlayerData.MaxEnergy;
+            var loginSettings = GetLoginSettingsData();
+            response.CurrentEnergySettings = new EnergySettings { FullEnergyBase = _playerData.PlayerData.MaxEnergy,
+                EnergyRefillAmount = loginSettings.EnergyRefillTickAmount, EnergyRefillDurationInSeconds = loginSettings.EnergyRefillTickDurationInSeconds };
             response.Score = _playerData.PlayerData.Score;
             response.NewBuildingData = _playerData.BoardData.Buildings.First(building => building.Type == BuildingType.TownHall).Clone();
             response.NewQuests = _playerData.CurrentQuests;

@@ -24,6 +24,9 @@ namespace BoardKings.Economy
 
 		[Inject] public PlayerResourcesVisualUpdateSignal PlayerResourcesVisualUpdateSignal { get; private set; }
 
+		// the main panel reads the player model's resources: it keeps each change of these
+		[Inject] public IPlayerModel PlayerModel { get; private set; }
+
 		#endregion
 
 		public bool IsInitialized { get { return _initialized; } }
@@ -106,6 +109,7 @@ namespace BoardKings.Economy
 			}
 			else
 			{
+				PlayerModel.SetPlayerResources(resources);
 				SetFullResourcesImmediate(resources, true);
 			}
 
@@ -131,7 +135,8 @@ namespace BoardKings.Economy
 		public void UpdateResourceModel(BKResource resourceDelta)
 		{
 			UpdateResources(resourceDelta);
-			PlayerResourcesModifiedSignal.Dispatch(resourceDelta);
+			// the player model's change dispatches PlayerResourcesModifiedSignal (and PlayerDataChangedSignal)
+			PlayerModel.ModifyResources(resourceDelta);
 		}
 
 		public void ModifyResourcesVisualy()

@@ -15,7 +15,6 @@ using BoardKings.GUI.Popup;
 using BoardKings.GUI.Popup.Signals;
 using BoardKings.Game.Communication;
 using BoardKings.Game.StartupSequence.Context;
-using BoardKings.Player;
 using BoardKings.Police;
 using BoardKings.Police.Signals;
 using BoardKings.Path.Data;
@@ -44,9 +43,6 @@ namespace BoardKings.Quests
 
     [Inject]
     public IResourcesModel ResourcesModel { get; private set; }
-
-    [Inject]
-    public IPlayerModel PlayerModel { get; private set; }
 
     [Inject]
     public ShowPopupSignal ShowPopupSignal { get; private set; }
@@ -97,8 +93,6 @@ namespace BoardKings.Quests
                      {
                        SendPoliceRefreshOfferAcceptedAnalytics(PoliceModel.PoliceRefreshOfferPrice);
 
-                       // the main panel reads the player model's resources
-                       PlayerModel.SetPlayerResources( response.CurrentResources );
                        ResourcesModel.SetPlayerResources( response.CurrentResources );
 
                        if( response.CopOfferPrice.HasValue ) PoliceModel.PoliceRefreshOfferPrice = response.CopOfferPrice.Value;

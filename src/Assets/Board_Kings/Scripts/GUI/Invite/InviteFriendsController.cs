@@ -13,7 +13,6 @@ using BK.FriendConnector;
 using BoardKings.FriendConnector.Signals;
 using BoardKings.GUI.Shop.Communication.Signals;
 using BoardKings.LoginSettings;
-using BoardKings.Player;
 using BoardKings.Player.Profile;
 using BoardKings.Player.Signals;
 using BoardKings.Services;
@@ -36,7 +35,6 @@ namespace BoardKings.Invite
         [Inject] public IGameServerMediatorService GameServerMediatorService { get; private set; }
         [Inject] public ISFXManager SFXManager { get; private set; }
         [Inject] public IResourcesModel ResourcesModel { get; set; }
-        [Inject] public IPlayerModel PlayerModel { get; private set; }
         [Inject] public ICanvasScreenManager CanvasScreenManager { get; private set; }
         [Inject] public ShopResourceBoughtSignal ShopResourceBoughtSignal { get; private set; }
         [Inject] public PlayerDataChangedSignal PlayerDataChangedSignal { get; private set; }
@@ -110,7 +108,6 @@ namespace BoardKings.Invite
                 }
 
                 ResourcesModel.SetPlayerResources(response.CurrentResources);
-                PlayerModel.SetPlayerResources(response.CurrentResources);
                 PlayerDataChangedSignal.Dispatch();
             });
         }

@@ -1,7 +1,6 @@
 using BoardKings.Economy;
 using BoardKings.GUI.AdminPanel.Signals;
 using BoardKings.MissonQuest;
-using BoardKings.Player;
 using BoardKings.Game.Communication;
 using MideRel.Logs;
 using RSG;
@@ -24,9 +23,6 @@ namespace BoardKings.GUI.AdminPanel.Commands
 		public IResourcesModel ResourcesModel{get; set;}
 		
 		[Inject]
-		public IPlayerModel PlayerModel{get; set;}
-		
-		[Inject]
 		public IPlatformersService PlatformersService {get; private set;}
 		
 		public override void Execute ()
@@ -44,7 +40,6 @@ namespace BoardKings.GUI.AdminPanel.Commands
 						Energy = this.ParamPlayerAddResources.ResourcesFieldModel.Rolls ?? this.ResourcesModel.Energy,
 					};
 					
-					this.PlayerModel.SetPlayerResources(resources);
 					this.ResourcesModel.SetPlayerResources(resources);
 					
 					this.ResponseSetResourcesSignal.Dispatch(true, null);
