@@ -224,7 +224,8 @@ namespace BoardKings.Tests
 		}
 
 		// D2: on the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
-		// ends it: the building is levelled and the mock's bonus (400 coins) paid, which the HUD shows. A roll onto the train station takes the player home.
+		// ends it: the building is levelled and the mock's bonus (400 cash, its login settings' DestroyBuildingBonus) paid to the player's
+		// cash, which no HUD label shows. A roll onto the train station takes the player home.
 		[Fact]
 		public void DestroyingABuildingOnTheOtherBoardAndGoingHome()
 		{
@@ -236,7 +237,7 @@ namespace BoardKings.Tests
 			BuildingData building = board.GetAttachedBuilding((byte)destroy).BuildingData;
 			Assert.NotEqual(0, building.Level);
 
-			long keys = player.Keys;
+			long cash = player.Cash;
 			RollTo(run, tile => tile == destroy);
 			// the tap counts once the camera has come to the mini game
 			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") != null && UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
@@ -245,9 +246,8 @@ namespace BoardKings.Tests
 
 			Assert.True(run.Logged("Comms: Sending throwdiceother"));
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
-			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
-			Assert.Equal(keys + 400, player.Keys);
-			FramesUntil(run, () => Text("Game/UICanvas/MainPanel/Coins/_keysLabel") == player.Keys.ToString("N0"));
+			Assert.Equal(mock.PlayerData.Resources.Cash, player.Cash);
+			Assert.Equal(cash + 400, player.Cash);
 			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") == null);
 			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
 			FramesUntil(run, () => board.IsOwnBoard);

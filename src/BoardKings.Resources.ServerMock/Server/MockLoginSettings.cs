@@ -186,7 +186,7 @@ namespace BoardKings.Game.ServerMock.Server
 				},
 				DestroyBuildingBonus = new BKResource
 				{
-					Keys = 400
+					Cash = 400
 				},
 				RemoteBoardCashResources = new BKResource
 				{
