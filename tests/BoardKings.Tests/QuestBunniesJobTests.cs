@@ -16,7 +16,8 @@ namespace BoardKings.Tests
 	{
 		// C6: the login offers the police chief's refresh (its price, the mock's 20 gems); the chief stands at the layout's police anchor
 		// with his bubble, whose buy button sends buypolicerefreshoffer: the mock takes the gems and answers the new cops' tiles, the
-		// bubble goes, and a police car drives from the station to each answered tile (PoliceRefreshOfferPurchasedSignal).
+		// bubble goes, and a police car drives from the station to each answered tile (PoliceRefreshOfferPurchasedSignal), whose cop the
+		// board then holds.
 		[Fact]
 		public void ThePoliceChiefsOfferIsBoughtByItsBubble()
 		{
@@ -44,6 +45,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending buypolicerefreshoffer"));
 			Assert.NotEmpty(answered);
 			Assert.Equal(answered, driven);
+			// the board knows its cops as the mock does, so the cars' refresh (a live player jailed) keeps them
+			Assert.Equal(player.BoardData.Tiles.Select(tile => tile.HasCop), board.PathTiles.Select(tile => tile.PathTile.HasCop));
 			Assert.Equal(gems - 20, player.PlayerData.Resources.PremiumCurrency);
 			Assert.Equal(gems - 20, run.Get<IResourcesModel>().PremiumCurrency);
 			Assert.Equal((gems - 20).ToString("N0"), Program.Find("Game/UICanvas/MainPanel/Gems").GetComponent<UnityEngine.UI.Text>().text);

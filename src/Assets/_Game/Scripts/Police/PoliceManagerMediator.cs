@@ -91,6 +91,8 @@ namespace BoardKings.Police
             // find the path tile linked to the police building
             var startPathData = BoardModel.PathTiles.FirstOrDefault(x => x.PathTile.LinkedBuildingIndex == policeId);
             Vector3 finishPosition = BoardModel.GetPathTile(pathTileIndex).GridCell.WorldPosition;
+            // the board's cops keep it, so the cars' refresh (a live player jailed, the board made again) keeps its car
+            BoardModel.GetPathTile(pathTileIndex).PathTile.HasCop = true;
             
             // create pass through the corners
             var positions = new List<Vector3> { startPathData.GridCell.WorldPosition };
