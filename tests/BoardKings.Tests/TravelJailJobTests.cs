@@ -238,6 +238,8 @@ namespace BoardKings.Tests
 			Assert.NotEqual(0, building.Level);
 
 			long cash = player.Cash;
+			var answers = new System.Collections.Generic.List<BoardKings.Dice.Communication.ServerResponseAttackThrowDice>();
+			run.Get<BoardKings.Player.Signals.AttackMovePlayerFinishedSignal>().AddListener(answers.Add);
 			RollTo(run, tile => tile == destroy);
 			// the tap counts once the camera has come to the mini game
 			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") != null && UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive && !view.IsInputDisabled));
@@ -247,7 +249,9 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending throwdiceother"));
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
 			Assert.Equal(mock.PlayerData.Resources.Cash, player.Cash);
-			Assert.Equal(cash + 400, player.Cash);
+			Assert.Equal(new BoardKings.Economy.BKResource { Cash = 400 }, answers.Last().GainedResources);
+			// the rolls on the way to the destroy tile may land on cash tiles
+			Assert.Equal(cash + answers.Sum(answer => answer.GainedResources.Cash), player.Cash);
 			FramesUntil(run, () => Find("Game/UICanvas/_miniGameUI") == null);
 			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
 			FramesUntil(run, () => board.IsOwnBoard);
