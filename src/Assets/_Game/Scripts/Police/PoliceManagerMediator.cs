@@ -32,6 +32,8 @@ namespace BoardKings.Police
         [Inject] public JailPlayerSignal JailPlayerSignal { get; private set; }
         [Inject] public BoardInitializedSignal BoardInitializedSignal { get; set; }
         [Inject] public DispatchPoliceToTileSignal DispatchPoliceToTileSignal { get; set; }
+        [Inject] public DispatchMultiplePoliceToTilesSignal DispatchMultiplePoliceToTilesSignal { get; set; }
+        [Inject] public PoliceRefreshOfferPurchasedSignal PoliceRefreshOfferPurchasedSignal { get; set; }
         [Inject] public ShowResourceChangeIndicatorSignal ShowResourceChangeIndicatorSignal { get; set; }
         [Inject] public RefreshPoliceCarsSignal RefreshPoliceCarsSignal { get; private set; }
         [Inject] public LandingQuestUpdatedSignal LandingQuestUpdatedSignal { get; set; }
@@ -42,6 +44,8 @@ namespace BoardKings.Police
             
             BoardInitializedSignal.AddListener(OnBoardInitialized);
             DispatchPoliceToTileSignal.AddListener(DispatchPoliceFromStationToPathTile);
+            DispatchMultiplePoliceToTilesSignal.AddListener(DispatchPoliceFromStationToPathTiles);
+            PoliceRefreshOfferPurchasedSignal.AddListener(DispatchPoliceFromStationToPathTiles);
             JailPlayerSignal.AddListener(RefreshPoliceCarsOnAllPathTiles);
             RefreshPoliceCarsSignal.AddListener(RefreshPoliceCarsOnAllPathTiles);
         }
@@ -51,6 +55,8 @@ namespace BoardKings.Police
             JailPlayerSignal.RemoveListener(RefreshPoliceCarsOnAllPathTiles);
             BoardInitializedSignal.RemoveListener(OnBoardInitialized);
             DispatchPoliceToTileSignal.RemoveListener(DispatchPoliceFromStationToPathTile);
+            DispatchMultiplePoliceToTilesSignal.RemoveListener(DispatchPoliceFromStationToPathTiles);
+            PoliceRefreshOfferPurchasedSignal.RemoveListener(DispatchPoliceFromStationToPathTiles);
             RefreshPoliceCarsSignal.RemoveListener(RefreshPoliceCarsOnAllPathTiles);
             
             base.OnRemove();
@@ -72,6 +78,11 @@ namespace BoardKings.Police
             }
         }
 
+        private void DispatchPoliceFromStationToPathTiles(List<byte> pathTileIndexes)
+        {
+            pathTileIndexes.ForEach(DispatchPoliceFromStationToPathTile);
+        }
+
         private void DispatchPoliceFromStationToPathTile(byte pathTileIndex)
         {
             // find police building
@@ -80,6 +91,8 @@ namespace BoardKings.Police
             // find the path tile linked to the police building
             var startPathData = BoardModel.PathTiles.FirstOrDefault(x => x.PathTile.LinkedBuildingIndex == policeId);
             Vector3 finishPosition = BoardModel.GetPathTile(pathTileIndex).GridCell.WorldPosition;
+            // the board's cops keep it, so the cars' refresh (a live player jailed, the board made again) keeps its car
+            BoardModel.GetPathTile(pathTileIndex).PathTile.HasCop = true;
             
             // create pass through the corners
             var positions = new List<Vector3> { startPathData.GridCell.WorldPosition };
