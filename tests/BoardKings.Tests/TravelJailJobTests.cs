@@ -205,9 +205,17 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
+		// the building models that the board's building tiles show, tile by tile
+		private static string[] Models()
+		{
+			return UnityEngine.Object.FindObjectsOfType<BuildingTileView>().OrderBy(tile => tile.BuildingTileIndex)
+				.Select(tile => string.Join(",", tile.transform.Find("_modelPlaceholder").Cast<Transform>().Where(model => model.gameObject.activeInHierarchy).Select(model => model.name)))
+				.ToArray();
+		}
+
 		// three buildings raised a level (job C1), so that the other board (the mock's copy) has damage, destroy and occupy tiles,
-		// and the train taken to it
-		private static GameRun StartToBoardWithBuildings()
+		// and the train taken to it; models: what the player's board showed before
+		private static GameRun StartToBoardWithBuildings(out string[] models)
 		{
 			var run = Start();
 			for (int i = 0; i < 3; i++)
@@ -218,17 +226,20 @@ namespace BoardKings.Tests
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+			models = Models();
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
 			return run;
 		}
 
 		// D2: on the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
-		// ends it: the building is levelled and the mock's bonus (400 coins) paid, which the HUD shows. A roll onto the train station takes the player home.
+		// ends it: the building is levelled and the mock's bonus (400 coins) paid, which the HUD shows. A roll onto the train station
+		// takes the player home: the player's own board (saved by the mock, and shown) is as before the trip, its buildings shown.
 		[Fact]
 		public void DestroyingABuildingOnTheOtherBoardAndGoingHome()
 		{
-			var run = StartToBoardWithBuildings();
+			var run = StartToBoardWithBuildings(out string[] models);
+			var own = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).BoardData.Buildings.Select(each => each.GetDataString()).ToArray();
 			var board = run.Get<IBoardModel>();
 			var player = run.Get<IPlayerModel>();
 			var remote = board.CurrenMingleTileTypeDistribution;
@@ -252,6 +263,9 @@ namespace BoardKings.Tests
 			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
 			FramesUntil(run, () => board.IsOwnBoard);
 			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
+			Assert.Equal(own, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).BoardData.Buildings.Select(each => each.GetDataString()));
+			Assert.Equal(own, board.BoardData.Buildings.Select(each => each.GetDataString()));
+			FramesUntil(run, () => Models().SequenceEqual(models), 300);
 			NoException(run);
 		}
 

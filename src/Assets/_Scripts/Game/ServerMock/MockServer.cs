@@ -551,7 +551,7 @@ namespace BoardKings.Game.ServerMock.Server
         protected ServerResponseGoToBoard InternalGoToBoard(ServerRequestGoToBoard serverRequestGoToBoard, BoardData targetBoard = null, List<RemotePathTileData> targetBoardDistribution = null, MinglePlayer targetPlayer = null)
         {
             _playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
-            BoardData boardData = _playerData.BoardData;
+            BoardData boardData = _playerData.BoardData.Clone();
 
             if (targetBoard != null)
             {

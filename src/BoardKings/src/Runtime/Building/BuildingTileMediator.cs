@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using BoardKings.Board;
+using BoardKings.Board.Signals;
 using BoardKings.Building.BuildingLoader;
 using BoardKings.Building.Signals;
 using BoardKings.Game.Signals;
@@ -135,6 +136,11 @@ namespace BoardKings.Building {
         [Inject]
         public UpgradeAnimationStartedSignal UpgradeAnimationStartedSignal { get; set; }
 
+        // a tile taken again from the pool (the own board rebuilt after a trip, the board visited) has no building until the board
+        // is created, as a new tile's comes at its start: it loads it then
+        [Inject]
+        public BoardCreationFinishedSignal BoardCreationFinishedSignal { get; set; }
+
         [PostConstruct]
         public void Initialize() {
             _logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
@@ -153,6 +159,7 @@ namespace BoardKings.Building {
             DestroyBuildingSignal.AddListener(OnDestroyBuilding);
             ShowBunnysPointingToQuestSignal.AddListener(OnShowBunnysSignal);
             QuickRecoverSignal.AddListener(QuickRecoverRebuildCrane);
+            BoardCreationFinishedSignal.AddListener(OnBuildingDataChanged);
         }
 
         public override void OnRemove() {
@@ -166,6 +173,7 @@ namespace BoardKings.Building {
             DestroyBuildingSignal.RemoveListener(OnDestroyBuilding);
             ShowBunnysPointingToQuestSignal.RemoveListener(OnShowBunnysSignal);
             QuickRecoverSignal.RemoveListener(QuickRecoverRebuildCrane);
+            BoardCreationFinishedSignal.RemoveListener(OnBuildingDataChanged);
         }
 
         private void OnShowBunnysSignal(ShowBunnysPointingToQuestSignalData showBunnysPointingToQuestSignalData) {
