@@ -62,12 +62,10 @@ namespace BoardKings.Tests
 			return _current;
 		}
 
-		// The device (guest) button clicked and main_scene's startup run for the given frames. With othersOnBoard the mock's live
-		// players (job D8) walk on the board after 20 s of game time; else nobody else plays there (see Frames).
-		public static GameRun Start(int frames = 60, bool othersOnBoard = false)
+		// The device (guest) button clicked and main_scene's startup run for the given frames.
+		public static GameRun Start(int frames = 60)
 		{
 			var run = Preloader();
-			run.OthersOnBoard = othersOnBoard;
 			run.Click(DeviceButton);
 			run.Frames(frames);
 			return run;
@@ -105,19 +103,9 @@ namespace BoardKings.Tests
 			UnityPlayer.Pause(paused);
 		}
 
-		// the mock's live players (BKMockRemoteEventService, which the shipped configuration selects) walk on every board after
-		// 20 s of game time; the tests of the other jobs play alone: the mock is stopped once main_scene has made it
-		public bool OthersOnBoard;
-
 		public void Frames(int n)
 		{
-			for (int step; n > 0; n -= step)
-			{
-				step = Math.Min(n, 100);
-				UnityPlayer.Frames(step);
-				var others = OthersOnBoard ? null : UnityEngine.Object.FindObjectOfType<BoardKings.RemoteEventService.BKMockRemoteEventService>();
-				if (others != null) others.enabled = false;
-			}
+			UnityPlayer.Frames(n);
 		}
 
 		public bool Logged(string text)

@@ -65,15 +65,29 @@ namespace BoardKings.Tests
 				.FirstOrDefault(tile => Vector3.Distance(board.GetPathTile((byte)tile).GridCell.WorldPosition, player.transform.position) < 0.01f, -1);
 		}
 
-		// D8: after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each with its name panel,
-		// and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's name (a click on
-		// another player's panel focuses that one, and the invisible overlay then around it closes it). They walk the tiles of the
-		// board shown: with seed 3 one walks past tile 15 of the 16-tile board before the mock shows its own 20-tile board.
+		// D8: with the mock live players' setting on (the remote events' configuration, as the README says to add it to the game's
+		// configuration file), after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each
+		// with its name panel, and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's
+		// name (a click on another player's panel focuses that one, and the invisible overlay then around it closes it).
 		[Fact]
 		public void LivePlayersWalkOnTheBoardAndTheirPanelShowsTheirName()
 		{
 			Random.seed = 3;
-			var run = GameRun.Start(600, othersOnBoard: true);
+			var settings = MideRel.Configuration.Data.ConfigurationSettings.Instance.Data;
+			settings.RefreshConfigurations();
+			var livePlayers = settings.GetConfigurable<BoardKings.RemoteEventService.Configuration.BKRemoteEventServiceConfiguration>();
+			livePlayers.IsEnabled = true;
+			livePlayers.UseMock = true;
+			GameRun run;
+			try
+			{
+				run = GameRun.Start(600);
+			}
+			finally
+			{
+				livePlayers.IsEnabled = false;
+				livePlayers.UseMock = false;
+			}
 			run.Click(Twitter + "CloseButton");
 			var board = run.Get<IBoardModel>();
 			var firstTiles = new Dictionary<string, int>();
