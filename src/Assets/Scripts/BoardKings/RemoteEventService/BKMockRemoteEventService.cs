@@ -250,7 +250,7 @@ namespace BoardKings.RemoteEventService
             BoardData newBoardData = null;
             if (updateBoardData)
             {
-                _boardData = TempServerMockBoardData.RandomizeSingleBuilding(_boardData);
+                _boardData = TempServerMockBoardData.RandomizeSingleBuilding(BoardModel.BoardData);
                 newBoardData = _boardData;
             }
 
