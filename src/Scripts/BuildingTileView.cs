@@ -380,6 +380,7 @@ namespace BoardKings.Building
             LocalOccupyTop = null;
             ResetDestroyMiniGame();
             ResetOccupyMiniGame();
+            if (_piggyBankMiniGame != null) _piggyBankMiniGame.ForceCleanup();
             OnUpgradeSwitchBuilding.RemoveAllListeners();
             _isDestroyed = false;
             _isOccupied = false;

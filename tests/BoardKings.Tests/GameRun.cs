@@ -71,6 +71,27 @@ namespace BoardKings.Tests
 			return run;
 		}
 
+		// Start with the mock live players' setting on (the remote events' configuration, as the README says to add it to the game's
+		// configuration file) and the seed of their random messages; the setting goes off again for the starts after it.
+		public static GameRun StartWithLivePlayers(int seed, int frames)
+		{
+			UnityEngine.Random.seed = seed;
+			var settings = MideRel.Configuration.Data.ConfigurationSettings.Instance.Data;
+			settings.RefreshConfigurations();
+			var livePlayers = settings.GetConfigurable<BoardKings.RemoteEventService.Configuration.BKRemoteEventServiceConfiguration>();
+			livePlayers.IsEnabled = true;
+			livePlayers.UseMock = true;
+			try
+			{
+				return Start(frames);
+			}
+			finally
+			{
+				livePlayers.IsEnabled = false;
+				livePlayers.UseMock = false;
+			}
+		}
+
 		public IInjectionBinder Binder
 		{
 			get { return ((MVCSContext)GameObject.Find("Game").GetComponent<BKGameRoot>().context).injectionBinder; }

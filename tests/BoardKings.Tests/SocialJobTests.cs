@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using BK.FriendConnector;
 using BoardKings.Board;
+using BoardKings.Board.Signals;
 using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.GUI.Leaderboard;
 using BoardKings.GUI.Leaderboard.PlayerList;
+using BoardKings.MiniGames.PiggyBank;
 using BoardKings.Player.AvatarInfoPanel;
 using BoardKings.Player.Remote;
 using UnityEngine;
@@ -65,6 +67,14 @@ namespace BoardKings.Tests
 				.FirstOrDefault(tile => Vector3.Distance(board.GetPathTile((byte)tile).GridCell.WorldPosition, player.transform.position) < 0.01f, -1);
 		}
 
+		// a start with the mock live players' setting on, the Twitter popup closed
+		private static GameRun StartWithLivePlayers(int seed)
+		{
+			var run = GameRun.StartWithLivePlayers(seed, 600);
+			run.Click(Twitter + "CloseButton");
+			return run;
+		}
+
 		// D8: with the mock live players' setting on (the remote events' configuration, as the README says to add it to the game's
 		// configuration file), after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each
 		// with its name panel, and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's
@@ -72,23 +82,7 @@ namespace BoardKings.Tests
 		[Fact]
 		public void LivePlayersWalkOnTheBoardAndTheirPanelShowsTheirName()
 		{
-			Random.seed = 3;
-			var settings = MideRel.Configuration.Data.ConfigurationSettings.Instance.Data;
-			settings.RefreshConfigurations();
-			var livePlayers = settings.GetConfigurable<BoardKings.RemoteEventService.Configuration.BKRemoteEventServiceConfiguration>();
-			livePlayers.IsEnabled = true;
-			livePlayers.UseMock = true;
-			GameRun run;
-			try
-			{
-				run = GameRun.Start(600);
-			}
-			finally
-			{
-				livePlayers.IsEnabled = false;
-				livePlayers.UseMock = false;
-			}
-			run.Click(Twitter + "CloseButton");
+			var run = StartWithLivePlayers(3);
 			var board = run.Get<IBoardModel>();
 			var firstTiles = new Dictionary<string, int>();
 			RemotePlayerView walker = null;
@@ -120,6 +114,32 @@ namespace BoardKings.Tests
 			Assert.Contains(panel.transform.Find("_nameText").GetComponent<Text>().text, new[] { "Dana K", "Eli R", "Maya L" });
 			run.Frames(500);
 			NoException(run);
+		}
+
+		// D8: a live player's piggy bank game hides the engage button while it plays; a live player's build rebuilds the board,
+		// whose pooled tiles end that game, and the button comes back: a click on it throws the dice.
+		[Fact]
+		public void ABoardRebuiltDuringALivePlayersPiggyBankGameGivesTheEngageButtonBack()
+		{
+			var run = StartWithLivePlayers(1);
+			int rebuilds = 0;
+			run.Get<BoardDataLoadedSignal>().AddListener((data, reset, reason) => rebuilds++);
+			bool rebuiltDuringAGame = false;
+			for (int frames = 0; frames < 6000 && !rebuiltDuringAGame; frames++)
+			{
+				bool playing = Object.FindObjectOfType<MiniGamePiggyBankView>() != null;
+				int before = rebuilds;
+				run.Frames(1);
+				rebuiltDuringAGame = playing && rebuilds > before;
+			}
+			Assert.True(rebuiltDuringAGame);
+
+			for (int i = 0; i < 20 && !run.Logged("Comms: Sending throwdice"); i++)
+			{
+				run.Click("Game/UICanvas/EngageButton");
+				run.Frames(30);
+			}
+			Assert.True(run.Logged("Comms: Sending throwdice"));
 		}
 
 		// D9: the side menu's leaderboard button asks the mock for the leaderboards (getgloballeaderboard); the global list shows

@@ -53,11 +53,11 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 
-		// the start, its Twitter popup closed; the rolls here win no sticker packs (the mock's chance, 1 in its data: job F4), whose panels
-		// would show on the arrival on the other board
-		private static GameRun Start()
+		// the start (with the mock live players, D8, or as shipped), its Twitter popup closed; the rolls here win no sticker packs (the
+		// mock's chance, 1 in its data: job F4), whose panels would show on the arrival on the other board
+		private static GameRun Start(bool livePlayers = false)
 		{
-			var run = GameRun.Start(300);
+			var run = livePlayers ? GameRun.StartWithLivePlayers(1, 300) : GameRun.Start(300);
 			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 0;
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
 			run.Frames(30);
@@ -224,9 +224,9 @@ namespace BoardKings.Tests
 
 		// three buildings raised a level (job C1), so that the other board (the mock's copy) has damage, destroy and occupy tiles,
 		// and the train taken to it; models: what the player's board showed before
-		private static GameRun StartToBoardWithBuildings(out string[] models)
+		private static GameRun StartToBoardWithBuildings(out string[] models, bool livePlayers = false)
 		{
-			var run = Start();
+			var run = Start(livePlayers);
 			for (int i = 0; i < 3; i++)
 			{
 				run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
@@ -279,6 +279,26 @@ namespace BoardKings.Tests
 			Assert.Equal(own, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).BoardData.Buildings.Select(each => each.GetDataString()));
 			Assert.Equal(own, board.BoardData.Buildings.Select(each => each.GetDataString()));
 			FramesUntil(run, () => Models().SequenceEqual(models), 300);
+			NoException(run);
+		}
+
+		// D2 with the mock live players (D8): a live player's build rebuilds the other board while its destroy mini game waits for the
+		// tap; the rebuild pools the game with its tile and the engage button comes back: the rolls take the player home.
+		[Fact]
+		public void ABoardRebuiltDuringTheDestroyGameGivesTheEngageButtonBack()
+		{
+			var run = StartToBoardWithBuildings(out _, livePlayers: true);
+			var board = run.Get<IBoardModel>();
+			var remote = board.CurrenMingleTileTypeDistribution;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.Destroy);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectsOfType<BoardKings.MiniGames.Destroy.MiniGameDestroyView>().Any(view => view.IsInteractive));
+			int rebuilds = 0;
+			run.Get<BoardKings.Board.Signals.BoardDataLoadedSignal>().AddListener((data, reset, reason) => rebuilds++);
+			FramesUntil(run, () => rebuilds > 0, 3000);
+
+			remote = board.CurrenMingleTileTypeDistribution;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
+			FramesUntil(run, () => board.IsOwnBoard);
 			NoException(run);
 		}
 

@@ -135,6 +135,8 @@ namespace BoardKings.MiniGames.BaseDropMiniGame
 
 		public void OnFastDestroy()
 		{
+			// a game pooled before its end (its tile pooled by a board rebuild) gives the engage button and the camera back as its end does
+			if (_currentEngageButtonState != null) OnMiniGamePreFinished();
 			OnRemove();
 			MediatedMiniGameView.Reset();
 		}
