@@ -1,11 +1,13 @@
 using System.Linq;
 using BoardKings.Admin;
+using BoardKings.Economy;
 using BoardKings.Game.ServerMock.Server;
 using BoardKings.Game.StartupSequence.Context;
 using BoardKings.GameSettings;
 using BoardKings.GUI.MainButton;
 using BoardKings.GUI.SidePanel;
 using BoardKings.Navigation;
+using BoardKings.Player;
 using MideRel.PushNotifications.Interfaces;
 using UnityEngine;
 using UnityEngine.UI;
@@ -197,13 +199,20 @@ namespace BoardKings.Tests
 			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
 		}
 
-		// G5, set resources: the admin panel's coins field and Set button send automation/setplayerstate; the mock saves the coins
-		// and the HUD shows them (the command sets the player model, which the main panel reads, as well as the resources model).
+		// G5, set resources: after two rolls, the admin panel's coins field and Set button send automation/setplayerstate; the mock
+		// saves the coins and the HUD shows them (the resources model gives the player model, which the main panel reads, only the
+		// resources that the set changes): the rolls, gems and cash stay as they were.
 		[Fact]
 		public void AdminPanelSetsTheCoins()
 		{
 			var run = GameRun.Start(600);
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
+			for (int i = 0; i < 2; i++)
+			{
+				run.Click("Game/UICanvas/EngageButton");
+				run.Frames(150);
+			}
+			var resources = run.Get<IPlayerModel>().GetPlayerResourcesClone();
 			run.Click("Game/UICanvas/MainPanel/Coins");
 			run.Frames(5);
 			run.Type(Admin + "/CoinsPanel/Coins", "777");
@@ -214,6 +223,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending automation/setplayerstate"));
 			Assert.Equal("777", GameObject.Find(coins).GetComponent<Text>().text);
 			Assert.Equal(777, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
+			Assert.Equal(new BKResource { Cash = resources.Cash, Keys = 777, PremiumCurrency = resources.PremiumCurrency, Energy = resources.Energy }, run.Get<IPlayerModel>().GetPlayerResourcesClone());
+			Assert.Equal("48/50", GameObject.Find("Game/UICanvas/EngageButton/Rolls/_barText").GetComponent<Text>().text);
 		}
 	}
 }

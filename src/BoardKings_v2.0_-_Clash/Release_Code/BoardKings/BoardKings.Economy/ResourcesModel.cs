@@ -109,7 +109,10 @@ namespace BoardKings.Economy
 			}
 			else
 			{
-				PlayerModel.SetPlayerResources(resources);
+				// the player model takes only what differs from these (a caller fills what it does not change from these)
+				if (resources.Keys != Keys) PlayerModel.Keys = resources.Keys;
+				if (resources.PremiumCurrency != PremiumCurrency) PlayerModel.PremiumCurrency = resources.PremiumCurrency;
+				if (resources.Energy != Energy) PlayerModel.Energy = resources.Energy;
 				SetFullResourcesImmediate(resources, true);
 			}
 
