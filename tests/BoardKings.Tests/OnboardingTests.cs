@@ -241,6 +241,8 @@ namespace BoardKings.Tests
 			run.Frames(60);
 			run.Click("Game/UICanvas/ChooseAvatarPanel/ChooseAvatarProxy(Clone)/Select");
 			var tutorial = run.Get<ITutorialModel>().TutorialState;
+			int rollsAfterCard = -1;
+			run.Get<BoardKings.Cards.Signals.CardDismissedSignal>().AddListener(() => rollsAfterCard = run.Get<IPlayerModel>().Energy);
 			for (int i = 0; i < 100 && !tutorial.IsTutorialFinished; i++)
 			{
 				// a roll, a walk or a camera move of the tutorial's takes its time; the bubbles are the tutorial's (the mayor bunny's, which
@@ -264,6 +266,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("TutorialServer: Sending gotoboard"));
 			Assert.True(run.Logged("TutorialServer: Sending piggybankminigame"));
 			Assert.True(run.Logged("TutorialServer: Sending carrotkingminigame"));
+			// the rolls card's gain (TutorialConsts.EnergyCardData) gives the rolls that the tutorial's throws left at none
+			Assert.Equal(TutorialConsts.EnergyCardData.GainedResources.Energy, rollsAfterCard);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 			// the next login after the tutorial server's last request goes to the regular mock
 			Assert.True(run.Log.FindLastIndex(l => l.Contains("Comms: Sending login")) > run.Log.FindLastIndex(l => l.Contains("TutorialServer: Sending")));

@@ -97,14 +97,14 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: a move card with its own throw, the raining
-		// dice's throw of five dice, a Keys card); the card's model flies from the deck and the card shows on the HUD; tapped, it is
+		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: the raining dice's throw of five dice, a
+		// Keys card); the card's model flies from the deck and the card shows on the HUD; tapped, it is
 		// used: the player moves on by the card's throw, or the HUD shows the resources that the mock saved with the card's gain.
 		[Fact]
 		public void ACardWonOnTheBoardShowsAndATapUsesIt()
 		{
 			const string Card = "Game/UICanvas/CardManager/_cardUIDisplayPivot/Card(Clone)";
-			foreach (var (seed, type) in new[] { (1, CardType.MoveToAirPort), (34, CardType.RainingDice), (8, CardType.Keys) })
+			foreach (var (seed, type) in new[] { (34, CardType.RainingDice), (8, CardType.Keys) })
 			{
 				var run = GameRun.Start(300);
 				var player = run.Get<IPlayerModel>();

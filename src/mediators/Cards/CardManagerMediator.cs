@@ -130,8 +130,7 @@ namespace BoardKings.Cards{
 			}
 			
 			HideCard();
-			// the throw's resources hold the card's gain already; the card adds it (ActivateCardCommand) to those before it
-			PlayerModel.SetPlayerResources(_currentResponse.CurrentResources - _currentResponse.Card.GainedResources);
+			PlayerModel.SetPlayerResources(_currentResponse.CurrentResources);
 			ActivateCardSignal.Dispatch(_currentResponse.Card);
 			CardDismissedSignal.Dispatch();
 		}

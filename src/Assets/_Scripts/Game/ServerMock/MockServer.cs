@@ -218,6 +218,7 @@ namespace BoardKings.Game.ServerMock.Server
 
 
             responseData.LandedBuilding = result.LandedOnBuilding;
+            BKResource drawnCardGain = new BKResource();
 
             if (responseData.LandedBuilding == BuildingType.Airport)
             {
@@ -251,6 +252,7 @@ namespace BoardKings.Game.ServerMock.Server
                 if (receivedCard == null)
                 {
                     receivedCard = GetRandomCard();
+                    drawnCardGain = receivedCard.GainedResources;
                 }
 
                 responseData.Card = receivedCard;
@@ -277,7 +279,8 @@ namespace BoardKings.Game.ServerMock.Server
                     _playerData, InjectionBinder.GetInstance<IMultiplierService>());
             }
 
-            responseData.CurrentResources = playerData.Resources.Clone();
+            // the player is saved with the gain of a card drawn here; the throw answers without it, as the client's card adds it
+            responseData.CurrentResources = playerData.Resources - drawnCardGain;
 
 			_playerData.SavePlayerData();
             return responseData;
