@@ -1,3 +1,5 @@
+using System;
+using BoardKings.Admin;
 using BoardKings.EngageButton;
 using BoardKings.Example;
 using BoardKings.LoginSettings;
@@ -41,7 +43,7 @@ namespace BoardKings.Tests
 
 			run.Click(Counter + "MissionButton");
 			run.Frames(2);
-			Assert.True(GameRun.Shown(Panel + "Tutorial"));
+			Assert.True(Shown(Panel + "Tutorial"));
 			WaitFor(run, () => timers.IsTimerOfTypeActive(PerkTimerType.MissionWheels));
 			// the wheel's change to the timer's free wheel (its close and open)
 			run.Frames(100);
@@ -49,7 +51,7 @@ namespace BoardKings.Tests
 			Assert.Equal("TILE 100", Text(Panel + "Milestones/Milestone(Clone)/Tile"));
 			Assert.Equal("TILE 200", Text(Panel + "Milestones/Milestone(Clone)[2]/Tile"));
 			// the first help's acts are over: it hides by itself
-			Assert.False(GameRun.Shown(Panel + "Tutorial"));
+			Assert.False(Shown(Panel + "Tutorial"));
 			WaitFor(run, () => Text(Panel + "Timer") != "");
 			Assert.StartsWith("6d 23:", Text(Panel + "Timer"));
 			var wheel = run.Get<IMissionQuestService>().CurrentWheelConfiguration;
@@ -60,7 +62,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(Program.Find(PerksTimerButton).GetComponent<FreeEconomyPerksTimerButtonMediator>());
 			run.Click(PerksTimerButton);
 			run.Frames(30);
-			Assert.False(GameRun.Shown("Game/UICanvas/FreeEconomyTimersPanel"));
+			Assert.False(Shown("Game/UICanvas/FreeEconomyTimersPanel"));
 
 			// the mock's spin is drawn at random too (after as many frames as the timer took): a seed gives the same spin each run
 			UnityEngine.Random.seed = 1;
@@ -71,13 +73,19 @@ namespace BoardKings.Tests
 			Assert.Equal(10, run.Get<IMissionStateModel>().CurrentLocation);
 			Assert.Equal("11 / 200 TILES", Text(Panel + "_indicatorController/_indicationText"));
 			Assert.Equal("9", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
+			// the admin panel's mission wheel choice: the free wheel's highest slot, 50 tiles
+			run.Get<IAdminModel>().NextMissionQuestSpinResult = (byte)Array.FindIndex(wheel.WheelSlots, slot => slot.Value == 50);
+			run.Click(Panel + "Wheel/SpinButton");
+			run.Frames(300);
+			Assert.Equal(60, run.Get<IMissionStateModel>().CurrentLocation);
+			Assert.Equal("8", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
 
 			run.Click(Panel + "InfoButton");
 			run.Frames(30);
-			Assert.True(GameRun.Shown(Panel + "Tutorial/ActsParent/TutorialAct(Clone)"));
+			Assert.True(Shown(Panel + "Tutorial/ActsParent/TutorialAct(Clone)"));
 			run.Click(Panel + "Tutorial/CloseButton");
 			run.Frames(30);
-			Assert.False(GameRun.Shown(Panel + "Tutorial"));
+			Assert.False(Shown(Panel + "Tutorial"));
 
 			run.Click(Panel + "CloseButton");
 			run.Frames(60);

@@ -14,7 +14,7 @@ namespace BoardKings.MissonQuest.Mock
     public class MissionQuestMockConfiguration
     {
         public const int NUMBER_OF_SLOTS = 12;
-        public const int PATH_TILES_BATCH_SIZE = 40;
+        public const int PATH_TILES_BATCH_SIZE = 50;
         public const int BOSS_VALUES_FACTOR = 3;
         public static readonly int[] WHEEL_NUMBERS = {1, 25, 10, 2, 2, 3, 3, 3, 5, 5, 6, 8};
 
