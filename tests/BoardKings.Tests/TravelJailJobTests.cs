@@ -31,6 +31,7 @@ namespace BoardKings.Tests
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Train = "Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/";
 		private const string Sign = "Game/TrainSystem/RemoteBoardSign/";
+		private const string Bar = EngageButton + "/_amandaBar/_animator/Content/";
 
 		private static GameObject Find(string path)
 		{
@@ -127,6 +128,7 @@ namespace BoardKings.Tests
 			Assert.False(board.IsOwnBoard);
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
 			Assert.Equal(random, Text(Sign + "Owner"));
+			Assert.Equal(random, Text(Bar + "_nameText"));
 			Assert.Equal(random, board.BoardOwner.Name);
 			Assert.Equal(mock.PlayerData.CurrentTile, run.Get<IPlayerModel>().CurrentOnBoardIndex);
 			Assert.True(Building(run, BuildingType.Airport)(run.Get<IPlayerModel>().CurrentOnBoardIndex));
@@ -176,6 +178,27 @@ namespace BoardKings.Tests
 			Assert.Equal(coins - fine, player.Keys);
 			Assert.Equal(MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys, player.Keys);
 			Assert.True(Building(run, BuildingType.Airport)(player.CurrentOnBoardIndex));
+			Assert.Null(Find(Jail + "PayFine"));
+			NoException(run);
+		}
+
+		// D5: a double frees the player home: the jail panel's exit hides it (no PayFine left to pay the fine again) and the remote
+		// owner's bar is closed; a roll at home works.
+		[Fact]
+		public void ADoubleInJailFreesThePlayerHome()
+		{
+			var run = StartToJail();
+			var player = run.Get<IPlayerModel>();
+			string owner = run.Get<IBoardModel>().BoardOwner.Name;
+
+			run.Get<IAdminModel>().NextThrowDiceResult = new byte[] { 1, 1 };
+			run.Click(EngageButton);
+			FramesUntil(run, () => !player.IsInJail && run.Get<IBoardModel>().IsOwnBoard);
+			run.Frames(200);
+
+			Assert.Null(Find(Jail + "PayFine"));
+			Assert.DoesNotContain(Find(EngageButton).GetComponentsInChildren<Text>(), text => text.text == owner);
+			Roll(run, Building(run, BuildingType.Regular));
 			NoException(run);
 		}
 

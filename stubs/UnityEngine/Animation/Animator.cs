@@ -2,7 +2,8 @@
 // A controller given as an AnimatorStateMachine (the stand-in's own form of a controller asset's states, which scene and prefab data
 // give) runs as Unity runs one: the animator enters its default state, each frame after the Update messages a set trigger takes its
 // transition and a state whose time is up leaves for its next state, and only the behaviours on a state (or on the whole machine) hear of
-// its entry and exit; a clip's event calls its function on the animator's object when the state's time passes it.
+// its entry and exit; a clip's event calls its function on the animator's object when the state's time passes it, and a clip's curve on
+// an object's active flag sets it as its state is entered.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,7 @@ namespace UnityEngine
         internal readonly List<(int? from, int trigger, int to)> m_Transitions = new List<(int? from, int trigger, int to)>();
         internal readonly List<Type> m_Behaviours = new List<Type>();
         internal readonly List<(int state, float time, string function, string argument)> m_Events = new List<(int state, float time, string function, string argument)>();
+        internal readonly List<(int state, string path, bool active)> m_Actives = new List<(int state, string path, bool active)>();
 
         public AnimatorStateMachine State(string name, float length = 1f, string next = null, params Type[] behaviours)
         {
@@ -58,6 +60,13 @@ namespace UnityEngine
         public AnimatorStateMachine Event(string state, float time, string function, string argument)
         {
             m_Events.Add((Animator.StringToHash(state), time, function, argument));
+            return this;
+        }
+
+        // a curve of a state's clip on the active flag of an object below the animator (its path; "": the animator's own)
+        public AnimatorStateMachine Active(string state, string path, bool active)
+        {
+            m_Actives.Add((Animator.StringToHash(state), path, active));
             return this;
         }
     }
@@ -180,6 +189,8 @@ namespace UnityEngine
             int entries = ++m_Entries;
             foreach (var b in m_Run.behaviours[left.m_Hash]) b.OnStateExit(this, left, 0);
             if (entries != m_Entries) return;
+            foreach (var curve in machine.m_Actives.Where(x => x.state == stateHash).ToArray())
+                transform.Find(curve.path).gameObject.SetActive(curve.active);
             foreach (var b in m_Run.behaviours[stateHash]) b.OnStateEnter(this, entered, 0);
         }
         int m_Entries;
