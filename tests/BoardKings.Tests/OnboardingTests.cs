@@ -280,7 +280,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find("Game/UICanvas/MainPanel/StoreButton"));
 			Assert.NotNull(GameObject.Find("Game/UICanvas/MainPanel/QuestsButton"));
 			// home, the remote owner's bar and the jail panel are closed as after a regular return: the engage button's own-board state
-			// (the remote board's state closed the bar on its exit) and the panel's exit played (their clips, which hide them, are art)
+			// (the remote board's state closed the bar on its exit) and the panel's exit played, which hides it
 			Assert.IsType<BoardKings.Game.EngageButton.LocalBoardEngageButtonState>(UnityEngine.Object.FindObjectOfType<BoardKings.EngageButton.EngageButtonMediator>().CurrentState);
 			Assert.True(UnityEngine.Object.FindObjectOfType<BoardKings.GUI.GetOutOfJailPanel.GetOutOfJailProxy>().PanelAnimator.GetCurrentAnimatorStateInfo(0).IsName("Vignette_Exit"));
 		}
