@@ -30,7 +30,8 @@ namespace BoardKings.Tests
 		}
 
 		// A3: with the mock's terms of use on, the first start stops at the GDPR popup with the terms' text that the static files
-		// server holds; agreeing sends the decision with the terms' version (settermsofuse, answered by the mock) and the startup goes on.
+		// server holds; the back key leaves it there (the start waits on a decision); agreeing sends the decision with the terms'
+		// version (settermsofuse, answered by the mock) and the startup goes on.
 		// The mock keeps the version agreed to: the same player's next start goes to the board without the popup.
 		[Fact]
 		public void TheTermsOfUseAgreedToAtTheFirstStartAreSentAndTheStartupGoesOn()
@@ -43,6 +44,8 @@ namespace BoardKings.Tests
 				Assert.Contains("By playing you agree", GameObject.Find(Popups + "Popup_GDPR(Clone)/_termsText").GetComponent<Text>().text);
 				Assert.False(run.Get<IBKLoadingService>().IsLoaded);
 
+				run.Back();
+				run.Frames(10);
 				run.Click(Popups + "Popup_GDPR(Clone)/Agree");
 				run.Frames(300);
 
