@@ -275,7 +275,7 @@ namespace BoardKings.Tests
 		}
 
 		// D13: the start's Twitter popup offers its gems; tweeting sends ClaimTwitterReward (the mock adds the gems to the saved
-		// player), opens the tweet's page, and the gems reach the HUD.
+		// player), opens the tweet's page, and the gems reach the HUD; the player is saved with them (the next start reads them).
 		[Fact]
 		public void TweetingFromTheStartsPopupGivesItsGems()
 		{
@@ -289,6 +289,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending ClaimTwitterReward"));
 			Assert.True(run.Logged("Tweeting: http://twitter.com/intent/tweet"));
 			Assert.Equal(gems + 150, MockServerPlayerData.GetPlayerData(MockPlayer).PlayerData.Resources.PremiumCurrency);
+			Assert.Equal(gems + 150, Newtonsoft.Json.JsonConvert.DeserializeObject<MockServerPlayerData>(PlayerPrefs.GetString("SavedPlayer" + MockPlayer)).PlayerData.Resources.PremiumCurrency);
 			Assert.Equal((gems + 150).ToString("N0"), Text("Game/UICanvas/MainPanel/Gems"));
 			Assert.Null(GameObject.Find(Twitter + "TweetButton"));
 			NoException(run);

@@ -141,6 +141,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             var response = this.CreateOkResponse<ServerResponseTwitterRewards>();
             response.CurrentResources = playerData.Resources.Clone();
+			_playerData.SavePlayerData();
             return response;
         }
 
