@@ -63,9 +63,10 @@ namespace BoardKings.Tests
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
 		// E5: with the player's score at the vending machine's unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
-		// model with the mock's boxes (the mock keeps it unlocked); a tap on the first box buys it (BuyVendingMachineBox, 10 gems) and it drops; a tap on the fallen box
-		// opens it with the prize the mock put in it (its box is random): an avatar in the box's holder that goes to the inventory, new, or a
-		// utility box's 5,000 coins, added to the player's coins.
+		// model with the mock's boxes (the mock keeps it unlocked); a tap on the first box buys it (BuyVendingMachineBox, free: the landing's
+		// first box) and it drops; a tap on the fallen box opens it with the prize the mock put in it (its box is random): an avatar in the
+		// box's holder that goes to the inventory, new, or a utility box's 5,000 coins, added to the player's coins. The second box takes
+		// its 10 gems, at the HUD as at the mock.
 		[Fact]
 		public void AVendingMachineBoxIsBoughtAndOpensWithItsPrize()
 		{
@@ -82,13 +83,15 @@ namespace BoardKings.Tests
 
 			run.Click(EngageButton);
 			run.Frames(400);
-			Assert.Equal("10", Program.Find(Machine + "/Boxes/Box0/Price").GetComponent<Text>().text);
+			Assert.Equal("FREE", Program.Find(Machine + "/Boxes/Box0/Price").GetComponent<Text>().text);
 			Assert.True(mockPlayer.PlayerMetaData.IsVendingMachineUnlocked);
 			var collected = mockPlayer.PlayerMetaData.AvailableAvatars.ToDictionary(a => a.AvatarId, a => a.TimesCollected);
+			// the first box stays free once the machine refreshed its boxes (15 s)
+			GameRun.WaitFor(run, () => run.Logged("Comms: Sending GetVendingMachineState"));
 			run.Click(Machine + "/Boxes/Box0");
 			run.Frames(30);
 			Assert.True(run.Logged("Comms: Sending BuyVendingMachineBox"));
-			Assert.Equal(1990, run.Get<IPlayerModel>().PremiumCurrency);
+			Assert.Equal(2000, run.Get<IPlayerModel>().PremiumCurrency);
 
 			// the player taps the fallen box once the machine takes taps (not while it refreshes its boxes, GetVendingMachineState)
 			var view = Program.Find(Machine).GetComponent<VendingMachineView>();
@@ -116,6 +119,10 @@ namespace BoardKings.Tests
 				Assert.Equal(avatar.TimesCollected, run.Get<IInventoryModel>().InventoryData.GetAvatarById(avatar.AvatarId).TimesCollected);
 				Assert.True(run.Get<IInventoryNewCollectedModel>().IsAvatarNew(avatar.AvatarId));
 			}
+			run.Click(Machine + "/Boxes/Box1");
+			run.Frames(30);
+			Assert.Equal(1990, run.Get<IPlayerModel>().PremiumCurrency);
+			Assert.Equal(1990, mockPlayer.PlayerData.Resources.PremiumCurrency);
 
 			// the panel's BackToBoard (shown once the machine is) closes the machine and gives the board back (the engagement too): a
 			// throw moves the player on

@@ -235,6 +235,7 @@ namespace BoardKings.Game.ServerMock.Server
                 responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
 
                 _playerData.JustLandedOnGatcha = true;
+                responseData.IsFirstBoxPriceAllowed = true;
 
                 responseData.TicksToNextVendingMachineRefresh = 150000000;
             }
@@ -1038,6 +1039,7 @@ namespace BoardKings.Game.ServerMock.Server
         var responseData = this.CreateOkResponse<ServerResponseGatchaState>();
         responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
         responseData.TicksToNextVendingMachineRefresh = 150000000;
+        responseData.IsFirstBoxPriceAllowed = _playerData.JustLandedOnGatcha;
 
         _playerData.SavePlayerData();
 
