@@ -141,6 +141,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             var response = this.CreateOkResponse<ServerResponseTwitterRewards>();
             response.CurrentResources = playerData.Resources.Clone();
+			_playerData.SavePlayerData();
             return response;
         }
 
@@ -235,6 +236,7 @@ namespace BoardKings.Game.ServerMock.Server
                 responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
 
                 _playerData.JustLandedOnGatcha = true;
+                responseData.IsFirstBoxPriceAllowed = true;
 
                 responseData.TicksToNextVendingMachineRefresh = 150000000;
             }
@@ -1040,6 +1042,7 @@ namespace BoardKings.Game.ServerMock.Server
         var responseData = this.CreateOkResponse<ServerResponseGatchaState>();
         responseData.VendingMachineBoxes = _playerData.CurrentGatchas.Cast<BaseGatchaData>().ToList();
         responseData.TicksToNextVendingMachineRefresh = 150000000;
+        responseData.IsFirstBoxPriceAllowed = _playerData.JustLandedOnGatcha;
 
         _playerData.SavePlayerData();
 
