@@ -1,4 +1,3 @@
-using BoardKings.EngageButton;
 using BoardKings.Example;
 using BoardKings.LoginSettings;
 using BoardKings.MissonQuest;
@@ -27,8 +26,7 @@ namespace BoardKings.Tests
 		// device's clock, the first a second after the start); the mission's button opens its panel (its milestones, the time left, the
 		// help the first time) before that tick, which swaps the wheel for the timer's free wheel; then a tap on the wheel spins it at the
 		// mock's spinmissionwheel: the player walks the spin's tiles and spends a spin. The help shows again from the info button and its
-		// close button hides it; the panel's close button closes the panel. The free economy's perk timer button and timers panel stand
-		// in main_scene, and show nothing of the wheels' timer, which is no free-economy perk.
+		// close button hides it; the panel's close button closes the panel.
 		[Fact]
 		public void TheMissionsWheelIsSpunFromItsPanel()
 		{
@@ -55,13 +53,6 @@ namespace BoardKings.Tests
 			var wheel = run.Get<IMissionQuestService>().CurrentWheelConfiguration;
 			Assert.Same(((MissionsTimerData)timers.GetPerkTimerDataOfType(PerkTimerType.MissionWheels)).FreePathWheel, wheel);
 
-			// no free-economy timer: the perk timer button (with its mediator) opens no timers panel
-			Assert.False(timers.ShouldAnyTimerBeVisible());
-			Assert.NotNull(Program.Find(PerksTimerButton).GetComponent<FreeEconomyPerksTimerButtonMediator>());
-			run.Click(PerksTimerButton);
-			run.Frames(30);
-			Assert.False(GameRun.Shown("Game/UICanvas/FreeEconomyTimersPanel"));
-
 			// the mock's spin is drawn at random too (after as many frames as the timer took): a seed gives the same spin each run
 			UnityEngine.Random.seed = 1;
 			run.Click(Panel + "Wheel/SpinButton");
@@ -82,6 +73,29 @@ namespace BoardKings.Tests
 			run.Click(Panel + "CloseButton");
 			run.Frames(60);
 			Assert.Null(Program.Find(Panel));
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// E6: the mock's free-economy perks of the start (Rock N Roll and Turbo for an hour, Express for ten minutes) start at the perk
+		// timers' first tick: the perks popup shows the three (the surprise gift, the perks' looks) and closes as its animation ends;
+		// then the perk timer button shows (its slices in the perks' colours) and its click opens the timers panel with each perk's time left.
+		[Fact]
+		public void TheFreeEconomysPerksShowFromTheStart()
+		{
+			const string Popup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/";
+			const string TimersPanel = "Game/UICanvas/FreeEconomyTimersPanel/";
+			var run = GameRun.Start(60);
+			WaitFor(run, () => GameRun.Shown(Popup + "_title"));
+			Assert.Equal("Surprise Gift", Text(Popup + "_title"));
+			Assert.StartsWith("00:09:", Text(Popup + "Perks/Perk2/Timer"));
+			WaitFor(run, () => !GameRun.Shown(Popup + "_title"));
+
+			Assert.True(run.Get<IPerksTimersService>().ShouldAnyTimerBeVisible());
+			run.Click(PerksTimerButton);
+			WaitFor(run, () => Text(TimersPanel + "RockNRollTimer/_timerText") != "");
+			Assert.StartsWith("00:59:", Text(TimersPanel + "RockNRollTimer/_timerText"));
+			Assert.StartsWith("00:59:", Text(TimersPanel + "TurboTimer/_timerText"));
+			Assert.StartsWith("00:09:", Text(TimersPanel + "ExpressTimer/_timerText"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 	}

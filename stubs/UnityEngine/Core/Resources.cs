@@ -3,7 +3,7 @@
 // or another asset, a Material ({"type": "Full.Type.Name", "fields": {...}}), x.prefab.json a prefab ({"name", "active", "rect", "layer", "position": [x, y, z], "rotation": [Euler angles], "components": ["Full.Type.Name"
 // or {"type", "fields", "calls"}], "children": [...]}); a field's value {"ref": "path below the prefab's root"} (or an array of them)
 // links an object of the prefab, as the prefab file's references do, {"resource": "path"} an asset (in an asset's fields too, their serialized classes' members and arrays of them), a serialized class's
-// member {"Member": {"Inner": {"ref": ...}}}; "calls" links a component's events to methods, as the prefab file's
+// member {"Member": {"Inner": {"ref": ...}}} (or of each in an array of them: {"Member": [{"Inner": {"ref": ...}}, ...]}); "calls" links a component's events to methods, as the prefab file's
 // persistent calls: {"onClick": [{"target": "path below the prefab's root ('' the root)", "component": "Full.Type.Name" (or the first
 // that has the method), "method": "Name", "argument": value (or the event's own)}]}; x.wav/.ogg/.mp3 an AudioClip (silent: nothing is decoded).
 using System;
@@ -210,6 +210,16 @@ namespace UnityEngine
                                 links.Add(root => Reference(comp, field.Name + "." + member.Name, (string)member.Value["ref"], root));
                         else if (field.Value is JArray refs && refs.Count > 0 && refs.All(x => x is JObject o && o["ref"] != null))
                             links.Add(root => References(comp, field.Name, refs.Select(x => (string)x["ref"]).ToArray(), root));
+                        else if (field.Value is JArray items && items.Count > 0 && items.All(x => x is JObject o && o.Properties().Any(p => p.Value is JObject n && n["ref"] != null)))
+                        {
+                            values.Add(field.Name, new JArray(items.Select(x => new JObject())));
+                            for (int i = 0; i < items.Count; i++)
+                                foreach (var member in ((JObject)items[i]).Properties())
+                                {
+                                    string name = field.Name + "[" + i + "]." + member.Name;
+                                    links.Add(root => Reference(comp, name, (string)member.Value["ref"], root));
+                                }
+                        }
                         else values.Add(field.Name, field.Value);
                     if (values.Count > 0) JsonUtility.FromJsonOverwrite(values.ToString(), comp);
                 }
@@ -224,12 +234,15 @@ namespace UnityEngine
         // a field or property of the component set to the object at a path below the prefab's root (its component of the member's type)
         static void Reference(Component component, string memberName, string path, GameObject root)
         {
-            // "Member.Inner": the field Inner of the component's serialized class Member (its placeholder sits on the component's object too)
+            // "Member.Inner": the field Inner of the component's serialized class Member (its placeholder sits on the component's object too);
+            // "Member[i].Inner": of the i-th of an array of them
             object owner = component;
             int dot = memberName.IndexOf('.');
             if (dot >= 0)
             {
-                owner = Serial.Fields(component.GetType()).First(f => f.Name == memberName.Substring(0, dot)).GetValue(component);
+                string[] outer = memberName.Substring(0, dot).Split('[', ']');
+                owner = Serial.Fields(component.GetType()).First(f => f.Name == outer[0]).GetValue(component);
+                if (outer.Length > 1) owner = ((System.Collections.IList)owner)[int.Parse(outer[1])];
                 memberName = memberName.Substring(dot + 1);
             }
             var type = owner.GetType();
