@@ -100,9 +100,9 @@ namespace BoardKings.Tests
 		}
 
 		// a roll onto the train station: the train comes and its panel offers the players to visit
-		private static GameRun StartToTrain()
+		private static GameRun StartToTrain(bool livePlayers = false)
 		{
-			var run = Start();
+			var run = Start(livePlayers);
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
@@ -299,6 +299,38 @@ namespace BoardKings.Tests
 			remote = board.CurrenMingleTileTypeDistribution;
 			RollTo(run, tile => remote[tile].Type == MingleTileType.TrainStation);
 			FramesUntil(run, () => board.IsOwnBoard);
+			NoException(run);
+		}
+
+		// D3 and D1 with the mock live players (D8): the player's piggy bank game on the other board is ended before the tap by the live
+		// players (a live player's piggy bank game on its tile, or a build that rebuilds the board), and a live player's piggy bank game
+		// plays when the player leaves that board; the trip gets home, where the engage button shows the rolls bar and throws.
+		[Fact]
+		public void PiggyBankGamesEndedByTheLivePlayersLetTheTripGetHome()
+		{
+			var run = StartToTrain(livePlayers: true);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var board = run.Get<IBoardModel>();
+			bool playingWhenLeft = false;
+			run.Get<BoardKings.Player.Signals.GotBackToPlayerBoardSignal>().AddListener((data, quests) => playingWhenLeft = UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null);
+			RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.PiggyBank);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() == null, 3000);
+
+			run.Frames(250);
+			RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.TrainStation);
+			FramesUntil(run, () => board.IsOwnBoard);
+			Assert.True(playingWhenLeft);
+			int home = run.Log.Count;
+			Func<bool> thrown = () => run.Log.Skip(home).Any(line => line.Contains("Comms: Sending throwdice #"));
+			for (int i = 0; i < 20 && !thrown(); i++)
+			{
+				run.Click(EngageButton);
+				run.Frames(30);
+			}
+			Assert.True(thrown());
+			Assert.True(GameRun.Shown(EngageButton + "/Rolls"));
 			NoException(run);
 		}
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using BoardKings.EngageButton;
 using BoardKings.GameCamera;
 using BoardKings.GameCamera.Data;
@@ -11,6 +12,10 @@ using BoardKings.MiniGames.PiggyBank.Communication.Signals;
 using BoardKings.Player;
 using BoardKings.Player.Signals;
 using BoardKings.Board;
+using BoardKings.Board.Data;
+using BoardKings.Building;
+using BoardKings.Mingleboard.Data;
+using BoardKings.Mingleboard.Signals;
 using BoardKings.Logs;
 using MideRel.Logs;
 using strange.extensions.mediation.impl;
@@ -61,6 +66,12 @@ namespace BoardKings.MiniGames.PiggyBank
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }
 
+        [Inject]
+        public GotBackToPlayerBoardSignal GotBackToPlayerBoardSignal { get; private set; }
+
+        [Inject]
+        public ResponseGoToBoardSuccessSignal ResponseGoToBoardSuccessSignal { get; private set; }
+
         #endregion
 
 
@@ -82,6 +93,8 @@ namespace BoardKings.MiniGames.PiggyBank
             MediatedMiniGamePiggyBankView.OnRecoilExit.AddListener(ResetCameraPositionIfInteractive);
 
             ResponsePiggyBankMiniGameResultSignal.AddListener(OnReceiveMiniGameServerResult);
+            GotBackToPlayerBoardSignal.AddListener(OnGotBackToPlayerBoard);
+            ResponseGoToBoardSuccessSignal.AddListener(OnGoToBoardSuccess);
         }
 
 
@@ -96,6 +109,8 @@ namespace BoardKings.MiniGames.PiggyBank
             MediatedMiniGamePiggyBankView.OnRecoilExit.RemoveListener(ResetCameraPositionIfInteractive);
 
             ResponsePiggyBankMiniGameResultSignal.RemoveListener(OnReceiveMiniGameServerResult);
+            GotBackToPlayerBoardSignal.RemoveListener(OnGotBackToPlayerBoard);
+            ResponseGoToBoardSuccessSignal.RemoveListener(OnGoToBoardSuccess);
         }
 
         #region View Callbacks
@@ -166,8 +181,21 @@ namespace BoardKings.MiniGames.PiggyBank
         {
             ResetCameraPositionIfInteractive();
 
-            EngageButtonService.EngageButtonPopStateSignal.Dispatch(_currentEngageButtonState);
+            // a game cleaned up before its set-up ended (its tile pooled by a board rebuild) pushed no state
+            if (_currentEngageButtonState != null) EngageButtonService.EngageButtonPopStateSignal.Dispatch(_currentEngageButtonState);
             _currentEngageButtonState = null;
+        }
+
+        // a live player's game on the board that the player leaves ends before the next board is loaded, whose engage button
+        // state would otherwise be refused under this game's state
+        private void OnGotBackToPlayerBoard(BoardData boardData, List<BuildingUpgradeData> quests)
+        {
+            if (_currentEngageButtonState != null) MediatedMiniGamePiggyBankView.ForceCleanup();
+        }
+
+        private void OnGoToBoardSuccess(RequestGoToBoardData request, ServerResponseGoToBoard response)
+        {
+            if (_currentEngageButtonState != null) MediatedMiniGamePiggyBankView.ForceCleanup();
         }
 
         private void MoveCameraToPositionIfInteractive()

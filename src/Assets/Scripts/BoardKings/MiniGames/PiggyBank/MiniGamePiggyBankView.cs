@@ -277,6 +277,7 @@ namespace BoardKings.MiniGames.PiggyBank
             {
                 _miniGameUI.transform.SetParent(transform, false);
                 _miniGameUI.OnClick -= OnPlayerTapCheck;
+                _idleState.OnUpdate -= UpdateAimSlider;
                 Destroy(_miniGameUI);
                 _miniGameUI = null;
             }
