@@ -117,11 +117,14 @@ namespace BoardKings.Tests
 		}
 
 		// D8: a live player's piggy bank game hides the engage button while it plays; a live player's build rebuilds the board,
-		// whose pooled tiles end that game, and the button comes back: a click on it throws the dice.
-		[Fact]
-		public void ABoardRebuiltDuringALivePlayersPiggyBankGameGivesTheEngageButtonBack()
+		// whose pooled tiles end that game, and the button comes back: a click on it throws the dice. With seed 188 the rebuild comes
+		// before that game's set-up has ended: it hid nothing, and the button keeps its state.
+		[Theory]
+		[InlineData(1)]
+		[InlineData(188)]
+		public void ABoardRebuiltDuringALivePlayersPiggyBankGameGivesTheEngageButtonBack(int seed)
 		{
-			var run = StartWithLivePlayers(1);
+			var run = StartWithLivePlayers(seed);
 			int rebuilds = 0;
 			run.Get<BoardDataLoadedSignal>().AddListener((data, reset, reason) => rebuilds++);
 			bool rebuiltDuringAGame = false;
