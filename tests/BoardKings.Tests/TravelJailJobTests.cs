@@ -341,8 +341,14 @@ namespace BoardKings.Tests
 			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
 			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() == null, 3000);
 
-			run.Frames(250);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null, 3000);
 			RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.TrainStation);
+			// a click while the live player's game hides the engage button is not taken
+			for (int i = 0; i < 20 && !board.IsOwnBoard; i++)
+			{
+				run.Frames(60);
+				if (!board.IsOwnBoard && !run.Get<IPlayerModel>().IsMoving) run.Click(EngageButton);
+			}
 			FramesUntil(run, () => board.IsOwnBoard);
 			Assert.True(playingWhenLeft);
 			int home = run.Log.Count;
