@@ -70,6 +70,16 @@ namespace BoardKings.Tests
 			run.Frames(300);
 			Assert.Equal(60, run.Get<IMissionStateModel>().CurrentLocation);
 			Assert.Equal("8", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
+			// once more: past the first milestone at tile 100
+			run.Get<IAdminModel>().NextMissionQuestSpinResult = (byte)Array.FindIndex(wheel.WheelSlots, slot => slot.Value == 50);
+			run.Click(Panel + "Wheel/SpinButton");
+			WaitFor(run, () => Shown(Panel + "MissionQuestPrize(Clone)/_indicationsCanvas/PrizeResource(Clone)/Amount"));
+			WaitFor(run, () => Text(Panel + "_indicatorController/_indicationText") == "111 / 200 TILES");
+			Assert.Equal(110, run.Get<IMissionStateModel>().CurrentLocation);
+			Assert.Equal("7", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
+			run.Click(Panel + "Wheel/SpinButton");
+			run.Frames(300);
+			Assert.True(run.Get<IMissionStateModel>().CurrentLocation > 110);
 
 			run.Click(Panel + "InfoButton");
 			run.Frames(30);
