@@ -207,7 +207,8 @@ namespace BoardKings.Tests
 		{
 			var run = GameRun.Start(600);
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
-			for (int i = 0; i < 2; i++)
+			// two rolls (a click while the free economy's perks popup shows is not taken)
+			for (int i = 0; i < 10 && run.Get<IPlayerModel>().GetPlayerResourcesClone().Energy > 48; i++)
 			{
 				run.Click("Game/UICanvas/EngageButton");
 				run.Frames(150);
