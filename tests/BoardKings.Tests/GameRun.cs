@@ -63,11 +63,25 @@ namespace BoardKings.Tests
 		}
 
 		// The device (guest) button clicked and main_scene's startup run for the given frames.
-		public static GameRun Start(int frames = 60)
+		public static GameRun Start(int frames = 60, bool perksPopup = true)
 		{
 			var run = Preloader();
 			run.Click(DeviceButton);
 			run.Frames(frames);
+			// the mock's free-economy perks start at the perk timers' first tick, a second of the device's clock after the missions'
+			// login, and their popup takes the player's engagement while it plays (a click on the engage button then is not taken):
+			// a start that reached the board waits until it has played, as a user does (the live players' starts keep their seeded
+			// frames: their tests click again where a game holds the engage button)
+			if (!perksPopup || !run.Logged("Comms: Sending missionslogin")) return run;
+			var timers = run.Get<BoardKings.Services.IPerksTimersService>();
+			for (int i = 0; i < 60 && !timers.ShouldAnyTimerBeVisible(); i++) run.Frames(10);
+			const string popup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/_title";
+			bool shown = Shown(popup);
+			for (int i = 0; i < 60 && timers.ShouldAnyTimerBeVisible() && !(shown && !Shown(popup)); i++)
+			{
+				run.Frames(5);
+				shown |= Shown(popup);
+			}
 			return run;
 		}
 
@@ -83,7 +97,7 @@ namespace BoardKings.Tests
 			livePlayers.UseMock = true;
 			try
 			{
-				return Start(frames);
+				return Start(frames, false);
 			}
 			finally
 			{

@@ -102,7 +102,8 @@ namespace BoardKings.Tests
 		{
 			const string Popup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/";
 			const string TimersPanel = "Game/UICanvas/FreeEconomyTimersPanel/";
-			var run = GameRun.Start(60);
+			var run = GameRun.Preloader();
+			run.Click(DeviceButton);
 			WaitFor(run, () => Shown(Popup + "_title"));
 			Assert.Equal("Surprise Gift", Text(Popup + "_title"));
 			Assert.StartsWith("00:09:", Text(Popup + "Perks/Perk2/Timer"));
