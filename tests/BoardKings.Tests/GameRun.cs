@@ -22,6 +22,8 @@ namespace BoardKings.Tests
 		public const string DeviceButton = "Preloader/PreloaderUI/LoginControls/DeviceButton";
 		// the player that the mock server makes for a guest on this device
 		public const string MockPlayer = "default dana";
+		// the free economy's perks popup, which a perk's start opens
+		public const string PerksPopup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/";
 
 		private static GameRun _current;
 
@@ -75,7 +77,7 @@ namespace BoardKings.Tests
 			if (!perksPopup || !run.Logged("Comms: Sending missionslogin")) return run;
 			var timers = run.Get<BoardKings.Services.IPerksTimersService>();
 			for (int i = 0; i < 60 && !timers.ShouldAnyTimerBeVisible(); i++) run.Frames(10);
-			const string popup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/_title";
+			const string popup = PerksPopup + "_title";
 			bool shown = Shown(popup);
 			for (int i = 0; i < 60 && timers.ShouldAnyTimerBeVisible() && !(shown && !Shown(popup)); i++)
 			{

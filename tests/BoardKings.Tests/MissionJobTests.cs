@@ -65,13 +65,14 @@ namespace BoardKings.Tests
 			Assert.Equal("11 / 200 TILES", Text(Panel + "_indicatorController/_indicationText"));
 			Assert.Equal("9", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
 			// the admin panel's mission wheel choice: the free wheel's highest slot, 50 tiles
-			run.Get<IAdminModel>().NextMissionQuestSpinResult = (byte)Array.FindIndex(wheel.WheelSlots, slot => slot.Value == 50);
+			byte highest = (byte)Array.FindIndex(wheel.WheelSlots, slot => slot.Value == 50);
+			run.Get<IAdminModel>().NextMissionQuestSpinResult = highest;
 			run.Click(Panel + "Wheel/SpinButton");
 			run.Frames(300);
 			Assert.Equal(60, run.Get<IMissionStateModel>().CurrentLocation);
 			Assert.Equal("8", Text(Panel + "Wheel/SpinButton/_missionEnergyBar/_energyText"));
 			// once more: past the first milestone at tile 100
-			run.Get<IAdminModel>().NextMissionQuestSpinResult = (byte)Array.FindIndex(wheel.WheelSlots, slot => slot.Value == 50);
+			run.Get<IAdminModel>().NextMissionQuestSpinResult = highest;
 			run.Click(Panel + "Wheel/SpinButton");
 			WaitFor(run, () => Shown(Panel + "MissionQuestPrize(Clone)/_indicationsCanvas/PrizeResource(Clone)/Amount"));
 			WaitFor(run, () => Text(Panel + "_indicatorController/_indicationText") == "111 / 200 TILES");
@@ -100,14 +101,13 @@ namespace BoardKings.Tests
 		[Fact]
 		public void TheFreeEconomysPerksShowFromTheStart()
 		{
-			const string Popup = "Game/UICanvas/FreeEconomyPerksLoader/PopupFreeEconomyPerks(Clone)/";
 			const string TimersPanel = "Game/UICanvas/FreeEconomyTimersPanel/";
 			var run = GameRun.Preloader();
 			run.Click(DeviceButton);
-			WaitFor(run, () => Shown(Popup + "_title"));
-			Assert.Equal("Surprise Gift", Text(Popup + "_title"));
-			Assert.StartsWith("00:09:", Text(Popup + "Perks/Perk2/Timer"));
-			WaitFor(run, () => !Shown(Popup + "_title"));
+			WaitFor(run, () => Shown(PerksPopup + "_title"));
+			Assert.Equal("Surprise Gift", Text(PerksPopup + "_title"));
+			Assert.StartsWith("00:09:", Text(PerksPopup + "Perks/Perk2/Timer"));
+			WaitFor(run, () => !Shown(PerksPopup + "_title"));
 
 			Assert.True(run.Get<IPerksTimersService>().ShouldAnyTimerBeVisible());
 			run.Click(PerksTimerButton);

@@ -335,13 +335,14 @@ namespace BoardKings.Tests
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
 			var board = run.Get<IBoardModel>();
+			Func<bool> playing = () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null;
 			bool playingWhenLeft = false;
-			run.Get<BoardKings.Player.Signals.GotBackToPlayerBoardSignal>().AddListener((data, quests) => playingWhenLeft = UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null);
+			run.Get<BoardKings.Player.Signals.GotBackToPlayerBoardSignal>().AddListener((data, quests) => playingWhenLeft = playing());
 			RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.PiggyBank);
 			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
-			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() == null, 3000);
+			FramesUntil(run, () => !playing(), 3000);
 
-			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null, 3000);
+			FramesUntil(run, playing, 3000);
 			RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.TrainStation);
 			// a click while the live player's game hides the engage button is not taken
 			for (int i = 0; i < 20 && !board.IsOwnBoard; i++)
