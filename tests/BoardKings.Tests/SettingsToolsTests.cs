@@ -199,9 +199,9 @@ namespace BoardKings.Tests
 			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
 		}
 
-		// G5, set resources: after two rolls, the admin panel's coins field and Set button send automation/setplayerstate; the mock
-		// saves the coins and the HUD shows them (the resources model gives the player model, which the main panel reads, only the
-		// resources that the set changes): the rolls, gems and cash stay as they were.
+		// G5, set resources: after two rolls, the admin panel opens with the bar's rolls; its coins field, the rolls it had at the
+		// start (50) and Set send automation/setplayerstate; the mock saves them and the HUD shows them (the resources model gives
+		// the player's current resources, which the main panel shows): the gems and cash stay as they were.
 		[Fact]
 		public void AdminPanelSetsTheCoins()
 		{
@@ -216,7 +216,9 @@ namespace BoardKings.Tests
 			var resources = run.Get<IPlayerModel>().GetPlayerResourcesClone();
 			run.Click("Game/UICanvas/MainPanel/Coins");
 			run.Frames(5);
+			Assert.Equal("48", GameObject.Find(Admin + "/CoinsPanel/Rolls").GetComponent<InputField>().text);
 			run.Type(Admin + "/CoinsPanel/Coins", "777");
+			run.Type(Admin + "/CoinsPanel/Rolls", "50");
 			run.Click(Admin + "/CoinsPanel/SetButton");
 			const string coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
 			for (int i = 0; i < 30 && GameObject.Find(coins).GetComponent<Text>().text != "777"; i++) run.Frames(10);
@@ -224,8 +226,8 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending automation/setplayerstate"));
 			Assert.Equal("777", GameObject.Find(coins).GetComponent<Text>().text);
 			Assert.Equal(777, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.Keys);
-			Assert.Equal(new BKResource { Cash = resources.Cash, Keys = 777, PremiumCurrency = resources.PremiumCurrency, Energy = resources.Energy }, run.Get<IPlayerModel>().GetPlayerResourcesClone());
-			Assert.Equal("48/50", GameObject.Find("Game/UICanvas/EngageButton/Rolls/_barText").GetComponent<Text>().text);
+			Assert.Equal(new BKResource { Cash = resources.Cash, Keys = 777, PremiumCurrency = resources.PremiumCurrency, Energy = 50 }, run.Get<IPlayerModel>().GetPlayerResourcesClone());
+			Assert.Equal("FULL", GameObject.Find("Game/UICanvas/EngageButton/Rolls/_barText").GetComponent<Text>().text);
 		}
 	}
 }

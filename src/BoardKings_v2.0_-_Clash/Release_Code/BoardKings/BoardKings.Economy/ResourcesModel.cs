@@ -24,7 +24,7 @@ namespace BoardKings.Economy
 
 		[Inject] public PlayerResourcesVisualUpdateSignal PlayerResourcesVisualUpdateSignal { get; private set; }
 
-		// the main panel reads the player model's resources: it keeps each change of these
+		// the player's current resources, which the main panel shows: these give them and keep each change of them
 		[Inject] public IPlayerModel PlayerModel { get; private set; }
 
 		#endregion
@@ -33,11 +33,11 @@ namespace BoardKings.Economy
 
 		public bool LockVisualUpdate { get; set; }
 
-		public long Keys { get { return _displayedResources.Keys; } }
+		public long Keys { get { return PlayerModel.Keys; } }
 
-		public int PremiumCurrency { get { return _displayedResources.PremiumCurrency; } }
+		public int PremiumCurrency { get { return PlayerModel.PremiumCurrency; } }
 
-		public int Energy { get { return _displayedResources.Energy; } }
+		public int Energy { get { return PlayerModel.Energy; } }
 
 		public long RealKeys { get { return _isUpdating ? _lastFullResources.Keys : Keys; } }
 
@@ -85,12 +85,12 @@ namespace BoardKings.Economy
 
 		public BKResource GetPlayerResourcesClone()
 		{
-			return _displayedResources.Clone();
+			return PlayerModel.GetPlayerResourcesClone();
 		}
 
 		public BKResource GetRealPlayerResourcesClone()
 		{
-			return _isUpdating ? _lastFullResources.Clone() : _displayedResources.Clone();
+			return _isUpdating ? _lastFullResources.Clone() : GetPlayerResourcesClone();
 		}
 
 		public void StartUpdatingResourcesContinuously(BKResource currentResources)
@@ -163,7 +163,7 @@ namespace BoardKings.Economy
 
 		public bool CanPlayerAffordResource(BKResource price)
 		{
-			return _displayedResources.CanAfford(price);
+			return PlayerModel.CanPlayerAffordResource(price);
 		}
 
 		public void StopUpdatingResourcesContinuously(bool notify)
