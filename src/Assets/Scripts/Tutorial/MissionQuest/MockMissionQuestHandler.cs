@@ -46,7 +46,7 @@ namespace BoardKings.Tutorial {
                 }
 
                 if (!missionWheelTimers.IsNullOrEmpty()) {
-                    perksTimersData = new PerksTimersSettings {InGameTimers = perksTimers};
+                    perksTimersData = new PerksTimersSettings {InGameTimers = perksTimers, SecondsToCountUntilTimerEnds = configurationManager.PerksTimersSettings.SecondsToCountUntilTimerEnds};
                     missionConfiguration.PathWheel = missionWheelTimers[0].DefaultPathWheel;
                     missionConfiguration.BossWheel = missionWheelTimers[0].DefaultBossWheel;
                 }
