@@ -109,10 +109,10 @@ namespace BoardKings.Economy
 			}
 			else
 			{
-				// the player model takes only what differs from these (a caller fills what it does not change from these)
-				if (resources.Keys != Keys) PlayerModel.Keys = resources.Keys;
-				if (resources.PremiumCurrency != PremiumCurrency) PlayerModel.PremiumCurrency = resources.PremiumCurrency;
-				if (resources.Energy != Energy) PlayerModel.Energy = resources.Energy;
+				// the player model takes the coins, gems and rolls (its cash stays: the admin panel's set gives none)
+				PlayerModel.Keys = resources.Keys;
+				PlayerModel.PremiumCurrency = resources.PremiumCurrency;
+				PlayerModel.Energy = resources.Energy;
 				SetFullResourcesImmediate(resources, true);
 			}
 
