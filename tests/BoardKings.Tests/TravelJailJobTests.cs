@@ -147,7 +147,9 @@ namespace BoardKings.Tests
 			run.Click(EngageButton);
 			FramesUntil(run, () => Building(run, BuildingType.Police)(player.CurrentOnBoardIndex) && !player.IsMoving);
 			run.Frames(200);
-			if (spend) run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.BuildingQuestView>().transform) + "/BuyButton");
+			// spend: a bubble that takes all the coins and gems for the rest (the mock's prices are random: one bought with coins alone,
+			// or at its sale, can leave more coins than the fine)
+			if (spend) run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.Quests.CanAlmostAffordBuildingQuestView>().transform) + "/BuyButton");
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
