@@ -210,7 +210,7 @@ public class ToolManagerPlayer : MonoBehaviour
     {
         if(_fx!=null)
         {
-            GameObject fx=  Instantiate(_fx, transform.position + Vector3.up * 0.1f, Quaternion.identity);
+            GameObject fx=  Instantiate(_fx, Jumper.position + Vector3.up * 0.1f, Quaternion.identity);
 
             Destroy(fx, 2);
         }
