@@ -473,7 +473,6 @@ namespace BoardKings.Analytics {
                 SessionLength = sessionLength,
                 VideoOfferComplete = SessionStatistics.VideoOffersCompleted,
                 VideoOfferRequested = SessionStatistics.VideoOffersRequested,
-                VideoOfferAvailable = SessionStatistics.VideoOffersCompleted,
                 CoinsUsedInSession = SessionStatistics.TotalUsed.Keys,
                 CashUsedInSession = SessionStatistics.TotalUsed.Cash,
                 GemsUsedInSession = SessionStatistics.TotalUsed.PremiumCurrency,
