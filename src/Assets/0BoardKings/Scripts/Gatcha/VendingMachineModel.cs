@@ -85,6 +85,7 @@ namespace BoardKings.Gatcha
             }
 
             BKResource finalPrice;
+            bool usedFirstBoxPrice = this.IsGatchaFirstBoxState;
             if (this.IsGatchaFirstBoxState)
             {
                 finalPrice = this.FirstBoxStatePrice;
@@ -120,6 +121,15 @@ namespace BoardKings.Gatcha
             }).Catch(exception =>
             {
                 BkLoggingService.Log("gatcha buy error " + exception, LogLevelType.Error);
+                if (!finalPrice.IsZero)
+                {
+                    this.PlayerModel.ModifyResources(finalPrice);
+                }
+                if (usedFirstBoxPrice)
+                {
+                    this.IsGatchaFirstBoxState = true;
+                }
+                throw exception;
             });
         }
 
