@@ -44,7 +44,8 @@ namespace BoardKings.Quests
 
     protected override bool CanAffordUpgrade(BuildingUpgradeData upgradeData)
     {
-      return ResourcesModel.CanPlayerAffordResource( upgradeData.ReleaseOccupiedWithGems.Value );
+      return upgradeData.ReleaseOccupiedWithGems.HasValue
+        && ResourcesModel.CanPlayerAffordResource( upgradeData.ReleaseOccupiedWithGems.Value );
     }
 
     #endregion
