@@ -21,8 +21,8 @@ namespace BoardKings.GUI.Trial.Tournament.Effects
             controlClone.ApplyObjectToAllBodies(itemBodyPrefab);
             _animatedPrefab = controlClone;
             
-            // removing cloned game object
-            Destroy(controlClone.gameObject);
+            // keeping cloned game object as template for later instantiations
+            controlClone.gameObject.SetActive(false);
         }
     }
 }
