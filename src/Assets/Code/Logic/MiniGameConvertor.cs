@@ -106,6 +106,7 @@ namespace MiniGames
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnInputResulRecived, MiniGameMainEventType.OnInputRecived.ToString()));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnLowResalt, MiniGameMainEventType.OnLowResult.ToString()));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnHighResalt, MiniGameMainEventType.OnHighResult.ToString()));
+            dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnNonFatalHit, "OnNonFatalHit"));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnFatalHit, MiniGameMainEventType.OnFatalHit.ToString()));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnGameTargetReached, MiniGameMainEventType.OnGameTrargetReached.ToString()));
             dataOut.ScenariosMain.Add(ConvertFromExportedScenario(data.Connections.ScenarioOnCollect, MiniGameMainEventType.OnCollectReward.ToString()));
