@@ -74,6 +74,11 @@ namespace MideRel.Textures
         {
             var coroutine = new JellyCoroutine<TextureLoadData>(GetTexture(textureURL, timeoutSeconds, fallbackTexture, loadFromWebIfNotCachced));
             yield return coroutine;
+            if (coroutine.Exception != null)
+            {
+                yield return new TextureLoadDataWithIdentifier(identifier, false, fallbackTexture);
+                yield break;
+            }
             yield return new TextureLoadDataWithIdentifier(identifier, coroutine.Value.DidLoad, coroutine.Value.Texture);
         }
 
@@ -229,7 +234,13 @@ namespace MideRel.Textures
                 return null;
             }
 
-            return Convert.ToDateTime(key);
+            DateTime cacheDate;
+            if (!DateTime.TryParse(key, out cacheDate))
+            {
+                return null;
+            }
+
+            return cacheDate;
         }
 
         private static string GetFilePlayerPrefsKey(string textureURL)
