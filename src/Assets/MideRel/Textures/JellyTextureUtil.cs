@@ -73,14 +73,16 @@ namespace MideRel.Textures
                     yield break;
                 }
 
-                if (!string.IsNullOrEmpty(textureGetter.error) || (textureGetter.texture.width == 8 && textureGetter.texture.height == 8))
+                var texture = string.IsNullOrEmpty(textureGetter.error) ? textureGetter.texture : null;
+                if (texture == null || (texture.width == 8 && texture.height == 8))
                 {
+                    if (texture != null) Object.Destroy(texture);
                     JalsaVio.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
                     yield return new TextureLoadData(false, fallbackTexture);
                     yield break;
                 }
 
-                yield return new TextureLoadData(true, textureGetter.texture);
+                yield return new TextureLoadData(true, texture);
             }
         }
     }
