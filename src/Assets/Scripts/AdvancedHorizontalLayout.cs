@@ -57,10 +57,9 @@ namespace BoardKings.Utils.GUI
 			}
 
 			RectTransform currentRow = _container;
-			if(_rows.Count == 0 && _hasRows)
+			if(_hasRows)
 			{
-				CreateRow();
-				currentRow = _rows[0];
+				currentRow = GetRow(0);
 			}
 
 			var connectors = new List<RectTransform>();
@@ -81,7 +80,7 @@ namespace BoardKings.Utils.GUI
 				var item = items[i];
 
 				var itemSize = item.CachedTransform.sizeDelta.x;
-				if(i > 0)
+				if(i > 0 && i - 1 < connectors.Count)
 				{
 					itemSize += connectors[i - 1].sizeDelta.x;
 				}
@@ -96,7 +95,7 @@ namespace BoardKings.Utils.GUI
 					currentRow.gameObject.SetActive(true);
 				}
 
-				if(i > 0)
+				if(i > 0 && i - 1 < connectors.Count)
 				{
 					RectTransform connector = connectors[i - 1];
 					connector.anchoredPosition = new Vector2(local_pos_x, 0f);
@@ -187,6 +186,14 @@ namespace BoardKings.Utils.GUI
 			for(int i = 0; i < _rows.Count; ++i)
 			{
 				_rows[i].gameObject.SetActive(false);
+			}
+			for(int i = 0; i < _items.Count; ++i)
+			{
+				_items[i].gameObject.SetActive(false);
+			}
+			for(int i = 0; i < _connectors.Count; ++i)
+			{
+				_connectors[i].gameObject.SetActive(false);
 			}
 		}
 
