@@ -39,6 +39,7 @@ namespace BoardKings.Board.Services
             if (_collectibleTileService.QuestCollectibleTiles == null)
             {
                 _showHideCallback.SafeInvoke(_layoutCollectibleTiles, false);
+                _layoutCollectibleTiles = new List<int>();
                 return;
             }
 
