@@ -276,6 +276,7 @@ namespace BoardKings.External.Facebook
             if (!ConnectivityService.IsInternetReachable)
             {
                 ConnectivityService.ShowNoConnection(true);
+                ClearLogin();
                 return;
             }
 
@@ -303,6 +304,7 @@ namespace BoardKings.External.Facebook
 
         private void CachePlayers()
         {
+            _playingFriends.Clear();
             var bNoFriends = this.UserData == null || this.UserData.PlayingFriends == null || this.UserData.PlayingFriends.Friends.IsNullOrEmpty();
             if (bNoFriends)
             {
