@@ -34,7 +34,7 @@ namespace BoardKings.FeatureBunnies
 		[PostConstruct]
 		public void Initialize()
 		{
-			_firstTime = StickerBookService.WasStorytellerSeenInThisAlbum;
+			_firstTime = !StickerBookService.WasStorytellerSeenInThisAlbum;
 			StickerBookService.ShowStoryteller.AddOnce(OnInitialize);
 		}
 
