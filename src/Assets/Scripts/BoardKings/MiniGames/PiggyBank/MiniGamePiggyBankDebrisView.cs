@@ -68,8 +68,7 @@ namespace BoardKings.MiniGames.PiggyBank
             
             for (var i = 0; i < returnBursts.Length; i++)
             {
-                returnBursts[i].minCount = originalBursts[i].minCount;
-                returnBursts[i].maxCount = originalBursts[i].maxCount;
+                returnBursts[i] = originalBursts[i];
             }
             
             return returnBursts;
