@@ -144,6 +144,7 @@ namespace BoardKings.MiniGames.PiggyBank
                     };
                 ShowResourceChangeIndicatorSignal.Dispatch(indicatorContext);
                 PlayerModel.ModifyResources(_lastResponse.PiggyBankStealGainResources);
+                _lastResponse = null;
             }
             yield return null;
         }
