@@ -278,7 +278,7 @@ namespace BoardKings.MiniGames.PiggyBank
                 _miniGameUI.transform.SetParent(transform, false);
                 _miniGameUI.OnClick -= OnPlayerTapCheck;
                 _idleState.OnUpdate -= UpdateAimSlider;
-                Destroy(_miniGameUI);
+                Destroy(_miniGameUI.gameObject);
                 _miniGameUI = null;
             }
 
