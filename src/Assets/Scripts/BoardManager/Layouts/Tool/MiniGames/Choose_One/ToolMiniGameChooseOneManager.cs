@@ -465,12 +465,13 @@ namespace BoardKings.Layouts.Tool.MiniGames
 
         private IEnumerator ThrowSelected()
         {
-            _flyingObject = _selectedItem.TryGetInnerObject().transform;
+            var innerObject = _selectedItem.TryGetInnerObject();
+            _flyingObject = innerObject != null ? innerObject.transform : null;
             global::MiniGames.MiniGameFlyData flyData = _connections.ChooseOneData.FlyData;
             print("Throw Selected");
             print("flyData.CanFly = " + flyData.CanFly);
-            print("flyData.Target = " + flyData.Target.name);
-            print("flyingObject = " + _flyingObject.name);
+            print("flyData.Target = " + (flyData.Target != null ? flyData.Target.name : "null"));
+            print("flyingObject = " + (_flyingObject != null ? _flyingObject.name : "null"));
             if (flyData.CanFly && flyData.Target != null && _flyingObject != null)
             {
                 print("Throw Selected");
