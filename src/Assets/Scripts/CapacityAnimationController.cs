@@ -64,7 +64,12 @@ namespace BoardKings.Utils.GUI
                 var routine = StartCoroutine(ScaleIt(image));
                 _runningRoutines.Add(routine);
             }
-            return _currentPlayPromise;
+            var promise = _currentPlayPromise;
+            if (additionCount <= 0)
+            {
+                ResolvePlay(true);
+            }
+            return promise;
         }
 
         private void SetSprite(Image prefabImage, Sprite baseTargetImage)
