@@ -72,7 +72,7 @@ namespace BoardKings.Building
                 
                 // Return building
                 loadedBuilding.CleanUp();
-            });
+            }).Catch(ex => result.Reject(ex));
             
             return result;
         }
