@@ -41,6 +41,10 @@ namespace BoardKings.GUI.Base
             if (_profileImage != null)
             {
                 _profileImage.sprite = defaultAvatarSprite;
+                if (_profilePictureLoader != null)
+                {
+                    _profilePictureLoader.UpdateSprite = null;
+                }
                 _profilePictureLoader = loader;
                 _profilePictureLoader.UpdateSprite = UpdateSprite;
             }
