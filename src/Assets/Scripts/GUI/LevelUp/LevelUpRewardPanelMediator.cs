@@ -196,6 +196,10 @@ namespace BoardKings.GUI.LevelUp
                                      .Catch(ex =>
                                      {
                                          OnPerkSequenceFinished(responsePerk, selectedPerk);
+                                         if (responsePerk == null)
+                                         {
+                                             _signalContext.CallbackPromise.Resolve();
+                                         }
                                      });
         }
 
