@@ -34,6 +34,15 @@ namespace BoardKings.Utils.GUI
 			if (!this.gameObject.activeInHierarchy || !_animatedTransform.gameObject.activeInHierarchy)
 				return;
 
+			if (_positionTween != null)
+			{
+				_positionTween.Kill();
+				_positionTween = null;
+			}
+
+			if (_originPoint != null)
+				_animatedTransform.anchoredPosition = _originPoint.Value;
+
 			_maskImage.enabled = true;
 			_originPoint = _animatedTransform.anchoredPosition;
 
