@@ -52,10 +52,12 @@ namespace BoardKings.GUI.MissionQuest
 
             _dotImage.color = bundle.WheelBackgroundColor;
             _visualConfiguration = bundle.VisualConfiguration;
+            _slotVisualConfigurationsMap.Clear();
         }
 
         public void UpdateVisualConfiguration(WheelSliceVisualConfiguration[] visualConfiguration)
         {
+            _slotVisualConfigurationsMap.Clear();
             _visualConfiguration = visualConfiguration;    
         }
 
