@@ -50,6 +50,7 @@ namespace BoardKings.GUI.Popup
 		public void SetInteractable(bool isInteractable)
 		{
 			enabled = isInteractable;
+			CacheComponentsIfNeeded();
 			_button.interactable = isInteractable;
 		}
 
