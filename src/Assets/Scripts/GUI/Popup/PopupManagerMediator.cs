@@ -105,14 +105,14 @@ namespace BoardKings.GUI.Popup
             var popupView = MediatedPopupManagerView.LoadPopup(showPopupData.PopupType, showPopupData.PopupPriority, showPopupData.TriggerName);
 			popupView.Context = showPopupData.Context;
 		    BackManager.RegisterBack(popupView, popupView.BackForExit ? popupView.PressedBack : (Action)null, popupView.BackForExit);
-		    popupView.RegisterOnClose(()=>BackManager.UnregisterBack(popupView));
+		    popupView.RegisterOnClose(Once(()=>BackManager.UnregisterBack(popupView)));
 		    HandleCloseContext(popupView);
-		    popupView.RegisterOnClose(showPopupData.OnShowFinishedSignal.Dispatch);
+		    popupView.RegisterOnClose(Once(showPopupData.OnShowFinishedSignal.Dispatch));
 		}
 
 		private void HandleCloseContext(PopupView popupView)
 		{
-			popupView.RegisterOnClose(() =>
+			popupView.RegisterOnClose(Once(() =>
 			{
 				var context = popupView.Context as ClosePopupContext;
 				if (context != null)
@@ -120,7 +120,21 @@ namespace BoardKings.GUI.Popup
 					context.ClosedPromise.Dispatch();
 				}
 				HidePopupSignal.Dispatch();
-			});
+			}));
+		}
+
+		private static Action Once(Action action)
+		{
+			var done = false;
+			return () =>
+			{
+				if (done)
+				{
+					return;
+				}
+				done = true;
+				action();
+			};
 		}
 
 		public void DisablePopup(PopupType popup)
