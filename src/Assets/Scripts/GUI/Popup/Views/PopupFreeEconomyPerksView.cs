@@ -136,6 +136,7 @@ namespace BoardKings.GUI.Popup
 
 		private void PopulateSmallUi(Dictionary<PerkTimerType, long> perkTimers)
 		{
+			_timers.Clear();
 			if (perkTimers.Count <= 1)
 			{
 				return;
