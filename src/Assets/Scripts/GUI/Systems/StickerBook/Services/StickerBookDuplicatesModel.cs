@@ -160,6 +160,7 @@ namespace StickerSystem.Services
 
             var usedStickers = new Dictionary<string, int>();
             var usedStars = 0;
+            StickerDefinition lastSkippedSticker = null;
             for (var i = 0; i < stickers.Count; i++)
             {
                 var sticker = stickers[i];
@@ -177,9 +178,15 @@ namespace StickerSystem.Services
                     remainingStarsToFill -= starsSticker;
                     usedStars += starsSticker;
                 }
+                else if (remainingStarsToFill > 0)
+                {
+                    lastSkippedSticker = sticker;
+                }
 
                 if (i == stickers.Count - 1 && remainingStarsToFill > 0)
                 {
+                    id = lastSkippedSticker.StickerId;
+                    starsSticker = lastSkippedSticker.Rarity.ToLevel();
                     if (!usedStickers.ContainsKey(id))
                     {
                         usedStickers[id] = 0;
