@@ -46,6 +46,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 
         private void OnResponse(WebResponse<string> response)
         {
+            int retriesBefore = _currentRetries;
 			try
 			{
 				if (response.IsSuccess)
@@ -64,7 +65,8 @@ namespace BoardKings.Game.StartupSequence.Commands
 			}
 			finally
             {
-				Release();
+				if (_currentRetries == retriesBefore)
+					Release();
 			}			
         }
 
