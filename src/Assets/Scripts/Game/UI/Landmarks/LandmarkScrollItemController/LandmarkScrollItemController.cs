@@ -149,6 +149,8 @@ namespace BoardKings.Landmarks.UI
 
         private float _defaultButtonsYPosition;
 
+        private Coroutine _buildingTweenCoroutine;
+
         #endregion Private Fields
 
 
@@ -372,10 +374,11 @@ namespace BoardKings.Landmarks.UI
             {
                 return;
             }
+            var requestingModel = _itemModel;
             spritePromise.Then(landmark =>
             {
                 //We destroy the game object before the promise comes back sometimes
-                if (this.IsNull() || landmark == null || landmark.GameObject == null)
+                if (this.IsNull() || _itemModel == null || _itemModel != requestingModel || landmark == null || landmark.GameObject == null)
                 {
                     return;
                 }
@@ -494,7 +497,11 @@ namespace BoardKings.Landmarks.UI
 
         private void StartBuildingTween()
         {
-            StartCoroutine(BuildingStartTween());
+            if (_buildingTweenCoroutine != null)
+            {
+                StopCoroutine(_buildingTweenCoroutine);
+            }
+            _buildingTweenCoroutine = StartCoroutine(BuildingStartTween());
         }
 
         private IEnumerator BuildingStartTween()
@@ -531,7 +538,11 @@ namespace BoardKings.Landmarks.UI
 
         private void StopBuildingTween()
         {
-            StartCoroutine(BuildingStopTween());
+            if (_buildingTweenCoroutine != null)
+            {
+                StopCoroutine(_buildingTweenCoroutine);
+            }
+            _buildingTweenCoroutine = StartCoroutine(BuildingStopTween());
         }
 
         private IEnumerator BuildingStopTween()
