@@ -178,6 +178,7 @@ namespace BoardKings.GUI.StickerBook.Duplicates
 		{
 			var duplicatesPages = new StickerDuplicatesScrollItemController[pages.Count];
 			var position = Vector2.zero;
+			_screenSize = Vector2.zero;
 			for (int i = 0; i < pages.Count; i++)
 			{
 				var go = Instantiate(_genericItem, _itemRoot);
