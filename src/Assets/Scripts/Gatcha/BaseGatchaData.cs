@@ -44,6 +44,7 @@ namespace BoardKings.Gatcha
 			
 			copy.BoxType = BoxType;
             copy.SkinVariation = SkinVariation;
+            copy.IsPersonalized = IsPersonalized;
 			copy.Price = Price;
 			copy.BuyToken = BuyToken;
 
