@@ -17,6 +17,8 @@ namespace BoardKings.GUI.Utils
 
         private Coroutine _slideRoutine;
 
+        private Promise _slidePromise;
+
         public float GetValue()
         {
             return _targetValue;
@@ -28,6 +30,9 @@ namespace BoardKings.GUI.Utils
             {
                 StopCoroutine(_slideRoutine);
                 _slideRoutine = null;
+                var pendingPromise = _slidePromise;
+                _slidePromise = null;
+                pendingPromise?.Resolve();
             }
 
             _targetValue = value;
@@ -39,6 +44,7 @@ namespace BoardKings.GUI.Utils
             }
 
             var finishPromise = new Promise();
+            _slidePromise = finishPromise;
             _slideRoutine = StartCoroutine(SlideRoutine(finishPromise));
 
             return finishPromise;
@@ -58,6 +64,7 @@ namespace BoardKings.GUI.Utils
 
             _slider.value = _targetValue;
             _slideRoutine = null;
+            _slidePromise = null;
             finishPromise.Resolve();
         }
     }
