@@ -47,8 +47,9 @@ namespace BoardKings.Utils.Animation
 
             InitFaces(frontFaceContent, backFaceContent, flipDirection);
 
-            flipPromise = ScaleXTo(objectTransform, startXScale, 0);
-            flipPromise
+            flipPromise = new Promise();
+            var resultPromise = flipPromise;
+            ScaleXTo(objectTransform, startXScale, 0)
                 .Then(() =>
                 {
                     SwitchContent(frontFaceContent, backFaceContent, flipDirection);
@@ -56,7 +57,7 @@ namespace BoardKings.Utils.Animation
                 }).Finally(() =>
                 {
                     _gameObjectsCurrentlyFlipping.Remove(objectToFlip);
-                });
+                }).Then(() => resultPromise.Resolve());
 
             _gameObjectsCurrentlyFlipping.Add(objectToFlip, flipPromise);
 
