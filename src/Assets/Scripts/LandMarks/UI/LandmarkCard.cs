@@ -85,7 +85,7 @@ namespace BoardKings.Landmarks.UI
             Color landmarkImageColor = _landmarkImage.color;
             Color landmarkBgColor = _landmarkBG.color;
 
-            landmarkImageColor.a = _landmarkBackgroundAlpha;
+            landmarkImageColor.a = _landmarkImageAlpha;
             _landmarkImage.color = landmarkImageColor;
             landmarkBgColor.a = _landmarkBackgroundAlpha;
             _landmarkInfoBG.color = landmarkBgColor;
