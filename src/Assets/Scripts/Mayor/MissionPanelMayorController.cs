@@ -65,6 +65,10 @@ namespace BoardKings.MissionPanel.Mayor
         {
             _mayorData = GetMayorData();
             HideAllMessages();
+            if (_mayorData == null)
+            {
+                return;
+            }
             
             BaseMayorMessage mayorMessage = GetMessageController();
             mayorMessage.gameObject.SafeSetActive(true);
