@@ -134,7 +134,9 @@ namespace BoardKings.EngageButton {
                 }
             }
 
-            _logginService.Log(string.Format(NO_STATE_ERROR, visualType), LogLevelType.Error);
+            if (_logginService != null) {
+                _logginService.Log(string.Format(NO_STATE_ERROR, visualType), LogLevelType.Error);
+            }
             return _visualButtonStates[0];
         }
     }
