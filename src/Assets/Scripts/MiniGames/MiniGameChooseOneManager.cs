@@ -53,10 +53,14 @@ public class MiniGameChooseOneManager : MonoBehaviour
     {
 
         ShuffleResalts();
+        _isInputSucces = false;
         SetItemsInputLock(false);
         yield return StartCoroutine(ShowAll());
 
-        yield return StartCoroutine(WaitTillInputSucces());
+        while (_isInputSucces == false)
+        {
+            yield return null;
+        }
 
         yield return StartCoroutine(OnSelectPlayScenario());
 
@@ -286,7 +290,8 @@ public class MiniGameChooseOneManager : MonoBehaviour
     Transform flyingObjectStartParent;
     IEnumerator ThrowSelected()
     {
-        flyingObject = _selectedItem.TryGetInnerObject().transform;
+        var innerObject = _selectedItem.TryGetInnerObject();
+        flyingObject = innerObject != null ? innerObject.transform : null;
        var flyData = _data.FlyData;
 
         print("Throw Selected");
