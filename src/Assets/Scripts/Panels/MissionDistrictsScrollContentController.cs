@@ -115,6 +115,7 @@ namespace BoardKings.MissionPanel
             {
                 _currentDistrictType = controller.DistrictType;
                 itemIndex = controller.ItemIndex;
+                _selectedIndex = itemIndex;
                 controller.Refresh();
                 FocusedItemChanged.Dispatch(_currentDistrictType);
             }
