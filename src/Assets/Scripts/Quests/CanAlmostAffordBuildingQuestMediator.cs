@@ -53,6 +53,11 @@ namespace BoardKings.Quests
 
         private void OnPlayerdataChanged()
         {
+            if (MediatedBuildingQuestView.QuestData == null)
+            {
+                return;
+            }
+
             RecalculatePrice();
         }
 
