@@ -157,7 +157,7 @@ namespace BoardKings.Services
 
             foreach (var timerType in perkTimersType)
             {
-                var timerData = PerksTimersModel.PerksTimersSettings.ActiveInGameTimers[timerType];
+                PerksTimersModel.PerksTimersSettings.ActiveInGameTimers.TryGetValue(timerType, out var timerData);
 
                 if (timerData == null)
                 {
@@ -182,7 +182,7 @@ namespace BoardKings.Services
 
         private bool ShouldPerkPopupBeShown(PerkTimerType perkTimerType)
         {
-            var timerData = PerksTimersModel.PerksTimersSettings.ActiveInGameTimers[perkTimerType];
+            PerksTimersModel.PerksTimersSettings.ActiveInGameTimers.TryGetValue(perkTimerType, out var timerData);
 
             if (timerData == null)
             {
