@@ -101,8 +101,8 @@ namespace BoardKings.StickerSystem
             }
 
             giftTr.SetParent(parent, true);
-            giftTr.DOLocalMoveY(position.x, .5f).SetEase(_tweenEaseCurve);
-            giftTr.DOLocalMoveX(position.y, .5f);
+            giftTr.DOLocalMoveY(position.y, .5f).SetEase(_tweenEaseCurve);
+            giftTr.DOLocalMoveX(position.x, .5f);
             giftTr.DOScale(1f, .4f).onComplete = () =>
             {
                 promise.Resolve();
