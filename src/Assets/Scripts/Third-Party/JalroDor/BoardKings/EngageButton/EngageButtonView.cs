@@ -85,6 +85,7 @@ namespace BoardKings.EngageButton
             }
             set
             {
+                _visualsContainer.SetActive(value);
                 _buttonBar.gameObject.SetActive(value);
             }
         }
