@@ -47,7 +47,6 @@ namespace BoardKings.VideoReward.Commands
                 BKCardDeckService.PlayVideoCardHidingAnimation()
                     .Then(() => { Fail(); });
                 ReportAnalytics(null, null);
-                Fail();
                 return;
             }
 
