@@ -195,12 +195,12 @@ namespace BoardKings.GameCamera
 				if (_currentState == CameraStateType.Idle)
 				{
 					ChangeState( CameraStateType.LockedToPosition );
-					_userInteractionEnabled = isEnabled;
 				}
 				else
 				{
 					// Wait until after the current state resolves to reset camera control
 				}
+				_userInteractionEnabled = isEnabled;
 			}
 		}
 
@@ -211,7 +211,7 @@ namespace BoardKings.GameCamera
 
 		void OnCameraDefaulted()
 		{
-			ChangeState(CameraStateType.Idle);
+			ChangeState(_userInteractionEnabled ? CameraStateType.Idle : CameraStateType.LockedToPosition);
 			this.GameCameraService.ResetCameraToDefaultFinished.Dispatch();
 		}
 
