@@ -48,7 +48,7 @@ namespace BoardKings.GameCamera
 		private IEnumerator InstantiateShake(CameraShakeData shakeData) {
 			yield return new WaitForSeconds(shakeData.Delay);
 
-			if (_isShaking){
+			while (_isShaking){
 				yield return null;
 			}
 
