@@ -20,6 +20,13 @@ namespace BoardKings.Steal.Commands
 
             IPromise<ServerResponseSteal> findStealPromise = GameServerMediatorService.RequestStealFromKing(StealContext.SelectedIndex);
             findStealPromise.Then(OnStealResponse);
+            findStealPromise.Fail(OnStealFailed);
+        }
+
+        private void OnStealFailed(System.Exception exception)
+        {
+            Fail();
+            Release();
         }
 
         private void OnStealResponse(ServerResponseSteal response)
