@@ -104,8 +104,13 @@ namespace BoardKings.Inventory
             _instantiatedBox.transform.SetParent(_boxRoot, false);
             _instantiatedBox.transform.localPosition = Vector3.zero;
             _instantiatedBox.transform.localRotation = Quaternion.identity;
-            _currentAnimator = gameObject.AddComponent<Animator>();
+            _currentAnimator = gameObject.GetComponent<Animator>();
+            if (_currentAnimator == null)
+            {
+                _currentAnimator = gameObject.AddComponent<Animator>();
+            }
             _currentAnimator.runtimeAnimatorController = _animationController;
+            _currentAnimator.Rebind();
         }
 
         private void CreateAndReparentMiniMap(GameObject miniMap)
