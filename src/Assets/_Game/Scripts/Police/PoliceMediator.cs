@@ -36,6 +36,12 @@ namespace BoardKings.Police
             MediatedPoliceView.OnPoliceTurn -= OnPoliceTurn;
             MediatedPoliceView.OnPoliceFinishTweensSequence -= OnPoliceFinishTweensSequence;
             MediatedPoliceView.OnPoliceStartTweensSequence -= OnPoliceStartTweensSequence;
+
+            if (_policeSirenSound != null)
+            {
+                _policeSirenSound.Stop();
+                _policeSirenSound = null;
+            }
         }
 
         private void OnPoliceTurn()
