@@ -1570,6 +1570,7 @@ namespace BoardKings.Game.ServerMock.Server
 		    };
 
 			playerData.PlayerData.Resources = oldResource + deltaResources;
+			playerData.SavePlayerData();
 
 			var serverResponseValidate = CreateOkResponse<ServerResponseValidate>();
 			serverResponseValidate.CurrentResources = playerData.PlayerData.Resources;
@@ -1583,10 +1584,10 @@ namespace BoardKings.Game.ServerMock.Server
             var playerData = MockServerPlayerData.GetPlayerData(GetDefaultPlayerSaveId());
 
             playerData.PlayerData.VideosLeft = Math.Max(0, playerData.PlayerData.VideosLeft - 1);
-            playerData.SavePlayerData();
 
 			var response = CreateOkResponse<ServerResponseVideoReward>();
 			response.Card = GenerateRandomResourceCard();
+            playerData.SavePlayerData();
 			response.VideosLeftCount = playerData.PlayerData.VideosLeft;
 
 			return response;
