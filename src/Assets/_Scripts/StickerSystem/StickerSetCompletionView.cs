@@ -28,7 +28,7 @@ namespace BoardKings.StickerSystem
             {
                 return;
             }
-            _setLogo.sprite = bundle.SetTitleImage;
+            _setLogo.sprite = bundle.SetLogo;
             _setLogo.enabled = true;
             _loader.SafeSetActive(false);
         }
