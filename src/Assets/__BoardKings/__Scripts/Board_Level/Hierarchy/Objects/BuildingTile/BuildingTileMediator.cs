@@ -350,6 +350,7 @@ namespace BoardKings.Board
                 SetCurrentLoadedBuilding(loadedBuilding);
                 UpdateForSaleNoticeVisibility(buildingData);
                 ApplyBuildingModel(buildingData);
+                CacheBuildingData(buildingData);
                 if (_dependencyDefinition != null)
                     MediatedView.SetupDependencyConstruction(_dependencyDefinition);
             }).Catch(e =>
