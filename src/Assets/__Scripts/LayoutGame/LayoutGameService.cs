@@ -596,7 +596,7 @@ namespace BoardKings.LayoutGame
                     isCompleteHighEnemy ? currentProgression.StartPoints : currentProgression.EndPoints,
                     response.NumberOfCompletedMiniGames,
                     _gameData.AggregatedId,
-                    Math.Abs(currentProgression.CurrentPoints - _latestProgression.CurrentPoints),
+                    _latestProgression != null ? Math.Abs(currentProgression.CurrentPoints - _latestProgression.CurrentPoints) : 0,
                     BKAnalyticsEventLayoutGameEnd.LayoutGameTrigger.Rolls);
             }
             else
