@@ -179,11 +179,11 @@ namespace BoardKings.Game.ServerMock.Server
                              traversalConfig.LoginSettings.PassBonuses.UpgradedBuildingFormula * linkedBuilding.Level;
             }
 
-            if (isTownHallBuilt)
+            if (!isLastStep && isTownHallBuilt)
             {
                 bonus += traversalConfig.LoginSettings.PassBonuses.BaseGoTile;
             }
-            else if (linkedBuilding.Type == BuildingType.PiggyBank && linkedBuilding.Level > 0)
+            else if (!isLastStep && linkedBuilding.Type == BuildingType.PiggyBank && linkedBuilding.Level > 0)
             {
                 bonus += traversalConfig.LoginSettings.PassBonuses.PiggyBank;
             }
