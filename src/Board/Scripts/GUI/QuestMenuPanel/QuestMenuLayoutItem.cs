@@ -39,7 +39,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             _buyButton.gameObject.SetActive(!isForSale && !shouldLock);
             _lockButton.gameObject.SetActive(shouldLock);
             _completeButton.gameObject.SetActive(!shouldLock && isForSale);
-            _selectedButton = isForSale ? (shouldLock ? _lockButton : _completeButton) : _buyButton;
+            _selectedButton = shouldLock ? _lockButton : (isForSale ? _completeButton : _buyButton);
             _descriptionLabel.text = isForSale ? BRICKS_COLLECTED_DESCRIPTION : BRICKS_MISSING_DESCRIPTION;
 
             _itemsCounter.text = string.Format(ITEMS_COUNTER_FORMAT, payload.UpgradeData.QuestItemsBalance, payload.UpgradeData.QuestItemsRequired);
