@@ -833,6 +833,7 @@ namespace BoardKings.Population
             if (_populationAddedForParty > 0)
             {
                 PopulationFacade.PopulationRemove(_populationAddedForParty);
+                _populationAddedForParty = 0;
             }
             if (PopulationService.BunniesVisualSettings != null)
             {
