@@ -84,6 +84,11 @@ namespace BoardKings.Board
 
             currentGluePromise = Promise<GameObject>.All(innerGluePromise, outerGluePromise).Then((obj) =>
             {
+                if ((tileCount != _cachedTileCount) || (skinId != _cachedSkinId))
+                {
+                    return;
+                }
+
                 _currentInnerGlue = _currentInnerGlueRoot.GetComponent<InnerGlueView>();
                 if (_currentInnerGlue == null)
                 {
