@@ -85,6 +85,7 @@ namespace BoardKings.LevelUp
             {
                 this._currentMayor.SafeSetActive(false);
                 GameObject.Destroy(this._currentMayor);
+                this._currentMayorPrefab = null;
             }
         }
     }
