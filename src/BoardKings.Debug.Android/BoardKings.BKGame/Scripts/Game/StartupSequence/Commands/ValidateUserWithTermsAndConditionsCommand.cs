@@ -52,9 +52,9 @@ namespace BoardKings.Game.StartupSequence.Commands
                     {
                         Release();
                         return;
-                    });
+                    }).Catch(exception => Release());
                     return;
-                });
+                }).Catch(exception => Release());
 
             Retain();
         }
