@@ -272,6 +272,7 @@ namespace BoardKings.Landmarks.UI
                 (_landmarkBarStateType == LandmarkBarStateType.OpenFromBuildingOnBuilding ||
                  _landmarkBarStateType == LandmarkBarStateType.OpenFromBuildingOnLandmark) &&
                 _selectedBuilding != null &&
+                landmarkBarTriggerData.BuildingTileData != null &&
                 _selectedBuilding.BuildingIndex == landmarkBarTriggerData.BuildingTileData.BuildingIndex;
 
             if (isLandmarkBarTriggeredBySameBuilding)
