@@ -413,6 +413,7 @@ namespace BoardKings.QuestBunnies
         {
             if(PlayerModel.IsOnTutorial) return;
             InstantLoginCompletedSignal.RemoveListener(OnInstantLoginCompleted);
+            ShowStorytellerBunny();
         }
 
         private BunnyParameters _mayorDefaultParameters;
