@@ -70,6 +70,7 @@ namespace BoardKings.Mingleboard.Commands
 			ThemeData boardTheme = InventoryModel.InventoryData.GetThemeData(ParamServerResponseGoToBoard.OtherPlayerBoard.Skin);
 			ThemeData diceTheme = InventoryModel.InventoryData.GetDiceTheme(ParamServerResponseGoToBoard.CurrentDice);
 
+			Retain();
 			ThemeAssetsProvider.PrioritizeThemes(new[] { boardTheme, diceTheme })
 				.Then(() =>
 					  {
@@ -79,6 +80,7 @@ namespace BoardKings.Mingleboard.Commands
 					  	PlayerHardMovedSignal.Dispatch();
 					  	ReportToAnalytics();
 					  	GotToRemoteBoardSignal.Dispatch();
+					  	Release();
 					  });
 		}
 
