@@ -96,6 +96,7 @@ namespace BoardKings.GUI.Trial.Challenge
 
         private void OnChallengeReset()
         {
+            _startPopupWrapper = null;
             AddCounterListeners();
             InitializeView();
         }
