@@ -140,7 +140,8 @@ namespace BoardKings.GUI.Invite
     public void ClearView()
     {
       ClearSearch();
-      OnDestroy();
+      _searchField.onValidateInput -= TextInputUtils.IsValidCharacter;
+      RemoveAllItemsListeners();
 
       if (_invitableFriendsList != null)
       {
@@ -428,6 +429,7 @@ namespace BoardKings.GUI.Invite
     {
       _searchField.onValidateInput -= TextInputUtils.IsValidCharacter;
       RemoveAllItemsListeners();
+      base.OnDestroy();
     }
 
   }
