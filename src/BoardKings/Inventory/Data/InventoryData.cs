@@ -105,7 +105,7 @@ namespace BoardKings.Inventory.Data
         public void UpdateAvatar(AvatarData avatar)
         {
             _avatarsById[avatar.AvatarId] = avatar;
-            if(avatar.TimesCollected > 0)
+            if(avatar.TimesCollected > 0 && !UnlockedAvatarIds.Contains(avatar.AvatarId))
                 UnlockedAvatarIds = UnlockedAvatarIds.ConcatItems(avatar.AvatarId).ToArray();
         }
 
