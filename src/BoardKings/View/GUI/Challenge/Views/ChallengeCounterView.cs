@@ -15,7 +15,7 @@ namespace BoardKings.GUI.Challenge
         private bool _usesFlyingResources = false;
 
         protected override float CounterChangeDelay { get { return _usesFlyingResources ? SCORE_GRADUAL_CHANGE_DELAY : 0f; } }
-        protected override float CounterChangeDuration { get { return _usesFlyingResources ? SCORE_GRADUAL_CHANGE_DURATION : base.CounterChangeDelay; } }
+        protected override float CounterChangeDuration { get { return _usesFlyingResources ? SCORE_GRADUAL_CHANGE_DURATION : base.CounterChangeDuration; } }
 
         public void SetIsUsingFlyingResources(bool isUsingFlyingResources)
         {
