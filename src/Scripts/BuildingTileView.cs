@@ -182,7 +182,7 @@ namespace BoardKings.Building
 
         public void UpgradeBuilding(GameObject building, DirectionType direction, UpgradeAnimationType type, float currentOffset, float nextOffset)
         {
-            building.SetActive(false);
+            if (building != null) building.SetActive(false);
 
             _upgradeAnimationController.OnUpgradeSwitchBuilding.AddOnce(() =>
             {

@@ -234,6 +234,9 @@ namespace BoardKings.Building {
                     // we have a chance to resolve the main promise
                     loadedBuilding.CleanUp();
                 }
+            }).Catch((exception) => {
+                _logger.Log(string.Format("BuildingTile-{0}: Building load failed: {1}", MediatedBuildingTileView.BuildingTileIndex, exception), LogLevelType.Warn);
+                didComplete = true;
             });
 
             while (!didComplete && !CheckShouldAbortBuildingLoad(originalBuildingLoadToken)) {
@@ -418,7 +421,7 @@ namespace BoardKings.Building {
             var buildingPromise = isCrane ? GetCranePromise(buildingData.HighestLevel) : LoadBuildingAsync(buildingData);
 
             buildingPromise.Then((ILoadedBuilding loadedBuilding) => {
-                BuildingOffsetData newBuildingOffset = loadedBuilding.BuildingOffsetData;
+                BuildingOffsetData newBuildingOffset = loadedBuilding == null ? null : loadedBuilding.BuildingOffsetData;
                 float newBuildingOffsetValue = GetOffsetValueFromData(newBuildingOffset);
 
                 MediatedBuildingTileView.OnUpgradeSwitchBuilding.AddOnce(() => {
@@ -428,7 +431,7 @@ namespace BoardKings.Building {
                     SetCurrentLoadedBuilding(loadedBuilding);
                     ApplyBuildingModel(buildingTileData, buildingData);
                 });
-                MediatedBuildingTileView.UpgradeBuilding(loadedBuilding.GameObject, buildingTileData.FacingDirection, upgradeType, currentBuildingOffset, newBuildingOffsetValue);
+                MediatedBuildingTileView.UpgradeBuilding(loadedBuilding == null ? null : loadedBuilding.GameObject, buildingTileData.FacingDirection, upgradeType, currentBuildingOffset, newBuildingOffsetValue);
                 UpgradeAnimationStartedSignal.Dispatch();
                 PostBuildingSwitch();
             });
