@@ -60,6 +60,10 @@ namespace BoardKings.Jail
                                           };
                     HandleJailAnimation<JailEnterAnimationCompleteStateMachineBehaviour>(JAIL_ENTER_TRIGGER_HANDLE, callback, skipAnimation);
                 }
+                else
+                {
+                    onEnd.SafeInvoke();
+                }
             }
             else
             {
