@@ -84,6 +84,8 @@ namespace BoardKings.Effects
 
 		private FastPool _animationResourcesPool;
 
+		private readonly List<Promise> _pendingPromises = new List<Promise>();
+
 		#endregion
 
 		#region Signals
@@ -124,7 +126,21 @@ namespace BoardKings.Effects
 			for (int i = 0; i < _animatingObjects.Count; i++)
 				DestroyPrefab(_animatingObjects[i]);
 			_animatingObjects.Clear();
+			foreach (var cachedEffect in _cachedEffects)
+				_pendingPromises.Add(cachedEffect.Promise);
 			ClearCachedEffects();
+			ResolvePendingPromises();
+		}
+
+		private void ResolvePendingPromises()
+		{
+			var pending = _pendingPromises.ToArray();
+			_pendingPromises.Clear();
+			foreach (var pendingPromise in pending)
+			{
+				if (pendingPromise != null && pendingPromise.CurState == PromiseState.Pending)
+					pendingPromise.Resolve();
+			}
 		}
 
 		public void StartAnimate(long count, Vector3 worldPosition, Promise promise, bool isReversed = false)
@@ -134,6 +150,8 @@ namespace BoardKings.Effects
 				CacheEffect(count, worldPosition, promise, isReversed);
 				return;
 			}
+			if (!_pendingPromises.Contains(promise))
+				_pendingPromises.Add(promise);
 			count = (long)Mathf.Min(count, MAX_ANIMATED_OBJECTS_COUNT);
 
 			_startWorldPoint = worldPosition;
@@ -246,6 +264,7 @@ namespace BoardKings.Effects
 			StartAnimateDestinationUIObject();
 			ObjectReachedDestinationSignal.Dispatch();
 
+			_pendingPromises.Remove(promise);
 			if (promise.CurState == PromiseState.Pending)
 			{
 				promise.Resolve();
