@@ -180,9 +180,10 @@ namespace BoardKings.Landmarks.UI
 
         private void SetupSpritePromise(IPromise<Sprite> spritePromise, GameObject loader, Image image)
         {
+            var model = _itemModel;
             spritePromise.Then((sprite) =>
             {
-                if (sprite == null)
+                if (sprite == null || _itemModel != model)
 				{
                     return;
 				}
