@@ -39,6 +39,7 @@ namespace BoardKings.Tutorial.Commands
 
         private void OnShopClosed()
         {
+            ShopClosedSignal.RemoveListener(OnShopClosed);
             Release();
         }
 
