@@ -103,7 +103,7 @@ namespace BoardKings.GUI.LevelUp
 
 			if (!_selectedPerk.Blueprint.activeSelf)
 			{
-				var selectedPerkPack = GetPerkPack(selectedPerk.PerkType, selectedPerk.ItemType);
+				var selectedPerkPack = GetPerkPack(selectedPerk.PerkType, selectedPerk.ItemType) ?? _unkownPack;
 				_selectedPerk.PerkImage.sprite = selectedPerkPack.Sprite;
 				_selectedPerk.Blueprint.SafeSetActive(true);
 				DOTween.Restart(_selectedPerk.Blueprint);
