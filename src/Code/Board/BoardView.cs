@@ -121,6 +121,10 @@ namespace BoardKings.Board
             skinPromise.Then(skin =>
             {
                 _boardSkin = skin;
+                foreach (PathTileView tile in Tiles)
+                {
+                    tile.ChangeBoardSkin(_boardSkin);
+                }
                 SkinBuildingTiles();
             });
         }
