@@ -35,7 +35,7 @@ namespace BoardKings.Steal.Commands
                 return;
             }
             
-            IPromise<int> showSelectionPromise = _stealDisplay.StartSelection(ParamThemeSelections).Then(OnSelected);
+            IPromise<int> showSelectionPromise = _stealDisplay.StartSelection(ParamThemeSelections);
  
             showSelectionPromise.Then(OnSelected);
         }
