@@ -87,6 +87,7 @@ namespace BoardKings.Appsflyer.Commands
             if (appsflyerConversionData.IsError)
             {
                 _logger.Log("Error getting conversion data from appsflyer: {0}", LogLevelType.Error, appsflyerConversionData.Error);
+                Release();
                 return;
             }
 
