@@ -79,8 +79,9 @@ namespace BoardKings.Cutscenes
             IsCutscenePlaying = false;
             CutsceneHasEndedSignal.Dispatch();
 
-            _cutscenePromise.Resolve();
+            var cutscenePromise = _cutscenePromise;
             _cutscenePromise = null;
+            cutscenePromise.Resolve();
         }
     }
 }
