@@ -92,6 +92,10 @@ namespace BK.FriendConnector
 			{
 				arePlayerArraysEqual = false;
 			}
+			else if (firstList.IsNullOrEmpty() && secondList.IsNullOrEmpty())
+			{
+				arePlayerArraysEqual = true;
+			}
 			else if (firstList.Count != secondList.Count)
 			{
 				arePlayerArraysEqual = false;
