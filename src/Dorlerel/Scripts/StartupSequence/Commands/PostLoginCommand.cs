@@ -249,6 +249,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			// Set the server timestamp.
 			double serverTimestampInSeconds = TimestampUtil.GetSecondsFromTicks(LoginContext.LoginResponse.ServerTimestamp);
 			long lastReceivedEnergyTimestampInTicks = LoginContext.LoginResponse.Player.LastReceivedEnergyTimestamp;
+			long serverTimestampInTicks = LoginContext.LoginResponse.ServerTimestamp;
 
 			// Legacy Mode Start.
 			bool isUsingLegacyMode = LoginContext.LoginResponse.ServerTimestamp == 0;
@@ -260,6 +261,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 				DateTime serverTimeUtc = LoginContext.LoginResponse.ServerTime.ToUniversalTime();
 				serverTimestampInSeconds = TimestampUtil.GetUnixTimestampInSecondsFromUtcDateTime(serverTimeUtc);
 				lastReceivedEnergyTimestampInTicks = TimestampUtil.GetUnixTimestampInTicksFromUtcDateTime(LoginContext.LoginResponse.Player.LastReceivedEnergyTime);
+				serverTimestampInTicks = TimestampUtil.GetUnixTimestampInTicksFromUtcDateTime(serverTimeUtc);
 			}
 			// Legacy Mode End.
 
@@ -272,7 +274,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			PlayerModel.SetHighestScore(LoginContext.LoginResponse.HighestPlayerScore);
 
 			// Activate passive timer for energy refilling.
-			double passedSecondsSinceEnergyReceived = TimestampUtil.GetSecondsFromTicks(LoginContext.LoginResponse.ServerTimestamp - lastReceivedEnergyTimestampInTicks);
+			double passedSecondsSinceEnergyReceived = TimestampUtil.GetSecondsFromTicks(serverTimestampInTicks - lastReceivedEnergyTimestampInTicks);
 			int energyRefillTickDurationInSeconds = LoginContext.LoginResponse.CurrentSettings.EnergyRefillTickDurationInSeconds;
 			PlayerModel.EnergyTimer = new PassiveCyclicTimer(passedSecondsSinceEnergyReceived, energyRefillTickDurationInSeconds);
 
