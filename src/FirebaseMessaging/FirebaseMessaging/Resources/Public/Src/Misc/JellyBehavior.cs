@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,7 +15,13 @@ namespace MideRel.Misc
         /// </summary>
         public void Invoke(Action action, float time)
         {
-            Invoke(action.Method.Name, time);
+            StartCoroutine(InvokeRoutine(action, time));
+        }
+
+        private IEnumerator InvokeRoutine(Action action, float time)
+        {
+            yield return new WaitForSeconds(time);
+            action();
         }
 
         /// <summary>
@@ -35,7 +42,7 @@ namespace MideRel.Misc
 
             foreach (var behaviour in monoBehaviours)
             {
-                var tInterface = ((MonoBehaviour)behaviour).GetComponent(typeof(TInterface)) as TInterface;
+                var tInterface = behaviour as TInterface;
                 if (tInterface != null) result.Add(tInterface);
             }
 
