@@ -46,6 +46,7 @@ namespace BoardKings.GUI {
                 return;
             }
             GameObjectUtils.SafeSetActive(gameObject, true);
+            _backgroundImage.DOKill();
             _backgroundImage.color = Color.clear;
             _backgroundImage.DOFade(ALPHA_VALUE, _context.FadeInTime);
             foreach (HighlightedObject obj in _highlightedGameObjects) {
@@ -62,8 +63,12 @@ namespace BoardKings.GUI {
         private void OnClose() {
             if (!_highlightedGameObjects.IsNullOrEmpty<HighlightedObject>()) {
                 foreach (HighlightedObject obj in _highlightedGameObjects) {
-                    Destroy(obj.Raycaster);
-                    Destroy(obj.Canvas);
+                    if (obj.OwnsRaycaster) {
+                        Destroy(obj.Raycaster);
+                    }
+                    if (obj.OwnsCanvas) {
+                        Destroy(obj.Canvas);
+                    }
                 }
                 _highlightedGameObjects.Clear();
             }
@@ -79,9 +84,11 @@ namespace BoardKings.GUI {
             obj.Raycaster = obj.Object.GetComponent<GraphicRaycaster>();
             if (obj.Canvas == null) {
                 obj.Canvas = obj.Object.AddComponent<Canvas>();
+                obj.OwnsCanvas = true;
             }
             if (obj.Raycaster == null) {
                 obj.Raycaster = obj.Object.AddComponent<GraphicRaycaster>();
+                obj.OwnsRaycaster = true;
             }
         }
     }
@@ -90,6 +97,8 @@ namespace BoardKings.GUI {
         public GameObject Object;
         public Canvas Canvas;
         public GraphicRaycaster Raycaster;
+        public bool OwnsCanvas;
+        public bool OwnsRaycaster;
     }
 
     public class HighlightBackgroundSignal : Signal<SortingOrderContext> { }
