@@ -71,7 +71,7 @@ namespace BoardKings.GUI.QuestMenuPanel
             
             var canAfford = fullPrice <= payload.PlayerResources.PremiumCurrency;
 
-            payload.VisualPrice.Keys = fullPrice;
+            payload.VisualPrice.PremiumCurrency = fullPrice;
             UpdateCost(fullPrice, canAfford);
             
             if (timeLeft <= TimeSpan.Zero)
