@@ -505,7 +505,11 @@ namespace BoardKings.Building.Commands
         private void ShowPopulationBuble(int buildingIndex)
         {
             if(ParamServerResponseBuildingUpgrade.BoardOwnerScoreDelta <= 0)
+            {
+                ResourcesModel.SetPlayerResources(ParamServerResponseBuildingUpgrade.CurrentResources);
+                PlayerModel.Score = ParamServerResponseBuildingUpgrade.Score;
                 return;
+            }
 
             BKResource resourceDiff = ParamServerResponseBuildingUpgrade.CurrentResources - ResourcesModel.GetPlayerResourcesClone();
             bool hasKeys = resourceDiff.Keys > 0;
