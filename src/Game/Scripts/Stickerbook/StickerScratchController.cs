@@ -382,7 +382,7 @@ namespace BoardKings.Stickerbook
 
                     for (var i = 1; i <= sTep; i++)
                     {
-                        var pointR = Vector2.Lerp(_fxHolder.anchoredPosition, _lastPointer, 1.0f / i);
+                        var pointR = Vector2.Lerp(_lastPointer, _fxHolder.anchoredPosition, (float) i / sTep);
                         UpdateGridState(pointR);
                     }
                 }
