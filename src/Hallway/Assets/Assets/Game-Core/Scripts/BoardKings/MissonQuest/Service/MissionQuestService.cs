@@ -574,6 +574,9 @@ namespace BoardKings.MissonQuest.Service
                             }).Then((Boolean wonMilestone) =>
                             {
                                 promise.Resolve(isMissionWin);
+                            }).Catch((Exception e) =>
+                            {
+                                promise.Reject(e);
                             });
                 }
                 else
@@ -581,6 +584,9 @@ namespace BoardKings.MissonQuest.Service
                     promise.Resolve(false);
                 }
 
+            }).Catch((Exception e) =>
+            {
+                promise.Reject(e);
             });
 
             return promise;
