@@ -426,7 +426,7 @@ namespace BoardKings.Layouts.Tool {
 
         public void SetPartyColors(List<Color> colors) {
             foreach (var item in Tiles) {
-                Color col = colors[item.Id % (colors.Count - 1)];
+                Color col = colors[item.Id % colors.Count];
                 col = colors[Random.Range(0, colors.Count)];
                 Vector3 pos = item.transform.position;
                 col.r += (Mathf.Sin(pos.x + pos.y + pos.z) * HALF + HALF) * MAX_COLOR_OFFSET;
