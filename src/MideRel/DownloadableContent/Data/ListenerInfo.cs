@@ -12,7 +12,7 @@ namespace MideRel.DownloadableContent.Data
 
         public void Invoke<T>(T bundlePackage)
         {
-            if (_target == null || _methodInfo == null)
+            if (_methodInfo == null || (_target == null && !_methodInfo.IsStatic))
             {
                 return;
             }
