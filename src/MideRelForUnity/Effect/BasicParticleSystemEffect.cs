@@ -27,6 +27,8 @@ namespace BoardKings.Effects
         public void CleanUp()
         {
             _particleSystem.gameObject.SetActive(false);
+            IsPlaying = false;
+            OnParticlesFinish = null;
         }
 
         public void Initialize()
