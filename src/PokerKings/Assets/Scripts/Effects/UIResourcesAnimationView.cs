@@ -53,7 +53,7 @@ namespace BoardKings.Effects
 
         #region Private Fields
 
-        private int _resourcesCountNormalized;
+        private float _resourcesCountNormalized;
         private ShopResourceBoughtSignalContext _signalContext;
 
         private Coroutine _bounceCoroutine;
@@ -122,7 +122,7 @@ namespace BoardKings.Effects
                 int resourcesCount = (int)Mathf.Min((float)this._signalContext.ResourceVisualAmount, (float)animateData.MaxResources);
                 resourcesCount = Mathf.Max(resourcesCount, minResources);
 
-                this._resourcesCountNormalized = (resourcesCount - minResources) / (animateData.MaxResources - minResources);
+                this._resourcesCountNormalized = Mathf.InverseLerp(minResources, animateData.MaxResources, resourcesCount);
 
                 if(animateData.StartDelay == 0)
                 {
