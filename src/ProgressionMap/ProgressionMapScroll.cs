@@ -108,7 +108,9 @@ namespace BoardKings.ProgressionMap
             var first  = _mapEntries[lastMap.Data.Id];
             var last   = _mapEntries[zeroMap.Data.Id];
             var middle = _mapEntries[layoutMap[0].Data.Id];
+            var top    = _mapEntries[layoutMap[layoutMap.Count - 1].Data.Id];
 
+            HideEntryElastically(first, top);
             HideEntryElastically(last, middle);
 
             first.Content.TurnOn();
