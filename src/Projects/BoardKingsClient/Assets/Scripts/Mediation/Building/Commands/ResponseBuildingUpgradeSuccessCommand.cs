@@ -363,10 +363,10 @@ namespace BoardKings.Building.Commands
 
 		private int? GetDiscountAnalyticsValues()
 		{
-			if (ParamBuildingUpgradeRequestData.BuildingUpgradeData.DiscountedPrice == null)
+			if (_originalUpgradeData.DiscountedPrice == null)
 				return null;
 
-			double keysRatio = ParamBuildingUpgradeRequestData.BuildingUpgradeData.DiscountedPrice.Value.Keys / (double) ParamBuildingUpgradeRequestData.BuildingUpgradeData.Price.Keys;
+			double keysRatio = _originalUpgradeData.DiscountedPrice.Value.Keys / (double) _originalUpgradeData.Price.Keys;
 			int discountedQuestOffPercentage = Convert.ToInt32((1 - keysRatio) * 100);
 			return discountedQuestOffPercentage;
 		}
