@@ -49,6 +49,7 @@ namespace BoardKings.DependencyBunnies
         [SerializeField] private IdleAnimation[] _idleAnimations;
 
         private Coroutine _idleAnimationsCoroutine;
+        private Promise _movementPromise;
         private Action _onLifecycleEnded;
         private float _startingY;
 
@@ -199,6 +200,7 @@ namespace BoardKings.DependencyBunnies
 
             StopAllMovement();
 
+            _movementPromise = p;
             StartCoroutine(MoveBunnyBetweenPoints(start, end, endRotation, p));
 
             return p;
@@ -213,6 +215,7 @@ namespace BoardKings.DependencyBunnies
             Promise p = new Promise();
 
             StopAllMovement();
+            _movementPromise = p;
             StartCoroutine(JumpBunnyToLocation(start, end, forward, jumpDuration ?? _jumpDuration, p));
 
             return p;
@@ -227,6 +230,7 @@ namespace BoardKings.DependencyBunnies
             Promise p = new Promise();
 
             StopAllMovement();
+            _movementPromise = p;
             StartCoroutine(MoveBunnyOnPathCoroutine(pathPoints, p));
 
             return p;
@@ -287,6 +291,11 @@ namespace BoardKings.DependencyBunnies
             StopAllCoroutines();
             _idleAnimationsCoroutine = null;
             _bunnyAnimator.Play(DEFAULT_ANIMATION_STATE);
+
+            Promise interruptedPromise = _movementPromise;
+            _movementPromise = null;
+            if (interruptedPromise != null && interruptedPromise.CurState == PromiseState.Pending)
+                interruptedPromise.Resolve();
         }
 
         public void PlayAnimation(BunnyAnimationType animationType)
