@@ -87,6 +87,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumBookAssets(bundleId);
                 _coverCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _coverCache.Remove(albumId));
             }
 
             return returnCache;
@@ -104,6 +105,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumSelectionAssets(bundleId);
                 _bannerCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _bannerCache.Remove(albumId));
             }
 
             return returnCache;
@@ -121,6 +123,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumSetAssets(bundleId);
                 _setCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _setCache.Remove(albumId));
             }
 
             return returnCache;
@@ -173,6 +176,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumStickerAssets(bundleId);
                 _generalStickerCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _generalStickerCache.Remove(albumId));
             }
 
             return returnCache;
@@ -190,6 +194,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumPackAssets(bundleId);
                 _packCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _packCache.Remove(albumId));
             }
 
             return returnCache;
@@ -207,6 +212,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumStyleAssets(bundleId);
                 _styleCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _styleCache.Remove(albumId));
             }
 
             return returnCache;
@@ -224,6 +230,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = StickerBookModel.Map.GetAlbumById(albumId).Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumTutorialAssets(bundleId);
                 _tutorialCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _tutorialCache.Remove(albumId));
             }
 
             return returnCache;
@@ -251,6 +258,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = album.Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetAlbumEndDistributionAssets(bundleId);
                 _endDistributionCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _endDistributionCache.Remove(albumId));
             }
 
             return returnCache;
@@ -275,6 +283,7 @@ namespace BoardKings.StickerSystem
                 var bundleId = album.Definition.AssetBundleName;
                 returnCache = _bundleProvider.GetStickerMiniGameAssets(bundleId);
                 _minigameAssetsCache.Add(albumId, returnCache);
+                returnCache.Catch(e => _minigameAssetsCache.Remove(albumId));
             }
 
             return returnCache;
@@ -293,6 +302,7 @@ namespace BoardKings.StickerSystem
 
                 returnCache = _bundleProvider.GetStickerParallax(stickerId, bundleId);
                 _parallaxCache.Add(stickerId, returnCache);
+                returnCache.Catch(e => _parallaxCache.Remove(stickerId));
             }
 
             return returnCache;
@@ -312,6 +322,7 @@ namespace BoardKings.StickerSystem
 
                 returnCache = _bundleProvider.GetStickerFlat(stickerId, bundleId);
                 _flatCache.Add(stickerId, returnCache);
+                returnCache.Catch(e => _flatCache.Remove(stickerId));
             }
 
             return returnCache;
@@ -355,6 +366,8 @@ namespace BoardKings.StickerSystem
             _generalStickerCache.Clear();
             _packCache.Clear();
             _styleCache.Clear();
+            _tutorialCache.Clear();
+            _endDistributionCache.Clear();
 
             if (_bundleProvider == null)
             {
