@@ -64,13 +64,12 @@ namespace BoardKings.StickerSystem
                 promise = new Promise<AssetBundle>();
 
                 var downloadParams = CreateBundleDownloadParams(bundleData, bundleData.Id, ALBUM_TIMEOUT);
+                _albumBundlesCache.Add(bundleData.Id, promise);
 
                 _albumDownloader.GetBundlePackage(downloadParams, (package) => {
                     HandleAlbumDlcPackageDownload(package, bundleData, promise);
                 },
                 false);
-
-                _albumBundlesCache.Add(bundleData.Id, promise);
             }
 
             return promise;
@@ -83,13 +82,12 @@ namespace BoardKings.StickerSystem
             {
                 promise = new Promise<AssetBundle>();
                 var downloadParams = CreateBundleDownloadParams(bundleData, albumBundleId, STICKER_TIMEOUT);
+                _stickerBundlesCache.Add(bundleData.Id, promise);
 
                 NextStickerDownloader.GetBundlePackage(downloadParams, (package) => {
                     HandleStickerDlcPackageDownload(package, bundleData, promise);
                 }, 
                 false);
-
-                _stickerBundlesCache.Add(bundleData.Id, promise);
             }
 
             return promise;
@@ -135,11 +133,21 @@ namespace BoardKings.StickerSystem
         void HandleStickerDlcPackageDownload(BundlePackage package, BundleData bundleData, Promise<AssetBundle> promise)
         {
             HandleDlcPackageDownload(package, bundleData, promise, _stickerBundlesToReset);
+            Promise<AssetBundle> cached;
+            if (promise.CurState == PromiseState.Rejected && _stickerBundlesCache.TryGetValue(bundleData.Id, out cached) && cached == promise)
+            {
+                _stickerBundlesCache.Remove(bundleData.Id);
+            }
         }
 
         void HandleAlbumDlcPackageDownload(BundlePackage package, BundleData bundleData, Promise<AssetBundle> promise)
         {
             HandleDlcPackageDownload(package, bundleData, promise, _albumBundlesToReset);
+            Promise<AssetBundle> cached;
+            if (promise.CurState == PromiseState.Rejected && _albumBundlesCache.TryGetValue(bundleData.Id, out cached) && cached == promise)
+            {
+                _albumBundlesCache.Remove(bundleData.Id);
+            }
         }
 
         void HandleDlcPackageDownload(BundlePackage package, BundleData bundleData, Promise<AssetBundle> promise, List<AssetBundle> bundlesToReset)
