@@ -52,9 +52,10 @@ namespace BoardKings.Game.DisplayManager
                 return null;
             }
 
+            var displayer = _managedDisplays[displayerType] as T;
             _borrowedInstances[displayerType] = borrower;
 
-            return _managedDisplays[displayerType] as T;
+            return displayer;
         }
 
 
@@ -88,6 +89,10 @@ namespace BoardKings.Game.DisplayManager
         public void UseDisplayer<T>( IDisplayBorrower borrower, Action<T> useAction ) where T : class, IDisplayer
         {
             var displayer = BorrowDisplayer<T>( borrower );
+            if( displayer == null )
+            {
+                return;
+            }
 
             useAction.SafeInvoke( displayer );
 
