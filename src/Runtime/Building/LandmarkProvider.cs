@@ -66,7 +66,7 @@ namespace BoardKings.Building {
 
                 pendingLandmarkDic[landmarkId].Then(landmarkResource => {
                     landmarkPromise.Resolve(GetLoadedLandmark(landmarkResource));
-                });
+                }).Catch(ex => landmarkPromise.Reject(ex));
             } else {
 
                 var bundleData = GetLandmarkBundleData(landmarkId);
@@ -77,6 +77,9 @@ namespace BoardKings.Building {
                     landmarkDic.Add(landmarkId, landmarkResource);
                     pendingLandmarkDic.Remove(landmarkId);
                     landmarkPromise.Resolve(GetLoadedLandmark(landmarkResource));
+                }).Catch(ex => {
+                    pendingLandmarkDic.Remove(landmarkId);
+                    landmarkPromise.Reject(ex);
                 });
             }
             return landmarkPromise;
