@@ -36,6 +36,11 @@ namespace BoardKings.Building.BuildingLoader {
             get { return DownloadingStats.ContentType.Landmark; }
         }
 
+        public override void Reset() {
+            base.Reset();
+            _commonPromise = null;
+        }
+
         public override IPromise<GameObject> GetAssetBundlePromise(LandmarkBundleData bundleAssetData) {
             var promise = new Promise<GameObject>();
 
@@ -67,6 +72,7 @@ namespace BoardKings.Building.BuildingLoader {
                 if(package.IsTimedout || !string.IsNullOrEmpty(package.Error) || package.AssetBundle == null) {
                     var error = string.Format(BUNDLE_COMMON_ERROR_FORMAT, bundleParams.BundleName, package.Error);
                     JalsaVio.Log(error, LogLevelType.Error);
+                    _commonPromise = null;
                     promise.Reject(new Exception(error));
                     return;
                 }
