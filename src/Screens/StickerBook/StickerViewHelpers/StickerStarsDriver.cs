@@ -51,6 +51,7 @@ namespace BoardKings.GUI.StickerBook
 		public void Initialize(int starCount, bool isActive, bool isLucky)
 		{
 			_layoutGroup.enabled = true;
+			_lastActiveIndex = -1;
 			for (int i = 0; i < starCount; i++)
 			{
 				StickerStar star;
