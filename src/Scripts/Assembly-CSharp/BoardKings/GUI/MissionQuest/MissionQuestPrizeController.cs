@@ -295,7 +295,7 @@ namespace BoardKings.GUI.MissionQuest
         private void StartWaitForChestOpen()
         {
             CancelDelayedOpen();
-            _openDelayedDispatcher.Dispatch(() =>
+            _openDisptacherToken = _openDelayedDispatcher.Dispatch(() =>
             {
                 _rewardProxy.Animator.SetTrigger(OpenChestTriggerHash);
             }, ANIMATION_IDLE_TIME);
