@@ -97,6 +97,7 @@ namespace BoardKings.GUI.ManageFriends
                 var localInviteIndex = index - localFbIndex;
                 if (localInviteIndex == 0)
                 {
+                    Destroy(newGo);
                     _pendingInvitesHeader.gameObject.SetActive(true);
                     return _pendingInvitesHeader;
                 }
@@ -108,6 +109,7 @@ namespace BoardKings.GUI.ManageFriends
                 var localFriendIndex = index - localFriendStartIndex;
                 if (localFriendIndex == 0)
                 {
+                    Destroy(newGo);
                     _friendsHeader.gameObject.SetActive(true);
                     return _friendsHeader;
                 }
