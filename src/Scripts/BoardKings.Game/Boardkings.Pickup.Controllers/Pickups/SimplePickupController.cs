@@ -110,6 +110,8 @@ namespace BoardKings.Pickup
                 return;
             }
 
+            StopAllCoroutines();
+
             Tweener scaleTween = _currentItem.DOScale(Vector3.zero, _hideDuration)
                 .SetEase(_scaleCurve);
             
