@@ -63,7 +63,10 @@ namespace BoardKings.GUI.StickerBook
 			_animation.Play(TRADE_BUTTON_HIDE_ANIMATION_NAME);
 			_delayedDispatcher.Dispatch(() =>
 			{
-				gameObject.SafeSetActive(false);
+				if (!_isVisible)
+				{
+					gameObject.SafeSetActive(false);
+				}
 			}, _animation[TRADE_BUTTON_HIDE_ANIMATION_NAME].length);
 		}
 
