@@ -84,7 +84,19 @@ namespace BoardKings.Economy
             }
         }
 
-        public int KeysIncomeByLandingOnGoTile { get; set; }
+        private int? _keysIncomeByLandingOnGoTile;
+
+        public int KeysIncomeByLandingOnGoTile
+        {
+            get
+            {
+                return _keysIncomeByLandingOnGoTile ?? _economy.KeysIncomeByLandingOnGoTile;
+            }
+            set
+            {
+                _keysIncomeByLandingOnGoTile = value;
+            }
+        }
 
         public float EnergyRefillTickDurationInSeconds
         {
