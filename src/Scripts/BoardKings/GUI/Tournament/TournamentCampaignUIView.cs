@@ -224,6 +224,7 @@ namespace BoardKings.GUI.Tournament
             if(context == null)
             {
                 gameObject.SafeSetActive(true);
+                return;
             }
 
             OpenRequestedSignal.Dispatch((TournamentCampaignViewType) context);
