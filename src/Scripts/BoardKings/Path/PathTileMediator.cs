@@ -114,6 +114,7 @@ namespace BoardKings.Path
 
             PlayPreExpandAnimationSignal.RemoveListener(OnPreExpansionAnimation);
             RequestBuildingUpgradeSignal.RemoveListener(OnBuildingUpgradeRequested);
+            ClearSingleAttachedBuilding();
         }
 
         private void OnBoardInitialized(BoardInitializationType reason)
