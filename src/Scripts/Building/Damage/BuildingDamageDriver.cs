@@ -186,15 +186,27 @@ namespace BoardKings.Building.Damage {
             }
             public void SetTemporaryMaterialInstance() {
 
+                if (_damagedMaterial == null) {
+                    return;
+                }
+
                 _meshRenderer.sharedMaterial = GameObject.Instantiate(_damagedMaterial);
             }
             public void PartialDamage(float value) {
+
+                if (_damagedMaterial == null) {
+                    return;
+                }
 
                 DamagableMaterial.SetFloat(SHADER_PARAM_BREAK_NAME, SHADER_PARAM_BREAK_POWER * value);
                 DamagableMaterial.SetFloat(SHADER_PARAM_DARK_NAME, SHADER_PARAM_DARK_POWER * value);
             }
 
             public void RemoveTemporaryMaterialInstance() {
+
+                if (_damagedMaterial == null) {
+                    return;
+                }
 
                 var instance = _meshRenderer.sharedMaterial;
                 _meshRenderer.sharedMaterial = _damagedMaterial;
