@@ -150,7 +150,7 @@ namespace BoardKings.GUI.SelectTheme
                 }
 
                 themeBoxesPromise.Resolve(themeBoxMapping);
-            });
+            }).Catch(ex => themeBoxesPromise.Reject(ex));
 
             return themeBoxesPromise;
         }
@@ -215,9 +215,9 @@ namespace BoardKings.GUI.SelectTheme
                         MediatedView.HideRefresh();
                     }
 
-                    MediatedView.ScaleDownAndClearThemeBoxes().Then(() =>
+                    return MediatedView.ScaleDownAndClearThemeBoxes().Then(() =>
                     {
-                        GetThemeBoxAssets(_themeSelectionList).Then(themeMaping =>
+                        return GetThemeBoxAssets(_themeSelectionList).Then(themeMaping =>
                         {
                             MediatedView.LoadBoxes(themeMaping);
                             MediatedView.PlayMultipleBoxSequence().Then(() =>
