@@ -149,7 +149,7 @@ namespace BoardKings.GUI.Shop
                         break;
 
                     default:
-                        return;
+                        break;
                 }
             }
 
