@@ -68,6 +68,8 @@ namespace BoardKings.GUI.Shop
                 return;
             }
 
+            gameObject.SafeSetActive(true);
+
             foreach (AnimationState animationState in _animation)
             {
                 animationState.layer = animationState.name == BLINK_ANIMATION_NAME ? 1 : 0;
@@ -226,6 +228,20 @@ namespace BoardKings.GUI.Shop
             {
                 _delayedDispatcher.Cancel(_autoCloseToken);
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            CancelIdleAnimations();
+            CancelAutoClose();
+
+            if (_currentPlayingCoroutine != null)
+            {
+                JBMonoHelper.HelperGameObject.StopCoroutine(_currentPlayingCoroutine);
+                _currentPlayingCoroutine = null;
+            }
+
+            base.OnDestroy();
         }
     }
 }
