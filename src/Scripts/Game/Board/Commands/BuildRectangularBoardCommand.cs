@@ -139,6 +139,10 @@ namespace BoardKings.Board.Commands
 				else
 				{
 					++buildingSize;
+					if (pathTileIndex == pathTilesCount - 1)
+					{
+						ApplyBuildingCells(currentBuildingTile, initialDirectionPathTile, buildingSize);
+					}
 				}
 
 				pathTilesToBuildingIndex.Add(pathTileIndex, _pathTile.LinkedBuildingIndex);
