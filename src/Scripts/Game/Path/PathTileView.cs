@@ -457,13 +457,14 @@ namespace BoardKings.Path
 
 		private void DeleteCurrentTileGeometry()
 		{
-			if (_currentTileModel != null)
+			if (_currentTileModel != null && _renderer != null)
 			{
 				SetAdditiveUnsafe(0);
 
 				if (BoardCreatorUtils.IsRuntime())
 				{
 					_currentPool.FastDestroy(_currentTileModel);
+					_currentTileModel = null;
 				}
 			}
 			_isInitialized = false;
