@@ -79,16 +79,22 @@ namespace BoardKings.Layouts.Tool
 
                 if (isTargetCameraMode)
                 {
-                    foreach (var camera in cameras)
+                    foreach (var camera in cameras ?? new List<Camera>())
                     {
                         float distFromCam;
 
-                        Ray ray = new Ray(camera.transform.position, camera.transform.position + camera.transform.rotation * Vector3.forward);
+                        if (camera == null)
+                        {
+                            cameraTargets.Add(null);
+                            continue;
+                        }
+
+                        Ray ray = new Ray(camera.transform.position, camera.transform.rotation * Vector3.forward);
                         new Plane(Vector3.up, Vector3.zero).Raycast(ray, out distFromCam);
 
                         GameObject target = new GameObject(camera.name + "_Target");
                         target.transform.parent = camera.transform.parent;
-                        target.transform.position = camera.transform.position + camera.transform.rotation * Vector3.forward * -distFromCam;
+                        target.transform.position = camera.transform.position + camera.transform.rotation * Vector3.forward * distFromCam;
 
                         cameraTargets.Add(target);
 
@@ -97,9 +103,9 @@ namespace BoardKings.Layouts.Tool
                 }
                 else
                 {
-                    foreach (var camera in cameras)
+                    foreach (var camera in cameras ?? new List<Camera>())
                     {
-                        while (camera.GetComponents<LookAtTarget>().Length > 0)
+                        while (camera != null && camera.GetComponents<LookAtTarget>().Length > 0)
                         {
                             DestroyImmediate(camera.GetComponent<LookAtTarget>());
                         }
@@ -149,6 +155,11 @@ namespace BoardKings.Layouts.Tool
                 {
                     GameObject target = cameraTargets[i];
                     Camera camera = cameras[i];
+
+                    if (target == null || camera == null)
+                    {
+                        continue;
+                    }
 
                     Gizmos.DrawWireSphere(target.transform.position, 0.5f);
                     Gizmos.color = Color.red;
