@@ -211,6 +211,7 @@ namespace BoardKings.Layouts.Tool
                 else
                 {
                     Debug.Log("NO BUILDING!!!!!");
+                    tileConnections.Add(-1);
                 }
             }
 
@@ -276,7 +277,7 @@ namespace BoardKings.Layouts.Tool
             {
                 Connections.MiniGameHolder.Init(config.SupportedLayoutGames[0]);
             }
-            else
+            else if (Connections.MiniGameHolder != null)
             {
                 Connections.MiniGameHolder.Clear();
             }
