@@ -275,8 +275,8 @@ namespace BoardKings.LevelUp.Commands
 
         private IPromise SyncNewQuests()
         {
-            var buildingUpgradeData = _paramServerResponseSelectPerk.NewQuests.ToArray();
-            if (_paramServerResponseSelectPerk.BoardExpansionState != null)
+            var buildingUpgradeData = _paramServerResponseSelectPerk.NewQuests?.ToArray();
+            if (buildingUpgradeData != null && _paramServerResponseSelectPerk.BoardExpansionState != null)
             {
                 buildingUpgradeData = buildingUpgradeData
                     .Where(quest => quest.QuestType != QuestType.QuickExpansion)
@@ -288,11 +288,14 @@ namespace BoardKings.LevelUp.Commands
                 LayoutQuestServiceUpdater.SetQuestItems(_paramServerResponseSelectPerk.LocalQuestItemTiles, false);
             }
 
-            QuestModel.SetBuildingUpgradeData(buildingUpgradeData, false);
+            if (buildingUpgradeData != null)
+            {
+                QuestModel.SetBuildingUpgradeData(buildingUpgradeData, false);
 
-            var newLayoutQuest = buildingUpgradeData.FirstOrDefault(quest => quest.QuestType == QuestType.NewLayout);
+                var newLayoutQuest = buildingUpgradeData.FirstOrDefault(quest => quest.QuestType == QuestType.NewLayout);
 
-            LayoutQuestServiceUpdater.SetLayoutQuest(newLayoutQuest, false, true);
+                LayoutQuestServiceUpdater.SetLayoutQuest(newLayoutQuest, false, true);
+            }
 
             PlatformersService.SetQuestItems(_paramServerResponseSelectPerk.MissionEnergyItems, false);
 
