@@ -117,6 +117,7 @@ namespace BoardKings.MiniGames.BaseDropMiniGame
 			
 			if (interactive)
 			{
+				_miniGameUI.OnClick -= OnPlayerTap;
 				_miniGameUI.OnClick += OnPlayerTap;
 				ShowHideArrow(true);
 			}
