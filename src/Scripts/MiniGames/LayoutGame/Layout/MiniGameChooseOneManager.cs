@@ -404,7 +404,8 @@ namespace BoardKings.LayoutGame
 
         private IEnumerator ThrowSelected()
         {
-            flyingObject = _selectedItem.TryGetInnerObject().transform;
+            var innerObject = _selectedItem.TryGetInnerObject();
+            flyingObject = innerObject != null ? innerObject.transform : null;
             MiniGameFlyData flyData = _connections.ChooseOneData.FlyData;
             if (flyData.CanFly && flyData.Target != null && flyingObject != null)
             {
