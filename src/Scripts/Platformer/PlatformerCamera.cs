@@ -147,7 +147,7 @@ namespace BoardKings.Platformer
 
 		private void MoveWorldTo(float newXPosition)
 		{
-			float xMovement = newXPosition - transform.localPosition.x;
+			float xMovement = newXPosition;
 			_xVelocity = xMovement / Time.deltaTime;
 
 			if (xMovement == 0f)
@@ -197,7 +197,7 @@ namespace BoardKings.Platformer
 		private float GetClampedNewXPosition(float xMovement)
 		{
 			float clampedMovement = Mathf.Clamp(xMovement, _startEdge.position.x + _cam.orthographicSize - transform.position.x,
-				_endEdge.position.x + _cam.orthographicSize - transform.position.x);
+				_endEdge.position.x - _cam.orthographicSize - transform.position.x);
 
 			clampedMovement = Mathf.Abs(clampedMovement) < ERROR_RANGE ? 0 : clampedMovement;
 
