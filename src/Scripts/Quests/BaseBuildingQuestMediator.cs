@@ -168,7 +168,7 @@ namespace BoardKings.Quests
 
         private void ShowBunnysPointingToQuest()
         {
-            if (_cancleBunnysShown)
+            if (_cancleBunnysShown || MediatedBaseBuildingQuestView.QuestData == null)
             {
                 return;
             }
@@ -189,13 +189,14 @@ namespace BoardKings.Quests
 
         private void HideBunnysPointingToQuest()
         {
-            if (!_isBunnysShown)
-            {
-                return;
-            }
             if (_bunnysToken != string.Empty)
             {
                 DelayedDispatcher.Cancel(_bunnysToken);
+                _bunnysToken = string.Empty;
+            }
+            if (!_isBunnysShown)
+            {
+                return;
             }
 
             var showSignalData = new ShowBunnysPointingToQuestSignalData(MediatedBaseBuildingQuestView.QuestData.BuildingTileData.BuildingIndex, false);
