@@ -10,7 +10,7 @@ namespace MideRel.InfraClient.SQS
 
         public SqsRequestResponseBus(string url, byte[] postData, Dictionary<string,string> headers)
         {
-            _www = new WWW(url, postData);
+            _www = headers == null ? new WWW(url, postData) : new WWW(url, postData, headers);
         }
 
         public string Text { get { return _www.text; } }
