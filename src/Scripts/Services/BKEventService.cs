@@ -45,7 +45,7 @@ namespace BoardKings.Services
 
             List<BKEventData> removeEventsList = new List<BKEventData>();
             
-            foreach (var eventData in eventList)
+            foreach (var eventData in new List<BKEventData>(eventList))
             {
                 if (eventData.State != BKEventData.EventState.Available)
                 {
@@ -122,6 +122,7 @@ namespace BoardKings.Services
             
             if (eventData.State == BKEventData.EventState.Available)
             {
+                eventData.State = BKEventData.EventState.ScheduledForRemoval;
                 eventList.Remove(eventData);
             }
             else
