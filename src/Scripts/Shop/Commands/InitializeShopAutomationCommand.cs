@@ -1,5 +1,6 @@
 using BoardKings.Game.StartupSequence.Commands;
 using BoardKings.Shop.Services;
+using UnityEngine;
 
 namespace BoardKings.Shop.Commands
 {
@@ -17,6 +18,11 @@ namespace BoardKings.Shop.Commands
             ShopAutomationService.Initialize()
                 .Then(automationIds =>
                 {
+                    Release();
+                })
+                .Catch(exception =>
+                {
+                    Debug.LogException(exception);
                     Release();
                 });
 
