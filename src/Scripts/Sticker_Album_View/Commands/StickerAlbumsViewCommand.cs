@@ -201,7 +201,7 @@ namespace BoardKings.Stickerbook.Commands
             if (isDirectOpenAlbumMode && albumContext != null)
             {
                 // Directly open an album
-                StickerBookAssetProvider.GetAlbumBookAssets(StickerBookService.ActiveAlbumId).Then(albumAsset => {
+                StickerBookAssetProvider.GetAlbumBookAssets(showAlbumId).Then(albumAsset => {
                     OpenUIPanelSignal.Dispatch(UIPanelType.StickerAlbumUI, albumContext);
                 }).Catch(ex => {
                     OpenUIPanelSignal.Dispatch(UIPanelType.StickerInventoryUI, null);
@@ -241,6 +241,8 @@ namespace BoardKings.Stickerbook.Commands
             {
                 ResetUIVisibility();
                 GetWinningResources();
+
+                StickerAlbumSelectionClosed.RemoveListener(StorybookUIClosed);
             }
         }
 
