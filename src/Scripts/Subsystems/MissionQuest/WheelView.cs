@@ -225,7 +225,7 @@ namespace BoardKings.GUI.MissionQuest
             var speedResolver = immediatly ? 0.3f : 1f;
             var distanceTime = Mathf.Abs(rotationDiff * (_wheelStopFactor * _wheelCycleDuration) / 360f) * speedResolver;
 
-            var targetPosition = new Vector3(0, 0, stopRotation);
+            var targetPosition = new Vector3(0, 0, stopRotation - startRotation);
             
             var easeId = _endEasingOptions.IsNullOrEmpty() ? Ease.Linear : _endEasingOptions[Random.Range(0, _endEasingOptions.Length)];
 
