@@ -316,7 +316,7 @@ namespace MideRel.UI.DynamicScrollList
 		{
             if (_showHalfItemsAtMax)
             {
-                _remainingItemSize = TotalItemScrollAxisSize - CachedRectTransform.rect.width % TotalItemScrollAxisSize;
+                _remainingItemSize = TotalItemScrollAxisSize - GetScrollAxisOffset(CachedRectTransform.rect) % TotalItemScrollAxisSize;
             }
             else
             {
