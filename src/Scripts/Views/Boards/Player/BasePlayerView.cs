@@ -491,6 +491,8 @@ namespace BoardKings.Player.Base
 
             if (moveData.Steps.Count <= 0)
             {
+                FinishedMoveSignal.Dispatch();
+                onEnd.SafeInvoke();
                 yield break;
             }
 
