@@ -591,6 +591,9 @@ namespace BoardKings.Gatcha
 
                                 return Promise.Resolved();
                             });
+                    })
+                .Catch(exception => {
+                        BkLoggingService.Log("Error buying box " + exception, LogLevelType.Error);
                     }) as Promise;
         }
 
