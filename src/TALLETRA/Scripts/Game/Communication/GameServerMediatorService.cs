@@ -681,7 +681,11 @@ namespace BoardKings.Game.Communication
 
         private void InternalProcessInviteAllFriendsResponse(Response<ServerResponseInviteAllFriends> response, IPromise<ServerResponseInviteAllFriends> promise)
         {
-            if (!ValidateResponse(response, ServerEndpointsConsts.INVITE_ALL_FRIENDS)) return;
+            if (!ValidateResponse(response, ServerEndpointsConsts.INVITE_ALL_FRIENDS))
+            {
+                promise.ReportFail(null);
+                return;
+            }
 
             promise.Dispatch(response.ResponseData);
         }
