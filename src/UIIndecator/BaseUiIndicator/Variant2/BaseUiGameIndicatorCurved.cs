@@ -25,10 +25,10 @@ namespace BoardKings.LayoutGame
         
         protected override IEnumerator Animation()
         {
-            _speed *= SPEED_FACTOR;
+            float speed = _speed * SPEED_FACTOR;
             while (true)
             {
-                float time = Time.time * timeDumper * _speed;
+                float time = Time.time * timeDumper * speed;
                 float progress = Mathf.Repeat(time, 1f);
                 _curValue = (Mathf.Sin(Mathf.Deg2Rad * time * 180) > 0) ?
                     progress : 1f - progress;
