@@ -44,10 +44,9 @@ namespace BoardKings.Platformer
 			var currentActivePlatformer = MissionStateModel.Configuration.PlatformerId;
 			var progressionBundles = new List<PlatformerProgressionBundle>();
 
-			_currentlyActiveMissionId = currentActivePlatformer;
-
 			if(_platformerBundles == null)
 			{
+				_currentlyActiveMissionId = currentActivePlatformer;
 
 				OverlayManager.Show(OverlayType.Transparent, out token);
 
@@ -101,6 +100,7 @@ namespace BoardKings.Platformer
 				PlatformerProvider.GetAsset(currentActivePlatformer)
 					.Then(bundle =>
 					{
+						_currentlyActiveMissionBundle = bundle;
 						OpenPlatformerPanel(bundle, _platformerBundles, (MissionQuestSourceType)context);
 					});
 			}
