@@ -184,6 +184,7 @@ namespace BoardKings.Tutorial.Commands
         {
             if (IsCameraOnDefault)
             {
+                onEnd();
                 return;
             }
             ReturnCameraToDefault(onEnd);
