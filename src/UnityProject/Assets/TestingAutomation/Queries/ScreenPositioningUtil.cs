@@ -27,7 +27,10 @@ namespace JaldeLia.TestingAutomation.Queries
                     {
                         return new Vector2(worldPosition.x, worldPosition.y);
                     }
-                    cameraToUse = canvas.worldCamera;
+                    if (canvas.worldCamera != null)
+                    {
+                        cameraToUse = canvas.worldCamera;
+                    }
                 }
             }
 
