@@ -47,6 +47,7 @@ public class TargetedQuery : TargetedQueryHandler
 
     private ExtendedQueryResult[] GetExtraDataFromMultipleSources(GameObject[] baseGameObjects, List<ExtraDataRequest> extraDataRequests)
     {
+        _results.Clear();
         foreach (GameObject baseGameObject in baseGameObjects)
         {
             GetExtraData(baseGameObject, extraDataRequests);
@@ -120,12 +121,18 @@ public class TargetedQuery : TargetedQueryHandler
 
     private GameObject FindInHierarchy(GameObject baseGameObject, string path)
     {
-        return (path.IsNullOrEmpty()) ? baseGameObject : baseGameObject.transform.Find(path).gameObject;
+        if (path.IsNullOrEmpty())
+        {
+            return baseGameObject;
+        }
+
+        Transform child = baseGameObject.transform.Find(path);
+        return (child == null) ? null : child.gameObject;
     }
 
     private string GetMemberValue(GameObject gameObject, Type componentType, string member)
     {
-        if (!gameObject.activeSelf || componentType == null)
+        if (gameObject == null || !gameObject.activeSelf || componentType == null)
         {
             return null;
         }
@@ -152,10 +159,24 @@ public class TargetedQuery : TargetedQueryHandler
     private GameObject[] GetBaseObjectsByType(string name)
     {
         List<GameObject> gameObjects = new List<GameObject>();
-        UnityEngine.Object[] objects = UnityEngine.Object.FindObjectsOfType(Type.GetType(name));
+        Type type = Type.GetType(name) ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
+        if (type == null)
+        {
+            return gameObjects.ToArray();
+        }
+
+        UnityEngine.Object[] objects = UnityEngine.Object.FindObjectsOfType(type);
         foreach (UnityEngine.Object obj in objects)
         {
-            gameObjects.Add(((Component)obj).gameObject);
+            Component component = obj as Component;
+            if (component != null)
+            {
+                gameObjects.Add(component.gameObject);
+            }
+            else if (obj is GameObject)
+            {
+                gameObjects.Add((GameObject)obj);
+            }
         }
 
         return gameObjects.ToArray();
