@@ -76,7 +76,7 @@ namespace BoardKings.Utils.Extensions
 
             AnimationState clipState = legacyAnimator[clipName];
             clipState.time = clipState.length;
-            legacyAnimator.Play();
+            legacyAnimator.Play(clipName);
             legacyAnimator.Sample();
             legacyAnimator.Stop();
         }
