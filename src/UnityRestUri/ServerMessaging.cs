@@ -22,12 +22,12 @@ namespace MideRel.ServerComms.GameServerComms
 
 			public bool IsEqualTo(CallerInfo callerInfo)
 			{
-				if (Target == null || MethodInfo == null)
+				if (MethodInfo == null)
 				{
 					return false;
 				}
 
-				bool isSameTarget = this.Target.Equals(callerInfo.Target);
+				bool isSameTarget = object.Equals(this.Target, callerInfo.Target);
 				bool isSameMethodInfo = this.MethodInfo.Equals(callerInfo.MethodInfo);
 
 				return isSameTarget && isSameMethodInfo;
@@ -116,7 +116,7 @@ namespace MideRel.ServerComms.GameServerComms
 				return;
 			}
 
-			foreach (var callerInfo in listeners)
+			foreach (var callerInfo in new List<CallerInfo>(listeners))
 			{
 				callerInfo.MethodInfo.Invoke(callerInfo.Target, new object[] { response });
 			}
