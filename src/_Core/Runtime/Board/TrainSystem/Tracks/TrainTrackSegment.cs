@@ -107,7 +107,7 @@ namespace BoardKings.TrainSystem.Tracks
         public void PlaceByRearConnectionPivotAt(Vector3 worldPosition)
         {
             Vector3 vectorDistanceToPivot = _rearConnectionPivot.position - CachedTransform.position;
-            CachedTransform.position = worldPosition + vectorDistanceToPivot;
+            CachedTransform.position = worldPosition - vectorDistanceToPivot;
         }
 
         private IEnumerator ScaleTween(Transform tweened, float sourceScale, float targetScale, float duration, IPromise endPromise)
