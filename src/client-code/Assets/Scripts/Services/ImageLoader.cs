@@ -30,6 +30,7 @@ namespace BoardKings.Services
                 {
                     var loadPromise = UrlImageUtil.LoadImageByUrl(url);
                     _imageCache[url] = loadPromise;
+                    loadPromise.Catch(ex => { _imageCache.Remove(url); });
                 }
 
                 promises[i] = _imageCache[url]
@@ -49,6 +50,7 @@ namespace BoardKings.Services
             if (!_imageCache.TryGetValue(url, out imagePromise))
             {
                 _imageCache[url] = imagePromise = UrlImageUtil.LoadImageByUrl(url);
+                imagePromise.Catch(ex => { _imageCache.Remove(url); });
             }
 
             return imagePromise;
