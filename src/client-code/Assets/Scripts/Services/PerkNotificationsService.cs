@@ -124,6 +124,10 @@ namespace BoardKings.Services
             
             foreach (var hashSet in queueList)
             {
+                if (hashSet.Count == 0)
+                {
+                    continue;
+                }
                 _popupQueue.Enqueue(hashSet);
             }
         }
