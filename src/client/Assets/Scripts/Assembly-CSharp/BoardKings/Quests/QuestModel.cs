@@ -192,7 +192,7 @@ namespace BoardKings.Quests
             BuildingTileData buildingUpgradeForGemQuest = BoardModel.BuildingTiles
                     .FirstOrDefault(x => x.BuildingData.Type == _upgradeWithGemsDependencySettings.DependencyType);
 
-            if (buildingUpgradeForGemQuest.BuildingData.Level >= _upgradeWithGemsDependencySettings.DependencyLevel)
+            if (buildingUpgradeForGemQuest != null && buildingUpgradeForGemQuest.BuildingData.Level >= _upgradeWithGemsDependencySettings.DependencyLevel)
             {
                 return true;
             }
