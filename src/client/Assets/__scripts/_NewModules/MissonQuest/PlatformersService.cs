@@ -437,7 +437,7 @@ namespace BoardKings.MissonQuest
                 }
                 else
                 {
-                    var platformerId = MissionStateModel.Configuration.PlatformerId;
+                    var platformerId = response.MissionConfiguration.PlatformerId;
                     PlatformerProvider.GetAsset(platformerId).Then(bundle =>
                     {
                         ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.PlatformerTransition,
