@@ -397,13 +397,44 @@ namespace BoardKings.Themes
             string themeName = GetThemeName(themeId);
             var loadGluePromise = new Promise<GameObject>();
 
-            JBMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_inner.prefab", themeName, boardSize), (glue) =>
+            JBMonoHelper.HelperGameObject.StartCoroutine(RunGlueLoad(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_inner.prefab", themeName, boardSize), (glue) =>
             {
                 var instantiated = UnityEngine.Object.Instantiate(glue) as GameObject;
                 loadGluePromise.Resolve(instantiated);
-            }));
+            }), loadGluePromise));
 
             return loadGluePromise;
+        }
+
+        private IEnumerator RunGlueLoad(IEnumerator routine, Promise<GameObject> gluePromise)
+        {
+            var stack = new System.Collections.Generic.Stack<IEnumerator>();
+            stack.Push(routine);
+            while (stack.Count > 0)
+            {
+                bool moved;
+                try
+                {
+                    moved = stack.Peek().MoveNext();
+                }
+                catch (Exception e)
+                {
+                    if (gluePromise.CurState == PromiseState.Pending) gluePromise.Reject(e);
+                    yield break;
+                }
+                if (!moved)
+                {
+                    stack.Pop();
+                    continue;
+                }
+                var nested = stack.Peek().Current as IEnumerator;
+                if (nested != null) stack.Push(nested);
+                else yield return stack.Peek().Current;
+            }
+            if (gluePromise.CurState == PromiseState.Pending)
+            {
+                gluePromise.Reject(new Exception("Glue asset could not be loaded"));
+            }
         }
 
         public IPromise<GameObject> LoadOuterGlue(int themeId, int boardSize)
@@ -411,11 +442,11 @@ namespace BoardKings.Themes
             string themeName = GetThemeName(themeId);
             var loadGluePromise = new Promise<GameObject>();
 
-            JBMonoHelper.HelperGameObject.StartCoroutine(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_outer.prefab", themeName, boardSize), (glue) =>
+            JBMonoHelper.HelperGameObject.StartCoroutine(RunGlueLoad(LoadAssetAsync<GameObject>(themeName, string.Format("Glue/Glue_{0}_{1}_outer.prefab", themeName, boardSize), (glue) =>
              {
                  var instantiated = UnityEngine.Object.Instantiate(glue) as GameObject;
                  loadGluePromise.Resolve(instantiated);
-             }));
+             }), loadGluePromise));
 
             return loadGluePromise;
         }
