@@ -87,6 +87,7 @@ namespace BoardKings.Player.Remote
         public void ClearActionQueue()
         {
             _actionQueue.Clear();
+            _currentQueueAction = null;
         }
 
         public void SnapStateToEndOfQueue()
