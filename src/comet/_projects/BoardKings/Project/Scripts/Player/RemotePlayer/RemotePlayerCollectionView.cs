@@ -172,7 +172,9 @@ namespace BoardKings.Player.Remote
                 DisposeRemotePlayerView(remotePlayerId);
             }
 
+            _realTimeLockManager.AllLocksCleared -= OnAllLocksCleared;
             _realTimeLockManager = new RealTimeLockManager();
+            _realTimeLockManager.AllLocksCleared += OnAllLocksCleared;
         }
 
         public void QueueAction(string playerId, IQueueAction queueAction)
@@ -195,7 +197,9 @@ namespace BoardKings.Player.Remote
                 remotePlayerView.SnapStateToEndOfQueue();
             }
 
+            _realTimeLockManager.AllLocksCleared -= OnAllLocksCleared;
             _realTimeLockManager = new RealTimeLockManager();
+            _realTimeLockManager.AllLocksCleared += OnAllLocksCleared;
             RefreshQueuePausingForAllViews();
         }
 
