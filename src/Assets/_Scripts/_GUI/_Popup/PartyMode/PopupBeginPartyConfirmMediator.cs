@@ -66,6 +66,10 @@ namespace BoardKings.GUI.Popup.PartyMode
 			if (!ConnectivityService.IsInternetReachable)
 			{
 				ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.SomethingWrong, null, PopupPriorityType.Critical));
+				if (_popupContext != null)
+				{
+					_popupContext.ClosedPromise.Resolve(null);
+				}
 				return;
 			}
 			GameServerMediator.StartParty()
@@ -80,6 +84,10 @@ namespace BoardKings.GUI.Popup.PartyMode
 				.Catch(ex =>
 				{
 					ShowPopupSignal.Dispatch(new ShowPopupData(PopupType.SomethingWrong, null, PopupPriorityType.Critical));
+					if (_popupContext != null)
+					{
+						_popupContext.ClosedPromise.Resolve(null);
+					}
 				});
 		}
 	}

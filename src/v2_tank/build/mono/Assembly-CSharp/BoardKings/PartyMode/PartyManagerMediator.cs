@@ -235,6 +235,12 @@ namespace BoardKings.PartyMode
 			{
 				StartCoroutine(Party(response, partyDuration));
 			}
+			else
+			{
+				MediatedView.ToggleDarkness(false);
+				PathTileController.TogglePartyMode(false);
+				BKEventService.PublishEvent(BKEventType.PartyEnded);
+			}
 		}
 
 		private IEnumerator Party(ServerResponseStartParty response, int partyDuration)
