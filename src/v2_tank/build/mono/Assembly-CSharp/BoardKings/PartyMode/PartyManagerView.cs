@@ -82,6 +82,7 @@ namespace BoardKings.PartyMode
 
 		public void ToggleDarkness(bool on)
 		{
+			StopAllCoroutines();
 			if (on)
 			{
 				StartCoroutine(AnimateDarkness(0f, _maximumDarknessLevel));
