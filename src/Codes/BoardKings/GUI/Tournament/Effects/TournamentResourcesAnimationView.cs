@@ -16,7 +16,7 @@ namespace BoardKings.GUI.Tournament.Effects
             
             tournamentAnimationPrefab.ApplyObjectToAllBodies(itemBodyPrefab);
             _animatedPrefab = tournamentAnimationPrefab;
-            Destroy(tournamentAnimationPrefab.gameObject);
+            tournamentAnimationPrefab.gameObject.SetActive(false);
         }
     }
 }
