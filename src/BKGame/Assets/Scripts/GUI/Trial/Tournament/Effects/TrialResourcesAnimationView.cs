@@ -29,7 +29,7 @@ namespace BoardKings.GUI.Trial.Tournament.Effects
 			trialPrefab.ApplyObjectToAllBodies(itemBodyPrefab);
 
 			_animatedPrefab = trialPrefab;
-			Destroy(trialPrefab.gameObject);
+			trialPrefab.gameObject.SetActive(false);
 		}
 	}
 }
