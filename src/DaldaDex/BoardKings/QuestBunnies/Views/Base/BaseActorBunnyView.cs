@@ -72,6 +72,7 @@ namespace BoardKings.QuestBunnies
         [SerializeField] private IdleAnimation[] _idleAnimations;
 
         private UnityEngine.Coroutine _idleAnimationsCoroutine;
+        private Promise _movementPromise;
 
         private static readonly int JUMP_ANIMATION_PARAMETER_HASH = Animator.StringToHash("Jumping");
 		private static readonly int DEFAULT_ANIMATION_STATE = Animator.StringToHash("Default");
@@ -186,6 +187,7 @@ namespace BoardKings.QuestBunnies
             var promise = new Promise();
      
             StopAllMovement();
+            _movementPromise = promise;
             StartCoroutine(MoveBunnyBetweenPoints(start, end, endRotation, promise));
             
             return promise;
@@ -208,6 +210,7 @@ namespace BoardKings.QuestBunnies
 
             var promise = new Promise();
             StopAllMovement();
+            _movementPromise = promise;
             StartCoroutine(JumpBunnyToLocation(start, end, forward, jumpDuration ?? _jumpDuration, promise));
 
             return promise;
@@ -222,6 +225,7 @@ namespace BoardKings.QuestBunnies
 
 			var promise = new Promise();
 			StopAllMovement();
+			_movementPromise = promise;
 			StartCoroutine(MoveBunnyOnPathCoroutine(pathPoints, promise));
 
 			return promise;
@@ -283,6 +287,13 @@ namespace BoardKings.QuestBunnies
             StopAllCoroutines();
 	        _idleAnimationsCoroutine = null;
             _bunnyAnimator.Play(DEFAULT_ANIMATION_STATE);
+
+            Promise interruptedPromise = _movementPromise;
+            _movementPromise = null;
+            if (interruptedPromise != null && interruptedPromise.CurState == PromiseState.Pending)
+            {
+                interruptedPromise.Resolve();
+            }
         }
 
 		public void PlayAnimation(BunnyAnimationType animationType)
