@@ -234,6 +234,7 @@ namespace BoardKings.GUI.Trial.Tournament
             if (context == null)
             {
                 gameObject.SafeSetActive(true);
+                return;
             }
 
             OpenRequestedSignal.Dispatch(context);
