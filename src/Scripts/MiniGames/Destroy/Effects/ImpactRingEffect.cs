@@ -20,6 +20,7 @@ namespace BoardKings.MiniGames.Destroy.Effects
 		{
 			_animationState.Exited -= AnimationEndedCallback;
 			_animationState = null;
+			OnAnimationEnd = null;
 		}
 
 		public void Initialize()
