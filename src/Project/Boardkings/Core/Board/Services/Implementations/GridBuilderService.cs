@@ -106,6 +106,7 @@ namespace BoardKings.Board.Services
 				else
 				{
 					currentBuildingSize ++;
+					if (i == tileCount - 1) ApplyBuildingCells( currentBuildingTile, startTile, currentBuildingSize, GridModel );
 				}
 
 				pathBuildingIndexes.Add(i, tileData.LinkedBuildingIndex);
