@@ -64,6 +64,7 @@ public class ByGuidQuery : ByGuidQueryHandler
 
     private ExtendedQueryResult[] GetExtraDataFromMultipleSources(GameObject[] targetedGameObjects)
     {
+        _results.Clear();
         foreach (GameObject baseGameObject in targetedGameObjects)
         {
             GetExtraData(baseGameObject);
