@@ -19,7 +19,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs B2-B6 from the start: the roll's multiplier, running out of rolls, the cards, the video card, the transition board.
+	// Jobs B1-B6 from the start: the roll's multiplier, running out of rolls, the cards, the video card, the transition board.
 	public class RollJobTests
 	{
 		private const string EngageButton = "Game/UICanvas/EngageButton";
@@ -57,6 +57,33 @@ namespace BoardKings.Tests
 			var thrown = new List<ServerResponseDiceThrow>();
 			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
 			return thrown;
+		}
+
+		// B1: a throw onto the built town hall pays the pass-bys of the steps before it and the town hall's landing bonus, not its
+		// pass-by bonus as well: the player (as the mock's saved player) gains the landing's gems once and the last step gains nothing.
+		[Fact]
+		public void AThrowOntoTheTownHallPaysItsLandingBonusOnce()
+		{
+			var run = GameRun.Start(300);
+			var player = run.Get<IPlayerModel>();
+			// the start is on the town hall: a first throw to a house ten tiles on, then one back onto the town hall
+			run.Get<IAdminModel>().NextThrowDiceResult = new byte[] { 4, 6 };
+			run.Click(EngageButton);
+			run.Frames(200);
+			int gems = player.PremiumCurrency;
+			var thrown = Throws(run);
+			run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.TownHall);
+			run.Click(EngageButton);
+			run.Frames(200);
+
+			var answer = Assert.Single(thrown);
+			var land = run.Get<ILoginSettingsModel>().LoginSettings.LandBonuses.BaseGoTile;
+			Assert.Equal(BuildingType.TownHall, answer.LandedBuilding);
+			Assert.Equal(land, answer.LandedTileBonus);
+			Assert.Equal(gems + land.PremiumCurrency, player.PremiumCurrency);
+			Assert.Equal(player.PremiumCurrency, MockServerPlayerData.GetPlayerData(GameRun.MockPlayer).PlayerData.Resources.PremiumCurrency);
+			Assert.True(answer.PassbyBonuses.Last().Single().IsZero);
+			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
 		// B2: the mock's login offers x1, x2 and x5 (x5 from level 3). The engage button's charge button opens the multiplier panel (its
