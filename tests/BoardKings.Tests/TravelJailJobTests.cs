@@ -390,6 +390,31 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
+		// D3 with the mock live players (D8): the piggy bank's views are pooled, so a live player's game on the board after the player's
+		// smash plays on a view whose mediator kept the player's answer: it sends nothing and gives the player no keys again.
+		[Fact]
+		public void ALivePlayersPiggyBankGameAfterTheSmashGivesNoKeys()
+		{
+			var run = StartToTrain(livePlayers: true);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
+			Func<bool> playing = () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.PiggyBank);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+			run.Frames(60);
+			long keys = player.Keys;
+			run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform));
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
+			FramesUntil(run, () => !playing(), 3000);
+
+			FramesUntil(run, playing, 3000);
+			FramesUntil(run, () => !playing(), 3000);
+			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
+		}
+
 		// a throw on the player's board onto the first tile that matches; back once the player stands there
 		private static void Roll(GameRun run, Func<int, bool> tile)
 		{
