@@ -56,9 +56,9 @@ namespace BoardKings.Tests
 
 		// the start (with the mock live players, D8, or as shipped), its Twitter popup closed; the rolls here win no sticker packs (the
 		// mock's chance, 1 in its data: job F4), whose panels would show on the arrival on the other board
-		private static GameRun Start(bool livePlayers = false)
+		private static GameRun Start(bool livePlayers = false, int seed = 1)
 		{
-			var run = livePlayers ? GameRun.StartWithLivePlayers(1, 300) : GameRun.Start(300);
+			var run = livePlayers ? GameRun.StartWithLivePlayers(seed, 300) : GameRun.Start(300);
 			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 0;
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
 			run.Frames(30);
@@ -101,9 +101,9 @@ namespace BoardKings.Tests
 		}
 
 		// a roll onto the train station: the train comes and its panel offers the players to visit
-		private static GameRun StartToTrain(bool livePlayers = false)
+		private static GameRun StartToTrain(bool livePlayers = false, int seed = 1)
 		{
-			var run = Start(livePlayers);
+			var run = Start(livePlayers, seed);
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
@@ -329,11 +329,11 @@ namespace BoardKings.Tests
 
 		// D3 and D1 with the mock live players (D8): the player's piggy bank game on the other board is ended before the tap by the live
 		// players (a live player's piggy bank game on its tile, or a build that rebuilds the board), and a live player's piggy bank game
-		// plays when the player leaves that board; the trip gets home, where the engage button shows the rolls bar and throws.
+		// plays when the player leaves that board (with seed 2); the trip gets home, where the engage button shows the rolls bar and throws.
 		[Fact]
 		public void PiggyBankGamesEndedByTheLivePlayersLetTheTripGetHome()
 		{
-			var run = StartToTrain(livePlayers: true);
+			var run = StartToTrain(livePlayers: true, seed: 2);
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
 			var board = run.Get<IBoardModel>();
