@@ -56,9 +56,9 @@ namespace BoardKings.Tests
 
 		// the start (with the mock live players, D8, or as shipped), its Twitter popup closed; the rolls here win no sticker packs (the
 		// mock's chance, 1 in its data: job F4), whose panels would show on the arrival on the other board
-		private static GameRun Start(bool livePlayers = false)
+		private static GameRun Start(bool livePlayers = false, int seed = 1)
 		{
-			var run = livePlayers ? GameRun.StartWithLivePlayers(1, 300) : GameRun.Start(300);
+			var run = livePlayers ? GameRun.StartWithLivePlayers(seed, 300) : GameRun.Start(300);
 			MockConfiguration.Instance.MockStickerBookConfiguration.StickerRewardProbability = 0;
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
 			run.Frames(30);
@@ -101,9 +101,9 @@ namespace BoardKings.Tests
 		}
 
 		// a roll onto the train station: the train comes and its panel offers the players to visit
-		private static GameRun StartToTrain(bool livePlayers = false)
+		private static GameRun StartToTrain(bool livePlayers = false, int seed = 1)
 		{
-			var run = Start(livePlayers);
+			var run = Start(livePlayers, seed);
 			DiceTo(run, Building(run, BuildingType.Airport));
 			run.Click(EngageButton);
 			FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
@@ -329,11 +329,11 @@ namespace BoardKings.Tests
 
 		// D3 and D1 with the mock live players (D8): the player's piggy bank game on the other board is ended before the tap by the live
 		// players (a live player's piggy bank game on its tile, or a build that rebuilds the board), and a live player's piggy bank game
-		// plays when the player leaves that board; the trip gets home, where the engage button shows the rolls bar and throws.
+		// plays when the player leaves that board (with seed 2); the trip gets home, where the engage button shows the rolls bar and throws.
 		[Fact]
 		public void PiggyBankGamesEndedByTheLivePlayersLetTheTripGetHome()
 		{
-			var run = StartToTrain(livePlayers: true);
+			var run = StartToTrain(livePlayers: true, seed: 2);
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
 			var board = run.Get<IBoardModel>();
@@ -388,6 +388,31 @@ namespace BoardKings.Tests
 
 			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
 			NoException(run);
+		}
+
+		// D3 with the mock live players (D8): the piggy bank's views are pooled, so a live player's game on the board after the player's
+		// smash plays on a view whose mediator kept the player's answer: it sends nothing and gives the player no keys again.
+		[Fact]
+		public void ALivePlayersPiggyBankGameAfterTheSmashGivesNoKeys()
+		{
+			var run = StartToTrain(livePlayers: true);
+			run.Click(Train + "RandomPlayer");
+			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var player = run.Get<IPlayerModel>();
+			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
+			Func<bool> playing = () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null;
+			RollTo(run, tile => remote[tile].Type == MingleTileType.PiggyBank);
+			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+			run.Frames(60);
+			long keys = player.Keys;
+			run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform));
+			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
+			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
+			FramesUntil(run, () => !playing(), 3000);
+
+			FramesUntil(run, playing, 3000);
+			FramesUntil(run, () => !playing(), 3000);
+			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
 		}
 
 		// a throw on the player's board onto the first tile that matches; back once the player stands there
