@@ -371,7 +371,15 @@ namespace BoardKings.Tests
 		[Fact]
 		public void SmashingThePiggyBankTakesItsKeys()
 		{
-			var run = StartToTrain();
+			var run = SmashThePiggyBank(livePlayers: false);
+			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
+			NoException(run);
+		}
+
+		// the trip to the other board, a roll onto its piggy bank's tile and a tap: the keys that the mock answers reach the player
+		private static GameRun SmashThePiggyBank(bool livePlayers)
+		{
+			var run = StartToTrain(livePlayers);
 			run.Click(Train + "RandomPlayer");
 			FramesUntil(run, () => Find(Sign + "Owner") != null);
 			var player = run.Get<IPlayerModel>();
@@ -385,9 +393,7 @@ namespace BoardKings.Tests
 			run.Click(ui);
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
 			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
-
-			Assert.True(run.Logged("Comms: Sending piggybankminigame"));
-			NoException(run);
+			return run;
 		}
 
 		// D3 with the mock live players (D8): the piggy bank's views are pooled, so a live player's game on the board after the player's
@@ -395,19 +401,10 @@ namespace BoardKings.Tests
 		[Fact]
 		public void ALivePlayersPiggyBankGameAfterTheSmashGivesNoKeys()
 		{
-			var run = StartToTrain(livePlayers: true);
-			run.Click(Train + "RandomPlayer");
-			FramesUntil(run, () => Find(Sign + "Owner") != null);
+			var run = SmashThePiggyBank(livePlayers: true);
 			var player = run.Get<IPlayerModel>();
-			var remote = run.Get<IBoardModel>().CurrenMingleTileTypeDistribution;
-			Func<bool> playing = () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null;
-			RollTo(run, tile => remote[tile].Type == MingleTileType.PiggyBank);
-			FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
-			run.Frames(60);
-			long keys = player.Keys;
-			run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform));
 			var mock = MockServerPlayerData.GetPlayerData(GameRun.MockPlayer);
-			FramesUntil(run, () => player.Keys == mock.PlayerData.Resources.Keys && player.Keys > keys);
+			Func<bool> playing = () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() != null;
 			FramesUntil(run, () => !playing(), 3000);
 
 			FramesUntil(run, playing, 3000);
