@@ -46,6 +46,13 @@ namespace BoardKings.StickerSystem
                         StartCoroutine(MediatedView.StartAnimation());
 
                         UIPanelOpenedSignal.Dispatch(UIPanelType.StickerAlbumCompletedUI);
+                    })
+                    .Catch(ex =>
+                    {
+                        MediatedView.SetActiveState(true);
+                        StartCoroutine(MediatedView.StartAnimation());
+
+                        UIPanelOpenedSignal.Dispatch(UIPanelType.StickerAlbumCompletedUI);
                     });
             };
 
