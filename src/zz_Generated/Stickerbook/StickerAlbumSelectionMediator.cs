@@ -90,7 +90,10 @@ namespace BoardKings.StickerSystem
             MediatedView.SetEnabledScrolling(true);
             MediatedView.ShowAllAlbums();
             MediatedView.ResetButtons();
-            MediatedView.OnSnapperAtNewItem(_forcedIndex);
+            if (_forcedIndex >= 0)
+            {
+                MediatedView.OnSnapperAtNewItem(_forcedIndex);
+            }
             MediatedView.SetActiveState(true, _forcedIndex);
             MediatedView.SetAssets(StickerBookAssetProvider);
             UIPanelOpenedSignal.Dispatch(UIPanelType.StickerInventoryUI);
