@@ -12,6 +12,7 @@ using BoardKings.Inventory;
 using BoardKings.Player;
 using BoardKings.StickerSystem;
 using BoardKings.StickerSystem.Services;
+using BoardKings.Tutorial;
 using StickerSystem.Services;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,18 @@ namespace BoardKings.Tests
 			WaitFor(run, () => Shown(Album + "Book/Index_0/Sets/Set1"));
 			run.Frames(60);
 			return run;
+		}
+
+		// The roll onto the train station (the admin's dice), whose pack (the mock's, seeded: S2_1, S1_3, S1_1) shows at the arrival on the other board.
+		private static void RollOntoTheStation(GameRun run)
+		{
+			var board = run.Get<IBoardModel>();
+			int station = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Airport).PathTileIndex;
+			int steps = (station - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
+			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
+			Random.seed = 2;
+			run.Click("Game/UICanvas/EngageButton");
+			WaitFor(run, () => Shown("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer"));
 		}
 
 		private static string Text(string path)
@@ -200,15 +213,9 @@ namespace BoardKings.Tests
 			var run = StartOnTheBoard();
 			var book = run.Get<IStickerBookModel>();
 			var owned = book.Map.GetStickersOfAlbumId("Album_1").ToDictionary(sticker => sticker.Definition.StickerId, sticker => sticker.Definition.AmountOwned);
-			var board = run.Get<IBoardModel>();
-			int station = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Airport).PathTileIndex;
-			int steps = (station - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
-			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
 			var thrown = new System.Collections.Generic.List<ServerResponseDiceThrow>();
 			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
-			Random.seed = 2;
-			run.Click("Game/UICanvas/EngageButton");
-			WaitFor(run, () => Shown("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer"));
+			RollOntoTheStation(run);
 			var pack = Assert.Single(Assert.Single(thrown).Stickers);
 			Assert.Equal(new[] { "S2_1", "S1_3", "S1_1" }, pack.StickerIds);
 			foreach (var id in pack.StickerIds.Distinct())
@@ -233,6 +240,36 @@ namespace BoardKings.Tests
 			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetSetById("Set_1").Definition.PrizeState);
 			WaitFor(run, () => !Shown("Game/UICanvas/StickerSetCompletedUILoader/StickerSetCompletedUI(Clone)"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
+		}
+
+		// F4, the album's bundle missing on the server (the mock names one that it does not serve): the pack that completes the album (its
+		// other stickers owned) claims the album's prize, and the album's panel, with no cover to show, still plays and closes by itself,
+		// which frees the player to roll again.
+		[Fact]
+		public void AnAlbumCompletedWithItsBundleMissingShowsItsPanelAndCloses()
+		{
+			const string Reward = "Game/UICanvas/StickerRewardUILoader/StickerRewardUI(Clone)/";
+			const string AlbumCompleted = "Game/UICanvas/StickerAlbumCompletedUILoader/StickerAlbumCompletedUI(Clone)";
+			var album = MockConfiguration.Instance.MockStickerBookConfiguration.Book.Albums[0];
+			string bundle = album.AssetBundleName;
+			album.AssetBundleName = "album_missing";
+			GameRun run;
+			try { run = StartOnTheBoard(); }
+			finally { album.AssetBundleName = bundle; }
+			var book = run.Get<IStickerBookModel>();
+			book.Map.GetStickerById("S2_2").Definition.AmountOwned = 1;
+			book.Map.GetStickerById("S2_3").Definition.AmountOwned = 1;
+			RollOntoTheStation(run);
+
+			run.Click("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer");
+			WaitFor(run, () => Shown(Reward + "Pack"));
+			run.Click(Reward + "Pack");
+			run.Frames(10);
+			run.Click(Reward + "Collect");
+			WaitFor(run, () => Shown(AlbumCompleted));
+			Assert.Equal(StickerPrizeStateType.Claimed, book.Map.GetAlbumById("Album_1").Definition.PrizeState);
+			WaitFor(run, () => !Shown(AlbumCompleted));
+			Assert.False(run.Get<BoardKings.Services.IPlayerEngagementService>().IsPlayerEngaged);
 		}
 	}
 }
