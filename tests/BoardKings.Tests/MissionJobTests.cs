@@ -55,9 +55,10 @@ namespace BoardKings.Tests
 			var wheel = run.Get<IMissionQuestService>().CurrentWheelConfiguration;
 			Assert.Same(((MissionsTimerData)timers.GetPerkTimerDataOfType(PerkTimerType.MissionWheels)).FreePathWheel, wheel);
 
-			// the mock's spin is drawn at random too (after as many frames as the timer took): a seed gives the same spin each run
-			UnityEngine.Random.seed = 1;
+			// the mock's spin is drawn at random too, as the request leaves at the frame after the click: a seed then gives the same spin
+			// each run (not before the click: its press holds a frame, where the player's idle animation, every 6 s, may draw first)
 			run.Click(Panel + "Wheel/SpinButton");
+			UnityEngine.Random.seed = 1;
 			run.Frames(300);
 			Assert.True(run.Logged("Comms: Sending spinmissionwheel"));
 			// the seed's spin: 10 tiles on the timer's free wheel
