@@ -207,10 +207,13 @@ namespace BoardKings.Tests
 		{
 			var run = GameRun.Start(600);
 			run.Click("Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton");
-			// two rolls (a click while the free economy's perks popup shows is not taken)
+			// two rolls (a click while the free economy's perks popup shows is not taken); the mock's dice are drawn at random as the throw
+			// leaves, at the frame after the click: a seed then gives the same throw each run, off the train station (whose panel holds the
+			// player until a choice) and the move cards (whose move the mock charges a roll)
 			for (int i = 0; i < 10 && run.Get<IPlayerModel>().GetPlayerResourcesClone().Energy > 48; i++)
 			{
 				run.Click("Game/UICanvas/EngageButton");
+				Random.seed = 1;
 				run.Frames(150);
 			}
 			var resources = run.Get<IPlayerModel>().GetPlayerResourcesClone();
