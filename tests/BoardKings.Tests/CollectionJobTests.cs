@@ -60,8 +60,8 @@ namespace BoardKings.Tests
 			int station = board.PathTiles.First(tile => board.GetBuildingById(tile.PathTile.LinkedBuildingIndex).Type == BuildingType.Airport).PathTileIndex;
 			int steps = (station - run.Get<IPlayerModel>().CurrentOnBoardIndex + board.PathTileCount) % board.PathTileCount;
 			run.Get<IAdminModel>().NextThrowDiceResult = Enumerable.Range(0, (steps + 5) / 6).Select(die => (byte)System.Math.Min(6, steps - die * 6)).ToArray();
-			Random.seed = 2;
 			run.Click("Game/UICanvas/EngageButton");
+			Random.seed = 2;
 			WaitFor(run, () => Shown("Game/UICanvas/TrainUIPanel/TrainUIProxy(Clone)/Panel/RandomPlayer"));
 		}
 

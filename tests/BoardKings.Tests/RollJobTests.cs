@@ -137,9 +137,9 @@ namespace BoardKings.Tests
 				var player = run.Get<IPlayerModel>();
 				var thrown = Throws(run);
 				run.Get<IAdminModel>().NextThrowDiceResult = DiceTo(run, BuildingType.Card);
-				Random.seed = seed;
 
 				run.Click(EngageButton);
+				Random.seed = seed;
 				FramesUntil(run, () => thrown.Count == 1 && GameObject.Find(Card + "/Faces/" + thrown[0].Card.Type) != null);
 				CardData card = thrown[0].Card;
 				Assert.Equal(type, card.Type);
