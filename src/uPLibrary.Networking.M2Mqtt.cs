@@ -539,13 +539,13 @@ namespace MideRel.Ioc {
 namespace MideRel.Logs {
 	using System;
 	using System.Runtime.InteropServices;
-	public interface IJalsaViogable {
-		TelraRa InternalLogger {
+	public interface ILoggable {
+		ILogger InternalLogger {
 			get;
 			set;
 		}
 	}
-	public interface TelraRa {
+	public interface ILogger {
 		event Action<LogLevelType, string> ReceivedLog;
 
 		string LogPrefix {

@@ -17,7 +17,7 @@ namespace MideRel.Analytics {
       if(!_aggregatedEvents.TryGetValue(type, out analyticsEvent)) {
         analyticsEvent = _aggregatedEvents[type] = new T();
 
-        JalsaVio.Log("Create new aggreagted event of " + typeof(T), LogLevelType.Trace);
+        JellyLogger.Log("Create new aggreagted event of " + typeof(T), LogLevelType.Trace);
       }
 
       return (T)analyticsEvent;
@@ -53,14 +53,14 @@ namespace MideRel.Analytics {
         int lastValue = (int)field.GetValue(selectedEvent);
 
         field.SetValue(selectedEvent, lastValue + delta);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
       else if(member.Member is PropertyInfo) {
         PropertyInfo property = (PropertyInfo)member.Member;
         int lastValue = (int)property.GetValue(selectedEvent, null);
 
         property.SetValue(selectedEvent, lastValue + delta, null);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
     }
 
@@ -73,14 +73,14 @@ namespace MideRel.Analytics {
         float lastValue = (float)field.GetValue(selectedEvent);
 
         field.SetValue(selectedEvent, lastValue + delta);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
       else if(member.Member is PropertyInfo) {
         PropertyInfo property = (PropertyInfo)member.Member;
         float lastValue = (float)property.GetValue(selectedEvent, null);
 
         property.SetValue(selectedEvent, lastValue + delta, null);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
     }
 
@@ -93,14 +93,14 @@ namespace MideRel.Analytics {
         long lastValue = (long)field.GetValue(selectedEvent);
 
         field.SetValue(selectedEvent, lastValue + delta);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + field.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
       else if(member.Member is PropertyInfo) {
         PropertyInfo property = (PropertyInfo)member.Member;
         long lastValue = (long)property.GetValue(selectedEvent, null);
 
         property.SetValue(selectedEvent, lastValue + delta, null);
-        JalsaVio.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
+        JellyLogger.Log("Update event of " + typeof(T) + "  field:" + property.Name + " = " + (lastValue + delta), LogLevelType.Trace);
       }
     }
   }

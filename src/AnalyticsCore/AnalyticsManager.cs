@@ -73,7 +73,7 @@ namespace MideRel.Analytics {
 
       foreach(KeyValuePair<string, object> pair in values) {
         _sessionContext[pair.Key] = pair.Value;
-        JalsaVio.Log("Session Parameter Set: " + pair.Key + ":" + pair.Value, LogLevelType.Trace);
+        JellyLogger.Log("Session Parameter Set: " + pair.Key + ":" + pair.Value, LogLevelType.Trace);
       }
     }
 
@@ -81,7 +81,7 @@ namespace MideRel.Analytics {
       var pipeline = new AnalyticsPipeline(batcher, serializer, sender, _sessionContext);
 
       _analyticsPipelines.Add(pipeline);
-      JalsaVio.Log("Pipe added to Analytics Manager batcher:" + batcher + " serializer:" + serializer + " sender:" + sender, LogLevelType.Trace);
+      JellyLogger.Log("Pipe added to Analytics Manager batcher:" + batcher + " serializer:" + serializer + " sender:" + sender, LogLevelType.Trace);
     }
   }
 }

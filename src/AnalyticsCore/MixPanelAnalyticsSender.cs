@@ -14,13 +14,13 @@ namespace MideRel.Analytics {
     public event Action<string> ServerResponse;
 
     public void SubmitSingleEvent(SerializedEventToSend eventToSend) {
-      JalsaVio.Log("MixPanelAnalyticsSender: Submit single event to send ", LogLevelType.Trace);
+      JellyLogger.Log("MixPanelAnalyticsSender: Submit single event to send ", LogLevelType.Trace);
 
       JBMonoHelper.HelperGameObject.StartCoroutine(this.SendEventCoroutine(string.Format(eventToSend.SendToUrl, eventToSend.SerializedEvent)));
     }
 
     public void SubmitBatchedEvent(SerializedEventToSend eventToSend) {
-      JalsaVio.Log("MixPanelAnalyticsSender: Submit batch to send ", LogLevelType.Trace);
+      JellyLogger.Log("MixPanelAnalyticsSender: Submit batch to send ", LogLevelType.Trace);
       WWWForm form = new WWWForm();
 
       form.AddField("data", eventToSend.SerializedEvent);
@@ -34,10 +34,10 @@ namespace MideRel.Analytics {
       yield return www;
 
       if(www.error != null) {
-        JalsaVio.Log(string.Format("MixPanelAnalyticsSender: Failed to send event to {0} with error {1}", url, www.error), LogLevelType.Error);
+        JellyLogger.Log(string.Format("MixPanelAnalyticsSender: Failed to send event to {0} with error {1}", url, www.error), LogLevelType.Error);
       }
       else {
-        JalsaVio.Log(string.Format("MixPanelAnalyticsSender: Sent events with reponse {0}", www.text), LogLevelType.Trace);
+        JellyLogger.Log(string.Format("MixPanelAnalyticsSender: Sent events with reponse {0}", www.text), LogLevelType.Trace);
       }
     }
   }

@@ -277,7 +277,7 @@ namespace BoardKings.Multipliers
                 default:
                     if (effect != NO_EFFECT)
                     {
-                        JalsaVio.InternalLogger.Log(string.Format("Effect {0} does not exist for multiplier buttons", effect));
+                        JellyLogger.InternalLogger.Log(string.Format("Effect {0} does not exist for multiplier buttons", effect));
                     }
                     break;
             }

@@ -34,7 +34,7 @@ public class ClickRecordedAnimatioPlayer : MonoBehaviour {
       maxGyro = Input.acceleration.magnitude;
     }
     string log = $"{Input.gyro.enabled} userAcceleration = {Input.acceleration} => {maxGyro}";
-    MideRel.Logs.JalsaVio.Log(log);
+    MideRel.Logs.JellyLogger.Log(log);
   }
 
   private void SetupPlaybackDice() {

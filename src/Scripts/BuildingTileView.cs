@@ -83,13 +83,13 @@ namespace BoardKings.Building
 
         private readonly string OCCUPY_MARKER_NAME = "occupy_top";
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         public Transform LocalOccupyTop { get; private set; }
 
         public byte BuildingTileIndex { get; private set; }
 
-        public void Initialize(IProfilePictureProvider profilePictureProvider, IGameCameraService gameCameraService, TelraRa logger)
+        public void Initialize(IProfilePictureProvider profilePictureProvider, IGameCameraService gameCameraService, ILogger logger)
         {
             _profilePictureProvider = profilePictureProvider;
             _gameCameraService = gameCameraService;

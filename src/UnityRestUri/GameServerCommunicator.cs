@@ -14,7 +14,7 @@ namespace MideRel.ServerComms.GameServerComms
 	/// Sends JSON requests to the game server at serverBaseAddress/endPoint, one after the other (through the requests
 	/// marshal), and hands each callback the parsed response; listeners registered by response type hear it too.
 	/// </summary>
-	public class GameServerCommunicator : IServerCommunicator, IJalsaViogable
+	public class GameServerCommunicator : IServerCommunicator, ILoggable
 	{
 		const string CONTENT_TYPE_HEADER = "Content-Type";
 		const string JSON_CONTENT_TYPE = "application/json";
@@ -42,7 +42,7 @@ namespace MideRel.ServerComms.GameServerComms
 			Settings = CommunicatorSettings.Default;
 		}
 
-		public TelraRa InternalLogger { get; set; }
+		public ILogger InternalLogger { get; set; }
 
 		public RequestParameters DefaultRequestParameters { get; set; }
 

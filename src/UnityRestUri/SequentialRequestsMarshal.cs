@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace MideRel.ServerComms.GameServerComms
 {
-	public class SequentialRequestsMarshal : MonoBehaviour, IJalsaViogable, IRequestsMarshal, IServerRequestCallbacks
+	public class SequentialRequestsMarshal : MonoBehaviour, ILoggable, IRequestsMarshal, IServerRequestCallbacks
 	{
 		const string CALLBACK_ERROR_FORMAT = "Failed while calling callback: {0}";
 
@@ -24,7 +24,7 @@ namespace MideRel.ServerComms.GameServerComms
 
 		IServerRequest _pendingRequest;
 
-		public TelraRa InternalLogger { get; set; }
+		public ILogger InternalLogger { get; set; }
 
 		public void SendRequest(IServerRequest gameServerRequest, Action<IServerRequest> callback)
 		{

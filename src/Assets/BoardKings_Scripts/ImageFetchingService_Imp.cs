@@ -34,7 +34,7 @@ namespace BoardKings.Services
             }).Catch((e) =>
             {
                 string err = string.Format("Failed to load image from web. exception: {0}", e);
-                JalsaVio.Log(err, LogLevelType.Error);
+                JellyLogger.Log(err, LogLevelType.Error);
                 imageReadyPromise.Reject(new System.Exception(err));
             });
 
@@ -46,7 +46,7 @@ namespace BoardKings.Services
             if(!string.IsNullOrEmpty(www.error))
             {
                 string err = string.Format("Failed to load image from web. WWW error: {0}", www.error);
-                JalsaVio.Log(err, LogLevelType.Error);
+                JellyLogger.Log(err, LogLevelType.Error);
                 imageReadyPromise.Reject(new System.Exception(err));
                 return;
             }

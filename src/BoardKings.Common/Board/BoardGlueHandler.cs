@@ -26,14 +26,14 @@ namespace BoardKings.Board
         private GameObject _currentOuterGlue;
         private IThemeAssetsLoader _themeAssetsLoader;
         private Transform _boardTransform;
-        private TelraRa _logger;
+        private ILogger _logger;
 
         private int _cachedTileCount;
         private int _cachedSkinId;
         private IPromise<IEnumerable<GameObject>> currentGluePromise;
 
 
-        public void Initialize(IThemeAssetsLoader themeAssetsLoader, Transform boardTransform, TelraRa logger)
+        public void Initialize(IThemeAssetsLoader themeAssetsLoader, Transform boardTransform, ILogger logger)
         {
             _themeAssetsLoader = themeAssetsLoader;
             _boardTransform = boardTransform;

@@ -3,12 +3,12 @@ namespace MideRel.Logs {
   /// The framework's static log: messages at or above MinLogLevel go to InternalLogger
   /// (a UnityLogger unless one is set).
   /// </summary>
-  public static class JalsaVio {
-    private static TelraRa _internalLogger;
+  public static class JellyLogger {
+    private static ILogger _internalLogger;
 
     public static LogLevelType MinLogLevel { get; set; }
 
-    public static TelraRa InternalLogger {
+    public static ILogger InternalLogger {
       get {
         if(_internalLogger == null) {
           _internalLogger = new UnityLogger();

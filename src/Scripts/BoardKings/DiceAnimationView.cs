@@ -32,7 +32,7 @@ namespace BoardKings.Dice
 
         private int _currentDiceCount;
         private Promise <DiceLandData> _diceRollAnimationPromise;
-        private TelraRa _logger;
+        private ILogger _logger;
 
         protected override void Awake()
         {
@@ -40,7 +40,7 @@ namespace BoardKings.Dice
             SetupAnimationsBank();
         }
 
-        public void Initialize(TelraRa logger)
+        public void Initialize(ILogger logger)
         {
             _logger = logger;
         }

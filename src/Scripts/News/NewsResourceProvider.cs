@@ -71,7 +71,7 @@ namespace BoardKings.News
             }
             else
             {
-                JalsaVio.Log("No icon for " + type, LogLevelType.Error);
+                JellyLogger.Log("No icon for " + type, LogLevelType.Error);
             }
 
             return sprite;
@@ -89,7 +89,7 @@ namespace BoardKings.News
             }
             else
             {
-                JalsaVio.Log("No color for " + newsItemType, LogLevelType.Error);
+                JellyLogger.Log("No color for " + newsItemType, LogLevelType.Error);
             }
 
             return color;

@@ -42,14 +42,14 @@ namespace BoardKings.Board
         private IPathTileController _tilesController;
         private IBuildingTileController _buildingsController;
         private IDelayedDispatcher _delayedDispatcher;
-        private TelraRa _logger;
+        private ILogger _logger;
         private IBKEventService _bkEventService;
 
         private bool _isTutorialBox;
         private ISFXManager _sfxManager;
         private IMusicManager _musicManager;
 
-        public void Initialize(TelraRa logger, IGameCameraService gameCameraService, IPathTileController tilesController, IBuildingTileController buildingsController, IDelayedDispatcher delayedDispatcher, IBKEventService bkEventService,
+        public void Initialize(ILogger logger, IGameCameraService gameCameraService, IPathTileController tilesController, IBuildingTileController buildingsController, IDelayedDispatcher delayedDispatcher, IBKEventService bkEventService,
             ISFXManager sfxManager, IMusicManager musicManager)
         {
             _logger = logger;

@@ -44,7 +44,7 @@ namespace BoardKings.Cards.Commands
 
         public override void RetainedExecute()
         {
-            TelraRa logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
+            ILogger logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
 
             CardType type = ParamCardData.Type;
 

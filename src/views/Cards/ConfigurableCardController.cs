@@ -39,7 +39,7 @@ namespace BoardKings.Cards
 
 			if (!_cards.ContainsKey(cardData.Type))
 			{
-				JalsaVio.Log("Unknown card type: " + cardData.Type, LogLevelType.Error);
+				JellyLogger.Log("Unknown card type: " + cardData.Type, LogLevelType.Error);
 				
 				return;
 			}

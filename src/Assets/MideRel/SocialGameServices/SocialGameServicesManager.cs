@@ -48,7 +48,7 @@ namespace MideRel.SocialGameServices
             {
                 _socialGamePlatfom.Active.localUser.Authenticate(success =>
                 {
-                    JalsaVio.Log("Social Authentication " + (success ? "succeeded" : "failed"), LogLevelType.Trace);
+                    JellyLogger.Log("Social Authentication " + (success ? "succeeded" : "failed"), LogLevelType.Trace);
                     callback.SafeInvoke(success);
                 });
             }
@@ -105,7 +105,7 @@ namespace MideRel.SocialGameServices
                 {
                     _socialGamePlatfom.Active.ReportProgress(achievement, progress, achievementSuccess =>
                     {
-                        JalsaVio.Log("Social.ReportProgress for " + achievementId + "/" + achievement + " of " + progress + (achievementSuccess ? " succeeded" : " failed"), LogLevelType.Trace);
+                        JellyLogger.Log("Social.ReportProgress for " + achievementId + "/" + achievement + " of " + progress + (achievementSuccess ? " succeeded" : " failed"), LogLevelType.Trace);
                         callback.SafeInvoke(achievementSuccess);
                     });
                 }
@@ -124,7 +124,7 @@ namespace MideRel.SocialGameServices
                 {
                     _socialGamePlatfom.Active.ReportScore((long)score, board, scoreSuccess =>
                     {
-                        JalsaVio.Log("Social.ReportScore for " + boardId + "/" + board + " of " + score + " " + (scoreSuccess ? "succeeded" : "failed"), LogLevelType.Trace);
+                        JellyLogger.Log("Social.ReportScore for " + boardId + "/" + board + " of " + score + " " + (scoreSuccess ? "succeeded" : "failed"), LogLevelType.Trace);
                         callback.SafeInvoke(scoreSuccess);
                     });
                 }

@@ -16,19 +16,19 @@ namespace MideRel.SocialGameServices
 		{
 			if (_socialGameServicesSettings.IsNullOrEmpty())
 			{
-				JalsaVio.Log("SocialGameServicesSettings: No Settings Defined", LogLevelType.Error);
+				JellyLogger.Log("SocialGameServicesSettings: No Settings Defined", LogLevelType.Error);
 				return null;
 			}
 
 			if (!_socialGameServicesSettings.ContainsKey(gameKey))
 			{
-				JalsaVio.Log("SocialGameServicesSettings: No ID Defined for key: " + gameKey, LogLevelType.Error);
+				JellyLogger.Log("SocialGameServicesSettings: No ID Defined for key: " + gameKey, LogLevelType.Error);
 				return null;
 			}
 
 			if (!_socialGameServicesSettings[gameKey].ContainsKey(TargetPlatformHelper.CurrentDeploymentPlatform))
 			{
-				JalsaVio.Log("SocialGameServicesSettings: No ID Defined @" + TargetPlatformHelper.CurrentDeploymentPlatform + " for key: " + gameKey, LogLevelType.Error);
+				JellyLogger.Log("SocialGameServicesSettings: No ID Defined @" + TargetPlatformHelper.CurrentDeploymentPlatform + " for key: " + gameKey, LogLevelType.Error);
 				return null;
 			}
 

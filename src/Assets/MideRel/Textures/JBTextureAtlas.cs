@@ -10,7 +10,7 @@ namespace MideRel.Textures
         {
             if (textures == null || textures.Length == 0)
             {
-                JalsaVio.Log("JBTextureAtlas: Tried to pack a null or empty texture array.", LogLevelType.Warn);
+                JellyLogger.Log("JBTextureAtlas: Tried to pack a null or empty texture array.", LogLevelType.Warn);
                 return;
             }
 
@@ -41,7 +41,7 @@ namespace MideRel.Textures
             var spriteRect = GetRectByKey(key);
             if (!spriteRect.HasValue)
             {
-                JalsaVio.Log("SetMeshSpriteByKey: No such key found {0}.", LogLevelType.Warn, key);
+                JellyLogger.Log("SetMeshSpriteByKey: No such key found {0}.", LogLevelType.Warn, key);
                 return;
             }
 
@@ -52,7 +52,7 @@ namespace MideRel.Textures
         {
             if (_atlasRects == null || spriteIndex < 0 || spriteIndex >= _atlasRects.Length)
             {
-                JalsaVio.Log("SetMeshSpriteByIndex: No such index found {0}.", LogLevelType.Warn, spriteIndex);
+                JellyLogger.Log("SetMeshSpriteByIndex: No such index found {0}.", LogLevelType.Warn, spriteIndex);
                 return;
             }
 

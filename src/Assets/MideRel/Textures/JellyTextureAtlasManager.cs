@@ -18,7 +18,7 @@ namespace MideRel.Textures
         {
             if (textureURLs == null || textureURLs.Length == 0 || (keys != null && textureURLs.Length != keys.Length))
             {
-                JalsaVio.Log("LoadAndPackTextures: Invalid parameters received!", LogLevelType.Warn);
+                JellyLogger.Log("LoadAndPackTextures: Invalid parameters received!", LogLevelType.Warn);
                 yield break;
             }
 

@@ -22,7 +22,7 @@ namespace MideRel.Textures
             {
                 if (value <= 0)
                 {
-                    JalsaVio.Log("TextureCacheManager: Attempted to set negative number to CacheWindowDays", LogLevelType.Warn);
+                    JellyLogger.Log("TextureCacheManager: Attempted to set negative number to CacheWindowDays", LogLevelType.Warn);
                     return;
                 }
                 _cacheWindowDays = value;
@@ -108,7 +108,7 @@ namespace MideRel.Textures
 
             DeleteTextureCache(textureURL);
 
-            JalsaVio.Log("No cached image found for '{0}'.", LogLevelType.Trace, textureURL);
+            JellyLogger.Log("No cached image found for '{0}'.", LogLevelType.Trace, textureURL);
 
             if (!loadFromWebIfNotCachced)
             {
@@ -121,7 +121,7 @@ namespace MideRel.Textures
 
             if (loadTextureCoroutine.Exception != null)
             {
-                JalsaVio.Log("Load texture coroutine failed for '{0}'.", LogLevelType.Trace, textureURL);
+                JellyLogger.Log("Load texture coroutine failed for '{0}'.", LogLevelType.Trace, textureURL);
                 throw loadTextureCoroutine.Exception;
             }
 
@@ -129,7 +129,7 @@ namespace MideRel.Textures
 
             if (texture == fallbackTexture)
             {
-                JalsaVio.Log("Didn't receieve a texture for '{0}'.", LogLevelType.Trace, textureURL);
+                JellyLogger.Log("Didn't receieve a texture for '{0}'.", LogLevelType.Trace, textureURL);
                 ClearTextureCacheDate(textureURL);
                 yield return new TextureLoadData(false, fallbackTexture);
                 yield break;
@@ -150,7 +150,7 @@ namespace MideRel.Textures
                 return;
             }
 
-            JalsaVio.Log("Caching texture '{0}'.", LogLevelType.Trace, textureURL);
+            JellyLogger.Log("Caching texture '{0}'.", LogLevelType.Trace, textureURL);
 
             FileStream stream = null;
             BinaryWriter writer = null;
@@ -166,7 +166,7 @@ namespace MideRel.Textures
             }
             catch(Exception exception)
             {
-                JalsaVio.Log(string.Format("Exception while trying to cache texture:\n{0}\n{1}", exception.Message, exception.StackTrace), LogLevelType.Exception);
+                JellyLogger.Log(string.Format("Exception while trying to cache texture:\n{0}\n{1}", exception.Message, exception.StackTrace), LogLevelType.Exception);
                 exceptionOccured = true;
             }
             finally
@@ -193,7 +193,7 @@ namespace MideRel.Textures
             var textureCacheDate = GetTextureCacheDate(textureURL);
             if (!textureCacheDate.HasValue)
             {
-                JalsaVio.Log("DeleteTextureCache: Cached texture not found.", LogLevelType.Trace);
+                JellyLogger.Log("DeleteTextureCache: Cached texture not found.", LogLevelType.Trace);
                 return;
             }
 
@@ -207,17 +207,17 @@ namespace MideRel.Textures
             }
             catch(Exception exception)
             {
-                JalsaVio.Log(string.Format("Exception while trying to delete cached texture:\n{0}\n{1}", exception.Message, exception.StackTrace), LogLevelType.Exception);
+                JellyLogger.Log(string.Format("Exception while trying to delete cached texture:\n{0}\n{1}", exception.Message, exception.StackTrace), LogLevelType.Exception);
             }
 
             ClearTextureCacheDate(textureURL);
 
-            JalsaVio.Log("Deleted cached texture '{0}'.", LogLevelType.Trace, textureURL);
+            JellyLogger.Log("Deleted cached texture '{0}'.", LogLevelType.Trace, textureURL);
         }
 
         private static void SetTextureCacheDate(string textureURL)
         {
-            JalsaVio.Log("Setting cache date for texture '{0}'.", LogLevelType.Trace, textureURL);
+            JellyLogger.Log("Setting cache date for texture '{0}'.", LogLevelType.Trace, textureURL);
             PlayerPrefs.SetString(GetFilePlayerPrefsKey(textureURL), DateTime.Now.ToShortDateString());
         }
 

@@ -68,7 +68,7 @@ namespace MideRel.Textures
 
                 if (wwwWait.DidTimeout)
                 {
-                    JalsaVio.Log("Texture loading timed out.", LogLevelType.Error, textureUrl);
+                    JellyLogger.Log("Texture loading timed out.", LogLevelType.Error, textureUrl);
                     yield return new TextureLoadData(false, fallbackTexture);
                     yield break;
                 }
@@ -77,7 +77,7 @@ namespace MideRel.Textures
                 if (texture == null || (texture.width == 8 && texture.height == 8))
                 {
                     if (texture != null) Object.Destroy(texture);
-                    JalsaVio.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
+                    JellyLogger.Log("Failed to load texture from URL.", LogLevelType.Error, textureUrl);
                     yield return new TextureLoadData(false, fallbackTexture);
                     yield break;
                 }

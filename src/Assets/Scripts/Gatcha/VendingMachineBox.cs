@@ -216,7 +216,7 @@ namespace BoardKings.Gatcha
 				})
 				.Catch(delegate(Exception exception)
 				{
-					JalsaVio.Log("open box exception " + exception, LogLevelType.Exception);
+					JellyLogger.Log("open box exception " + exception, LogLevelType.Exception);
 					if (currentAvatar != null)
 					{
 						Destroy(currentAvatar);

@@ -202,7 +202,7 @@ namespace BoardKings.MissionPanel
             DistrictSettings districtSettings = GetDistrictSettings(district);
             if (districtSettings == null)
             {
-                JalsaVio.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
+                JellyLogger.Log(NO_DISTRICT_ERROR, LogLevelType.Error, district);
                 return;
             }
 
@@ -243,7 +243,7 @@ namespace BoardKings.MissionPanel
             BadgeSettings badgeSettings = GetBadgeSettings(type);
             if (badgeSettings == null)
             {
-                JalsaVio.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
+                JellyLogger.Log(MISSING_BADGE_ERROR, LogLevelType.Error, type);
                 return;
             }
 

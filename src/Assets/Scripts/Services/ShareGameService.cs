@@ -10,7 +10,7 @@ namespace BoardKings.Services
 
         private IShareGameManager _shareManager;
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         [Inject] public IBKLoggingService BKLoggingService { get; private set; }
 

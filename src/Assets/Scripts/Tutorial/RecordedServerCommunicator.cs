@@ -22,10 +22,10 @@ namespace BoardKings.Game.ServerMock {
 
         private bool wasFetchedFirstLogin = false;
         private bool wasFetchedFirstListFriendShipInvites = false;
-        private TelraRa _logger;
+        private ILogger _logger;
         private TutorialAnalyticsEventHandler _analyticsEventHandler;
 
-        public RecordedServerCommunicator(TelraRa logger, TutorialAnalyticsEventHandler analyticsEventHandler,
+        public RecordedServerCommunicator(ILogger logger, TutorialAnalyticsEventHandler analyticsEventHandler,
             ITutorialModel tutorialModel,
             IKingStealModel kingStealModel,
             BoardKings.Game.Communication.ServerResponseLogin realLogin) {

@@ -34,7 +34,7 @@ namespace BoardKings.Twitter
         {
             string tweetGetString = BuildTweetGetParameters(text, relatedURL, relatedAccounts, language);
             string tweetURL = TWEET_ADDRESS + GET_PARAMETER_PREFIX + tweetGetString;
-            JalsaVio.Log(string.Format(LOG_MESSAGE_TWEET_TEMPLATE, tweetURL), LogLevelType.Log);
+            JellyLogger.Log(string.Format(LOG_MESSAGE_TWEET_TEMPLATE, tweetURL), LogLevelType.Log);
             Application.OpenURL(tweetURL);
         }
 

@@ -91,7 +91,7 @@ namespace BoardKings.Analytics
                     TotalOccupied++;
                     break;
                 default:
-                    JalsaVio.Log(string.Format("Unsupported analytics attack type {0}", type), LogLevelType.Warn);
+                    JellyLogger.Log(string.Format("Unsupported analytics attack type {0}", type), LogLevelType.Warn);
                     break;
             }
         }

@@ -309,7 +309,7 @@ namespace BoardKings.GUI.Invite
     {
       if (percentage < 0 || percentage > ALREADY_INVITED_FRIEND_MAX_PERCENT)
       {
-        JalsaVio.Log("Invite Slider percentage is " + percentage + ", out of range !", LogLevelType.Error);
+        JellyLogger.Log("Invite Slider percentage is " + percentage + ", out of range !", LogLevelType.Error);
         return;
       }
       slider.value = percentage;

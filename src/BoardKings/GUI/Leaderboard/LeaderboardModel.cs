@@ -159,7 +159,7 @@ namespace BoardKings.GUI.Leaderboard
           FriendsLeaderboardList = TrimList(new List<BasePlayer>(items.Where((player) => player.FacebookId != null)));
           break;
         default:
-          JalsaVio.Log("Unrecognized leaderboard type !", LogLevelType.Error);
+          JellyLogger.Log("Unrecognized leaderboard type !", LogLevelType.Error);
           return;
       }
     }

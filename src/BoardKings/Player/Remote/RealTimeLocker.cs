@@ -31,7 +31,7 @@ namespace BoardKings.Player.Remote
             string lockToken = _pauseActionQueueTokens.GetToken();
             _playerIdByLockToken[lockToken] = playerId;
 
-            JalsaVio.Log("RealTimeLocker: " + playerId + " locked" + " (" + lockToken + ")", LogLevelType.Log);
+            JellyLogger.Log("RealTimeLocker: " + playerId + " locked" + " (" + lockToken + ")", LogLevelType.Log);
 
 
         }
@@ -61,7 +61,7 @@ namespace BoardKings.Player.Remote
         {
             if (!IsLocked)
             {
-                JalsaVio.Log("RealTimeLocker: Cannot force unlock when there are no current lock tokens", LogLevelType.Error);
+                JellyLogger.Log("RealTimeLocker: Cannot force unlock when there are no current lock tokens", LogLevelType.Error);
                 return;
             }
 
@@ -69,7 +69,7 @@ namespace BoardKings.Player.Remote
             if (String.IsNullOrEmpty(currentLocker))
                 throw new InvalidOperationException("RealTimeLocker: Cannot locate current locker");
 
-            JalsaVio.Log("RealTimeLocker: Forcing unlock: " + currentLocker, LogLevelType.Warn);
+            JellyLogger.Log("RealTimeLocker: Forcing unlock: " + currentLocker, LogLevelType.Warn);
             Unlock(currentLocker);
         }
 
@@ -83,7 +83,7 @@ namespace BoardKings.Player.Remote
 
             if (!IsCurrentLocker(playerId))
             {
-                JalsaVio.Log("RealTimeLocker: Player not allowed to unlock the queue: " + playerId, LogLevelType.Error);
+                JellyLogger.Log("RealTimeLocker: Player not allowed to unlock the queue: " + playerId, LogLevelType.Error);
                 return false;
             }
 
@@ -93,14 +93,14 @@ namespace BoardKings.Player.Remote
 
             if (String.IsNullOrEmpty(currentLockToken))
             {
-                JalsaVio.Log("RealTimeLocker: Player not allowed to unlock the queue, token mismatch: " + playerId, LogLevelType.Error);
+                JellyLogger.Log("RealTimeLocker: Player not allowed to unlock the queue, token mismatch: " + playerId, LogLevelType.Error);
                 return false;
             }
 
             _pauseActionQueueTokens.ReturnToken(currentLockToken);
             _playerIdByLockToken.Remove(currentLockToken);
 
-            JalsaVio.Log("RealTimeLocker: " + playerId + " Unlocked after " + currentDuration + " seconds (" + currentLockToken + ")", LogLevelType.Log);
+            JellyLogger.Log("RealTimeLocker: " + playerId + " Unlocked after " + currentDuration + " seconds (" + currentLockToken + ")", LogLevelType.Log);
             
             if (IsLocked)
             {

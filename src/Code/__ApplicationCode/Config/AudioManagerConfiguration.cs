@@ -68,7 +68,7 @@ namespace BoardKings.Audio.Configuration
 
                 if (sfx == null)
                 {
-                    JalsaVio.Log("Could not load audioclip resource for "+nameToResource.Key,LogLevelType.Error);
+                    JellyLogger.Log("Could not load audioclip resource for "+nameToResource.Key,LogLevelType.Error);
                     continue;
                 }
                 audioManager.RegisterAudioClip(nameToResource.Key, sfx);

@@ -25,7 +25,7 @@ namespace BoardKings.Effects.Configuration
 
                 if (effectParticle == null)
                 {
-                    JalsaVio.Log("Could not load effect resource for " + effect.Key, LogLevelType.Error);
+                    JellyLogger.Log("Could not load effect resource for " + effect.Key, LogLevelType.Error);
                     continue;
                 }
 

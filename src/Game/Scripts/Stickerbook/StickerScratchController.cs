@@ -243,7 +243,7 @@ namespace BoardKings.Stickerbook
 
             if (!canSet)
             {
-                JalsaVio.Log("PRIZE NOT SUPPORTED: {0}", LogLevelType.Error, new object[] { _stickerMiniGame.Prizes[0].Type });
+                JellyLogger.Log("PRIZE NOT SUPPORTED: {0}", LogLevelType.Error, new object[] { _stickerMiniGame.Prizes[0].Type });
             }
 
             if (!WasLuckyStickerSeen)

@@ -17,7 +17,7 @@ namespace MideRel.ShareGame
             }
             catch (Exception ex)
             {
-                JalsaVio.Log(string.Format("[ShareGameManager.ShareMessage()] {0}", ex.Message), LogLevelType.Exception);
+                JellyLogger.Log(string.Format("[ShareGameManager.ShareMessage()] {0}", ex.Message), LogLevelType.Exception);
                 return false;
             }
         }

@@ -13,7 +13,7 @@ namespace MideRel.ShareGame
         protected override bool ShareGameInternal(string title, string message)
         {
             string parameters = string.Concat("[EditorShareGameManager.ShareMessage()] ", ": ", title, " ", message);
-            JalsaVio.Log(parameters, LogLevelType.Log);
+            JellyLogger.Log(parameters, LogLevelType.Log);
 
             return true;
         }

@@ -22,7 +22,7 @@ namespace MideRel.Coroutines.Yields
             {
                 if (Exception != null)
                 {
-                    JalsaVio.Log("JBYieldInstruction<{0}>: Tried accessing value with exception:\n\r{1}",
+                    JellyLogger.Log("JBYieldInstruction<{0}>: Tried accessing value with exception:\n\r{1}",
                         LogLevelType.Exception, typeof(T), Exception);
 
                     throw Exception;

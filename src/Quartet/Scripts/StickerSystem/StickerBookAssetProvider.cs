@@ -139,7 +139,7 @@ namespace BoardKings.StickerSystem
             var returnPromise = new Promise<StickerSetBundle>();
 
             returnPromise.Catch(e => { 
-                JalsaVio.Log(e.ToString(), LogLevelType.Error); 
+                JellyLogger.Log(e.ToString(), LogLevelType.Error); 
             });
 
             GetAlbumSetAssets(albumId)

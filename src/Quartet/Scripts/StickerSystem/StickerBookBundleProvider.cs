@@ -170,7 +170,7 @@ namespace BoardKings.StickerSystem
                 .Catch(e => assetPromise.Reject(e));
 
             assetPromise.Catch(e => {
-                JalsaVio.Log(e.ToString(), LogLevelType.Error);
+                JellyLogger.Log(e.ToString(), LogLevelType.Error);
             });
 
             return assetPromise;

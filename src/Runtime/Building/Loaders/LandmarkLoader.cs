@@ -71,7 +71,7 @@ namespace BoardKings.Building.BuildingLoader {
             _dlcManager.GetBundlePackage(bundleParams, (package)=>{
                 if(package.IsTimedout || !string.IsNullOrEmpty(package.Error) || package.AssetBundle == null) {
                     var error = string.Format(BUNDLE_COMMON_ERROR_FORMAT, bundleParams.BundleName, package.Error);
-                    JalsaVio.Log(error, LogLevelType.Error);
+                    JellyLogger.Log(error, LogLevelType.Error);
                     _commonPromise = null;
                     promise.Reject(new Exception(error));
                     return;

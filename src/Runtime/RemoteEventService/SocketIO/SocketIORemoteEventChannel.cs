@@ -25,13 +25,13 @@ namespace BoardKings.RemoteEventService.SocketIO
             if (_socketManager != null 
                 && (_socketManager.State == SocketManager.States.Open || _socketManager.State == SocketManager.States.Opening))
             {
-                JalsaVio.Log("SocketIO already connected or is connecting", LogLevelType.Warn);
+                JellyLogger.Log("SocketIO already connected or is connecting", LogLevelType.Warn);
                 return;
             }
 
             Disconnect();
 
-            JalsaVio.Log("Connecting to socketio service...");
+            JellyLogger.Log("Connecting to socketio service...");
 
             var socketOptions = new SocketOptions();
             _socketManager = new SocketManager(Uri, socketOptions);
@@ -47,7 +47,7 @@ namespace BoardKings.RemoteEventService.SocketIO
                 return;
             }
 
-            JalsaVio.Log("Disconnecting from socketio service.");
+            JellyLogger.Log("Disconnecting from socketio service.");
             _socketManager.Socket.Off(SocketIOEventTypes.Event, OnEvent);
             _socketManager.Close();
             _socketManager = null;
@@ -56,7 +56,7 @@ namespace BoardKings.RemoteEventService.SocketIO
         private void OnEvent(Socket socket, Packet packet, params object[] args)
         {
             string eventName = packet.EventName;
-            JalsaVio.Log("Event received via SocketIO: " + eventName);
+            JellyLogger.Log("Event received via SocketIO: " + eventName);
 
             try
             {
@@ -67,7 +67,7 @@ namespace BoardKings.RemoteEventService.SocketIO
             catch (Exception e)
             {
                 string message = string.Format("Failed to parse socketIO message:\n{0}\n{1}", e.Message, packet.Payload);
-                JalsaVio.Log(message, LogLevelType.Error);
+                JellyLogger.Log(message, LogLevelType.Error);
             }
         }
 
@@ -75,7 +75,7 @@ namespace BoardKings.RemoteEventService.SocketIO
         {
             if (_socketManager == null)
             {
-                JalsaVio.Log("Cannot send while no socket io client is connected", LogLevelType.Error);
+                JellyLogger.Log("Cannot send while no socket io client is connected", LogLevelType.Error);
                 return;
             }
 
@@ -84,7 +84,7 @@ namespace BoardKings.RemoteEventService.SocketIO
 
         private void OnConnected(Socket socket, Packet packet, params object[] args)
         {
-            JalsaVio.Log("SocketIO Connection established");
+            JellyLogger.Log("SocketIO Connection established");
         }
     }
 }

@@ -36,7 +36,7 @@ namespace BoardKings.Analytics.Sender
             yield return www;
             if (www.error != null)
             {
-                JalsaVio.Log(string.Format("GardevelAnalyticsSender: Failed to send event to {0} with error {1}", 
+                JellyLogger.Log(string.Format("GardevelAnalyticsSender: Failed to send event to {0} with error {1}", 
                     url, www.error), LogLevelType.Error);
             }
         }

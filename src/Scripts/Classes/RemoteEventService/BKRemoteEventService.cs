@@ -48,7 +48,7 @@ namespace BoardKings.RemoteEventService
     public BKRemoteEventService(params IRemoteEventChannel[] remoteEventServices)
     {
       if (remoteEventServices.Length == 0)
-        JalsaVio.Log(LOGGER_PREFIX + "At least one event service is required - async messages service will not function", LogLevelType.Warn);
+        JellyLogger.Log(LOGGER_PREFIX + "At least one event service is required - async messages service will not function", LogLevelType.Warn);
 
       this._channels = new IRemoteEventChannel[remoteEventServices.Length];
 
@@ -106,7 +106,7 @@ namespace BoardKings.RemoteEventService
     {
       this.Disconnect();
 
-      JalsaVio.Log("Connecting all channels", LogLevelType.Log);
+      JellyLogger.Log("Connecting all channels", LogLevelType.Log);
 
       this.RegisterHandlers();
 
@@ -116,7 +116,7 @@ namespace BoardKings.RemoteEventService
 
     public void Disconnect()
     {
-      JalsaVio.Log("Disconnecting all channels", LogLevelType.Log);
+      JellyLogger.Log("Disconnecting all channels", LogLevelType.Log);
 
       foreach (var channel in this._channels)
         channel.Disconnect();
@@ -126,7 +126,7 @@ namespace BoardKings.RemoteEventService
 
     private void OnMessageQueueDispatch(List<MessageEnvelope> dispatchedMessages)
     {
-      JalsaVio.Log("Dispatching " + dispatchedMessages.Count + " messages", LogLevelType.Log);
+      JellyLogger.Log("Dispatching " + dispatchedMessages.Count + " messages", LogLevelType.Log);
 
       foreach (var currentMesage in dispatchedMessages)
         this.DispatchMessage(currentMesage);
@@ -138,7 +138,7 @@ namespace BoardKings.RemoteEventService
 
     private void ZeroOpLogSequence()
     {
-      JalsaVio.Log("Zeroing OPLog sequence", LogLevelType.Log);
+      JellyLogger.Log("Zeroing OPLog sequence", LogLevelType.Log);
 
       var oplogMetadata = new RemotePlayerOplogMetadata
       {
@@ -188,17 +188,17 @@ namespace BoardKings.RemoteEventService
     {
       if (this.IsBoardIdMismatch(messageEnvelope))
       {
-        JalsaVio.Log("Discarding event message due to incorrect board id: " + messageEnvelope.Message.TargetPublicBoardId, LogLevelType.Warn);
+        JellyLogger.Log("Discarding event message due to incorrect board id: " + messageEnvelope.Message.TargetPublicBoardId, LogLevelType.Warn);
         return;
       }
 
       if (this.IsSequenceMismatch(messageEnvelope))
       {
-        JalsaVio.Log("Discarding event message due to incorrect sequence number: " + messageEnvelope.SequenceNumber, LogLevelType.Warn);
+        JellyLogger.Log("Discarding event message due to incorrect sequence number: " + messageEnvelope.SequenceNumber, LogLevelType.Warn);
         return;
       }
 
-      JalsaVio.Log("Queuing new remote message for dispatch, sequence: " + messageEnvelope.SequenceNumber, LogLevelType.Warn);
+      JellyLogger.Log("Queuing new remote message for dispatch, sequence: " + messageEnvelope.SequenceNumber, LogLevelType.Warn);
 
       this._messageQueue.EnqueueMessage(messageEnvelope);
 
@@ -211,7 +211,7 @@ namespace BoardKings.RemoteEventService
           sb += number + " ";
 
 
-        JalsaVio.Log("Still waiting for messages with sequences " + sb, LogLevelType.Warn);
+        JellyLogger.Log("Still waiting for messages with sequences " + sb, LogLevelType.Warn);
 
         this.MessageDispatchFailedDueToMissingSequenceNumbers.SafeInvoke();
       }
@@ -277,7 +277,7 @@ namespace BoardKings.RemoteEventService
         UnixTime       = serverTimeStamp
       };
 
-      JalsaVio.Log("Setting new OPLog sequence: " + newSequenceNumber, LogLevelType.Log);
+      JellyLogger.Log("Setting new OPLog sequence: " + newSequenceNumber, LogLevelType.Log);
 
       this.RemotePlayerOplogMetadataChanged.SafeInvoke(this._lastRemotePlayerOplogMetadata);
     }
@@ -332,7 +332,7 @@ namespace BoardKings.RemoteEventService
                                                             Binder = this._serializationBinder
                                                           });
 
-        JalsaVio.Log("Received message: " + result, LogLevelType.Log);
+        JellyLogger.Log("Received message: " + result, LogLevelType.Log);
 
         this._callback(result);
       }

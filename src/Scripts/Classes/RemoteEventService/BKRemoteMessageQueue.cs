@@ -48,7 +48,7 @@ namespace BoardKings.RemoteEventService
 
     public bool SkipSequenceNumber(long sequenceNumber)
     {
-      JalsaVio.Log("Will skip message sequence: " + sequenceNumber, LogLevelType.Log);
+      JellyLogger.Log("Will skip message sequence: " + sequenceNumber, LogLevelType.Log);
 
       this._skipSequenceNumbers.Add(sequenceNumber);
 
@@ -58,7 +58,7 @@ namespace BoardKings.RemoteEventService
       var dispatchableMessages = this.ExtractSequentialMessagesForDispatch();
       if (dispatchableMessages.Count > 0)
       {
-        JalsaVio.Log("Message Queue: Dispatching message bulk ready for dispatching", LogLevelType.Log);
+        JellyLogger.Log("Message Queue: Dispatching message bulk ready for dispatching", LogLevelType.Log);
         this.MessagesDispatched.SafeInvoke(dispatchableMessages);
         return true;
       }
@@ -71,20 +71,20 @@ namespace BoardKings.RemoteEventService
       if (!this._isInitialized)
       {
         this.Initialize(message.SequenceNumber);
-        JalsaVio.Log("Message Queue: Dispatching first message", LogLevelType.Log);
+        JellyLogger.Log("Message Queue: Dispatching first message", LogLevelType.Log);
         this.MessagesDispatched.SafeInvoke(new List<MessageEnvelope> { message });
         return true;
       }
 
       if (message.SequenceNumber <= this._lastDispatchedSequenceNumber)
       {
-        JalsaVio.Log("Cannot queue a message with a lesser sequence", LogLevelType.Warn);
+        JellyLogger.Log("Cannot queue a message with a lesser sequence", LogLevelType.Warn);
         return false;
       }
 
       if(message.SequenceNumber == this._lastDispatchedSequenceNumber + 1 && this._queuedMessages.Count == 0)
       {
-        JalsaVio.Log("Message Queue: Dispatching message in correct sequence", LogLevelType.Log);
+        JellyLogger.Log("Message Queue: Dispatching message in correct sequence", LogLevelType.Log);
 
         this._lastDispatchedSequenceNumber = message.SequenceNumber;
         this.MessagesDispatched.SafeInvoke(new List<MessageEnvelope> { message });
@@ -96,7 +96,7 @@ namespace BoardKings.RemoteEventService
       var dispatchableMessages = this.ExtractSequentialMessagesForDispatch();
       if (dispatchableMessages.Count > 0)
       {
-        JalsaVio.Log("Message Queue: Dispatching message bulk ready for dispatching", LogLevelType.Log);
+        JellyLogger.Log("Message Queue: Dispatching message bulk ready for dispatching", LogLevelType.Log);
         this.MessagesDispatched.SafeInvoke(dispatchableMessages);
         return true;
       }
@@ -171,7 +171,7 @@ namespace BoardKings.RemoteEventService
         MessageEnvelope message;
         if (!this._queuedMessages.TryGetValue(currentNumber, out message))
         {
-          JalsaVio.Log("Stopped extracting messages: Missing sequence: " + currentNumber, LogLevelType.Warn);
+          JellyLogger.Log("Stopped extracting messages: Missing sequence: " + currentNumber, LogLevelType.Warn);
           return result;
         }
 

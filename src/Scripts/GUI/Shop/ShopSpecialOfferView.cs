@@ -293,7 +293,7 @@ namespace BoardKings.GUI.Shop
             
             if (items.Count > AMOUNT_MAX_ITEMS)
             {
-                JalsaVio.Log("To Many Offers items in Shop Special Offer", LogLevelType.Warn);
+                JellyLogger.Log("To Many Offers items in Shop Special Offer", LogLevelType.Warn);
             }
             
             var totalSpace = ((RectTransform)_rightColumn.transform.parent).sizeDelta.y; //this rect shouldnt move around

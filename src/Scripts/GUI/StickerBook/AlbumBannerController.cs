@@ -60,7 +60,7 @@ namespace BoardKings.GUI.StickerBook
 
 			if(_showingPromise != null)
 			{
-				JalsaVio.InternalLogger.Log(BANNER_DOUBLE_SHOW_CALL_ERROR, LogLevelType.Warn);
+				JellyLogger.InternalLogger.Log(BANNER_DOUBLE_SHOW_CALL_ERROR, LogLevelType.Warn);
                 return Promise.Rejected(new Exception(BANNER_DOUBLE_SHOW_CALL_ERROR));
             }
 
@@ -95,7 +95,7 @@ namespace BoardKings.GUI.StickerBook
 
 			if(_hidingPromise != null)
 			{
-				JalsaVio.InternalLogger.Log(BANNER_DOUBLE_HIDE_CALL_ERROR, LogLevelType.Warn);
+				JellyLogger.InternalLogger.Log(BANNER_DOUBLE_HIDE_CALL_ERROR, LogLevelType.Warn);
 				return Promise.Rejected(new Exception(BANNER_DOUBLE_HIDE_CALL_ERROR));
 			}
 

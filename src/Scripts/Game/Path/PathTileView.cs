@@ -80,7 +80,7 @@ namespace BoardKings.Path
 		private bool _isInitialized;
 		private int _cachedCarrotKingScore;
 		private bool _shouldDisplayResourcePanel;
-		private TelraRa _logger;
+		private ILogger _logger;
 		private Dictionary<TileUpgradeIndicatorState.IndicatorType, GameObject> _indicatorTypeMap;
 		private Material _cachedSharedMaterial;
 
@@ -121,7 +121,7 @@ namespace BoardKings.Path
 			indicatorTransform.localScale = localIndicatorScale;
 		}
 
-		public void InitializeTile(TelraRa logger)
+		public void InitializeTile(ILogger logger)
 		{
 			if (_isInitialized)
 			{

@@ -126,7 +126,7 @@ namespace BoardKings.LevelUp.Commands
 
             if (_paramServerResponseSelectPerk.Result != ServerResponseStatusType.OK)
             {
-                JalsaVio.Log(string.Format(SERVER_RESPONSE_ERROR_FORMAT, _paramServerResponseSelectPerk.Result),
+                JellyLogger.Log(string.Format(SERVER_RESPONSE_ERROR_FORMAT, _paramServerResponseSelectPerk.Result),
                     LogLevelType.Error);
 
                 ZoomOutToDefaultView()

@@ -12,7 +12,7 @@ namespace BoardKings.Player.Friends
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; private set; }
 
-		private TelraRa _logger;
+		private ILogger _logger;
 		private Dictionary<string, BasePlayer> _friendByFacebookId = new Dictionary<string, BasePlayer>();
 
 		[PostConstruct]

@@ -339,7 +339,7 @@ namespace MideRel.UI.DynamicScrollList
 		    
             if (_elasticEdgeRange >= TotalItemScrollAxisSize)
 			{
-				JalsaVio.Log("BaseDynamicScrollList: Elastic Edge Range cannot be bigger than item height.", LogLevelType.Error);
+				JellyLogger.Log("BaseDynamicScrollList: Elastic Edge Range cannot be bigger than item height.", LogLevelType.Error);
 				_elasticEdgeRange = Mathf.Max(0, TotalItemScrollAxisSize - 1);
 			}
 

@@ -62,7 +62,7 @@ namespace BoardKings.GUI.Popup
 
 			if (_confirmPopupContext == null)
 			{
-				JalsaVio.Log("PlaceLandmark popup error: ConfirmPopupContext is null", LogLevelType.Error);
+				JellyLogger.Log("PlaceLandmark popup error: ConfirmPopupContext is null", LogLevelType.Error);
 
 				return;
 			}

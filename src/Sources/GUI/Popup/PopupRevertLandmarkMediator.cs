@@ -65,7 +65,7 @@ namespace BoardKings.GUI.Popup
 
 			if (_confirmPurchasePopupContext == null)
 			{
-				JalsaVio.Log("RevertLocation popup error: ConfirmPopupContext is null", LogLevelType.Error);
+				JellyLogger.Log("RevertLocation popup error: ConfirmPopupContext is null", LogLevelType.Error);
 
 				return;
 			}

@@ -30,9 +30,9 @@ namespace BoardKings.StickerSystem
 		private readonly Dictionary<string, StickerSetViewModel> _stickerSetMap = new Dictionary<string, StickerSetViewModel>();
 
 		private List<StickerAlbumViewModel> _visibleAlbums;
-		private TelraRa _logger;
+		private ILogger _logger;
 
-		public StickerInventoryMap(StickerBookDefinition definition, TelraRa logger)
+		public StickerInventoryMap(StickerBookDefinition definition, ILogger logger)
 		{
 			_logger = logger;
 			foreach (var stickerAlbumDefinition in definition.Albums)

@@ -238,7 +238,7 @@ namespace BoardKings.GUI.Settings
                     communityLink = settingsPanelConfiguration.TwitterCommunityLink;
                     break;
                 default:
-                    JalsaVio.Log("Unrecognized CommunityLinkType provided");
+                    JellyLogger.Log("Unrecognized CommunityLinkType provided");
                     return;
             }
 

@@ -47,7 +47,7 @@ namespace BoardKings.EffectCamera
         private int _animationCount;
         private float _timeout;
         private Vector3 _oldPosition;
-        private TelraRa _logger;
+        private ILogger _logger;
 
         [PostConstruct]
         public void PostConstruct()

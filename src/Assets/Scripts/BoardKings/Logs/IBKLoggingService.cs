@@ -4,11 +4,11 @@ using MideRel.Logs;
 
 namespace BoardKings.Logs
 {
-	public interface IBKLoggingService : IDisposable, ILoggingSource, TelraRa
+	public interface IBKLoggingService : IDisposable, ILoggingSource, ILogger
 	{
-		TelraRa GetLogger(string prefix);
+		ILogger GetLogger(string prefix);
 
-		void RemoveLogger(TelraRa logger);
+		void RemoveLogger(ILogger logger);
 
 		void RemoveLogger(string prefix);
 	}

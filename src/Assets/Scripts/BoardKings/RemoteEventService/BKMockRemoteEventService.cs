@@ -93,7 +93,7 @@ namespace BoardKings.RemoteEventService
 
         public void RegisterToBoardEvents(string publicPlayerId, string privatePlayerId, string boardId)
         {
-            JalsaVio.Log("MOCK registered to board " + boardId);
+            JellyLogger.Log("MOCK registered to board " + boardId);
         }
 
         private string RandomizePlayerId()
@@ -283,7 +283,7 @@ namespace BoardKings.RemoteEventService
     
         private void LogSentMessage(BaseRemotePlayerMessage message)
         {
-            JalsaVio.Log("Sending message: " + message);
+            JellyLogger.Log("Sending message: " + message);
         }
 
         private void ReceiveMockMoveMessage(string playerId)

@@ -29,7 +29,7 @@ namespace BoardKings.Analytics
 		private void LogAnalyticsEvent(SerializedEventToSend eventToSend)
 		{
 			string analyticMessage = string.Format(ANALYTICS_MESSAGE_FORMAT, _analyticName, eventToSend.SerializedEvent);
-			JalsaVio.Log(analyticMessage,LogLevelType.Log);
+			JellyLogger.Log(analyticMessage,LogLevelType.Log);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace BoardKings.LogEvents
             }
             else if (ev is IKibanaException)
             {
-                JalsaVio.Log(ev.Condition, LogLevelType.Error);
+                JellyLogger.Log(ev.Condition, LogLevelType.Error);
             }
         }
     }

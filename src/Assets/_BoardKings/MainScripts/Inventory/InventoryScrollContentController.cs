@@ -237,7 +237,7 @@ namespace BoardKings.Inventory
                 return _themeBoxesControllers[themeIndex];
             }
 
-            JalsaVio.Log("Out of bounds when trying to retrieve theme box controller index " + themeIndex, LogLevelType.Error);
+            JellyLogger.Log("Out of bounds when trying to retrieve theme box controller index " + themeIndex, LogLevelType.Error);
             return null;
         }
 

@@ -275,7 +275,7 @@ namespace BoardKings.Inventory
                     }
                     break;
                 default:
-                    JalsaVio.Log("Unknown InventoryBoxStateType " + state, LogLevelType.Log);
+                    JellyLogger.Log("Unknown InventoryBoxStateType " + state, LogLevelType.Log);
                     break;
             }
         }

@@ -549,7 +549,7 @@ namespace BoardKings.Game.ServerMock.Server
 
             if (!avatarIndex.HasValue)
             {
-                JalsaVio.Log("Unable to finish tutorial with set avatar", LogLevelType.Error);
+                JellyLogger.Log("Unable to finish tutorial with set avatar", LogLevelType.Error);
                 avatarIndex = DEFULAT_KING_INDEX;
             }
 
@@ -1543,13 +1543,13 @@ namespace BoardKings.Game.ServerMock.Server
             var gainedEnergy = Mathf.Min(energyLeftForMax, energyGainedAmount);
 			var secondsToNextGain = loginSettingsData.EnergyRefillTickDurationInSeconds - (secondsFromLastRefill % loginSettingsData.EnergyRefillTickDurationInSeconds);
 
-			JalsaVio.Log("Player gained " + energyGainedAmount + " since the last request, seconds since last gain were " + secondsFromLastRefill + " seconds to next gain are: " + secondsToNextGain);
+			JellyLogger.Log("Player gained " + energyGainedAmount + " since the last request, seconds since last gain were " + secondsFromLastRefill + " seconds to next gain are: " + secondsToNextGain);
 
 			targetPlayerData.Resources.Energy += gainedEnergy;
 
 			if (targetPlayerData.Resources.Energy >= _playerData.MaxEnergy)
 			{
-				JalsaVio.Log("Player energy eq/gt max, not adding any energy");
+				JellyLogger.Log("Player energy eq/gt max, not adding any energy");
 				targetPlayerData.LastReceivedEnergyTimestamp = receiveEnergyTimestamp;
 				return;
 			}

@@ -146,7 +146,7 @@ namespace BoardKings.GUI.Challenge
             TournamentActionInfoItemGroup header = Instantiate(_actionInfoItemGroupPrefab, _challengeActionsList, false);
             if (header == null)
             {
-                JalsaVio.Log("Error creating ActionInfoItemGroup", LogLevelType.Error);
+                JellyLogger.Log("Error creating ActionInfoItemGroup", LogLevelType.Error);
                 return;
             }
             header.SetData(_actionItemPrefab, tournamentInfoVisualData, _config.CollectibleSprite, visualSettings);

@@ -485,7 +485,7 @@ namespace BoardKings.Gatcha
                 .Then(() => OnBoxOpenAnimationFinished(box, gatchaContentsData))
                 .Catch(exception =>
                 {
-                    JalsaVio.Log("Open Animation Exception " + exception, LogLevelType.Exception);
+                    JellyLogger.Log("Open Animation Exception " + exception, LogLevelType.Exception);
                     OnBoxOpenAnimationFinished(box, gatchaContentsData);
                 });
         }

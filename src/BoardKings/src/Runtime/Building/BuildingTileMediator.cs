@@ -43,7 +43,7 @@ namespace BoardKings.Building {
 
         private Vector3 _damagedSmokeOffset;
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         [Inject]
         public IBKLoggingService BKLoggingService {

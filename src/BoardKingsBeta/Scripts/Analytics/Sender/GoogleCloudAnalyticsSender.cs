@@ -29,7 +29,7 @@ namespace BoardKings.Analytics.Sender
 		{
 			if (!IsEventValid(eventToSend))
 			{
-				JalsaVio.Log("Unable to send event", LogLevelType.Error);
+				JellyLogger.Log("Unable to send event", LogLevelType.Error);
 				return;
 			}
 			JBMonoHelper.HelperGameObject.StartCoroutine(SendWebRequest(eventToSend));
@@ -57,7 +57,7 @@ namespace BoardKings.Analytics.Sender
 
 			if (!string.IsNullOrEmpty(errorMessage))
 			{
-				JalsaVio.Log(errorMessage, LogLevelType.Error);
+				JellyLogger.Log(errorMessage, LogLevelType.Error);
 			}
 		}
 

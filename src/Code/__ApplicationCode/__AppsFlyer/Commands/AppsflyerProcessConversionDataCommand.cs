@@ -45,7 +45,7 @@ namespace BoardKings.Appsflyer.Commands
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         [PostConstruct]
         public void Initialize()

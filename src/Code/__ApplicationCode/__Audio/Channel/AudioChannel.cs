@@ -190,7 +190,7 @@ namespace BoardKings.Audio.Channel
 
             if (audioSource == null)
             {
-                JalsaVio.Log("Failed to play audioClip - no available audiosources exist", LogLevelType.Error);
+                JellyLogger.Log("Failed to play audioClip - no available audiosources exist", LogLevelType.Error);
             }
             return audioSource;
         }

@@ -47,7 +47,7 @@ namespace BoardKings.Services
             }).Catch((ex) =>
             {
                 string failMessage = string.Format("Failed to load image from web. exception: {0}", ex);
-                JalsaVio.Log(failMessage, LogLevelType.Error);
+                JellyLogger.Log(failMessage, LogLevelType.Error);
                 imageReadyPromise.Reject(new Exception(failMessage));
             });
 
@@ -58,7 +58,7 @@ namespace BoardKings.Services
 		{
 			if (!string.IsNullOrEmpty (www.error)) {
 				string failMessage = string.Format ("Failed to load image from web. WWW error: {0}", www.error);
-				JalsaVio.Log (failMessage, LogLevelType.Error);
+				JellyLogger.Log (failMessage, LogLevelType.Error);
 				imageReadyPromise.Reject (new Exception (failMessage));
 			} else {
 				DownloadingStatsService.RegisterDownloading(BoardKings.DownloadingStats.ContentType.PromotionPopup, (ulong) www.bytesDownloaded);

@@ -351,7 +351,7 @@ namespace BoardKings.GUI.InventoryPanel
 
             if (imageRectTransform == null)
             {
-                JalsaVio.Log("Avatar index " + avatarIndex + "'s image has no RectTransform!", MideRel.Logs.LogLevelType.Exception);
+                JellyLogger.Log("Avatar index " + avatarIndex + "'s image has no RectTransform!", MideRel.Logs.LogLevelType.Exception);
                 return Vector3.zero;
             }
 

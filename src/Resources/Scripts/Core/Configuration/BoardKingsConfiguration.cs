@@ -101,7 +101,7 @@ namespace BoardKings.Game.Configuration
         {
             if( index >= ThemeNames.Count )
             {
-                JalsaVio.Log( string.Format( THEME_NOT_EXIST_ERROR_MSG_FORMAT, index ), LogLevelType.Error );
+                JellyLogger.Log( string.Format( THEME_NOT_EXIST_ERROR_MSG_FORMAT, index ), LogLevelType.Error );
                 return string.Empty;
             }
 
@@ -117,7 +117,7 @@ namespace BoardKings.Game.Configuration
                 return outVector;
             }
 
-            JalsaVio.Log( "Avatar size " + avatarSize + " could not be found in the scales dictionary !", LogLevelType.Error );
+            JellyLogger.Log( "Avatar size " + avatarSize + " could not be found in the scales dictionary !", LogLevelType.Error );
             return Vector3.one;
         }
     }

@@ -236,7 +236,7 @@ namespace BoardKings.GUI.SelectTheme
                 }).Catch((ex) =>
                 {
                     MediatedView.InteractionEnabled = true;
-                    JalsaVio.Log("Failed request refresh theme selection : " + ex.Message,
+                    JellyLogger.Log("Failed request refresh theme selection : " + ex.Message,
                         LogLevelType.Exception);
                 });
         }
@@ -304,7 +304,7 @@ namespace BoardKings.GUI.SelectTheme
                 return boardkingsConfiguration.ThemeNames[themeIndex];
             }
             
-            JalsaVio.Log($"Could not translate Theme ID {themeIndex} to theme name!", LogLevelType.Error);
+            JellyLogger.Log($"Could not translate Theme ID {themeIndex} to theme name!", LogLevelType.Error);
             
             return string.Empty;
         }

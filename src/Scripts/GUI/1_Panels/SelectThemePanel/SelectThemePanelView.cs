@@ -82,7 +82,7 @@ namespace BoardKings.GUI.SelectTheme
         {
             if (_themeBoxes.IsNullOrEmpty())
             {
-               JalsaVio.Log("Theme boxes list is empty while trying to play select theme!", LogLevelType.Error); 
+               JellyLogger.Log("Theme boxes list is empty while trying to play select theme!", LogLevelType.Error); 
             }
             
             _onlyOpenThemeBox = _themeBoxes.GetFirstOrDefault();
@@ -157,7 +157,7 @@ namespace BoardKings.GUI.SelectTheme
 
             if (RefreshAnimationBehavior == null)
             {
-                JalsaVio.Log("Refresh animator does not have a basic animation state !",
+                JellyLogger.Log("Refresh animator does not have a basic animation state !",
                     LogLevelType.Error);
 
                 GameObjectUtils.SafeSetActive(_refreshObject, false);
@@ -183,7 +183,7 @@ namespace BoardKings.GUI.SelectTheme
         {
             if (_themeBoxes.IsNullOrEmpty())
             {
-                JalsaVio.Log("Theme boxes list is empty while trying to play select theme!", LogLevelType.Error);
+                JellyLogger.Log("Theme boxes list is empty while trying to play select theme!", LogLevelType.Error);
                 
                 return Promise.Resolved();
             }

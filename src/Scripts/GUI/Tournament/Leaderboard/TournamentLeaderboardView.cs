@@ -211,7 +211,7 @@ namespace BoardKings.GUI.Tournament
                 var itemGroup = Instantiate(_actionInfoItemGroupPrefab, _tournamentActionsList) as TournamentActionInfoItemGroup;
                 if (itemGroup == null)
                 {
-                    JalsaVio.Log("Error creating TournamentActionInfoItemGroup", LogLevelType.Error);
+                    JellyLogger.Log("Error creating TournamentActionInfoItemGroup", LogLevelType.Error);
                     continue;
                 }
 

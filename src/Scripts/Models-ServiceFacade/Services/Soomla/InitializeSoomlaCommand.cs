@@ -25,7 +25,7 @@ namespace BoardKings.Soomla
 
 		protected override void InternalExecute(bool forceFail)
 		{
-			TelraRa logger = BKLoggingService.GetLogger("SoomlaTraceback");
+			ILogger logger = BKLoggingService.GetLogger("SoomlaTraceback");
 
 			if (forceFail)
 			{

@@ -292,7 +292,7 @@ namespace BoardKings.GUI.InventoryPanel
                     var dieId = InventoryModel.InventoryData.GetDiceFromIndexPath(themeIndex, index);
                     return ThemeAssetsLoader.LoadFlatDice(dieId);
                 default:
-                    JalsaVio.Log("InventoryElementType GetSprite not implemented " + inventoryElementType, LogLevelType.Exception);
+                    JellyLogger.Log("InventoryElementType GetSprite not implemented " + inventoryElementType, LogLevelType.Exception);
                     return null;
             }
         }

@@ -26,7 +26,7 @@ namespace BoardKings.External.Facebook.Processors
         {
             if (IsProcessing)
             {
-                JalsaVio.Log(string.Format(ALREADY_IN_PROCESS_FORMAT, GetType().Name), LogLevelType.Warn);
+                JellyLogger.Log(string.Format(ALREADY_IN_PROCESS_FORMAT, GetType().Name), LogLevelType.Warn);
                 return;
             }
 

@@ -56,7 +56,7 @@ namespace BoardKings.MiniGames.PiggyBank
         private IMainUICanvas _mainUICanvas;
         private MiniGamePiggyBankUI _miniGameUI;
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         private float _maxAngleRange;
 
@@ -82,7 +82,7 @@ namespace BoardKings.MiniGames.PiggyBank
 
         #region Initialize
 
-        public void Initialize(TelraRa logger)
+        public void Initialize(ILogger logger)
         {
             _logger = logger;
         }

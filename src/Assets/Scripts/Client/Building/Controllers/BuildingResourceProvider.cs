@@ -194,7 +194,7 @@ namespace BoardKings.Building
             // If load process fails, reject the result
             buildingPromise.Catch(exception =>
             {
-                JalsaVio.Log("Failed to load building: " + exception.Message, LogLevelType.Exception);
+                JellyLogger.Log("Failed to load building: " + exception.Message, LogLevelType.Exception);
                 resultPromise.Reject(exception);
             });
             

@@ -542,7 +542,7 @@ namespace BoardKings.GUI.QuestMenuPanel
 
         private void HandleGenericQuestBuyException(Exception exception)
         {
-            JalsaVio.Log(exception.Message, LogLevelType.Error);
+            JellyLogger.Log(exception.Message, LogLevelType.Error);
             InitializePanel(true);
         }
 

@@ -236,7 +236,7 @@ namespace BoardKings.GUI.Trial
 
                 if (actionInfoItem == null)
                 {
-                    JalsaVio.Log("Error creating ActionInfoItemGroup", LogLevelType.Error);
+                    JellyLogger.Log("Error creating ActionInfoItemGroup", LogLevelType.Error);
                     continue;
                 }
 

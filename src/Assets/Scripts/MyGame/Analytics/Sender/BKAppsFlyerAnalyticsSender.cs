@@ -36,13 +36,13 @@ namespace BoardKings.Analytics.Sender
 
         public void SubmitSingleEvent(SerializedEventToSend eventToSend)
         {
-            JalsaVio.Log("Submit single event to send ", LogLevelType.Trace);
+            JellyLogger.Log("Submit single event to send ", LogLevelType.Trace);
             SubmitEvent(eventToSend);
         }
 
         public void SubmitBatchedEvent(SerializedEventToSend eventToSend)
         {
-            JalsaVio.Log("Submit batch to send ", LogLevelType.Trace);
+            JellyLogger.Log("Submit batch to send ", LogLevelType.Trace);
             SubmitEvent(eventToSend);
         }
 
@@ -89,7 +89,7 @@ namespace BoardKings.Analytics.Sender
             {
                 debugMessage += string.Format(DEBUG_EVENT_DICTIONARY, item.Key, item.Value);
             }
-            JalsaVio.Log("sent event:" + debugMessage, LogLevelType.Log);
+            JellyLogger.Log("sent event:" + debugMessage, LogLevelType.Log);
         }
         
     }

@@ -25,7 +25,7 @@ namespace BoardKings.RemoteEventService.OpLogs {
 
         public override void Connect() {
             if (_isConnected) {
-                JalsaVio.Log("GameServerOpLogEventService: Already connected", LogLevelType.Warn);
+                JellyLogger.Log("GameServerOpLogEventService: Already connected", LogLevelType.Warn);
                 return;
             }
 

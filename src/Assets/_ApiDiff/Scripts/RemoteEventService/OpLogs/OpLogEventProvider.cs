@@ -11,13 +11,13 @@ namespace BoardKings.RemoteEventService.OpLogs {
         public void ProcessEventsFromResponse(BaseServerResponse response) {
             if (response == null)
             {
-                JalsaVio.Log("Cannot process oplog entries from null response.");
+                JellyLogger.Log("Cannot process oplog entries from null response.");
                 return;
             }
 
             if (response.ClientMissingOpLogEntries == null)
             {
-                JalsaVio.Log("Cannot process null oplog entries.");
+                JellyLogger.Log("Cannot process null oplog entries.");
             } else
             {
                 foreach (string oplogEvent in response.ClientMissingOpLogEntries)

@@ -22,7 +22,7 @@ namespace BoardKings.Preloader.UI
 
         [Inject] public IBKLoggingService BKLoggingService { get; private set; }
 
-        private TelraRa _logger;
+        private ILogger _logger;
         private BKPreloaderBootstrap _bootstrapContainer;
 
         #region Mono

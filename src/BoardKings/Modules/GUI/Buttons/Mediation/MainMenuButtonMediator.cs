@@ -13,7 +13,7 @@ namespace BoardKings.GUI.MainButton {
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; set; }
 
-		private MideRel.Logs.TelraRa Logger {
+		private MideRel.Logs.ILogger Logger {
 			get { return BKLoggingService.GetLogger(GetType().Name); }
 		}
 

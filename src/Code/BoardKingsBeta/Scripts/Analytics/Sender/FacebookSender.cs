@@ -30,13 +30,13 @@ namespace BoardKings.Analytics.Sender
 
 		public void SubmitSingleEvent(SerializedEventToSend eventToSend)
 		{
-			JalsaVio.Log("FacebookSender: Submit single event to send ", LogLevelType.Trace);
+			JellyLogger.Log("FacebookSender: Submit single event to send ", LogLevelType.Trace);
 			SubmitEvent(eventToSend);
 		}
 
 		public void SubmitBatchedEvent(SerializedEventToSend eventToSend)
 		{
-			JalsaVio.Log("FacebookSender: Submit batch to send ", LogLevelType.Trace);
+			JellyLogger.Log("FacebookSender: Submit batch to send ", LogLevelType.Trace);
 			SubmitEvent(eventToSend);
 		}
 
@@ -55,7 +55,7 @@ namespace BoardKings.Analytics.Sender
 				}
 				catch (Exception e)
 				{
-					JalsaVio.Log("Error checking value in dictionary {0}", LogLevelType.Error, e.Message);
+					JellyLogger.Log("Error checking value in dictionary {0}", LogLevelType.Error, e.Message);
 					value = null;
 				}
 				deserializedEvent.Remove(FACEBOOK_EVENT_VALUE);
@@ -79,11 +79,11 @@ namespace BoardKings.Analytics.Sender
 
 			if (failed)
 			{
-				JalsaVio.Log("FacebookSender: Failed sending event to Facebook", LogLevelType.Log);
+				JellyLogger.Log("FacebookSender: Failed sending event to Facebook", LogLevelType.Log);
 			}
 			else
 			{
-				JalsaVio.Log("FacebookSender: Sent events successfully", LogLevelType.Log);
+				JellyLogger.Log("FacebookSender: Sent events successfully", LogLevelType.Log);
 			}
 
 			string eventDebugString = String.Format(DEBUG_EVENT_EVENTNAME, eventName, value.HasValue ? value.ToString() : "null");
@@ -93,8 +93,8 @@ namespace BoardKings.Analytics.Sender
 			}
 			eventDebugString += " ]";
 
-			JalsaVio.Log("FacebookSender: facebook event:", LogLevelType.Log);
-			JalsaVio.Log(eventDebugString, LogLevelType.Log);
+			JellyLogger.Log("FacebookSender: facebook event:", LogLevelType.Log);
+			JellyLogger.Log(eventDebugString, LogLevelType.Log);
 		}
 	}
 }

@@ -67,7 +67,7 @@ namespace BoardKings.GUI.AdminPanel
 			this.MediatedView.BlinkResponseStatus(success);
 			if (!errorMessage.IsNullOrEmpty())
 			{
-				JalsaVio.Log(errorMessage, LogLevelType.Error);
+				JellyLogger.Log(errorMessage, LogLevelType.Error);
 			}
 		}
 		

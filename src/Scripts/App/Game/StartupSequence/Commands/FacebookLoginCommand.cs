@@ -21,7 +21,7 @@ namespace BoardKings.Game.StartupSequence.Commands
     {
         private const string LOGGER_PREFIX = "FacebookLoginCommand";
 
-        private TelraRa _logger;
+        private ILogger _logger;
 
         [Inject]
         public ShowPopupSignal ShowPopupSignal { get; private set; }

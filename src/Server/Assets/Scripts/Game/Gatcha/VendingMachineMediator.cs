@@ -285,7 +285,7 @@ namespace BoardKings.Gatcha
                     StartShowInLockedMode();
                 }
             } catch (Exception e) {
-                JalsaVio.Log(String.Format(SHOW_FLOW_EXCEPTION, e), LogLevelType.Exception);
+                JellyLogger.Log(String.Format(SHOW_FLOW_EXCEPTION, e), LogLevelType.Exception);
                 this.GetSignal<HideGatchaSignal>().Dispatch();
             }
         }

@@ -129,7 +129,7 @@ namespace BoardKings.GUI.Leaderboard
                     displayAmount = MAX_FRIEND_LEADERBOARD_DISPLAY_AMOUNT;
                     break;
                 default:
-                    JalsaVio.Log("Unrecognized leaderboard type !", LogLevelType.Error);
+                    JellyLogger.Log("Unrecognized leaderboard type !", LogLevelType.Error);
                     return;
             }
 

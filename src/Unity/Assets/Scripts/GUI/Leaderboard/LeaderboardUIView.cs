@@ -63,7 +63,7 @@ namespace BoardKings.GUI.Leaderboard
                     leaderboardPlayerList = _friendsLeaderBoardList;
                     break;
                 default:
-                    JalsaVio.Log("Unrecognized leaderboard type !", LogLevelType.Error);
+                    JellyLogger.Log("Unrecognized leaderboard type !", LogLevelType.Error);
                     return;
             }
 
@@ -84,7 +84,7 @@ namespace BoardKings.GUI.Leaderboard
                     _friendsLeaderBoardList.Loading.SetActive(isEnabled);
                     break;
                 default:
-                    JalsaVio.Log("Unrecognized leaderboard type !", LogLevelType.Error);
+                    JellyLogger.Log("Unrecognized leaderboard type !", LogLevelType.Error);
                     return;
             }
         }
@@ -125,7 +125,7 @@ namespace BoardKings.GUI.Leaderboard
                     _friendsLeaderBoardList.gameObject.SetActive(isEnabled);
                     break;
                 default:
-                    JalsaVio.Log("Unrecognized leaderboard type !", LogLevelType.Error);
+                    JellyLogger.Log("Unrecognized leaderboard type !", LogLevelType.Error);
                     return;
             }
         }

@@ -20,7 +20,7 @@ namespace BoardKings.Game.Session
 
 		private int _clientSessionNumber;
 
-		private TelraRa _logger;
+		private ILogger _logger;
 
 		private long? _lastLoginTimeInTicks;
 

@@ -181,7 +181,7 @@ namespace MideRel.Analytics
 		private SerializedEventToSend EncodeEventToSend (string url, string eventToSend )
 		{
 			OnEventJsonCreated.SafeInvoke( eventToSend );
-			JalsaVio.Log("Json Serialized: " + eventToSend, LogLevelType.Trace);
+			JellyLogger.Log("Json Serialized: " + eventToSend, LogLevelType.Trace);
 
 			SerializedEventToSend serializedEvent = new SerializedEventToSend
 			{

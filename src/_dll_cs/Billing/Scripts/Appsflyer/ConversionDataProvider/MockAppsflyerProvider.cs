@@ -51,14 +51,14 @@ namespace MideRel.Appsflyer.ConversionDataProvider
 					mockMessage += string.Format("\n\t{0}: {1}", item.Key, item.Value);
 				}
 			}
-			JalsaVio.Log(mockMessage, LogLevelType.Log);
+			JellyLogger.Log(mockMessage, LogLevelType.Log);
 		}
 
 		public void TrackEvent(string eventName, string eventValue)
 		{
 			string messageTemplate = LOGGER_PREFIX + " Would have sent appsflyer event: {0}, value: {1}";
 			string message = string.Format(messageTemplate, eventName, eventValue);
-			JalsaVio.Log(message, LogLevelType.Log);
+			JellyLogger.Log(message, LogLevelType.Log);
 		}
 
 		private string GetRandomResponse()

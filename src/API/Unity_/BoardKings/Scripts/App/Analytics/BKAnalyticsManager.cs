@@ -69,7 +69,7 @@ namespace BoardKings.Analytics {
         private IAnalyticsManager _appsflyerAnalyticsManager;
         private IAnalyticsManager _mixPanelPeopleAnalyticsManager;
         private int _sessionEventSequence;
-        private TelraRa _logger;
+        private ILogger _logger;
         private BKSessionStatistics _sessionStatistics;
         private BKTravelStatistics _travelStatistics;
 
@@ -347,7 +347,7 @@ namespace BoardKings.Analytics {
                 analyticsManager.LogEvent(analyticsEvent);
             }
 
-            JalsaVio.Log($"Sending Analytic Event: {analyticsEvent.EventName}", LogLevelType.Trace);
+            JellyLogger.Log($"Sending Analytic Event: {analyticsEvent.EventName}", LogLevelType.Trace);
         }
 
         private void UpdateSessionSequence() {

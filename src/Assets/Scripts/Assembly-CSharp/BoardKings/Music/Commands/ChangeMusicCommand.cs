@@ -18,7 +18,7 @@ namespace BoardKings.Music.Commands
         [Inject]
         public IBKLoggingService BKLoggingService { get; set; }
 
-        private TelraRa _logger;
+        private ILogger _logger;
         
         [PostConstruct]
         public void Initialize()

@@ -41,13 +41,13 @@ namespace BoardKings.External.Facebook.Processors.Initialize
 
         private void OnInitializeSucceeded(FacebookSdkInitializedResult result)
         {
-            JalsaVio.Log(INITIALIZE_SUCCESS, LogLevelType.Log);
+            JellyLogger.Log(INITIALIZE_SUCCESS, LogLevelType.Log);
             CurrentProcess.Dispatch();
         }
 
         private void OnInitializeFailed(FacebookSdkCallFailReason failReason)
         {
-            JalsaVio.Log(string.Format(INITIALIZE_ERROR_FORMAT, failReason), LogLevelType.Error);
+            JellyLogger.Log(string.Format(INITIALIZE_ERROR_FORMAT, failReason), LogLevelType.Error);
             
             LastFailReason = failReason;
             CurrentProcess.ReportFail(null); 

@@ -39,7 +39,7 @@ namespace BoardKings.External.Facebook.Processors.Login
                 IList<string> criticalDeclinedPermissions = GetCriticalDeclinedPermissions(loginResult.DeclinedPermissions, criticalRequestedPermissions);
                 if (criticalDeclinedPermissions.Count > 0)
                 {
-                    JalsaVio.Log(string.Format(PERMISSIONS_DECLINED_FORMAT, string.Join(",", criticalDeclinedPermissions.ToArray())), LogLevelType.Log);
+                    JellyLogger.Log(string.Format(PERMISSIONS_DECLINED_FORMAT, string.Join(",", criticalDeclinedPermissions.ToArray())), LogLevelType.Log);
                     return true;
                 }
             }

@@ -58,14 +58,14 @@ namespace BoardKings.External.Facebook.Processors.Login
             else
             {
                 LastLoginResult = loginResult;
-                JalsaVio.Log(string.Format(LOGIN_SUCCESS_FORMAT, GetType().Name, loginResult.RawResult), LogLevelType.Log);
+                JellyLogger.Log(string.Format(LOGIN_SUCCESS_FORMAT, GetType().Name, loginResult.RawResult), LogLevelType.Log);
                 CurrentProcess.Dispatch();
             }
         }
 
         protected void OnLoginFailed(FacebookSdkCallFailReason failReason)
         {
-            JalsaVio.Log(string.Format(LOGIN_FAILED_FORMAT, failReason), LogLevelType.Error);
+            JellyLogger.Log(string.Format(LOGIN_FAILED_FORMAT, failReason), LogLevelType.Error);
             
             LastFailReason = failReason;
             CurrentProcess.ReportFail(null);

@@ -33,7 +33,7 @@ namespace BoardKings.External.Facebook.Processors.Login
             {
                 if (!loginResult.GrantedPermissions.IsPermissionGranted(permission.Name))
                 {
-                    JalsaVio.Log(string.Format(CRITICAL_PERMISSION_DECLINED_FORMAT, permission.Name), LogLevelType.Error);
+                    JellyLogger.Log(string.Format(CRITICAL_PERMISSION_DECLINED_FORMAT, permission.Name), LogLevelType.Error);
                     areyCriticalPermissionsApproved = false;
                     break;
                 }

@@ -24,14 +24,14 @@ namespace BoardKings.External.Facebook.Processors.Logout
 
         private void OnLogoutSuccess()
         {
-            JalsaVio.Log(LOGOUT_SUCCESS, LogLevelType.Log);
+            JellyLogger.Log(LOGOUT_SUCCESS, LogLevelType.Log);
 
             CurrentProcess.Dispatch();
         }
 
         private void OnLogoutFailed(FacebookSdkCallFailReason failReason, string errorMessage)
         {
-            JalsaVio.Log(string.Format(LOGOUT_FAILED_FORMAT, failReason, errorMessage), LogLevelType.Error);
+            JellyLogger.Log(string.Format(LOGOUT_FAILED_FORMAT, failReason, errorMessage), LogLevelType.Error);
             
             LastFailReason = failReason;
             CurrentProcess.ReportFail(null);

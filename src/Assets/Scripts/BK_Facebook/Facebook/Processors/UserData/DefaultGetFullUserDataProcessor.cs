@@ -73,7 +73,7 @@ namespace BoardKings.External.Facebook.Processors.UserData
 
                 LastFullUserData = fullUserData;
 
-                JalsaVio.Log(string.Format(GET_FULL_USER_SUCCESS_FORMAT, fullUserResponseResult.RawResult), LogLevelType.Log);
+                JellyLogger.Log(string.Format(GET_FULL_USER_SUCCESS_FORMAT, fullUserResponseResult.RawResult), LogLevelType.Log);
                 CurrentProcess.Dispatch();
             }
             catch (Exception ex)
@@ -85,7 +85,7 @@ namespace BoardKings.External.Facebook.Processors.UserData
         private void OnFullUserDataResponseFailed(FacebookSdkCallFailReason failReason, string errorMessage)
         {
             LastFailReason = failReason;
-            JalsaVio.Log(string.Format(GET_FULL_USER_FAILED_FORMAT, failReason, errorMessage), LogLevelType.Error);
+            JellyLogger.Log(string.Format(GET_FULL_USER_FAILED_FORMAT, failReason, errorMessage), LogLevelType.Error);
             CurrentProcess.ReportFail(null);
         }
     }

@@ -166,7 +166,7 @@ namespace BoardKings.Landmarks.UI
             {
                 return _landmarkScrollItemControllers[itemIndex];
             }
-            JalsaVio.Log("Out of bounds when trying to retrieve theme box controller index " + itemIndex, LogLevelType.Error);
+            JellyLogger.Log("Out of bounds when trying to retrieve theme box controller index " + itemIndex, LogLevelType.Error);
             return null;
         }
 

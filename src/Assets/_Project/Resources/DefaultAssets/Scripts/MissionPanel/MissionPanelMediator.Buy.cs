@@ -70,7 +70,7 @@ namespace BoardKings.MissionPanel
 
 		private void HandleGenericQuestBuyException(Exception exception)
 		{
-			JalsaVio.Log(exception.Message, LogLevelType.Error);
+			JellyLogger.Log(exception.Message, LogLevelType.Error);
 			InitializeMissions();
 			MediatedView.RefreshDistricts();
 		}

@@ -91,7 +91,7 @@ namespace BoardKings.GUI.TrainPanel.PlayerList
         {
             if (_currentData == null)
             {
-                JalsaVio.Log(ERROR_TEXT_NO_DATA, LogLevelType.Error);
+                JellyLogger.Log(ERROR_TEXT_NO_DATA, LogLevelType.Error);
                 return;
             }
 

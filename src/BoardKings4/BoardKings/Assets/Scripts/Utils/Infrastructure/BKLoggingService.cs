@@ -12,7 +12,7 @@ using UnityEngine;
 
 namespace BoardKings.Logs
 {
-    public class BKLoggingService : IDisposable, ILoggingSource, TelraRa, IBKLoggingService
+    public class BKLoggingService : IDisposable, ILoggingSource, ILogger, IBKLoggingService
     {
         private const string LOGGER_NOT_FOUND = "ERROR: Logger {0} does not exist.";
 
@@ -34,8 +34,8 @@ namespace BoardKings.Logs
         public event Action<LogLevelType, string> ReceivedLog;
         public event Action<string, string, LoggingLevelType> MessageLogged;
 
-        private Dictionary<string, TelraRa> _loggers = new Dictionary<string, TelraRa>();
-        private TelraRa _defaultLogger = new UnityLogger();
+        private Dictionary<string, ILogger> _loggers = new Dictionary<string, ILogger>();
+        private ILogger _defaultLogger = new UnityLogger();
         private HashSet<LogLevelType> _allowedLogLevels = new HashSet<LogLevelType>();
 
         [Inject]
@@ -60,12 +60,12 @@ namespace BoardKings.Logs
                 DenyLevel(deniedLevel);
             }
 
-            JalsaVio.MinLogLevel = config.JalsaVioMinLevel;
+            JellyLogger.MinLogLevel = config.JellyLoggerMinLevel;
         }
 
-        public TelraRa GetLogger(string prefix)
+        public ILogger GetLogger(string prefix)
         {
-            TelraRa result;
+            ILogger result;
             if (!_loggers.TryGetValue(prefix, out result))
             {
                 result = new BasicLogger(prefix);
@@ -78,7 +78,7 @@ namespace BoardKings.Logs
 
         public void RemoveLogger(string prefix)
         {
-            TelraRa loggerToRemove;
+            ILogger loggerToRemove;
             if (_loggers.TryGetValue(prefix, out loggerToRemove))
             {
                 UnregisterLogger(loggerToRemove);
@@ -99,10 +99,10 @@ namespace BoardKings.Logs
             }
         }
 
-        public void RemoveLogger(TelraRa logger)
+        public void RemoveLogger(ILogger logger)
         {
             string prefix = null;
-            foreach (KeyValuePair<string, TelraRa> it in _loggers)
+            foreach (KeyValuePair<string, ILogger> it in _loggers)
             {
                 if (ReferenceEquals(it.Value, logger))
                 {
@@ -151,12 +151,12 @@ namespace BoardKings.Logs
             RemoveAllLoggers();
         }
 
-        private void RegisterLogger(TelraRa logger)
+        private void RegisterLogger(ILogger logger)
         {
             logger.ReceivedLog += OnLoggerReceivedLog;
         }
 
-        private void UnregisterLogger(TelraRa logger)
+        private void UnregisterLogger(ILogger logger)
         {
             logger.ReceivedLog -= OnLoggerReceivedLog;
         }
@@ -189,8 +189,8 @@ namespace BoardKings.Logs
             {
             }
 
-            // Check that there is a message and its not a JalsaVio premature log,
-            // so that the logger can be initialized on JalsaVio.Initialize in EntryPoint.Awake.
+            // Check that there is a message and its not a JellyLogger premature log,
+            // so that the logger can be initialized on JellyLogger.Initialize in EntryPoint.Awake.
             if (!string.IsNullOrEmpty(message))
             {
                 MessageLogged.SafeInvoke(message, stackTrace, GetInfraLoggingLevel(logLevel));
@@ -228,6 +228,6 @@ namespace BoardKings.Logs
 
         public LogLevelType[] DeniedLogLevels { get; set; }
 
-        public LogLevelType JalsaVioMinLevel { get; set; }
+        public LogLevelType JellyLoggerMinLevel { get; set; }
     }
 }

@@ -30,7 +30,7 @@ namespace BoardKings.GUI.AdminPanel
 			this.FacebookOverrideModel.SetFacebookSdkCallFailReason(sdkCallFailReason);
 			this.FacebookOverrideModel.SetOverrideFlag(sdkCallFailReason != FacebookSdkCallFailReason.None);
 			
-			JalsaVio.Log("Set Facebook override fail with reason: " + sdkCallFailReason, LogLevelType.Warn);
+			JellyLogger.Log("Set Facebook override fail with reason: " + sdkCallFailReason, LogLevelType.Warn);
 		}
 	}
 }

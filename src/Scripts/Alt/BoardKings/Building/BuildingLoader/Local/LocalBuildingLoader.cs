@@ -11,9 +11,9 @@ namespace BoardKings.Building.BuildingLoader.Local
     public class LocalBuildingLoader : IBuildingLoader
     {
         private readonly BoardKingsConfiguration _configuration;
-        private readonly TelraRa _logger;
+        private readonly ILogger _logger;
 
-        public LocalBuildingLoader(BoardKingsConfiguration configuration, TelraRa logger)
+        public LocalBuildingLoader(BoardKingsConfiguration configuration, ILogger logger)
         {
             _configuration = configuration;
             _logger = logger;

@@ -7,9 +7,9 @@ namespace BoardKings.Building.BuildingLoader.ProxyInfiniteLevel
     public class ProxyInfiniteLevelBuildingLoader : IBuildingLoader
     {
         private readonly IBuildingLoader _internalBuildingLoader;
-        private readonly TelraRa _logger;
+        private readonly ILogger _logger;
 
-        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalBuildingLoader, TelraRa logger)
+        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalBuildingLoader, ILogger logger)
         {
             _internalBuildingLoader = internalBuildingLoader;
             _logger = logger;

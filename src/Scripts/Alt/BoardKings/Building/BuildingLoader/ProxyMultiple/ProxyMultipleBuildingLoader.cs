@@ -9,9 +9,9 @@ namespace BoardKings.Building.BuildingLoader.ProxyMultiple
     public class ProxyMultipleBuildingLoader : IBuildingLoader
     {
         private readonly IBuildingLoader[] _buildingLoaders;
-        private readonly TelraRa _logger;
+        private readonly ILogger _logger;
 
-        public ProxyMultipleBuildingLoader(IBuildingLoader[] buildingLoaders, TelraRa logger)
+        public ProxyMultipleBuildingLoader(IBuildingLoader[] buildingLoaders, ILogger logger)
         {
             _buildingLoaders = buildingLoaders;
             _logger = logger;

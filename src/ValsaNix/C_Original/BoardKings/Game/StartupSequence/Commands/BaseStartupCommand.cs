@@ -41,7 +41,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			bool flag = !FeatureFlagsModel.NoAdmin && AdminModel.ShouldStartaupCommandFail(GetType());
 			if (flag)
 			{
-				JalsaVio.Log(string.Format("Will fail {0}", GetType().Name), LogLevelType.Warn);
+				JellyLogger.Log(string.Format("Will fail {0}", GetType().Name), LogLevelType.Warn);
 			}
 			InternalExecute(flag);
 			if (flag)

@@ -169,7 +169,7 @@ namespace BoardKings.Player.Remote
         private void ProcessNextQueueAction()
         {
             _currentQueueAction = _actionQueue.Dequeue();
-            JalsaVio.Log(ToString() + ": Processing next queue action: " + _currentQueueAction.GetType(), LogLevelType.Log);
+            JellyLogger.Log(ToString() + ": Processing next queue action: " + _currentQueueAction.GetType(), LogLevelType.Log);
 
             _lastQueueActionExecutionTime = Time.time;
             _currentQueueAction.OnExecute(this);

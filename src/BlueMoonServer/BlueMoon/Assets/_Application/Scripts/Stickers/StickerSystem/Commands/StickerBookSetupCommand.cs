@@ -82,7 +82,7 @@ namespace BoardKings.StickerSystem
                     foreach (var album in response.Book.Albums)
                         if (album == null || album.AlbumId.IsNullOrEmpty())
                         {
-                            JalsaVio.Log(ALBUM_NOT_DEFINED_ERROR, LogLevelType.Error);
+                            JellyLogger.Log(ALBUM_NOT_DEFINED_ERROR, LogLevelType.Error);
                             Release();
                             return;
                         }

@@ -22,7 +22,7 @@ public class PopupStickerAlbumExpiredMediator : DynamicExpirationPopupMediator<P
 		string albumId = MediatedView.Context as string;
 		if (albumId.IsNullOrEmpty())
 		{
-			JalsaVio.Log(ALBUM_NOT_DEFINED_ERROR, LogLevelType.Error);
+			JellyLogger.Log(ALBUM_NOT_DEFINED_ERROR, LogLevelType.Error);
 			OnClose();
 			return;
 		}
@@ -33,7 +33,7 @@ public class PopupStickerAlbumExpiredMediator : DynamicExpirationPopupMediator<P
 			})
 		.Catch(ex =>
 			{
-				JalsaVio.Log(string.Format(ALBUM_ASSETS_ERROR_FORMAT, albumId), LogLevelType.Error);
+				JellyLogger.Log(string.Format(ALBUM_ASSETS_ERROR_FORMAT, albumId), LogLevelType.Error);
 				OnClose();
 			});
 	}

@@ -35,7 +35,7 @@ namespace MideRel.JellyAdIdentifier
             }
             catch (Exception e)
             {
-                JalsaVio.Log(ANDROID_ID_ERROR, LogLevelType.Error, e.Message);
+                JellyLogger.Log(ANDROID_ID_ERROR, LogLevelType.Error, e.Message);
 
                 androidId = string.Empty;
             }
