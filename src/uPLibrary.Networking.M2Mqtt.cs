@@ -540,12 +540,12 @@ namespace MideRel.Logs {
 	using System;
 	using System.Runtime.InteropServices;
 	public interface ILoggable {
-		ILogger InternalLogger {
+		IJellyLogger InternalLogger {
 			get;
 			set;
 		}
 	}
-	public interface ILogger {
+	public interface IJellyLogger {
 		event Action<LogLevelType, string> ReceivedLog;
 
 		string LogPrefix {

@@ -54,7 +54,7 @@ namespace BoardKings.GUI.Popup
 
         public void Initialize(ItemsBundle bundle,
             HyperPowerBanner hyperPower,
-            IStickerBookService stickerBookService, IStickerBookAssetProvider stickerBookAssetProvider, ILogger logger)
+            IStickerBookService stickerBookService, IStickerBookAssetProvider stickerBookAssetProvider, IJellyLogger logger)
         {
             bool hyper = !bundle.HyperPowerDisabled && hyperPower != null && hyperPower.ShowHyper;
             bool rockAndRoll = !bundle.HyperPowerDisabled && hyperPower != null && hyperPower.ShowRockAndRoll;

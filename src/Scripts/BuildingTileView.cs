@@ -83,13 +83,13 @@ namespace BoardKings.Building
 
         private readonly string OCCUPY_MARKER_NAME = "occupy_top";
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         public Transform LocalOccupyTop { get; private set; }
 
         public byte BuildingTileIndex { get; private set; }
 
-        public void Initialize(IProfilePictureProvider profilePictureProvider, IGameCameraService gameCameraService, ILogger logger)
+        public void Initialize(IProfilePictureProvider profilePictureProvider, IGameCameraService gameCameraService, IJellyLogger logger)
         {
             _profilePictureProvider = profilePictureProvider;
             _gameCameraService = gameCameraService;

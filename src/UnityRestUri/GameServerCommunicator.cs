@@ -42,7 +42,7 @@ namespace MideRel.ServerComms.GameServerComms
 			Settings = CommunicatorSettings.Default;
 		}
 
-		public ILogger InternalLogger { get; set; }
+		public IJellyLogger InternalLogger { get; set; }
 
 		public RequestParameters DefaultRequestParameters { get; set; }
 

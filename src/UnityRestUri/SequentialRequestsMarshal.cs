@@ -24,7 +24,7 @@ namespace MideRel.ServerComms.GameServerComms
 
 		IServerRequest _pendingRequest;
 
-		public ILogger InternalLogger { get; set; }
+		public IJellyLogger InternalLogger { get; set; }
 
 		public void SendRequest(IServerRequest gameServerRequest, Action<IServerRequest> callback)
 		{

@@ -26,14 +26,14 @@ namespace BoardKings.Board
         private GameObject _currentOuterGlue;
         private IThemeAssetsLoader _themeAssetsLoader;
         private Transform _boardTransform;
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private int _cachedTileCount;
         private int _cachedSkinId;
         private IPromise<IEnumerable<GameObject>> currentGluePromise;
 
 
-        public void Initialize(IThemeAssetsLoader themeAssetsLoader, Transform boardTransform, ILogger logger)
+        public void Initialize(IThemeAssetsLoader themeAssetsLoader, Transform boardTransform, IJellyLogger logger)
         {
             _themeAssetsLoader = themeAssetsLoader;
             _boardTransform = boardTransform;

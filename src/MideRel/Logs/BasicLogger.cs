@@ -6,7 +6,7 @@ namespace MideRel.Logs {
   /// Logger that formats messages with its prefix and hands them to its listeners (ReceivedLog)
   /// and to OnLogged, which derived loggers override to print them.
   /// </summary>
-  public class BasicLogger : ILogger {
+  public class BasicLogger : IJellyLogger {
     private const string PRETTY_FORMAT = "[{0} ({1:HH:mm:ss}) - {2}] {3}{4}";
 
     public BasicLogger(string logPrefix) {

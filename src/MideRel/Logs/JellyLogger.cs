@@ -4,11 +4,11 @@ namespace MideRel.Logs {
   /// (a UnityLogger unless one is set).
   /// </summary>
   public static class JellyLogger {
-    private static ILogger _internalLogger;
+    private static IJellyLogger _internalLogger;
 
     public static LogLevelType MinLogLevel { get; set; }
 
-    public static ILogger InternalLogger {
+    public static IJellyLogger InternalLogger {
       get {
         if(_internalLogger == null) {
           _internalLogger = new UnityLogger();

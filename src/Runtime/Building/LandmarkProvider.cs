@@ -15,7 +15,7 @@ namespace BoardKings.Building {
 
         private IAssetBundleService _assetBundleService;
         private AssetBundleConfiguration _configuration;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private readonly IAssetBundleLoader<GameObject, Landmarks.Data.LandmarkBundleData> _loader = new LandmarkLoader();
 
         private Dictionary<int, GameObject> landmarkDic = new Dictionary<int, GameObject>();

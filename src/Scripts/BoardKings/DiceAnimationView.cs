@@ -32,7 +32,7 @@ namespace BoardKings.Dice
 
         private int _currentDiceCount;
         private Promise <DiceLandData> _diceRollAnimationPromise;
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         protected override void Awake()
         {
@@ -40,7 +40,7 @@ namespace BoardKings.Dice
             SetupAnimationsBank();
         }
 
-        public void Initialize(ILogger logger)
+        public void Initialize(IJellyLogger logger)
         {
             _logger = logger;
         }

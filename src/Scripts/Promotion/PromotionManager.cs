@@ -26,7 +26,7 @@ namespace BoardKings.Promotion
         private PromotionButtonImageData[] _buttonImages;
         private int _imageCount;
         private int _imagesToLoad;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private string _lastWWWError;
         private PromotionImagesLoadedStatusType _imagesLoadedStatus;
         private string _loadingOverlayToken;

@@ -42,14 +42,14 @@ namespace BoardKings.Board
         private IPathTileController _tilesController;
         private IBuildingTileController _buildingsController;
         private IDelayedDispatcher _delayedDispatcher;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private IBKEventService _bkEventService;
 
         private bool _isTutorialBox;
         private ISFXManager _sfxManager;
         private IMusicManager _musicManager;
 
-        public void Initialize(ILogger logger, IGameCameraService gameCameraService, IPathTileController tilesController, IBuildingTileController buildingsController, IDelayedDispatcher delayedDispatcher, IBKEventService bkEventService,
+        public void Initialize(IJellyLogger logger, IGameCameraService gameCameraService, IPathTileController tilesController, IBuildingTileController buildingsController, IDelayedDispatcher delayedDispatcher, IBKEventService bkEventService,
             ISFXManager sfxManager, IMusicManager musicManager)
         {
             _logger = logger;

@@ -44,7 +44,7 @@ namespace BoardKings.Cards.Commands
 
         public override void RetainedExecute()
         {
-            ILogger logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
+            IJellyLogger logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
 
             CardType type = ParamCardData.Type;
 

@@ -30,7 +30,7 @@ namespace BoardKings.Board
         
         private const float BUILDING_SHOW_INTERVAL = .03f;
         
-        private ILogger _logger;
+        private IJellyLogger _logger;
         
         private Dictionary<int, IBuildingTile> _buildingDictionary = new Dictionary<int, IBuildingTile>();
         

@@ -129,7 +129,7 @@ namespace BoardKings.Landmarks
 		private const string BUY_ERROR = "Couldn't complete buy operation for landmark {0}";
 		private const string COLLECT_REWARD_ERROR = "Couldn't complete collect reward operation for landmark {0}";
 		
-		private ILogger _logger;
+		private IJellyLogger _logger;
 		private Dictionary<int, Landmark> _landmarksDictionary = new Dictionary<int, Landmark>();
 		private List<Landmark> _sortedLandmarks = new List<Landmark>();
 

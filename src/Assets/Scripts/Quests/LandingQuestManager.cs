@@ -21,7 +21,7 @@ namespace BoardKings.Quests
         private const string LOGGER_PREFIX = "LandingQuestManager";
         private const string ANALYTIC_POLICE_QUEST_TRIGGER_BY_NAME = "PoliceQuest";
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private bool _hasCopToPurchase;
 

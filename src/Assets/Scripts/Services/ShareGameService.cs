@@ -10,7 +10,7 @@ namespace BoardKings.Services
 
         private IShareGameManager _shareManager;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [Inject] public IBKLoggingService BKLoggingService { get; private set; }
 

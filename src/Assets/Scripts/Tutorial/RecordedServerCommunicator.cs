@@ -22,10 +22,10 @@ namespace BoardKings.Game.ServerMock {
 
         private bool wasFetchedFirstLogin = false;
         private bool wasFetchedFirstListFriendShipInvites = false;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private TutorialAnalyticsEventHandler _analyticsEventHandler;
 
-        public RecordedServerCommunicator(ILogger logger, TutorialAnalyticsEventHandler analyticsEventHandler,
+        public RecordedServerCommunicator(IJellyLogger logger, TutorialAnalyticsEventHandler analyticsEventHandler,
             ITutorialModel tutorialModel,
             IKingStealModel kingStealModel,
             BoardKings.Game.Communication.ServerResponseLogin realLogin) {

@@ -38,7 +38,7 @@ namespace BoardKings.VideoReward
 
         public TimeSpan TimeToNextVideoGain => _availableVideoCount == _maxAvailableVideos ? TimeSpan.Zero : _videoGainTimer.TimeToNextTick;
 
-        public void InitializeAndEnable(string playerId, int availableVideoCount, int maxAvailableVideos, Timer gainTimer, int videoGainAmount, ILogger logger = null)
+        public void InitializeAndEnable(string playerId, int availableVideoCount, int maxAvailableVideos, Timer gainTimer, int videoGainAmount, IJellyLogger logger = null)
         {
             _videoGainAmount = videoGainAmount;
             _maxAvailableVideos = maxAvailableVideos;

@@ -18,7 +18,7 @@ namespace BoardKings.VideoReward
         public float SupersonicVideoRewardTimeout { get; set; }
         public int MockAvailableVideoAmount { get; set; }
 
-        public IVideoRewardAdapter InstantiateVideoRewardAdapter(string userId, ILogger logger = null)
+        public IVideoRewardAdapter InstantiateVideoRewardAdapter(string userId, IJellyLogger logger = null)
         {
             if (!Enabled)
             {

@@ -16,7 +16,7 @@ namespace BoardKings.VideoReward
         int AvailableVideoCount { get; }
         TimeSpan TimeToNextVideoGain { get; }
 
-        void InitializeAndEnable(string playerId, int availableVideoCount, int maxAvailableVideos, Timer gainTimer, int videoGainAmount, ILogger logger = null);
+        void InitializeAndEnable(string playerId, int availableVideoCount, int maxAvailableVideos, Timer gainTimer, int videoGainAmount, IJellyLogger logger = null);
         void UpdateAvailableVideoCount(int newCount);
         void PlayVideo(Action<RewardVideoResultType> onVideoEnded);
     }

@@ -38,7 +38,7 @@ namespace BoardKings.GUI.Shop
 
 		private Action<ShopItem, ParticleSystem, int> _particleEffectPlayer;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private ItemsBundle[] _itemsBundles;
 
@@ -56,7 +56,7 @@ namespace BoardKings.GUI.Shop
 
         public event Action OnShopCloseButtonClick;
 
-		public void Initialize(Action<ShopItem, ParticleSystem, int> particleEffectPlayer, ItemsBundle[] itemsBundles, ILogger logger)
+		public void Initialize(Action<ShopItem, ParticleSystem, int> particleEffectPlayer, ItemsBundle[] itemsBundles, IJellyLogger logger)
 		{
 			_particleEffectPlayer = particleEffectPlayer;
 		    _logger = logger;

@@ -143,7 +143,7 @@ namespace BoardKings.Landmarks.UI
         private List<LandmarkListItemModel> _landmarksList;
         private int _landmarksEquipped;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private BKAnalyticsEventLandmarkScreenClose _screenCloseEvent;
         private int _landmarkRemoveCount;
         private int _landmarkRemovePopupCount;

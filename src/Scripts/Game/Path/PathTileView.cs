@@ -80,7 +80,7 @@ namespace BoardKings.Path
 		private bool _isInitialized;
 		private int _cachedCarrotKingScore;
 		private bool _shouldDisplayResourcePanel;
-		private ILogger _logger;
+		private IJellyLogger _logger;
 		private Dictionary<TileUpgradeIndicatorState.IndicatorType, GameObject> _indicatorTypeMap;
 		private Material _cachedSharedMaterial;
 
@@ -121,7 +121,7 @@ namespace BoardKings.Path
 			indicatorTransform.localScale = localIndicatorScale;
 		}
 
-		public void InitializeTile(ILogger logger)
+		public void InitializeTile(IJellyLogger logger)
 		{
 			if (_isInitialized)
 			{

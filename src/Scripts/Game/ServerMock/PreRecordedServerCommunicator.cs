@@ -23,11 +23,11 @@ namespace BoardKings.Game.ServerMock
         private ResponseRecordingScriptable _responseRecording;
 
         private Dictionary<string, IRecordedResponseCustomHandler> _handlerMap = new Dictionary<string, IRecordedResponseCustomHandler>();
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private int _savedRequestNumber;
         
-        public PreRecordedServerCommunicator(ILogger logger, ITutorialModel tutorialModel, IKingStealModel kingStealModel, ServerResponseLogin realLogin)
+        public PreRecordedServerCommunicator(IJellyLogger logger, ITutorialModel tutorialModel, IKingStealModel kingStealModel, ServerResponseLogin realLogin)
         {
             _logger = logger;
             _responseRecording = Resources.Load<ResponseRecordingScriptable>(RESPONSE_RECORDING_PATH);

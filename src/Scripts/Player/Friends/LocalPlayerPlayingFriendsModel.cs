@@ -12,7 +12,7 @@ namespace BoardKings.Player.Friends
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; private set; }
 
-		private ILogger _logger;
+		private IJellyLogger _logger;
 		private Dictionary<string, BasePlayer> _friendByFacebookId = new Dictionary<string, BasePlayer>();
 
 		[PostConstruct]

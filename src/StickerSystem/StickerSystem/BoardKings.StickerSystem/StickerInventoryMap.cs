@@ -30,9 +30,9 @@ namespace BoardKings.StickerSystem
 		private readonly Dictionary<string, StickerSetViewModel> _stickerSetMap = new Dictionary<string, StickerSetViewModel>();
 
 		private List<StickerAlbumViewModel> _visibleAlbums;
-		private ILogger _logger;
+		private IJellyLogger _logger;
 
-		public StickerInventoryMap(StickerBookDefinition definition, ILogger logger)
+		public StickerInventoryMap(StickerBookDefinition definition, IJellyLogger logger)
 		{
 			_logger = logger;
 			foreach (var stickerAlbumDefinition in definition.Albums)

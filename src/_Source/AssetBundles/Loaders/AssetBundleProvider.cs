@@ -22,7 +22,7 @@ namespace BoardKings.AssetBundles.Loaders
         protected AssetBundleConfiguration _assetBundleConfiguration;
         protected readonly TAssetBundleLoader _loader = new TAssetBundleLoader();
 
-        protected ILogger _logger;
+        protected IJellyLogger _logger;
         
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }

@@ -47,7 +47,7 @@ namespace BoardKings.EffectCamera
         private int _animationCount;
         private float _timeout;
         private Vector3 _oldPosition;
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [PostConstruct]
         public void PostConstruct()

@@ -4,11 +4,11 @@ using MideRel.Logs;
 
 namespace BoardKings.Logs
 {
-	public interface IBKLoggingService : IDisposable, ILoggingSource, ILogger
+	public interface IBKLoggingService : IDisposable, ILoggingSource, IJellyLogger
 	{
-		ILogger GetLogger(string prefix);
+		IJellyLogger GetLogger(string prefix);
 
-		void RemoveLogger(ILogger logger);
+		void RemoveLogger(IJellyLogger logger);
 
 		void RemoveLogger(string prefix);
 	}

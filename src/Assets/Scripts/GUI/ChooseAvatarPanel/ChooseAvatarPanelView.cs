@@ -29,7 +29,7 @@ namespace BoardKings.GUI.ChooseAvatarPanel
         private int _currentlySelectedAvatar;
         private Coroutine _randomizerRoutine;
         private Action<int> _onSelectionCompletedCallback;
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         public Button SelectButton
         {
@@ -51,7 +51,7 @@ namespace BoardKings.GUI.ChooseAvatarPanel
             OnRefreshClicked();
         }
 
-        public void Initialize(ILogger logger)
+        public void Initialize(IJellyLogger logger)
         {
             _logger = logger;
         }

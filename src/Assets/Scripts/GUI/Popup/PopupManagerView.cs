@@ -12,7 +12,7 @@ namespace BoardKings.GUI.Popup
 		[SerializeField] private Canvas _popupCanvas;
 
 		private Canvas _mainCanvas;
-		private ILogger _logger;
+		private IJellyLogger _logger;
 		
 		private List<PopupView> popupQueue = new List<PopupView>();
 		private Dictionary<PopupType, PopupView> popupCache = new Dictionary<PopupType, PopupView>();
@@ -24,7 +24,7 @@ namespace BoardKings.GUI.Popup
 			get { return popupQueue.Count == 0; }
 		}
 
-		public void Initialize(Canvas mainCanvas, ILogger logger)
+		public void Initialize(Canvas mainCanvas, IJellyLogger logger)
 		{
 			_mainCanvas = mainCanvas;
 			_logger = logger;

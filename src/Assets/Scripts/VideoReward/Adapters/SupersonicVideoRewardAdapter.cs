@@ -18,13 +18,13 @@ namespace MideRel.VideoReward.Adapters.SupersonicVideo
 
         private readonly string _userId;
         private readonly float _rewardTimeout;
-        private readonly ILogger _logger;
+        private readonly IJellyLogger _logger;
 
         private Action<RewardVideoResultType> _onVideoEnded;
         private bool _isRewarded;
         private Coroutine _rewardTimeoutRoutine;
 
-        public SupersonicVideoRewardAdapter(string appKey, string userId, float rewardTimeout, bool validateIntegration, ILogger logger = null)
+        public SupersonicVideoRewardAdapter(string appKey, string userId, float rewardTimeout, bool validateIntegration, IJellyLogger logger = null)
         {
             _userId = userId;
             _rewardTimeout = rewardTimeout;

@@ -12,7 +12,7 @@ namespace BoardKings.VideoReward.Commands
         [Inject]
         public IOverlayManager OverlayManager { get; private set; }
 
-        protected ILogger Logger { get; private set; }
+        protected IJellyLogger Logger { get; private set; }
         protected string _overlayToken;
         protected virtual bool AutoShowOverlay => true;
 

@@ -16,7 +16,7 @@ namespace BoardKings.GUI.LiveNewsPanel {
 		[Inject] public IProfilePictureProvider ProfilePictureProvider { get; private set; }
 		[Inject] public IBKLoggingService BKLoggingService { get; set; }
 
-		private ILogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
+		private IJellyLogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
 
 		public override void OnRegister() {
 			base.OnRegister();

@@ -10,7 +10,7 @@ namespace BoardKings.GUI.LiveNewsPanel {
 	public class LiveNewsPanelView : strange.extensions.mediation.impl.View {
 		[Inject] public IBKLoggingService BKLoggingService { get; set; }
 
-		private ILogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
+		private IJellyLogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
 
 		private const string TEXT_FORMAT = "<color={0}>{1}</color> {2}";
 

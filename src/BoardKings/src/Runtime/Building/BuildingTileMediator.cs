@@ -43,7 +43,7 @@ namespace BoardKings.Building {
 
         private Vector3 _damagedSmokeOffset;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [Inject]
         public IBKLoggingService BKLoggingService {

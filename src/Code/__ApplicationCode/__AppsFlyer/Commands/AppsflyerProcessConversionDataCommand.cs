@@ -45,7 +45,7 @@ namespace BoardKings.Appsflyer.Commands
         [Inject]
         public IBKLoggingService BKLoggingService { get; private set; }
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [PostConstruct]
         public void Initialize()

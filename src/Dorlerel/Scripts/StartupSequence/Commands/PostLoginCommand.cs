@@ -94,7 +94,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 	/// </summary>
 	public class PostLoginCommand : BaseStartupCommand
 	{
-		private ILogger _logger;
+		private IJellyLogger _logger;
 
 		private const string CRASHLYTICS_PUBLIC_ID_KEY = "PlayerPublicId";
 		private const string LOGGER_PREFIX = "PostLoginCommand";

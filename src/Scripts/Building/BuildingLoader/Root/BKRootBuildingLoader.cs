@@ -106,7 +106,7 @@ namespace BoardKings.Building.BuildingLoader.Root
         }
 
         private IBuildingLoader GetAssetBundleBuildingLoader(bool useMockAssetBundleLoader, BuildingLoaderAssetBundleConfiguration configuration,
-                                                             AssetBundleType bundleType, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, DlcManager dlcManager, ILogger assetBundleBuildingLoaderLogger)
+                                                             AssetBundleType bundleType, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, DlcManager dlcManager, IJellyLogger assetBundleBuildingLoaderLogger)
         {
             IBuildingLoader loaderToUse;
             if (useMockAssetBundleLoader)

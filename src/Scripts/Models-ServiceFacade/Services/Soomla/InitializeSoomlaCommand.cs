@@ -25,7 +25,7 @@ namespace BoardKings.Soomla
 
 		protected override void InternalExecute(bool forceFail)
 		{
-			ILogger logger = BKLoggingService.GetLogger("SoomlaTraceback");
+			IJellyLogger logger = BKLoggingService.GetLogger("SoomlaTraceback");
 
 			if (forceFail)
 			{

@@ -18,7 +18,7 @@ namespace BoardKings.GUI.Popup
         private const string CONFIRM_POPUP_MAIN_TEXT_NAME = "ConfirmPopupMainText";
         private const string CONFIRM_POPUP_MAIN_DEFAULT_VALUE = "Are you sure ?";
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         protected abstract string LoggerPrefix
         {

@@ -47,7 +47,7 @@ namespace BoardKings.GUI.Steal
         private Coroutine _showResultCoroutine;
         private bool _ableToDismiss;
         private IProfilePictureProvider _profilePictureProvider;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private IThemeAssetsLoader _themeAssetsLoader;
 
         public Signal<int> PlayerStealSelected { get; private set; }
@@ -61,7 +61,7 @@ namespace BoardKings.GUI.Steal
             _playerSelections = new List<StealPlayerSelectPanel>();
         }
 
-        public void Initialize(byte[] selectionThemes, BasePlayer kingPlayer, IProfilePictureProvider profilePictureProvider, ILogger logger, IThemeAssetsLoader themeAssetsLoader)
+        public void Initialize(byte[] selectionThemes, BasePlayer kingPlayer, IProfilePictureProvider profilePictureProvider, IJellyLogger logger, IThemeAssetsLoader themeAssetsLoader)
         {
             _themeAssetsLoader = themeAssetsLoader;
             Reset();

@@ -61,7 +61,7 @@ namespace BoardKings.TrainSystem
         [Inject]
         public IThemeAssetsLoader ThemeAssetsLoader { get; private set; }
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private TrainDirectionType _currentSequenceDirection;
 
         private IAudioPlaybackToken _trainLoop;

@@ -10,7 +10,7 @@ namespace BoardKings.Services
         #region Fields
         
         private readonly ImageLoader _imageLoader = new ImageLoader();
-        private MideRel.Logs.ILogger _logger;
+        private MideRel.Logs.IJellyLogger _logger;
 
         #endregion
 

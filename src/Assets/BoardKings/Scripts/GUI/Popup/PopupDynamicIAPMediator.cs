@@ -37,7 +37,7 @@ namespace BoardKings.GUI.Popup
 
         private const float SHOW_STICKERS_DELAY = 1.5f;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private PromotionWrapper _promotionWrapper;
         private string _selectedButtonLogicalName;

@@ -47,7 +47,7 @@ namespace BoardKings.GUI.Popup
         private IStickerBookService _stickerBookService;
         private IStickerBookAssetProvider _stickerBookAssetProvider;
         private IShopModel _shopModel;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         
         private bool _initialized;
 
@@ -79,7 +79,7 @@ namespace BoardKings.GUI.Popup
             IStickerBookService stickerBookService,
             IStickerBookAssetProvider stickerBookAssetProvider,
             IShopModel shopModel,
-            ILogger logger)
+            IJellyLogger logger)
         {
             _hyperPowerService = hyperPowerService;
             _stickerBookService = stickerBookService;

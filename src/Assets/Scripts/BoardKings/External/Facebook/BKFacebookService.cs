@@ -46,7 +46,7 @@ namespace BoardKings.External.Facebook
 
         private const string INVITE_SUCCESSS = "Succeeded to send invite";
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [Inject]
         public IFacebookManager FacebookManager { get; private set; }

@@ -56,7 +56,7 @@ namespace BoardKings.MiniGames.PiggyBank
         private IMainUICanvas _mainUICanvas;
         private MiniGamePiggyBankUI _miniGameUI;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private float _maxAngleRange;
 
@@ -82,7 +82,7 @@ namespace BoardKings.MiniGames.PiggyBank
 
         #region Initialize
 
-        public void Initialize(ILogger logger)
+        public void Initialize(IJellyLogger logger)
         {
             _logger = logger;
         }

@@ -28,7 +28,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 
 		public override void Execute()
 		{
-			ILogger logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
+			IJellyLogger logger = BKLoggingService.GetLogger(LOGGER_PREFIX);
 			ShopModel.BillingInitializationPromise.Then(() => { InnerExecute(logger); }).Catch((e) =>
 			{
 				string error = string.Format(BILLING_WAIT_FAIL, e.Message);
@@ -36,7 +36,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			});
 		}
 
-		public void InnerExecute(ILogger logger)
+		public void InnerExecute(IJellyLogger logger)
 		{
 			NavigationOffer navigationOffer = NavigationService.LoginNavigationOffer;
 			if (navigationOffer == null || string.IsNullOrEmpty(navigationOffer.NavigationImageURL)) return;
@@ -48,7 +48,7 @@ namespace BoardKings.Game.StartupSequence.Commands
 			NavigationService.SetUpNavigationOffer(navigationOffer);
 		}
 
-		bool AssureNavigationPromotionValidity(NavigationOffer navigationOffer, ILogger logger)
+		bool AssureNavigationPromotionValidity(NavigationOffer navigationOffer, IJellyLogger logger)
 		{
 			var hasPromotion = navigationOffer.NavigationAction == NavigationActionType.Promotion;
 			if (hasPromotion)

@@ -22,7 +22,7 @@ namespace BoardKings.Preloader.UI
 
         [Inject] public IBKLoggingService BKLoggingService { get; private set; }
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private BKPreloaderBootstrap _bootstrapContainer;
 
         #region Mono

@@ -56,7 +56,7 @@ namespace BoardKings.Board
 		private const float LIT_TILE_INTER_DELAY = 0.028f;
 		private const float TILE_SHOW_INTERVAL = 0.03f;
 
-		private ILogger _logger;
+		private IJellyLogger _logger;
 
 		private readonly Dictionary<int, IPathTile> _tileDictionary = new Dictionary<int, IPathTile>();
 

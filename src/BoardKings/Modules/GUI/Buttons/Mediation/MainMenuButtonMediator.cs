@@ -13,7 +13,7 @@ namespace BoardKings.GUI.MainButton {
 		[Inject]
 		public IBKLoggingService BKLoggingService { get; set; }
 
-		private MideRel.Logs.ILogger Logger {
+		private MideRel.Logs.IJellyLogger Logger {
 			get { return BKLoggingService.GetLogger(GetType().Name); }
 		}
 

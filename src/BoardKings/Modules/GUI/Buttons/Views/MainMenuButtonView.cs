@@ -9,7 +9,7 @@ namespace BoardKings.GUI.MainButton {
 	public class MainMenuButtonView : strange.extensions.mediation.impl.View {
 		[Inject] public IBKLoggingService BKLoggingService { get; set; }
 
-		private MideRel.Logs.ILogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
+		private MideRel.Logs.IJellyLogger Logger { get { return BKLoggingService.GetLogger(GetType().Name); } }
 
 		[SerializeField]
 		private Animator _animator;

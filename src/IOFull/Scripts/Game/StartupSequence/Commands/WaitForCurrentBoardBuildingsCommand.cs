@@ -22,7 +22,7 @@ namespace BoardKings.Game.StartupSequence.Commands
         {
             Retain();
 
-            LoginContext.BuildingAvailabilityPromise.Then(() => { OnFinishedWaitingForCurrentBuildings(); }).Catch(x => { ((ILogger)BKLoggingService).Log("Waiting for building availability timed out", LogLevelType.Warn); OnFinishedWaitingForCurrentBuildings(); });
+            LoginContext.BuildingAvailabilityPromise.Then(() => { OnFinishedWaitingForCurrentBuildings(); }).Catch(x => { ((IJellyLogger)BKLoggingService).Log("Waiting for building availability timed out", LogLevelType.Warn); OnFinishedWaitingForCurrentBuildings(); });
         }
 
         private void OnFinishedWaitingForCurrentBuildings()

@@ -21,7 +21,7 @@ namespace BoardKings.Game.StartupSequence.Commands
     {
         private const string LOGGER_PREFIX = "FacebookLoginCommand";
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         [Inject]
         public ShowPopupSignal ShowPopupSignal { get; private set; }

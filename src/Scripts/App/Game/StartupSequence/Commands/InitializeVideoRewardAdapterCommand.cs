@@ -31,7 +31,7 @@ namespace BoardKings.Game.StartupSequence.Commands
                 throw new Exception("Cannot initialize video reward adapter before login occured. Player Id is required.");
             }
 
-            ILogger logger = BKLoggingService.GetLogger(VIDEO_REWARD_ADATPER_LOGGER_PREFIX);
+            IJellyLogger logger = BKLoggingService.GetLogger(VIDEO_REWARD_ADATPER_LOGGER_PREFIX);
 
             if (LoginContext.LoginResponse.CurrentSettings == null ||
                 LoginContext.LoginResponse.CurrentSettings.VideoRewardsSettings == null)

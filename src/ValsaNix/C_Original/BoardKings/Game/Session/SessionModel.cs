@@ -20,7 +20,7 @@ namespace BoardKings.Game.Session
 
 		private int _clientSessionNumber;
 
-		private ILogger _logger;
+		private IJellyLogger _logger;
 
 		private long? _lastLoginTimeInTicks;
 

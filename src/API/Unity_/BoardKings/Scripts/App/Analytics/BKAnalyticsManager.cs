@@ -69,7 +69,7 @@ namespace BoardKings.Analytics {
         private IAnalyticsManager _appsflyerAnalyticsManager;
         private IAnalyticsManager _mixPanelPeopleAnalyticsManager;
         private int _sessionEventSequence;
-        private ILogger _logger;
+        private IJellyLogger _logger;
         private BKSessionStatistics _sessionStatistics;
         private BKTravelStatistics _travelStatistics;
 

@@ -18,7 +18,7 @@ namespace BoardKings.Music.Commands
         [Inject]
         public IBKLoggingService BKLoggingService { get; set; }
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
         
         [PostConstruct]
         public void Initialize()

@@ -12,7 +12,7 @@ using UnityEngine;
 
 namespace BoardKings.Logs
 {
-    public class BKLoggingService : IDisposable, ILoggingSource, ILogger, IBKLoggingService
+    public class BKLoggingService : IDisposable, ILoggingSource, IJellyLogger, IBKLoggingService
     {
         private const string LOGGER_NOT_FOUND = "ERROR: Logger {0} does not exist.";
 
@@ -34,8 +34,8 @@ namespace BoardKings.Logs
         public event Action<LogLevelType, string> ReceivedLog;
         public event Action<string, string, LoggingLevelType> MessageLogged;
 
-        private Dictionary<string, ILogger> _loggers = new Dictionary<string, ILogger>();
-        private ILogger _defaultLogger = new UnityLogger();
+        private Dictionary<string, IJellyLogger> _loggers = new Dictionary<string, IJellyLogger>();
+        private IJellyLogger _defaultLogger = new UnityLogger();
         private HashSet<LogLevelType> _allowedLogLevels = new HashSet<LogLevelType>();
 
         [Inject]
@@ -63,9 +63,9 @@ namespace BoardKings.Logs
             JellyLogger.MinLogLevel = config.JellyLoggerMinLevel;
         }
 
-        public ILogger GetLogger(string prefix)
+        public IJellyLogger GetLogger(string prefix)
         {
-            ILogger result;
+            IJellyLogger result;
             if (!_loggers.TryGetValue(prefix, out result))
             {
                 result = new BasicLogger(prefix);
@@ -78,7 +78,7 @@ namespace BoardKings.Logs
 
         public void RemoveLogger(string prefix)
         {
-            ILogger loggerToRemove;
+            IJellyLogger loggerToRemove;
             if (_loggers.TryGetValue(prefix, out loggerToRemove))
             {
                 UnregisterLogger(loggerToRemove);
@@ -99,10 +99,10 @@ namespace BoardKings.Logs
             }
         }
 
-        public void RemoveLogger(ILogger logger)
+        public void RemoveLogger(IJellyLogger logger)
         {
             string prefix = null;
-            foreach (KeyValuePair<string, ILogger> it in _loggers)
+            foreach (KeyValuePair<string, IJellyLogger> it in _loggers)
             {
                 if (ReferenceEquals(it.Value, logger))
                 {
@@ -151,12 +151,12 @@ namespace BoardKings.Logs
             RemoveAllLoggers();
         }
 
-        private void RegisterLogger(ILogger logger)
+        private void RegisterLogger(IJellyLogger logger)
         {
             logger.ReceivedLog += OnLoggerReceivedLog;
         }
 
-        private void UnregisterLogger(ILogger logger)
+        private void UnregisterLogger(IJellyLogger logger)
         {
             logger.ReceivedLog -= OnLoggerReceivedLog;
         }

@@ -2,7 +2,7 @@ namespace MideRel.Logs
 {
     public static class LoggerUtils
     {
-        public static void SafeLog(this ILogger target, string message, LogLevelType logLevel = LogLevelType.Log,
+        public static void SafeLog(this IJellyLogger target, string message, LogLevelType logLevel = LogLevelType.Log,
             params object[] parameters)
         {
             if (target == null) return;

@@ -22,7 +22,7 @@ namespace BoardKings.Board.Services
 		[Inject]
 		public IBoardModel BoardModel { get; private set; }
 
-		private MideRel.Logs.ILogger m_Logger = new MideRel.Logs.UnityLogger("Board Builder Service");
+		private MideRel.Logs.IJellyLogger m_Logger = new MideRel.Logs.UnityLogger("Board Builder Service");
 
 		public void Initialize(BoardView boardView, IBoardModel boardModel = null, IGridModel gridModel = null)
 		{

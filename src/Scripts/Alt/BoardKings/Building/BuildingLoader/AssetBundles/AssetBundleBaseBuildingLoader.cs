@@ -16,11 +16,11 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
         private readonly IDlcManager _dlcManager;
         private readonly string _bundlesUrl;
         private readonly Dictionary<string, BaseBuildingAssetBundleMappingRecord> _recordsByIdentifier;
-        private readonly MideRel.Logs.ILogger _logger;
+        private readonly MideRel.Logs.IJellyLogger _logger;
         private readonly float _downloadTimeout;
         private readonly Dictionary<string, Promise<GameObject>> _prefabsByIdentifier = new Dictionary<string, Promise<GameObject>>();
 
-        protected AssetBundleBaseBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.ILogger logger, float downloadTimeout = 30)
+        protected AssetBundleBaseBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.IJellyLogger logger, float downloadTimeout = 30)
         {
             _dlcManager = dlcManager;
             _bundlesUrl = string.Format("{0}/{1}", baseUrl, assetBundleFolderName);

@@ -10,7 +10,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
     {
         private const string DEPENDENCY_BUILDING_ASSET_IDENTIFIER_TEMPLATE = "{0}-{1}-{2}";
         
-        public AssetBundleDependencyBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.ILogger logger, float downloadTimeout = 30)
+        public AssetBundleDependencyBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.IJellyLogger logger, float downloadTimeout = 30)
             : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
         {
             

@@ -10,7 +10,7 @@ namespace BoardKings.Building.BuildingLoader.AssetBundles
     {
         private const string REGULAR_BUILDING_ASSET_IDENTIFIER_TEMPLATE = "{0}-{1}-{2}";
 
-        public AssetBundleRegularBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.ILogger logger, float downloadTimeout = 30)
+        public AssetBundleRegularBuildingLoader(IDlcManager dlcManager, string baseUrl, string assetBundleFolderName, List<BaseBuildingAssetBundleMappingRecord> availableBundleRecords, MideRel.Logs.IJellyLogger logger, float downloadTimeout = 30)
             : base(dlcManager, baseUrl, assetBundleFolderName, availableBundleRecords, logger, downloadTimeout)
         {
             

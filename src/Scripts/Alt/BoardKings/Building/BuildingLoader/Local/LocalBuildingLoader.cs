@@ -11,9 +11,9 @@ namespace BoardKings.Building.BuildingLoader.Local
     public class LocalBuildingLoader : IBuildingLoader
     {
         private readonly BoardKingsConfiguration _configuration;
-        private readonly ILogger _logger;
+        private readonly IJellyLogger _logger;
 
-        public LocalBuildingLoader(BoardKingsConfiguration configuration, ILogger logger)
+        public LocalBuildingLoader(BoardKingsConfiguration configuration, IJellyLogger logger)
         {
             _configuration = configuration;
             _logger = logger;

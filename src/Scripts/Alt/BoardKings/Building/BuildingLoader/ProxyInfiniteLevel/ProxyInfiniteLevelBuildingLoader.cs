@@ -7,9 +7,9 @@ namespace BoardKings.Building.BuildingLoader.ProxyInfiniteLevel
     public class ProxyInfiniteLevelBuildingLoader : IBuildingLoader
     {
         private readonly IBuildingLoader _internalBuildingLoader;
-        private readonly ILogger _logger;
+        private readonly IJellyLogger _logger;
 
-        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalBuildingLoader, ILogger logger)
+        public ProxyInfiniteLevelBuildingLoader(IBuildingLoader internalBuildingLoader, IJellyLogger logger)
         {
             _internalBuildingLoader = internalBuildingLoader;
             _logger = logger;

@@ -9,9 +9,9 @@ namespace BoardKings.Building.BuildingLoader.ProxyMultiple
     public class ProxyMultipleBuildingLoader : IBuildingLoader
     {
         private readonly IBuildingLoader[] _buildingLoaders;
-        private readonly ILogger _logger;
+        private readonly IJellyLogger _logger;
 
-        public ProxyMultipleBuildingLoader(IBuildingLoader[] buildingLoaders, ILogger logger)
+        public ProxyMultipleBuildingLoader(IBuildingLoader[] buildingLoaders, IJellyLogger logger)
         {
             _buildingLoaders = buildingLoaders;
             _logger = logger;

@@ -47,7 +47,7 @@ namespace BoardKings.Board
 		[Inject]
 		public IPerksTimersService PerksTimersService { get; private set; }
 
-		private ILogger _logger;
+		private IJellyLogger _logger;
 		private IBoardSkinData _skinData;
 
 		[PostConstruct]

@@ -95,7 +95,7 @@ namespace BoardKings.Board
 
         private string _currentBuildingLoadToken;
 
-        private ILogger _logger;
+        private IJellyLogger _logger;
 
         private Vector3 _damagedSmokeOffset = Vector3.zero;
 

@@ -39,7 +39,7 @@ namespace BoardKings.Player.Remote
         private FastPool _remotePlayerViewPool;
         private RealTimeLockManager _realTimeLockManager;
 
-        private MideRel.Logs.ILogger _logger;
+        private MideRel.Logs.IJellyLogger _logger;
 
         private bool _showRemotePlayers = true;
 
@@ -47,7 +47,7 @@ namespace BoardKings.Player.Remote
 
         #region Public methods
 
-        public void Initialize(MideRel.Logs.ILogger logger)
+        public void Initialize(MideRel.Logs.IJellyLogger logger)
         {
             _logger = logger;
         }
