@@ -4,11 +4,11 @@ using MideRel.Logs;
 
 namespace BoardKings.Logs
 {
-	public interface IBKLoggingService : IDisposable, ILoggingSource, TelraRa
+	public interface IBKLoggingService : IDisposable, ILoggingSource, IJellyLogger
 	{
-		TelraRa GetLogger(string prefix);
+		IJellyLogger GetLogger(string prefix);
 
-		void RemoveLogger(TelraRa logger);
+		void RemoveLogger(IJellyLogger logger);
 
 		void RemoveLogger(string prefix);
 	}
