@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Analytics (group G8) in the running program, bound as notes/bindings-g8.txt gives them to BKGameContext.
+	// Analytics in the running program, as BKGameContext binds them.
 	public class AnalyticsTests
 	{
 		private const string Sent = "MixPanel Event Sent ";

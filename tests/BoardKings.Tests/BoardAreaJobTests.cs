@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 
 namespace BoardKings.Tests
 {
-	// Issue 26 (jobs C9-C15) from the program's start: the board's own panels.
+	// From the program's start: the board's own panels.
 	public class BoardAreaJobTests
 	{
 		private const string Info = "Game/UICanvas/BuildingInfo/Current";
@@ -26,7 +26,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// C14: a long press on a regular building's tile opens the building info panel over it with the coins for passing and landing;
+		// A long press on a regular building's tile opens the building info panel over it with the coins for passing and landing;
 		// the card building has no info to show.
 		[Fact]
 		public void ALongPressOnABuildingShowsItsInfo()
@@ -46,7 +46,7 @@ namespace BoardKings.Tests
 			Assert.Equal("100", Program.Find(Info + "/_landon/_landonAmount").GetComponent<Text>().text);
 		}
 
-		// C15: the HUD's level progress bar shows the player's level and the next (one-based) and the progress in the level; the
+		// The HUD's level progress bar shows the player's level and the next (one-based) and the progress in the level; the
 		// town hall's upgrade (its dependency bubble) raises the level, and with the level-up at the next start the bar shows the new one.
 		[Fact]
 		public void TheProgressBarShowsTheLevelThatTheTownHallRaises()

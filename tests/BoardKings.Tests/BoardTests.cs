@@ -15,7 +15,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The board loop: the throw from the HUD's engage button (job B1).
+	// The board loop: the throw from the HUD's engage button.
 	// Each test starts from the mock's first-time player, logged in, and leaves no saved player behind.
 	public class BoardTests : IDisposable
 	{
@@ -34,7 +34,7 @@ namespace BoardKings.Tests
 
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 
-		// B1: the engage button throws the dice: the mock answers throwdice, the player walks the dice's sum of tiles (a pass-by
+		// The engage button throws the dice: the mock answers throwdice, the player walks the dice's sum of tiles (a pass-by
 		// bonus for each), a roll is spent and the engage button's bar shows the rolls left.
 		[Fact]
 		public void TheEngageButtonThrowsTheDiceAndThePlayerWalksThem()
@@ -45,7 +45,7 @@ namespace BoardKings.Tests
 			int start = player.CurrentOnBoardIndex, rolls = player.Energy;
 			var thrown = new List<ServerResponseDiceThrow>();
 			run.Get<ResponseDiceThrowSignal>().AddListener(thrown.Add);
-			// the admin's dice (job G5) land the first throw on a plain house: a card, the police or the train start flows of their own
+			// the admin's dice land the first throw on a plain house: a card, the police or the train start flows of their own
 			run.Get<IAdminModel>().NextThrowDiceResult = new byte[] { 2, 3 };
 
 			run.Click(EngageButton);
@@ -61,7 +61,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// B1's harmless mistake: with no rolls left the engage button throws nothing and takes the out-of-rolls path, whose popup
+		// The harmless mistake: with no rolls left the engage button throws nothing and takes the out-of-rolls path, whose popup
 		// (for a guest fresh from the tutorial, the Facebook connect offer) shows once the opening's popup (the Twitter share
 		// offer, queued once) is closed by its close button.
 		[Fact]

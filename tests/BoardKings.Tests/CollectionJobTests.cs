@@ -20,7 +20,7 @@ using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
-	// The collections from the program's start (jobs F1-F8 of issue 30): the inventory, the sticker book and its trades, packs and prizes.
+	// The collections from the program's start: the inventory, the sticker book and its trades, packs and prizes.
 	public class CollectionJobTests
 	{
 		private const string Coins = "Game/UICanvas/MainPanel/Coins/_keysLabel";
@@ -70,10 +70,10 @@ namespace BoardKings.Tests
 			return Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 		}
 
-		// F1: a player whose vending machine is unlocked (the mock keeps it, once the player's score reached its unlock score and the player landed on
+		// A player whose vending machine is unlocked (the mock keeps it, once the player's score reached its unlock score and the player landed on
 		// it) logs in, and the login says so (PostLoginCommand). Then the side menu's collection button opens the inventory on the board's theme with
 		// the player's die (the second) chosen; a tap on the theme's first die chooses it, a tap on the box of a theme the player has (Pirates, as the
-		// theme selection unlocks one: C9) and its use button choose that theme, and a tap on the back panel sends setappearance: the mock's player
+		// theme selection unlocks one) and its use button choose that theme, and a tap on the back panel sends setappearance: the mock's player
 		// and the inventory have that die, and the mock's board and the own board take the theme's skin.
 		[Fact]
 		public void TheInventoryChangesThePlayersDiceAndTheme()
@@ -113,7 +113,7 @@ namespace BoardKings.Tests
 			WaitFor(run, () => !Shown("Game/UICanvas/InventoryPanel"));
 		}
 
-		// F1, the harmless mistake: with the vending machine still locked the collection button shows the coming soon popup and sends nothing.
+		// The inventory's harmless mistake: with the vending machine still locked the collection button shows the coming soon popup and sends nothing.
 		[Fact]
 		public void ALockedVendingMachineShowsTheInventoryComingSoon()
 		{
@@ -128,7 +128,7 @@ namespace BoardKings.Tests
 			Assert.False(Shown("Game/UICanvas/InventoryPanel"));
 		}
 
-		// F2: the startup logs in to the sticker book after the tutorial's skip (stickerbooklogin): the mock's album is the active one, its
+		// The startup logs in to the sticker book after the tutorial's skip (stickerbooklogin): the mock's album is the active one, its
 		// stickers are in the book as the mock owns them, and its duplicates are ready to trade.
 		[Fact]
 		public void TheStartupLogsInToTheStickerBook()
@@ -147,7 +147,7 @@ namespace BoardKings.Tests
 			Assert.False(service.IsTradingLocked);
 		}
 
-		// F2: the storyteller stands at the board layout's anchor; his bubble opens the mock's one album on its index page: the header shows its
+		// The storyteller stands at the board layout's anchor; his bubble opens the mock's one album on its index page: the header shows its
 		// progress (3 of its 6 stickers) and its prize (the mock's 50 gems), and its two sets (the bundle's Set_1, Set_2) how many of their stickers
 		// the player has; its exit closes it.
 		[Fact]
@@ -168,7 +168,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// F3: on the album's duplicates page (its button) a click on a duplicate selects one of its cards: one of S1_1's (one star) and one of
+		// On the album's duplicates page (its button) a click on a duplicate selects one of its cards: one of S1_1's (one star) and one of
 		// S1_2's (two stars) make three stars, whose best tier is the mock's two-star tier (500 coins); the trade button asks to confirm (a star
 		// is left over: S1_1's card is saved) and the confirmation sends stickerbookexchange: the mock gives the coins, S1_2's traded card leaves
 		// the book and the page shows +500 and the two stars of S1_1's duplicates left to trade.
@@ -202,7 +202,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// F4: the roll onto the train station wins the mock's pack (its roll's chance, 1 in its data: three stickers, seeded) and its
+		// The roll onto the train station wins the mock's pack (its roll's chance, 1 in its data: three stickers, seeded) and its
 		// stickers join the book at once; the pack's panel shows where the game hands packs out, at the arrival on the other board: a tap opens the pack and
 		// shows its stickers, the collect button closes it. Its first S1_3 completes Set_1, whose prize is claimed (stickerbookcollectprize:
 		// the mock's 1000 coins) and whose panel shows and closes by itself.
@@ -242,7 +242,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 
-		// F4, the album's bundle missing on the server (the mock names one that it does not serve): the pack that completes the album (its
+		// The album's bundle missing on the server (the mock names one that it does not serve): the pack that completes the album (its
 		// other stickers owned) claims the album's prize, and the album's panel, with no cover to show, still plays and closes by itself,
 		// which frees the player to roll again.
 		[Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The sticker book's models (job F4), made and injected as the game context binds them.
+	// The sticker book's models, made and injected as the game context binds them.
 	public class FeatureTests
 	{
 		private readonly InjectionBinder _binder = new InjectionBinder();
@@ -43,7 +43,7 @@ namespace BoardKings.Tests
 			return model;
 		}
 
-		// F4: only completed sets whose prize is pending (and has resources) wait to be claimed.
+		// Only completed sets whose prize is pending (and has resources) wait to be claimed.
 		[Fact]
 		public void CompletedSetsWithAPendingPrizeWaitToBeClaimed()
 		{

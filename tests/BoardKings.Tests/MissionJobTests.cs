@@ -12,7 +12,7 @@ using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
-	// The mission quest from the program's start (jobs F5 and E6 of issues 41 and 49).
+	// The mission quest from the program's start.
 	public class MissionJobTests
 	{
 		private const string Counter = "Game/UICanvas/MissionQuestCounterLoader/MissionQuestCounter(Clone)/";
@@ -24,7 +24,7 @@ namespace BoardKings.Tests
 			return Program.Find(path).GetComponent<Text>().text;
 		}
 
-		// F5, E6: the missions' login gives the mock's mission and its wheels' perk timer (whose timers tick in real time, as the
+		// The missions' login gives the mock's mission and its wheels' perk timer (whose timers tick in real time, as the
 		// device's clock, the first a second after the start); the mission's button opens its panel (its milestones, the time left, the
 		// help the first time) before that tick, which swaps the wheel for the timer's free wheel; then a tap on the wheel spins it at the
 		// mock's spinmissionwheel: the player walks the spin's tiles and spends a spin. The help shows again from the info button and its
@@ -96,7 +96,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// E6: the mock's free-economy perks of the start (Rock N Roll and Turbo for an hour, Express for ten minutes) start at the perk
+		// The mock's free-economy perks of the start (Rock N Roll and Turbo for an hour, Express for ten minutes) start at the perk
 		// timers' first tick: the perks popup shows the three (the surprise gift, the perks' looks) and closes as its animation ends;
 		// then the perk timer button shows (its slices in the perks' colours) and its click opens the timers panel with each perk's time left.
 		[Fact]

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs A3-A7 (issue 23) from the program's start: terms of use, tutorial, avatar and name, connection problems, Facebook.
+	// From the program's start: terms of use, tutorial, avatar and name, connection problems, Facebook.
 	public class OnboardingTests
 	{
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
@@ -29,7 +29,7 @@ namespace BoardKings.Tests
 			MockServerPlayerData.ClearPlayerData("default dana");
 		}
 
-		// A3: with the mock's terms of use on, the first start stops at the GDPR popup with the terms' text that the static files
+		// With the mock's terms of use on, the first start stops at the GDPR popup with the terms' text that the static files
 		// server holds; the back key leaves it there (the start waits on a decision); agreeing sends the decision with the terms'
 		// version (settermsofuse, answered by the mock) and the startup goes on.
 		// The mock keeps the version agreed to: the same player's next start goes to the board without the popup.
@@ -68,7 +68,7 @@ namespace BoardKings.Tests
 			}
 		}
 
-		// A6: with the device offline, the Facebook start asks for the connection (NoConnection). Trying again while still offline
+		// With the device offline, the Facebook start asks for the connection (NoConnection). Trying again while still offline
 		// (a harmless mistake that the popup checks for) keeps it, counting down; back online and the countdown over, trying again
 		// closes it and the game reconnects (ReconnectCommand): the login choice shows again.
 		[Fact]
@@ -96,7 +96,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find(GameRun.DeviceButton));
 		}
 
-		// A6 as a guest: offline, the guest start's login is not sent and NoConnection shows; back online, trying again closes it and
+		// The same as a guest: offline, the guest start's login is not sent and NoConnection shows; back online, trying again closes it and
 		// the login held back is sent again (GameServerMediatorService): the startup goes on to the board.
 		[Fact]
 		public void OfflineAtAGuestStartTheLoginIsSentOnceTheDeviceIsBackOnline()
@@ -119,7 +119,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find("Game/UICanvas/EngageButton"));
 		}
 
-		// A7: the guest out of rolls is offered to connect Facebook with its rewards (the login settings' connect bonuses); connecting
+		// The guest out of rolls is offered to connect Facebook with its rewards (the login settings' connect bonuses); connecting
 		// logs out to a Facebook start (ReconnectAsFacebookCommand, through the preloader), whose Facebook login the SDK stand-in
 		// refuses: the CantConnectFacebook popup holds the loading, and "guest" starts as a guest again, up to the board.
 		[Fact]
@@ -178,7 +178,7 @@ namespace BoardKings.Tests
 			}
 		}
 
-		// A5: the tutorial's second step shows the avatar choice (the login's tutorial avatars, drawn at random); its Select button
+		// The tutorial's second step shows the avatar choice (the login's tutorial avatars, drawn at random); its Select button
 		// takes the avatar drawn: the tutorial's server (TutorialMockServer) saves it at setappearance.
 		[Fact]
 		public void TheTutorialsAvatarChoiceIsSavedThroughSetAppearance()
@@ -198,7 +198,7 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find("Game/UICanvas/ChooseAvatarPanel"));
 		}
 
-		// A5: on the tutorial's step of the second remote visit (started there through the tutorial settings' start step), the first
+		// On the tutorial's step of the second remote visit (started there through the tutorial settings' start step), the first
 		// roll asks a guest for a name (EnterName). An empty name is refused with the warning (a harmless mistake); a name of three
 		// letters or more closes the popup and becomes the player's name, which the side menu greets and the login at the tutorial's end sends.
 		[Fact]
@@ -228,7 +228,7 @@ namespace BoardKings.Tests
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 
-		// A4: the no-cash tutorial from its start to its end: the avatar chosen, the engage button rolls the tutorial server's baked
+		// The no-cash tutorial from its start to its end: the avatar chosen, the engage button rolls the tutorial server's baked
 		// throws, the bubble that the tutorial shows is bought (the first house, the police station, the train station), the first
 		// visitors come, the train takes the player to a remote board (gotoboard) whose rolls (throwdiceother) land on an occupy mini
 		// game (its UI clicked) and home again; the second visitor's jail fine is collected and the town hall's quest expands the board;

@@ -11,10 +11,10 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Issue 39 from the program's start: the bunnies that stand at the board layout's anchors.
+	// From the program's start: the bunnies that stand at the board layout's anchors.
 	public class QuestBunniesJobTests
 	{
-		// C6: the login offers the police chief's refresh (its price, the mock's 20 gems); the chief stands at the layout's police anchor
+		// The login offers the police chief's refresh (its price, the mock's 20 gems); the chief stands at the layout's police anchor
 		// with his bubble, whose buy button sends buypolicerefreshoffer: the mock takes the gems and answers the new cops' tiles, the
 		// bubble goes, and a police car drives from the station to each answered tile (PoliceRefreshOfferPurchasedSignal), whose cop the
 		// board then holds.
@@ -54,7 +54,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// C13: a login with the new-layout quest (the layout's end, which the mock's saved player gets here) plays its cutscene: the
+		// A login with the new-layout quest (the layout's end, which the mock's saved player gets here) plays its cutscene: the
 		// train brings the new mayor, who talks (BunnyTalk: StartMayorChatSignal, MayorChatCommand) in his chat, MayorChat/MayorChat;
 		// a click on the chat ends its story and shows its buttons, whose exit closes it, and the cutscene goes on.
 		[Fact]

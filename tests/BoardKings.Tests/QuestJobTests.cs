@@ -21,7 +21,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Issue 25 (jobs C1-C7) from the program's start: the quest bubbles over the board's buildings, the quest menu, repair,
+	// From the program's start: the quest bubbles over the board's buildings, the quest menu, repair,
 	// release, police and the town hall's level-up, as the mock server answers them.
 	public class QuestJobTests
 	{
@@ -40,7 +40,7 @@ namespace BoardKings.Tests
 			return coins.ToString("N0");
 		}
 
-		// C1: a new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button
+		// A new player's coins are short of most upgrades, which the bubbles then offer for coins and gems; a bubble's buy button
 		// sends `build`, and the mock's answer raises that building a level and the HUD shows the coins and gems it answered.
 		[Fact]
 		public void TheBubblesBuyButtonUpgradesItsBuildingAsTheMockAnswers()
@@ -62,7 +62,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// C1's harmless mistake: the town hall's upgrade costs more coins than a new player has, so its bubble's buy button is
+		// The harmless mistake: the town hall's upgrade costs more coins than a new player has, so its bubble's buy button is
 		// disabled and a click on it sends nothing. (The mock server offers that upgrade at the player's next start.)
 		[Fact]
 		public void TheTownHallsBubbleIsDisabledShortOfCoins()
@@ -89,7 +89,7 @@ namespace BoardKings.Tests
 			Assert.Equal(level, player.BoardData.Buildings[townHall].Level);
 		}
 
-		// C2: the HUD's quests button opens the quest menu with an item a quest (the building's level now and after); with coins
+		// The HUD's quests button opens the quest menu with an item a quest (the building's level now and after); with coins
 		// enough (the mock's player has them at the next start) an item's click closes the menu and sends `build` from the menu.
 		[Fact]
 		public void TheQuestMenuOpensFromTheHudAndBuysAnUpgrade()
@@ -117,7 +117,7 @@ namespace BoardKings.Tests
 			Assert.Equal(AsCoins(player.PlayerData.Resources.Keys), Shown(Coins));
 		}
 
-		// C5: landing on the police station (the admin's dice, job G5, walk the player there) offers a cop over the station's
+		// Landing on the police station (the admin's dice walk the player there) offers a cop over the station's
 		// bubble; its buy button sends BuyLandingQuest, the mock's answer takes the cop's gems (the HUD shows them) and a police car
 		// drives from the station to the cop's tile. (The mock gives its fifth quest to a random dependency building as a regular
 		// quest; on the station that quest's bubble stands in the cop's place, so the station's quest is taken off before the start.)
@@ -163,7 +163,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// C7: the town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
+		// The town hall's upgrade (its bubble's buy button, with coins enough at the next start) levels it up and the mock keeps two
 		// perks for the player's choice; the next start's level-up (OpenLevelUpPopupStartupCommand: the camera on the town hall, the
 		// office entered) offers them on the perk panel; a click on the one-time resources perk (made the mock's gems here: its item is
 		// random) sends selectperk, the panel closes, the office is left, the mock keeps the perk and the client takes its answer

@@ -13,10 +13,10 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Quests and tutorial (jobs A4, C1).
+	// Quests and tutorial.
 	public class QuestTutorialTests
 	{
-		// C1: a building quest is affordable at its sale price only while the player stands at that building.
+		// A building quest is affordable at its sale price only while the player stands at that building.
 		[Fact]
 		public void QuestSalePriceCountsOnlyAtTheBuildingThePlayerStandsOn()
 		{

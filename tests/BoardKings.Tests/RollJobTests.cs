@@ -19,7 +19,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs B1-B6 from the start: the roll's multiplier, running out of rolls, the cards, the video card, the transition board.
+	// From the start: the roll's multiplier, running out of rolls, the cards, the video card, the transition board.
 	public class RollJobTests
 	{
 		private const string EngageButton = "Game/UICanvas/EngageButton";
@@ -59,7 +59,7 @@ namespace BoardKings.Tests
 			return thrown;
 		}
 
-		// B1: a throw onto the built town hall pays the pass-bys of the steps before it and the town hall's landing bonus, not its
+		// A throw onto the built town hall pays the pass-bys of the steps before it and the town hall's landing bonus, not its
 		// pass-by bonus as well: the player (as the mock's saved player) gains the landing's gems once and the last step gains nothing.
 		[Fact]
 		public void AThrowOntoTheTownHallPaysItsLandingBonusOnce()
@@ -86,7 +86,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// B2: the mock's login offers x1, x2 and x5 (x5 from level 3). The engage button's charge button opens the multiplier panel (its
+		// The mock's login offers x1, x2 and x5 (x5 from level 3). The engage button's charge button opens the multiplier panel (its
 		// mediator waits for the sticker book's service; the first opening shows the multipliers' help popup): a click on the locked x5
 		// is refused, a click on x2 chooses it, the panel closes and the charge button shows it. The engage button's throw carries it:
 		// the mock spends two rolls and pays each pass-by twice.
@@ -124,7 +124,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// B4: a throw onto the card tile wins the card that the mock draws there (seeded: the raining dice's throw of five dice, a
+		// A throw onto the card tile wins the card that the mock draws there (seeded: the raining dice's throw of five dice, a
 		// Keys card); the card's model flies from the deck and the card shows on the HUD; tapped, it is
 		// used: the player moves on by the card's throw, or the HUD shows the resources that the mock saved with the card's gain.
 		[Fact]
@@ -167,7 +167,7 @@ namespace BoardKings.Tests
 			}
 		}
 
-		// B5: the side menu's extra card button (shown: the prelogin turns the rewarded videos on) starts the video card's sequence; the
+		// The side menu's extra card button (shown: the prelogin turns the rewarded videos on) starts the video card's sequence; the
 		// IronSource stand-in has no video, so no card is drawn nor claimed and the game shows the video cap popup, whose button closes it.
 		[Fact]
 		public void TheExtraCardButtonFindsNoVideoAndShowsTheVideoCapPopup()
@@ -192,7 +192,7 @@ namespace BoardKings.Tests
 		}
 	
 
-		// B3: a player out of rolls (the mock's saved player, at the next start) rolls: the out-of-rolls popup offers the cheapest
+		// A player out of rolls (the mock's saved player, at the next start) rolls: the out-of-rolls popup offers the cheapest
 		// rolls bundle (+10 for 50 gems); its gem button buys it at the mock's purchaseitembundle, the rolls rise and the popup closes.
 		// (Short of gems, the same button leads to the out-of-gems popup: ShopTests.OutOfRollsAndShortOfGemsTheOffersLeadToTheShop.)
 		[Fact]
@@ -212,7 +212,7 @@ namespace BoardKings.Tests
 			int gems = player.PremiumCurrency;
 			Assert.Equal(0, player.Energy);
 
-			// a guest fresh from the tutorial is offered the Facebook connection the first time (B1's out-of-rolls path)
+			// a guest fresh from the tutorial is offered the Facebook connection the first time (the out-of-rolls path)
 			run.Click(EngageButton);
 			FramesUntil(run, () => GameObject.Find(Popups + "Popup_FacebookConnect(Clone)") != null);
 			run.Frames(30);

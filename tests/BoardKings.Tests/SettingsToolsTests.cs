@@ -15,7 +15,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs G1-G5 (settings, rating the app, navigation, notifications, the admin panel) through the started program.
+	// Settings, rating the app, navigation, notifications and the admin panel through the started program.
 	public class SettingsToolsTests
 	{
 		private const string MockPlayer = "default dana";
@@ -41,7 +41,7 @@ namespace BoardKings.Tests
 			run.Frames(30);
 		}
 
-		// G1: the music muted, the visitor notifications turned off and the general ones on in the side menu's settings: the music channel
+		// The music muted, the visitor notifications turned off and the general ones on in the side menu's settings: the music channel
 		// is muted and the choices saved on the device (the next start's settings show them), the visitor choice reaches the server when
 		// the side panel closes.
 		[Fact]
@@ -65,7 +65,7 @@ namespace BoardKings.Tests
 			Assert.False(GameObject.Find(Settings + "/_visitorNotificationsToggle").GetComponent<Toggle>().isOn);
 		}
 
-		// G1's check: the visitor notifications turned off and on again before the panel closes send nothing (no change for the server).
+		// The settings' check: the visitor notifications turned off and on again before the panel closes send nothing (no change for the server).
 		[Fact]
 		public void VisitorNotificationsTurnedBackBeforeClosingSendNothing()
 		{
@@ -79,7 +79,7 @@ namespace BoardKings.Tests
 			Assert.True(MockServerPlayerData.GetPlayerData(MockPlayer).PlayerMetaData.IsPushEnabled);
 		}
 
-		// G3: (the login's Twitter popup closed) the menu button opens the side menu; its leaderboard button moves the side panel to the leaderboard and the menu button
+		// (The login's Twitter popup closed) the menu button opens the side menu; its leaderboard button moves the side panel to the leaderboard and the menu button
 		// turns into a back button; the device's back key goes back to the menu, closes the side panel, then asks before quitting: quit.
 		[Fact]
 		public void SideMenuNavigationAndTheBackKey()
@@ -110,7 +110,7 @@ namespace BoardKings.Tests
 			Assert.True(UnityPlayer.QuitRequested);
 		}
 
-		// G3, the navigation offer: the login's promotions give the mock's navigation offer (to the rolls store, its image a file of the
+		// The navigation offer: the login's promotions give the mock's navigation offer (to the rolls store, its image a file of the
 		// static files server); its button shows on the HUD and opens the shop.
 		[Fact]
 		public void TheNavigationOffersButtonOpensTheShop()
@@ -127,7 +127,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Sending Analytic Event: Store_Open"));
 		}
 
-		// G3's check: a navigation offer that leads to a promotion the login did not give shows no button.
+		// The navigation offer's check: a navigation offer that leads to a promotion the login did not give shows no button.
 		[Fact]
 		public void ANavigationOfferToAnUnknownPromotionShowsNoButton()
 		{
@@ -153,7 +153,7 @@ namespace BoardKings.Tests
 			}
 		}
 
-		// G4: the device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who
+		// The device has no push token ("no device"): the startup goes on and logs in without one. A player with 5 rolls left who
 		// turned the notifications on leaves the game: the full-rolls and miss-you reminders are scheduled on the device.
 		[Fact]
 		public void NoPushTokenAndTheRemindersAreScheduledWhenThePlayerLeaves()
@@ -176,7 +176,7 @@ namespace BoardKings.Tests
 				UnityPlayer.ScheduledLocalNotifications.Select(notification => notification.alertBody));
 		}
 
-		// G5 (replaces the test that called the server mediator directly): the coins bar opens the admin panel (admin is on: no
+		// The coins bar opens the admin panel (admin is on: no
 		// NoAdmin flag); the dice chosen there are the next throw's, once.
 		[Fact]
 		public void AdminPanelChoosesTheNextThrowsDice()
@@ -199,7 +199,7 @@ namespace BoardKings.Tests
 			Assert.Null(run.Get<IAdminModel>().NextThrowDiceResult);
 		}
 
-		// G5, set resources: after two rolls, the admin panel opens with the bar's rolls; its coins field, the rolls it had at the
+		// The admin panel's set resources: after two rolls, the admin panel opens with the bar's rolls; its coins field, the rolls it had at the
 		// start (50) and Set send automation/setplayerstate; the mock saves them and the HUD shows them (the resources model gives
 		// the player's current resources, which the main panel shows): the gems and cash stay as they were.
 		[Fact]

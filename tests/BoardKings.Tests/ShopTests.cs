@@ -47,7 +47,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The shop from the program's start (jobs E1, E2, E3, E5): the main panel's store button opens it, a bundle is bought with gems at the
+	// The shop from the program's start: the main panel's store button opens it, a bundle is bought with gems at the
 	// mock server or with real money through the store, which answers unpaid; short of rolls and gems, the offers lead to it; the
 	// vending machine sells boxes.
 	// Each test starts from the mock's first-time player.
@@ -62,7 +62,7 @@ namespace BoardKings.Tests
 		private const string EngageButton = "Game/UICanvas/EngageButton";
 		private const string Popups = "Game/UICanvas/PopupManager/_popupCanvas/";
 
-		// E5: with the player's score at the vending machine's unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
+		// With the player's score at the vending machine's unlock score, a throw onto its tile (the admin's dice) shows the machine on the board's skinned
 		// model with the mock's boxes (the mock keeps it unlocked); a tap on the first box buys it (BuyVendingMachineBox, free: the landing's
 		// first box) and it drops; a tap on the fallen box opens it with the prize the mock put in it (its box is random): an avatar in the
 		// box's holder that goes to the inventory, new, or a utility box's 5,000 coins, added to the player's coins. The second box takes
@@ -161,7 +161,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// E1: the cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems (those its shop shows), and
+		// The cheapest coins bundle bought with gems: the mock server grants its coins and takes its gems (those its shop shows), and
 		// the main panel shows both.
 		[Fact]
 		public void BuyingCoinsWithGemsInTheShopChangesThePlayersResources()
@@ -182,7 +182,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// E1, the harmless mistake: a player with fewer gems than a bundle's price taps it; the shop asks nothing and nothing changes.
+		// The harmless mistake: a player with fewer gems than a bundle's price taps it; the shop asks nothing and nothing changes.
 		[Fact]
 		public void ABundleDearerThanThePlayersGemsIsNotBought()
 		{
@@ -205,7 +205,7 @@ namespace BoardKings.Tests
 			Assert.NotNull(GameObject.Find(ShopItems + "Rolls/Roll1"));
 		}
 
-		// E2: gems bought with real money: the server opens a transaction, the store (the Unity IAP stand-in) declines the payment, the
+		// Gems bought with real money: the server opens a transaction, the store (the Unity IAP stand-in) declines the payment, the
 		// game cancels the transaction and grants nothing.
 		[Fact]
 		public void AnInAppPurchaseIsNotPaidAndGrantsNothing()
@@ -224,7 +224,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// E3: out of rolls with fewer gems than the rolls offer's price: the offer's gem button leads to the out-of-gems popup, whose
+		// Out of rolls with fewer gems than the rolls offer's price: the offer's gem button leads to the out-of-gems popup, whose
 		// store button opens the shop.
 		[Fact]
 		public void OutOfRollsAndShortOfGemsTheOffersLeadToTheShop()
@@ -235,7 +235,7 @@ namespace BoardKings.Tests
 			var player = run.Get<IPlayerModel>();
 			player.Energy = 0;
 			player.PremiumCurrency = 40;
-			// a guest fresh from the tutorial is offered the Facebook connection the first time (B1's out-of-rolls path)
+			// a guest fresh from the tutorial is offered the Facebook connection the first time (the out-of-rolls path)
 			run.Click(EngageButton);
 			run.Frames(30);
 			run.Click(Popups + "Popup_FacebookConnect(Clone)/closeButton");
@@ -255,7 +255,7 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
 
-		// E4 (its start): after the tutorial check the startup asks the mock for its promotions (promopopupsetup); the promotion manager
+		// The promotions' start: after the tutorial check the startup asks the mock for its promotions (promopopupsetup); the promotion manager
 		// holds the mock's promotion, with its bundle, for the startup's promotion chain.
 		[Fact]
 		public void TheStartupTakesTheMocksPromotions()

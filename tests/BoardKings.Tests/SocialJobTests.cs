@@ -16,7 +16,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs D8-D13 (issues 28, 38) from the program's start: live players, the leaderboard, friends, invites, the party, Twitter.
+	// From the program's start: live players, the leaderboard, friends, invites, the party, Twitter.
 	public class SocialJobTests
 	{
 		private const string MockPlayer = "default dana";
@@ -75,7 +75,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D8: with the mock live players' setting on (the remote events' configuration, as the README says to add it to the game's
+		// With the mock live players' setting on (the remote events' configuration, as the README says to add it to the game's
 		// configuration file), after 20 s of game time the mock's live players (BKMockRemoteEventService) come onto the board, each
 		// with its name panel, and walk from tile to tile; a click on a walker's panel focuses that panel, which shows the player's
 		// name (a click on another player's panel focuses that one, and the invisible overlay then around it closes it).
@@ -116,7 +116,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D8: a live player's piggy bank game hides the engage button while it plays; a live player's build rebuilds the board,
+		// A live player's piggy bank game hides the engage button while it plays; a live player's build rebuilds the board,
 		// whose pooled tiles end that game, and the button comes back: a click on it throws the dice. With seed 188 the rebuild comes
 		// before that game's set-up has ended: it hid nothing, and the button keeps its state.
 		[Theory]
@@ -145,7 +145,7 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Comms: Sending throwdice"));
 		}
 
-		// D9: the side menu's leaderboard button asks the mock for the leaderboards (getgloballeaderboard); the global list shows
+		// The side menu's leaderboard button asks the mock for the leaderboards (getgloballeaderboard); the global list shows
 		// the best players first, each row with its rank, name and score.
 		[Fact]
 		public void TheSideMenuShowsTheGlobalLeaderboard()
@@ -179,7 +179,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D10: the friends' management lists the mock's two friendship requests (listfriendshipinvites, listfriends); accepting the
+		// The friends' management lists the mock's two friendship requests (listfriendshipinvites, listfriends); accepting the
 		// first makes them a friend, ignoring the second drops it, and deleting the friend (its delete button, then yes in the
 		// DeleteFriend popup) blocks them: the lists on screen, the game's friends service and the mock's saved player agree.
 		[Fact]
@@ -213,7 +213,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D10's search by code: an empty code sends nothing, an unknown code finds no one (try again); the code of a mock player
+		// The friends' search by code: an empty code sends nothing, an unknown code finds no one (try again); the code of a mock player
 		// shows them, and adding them sends the friendship request (inviteplayer) that the mock keeps.
 		[Fact]
 		public void SearchingACodeFindsThePlayerToAdd()
@@ -241,7 +241,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D11: a friend accepted makes the invite content's first friendship prize claimable; claiming it (claimfriendprize) gives
+		// A friend accepted makes the invite content's first friendship prize claimable; claiming it (claimfriendprize) gives
 		// its 25 gems at the mock, in the game's resources and on the HUD, and the prize shows the friend who brought it. The Facebook invite
 		// asks for the sign-in, which the SDK refuses (CantConnectFacebook).
 		[Fact]
@@ -277,7 +277,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D13: the start's Twitter popup offers its gems; tweeting sends ClaimTwitterReward (the mock adds the gems to the saved
+		// The start's Twitter popup offers its gems; tweeting sends ClaimTwitterReward (the mock adds the gems to the saved
 		// player), opens the tweet's page, and the gems reach the HUD; the player is saved with them (the next start reads them).
 		[Fact]
 		public void TweetingFromTheStartsPopupGivesItsGems()

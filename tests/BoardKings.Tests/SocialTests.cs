@@ -16,8 +16,8 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Social jobs: the models and popups bound as bindings-social.txt binds them, and the game's MockServer
-	// (created and injected as GameServerCommunicatorMock does) answering the jobs' requests, on fresh PlayerPrefs.
+	// Social features: the models and popups bound as the game context binds them, and the game's MockServer
+	// (created and injected as GameServerCommunicatorMock does) answering their requests, on fresh PlayerPrefs.
 	public class SocialTests
 	{
 		private static T Bound<TImpl, T>() where TImpl : T
@@ -28,7 +28,7 @@ namespace BoardKings.Tests
 			return binder.GetInstance<T>();
 		}
 
-		// D11: friends already invited are not offered again on the next load; all invited once none is left.
+		// Friends already invited are not offered again on the next load; all invited once none is left.
 		[Fact]
 		public void InvitedFriendsAreNotOfferedAgain()
 		{

@@ -18,7 +18,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// The program's start as the example runs it: preloader_scene, its login choice (job A1), main_scene and its context.
+	// The program's start as the example runs it: preloader_scene, its login choice, main_scene and its context.
 	public class StartTests
 	{
 		[Fact]
@@ -35,7 +35,7 @@ namespace BoardKings.Tests
 			Assert.Null(GameObject.Find(GameRun.DeviceButton));
 		}
 
-		// A2: the guest's first start runs the whole startup: the login answered by the mock server, the tutorial's skip (as the
+		// The guest's first start runs the whole startup: the login answered by the mock server, the tutorial's skip (as the
 		// shipped configuration says) and its instant login, the mock's board built in the scene with the player on the mock's tile,
 		// the loading complete and the preloader gone, with no exception on the way.
 		[Fact]
@@ -70,7 +70,7 @@ namespace BoardKings.Tests
 		// Every command and mediator that BKGameContext binds can be made with its injections: each [Inject] member that is not
 		// given by the dispatch (a signal's argument, a parameter that an earlier ParameterSendingCommand of its sequence hands on)
 		// or by the view (mediators) has a binding that the injection binder can fill. An interface that no class of the build
-		// implements yet is left to the job that writes it. (The startup sequence, bound once and dispatched at the launch, is the
+		// implements yet is not counted. (The startup sequence, bound once and dispatched at the launch, is the
 		// startup test's.)
 		[Fact]
 		public void EveryBoundCommandAndMediatorCanBeCreatedWithItsInjections()

@@ -13,14 +13,14 @@ using static BoardKings.Tests.GameRun;
 
 namespace BoardKings.Tests
 {
-	// C9 (issue 40) from the program's start: the theme selection that a dependency upgrade offers.
+	// From the program's start: the theme selection that a dependency upgrade offers.
 	public class ThemeSelectionJobTests
 	{
 		private const string LevelUp = "Game/UICanvas/TownHallLevelUpPanel/Content/";
 		private const string Selection = "Game/UICanvas/SelectThemePanel/Content/";
 		private const string InventoryBoxes = "Game/UICanvas/InventoryPanel/Themes/_boxesRoot/";
 
-		// C9: the town hall's build answers the mock's list of the themes the player lacks; its level-up panel shows, and its close presents
+		// The town hall's build answers the mock's list of the themes the player lacks; its level-up panel shows, and its close presents
 		// the list, a box per theme with the refresh's gems. A tap opens a box and its choose button sends unlocktheme: the mock's player and
 		// the inventory have the theme, the selection closes and the inventory opens on the theme, unlocked, and closes.
 		[Fact]

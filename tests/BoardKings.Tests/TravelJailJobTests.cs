@@ -15,7 +15,7 @@ using Xunit;
 
 namespace BoardKings.Tests
 {
-	// Jobs D1-D7 (issue 27) from the program's start: the train to another board, the attack there, the piggy bank, the Carrot
+	// From the program's start: the train to another board, the attack there, the piggy bank, the Carrot
 	// King, the jail and its fines, the news.
 	public class TravelJailJobTests : IDisposable
 	{
@@ -54,8 +54,8 @@ namespace BoardKings.Tests
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception"));
 		}
 
-		// the start (with the mock live players, D8, or as shipped), its Twitter popup closed; the rolls here win no sticker packs (the
-		// mock's chance, 1 in its data: job F4), whose panels would show on the arrival on the other board
+		// the start (with the mock live players or as shipped), its Twitter popup closed; the rolls here win no sticker packs (the
+		// mock's chance, 1 in its data), whose panels would show on the arrival on the other board
 		private static GameRun Start(bool livePlayers = false, int seed = 1)
 		{
 			var run = livePlayers ? GameRun.StartWithLivePlayers(seed, 300) : GameRun.Start(300);
@@ -65,7 +65,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// the admin's dice (job G5) for the next throw: from the player's tile to the first tile (1 to 12 steps on) that matches
+		// the admin's dice for the next throw: from the player's tile to the first tile (1 to 12 steps on) that matches
 		// (true), else six steps on (false)
 		private static bool DiceTo(GameRun run, Func<int, bool> tile)
 		{
@@ -110,7 +110,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D1: a roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
+		// A roll onto the train station brings the train, whose panel offers a random player; a click on it sends gotoboard, the
 		// train travels and that player's board (the mock's) is built as the remote board, the player at its station, its owner on
 		// the sign.
 		[Fact]
@@ -137,7 +137,7 @@ namespace BoardKings.Tests
 
 		private const string Jail = "Game/UICanvas/GetOutOfJail/GetOutOfJailProxy(Clone)/JailPanel/";
 
-		// a landing on the police station places a cop on a tile of the board (job C5); the train goes to the mock's board (a copy of the
+		// a landing on the police station places a cop on a tile of the board; the train goes to the mock's board (a copy of the
 		// player's, with that cop), and a roll there onto the cop's tile jails the player: the jail panel shows the fine
 		private static GameRun StartToJail(bool spend = false)
 		{
@@ -161,7 +161,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D5: jailed on the other board, the jail panel's pay button sends payjailfine: the mock takes the fine and the player
+		// Jailed on the other board, the jail panel's pay button sends payjailfine: the mock takes the fine and the player
 		// is home again, at its train station, with the coins the mock answered.
 		[Fact]
 		public void PayingTheJailFineTakesThePlayerHome()
@@ -184,7 +184,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D5: a double frees the player home: the jail panel's exit hides it (no PayFine left to pay the fine again) and the remote
+		// A double frees the player home: the jail panel's exit hides it (no PayFine left to pay the fine again) and the remote
 		// owner's bar is closed; a roll at home works.
 		[Fact]
 		public void ADoubleInJailFreesThePlayerHome()
@@ -206,9 +206,9 @@ namespace BoardKings.Tests
 
 		private const string News = "Game/UICanvas/SidePanel/_shownContentContainer/News/NewsList/NewsListItem(Clone)/";
 
-		// D7: the mock's login brings the news of a visit to the player's board; the main menu's news button shows the feed (the
+		// The mock's login brings the news of a visit to the player's board; the main menu's news button shows the feed (the
 		// visitor and the news' text) and marks it read. The visitor is on the train's revenge list, whose button sends gotoboard
-		// for revenge: the train takes the player to the visitor's board (D1).
+		// for revenge: the train takes the player to the visitor's board.
 		[Fact]
 		public void TheNewsTellTheVisitAndTheTrainTakesThePlayerToTakeRevenge()
 		{
@@ -247,7 +247,7 @@ namespace BoardKings.Tests
 				.ToArray();
 		}
 
-		// three buildings raised a level (job C1), so that the other board (the mock's copy) has damage, destroy and occupy tiles,
+		// three buildings raised a level, so that the other board (the mock's copy) has damage, destroy and occupy tiles,
 		// and the train taken to it; models: what the player's board showed before
 		private static GameRun StartToBoardWithBuildings(out string[] models, bool livePlayers = false)
 		{
@@ -266,7 +266,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D2: on the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
+		// On the other board, a roll onto the destroy tile (throwdiceother) drops the destroy mini game on its building; the tap
 		// ends it: the building is levelled and the mock's bonus (400 cash, its login settings' DestroyBuildingBonus) paid to the player's
 		// cash, which no HUD label shows. A roll onto the train station takes the player home: the player's own board (saved by the
 		// mock, and shown) is as before the trip, its buildings shown.
@@ -307,7 +307,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D2 with the mock live players (D8): a live player's build rebuilds the other board while its destroy mini game waits for the
+		// The destroy game with the mock live players: a live player's build rebuilds the other board while its destroy mini game waits for the
 		// tap; the rebuild pools the game with its tile and the engage button comes back: the rolls take the player home.
 		[Fact]
 		public void ABoardRebuiltDuringTheDestroyGameGivesTheEngageButtonBack()
@@ -327,7 +327,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D3 and D1 with the mock live players (D8): the player's piggy bank game on the other board is ended before the tap by the live
+		// The piggy bank and the trip with the mock live players: the player's piggy bank game on the other board is ended before the tap by the live
 		// players (a live player's piggy bank game on its tile, or a build that rebuilds the board), and a live player's piggy bank game
 		// plays when the player leaves that board (with seed 2); the trip gets home, where the engage button shows the rolls bar and throws.
 		[Fact]
@@ -366,7 +366,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D3: on the other board, a roll onto the piggy bank's tile swings the hammer over it; a tap sends piggybankminigame with the
+		// On the other board, a roll onto the piggy bank's tile swings the hammer over it; a tap sends piggybankminigame with the
 		// hammer's aim, and the keys that the mock answers reach the player when the hammer hits.
 		[Fact]
 		public void SmashingThePiggyBankTakesItsKeys()
@@ -396,7 +396,7 @@ namespace BoardKings.Tests
 			return run;
 		}
 
-		// D3 with the mock live players (D8): the piggy bank's views are pooled, so a live player's game on the board after the player's
+		// The piggy bank with the mock live players: the piggy bank's views are pooled, so a live player's game on the board after the player's
 		// smash plays on a view whose mediator kept the player's answer: it sends nothing and gives the player no keys again.
 		[Fact]
 		public void ALivePlayersPiggyBankGameAfterTheSmashGivesNoKeys()
@@ -423,7 +423,7 @@ namespace BoardKings.Tests
 			run.Frames(60);
 		}
 
-		// D4: the Carrot King's tile lets the player steal after ten rolls: a landing before that shows nothing (the mistake). Once
+		// The Carrot King's tile lets the player steal after ten rolls: a landing before that shows nothing (the mistake). Once
 		// unlocked, the landing shows the steal panel's choices; a pick sends carrotkingminigame and the keys the mock answers come.
 		[Fact]
 		public void StealingFromTheCarrotKingOnceUnlocked()
@@ -447,7 +447,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D5's mistake: with fewer coins than the fine (an upgrade bought with the coins and gems before the travel), the pay button
+		// The jail's mistake: with fewer coins than the fine (an upgrade bought with the coins and gems before the travel), the pay button
 		// sends nothing and the player stays in jail.
 		[Fact]
 		public void ThePayButtonWithTooFewCoinsLeavesThePlayerInJail()
@@ -464,7 +464,7 @@ namespace BoardKings.Tests
 			NoException(run);
 		}
 
-		// D6: the fine paid in D5 went to the board's owner (the mock's board is the player's own copy): the next throw at home tells
+		// The fine paid in jail went to the board's owner (the mock's board is the player's own copy): the next throw at home tells
 		// the fines to collect, and the police station's jail fine bubble shows them; its button sends collectjailfine and the
 		// coins come.
 		[Fact]
