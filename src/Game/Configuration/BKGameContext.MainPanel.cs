@@ -23,7 +23,7 @@ namespace BoardKings.Game.Configuration
 
 			commandBinder.Bind<RequestThrowDiceSignal>().To<RequestDiceThrowCommand>();
 
-			// the roll on the transition board between two layouts (its dice come with the layout's transition, job C8): the transition
+			// the roll on the transition board between two layouts (its dice come with the layout's transition): the transition
 			// manager (TransitionSequenceMediator, still out) answers the request, the dice show and the player walks the transition's tiles
 			injectionBinder.Bind<TransitionMovePlayerFinishedSignal>().ToSingleton();
 			injectionBinder.Bind<ShowTransitionPlayerMoveSignal>().ToSingleton();

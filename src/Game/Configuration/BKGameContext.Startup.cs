@@ -32,7 +32,7 @@ namespace BoardKings.Game.Configuration
 	// Every step that reports loading progress (IBKLoadingService.ReportProgress<T>) is registered here: RegisterProgressUpdater<T>().
 	// Not in the sequence: StartupPromotionChain (PopupDynamicIAP, the popup it shows, is out);
 	// StartupMusic plays the board's music, whose clips the sources do
-	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence join with their jobs.
+	// not hold (the audio configuration lists none). The startup's popups and KickstartPostLoginSequence are not bound yet.
 	public partial class BKGameContext
 	{
 		partial void BindStartupSequence()
