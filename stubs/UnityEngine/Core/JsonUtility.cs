@@ -54,8 +54,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json)) return null;
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            var o = JsonConvert.DeserializeObject(json, type, s_settings);
-            return o;
+            return JsonConvert.DeserializeObject(json, type, s_settings);
         }
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
