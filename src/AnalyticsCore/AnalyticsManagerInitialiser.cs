@@ -39,7 +39,7 @@
         if(provider.serializerType == AnalyticsProviderSettings.SerializerType.MixPanelAnalyticsSerializer) {
           serializer = new MixPanelAnalyticsSerializer();
 
-          ((MixPanelAnalyticsSerializer)serializer).SetSettings(BoardKings.Game.Session.ZalvaTor.GetUniqueIdentifier(), provider.Keys["Token"]);
+          ((MixPanelAnalyticsSerializer)serializer).SetSettings(JellyUniqueIdentifierUtil.GetUniqueIdentifier(), provider.Keys["Token"]);
         }
         else {
           serializer = new DummyAnalyticsSerializer();

@@ -8,7 +8,7 @@ public class TestId : MonoBehaviour
     void Start()
     {
         var text = GetComponent<Text>();
-        text.text = BoardKings.Game.Session.ZalvaTor.GetUniqueIdentifier();
+        text.text = JellyUniqueIdentifierUtil.GetUniqueIdentifier();
     }
 
     // Update is called once per frame

@@ -119,7 +119,7 @@ namespace BoardKings.Game.Session
 			{
 				return configuration.LoginDeviceId;
 			}
-			return ZalvaTor.GetUniqueIdentifier();
+			return JellyUniqueIdentifierUtil.GetUniqueIdentifier();
 		}
 
 		private long? GetLastLoginTime()

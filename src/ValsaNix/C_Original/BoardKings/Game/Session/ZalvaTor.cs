@@ -1,12 +1,12 @@
 using System;
 using UnityEngine;
 
-namespace BoardKings.Game.Session
+namespace MideRel
 {
 	/// <summary>
 	/// The device's unique identifier: made once and kept in the player prefs.
 	/// </summary>
-	public static class ZalvaTor
+	public static class JellyUniqueIdentifierUtil
 	{
 		private const string UNIQUE_IDENTIFIER_KEY = "UniqueDeviceIdentifier";
 

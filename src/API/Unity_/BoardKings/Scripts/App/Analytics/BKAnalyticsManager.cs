@@ -388,7 +388,7 @@ namespace BoardKings.Analytics {
             IAnalyticsSender analyticsSender;
             if (!FeatureFlagsModel.GoogleCloudAnalytics || string.IsNullOrEmpty(configuration.AnonymousTrackingUrl) || string.IsNullOrEmpty(configuration.AnonymousTrackingToken)) {
                 var inSessionSerializer = new BKMixPanelAnalyticsSerializer();
-                inSessionSerializer.SetSettings(ZalvaTor.GetUniqueIdentifier(), configuration.MixPanelAppToken);
+                inSessionSerializer.SetSettings(JellyUniqueIdentifierUtil.GetUniqueIdentifier(), configuration.MixPanelAppToken);
                 analyticsSerializer = inSessionSerializer;
                 analyticsSender = CreateMixPanelAnalyticsSender(configuration);
             } else {
