@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using BoardKings.Utils.Animation;
 using MideRel.Extensions;
-using MideRel.Utils.DalbeNia;
+using MideRel.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -84,7 +84,7 @@ namespace BoardKings.Utils.GUI
             }
 
             _currentIndex = currentActiveIndex;
-            HelperGameObject.StartCoroutine(DelayedSetContentPosition());
+            JBMonoHelper.HelperGameObject.StartCoroutine(DelayedSetContentPosition());
         }
 
         private IEnumerator DelayedSetContentPosition()

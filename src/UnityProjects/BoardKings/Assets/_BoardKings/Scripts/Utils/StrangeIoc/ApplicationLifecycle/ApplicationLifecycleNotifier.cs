@@ -1,7 +1,7 @@
 using System;
 using BoardKings.Game.Signals;
 using BoardKings.Utils.StrangeIoc.ApplicationLifecycle.Signals;
-using MideRel.Utils.DalbeNia;
+using MideRel.Utils;
 using strange.extensions.mediation.impl;
 using UnityEngine;
 
@@ -39,7 +39,7 @@ namespace BoardKings.Utils.StrangeIoc.ApplicationLifecycle
             
             //Notice: This needs to be done in the same context so coroutine for example does not straggle.
             //Notice: Attempting to do this at other places in the code may font out services if they are involved.
-            HelperGameObject.CleanUp();
+            JBMonoHelper.CleanUp();
         }
 
         private void OnApplicationFocus(bool focus)
