@@ -886,31 +886,31 @@ namespace BoardKings.Board
 		public void SelectTileForNextDiceResult(int selectedTileNumber)
 		{
 			int totalPathTiles = _tileDictionary.Count;
-			int tumtum = 0;
+			int amountToMove = 0;
 
 			if (selectedTileNumber <= PlayerModel.CurrentOnBoardIndex)
 			{
-				tumtum = totalPathTiles - PlayerModel.CurrentOnBoardIndex + selectedTileNumber;
+				amountToMove = totalPathTiles - PlayerModel.CurrentOnBoardIndex + selectedTileNumber;
 			}
 			else
 			{
-				tumtum = selectedTileNumber - PlayerModel.CurrentOnBoardIndex;
+				amountToMove = selectedTileNumber - PlayerModel.CurrentOnBoardIndex;
 			}
 			
-			Debug.Log($"************ Amount to move: {tumtum}");
+			Debug.Log($"************ Amount to move: {amountToMove}");
 			List<byte> arrayOfDiceToMove = new List<byte>();
 
 			for (int i = 0; i < 5; i++)
 			{
-				if (tumtum >= 6)
+				if (amountToMove >= 6)
 				{
 					arrayOfDiceToMove.Add(6);
-					tumtum -= 6;
+					amountToMove -= 6;
 				}
-				else if(tumtum > 0)
+				else if(amountToMove > 0)
 				{
-					arrayOfDiceToMove.Add((byte)tumtum);
-					tumtum = 0;
+					arrayOfDiceToMove.Add((byte)amountToMove);
+					amountToMove = 0;
 				}
 			}
 
