@@ -5,7 +5,6 @@ using BoardKings.Economy;
 using BoardKings.LoginSettings;
 using BoardKings.PopulationMoral;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

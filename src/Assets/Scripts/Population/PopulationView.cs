@@ -1,7 +1,6 @@
 using BoardKings.Population.MaxScripts;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

@@ -1,7 +1,6 @@
 using BoardKings.Population.MaxScripts.Scripts;
 using BoardKings.Population.MaxScripts.Scripts.UI;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BoardKings.Population.MaxScripts;
-using BoardKings.Population.ObnoNo;
 
 public class DebugAddAvoidTarget : MonoBehaviour {
     public Transform target;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BoardKings.Population.MaxScripts;
-using BoardKings.Population.ObnoNo;
 public class Debug_Set_Behavior : MonoBehaviour
 {
     public PopulationEventType Type;

@@ -7,9 +7,8 @@ using MiniGames;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     public class PopulationFacade : Connected
     {

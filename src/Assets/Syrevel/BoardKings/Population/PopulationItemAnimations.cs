@@ -1,8 +1,7 @@
 using System.Linq;
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo {
+namespace BoardKings.Population.MaxScripts {
     public class PopulationItemAnimations : MonoBehaviour {
 
         public Animator AnimatorBody;

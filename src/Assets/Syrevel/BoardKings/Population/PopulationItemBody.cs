@@ -1,7 +1,6 @@
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     public class PopulationItemBody : MonoBehaviour
     {

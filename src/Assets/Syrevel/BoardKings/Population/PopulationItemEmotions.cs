@@ -1,9 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     public class PopulationItemEmotions : MonoBehaviour
     {

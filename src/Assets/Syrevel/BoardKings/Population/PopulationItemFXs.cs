@@ -1,8 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     public class PopulationItemFxs : Connected
     {

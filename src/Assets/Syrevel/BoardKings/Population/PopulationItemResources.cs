@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using BoardKings.Population.MaxScripts.Scripts.Classes;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     public class PopulationItemResources : MonoBehaviour
     {

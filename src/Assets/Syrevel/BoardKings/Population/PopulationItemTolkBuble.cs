@@ -3,9 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using BoardKings.Population.MaxScripts;
 
-namespace BoardKings.Population.ObnoNo
+namespace BoardKings.Population.MaxScripts
 {
     [Serializable]
     public class BunnyRectionsBubles

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

@@ -49,7 +49,6 @@ using DataObjects.Player.Data.News;
 using RSG;
 using strange.extensions.mediation.impl;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using BoardKings.Population.MaxScripts.Scripts.Classes;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 
 namespace BoardKings.Population.MaxScripts
 {

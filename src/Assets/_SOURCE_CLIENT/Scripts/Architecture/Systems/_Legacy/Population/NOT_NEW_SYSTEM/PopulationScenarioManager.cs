@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using BoardKings.Population.ObnoNo;
 namespace BoardKings.Population.MaxScripts
 {
     public class PopulationScenarioManager : Connected
