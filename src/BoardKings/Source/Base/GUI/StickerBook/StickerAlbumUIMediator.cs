@@ -378,10 +378,10 @@ namespace BoardKings.GUI.StickerBook
                     //localized, end does not  have TimeZone info
                     var endTime = DateTime.Now + StickerBookService.TimeToEndActiveAlbum;
                     var endDateString = endTime.ToString(ALBUM_TIMER_DATE_FORMAT);
-                    string endTimeTagatostr = _albumViewModel.Definition.State == StickerAlbumStateType.Closed ? ALBUM_TIMER_DATE_CLOSED_TITLE_FORMAT : ALBUM_TIMER_DATE_OPEN_TITLE_FORMAT;
+                    string endTimeTitleFormat = _albumViewModel.Definition.State == StickerAlbumStateType.Closed ? ALBUM_TIMER_DATE_CLOSED_TITLE_FORMAT : ALBUM_TIMER_DATE_OPEN_TITLE_FORMAT;
                     var sweetDayDateElement = endTime.Day;
                     endDateString = string.Format(endDateString, sweetDayDateElement.OrdinalNumberSuffix());
-                    timerString = string.Format(endTimeTagatostr, endDateString);
+                    timerString = string.Format(endTimeTitleFormat, endDateString);
                     break;
                 case HeaderTimeVisibilityType.Hidden:
                     break;
