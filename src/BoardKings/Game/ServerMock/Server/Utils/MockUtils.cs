@@ -12,7 +12,7 @@ namespace BoardKings.Game.ServerMock.Server.Utils
 		public static List<byte> GetRandomThemes(MockServerPlayerData playerData)
 		{
 			List<byte> availableThemeOptions = new List<byte>(ThemeOptions.Where((byte themeId) => !playerData.PlayerMetaData.AvailableBoardSkins.Contains(themeId)));
-			return availableThemeOptions.Take(3).ToList();
+			return availableThemeOptions.Take(MAX_THEMES_TO_SELECT).ToList();
 		}
 	}
 }
