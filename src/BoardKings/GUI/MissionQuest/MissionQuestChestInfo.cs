@@ -43,7 +43,7 @@ namespace BoardKings.GUI.MissionQuest
 
             var rectTr = _missionQuestRewardPanelController.GetComponent<RectTransform>();
             float halfWidth = rectTr.sizeDelta.x * 0.5f;
-            if (positionX - halfWidth < -500)
+            if (positionX - halfWidth < -_bound)
             {
                 var overflow = positionX - halfWidth + _bound;
                 _bubble.anchoredPosition = new Vector2(-overflow * rectTr.localScale.x, _bubble.anchoredPosition.y);
