@@ -112,13 +112,7 @@ namespace BoardKings.Utils
                 ints[i] = startNumber + i;
             }
 
-            for (int i = range - 1; i > 0; i--)
-            {
-                int j = Random.Range(0, i + 1);
-                int tmp = ints[i];
-                ints[i] = ints[j];
-                ints[j] = tmp;
-            }
+            ints.ShuffleList();
 
             return ints;
         }
