@@ -61,6 +61,7 @@ namespace BoardKings.Gatcha.EngageButton
                     _view.IsInteractable = _isInteractive;
                 }
             };
+            entranceAnimationCompleted();
         }
 
 
