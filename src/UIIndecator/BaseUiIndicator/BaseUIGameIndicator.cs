@@ -148,7 +148,7 @@ namespace BoardKings.LayoutGame
             return _isHigh;
         }
 
-        private void SetPointerPosition(bool isHigh)
+        protected virtual void SetPointerPosition(bool isHigh)
         {
             if (_targetAssets.IsNullOrEmpty())
             {

@@ -13,10 +13,14 @@ namespace BoardKings.LayoutGame
         [SerializeField]private AnimationCurve _curve;
         private static float SPEED_FACTOR = 0.4f;
         private float _curValue = 0;
+        private float _targetValue;
+        private float? _fakedValue;
         
         public override void SetTargetPosition(float value)
         {
             _curValue = 0f;
+            _targetValue = value;
+            _fakedValue = null;
             foreach (RectTransform asset in _targetAssets)
             {
                 asset.position = GetPositionNoCurve(value);
@@ -46,7 +50,13 @@ namespace BoardKings.LayoutGame
         
         protected override float GetPointerPosition()
         {
-            return _curve.Evaluate(_curValue);
+            return _fakedValue ?? _curve.Evaluate(_curValue);
+        }
+
+        protected override void SetPointerPosition(bool isHigh)
+        {
+            _fakedValue = isHigh ? _targetValue : (_targetValue > 0.5f ? 0f : 1f);
+            _pointer.position = GetPositionNoCurve(_fakedValue.Value);
         }
         
         private Vector3 GetPositionNoCurve(float value)
