@@ -33,5 +33,20 @@ namespace BoardKings.Tests
 			player.CurrentOnBoardIndex = 3;
 			Assert.Equal(BuildingAffordableType.NotAffordable, quests.CanPlayerAffordBuildingUpgrade(quest));
 		}
+
+		// The tutorial's mock builds its player from a clone of the player's data: the clone keeps the travel flag, the invite
+		// bonus's time and the avatar's type.
+		[Fact]
+		public void APlayersDataCloneKeepsTheTravelFlagTheInviteBonusTimeAndTheAvatarType()
+		{
+			var player = new PlayerData { CanTravelToOtherBoard = true, LastInviteAllBonusReceived = 42L, AvatarType = 2,
+				Resources = new BKResource(), CurrentJailFine = new BKResource(), JailFinesReceived = new BKResource() };
+
+			var clone = player.Clone();
+
+			Assert.True(clone.CanTravelToOtherBoard);
+			Assert.Equal(42L, clone.LastInviteAllBonusReceived);
+			Assert.Equal(2, clone.AvatarType);
+		}
 	}
 }

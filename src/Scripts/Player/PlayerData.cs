@@ -36,11 +36,13 @@ namespace BoardKings.Player
 			var clone = new PlayerData
 			{
 				Avatar                  = Avatar,
+				AvatarType              = AvatarType,
 				FacebookId              = FacebookId,
 				Name                    = OriginalName,
 				Resources = Resources.Clone(),
 				Score                  = Score,
 				PublicPlayerId         = PublicPlayerId,
+				CanTravelToOtherBoard  = CanTravelToOtherBoard,
 				
 				LastReceivedEnergyTimestamp = LastReceivedEnergyTimestamp,
 
@@ -58,6 +60,7 @@ namespace BoardKings.Player
 				
 				VideosLeft = VideosLeft,
 				LastReceivedVideoTimestamp = LastReceivedVideoTimestamp,
+				LastInviteAllBonusReceived = LastInviteAllBonusReceived,
 				AvatarSize = AvatarSize,
 			};
 
