@@ -3,6 +3,7 @@ using BoardKings.Admin;
 using BoardKings.Example;
 using BoardKings.LoginSettings;
 using BoardKings.MissonQuest;
+using BoardKings.MissonQuest.Mock;
 using BoardKings.MissonQuest.Service;
 using DataObjects.Timers;
 using BoardKings.Services;
@@ -117,6 +118,22 @@ namespace BoardKings.Tests
 			Assert.StartsWith("00:59:", Text(TimersPanel + "TurboTimer/_timerText"));
 			Assert.StartsWith("00:09:", Text(TimersPanel + "ExpressTimer/_timerText"));
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
+		}
+
+		// The mock's spin derives the mission's next state from the last: the mission's id, its energy threshold and its timer bar's
+		// setting stay (the spin's answer tells the massive trail's last mission by the id).
+		[Fact]
+		public void TheMocksNextMissionStateKeepsTheMissionsIdThresholdAndTimerBar()
+		{
+			var state = new MissionConfiguration { PlatformerId = "Platformer_1", MissionId = "Platformer_10", EnergyThreshold = 5,
+				ShowFellowshipBarTimerInSeconds = 3600, MissionEnergy = 10, CurrentLocation = 1 };
+
+			var next = MissionQuestMockConfiguration.GenerateMockMissionStateFromState(state, 10);
+
+			Assert.Equal(11, next.CurrentLocation);
+			Assert.Equal("Platformer_10", next.MissionId);
+			Assert.Equal(5, next.EnergyThreshold);
+			Assert.Equal(3600, next.ShowFellowshipBarTimerInSeconds);
 		}
 	}
 }

@@ -100,13 +100,16 @@ namespace BoardKings.MissonQuest.Mock
             return new MissionConfiguration()
             {
                 PlatformerId = oldConfiguration.PlatformerId,
+                MissionId = oldConfiguration.MissionId,
                 MissionStatusType = oldConfiguration.MissionStatusType,
+                EnergyThreshold = oldConfiguration.EnergyThreshold,
                 MissionEnergy = oldConfiguration.MissionEnergy - 1,
                 CurrentLocation = oldConfiguration.CurrentLocation + deltaLocation,
                 Milestones = oldConfiguration.Milestones,
                 PathWheel = oldConfiguration.PathWheel,
                 BossWheel = oldConfiguration.BossWheel,
                 RemainingTimeInSec = oldConfiguration.RemainingTimeInSec,
+                ShowFellowshipBarTimerInSeconds = oldConfiguration.ShowFellowshipBarTimerInSeconds,
                 NextPathTileRewards = GenerateMockNextPathTileRewardsBatch(),
                 MissionRewardResources = oldConfiguration.MissionRewardResources,
                 MissionRewardLandmark = oldConfiguration.MissionRewardLandmark,
