@@ -309,8 +309,8 @@ namespace BoardKings.Game.ServerMock {
 
             var stealIndex = serverRequest.StealIndex ?? 0;
             var victim = serverResponse.VictimsPlayers[stealIndex];
-            serverResponse.VictimsPlayers[stealIndex] = recordedKing;
             serverResponse.VictimsPlayers[1] = victim;
+            serverResponse.VictimsPlayers[stealIndex] = recordedKing;
             serverResponse.SelectedSkinIndex = serverRequest.StealIndex;
             
             return responseObject;
