@@ -67,7 +67,7 @@ namespace BoardKings.GUI.Shop
 
             if (extraTextColorOverride.HasValue)
             {
-                ChangeTextsColor(extraTextColorOverride.Value);
+                _perkVisualSettings.ExtraTextColor = extraTextColorOverride.Value;
             }
 
             if (extraAmountIndicator.HasValue)
