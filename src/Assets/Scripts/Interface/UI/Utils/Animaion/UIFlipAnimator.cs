@@ -102,6 +102,12 @@ namespace BoardKings.Utils.Animation
             var endScale = new Vector3(toXScale, objectTransform.localScale.y, objectTransform.localScale.z);
             objectTransform.localScale = startScale;
 
+            // the one tweener finishes another object's flip before it takes this one
+            while (FlipTweener.IsRunning)
+            {
+                FlipTweener.Stop(true);
+            }
+
             FlipTweener.Play(0, 1, FlipAnimationTime);
             FlipTweener.OnValueChanged = (float currentValue) =>
             {
