@@ -69,13 +69,13 @@ namespace BoardKings.GUI.Shop
         public void Initialize(SpecialOfferWrapper specialOffer, HyperPowerBanner hyperPower, Action buyAction, ISpecialOfferDelegate specialOfferDelegate)
         {
             gameObject.SetActive(false);
+            _specialOfferDelegate = specialOfferDelegate;
+            _buyAction = buyAction;
+            _hyperPower = hyperPower;
             if (specialOffer == null || specialOffer.Data.StoreBundle == null)
             {
                 return;
             }
-            _specialOfferDelegate = specialOfferDelegate;
-            _buyAction = buyAction;
-            _hyperPower = hyperPower;
 
             SetupOffer(specialOffer);
             
@@ -110,6 +110,7 @@ namespace BoardKings.GUI.Shop
             else
             {
                 SetupOffer(specialOffer);
+                gameObject.SetActive(true);
                 _switchPromise.Resolve();
             }
             
