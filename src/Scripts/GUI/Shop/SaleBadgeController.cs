@@ -211,9 +211,10 @@ namespace BoardKings.GUI.Shop
             if (_perksBadge == null)
             {
                 var perkBadge = Instantiate(_perksBadgePrefab, transform, false);
-                perkBadge.Initialize(hasHyperPower, hasTurbo, hasRnR, hasMultiplier);
                 _perksBadge = perkBadge.transform as RectTransform;
             }
+
+            _perksBadge.GetComponent<ShopPerksBadge>().Initialize(hasHyperPower, hasTurbo, hasRnR, hasMultiplier);
 
             InternalInitializeBadge(_perksBadge, lastBadge, _perksBadgeDefaultPosition, _perksOffsetFromBadges);
         }
@@ -245,6 +246,8 @@ namespace BoardKings.GUI.Shop
             {
                 _stickerBadge =  Instantiate(_stickerBadgePrefab, transform, false);
             }
+
+            _stickerBadge.Initialize(new StickerPackBadgeVisualData { StyleImage = stickerStyleImage });
         }
 
         private void InternalInitializeBadge(RectTransform badge, RectTransform lastBadge, Vector2 badgeDefaultPosition, float offsetFromBadges)
