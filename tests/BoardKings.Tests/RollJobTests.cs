@@ -190,6 +190,19 @@ namespace BoardKings.Tests
 			FramesUntil(run, () => GameObject.Find(VideoCap) == null);
 			Assert.DoesNotContain(run.Log, line => line.StartsWith("Exception: "));
 		}
+
+		// A video asked for while the ads have none to show ends at once as a play error (the video card's sequence then goes on).
+		[Fact]
+		public void AVideoAskedForWithNoneToShowEndsAsAPlayError()
+		{
+			var run = GameRun.Start(300);
+			var results = new List<MideRel.VideoReward.RewardVideoResultType>();
+
+			run.Get<IBKVideoRewardAdapter>().PlayVideo(results.Add);
+			run.Frames(30);
+
+			Assert.Equal(new[] { MideRel.VideoReward.RewardVideoResultType.VideoPlayError }, results);
+		}
 	
 
 		// A player out of rolls (the mock's saved player, at the next start) rolls: the out-of-rolls popup offers the cheapest

@@ -65,6 +65,10 @@ namespace BoardKings.VideoReward
                 _availableVideoCount--;
                 _internalAdapter.PlayVideo(onVideoEnded);
             }
+            else
+            {
+                onVideoEnded.SafeInvoke(RewardVideoResultType.VideoPlayError);
+            }
         }
 
         public void Enable()
