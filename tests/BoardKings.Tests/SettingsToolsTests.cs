@@ -127,6 +127,20 @@ namespace BoardKings.Tests
 			Assert.True(run.Logged("Sending Analytic Event: Store_Open"));
 		}
 
+		// Images loaded together, the navigation offer's and one the static files server does not have: the loading fails.
+		[Fact]
+		public void ImagesLoadedTogetherFailWhenOneIsMissing()
+		{
+			var run = GameRun.Start(600);
+			string image = run.Get<INavigationService>().ActiveNavigationOffer.NavigationImageURL;
+			System.Exception failure = null;
+
+			run.Get<BoardKings.Services.IImageProvider>().LoadImages(new[] { image, image + ".missing.png" }).Catch(ex => failure = ex);
+			run.Frames(60);
+
+			Assert.NotNull(failure);
+		}
+
 		// The navigation offer's check: a navigation offer that leads to a promotion the login did not give shows no button.
 		[Fact]
 		public void ANavigationOfferToAnUnknownPromotionShowsNoButton()

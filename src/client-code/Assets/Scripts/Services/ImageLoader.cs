@@ -39,7 +39,8 @@ namespace BoardKings.Services
             }
 
             Promise.All(promises)
-                .Then(() => { finalPromise.Resolve(loadedSprites); });
+                .Then(() => { finalPromise.Resolve(loadedSprites); })
+                .Catch(ex => { finalPromise.Reject(ex); });
 
             return finalPromise;
         }
