@@ -18,11 +18,11 @@ namespace JaldeLia.TestingAutomation.Queries
 
         public QueryEngine()
         {
+            _log = new AutomationLog();
         }
 
         public void RegisterExtendedQueryHandler(ExtendedQueryHandler handler)
         {
-            _log = new AutomationLog();
             _extendedQueryHandlers[handler.Name] = handler;
         }
 
