@@ -64,14 +64,14 @@ namespace BoardKings.GUI.Popup
 
         protected virtual void OnConfirm()
         {
-            SendConfirmPopupAnalytics(false);
+            SendConfirmPopupAnalytics(true);
             ConfirmPurchasePopupContext.ConfirmPromise.Dispatch(true);
             MediatedBasePopupView.Close();
         }
 
 		protected virtual void OnCancel()
         {
-            SendConfirmPopupAnalytics(true);
+            SendConfirmPopupAnalytics(false);
             ConfirmPurchasePopupContext.ConfirmPromise.Dispatch(false);
             MediatedBasePopupView.Close();
         }
