@@ -7,7 +7,7 @@ namespace BoardKings.GUI.Popup
 {
 	public class PopupCalculatingTournamentPrizesMediator : BasePopupMediator
 	{
-		private PopupType _popupType;
+		private PopupType _popupType = PopupType.CalculatingTrialPrizes;
 		
 		[Inject]
 		public PopupCalculatingTournamentPrizesView MediatedPopupView { get; set; }
