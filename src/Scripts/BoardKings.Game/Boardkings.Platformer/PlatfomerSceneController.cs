@@ -109,9 +109,9 @@ namespace BoardKings.Platformer
                 return;
             }
             
-            _actionLock = true;
             if (_viewModel.CurrentTilePosition < _viewModel.AmountOfTiles - 1)
             {
+                _actionLock = true;
                 steps = ClampSteps(steps);
                 int stepsForChestProgress;
                 int milestoneId = StepsToNearestChest(steps, out stepsForChestProgress);
