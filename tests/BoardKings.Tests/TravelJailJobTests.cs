@@ -412,6 +412,43 @@ namespace BoardKings.Tests
 			Assert.Equal(mock.PlayerData.Resources.Keys, player.Keys);
 		}
 
+		// On the other board, a tap while the hammer stands at the start of its swing smashes nothing (the mock answers no keys and the
+		// hammer's hit shows no carrots); the piggy bank's game on the next trip (its view pooled) shows the carrots of its own aim.
+		[Fact]
+		public void APiggyBankGameAfterOneWithNoKeysShowsItsCarrots()
+		{
+			var run = Start();
+			var board = run.Get<IBoardModel>();
+			var hits = new System.Collections.Generic.List<BoardKings.MiniGames.PiggyBank.CarrotAmountType>();
+			var swing = Quaternion.identity;
+			for (int game = 0; game < 2; game++)
+			{
+				FramesUntil(run, () => board.IsOwnBoard && run.Log.Count(line => line.Contains("TrainSystem: Train cleanup")) == game);
+				run.Frames(200);
+				while (!DiceTo(run, Building(run, BuildingType.Airport))) Roll(run, Building(run, BuildingType.Regular));
+				run.Click(EngageButton);
+				FramesUntil(run, () => Find(Train + "RandomPlayer") != null);
+				run.Click(Train + "RandomPlayer");
+				FramesUntil(run, () => Find(Sign + "Owner") != null);
+				RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.PiggyBank);
+				FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>() != null);
+				var view = UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>();
+				view.OnHammerHit.AddOnce(hits.Add);
+				// the hammer at the start of its swing, then back where it stood (mid swing)
+				var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				var hammer = (Transform)typeof(BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView).GetField("_hammerTransform", flags).GetValue(view);
+				if (game == 0) swing = hammer.localRotation;
+				hammer.localRotation = game == 0 ? ((Transform)typeof(BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView).GetField("_hammerRotationIndicator1", flags).GetValue(view)).localRotation : swing;
+				run.Frames(60);
+				run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform));
+				FramesUntil(run, () => hits.Count == game + 1);
+				FramesUntil(run, () => UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>() == null, 3000);
+				if (game == 0) RollTo(run, tile => board.CurrenMingleTileTypeDistribution[tile].Type == MingleTileType.TrainStation);
+			}
+			Assert.Equal(new[] { BoardKings.MiniGames.PiggyBank.CarrotAmountType.None, BoardKings.MiniGames.PiggyBank.CarrotAmountType.Small }, hits);
+			NoException(run);
+		}
+
 		// a throw on the player's board onto the first tile that matches; back once the player stands there
 		private static void Roll(GameRun run, Func<int, bool> tile)
 		{

@@ -146,6 +146,7 @@ namespace BoardKings.MiniGames.PiggyBank
 
             IsResultKnown = false;
             MiniGameResult = 0;
+            NoCarrotsResult = false;
 
             if (_miniGameUI == null && IsInteractive)
             {
