@@ -89,7 +89,7 @@ namespace BoardKings.Mingleboard
             BuildingDestroyedSignal.RemoveListener(OnMiniGameStarted);
             MiniGameFinishedSignal.RemoveListener(ONMiniGameFinished);
         }
-        private void OnMiniGameStarted(int buildingIndex, bool isInactive)
+        private void OnMiniGameStarted(byte buildingIndex, bool isInactive)
         {
             if (_revengeTimeEndTimeStamp.HasValue && isInactive && !BoardModel.IsOwnBoard)
             {                
@@ -108,7 +108,7 @@ namespace BoardKings.Mingleboard
             }
         }
 
-        private void OnBoardDataLoaded(BoardData boardData, bool isReaload)
+        private void OnBoardDataLoaded(BoardData boardData, bool isReaload, BoardInitializationType boardInitializationType)
         {
             if (BoardModel.IsOwnBoard)
                 return;
