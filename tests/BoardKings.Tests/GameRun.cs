@@ -157,10 +157,12 @@ namespace BoardKings.Tests
 			return found != null && found.activeInHierarchy;
 		}
 
-		// Frames, ten at a time, until the condition holds (at most 600).
+		// Frames, ten at a time, until the condition holds (at most 600, or more until three seconds of the device's clock have
+		// passed: the perk timers tick on that clock, however fast the frames step).
 		public static void WaitFor(GameRun run, Func<bool> condition)
 		{
-			for (int i = 0; i < 60 && !condition(); i++) run.Frames(10);
+			var start = DateTime.UtcNow;
+			for (int i = 0; (i < 60 || DateTime.UtcNow - start < TimeSpan.FromSeconds(3)) && !condition(); i++) run.Frames(10);
 			Assert.True(condition());
 		}
 	}

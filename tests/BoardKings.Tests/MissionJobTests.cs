@@ -104,8 +104,12 @@ namespace BoardKings.Tests
 		public void TheFreeEconomysPerksShowFromTheStart()
 		{
 			const string TimersPanel = "Game/UICanvas/FreeEconomyTimersPanel/";
+			const string TwitterClose = "Game/UICanvas/Popup_TwitterShare(Clone)/CloseButton";
 			var run = GameRun.Preloader();
 			run.Click(DeviceButton);
+			// the login's Twitter popup, when it opens before the perks start, holds their popup until it closes
+			WaitFor(run, () => Shown(PerksPopup + "_title") || Shown(TwitterClose));
+			if (Shown(TwitterClose)) run.Click(TwitterClose);
 			WaitFor(run, () => Shown(PerksPopup + "_title"));
 			Assert.Equal("Surprise Gift", Text(PerksPopup + "_title"));
 			Assert.StartsWith("00:09:", Text(PerksPopup + "Perks/Perk2/Timer"));
