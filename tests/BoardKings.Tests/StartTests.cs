@@ -127,7 +127,7 @@ namespace BoardKings.Tests
 			return (IDictionary)Field(binder, "bindings");
 		}
 
-		private static object Field(object target, string name)
+		internal static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 		}

@@ -435,10 +435,9 @@ namespace BoardKings.Tests
 				var view = UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView>();
 				view.OnHammerHit.AddOnce(hits.Add);
 				// the hammer at the start of its swing, then back where it stood (mid swing)
-				var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-				var hammer = (Transform)typeof(BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView).GetField("_hammerTransform", flags).GetValue(view);
+				var hammer = (Transform)StartTests.Field(view, "_hammerTransform");
 				if (game == 0) swing = hammer.localRotation;
-				hammer.localRotation = game == 0 ? ((Transform)typeof(BoardKings.MiniGames.PiggyBank.MiniGamePiggyBankView).GetField("_hammerRotationIndicator1", flags).GetValue(view)).localRotation : swing;
+				hammer.localRotation = game == 0 ? ((Transform)StartTests.Field(view, "_hammerRotationIndicator1")).localRotation : swing;
 				run.Frames(60);
 				run.Click(Program.PathOf(UnityEngine.Object.FindObjectOfType<BoardKings.MiniGames.PiggyBank.UI.MiniGamePiggyBankUI>().transform));
 				FramesUntil(run, () => hits.Count == game + 1);
